@@ -1,0 +1,39 @@
+using System;
+using System.Data;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+
+using SolraDex.SystemManage.Data;
+
+namespace SolraDex.SystemManage.Web
+{
+
+    public class SM_ResourceDIV: Action
+    {
+        public override ActionForward Execute(
+            System.Web.HttpRequest request,
+            System.Web.HttpResponse response,
+            ActionForm form,
+            ActionMapping mapping)
+        {
+          
+            String sid = request["cod"].ToString();
+            SM_ResourceData list = new SM_ResourceData();
+            DataTable VIEWRESOURCE = list.GetS_CHEME_RESOURCE(sid);
+            form.Ctx.Put("Systems",VIEWRESOURCE);
+            return mapping.FindForward("success");
+        }
+    }
+
+    public class Delete_Resource : Action
+    {
+        public override ActionForward Execute(
+            System.Web.HttpRequest request,
+            System.Web.HttpResponse response,
+            ActionForm form,
+            ActionMapping mapping)
+        {
+            
+            return mapping.FindForward("success");}
+    }
+}

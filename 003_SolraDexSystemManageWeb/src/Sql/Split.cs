@@ -1,0 +1,11 @@
+using System.Data.SqlClient;
+
+namespace SolraDex.SystemManage.Web.Sql
+{
+    public class Split
+    {
+        public Split()
+        {
+        }
+    }
+}

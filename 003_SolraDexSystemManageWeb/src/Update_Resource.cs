@@ -1,0 +1,25 @@
+using System;
+using System.Web;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+
+namespace SolraDex.SystemManage.Web
+{
+	/// <summary>
+	/// 修改资源Action. 
+	/// </summary>
+	/// 
+	/// <para>名称:Update_Resource</para>
+    /// <para>说明:修改资源Action</para>
+	///
+	public class Update_Resource : Action
+	{
+		
+		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+		{
+		
+			
+			return mapping.FindForward("success");
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace SolraDex.UnStructured.Interface
+{
+    public class IndexCollection
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Data.Sql;
+using System.Web;
+using System.Web.Security;
+
+
+namespace SolraDex.Stat.Data {    
+    public class Stat_RptTemplatesExp_Files{
+		private System.Guid fileId = System.Guid.NewGuid();
+		private string fileName = "";
+		private byte[] fileExcelData;
+		private byte[] fileCellData;
+		private byte[] fileOtherData;
+		public Stat_RptTemplatesExp_Files(){
+		
+		}
+		public Guid FileId {
+			get { return this.fileId;}
+			set { this.fileId = value;}
+		}
+		public string FileName {
+			get { return this.fileName;}
+			set { this.fileName = value;}
+		}
+		public byte[] FileExcelData {
+			get { return this.fileExcelData;}
+			set { this.fileExcelData = value;}
+		}
+		public byte[] FileCellData {
+			get { return this.fileCellData;}
+			set { this.fileCellData = value;}
+		}
+		public byte[] FileOtherData {
+			get { return this.fileOtherData;}
+			set { this.fileOtherData = value;}
+		}
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Web;
+using System.Data;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Controller.Util;
+using NVelocity.Context;
+
+namespace SolraDex.Stat.Web.DingZhi.condition
+{
+	/// <summary>
+	/// Div2Action 的摘要说明。
+	/// </summary>
+	class Div2Action : SolraDex.ezWeb.Controller.Action
+	{
+		public Div2Action()
+		{
+		}
+
+		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+		{
+			//传递客户端传上来的表代码
+			string paramvalue =request["param"];
+
+			//获取模型文件记录
+			string strsql ="select FldCod,FldCpt,DmGrp from s_fieldsdefine where TblCod='"+(request["tblCod"] ?? "").Replace("'", "''")+"'";
+			DataTable tbls = DataSource.ExecuteQuery(strsql);
+
+			//传递得到的表代码.
+			IContext context = form.Ctx;
+			context.Put("information",tbls);
+			context.Put("info_va",request["inforSet"]);
+			context.Put("tblCod",request["tblCod"]);
+			
+			return mapping.FindForward("success");
+		}
+	}
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Data;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using System.Web;
+using Action = SolraDex.ezWeb.Controller.Action;
+
+namespace SolraDex.Stat.Web.MeldaLin
+{
+    /// <summary>
+    /// 指标分组跟目录
+    /// </summary>
+    class SelectReportSave : Action
+    {
+        public SelectReportSave()
+        {
+        }
+
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+
+            string Uid = "";
+            string CGTIDs = "";
+            string sql = "";
+            string msg = "";
+            char cFenHao = ';';
+            char cDouHao = ',';
+            String rt = "success";
+             if ((request["Uid"] == null ? "" : request["Uid"]) != "")
+                {
+                    Uid = request["Uid"].ToString();
+                }
+                if ((request["CGTIDs"] == null ? "" : request["CGTIDs"]) != "")
+                {
+                    CGTIDs = request["CGTIDs"].ToString();
+                }
+            try
+            {
+
+                if (msg != "")
+                {
+                    form.Ctx.Put("result", msg);                  
+                }
+                else
+                {
+                    //先删除
+                    sql = @"delete from Stat_RptUnitRptRelate where Uid='{0}'";
+                    sql = string.Format(sql, Uid.Replace("'", "''"));
+
+                    DataSource.ExecuteNonQuery(sql);
+
+                    //再保存
+                    string[] array = CGTIDs.Split(cFenHao);
+                    foreach (string item in array)
+                    {
+                        string[] array1 = item.Split(cDouHao);
+                        string Cid = array1[0];
+                        string Gid = array1[1];
+                        string Tid = array1[2];
+
+                        sql = @"select cmpodr from stat_rptTemplates where tid='{0}'";
+                        sql = string.Format(sql, Tid.Replace("'", "''"));
+                        string orderid = DataSource.ExecuteScalar(sql).ToString();
+
+
+                        //Uid, Cid, Gid, Tid, order
+                        sql = @"insert into Stat_RptUnitRptRelate (Uid, Cid, Gid, Tid, orderid) values ('{0}', '{1}', '{2}', '{3}', '{4}')";
+                        sql = string.Format(sql, Uid.Replace("'", "''"), Cid.Replace("'", "''"), Gid.Replace("'", "''"), Tid.Replace("'", "''"), orderid.Replace("'", "''"));
+
+                        DataSource.ExecuteNonQuery(sql);
+               
+                    }
+                    
+                    form.Ctx.Put("result", "保存成功");
+                }
+
+            }
+            catch (Exception ex)
+            {
+
+                form.Ctx.Put("result", "出现异常" + ex.Message);
+                return mapping.FindForward(rt);
+            }
+
+            return mapping.FindForward(rt);
+        }
+
+        //判断是否修改中是否有数据
+        private string Check(string uid, string CGTIDs)
+        {
+            string result = string.Empty;
+            string tids = string.Empty;
+            string val = " Select Tid from Stat_RptUnitRptRelate where Uid='{0}'";
+            val = string.Format(val, uid.Replace("'", "''"));
+            DataTable dtCheck = DataSource.ExecuteQuery(val);
+            if (dtCheck.Rows.Count > 0)
+            {
+                foreach (DataRow dr in dtCheck.Rows)
+                {
+                    string tid = dr["Tid"] + "";
+                    tids += "'" + tid + "',";
+                }
+                tids = tids.Substring(0, tids.Length - 1);
+            }
+
+            char cFenHao = ';';
+            char cDouHao = ',';
+
+            string[] array = CGTIDs.Split(cFenHao);
+            string tids1 = string.Empty;
+            string cid = string.Empty;
+
+            
+            foreach (string item in array)
+            {
+                string[] array1 = item.Split(cDouHao);
+                string Cid = array1[0];
+                string Gid = array1[1];
+                string Tid = array1[2];
+                cid = Cid;
+                tids1 += "'" + Tid.Replace("'", "''") + "',";
+            }
+            tids1 = tids1.Substring(0, tids1.Length - 1); 
+            string value1 = "Select distinct Tid from [stat_RptData{0}] where Tid in ({1}) and Tid not in ({2})  and Uid = '{3}'";
+            value1 = string.Format(value1, cid.Replace("]", "]]"), tids, tids1, uid.Replace("'", "''"));
+
+            
+            DataTable dtCompare = DataSource.ExecuteQuery(value1);
+            if (dtCompare.Rows.Count > 0)
+            {
+                foreach (DataRow dr1 in dtCompare.Rows)
+                {
+                    string tid = dr1["Tid"] + "";
+                    string value2 = "Select Name from Stat_RptTemplates where Tid = '{0}'";
+                    value2 = string.Format(value2, tid);
+
+                    string name = DataSource.ExecuteScalar(value2).ToString();                    
+                    result += "(" + name + ")表中有数据^";
+                }
+                result = result + "请刷新界面后重新保存!";
+            }
+             
+            return result;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Web;
+using SolraDex.ezWeb.Controller;
+using NVelocity.Context;
+using SolraDex.ezWeb.Action;
+using System.Data;
+namespace SolraDex.Stat.Web.MeldaLin
+{
+    class ShowPageAction:Action
+    {
+        public ShowPageAction()
+            : base()
+        { }
+
+        /// <summary>
+        /// 界面跳转
+        /// </summary>
+        /// <param name="request">请求</param>
+        /// <param name="response">传回浏览器的</param>
+        /// <param name="form">参数</param>
+        /// <param name="mapping">ActionForward集合</param>
+        /// <returns>将要访问的路径，字符形式</returns>
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string dwuid = request["UID"] == null ? "" : request["UID"];
+            string cid = request["CID"] == null ? "" : request["CID"];  //年份
+            string NODE_ID = HttpContext.Current.Session["NODE_ID"] + ""; //登录用户的机构ID
+            string str_GK = "select * from JB02 where NodeId='" + NODE_ID + "'";
+            DataTable dt_GK = DataSource.ExecuteQuery(str_GK);
+            form.Ctx.Put("GKDt", dt_GK);
+
+
+            string SystemId = HttpContext.Current.Session["SYSTEM_ID"] + "";
+            form.Ctx.Put("uid", dwuid);
+            form.Ctx.Put("cid", cid);
+            form.Ctx.Put("SystemId", SystemId);
+            return mapping.FindForward("success");
+        }
+    }
+}

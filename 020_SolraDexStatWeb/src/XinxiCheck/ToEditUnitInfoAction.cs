@@ -1,0 +1,51 @@
+using System;
+using NVelocity;
+using NVelocity.Context;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.JSON;
+using SolraDex.Stat.Util;
+using SolraDex.Stat.Data;
+using System.Web;
+using SolraDex.WordDocument;
+
+using SolraDex.ezWeb.Util;
+using SolraDex.Stat.Web.Model;
+using SolraDex.LogManage;
+using System.Data.OleDb;
+using SolraDex.User.Util;
+using SolraDex.excelDocument;
+
+using SolraDex.Stat.Util.StatTableUtil;
+
+using ClientUtil;
+using ICSharpCode.SharpZipLib.Zip;
+
+namespace SolraDex.Stat.Web.XinxiCheck
+{
+    class ToEditUnitInfoAction : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute( System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping )
+        {
+            string type = request["type"];
+            //获取当前session的ds，session为空则创建
+            if (HttpContext.Current.Session["ds"] == null)
+            {
+                HttpContext.Current.Session["ds"] = new DataSource();
+            }
+
+            string utype = request["utype"];
+            form.Ctx.Put("utype", utype);            
+            if (type == "gb")
+            {
+                return mapping.FindForward( "gb" );
+            }
+            else
+            {
+                return mapping.FindForward( "dy" );
+
+            }
+
+        }
+    }
+}

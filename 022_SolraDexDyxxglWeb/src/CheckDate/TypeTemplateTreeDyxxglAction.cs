@@ -1,0 +1,75 @@
+using System;
+using System.Data;
+using System.Collections;
+using System.Security.Cryptography;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Action.UI;
+using SolraDex.ezWeb.Collection;
+using SolraDex.ezWeb.Common;
+using SolraDex.ezWeb.Encode;
+using SolraDex.ezWeb.Config.ApplicationModel.Program;
+using SolraDex.BAP.UI.ProgramComp;
+using SolraDex.BAP.Page;
+using SolraDex.ezWeb.Format;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Log.LogObj;
+using SolraDex.ezWeb.Log;
+using SolraDex.DXA.Adapter.JalviRex.DYGL;
+using SolraDex.DXA.Adapter.JalviRex;
+
+using NVelocity;
+using NVelocity.App;
+using NVelocity.Context;
+using SolraDex.ezWeb.Velocity;
+
+using Aspose.Cells;
+using System.Collections.Generic;
+using SolraDex.Dyxxgl.Data;
+using SolraDex.Dyxxgl.Data.Person;
+using SolraDex.Dyxxgl.Data.Common;
+using SolraDex.BAP.PageOffice.Data;
+using SolraDex.BAP.PageOffice;
+using SolraDex.BAP.Util.Global.YwyyCommon;
+using SolraDex.ezWeb.Web;
+using SolraDex.ReportModelEditor.Client;
+using SolraDex.Report.Data;
+using SolraDex.Query.Data;
+using SolraDex.FormDesign.Data;
+using SolraDex.FormDesign.Client;
+using System.Transactions;
+using SolraDex.User.Data;
+
+namespace SolraDex.Dyxxgl.Web.CheckDate
+{
+    class TypeTemplateTreeDyxxglAction : SolraDex.ezWeb.Controller.Action
+    {
+        override public ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string forward = WebCommon.GetContextValue(request, form, "forward");
+            if (forward == "") { forward = "success"; }
+            string CodeValue = WebCommon.GetContextValue(request, form, "CodeValue");
+            if ((request.Params["CodeType"] ?? "") != "")
+            {
+                CodeValue = request.Params["CodeType"] ?? "";
+            }
+            IList nodes = new ArrayList();
+            string pidstr = string.Empty;
+            DataTable dt_paernt = DataSource.ExecuteQuery("select codeid from BAP_CT_QUERY_TEMPLATE_TYPE where codevalue = '" + CodeValue.Replace("'", "''") + "'");
+            BAP_CT_QUERY_TEMPLATE_TYPEDAO bctqtdao = new BAP_CT_QUERY_TEMPLATE_TYPEDAO();
+            if (dt_paernt.Rows.Count > 0)
+            {
+                pidstr = dt_paernt.Rows[0][0].ToString();
+                nodes = bctqtdao.GetBAP_CT_QUERY_TEMPLATE_TYPE_PARENT(pidstr);
+            }
+          
+            ((AbstractContext)form.Ctx).Put("typenodes", nodes);
+            return mapping.FindForward(forward);
+        }
+    }
+}

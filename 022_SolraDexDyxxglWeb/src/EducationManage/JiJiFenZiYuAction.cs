@@ -1,0 +1,34 @@
+using System;
+using System.Data;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using SolraDex.Dyxxgl.Data;
+using System.Web;
+
+namespace SolraDex.Dyxxgl.Web.EducationManage {
+	/// <summary>
+	/// Same listing as the P2 kind "1" page, but for kind "2".
+	/// </summary>
+	class JiJiFenZiYuAction : Action {
+        string[] communications = { "BJJA1107", "BJJA1111", "BJJA1156", "BJJA1131", "BJJA1114B", "BJJA1101", "BJJA1117", "BJJA1114C", "BJJA1104" };
+        public JiJiFenZiYuAction() {
+        }
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping) {
+            var organId = request.Params["organId"] ?? "";
+            // Falls back to the organId kept in the form context when the request has none.
+            if ((organId ?? "") == "") {
+                organId = form.Ctx.Get("organId") + "";
+            }
+            DataTable persons = new A01Dao().Gets_A01ByOrganIDJiaoYu(organId, "P2", "2");
+            DataTable unpersons = new A01Dao().Gets_A01ByOrganIDJiaoYu("", "P2", "2");
+            s_FieldsDefineDao dao = new s_FieldsDefineDao();
+            DataTable headers = dao.Gets_s_FieldsDefineTableByID(communications);
+            form.Ctx.Put("header", headers);
+            form.Ctx.Put("persons", persons);
+            form.Ctx.Put("unpersons", unpersons);
+            form.Ctx.Put("organ", organId);
+            form.Ctx.Put("first", "first");
+            return mapping.FindForward("success");
+        }
+	}
+}

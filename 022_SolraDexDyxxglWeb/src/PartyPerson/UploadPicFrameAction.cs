@@ -1,0 +1,19 @@
+using System;
+using System.Web;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using SolraDex.Dyxxgl.Data;
+
+namespace SolraDex.Dyxxgl.Web.PartyPerson
+{
+    public class UploadPicFrameAction : Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string strPersonId = request["personid"] ?? "";
+            form.Ctx.Put("personid", strPersonId);
+            return mapping.FindForward("success");
+        }
+
+    }
+}

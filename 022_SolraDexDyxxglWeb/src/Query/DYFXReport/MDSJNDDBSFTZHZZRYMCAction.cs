@@ -1,0 +1,61 @@
+using System;
+using System.Web;
+using System.Data;
+
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+
+using NVelocity.Exception;
+using NVelocity.Context;
+using NVelocity.App;
+using SolraDex.Dyxxgl.Data;
+using SolraDex.Dyxxgl.Web;
+
+namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
+{
+    /// <summary>
+    /// Same person list as the BJJA6004=1 report, but for rows where BJJA6004 is 0, filtered by
+    /// BJJA6006.
+    /// </summary>
+    class MDSJNDDBSFTZHZZRYMCAction : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string startT = WebCommon.GetContextValue(form, request, "startT");
+            string endT = WebCommon.GetContextValue(form, request, "endT");
+            // This query differs from its sibling only in BJJA6004=0 in the BJJA60 join; keep the
+            // column list in step so the shared template keys still match.
+            string strSQL = @"SELECT A01.A0101 AS [姓名],GB22611.dmcpt AS [性别],REPLACE(REPLACE(A01_function.A01_A0107,CHAR(10),''),CHAR(13),'') AS [出生日期],GB3304.dmcpt AS [民族],GB4762.dmcpt AS [政治面貌],A01_function.BJJA08_BJJA0801_Closed AS [学历], isnull(dbo.GB22613.dmcpt,'') + isnull(A01.A0128,'') AS [健康状况],zb02.dmcpt AS [工作单位],dbo.A01_Function.A02_A0215_All AS [职务],dbo.ZB86.dmcpt AS [在岗情况], dbo.BJ075.dmcpt AS [职称],dbo.BJJA60.BJJA6015 AS [所在代表团],bj558.DmCpt AS [委员代表类别] FROM a01 INNER JOIN dbo.A01_Function ON dbo.A01.A00=dbo.A01_Function.A00 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6003B='337A' AND dbo.BJJA60.BJJA6004=0 LEFT OUTER JOIN dbo.GB22611 ON a01.A0104=dbo.GB22611.Dmcod LEFT OUTER JOIN dbo.GB3304 ON dbo.A01.A0117=dbo.GB3304.dmcod LEFT OUTER JOIN dbo.GB4762 ON a01.A0141=dbo.GB4762.dmcod LEFT OUTER JOIN dbo.GB22613 ON dbo.A01.A0127=dbo.GB22613.dmcod LEFT OUTER JOIN dbo.ZB02 ON dbo.A01.A0157B=dbo.ZB02.dmcod left outer join A39	on A39.A00 = A01.A00 left outer join dbo.ZB86 on A39.A3944 = dbo.ZB86.dmcod LEFT OUTER JOIN dbo.BJ075 ON dbo.A01_Function.A06_BJXA0601_DmCod=bj075.dmcod LEFT OUTER JOIN bj558 ON dbo.BJJA60.bjja6016=bj558.dmcod WHERE 1=1 ";
+            // Both bounds are matched inclusively as yyyy-mm-dd text against BJJA6006.
+            if (startT != null && startT != "" && endT != null && endT != "")
+            {
+                strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) between '" + startT.Replace("'", "''") + "' and '" + endT.Replace("'", "''") + "'";
+            }
+            else
+            {
+                if (startT != null && startT != "")
+                {
+                    strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) >= '" + startT.Replace("'", "''") + "'";
+                }
+                else
+                {
+                    // An empty or missing endT here gives "<= ''", so an unfiltered request lists
+                    // nothing.
+                    strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) <= '" + (endT ?? "").Replace("'", "''") + "'";
+                }
+            }
+            // Rows are sorted by A01_Order from A01_Function.
+            strSQL += " ORDER BY dbo.A01_Function.A01_Order ";
+            try
+            {
+                DataTable dtUser = DataSource.ExecuteQuery(strSQL);
+                form.Ctx.Put("dt", dtUser);
+                return mapping.FindForward("success");
+            }
+            catch (Exception)
+            {
+                return mapping.FindForward("failure");
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using System.Web;
+using SolraDex.Dyxxgl.Data;
+using SolraDex.ezWeb.Util;
+namespace SolraDex.Dyxxgl.Web.Train
+{
+    class ActiveTrainAdd : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            if (request["urlparms"] != null)
+            {
+                try
+                {
+                    SolraDex.Dyxxgl.Data.InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlparms"].ToString(), "BJJA11");
+                    return mapping.FindForward("success");
+                }
+                catch (Exception)
+                {
+                    return mapping.FindForward("first");
+                }
+            }
+            else
+            {
+                return mapping.FindForward("success");
+            }
+        }
+    }
+}

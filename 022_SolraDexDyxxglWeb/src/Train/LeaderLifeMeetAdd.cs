@@ -1,0 +1,59 @@
+using System;
+using System.Web;
+using SolraDex.DXA.Data.DataManager;
+using SolraDex.DXA;
+using SolraDex.DXA.Data.DataManager2;
+using SolraDex.Query.Data;
+using SolraDex.Lib.Common;
+using SolraDex.ezWeb.Controller;
+using System.Data.SqlClient;
+using SolraDex.Dyxxgl.Data;
+using SolraDex.Dyxxgl.Library;
+using SolraDex.ezWeb.Action;
+
+namespace SolraDex.Dyxxgl.Web.Train
+{
+    /// <summary>
+    /// Saves an organisational-life meeting: the group record first, then its member list.
+    /// </summary>
+    class LeaderLifeMeetAdd: SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            bool result = false;
+            // Both payloads are required; a missing one forwards to "false" without saving
+            // anything.
+            if (request["urlorg"] != null && request["urlperson"] != null)
+            {
+                //**组织生活小组保存
+                try
+                {
+                    result = InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlorg"].ToString(), "D10");
+                    // A failed group save stops here, so no member rows are written without their
+                    // group.
+                    if (!result) return mapping.FindForward("false");
+                }
+                catch (Exception)
+                {
+                    return mapping.FindForward("false");
+                }
+                //**人员列表添加保存
+                try
+                {
+                    // The return value is ignored here; only an exception sends this step to
+                    // "false".
+                    InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(), "BJJC07");
+                    return mapping.FindForward("success");
+                }
+                catch (Exception)
+                {
+                    return mapping.FindForward("false");
+                }
+            }
+            else
+            {
+                return mapping.FindForward("false");
+            }
+        }
+    }
+}

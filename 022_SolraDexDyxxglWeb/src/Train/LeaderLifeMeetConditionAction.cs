@@ -1,0 +1,19 @@
+using System;
+using System.Web;
+using SolraDex.DXA.Data.DataManager2;
+using SolraDex.DXA.EntityRegistry;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+namespace SolraDex.Dyxxgl.Web.Train
+{
+    /// <summary>
+    /// Shows the condition page; it only forwards to "success".
+    /// </summary>
+    class LeaderLifeMeetConditionAction: SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            return mapping.FindForward("success");
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Web;
+using SolraDex.ezWeb.Controller;
+using SolraDex.DXA.Data.DataManager2;
+using SolraDex.DXA.EntityRegistry;
+using SolraDex.DXA;
+using SolraDex.DXA.Data.DataManager;
+using SolraDex.ezWeb.Action;
+namespace SolraDex.Dyxxgl.Web.Train
+{
+    /// <summary>
+    /// Shows the appraisal condition page; it only forwards to "success".
+    /// </summary>
+    class MinZhuPYConditionAction: SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            return mapping.FindForward("success");
+        }
+
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Web;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+using SolraDex.Dyxxgl.Data;
+using NVelocity.Context;
+
+namespace SolraDex.Dyxxgl.Web.Unit
+{
+    public class ListUnitAction : SolraDex.ezWeb.Controller.Action
+    {
+        //分页显示单位列表   
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string node = (WebCommon.GetContextValue(request, form, "fd_nodeid"));
+            string parentid = (WebCommon.GetContextValue(request, form, "fd_parentid"));
+            string vtype = (WebCommon.GetContextValue(request, form, "type"));
+            ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodeid", node);
+            ((NVelocity.Context.AbstractContext)form.Ctx).Put("parentid", parentid);
+            Organ Org = new Organ();
+            System.Data.DataTable odt = Data.Unit.GetChildUnitInNodes2(node, parentid);
+            ((NVelocity.Context.AbstractContext)form.Ctx).Put("objects", odt);
+            ((NVelocity.Context.AbstractContext)form.Ctx).Put("fd_nodeid", node);
+            return mapping.FindForward("success");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using SolraDex.ezWeb.Action;
+
+namespace SolraDex.FormDesign.Web
+{
+	public class BaseForm : ActionForm
+	{
+		public BaseForm()
+		{
+		}
+	}
+}

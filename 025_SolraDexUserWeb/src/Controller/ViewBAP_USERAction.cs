@@ -1,0 +1,33 @@
+using System;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using NVelocity.App;
+using NVelocity.Context;
+using NVelocity.Runtime;
+using System.Web;
+using SolraDex.ezWeb.Appconfig;
+using SolraDex.ezWeb.Security;
+using SolraDex.User.Data;
+
+
+namespace SolraDex.User.Web.Controller
+{
+    public class ViewBAP_USERAction : Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+        
+
+            
+            BAP_USERDAO objectdao = new BAP_USERDAO();
+            form.Ctx.Put("objectdao", objectdao);
+
+            
+            BAP_USER obj = objectdao.GetBAP_USER(request.QueryString["id"]);
+            form.Ctx.Put("object", obj);
+            
+            form.Ctx.Put("datasource", new DataSource());
+            return mapping.FindForward("success");
+        }
+    }
+}

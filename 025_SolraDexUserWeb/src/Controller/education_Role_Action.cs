@@ -1,0 +1,20 @@
+namespace SolraDex.User.Web.Controller
+{
+    using System;
+    using System.Web;
+    using SolraDex.ezWeb.Action;
+    using SolraDex.ezWeb.Controller;
+    using SolraDex.ezWeb.Orm;
+    using SolraDex.ezWeb.Orm.Config;
+    using SolraDex.ezWeb.Orm.DataAccess;
+    using SolraDex.User.Data;
+
+    public class education_Role_Action : Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+
+            return mapping.FindForward("success");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolraDex.XTDZ.Web
+{
+    class AssemblyGenerator
+    {
+        public void Gen()
+        {
+            string p = "";
+
+        }
+    }
+}

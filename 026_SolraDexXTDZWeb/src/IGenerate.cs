@@ -1,0 +1,7 @@
+namespace SolraDex.XTDZ.Web
+{
+    public interface IGenerate
+    {
+        void Gen();
+    }
+}

@@ -1,0 +1,14 @@
+using SolraDex.ezWeb.Action;
+
+namespace SolraDex.Commons.Web
+{
+    public class BaseForm : ActionForm
+    {
+
+        public BaseForm()
+            : base()
+        {
+
+        }
+    }
+}

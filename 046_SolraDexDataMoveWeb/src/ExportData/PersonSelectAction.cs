@@ -1,0 +1,16 @@
+using System;
+using SolraDex.ezWeb.Action;
+using SolraDex.DataMove.Data;
+using SolraDex.ezWeb.Controller;
+using SolraDex.DataMove.Data.DAS;
+
+namespace SolraDex.DataMove.Web.ExportData
+{
+    class PersonSelectAction : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            return mapping.FindForward("success");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Web;
+
+namespace SolraDex.GBXXGL.Web.DataMoveObbevik
+{
+    class dealMessage
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Odbc;
+using System.Web;
+using System.Web.Mail;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using SolraDex.Query.Data;
+namespace SolraDex.Query.Web.Controller
+{
+	public class ShowFunctionAction : Action
+	{
+		public ShowFunctionAction()
+		{
+		}
+		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+		{
+			SolraDex.Query.Data.s_FldFunctionDAO myDAO = new s_FldFunctionDAO();
+
+			System.Collections.IList myList = myDAO.GetAll();
+			form.Ctx.Put("functions", myList);
+			return mapping.FindForward("success");
+		}
+	}
+}

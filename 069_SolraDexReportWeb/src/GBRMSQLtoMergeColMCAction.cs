@@ -1,0 +1,216 @@
+using System;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.Action;
+using System.Web;
+using SolraDex.Report.Data;
+using System.Data;
+using Aspose.Cells;
+using System.Drawing;
+using SolraDex.ezWeb;
+using NVelocity;
+using SolraDex.ezWeb.Template;
+using SolraDex.BAP.Util;
+using System.IO;
+namespace SolraDex.Report.Web
+{
+    class GBRMSQLtoMergeColMCAction : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            string template = "";
+            string sql = "";
+            int rowIndex = 4;
+            string mergecols = request["collist"] ?? "";
+            string[] cols = mergecols.Split(',');
+            int col = 0;
+            if (request["template"] != null)
+            {
+                template = request["template"].ToString();
+            }
+
+
+            if (request["SQL"] != null)
+            {
+
+                sql = request["SQL"].ToString();
+
+
+            }
+            if (request["RowIndex"] != null)
+            {
+
+                rowIndex = Convert.ToInt32(request["RowIndex"].ToString());
+
+            }
+            string newGuid = Guid.NewGuid().ToString();//新产生的文件名
+            string newPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + newGuid + ".xls";
+            string orginalPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
+
+            VelocityContext ctx = new VelocityContext();
+            foreach (string key in request.QueryString)
+            {
+                ctx.Put(key, request.QueryString[key]);
+            }
+            foreach (string key in request.Params)
+            {
+                ctx.Put(key, request.Params[key]);
+            }
+            if (sql == "")//如果没有指定查询sql，使用自动生成的
+            {
+                //生成SQL
+                string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);
+                bindDoc = VelocityHelper.EvaluateString(ctx, bindDoc);//解析模板里的变量
+                SolraDex.Report.Web.Controller.WordReport.BindData bindData = new SolraDex.Report.Web.Controller.WordReport.BindData();
+                bindData.LoadFromString(bindDoc);//解析出绑定文件
+                foreach (string key in bindData.DataSource.Keys)
+                {
+                    sql = bindData.DataSource[key] + "";
+                    sql = VelocityHelper.EvaluateString(ctx, sql);//处理SQL里的变量
+
+                }
+            }
+
+            //执行sql
+            DataTable dt = DataSource.ExecuteQuery(sql);
+
+            License licence = new License();
+
+            if (File.Exists(Constant.AppPath + "\\bin\\cellLic.lic"))
+                licence.SetLicense(Constant.AppPath + "\\bin\\cellLic.lic");
+            else if (File.Exists(Constant.AppPath + "\\modules\\report\\bin\\cellLic.lic"))
+                licence.SetLicense(Constant.AppPath + "\\modules\\report\\\\bin\\cellLic.lic");
+
+            //准备未绑定的表格的信息
+            Workbook workbook = new Workbook();
+
+
+            workbook.Open(orginalPath);
+            Worksheet worksheet = workbook.Worksheets[0];
+
+
+            ctx.Put("rowcount", dt.Rows.Count.ToString());
+            //执行context
+            ExectCtxString(ctx, worksheet);
+
+
+
+            Cells cells = worksheet.Cells;
+            //根据查询的输出表的列绘制EXCEL
+            //查找该行第0列开始的所有单元格的数据列
+            int maxCol = 0;
+            while (cells[rowIndex, maxCol].Value != null)
+            {
+                maxCol++;
+            }
+
+            for (int i = 0; i <= maxCol; i++)
+            {
+                //查找第i列的数据
+                //先查找绑定列
+                int getcol = -1;
+                if (cells[rowIndex, i].Value != null)
+                {
+                    if (cells[rowIndex, i].Value.ToString() == "$order")
+                    {
+                        getcol = -1;
+                        //自动排号
+                        for (int rowNum = 4; rowNum < dt.Rows.Count + 4; rowNum++)
+                        {
+                            cells[rowNum, i].PutValue(rowNum-3);
+                        }
+                    }
+                    else
+                    {
+                        int.TryParse(cells[rowIndex, i].Value.ToString(), out getcol);
+                    }
+                }
+                //绑定单元格<0或者～nodefind就不绑定
+                if (getcol >= 0)
+                {
+                    worksheet.Cells.ImportDataColumn(dt, false, rowIndex, i, getcol, false);
+                }
+
+                //record the rows required align
+                if (i == 1)
+                {
+                    string curValue = "";
+                    string checkValue = "";
+                    int orderNum = 1;
+                    curValue = worksheet.Cells[rowIndex, i].Value.ToString();
+                    for (int rowNum = 1; rowNum < dt.Rows.Count; rowNum++)
+                    {
+                        checkValue = worksheet.Cells[rowNum + rowIndex, i].Value.ToString();
+                        if (checkValue == curValue)
+                        {
+                            worksheet.Cells[rowIndex + rowNum - 1, i - 1].PutValue(orderNum);
+                            worksheet.Cells.Merge(rowIndex + rowNum - 1, i - 1, 2, 1);
+                            worksheet.Cells.Merge(rowIndex + rowNum - 1, i, 2, 1);
+                            //处理动态合并列
+                            if (mergecols != "")
+                            {
+                                for (int mergeColCount = 0; mergeColCount < cols.Length; mergeColCount++)
+                                {
+                                    col = int.Parse(cols[mergeColCount] + "");
+                                    worksheet.Cells.Merge(rowIndex + rowNum - 1, col, 2, 1);
+                                }
+                            }
+
+                        }
+                        else
+                        {
+                            orderNum++;
+                            worksheet.Cells[rowIndex + rowNum, i - 1].PutValue(orderNum);
+                            curValue = worksheet.Cells[rowNum + rowIndex, i].Value.ToString();
+                        }
+                    }
+                }
+            }
+
+            for (int i = 4; i <= dt.Rows.Count + 3; i++)
+            {
+
+                for (int j = 0; j < maxCol; j++)
+                {
+                    Range onecell = cells.CreateRange(i, j, 1, 1);
+                    onecell.SetOutlineBorder(BorderType.TopBorder, CellBorderType.Thin, System.Drawing.Color.Black); // Sepecify the border style of top line
+                    onecell.SetOutlineBorder(BorderType.BottomBorder, CellBorderType.Thin, System.Drawing.Color.Black); // Sepecify the border style of bottom line
+                    onecell.SetOutlineBorder(BorderType.RightBorder, CellBorderType.Thin, System.Drawing.Color.Black); // Sepecify the border style of right line
+                    onecell.SetOutlineBorder(BorderType.LeftBorder, CellBorderType.Thin, System.Drawing.Color.Black); // Sepecify the border style of left line
+
+                }
+            }
+            //新建EXCEL文档
+            workbook.Save(newPath);
+
+
+            ((VelocityContext)form.Ctx).Put("guid", newGuid);
+            ((VelocityContext)form.Ctx).Put("file", newPath);
+            return mapping.FindForward("success");
+        }
+        private bool ExectCtxString(VelocityContext vctx, Worksheet tempsheet)
+        {
+            int nMaxRow = 20;
+            int nMaxCol = 50;
+
+            string strTmp = "";
+            for (int i = 0; i < nMaxRow; i++)
+            {
+                for (int j = 0; j < nMaxCol; j++)
+                {
+                    strTmp = "";
+                    if (tempsheet.Cells[i, j].Value != null)
+                    {
+                        strTmp = tempsheet.Cells[i, j].Value.ToString();
+                    }
+                    if (strTmp != "" && strTmp.IndexOf("$") >= 0)
+                    {
+                        tempsheet.Cells[i, j].PutValue(VelocityHelper.EvaluateString(vctx, strTmp));
+                    }
+
+                }
+            }
+            return true;
+        }
+
+    }
+}

@@ -1,0 +1,23 @@
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using SolraDex.ezWeb;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+using SolraDex.ezWeb.DataBase;
+
+/// <summary>
+/// ShowMcForm 的摘要说明。
+/// </summary>
+namespace SolraDex.Report.Web
+{
+	public class ShowMcForm : ActionForm
+	{
+		public ShowMcForm()
+		{
+		}
+	}
+}

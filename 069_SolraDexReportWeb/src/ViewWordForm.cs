@@ -1,0 +1,8 @@
+using SolraDex.ezWeb.Action;
+
+namespace SolraDex.Report.Web
+{
+    public class ViewWordForm : ActionForm
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+
+namespace com.fenterel.report.engine.function.datetime
+{
+    /// <summary>
+    ///     求分钟
+    /// </summary>
+    public class Minute : Function
+    {
+		public const String NAME = "minute";
+		public const String CLASS = "com.fenterel.report.engine.function.datetime.Minute";
+
+        public Minute()
+        {
+        }
+
+        public override object calculate()
+        {
+            if( paramList.Count == 0 )
+            {
+                throw new com.fenterel.bases.util.ReportError("minute函数参数列表为空");
+            }
+            Expression param = (Expression)paramList[0];
+            object val = Variant2.getValue(param.calculate());
+            if(val==null)
+                return val;
+            if( val is String )
+            {
+                val = Variant2.parseDate( (String)val ); 
+                if( !(val is DateTime) ) 
+                    throw new com.fenterel.bases.util.ReportError("字符串"+val+"不能转换成日期");
+            }
+
+            if( val is DateTime ) 
+                return com.fenterel.bases.util.DateFactory.minute( (DateTime)val) ;
+
+            throw new com.fenterel.bases.util.ReportError("minute函数参数类型不正确，应为日期型或字符型");
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Web;
+	namespace com.fenterel.report.view.html
+{
+	
+	
+	using com.fenterel.report.common;
+	using com.fenterel.report.view;
+	public class GraphDisplayAction
+	{
+		public static void  execute(HttpContext httpContext)
+		{
+			try
+			{
+				String id = httpContext.Request["graphId"];
+				sbyte[] bout = null;
+				if (id != null)
+				{
+					bout = (sbyte[]) GraphPool.get_Renamed(id);
+					GraphPool.remove(id);
+				}
+				httpContext.Response.ContentType = "image/jpeg";
+				
+				httpContext.Response.OutputStream.Write(com.fenterel.bases.SupportClass.ToByteArray(bout), 0, bout.Length);
+				httpContext.Response.OutputStream.Flush();
+			}
+			catch (System.Exception exc)
+			{
+				com.fenterel.bases.SupportClass.WriteStackTrace(exc, Console.Error);
+			}
+		}
+	}
+}
