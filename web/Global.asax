@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="SolraDex.ezWeb.Controller.ezWebApplication" %>
