@@ -160,7 +160,7 @@ namespace SolraDex.BAP.Util
         /// <returns></returns>
         public string O2J(object o)
         {
-            string s = JavaScriptConvert.SerializeObject(o);
+            string s = JsonConvert.SerializeObject(o);
             return s;
         }
         /// <summary>
@@ -176,7 +176,7 @@ namespace SolraDex.BAP.Util
         }
         public object J2O(string j, Type t)
         {
-            object o = JavaScriptConvert.DeserializeObject(j, t);
+            object o = JsonConvert.DeserializeObject(j, t);
 
             return o;
         }
@@ -194,7 +194,7 @@ namespace SolraDex.BAP.Util
                 // Null and DBNull both serialize as an empty JSON string.
                 j = string.Empty;
             }
-            return JavaScriptConvert.ToString(j);
+            return JsonConvert.ToString(j);
         }
     }
 }

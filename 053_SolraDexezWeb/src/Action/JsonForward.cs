@@ -4,7 +4,7 @@ using System.Web;
 using NVelocity.Context;
 using NVelocity;
 using SolraDex.ezWeb.Template;
-using SolraDex.BAP.Util.Extentions;
+using SolraDex.ezWeb.Extentions;
 
 namespace SolraDex.ezWeb.Action
 {

@@ -30,7 +30,7 @@ namespace SolraDex.ezWeb.Controller
             if (Constant.PreAction != null && Constant.PreAction != "")
             {
 
-                preAction = ReflectionUtil.GetInstance(Constant.PreAction, null, false) as Action.Action;
+                preAction = ReflectionUtil.GetInstance(Constant.PreAction, null, false) as Action;
                 if (preAction == null)
                 {
                     throw new Exception("init preAction error:" + Constant.PreAction);
@@ -40,13 +40,13 @@ namespace SolraDex.ezWeb.Controller
         }
         private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(ControllerProcessor));
         private static ViewHelper viewHelper = new ViewHelper();
-        private static Action.Action preAction = null;
+        private static Action preAction = null;
         /// <summary>
         /// Registered actions run after the single preAction, in list order, before the mapped
         /// action.
         /// </summary>
-        private static IList<Action.Action> _preActions = new List<Action.Action>();
-        public static IList<Action.Action> PreActions
+        private static IList<Action> _preActions = new List<Action>();
+        public static IList<Action> PreActions
         {
             get { return _preActions; }
         }
@@ -154,7 +154,7 @@ namespace SolraDex.ezWeb.Controller
             PutDefaultObject(form.Ctx, request, response, form);
 
             //创建Action实例
-            Action.Action action = ProcessActionCreate(request, response, mapping);
+            Action action = ProcessActionCreate(request, response, mapping);
             //添加pre处理
             if (action == null)
             {
@@ -312,7 +312,7 @@ namespace SolraDex.ezWeb.Controller
             else
                 VelocityHelper.Display(request, response, forward.Path, form);
         }
-        private ActionForward ProcessActionPerform(HttpRequest request, HttpResponse response, Action.Action action, ActionForm form,
+        private ActionForward ProcessActionPerform(HttpRequest request, HttpResponse response, Action action, ActionForm form,
             ActionMapping mapping)
         {
             ActionForward forward = action.Execute(request, response, form, mapping);
@@ -322,7 +322,7 @@ namespace SolraDex.ezWeb.Controller
         /// A type that cannot be created throws rather than returning null. A type that is not an
         /// Action fails the cast.
         /// </summary>
-        private Action.Action ProcessActionCreate(HttpRequest request, HttpResponse response, ActionMapping mapping)
+        private Action ProcessActionCreate(HttpRequest request, HttpResponse response, ActionMapping mapping)
         {
 
             string actionType = mapping.Type;
@@ -330,7 +330,7 @@ namespace SolraDex.ezWeb.Controller
             object action = ReflectionUtil.GetInstance(actionType, mapping.Asm);
             if (action != null)
             {
-                return (Action.Action)action;
+                return (Action)action;
             }
             else
             {
@@ -357,8 +357,8 @@ namespace SolraDex.ezWeb.Controller
             vctx.Put("attribute", new GetSetAttribute());
             vctx.Put("VirtualDir", Constant.VirtualDir);
             vctx.Put("ctx", vctx);
-            vctx.Put("Constant", typeof(Action.Constant));
-            vctx.Put("constant", new Action.Constant());
+            vctx.Put("Constant", typeof(Constant));
+            vctx.Put("constant", new Constant());
             vctx.Put("mvp", Constant.ModulesPath);
             vctx.Put("VelocityHelper", new VelocityHelper());
             vctx.Put("theme", HttpContext.Current.Session["theme"]);

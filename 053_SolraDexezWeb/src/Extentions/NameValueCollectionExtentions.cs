@@ -74,7 +74,7 @@ namespace SolraDex.ezWeb.Extentions
         /// their underlying types. Text that fails to parse yields the type's default rather than
         /// an error.
         /// </summary>
-        internal static Object Parse(string s, PropertyInfo pi)
+        internal static Object Parse(this string s, PropertyInfo pi)
         {
             if (pi.PropertyType == typeof(string))
             {

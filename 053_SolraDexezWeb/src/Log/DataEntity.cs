@@ -157,12 +157,16 @@ namespace SolraDex.ezWeb.Log
     {
         add = 1,
         update = 2,
-        delete = 3
+        delete = 3,
+        // The names callers pass (the audit log writes the name, so each keeps its own value).
+        Add, Update, Delete, Modify, modify, UPDATE, DeleteData, 插入, 增加, INSERT, Insert, DELETE, DEL, Del, MOD, MODIFY, Alter, Create, E, Normal
     }
     public enum SecurityType
     {
         VALIDATE = 1,
-        ACCESS = 2
+        ACCESS = 2,
+        // The names callers pass.
+        INFO, 登录处理
 
     }
 }

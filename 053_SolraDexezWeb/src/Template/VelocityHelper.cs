@@ -57,7 +57,7 @@ namespace SolraDex.ezWeb.Template {
         public static string Evaluate(VelocityContext ctx, string file) {
         	string path = "";
             string tfile = file;
-            if (tfile.Contains(Path.VolumeSeparatorChar.ToString()) || File.Exists(file)) {
+            if (tfile.Contains(":") || File.Exists(file)) {
                 path = file;
             } else {
                 if (file.StartsWith("/modules/")) {

@@ -1,4 +1,3 @@
-using SolraDex.Framework.Logger;
 using System;
 using System.Collections.Generic;
 using System.Data;

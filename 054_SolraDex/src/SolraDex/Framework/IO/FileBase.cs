@@ -346,7 +346,7 @@ namespace SolraDex.Framework.IO
                 string[] files = Directory.GetFiles(sourceFullPath);
                 foreach (string file in files)
                 {
-                    string name = Path.GetFileName(file);
+                    string name = System.IO.Path.GetFileName(file);
                     string destinationFile = Path.Combine(destinationFullPath, name);
                     // A name that already exists in the destination makes File.Move throw
                     // IOException and stops the loop, with earlier files already moved.
@@ -371,7 +371,7 @@ namespace SolraDex.Framework.IO
                 string[] files = Directory.GetFiles(FullPath);
                 foreach (string file in files)
                 {
-                    string name = Path.GetFileName(file);
+                    string name = System.IO.Path.GetFileName(file);
                     string destinationFile = Path.Combine(FullPath, name);
                     File.Delete(destinationFile);
                 }
@@ -389,7 +389,7 @@ namespace SolraDex.Framework.IO
         /// <returns>string</returns>
         public static string GetFileName(string path)
         {
-            return Path.GetFileName(path);
+            return System.IO.Path.GetFileName(path);
         }
 
         #endregion 获取文件名
@@ -403,7 +403,7 @@ namespace SolraDex.Framework.IO
         /// <returns>string</returns>
         public static string GetFileNameWithoutExtension(string path)
         {
-            return Path.GetFileNameWithoutExtension(path);
+            return System.IO.Path.GetFileNameWithoutExtension(path);
         }
 
         #endregion 获取不带扩展名的文件名
@@ -419,7 +419,7 @@ namespace SolraDex.Framework.IO
         {
             // The result keeps the leading dot and covers only the last extension: "a.tar.gz"
             // gives ".gz". A name without an extension gives an empty string.
-            return Path.GetExtension(path);
+            return System.IO.Path.GetExtension(path);
         }
 
         #endregion 获取文件扩展名
@@ -584,7 +584,7 @@ namespace SolraDex.Framework.IO
                 {
                     temp += folderName;
                 }
-                temp = temp.TrimEnd(Path.DirectorySeparatorChar);
+                temp = temp.TrimEnd(System.IO.Path.DirectorySeparatorChar);
             }
             else
             {
@@ -598,7 +598,7 @@ namespace SolraDex.Framework.IO
                 {
                     temp = folderName + temp;
                 }
-                temp = temp.TrimStart(Path.DirectorySeparatorChar);
+                temp = temp.TrimStart(System.IO.Path.DirectorySeparatorChar);
             }
             return temp;
         }
@@ -613,7 +613,7 @@ namespace SolraDex.Framework.IO
         public static string GetSystemTempDirectory()
         {
             // The returned path ends with a backslash.
-            return Path.GetTempPath();
+            return System.IO.Path.GetTempPath();
         }
 
         #endregion 获取系统临时目录

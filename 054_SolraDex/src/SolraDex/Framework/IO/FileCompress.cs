@@ -4,7 +4,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
-using ICSharpCode.SharpZipLib.Checksums;
 using ICSharpCode.SharpZipLib.GZip;
 
 
@@ -79,7 +78,7 @@ namespace SolraDex.Framework.IO
                byte[] buffer = new byte[4096]; //缓冲区大小
 
                // Only the file name is stored, so the entry sits at the archive root.
-               ZipEntry entry = new ZipEntry(Path.GetFileName(sourcePath));//获得文件详细信息
+               ZipEntry entry = new ZipEntry(System.IO.Path.GetFileName(sourcePath));//获得文件详细信息
                entry.DateTime = System.DateTime.Now;
                s.PutNextEntry(entry);
                using (FileStream fs = File.OpenRead(sourcePath))
@@ -122,7 +121,7 @@ namespace SolraDex.Framework.IO
                foreach (string sourcePath in sourcePaths)
                {
 
-                   ZipEntry entry = new ZipEntry(Path.GetFileName(sourcePath));//获得文件详细信息
+                   ZipEntry entry = new ZipEntry(System.IO.Path.GetFileName(sourcePath));//获得文件详细信息
                    entry.DateTime = System.DateTime.Now;
                    s.PutNextEntry(entry);
                    // A missing source throws here, after destinationPath has been created, leaving
@@ -158,11 +157,11 @@ namespace SolraDex.Framework.IO
        {
            //通过目录最后面是否有\判断用户是否输入了目录最后的\，若没有则加上
            //Path.DirectorySeparatorChar 返回的是平台特定的目录分割符即：windows 中是“\” 在 Unix 中是“/”
-           if (sourceDirectory[sourceDirectory.Length-1] != Path.DirectorySeparatorChar)
+           if (sourceDirectory[sourceDirectory.Length-1] != System.IO.Path.DirectorySeparatorChar)
            {
                // The trailing separator is kept in the prefix stripped when createSourceDirectory
                // is false, so entry names do not start with a separator.
-               sourceDirectory += Path.DirectorySeparatorChar;
+               sourceDirectory += System.IO.Path.DirectorySeparatorChar;
            }
 
            ZipOutputStream s = new ZipOutputStream(File.Create(destinationPath));
@@ -199,9 +198,9 @@ namespace SolraDex.Framework.IO
        /// <param name="destinationPath">压缩后文件路径,用于截取文件在压缩文件中的相对路径</param> 
        private void CompressByDirectory(string sourceDirectory, ZipOutputStream s, string destinationPath)
        {
-           if (sourceDirectory[sourceDirectory.Length-1] != Path.DirectorySeparatorChar)
+           if (sourceDirectory[sourceDirectory.Length-1] != System.IO.Path.DirectorySeparatorChar)
            {
-               sourceDirectory += Path.DirectorySeparatorChar;
+               sourceDirectory += System.IO.Path.DirectorySeparatorChar;
            }
            // Subfolders recurse and files become entries; an empty folder produces no entry.
            string[] sourceFiles = Directory.GetFileSystemEntries(sourceDirectory);
@@ -262,13 +261,13 @@ namespace SolraDex.Framework.IO
                string fName = " ";
                while ((theEntry = s.GetNextEntry()) != null)
                {
-                   fName = Path.GetDirectoryName(theEntry.Name);
+                   fName = System.IO.Path.GetDirectoryName(theEntry.Name);
                    if (fName.IndexOf("\\") >= 0)
                    {
                        fName = fName.Substring(0, fName.IndexOf("\\") + 1);
                    }
-                   string directoryName = Path.GetDirectoryName(theEntry.Name);//和解压的目录直接子目录的话，此变量为空串
-                   string fileName = Path.GetFileName(theEntry.Name);//提取文件名
+                   string directoryName = System.IO.Path.GetDirectoryName(theEntry.Name);//和解压的目录直接子目录的话，此变量为空串
+                   string fileName = System.IO.Path.GetFileName(theEntry.Name);//提取文件名
                    if (directoryName != string.Empty)
                    {
                        //生成位置的目录(在之前的存放位置加载目录directoryName) 
@@ -347,8 +346,8 @@ namespace SolraDex.Framework.IO
            // Appending a backslash before GetFullPath makes the prefix test stop at a folder
            // boundary: C:\out\ is not a prefix of C:\outside\x\. Case is ignored, as with Windows
            // paths.
-           string basePath = Path.GetFullPath(baseDirectory + "\\");
-           string fullPath = Path.GetFullPath(targetPath + "\\");
+           string basePath = System.IO.Path.GetFullPath(baseDirectory + "\\");
+           string fullPath = System.IO.Path.GetFullPath(targetPath + "\\");
            return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
        }
 
@@ -378,7 +377,7 @@ namespace SolraDex.Framework.IO
                }
                while ((theEntry = s.GetNextEntry()) != null)
                {
-                   string fileName = Path.GetFileName(theEntry.Name);//提取文件名
+                   string fileName = System.IO.Path.GetFileName(theEntry.Name);//提取文件名
                    if (!Directory.Exists(destinationDirectory))
                    {
                        Directory.CreateDirectory(destinationDirectory);

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using SolraDex.Framework.Logging;
-using SolraDex.Framework.Logging.Exceptions;
 
 namespace SolraDex.Framework.ExceptionHandling.AspNet
 {

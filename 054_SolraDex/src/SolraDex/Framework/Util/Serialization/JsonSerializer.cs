@@ -13,7 +13,7 @@ namespace SolraDex.Framework.Util.Serialization
 		/// </summary>
 		public static string Serialize( object p_objObject )
 		{
-			return JavaScriptConvert.SerializeObject( p_objObject );
+			return JsonConvert.SerializeObject( p_objObject );
 		}
 
 		/// <summary>
@@ -25,7 +25,7 @@ namespace SolraDex.Framework.Util.Serialization
 
 			using ( StreamWriter sw = new StreamWriter( p_strFilePath ) )
 			{
-				using ( JsonWriter writer = new JsonWriter( sw ) )
+				using ( JsonWriter writer = new JsonTextWriter( sw ) )
 				{
 					serializer.Serialize( writer, p_objObject );
 				}
@@ -37,7 +37,7 @@ namespace SolraDex.Framework.Util.Serialization
 		/// </summary>
 		public static T Deserialize<T>( string p_strFilePathOrToDeserializeString )
 		{
-			return JavaScriptConvert.DeserializeObject<T>( p_strFilePathOrToDeserializeString );
+			return JsonConvert.DeserializeObject<T>( p_strFilePathOrToDeserializeString );
 		}
 	}
 }
