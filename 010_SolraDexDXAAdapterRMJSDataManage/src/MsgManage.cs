@@ -5,6 +5,7 @@ using System.Text;
 using SolraDex.DXA.Adapter.Common;
 using System.Data.SqlClient;
 using System.IO;
+using DataSource = SolraDex.DXA.Adapter.GWYDataManage.DataSource;
 
 namespace SolraDex.DXA.Adapter.RMJSDataManage
 {

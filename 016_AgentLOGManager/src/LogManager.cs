@@ -10,6 +10,8 @@ namespace Agent.LOGManager
     public class LogManager
     {
         public LogManager() {}
+        // The shared logger the DXA adapter (049) writes to.
+        public static ILog logger = GetLogger("Agent.LOGManager");
         public static ILog GetLogger(string strType)
         {
             ILog logger = global::log4net.LogManager.GetLogger(strType) ;

@@ -5,7 +5,7 @@ using System.Configuration;	// ConfigurationSettings
 using System.Data;
 using System.IO;
 using System.Collections;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

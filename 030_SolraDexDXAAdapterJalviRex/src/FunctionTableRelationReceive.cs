@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.IO;
 using SolraDex.DXA.Adapter.Common;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.Common.XmlClass;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Configuration;
 using System.Web;
-using DAL;
 namespace SolraDex.DXA.Adapter.JalviRex
 {
     public class FunctionTableRelationSend

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 
-using DAL;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

@@ -5,7 +5,6 @@ using System.Data;
 using System.Collections;
 using SolraDex.DXA.Adapter.Common;
 using SolraDex.DXA.Adapter.JalviRex;
-using idLib;
 using System.IO;
 using System.Globalization;
 

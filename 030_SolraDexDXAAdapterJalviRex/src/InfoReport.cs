@@ -1,5 +1,4 @@
 using System;
-using DAL.SqlHelper;
 namespace SolraDex.DXA.Adapter.JalviRex
 {
    /// <summary>

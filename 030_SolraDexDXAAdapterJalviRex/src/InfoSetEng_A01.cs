@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using DAL;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using SolraDex.DXA.Adapter.Common;
 using System.Collections;
 using System.IO;
-using idLib;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

@@ -3,9 +3,8 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Text;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.Common.XmlClass;
 using SolraDex.DXA.Adapter.Common;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 
 namespace SolraDex.DXA.Adapter.JalviRex
 {

@@ -6,7 +6,6 @@ using System.Configuration;	        // ConfigurationSettings
 using System.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
-using DAL.SqlHelper;
 using System.Web;
 
 namespace SolraDex.DXA.Adapter.JalviRex

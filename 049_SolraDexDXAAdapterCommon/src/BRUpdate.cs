@@ -1,5 +1,4 @@
 using System.Data.SqlClient;
-using DAL.SqlHelper;
 
 namespace SolraDex.DXA.Adapter.Common
 {

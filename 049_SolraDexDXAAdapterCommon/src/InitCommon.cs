@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Configuration;
 using Utility;
-using DAL.SqlHelper;
 
 
 namespace SolraDex.DXA.Adapter.Common

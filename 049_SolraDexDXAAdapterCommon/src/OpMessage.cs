@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Data.SqlClient;
 using System.Data;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 using Utility;
 using Agent;
 using Agent.LOGManager;

@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 using System.Xml;
 using System.Data.SqlClient;
-using System.Windows.Forms;
 
 namespace SolraDex.DXA.Adapter.GWYDataManage
 {

@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 using SolraDex.DXA.Adapter.Common;
 namespace SolraDex.DXA.Adapter.NodeManage
 {
@@ -51,7 +51,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 			SqlConnection conn=new SqlConnection(strConn);
 			this.WriteLoge("当前创建消息的节点号为：["+curNode+"]数据库连接信息为："+strConn,logPath);
 			oppType= oppType.ToLower();
-			dbType=DAL.SqlHelper.SqlHelper.ExecuteScalar(conn,CommandType.Text,"select cvalue from s_constant where cname='dbtype'").ToString();
+			dbType=SqlHelper.ExecuteScalar(conn,CommandType.Text,"select cvalue from s_constant where cname='dbtype'").ToString();
 			strDBType=dbType.Trim();
 			switch(strDBType)
 			{
@@ -102,7 +102,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 					if(oppType=="add" || oppType=="edit")
 					{
 						sql = "select * from "+ tabelArr[i].ToString() + " where "+ keyAndValue;
-						tblConvert=DAL.SqlHelper.SqlHelper.ExecuteDataset(conn, CommandType.Text, sql);
+						tblConvert=SqlHelper.ExecuteDataset(conn, CommandType.Text, sql);
 						System.IO.TextWriter strOut=new System.IO.StringWriter();
 						tblConvert.WriteXml(strOut,XmlWriteMode.WriteSchema);
 						dr["tableXML"]= strOut.ToString(); 
@@ -128,7 +128,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 					string localPhysicalNodeID="";
 					try
 					{
-						localPhysicalNodeID=DAL.SqlHelper.SqlHelper.ExecuteScalar(conn,CommandType.Text,"select nodeid from z_localnode").ToString();
+						localPhysicalNodeID=SqlHelper.ExecuteScalar(conn,CommandType.Text,"select nodeid from z_localnode").ToString();
 					}
 					catch(Exception ex)
 					{
@@ -305,7 +305,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 				WriteLoge("消息体为空！",logPath);
 			DXSWebService.DXSService tempDXS=new SolraDex.DXA.Adapter.NodeManage.DXSWebService.DXSService();
 			string sql="select serverurl,isregiste from z_localnode";
-			System.Data.DataTable registe=DAL.SqlHelper.SqlHelper.ExecuteDataset(conn,CommandType.Text,sql).Tables[0];
+			System.Data.DataTable registe=SqlHelper.ExecuteDataset(conn,CommandType.Text,sql).Tables[0];
 			int regCount=0;
 			regCount= registe.Rows.Count;
 			bool result=false;
@@ -542,7 +542,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 		{
 			bool IsDX = false;
 			string getPhysicalNodeInfo="select name from sysobjects where id = object_id(N'z_physicalnode') and OBJECTPROPERTY(id, N'IsUserTable') = 1";
-			if(DAL.SqlHelper.SqlHelper.ExecuteScalar(conn,CommandType.Text,getPhysicalNodeInfo)+""!="")
+			if(SqlHelper.ExecuteScalar(conn,CommandType.Text,getPhysicalNodeInfo)+""!="")
 				IsDX = true;
 			return IsDX;
 		}

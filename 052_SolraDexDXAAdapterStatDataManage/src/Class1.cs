@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using SolraDex.DXA.Adapter.Common;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 
 namespace SolraDex.DXA.Adapter.StatDataManage
 {

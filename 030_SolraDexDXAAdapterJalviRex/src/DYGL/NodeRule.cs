@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data;
-using DAL.SqlHelper; 
 using SolraDex.DXA.Adapter.Common;
 namespace SolraDex.DXA.Adapter.JalviRex.DYGL
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Data;
-using DAL.SqlHelper;
 using System.Web;
 using SolraDex.DXA.Adapter.Common;
 

@@ -9,7 +9,7 @@ using System.Net;
 using System.Data.SqlClient;
 using SolraDex.ProxyServer.ImportDataHelper;
 using log4net;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 
 namespace SolraDex.ProxyServer.MessageRoute
 {

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Data;
 using System.Net.Sockets;
 using SolraDex.ProxyServer.Utility;
-using DAL.SqlHelper;
+using SqlHelper = SolraDex.BAP.Util.SqlHelper;
 using System.Data.SqlClient;
 using SolraDex.ProxyServer.ImportDataHelper;
 
