@@ -3,7 +3,6 @@ namespace SolraDex.UnStructured.Interface
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using Lucene.Net.Store;
     using SolraDex.UnStructured.Interface;
 
     /// <summary>

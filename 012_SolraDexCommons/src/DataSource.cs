@@ -32,7 +32,7 @@ namespace SolraDex.Commons
                 {
                     if (factory == null&&!manualConfig)
                     {
-                        if(!cfg.Properties.Contains("SolraDex.Commons.Data"))
+                        if(!cfg.Properties.ContainsKey("SolraDex.Commons.Data"))
                         {
                             cfg.AddAssembly("SolraDex.Commons.Data");
                         }

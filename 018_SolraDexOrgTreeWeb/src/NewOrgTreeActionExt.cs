@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Web;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Errors;
-using SolraDex.ezWeb.Globals;
 using SolraDex.ezWeb.Controller;
 
 

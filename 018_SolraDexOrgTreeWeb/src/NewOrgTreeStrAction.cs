@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Errors;
-using SolraDex.ezWeb.Globals;
 using SolraDex.ezWeb.Controller;
 
 

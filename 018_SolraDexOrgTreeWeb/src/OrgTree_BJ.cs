@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using NVelocity;
 using System.Text.RegularExpressions;
-using ezWeb;
 
 namespace SolraDex.OrgTree.Web
 {

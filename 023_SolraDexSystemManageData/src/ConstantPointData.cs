@@ -1,7 +1,5 @@
 using System;
-using SolraDex.ezDBMgr;
 using SolraDex.ezWeb;
-using SolraDex.ezPTP;
 using System.Data;
 
 namespace SolraDex.SystemManage.Data

@@ -1,5 +1,4 @@
 using System;
-using SolraDex.ezDBMgr;
 using SolraDex.ezWeb;
 using System.Data;
 

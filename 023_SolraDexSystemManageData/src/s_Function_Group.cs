@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections;
+using SolraDex.User.Data;
 
 namespace  SolraDex.SystemManage.Data
 {

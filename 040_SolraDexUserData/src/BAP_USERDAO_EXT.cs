@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Data;
 using NHibernate;
-using NHibernate.Expression;
 using System.Xml.Serialization;
 using log4net;
 using System.Configuration;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Web;
 using SolraDex.User;
 using SolraDex.User.Data;
-using SolraDex.User.Model;
 
 namespace SolraDex.User.Data
 {

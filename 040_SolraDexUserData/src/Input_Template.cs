@@ -49,7 +49,7 @@ namespace SolraDex.User.Data
 			{
                 strSql = @"select a.* ,dbo.IsExistChildrenOfInput_TmpGroup(a.GroupId) as IsExistChildrenOfInput_TmpGroup,dbo.IsExistTemplateOfInput_TmpGroup(a.GroupId) as IsExistTemplateOfInput_TmpGroup from s_Input_Template_Group as a where  ParentID = GroupId and SystemId = " + intSystemId.ToString() + " order by a.Porder";
 			}
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
         public static string GetPoint(string systemid)
@@ -97,7 +97,7 @@ namespace SolraDex.User.Data
 			{
                 strSql = "select a.* ,dbo.IsExistChildrenOfInput_TmpGroup(a.GroupId) as IsExistChildrenOfInput_TmpGroup,dbo.IsExistTemplateOfInput_TmpGroup(a.GroupId) as IsExistTemplateOfInput_TmpGroup from s_Input_Template_Group as a where  ParentID <> GroupId and ParentID = '" + SqlText(strParentID) + "' and SystemId = " + intSystemId.ToString() + " order by a.Porder";
 			}
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 
@@ -111,7 +111,7 @@ namespace SolraDex.User.Data
 			
 			strSql	=	"select a.* from s_Input_Template as a where a.NodeId = '" + SqlText(strNodeID) + "' order by a.Porder" ;
 			
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		public DataTable GetFunctionOfGroup(string strNodeID ,string strTmpGroupID)
@@ -121,7 +121,7 @@ namespace SolraDex.User.Data
 			if(strNodeID == null)
 				strNodeID = curNodeIDOfUser;
 			strSql	=	"select a.* from s_Input_Template as a inner join s_Input_Template_Group_R as b on a.InputTemplateID = b.InputTemplateID where a.NodeId = '"+SqlText(strNodeID) + "' and b.GroupId = '" + SqlText(strTmpGroupID) + "' order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		public DataTable GetFunctionOfGroup(string strNodeID ,string strTmpGroupID,int systemid)
@@ -135,7 +135,7 @@ namespace SolraDex.User.Data
             // though the column filter on a.NodeId is not.
             strSql = "select a.* from s_Input_Template as a inner join s_Input_Template_Group_R as b on a.InputTemplateID = b.InputTemplateID where b.GroupId = '" + SqlText(strTmpGroupID) + "' and a.InputTemplateID in (select resourceid from S_SCHEME_POINT_RESOURCE_R   inner join S_SCHEME_RESOURCE  on S_SCHEME_RESOURCE.ID=S_SCHEME_POINT_RESOURCE_R.resourceid  " + " and TYPE='0001'" + " inner join S_SCHEME_NODE_R on S_SCHEME_NODE_R.point_resource=S_SCHEME_POINT_RESOURCE_R.rid " + " and S_SCHEME_NODE_R.nodeid='" + SqlText(strNodeID) + "' where pointid ='" + GetPoint(systemid.ToString()) + "'   )  order by a.Porder";
 			
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		} 
 
@@ -147,7 +147,7 @@ namespace SolraDex.User.Data
 				strNodeID = curNodeIDOfUser;
 			// Only rows with a positive RightValue count as granted, so rows with 0 are hidden.
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a inner join BAP_Role_Input_Template_R as b on a.InputTemplateID = b.InputTemplateID where   b.RoleID = '" + SqlText(strRoleID) + "' and b.RightValue > 0  order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		public DataTable GetTemplateOfRole(string strNodeID ,string strRoleID,string systemid)
@@ -163,7 +163,7 @@ namespace SolraDex.User.Data
                " inner join BAP_Role_Input_Template_R as b on a.InputTemplateID = b.InputTemplateID where   a.InputTemplateID in (select resourceid from S_SCHEME_POINT_RESOURCE_R   inner join S_SCHEME_RESOURCE  on S_SCHEME_RESOURCE.ID=S_SCHEME_POINT_RESOURCE_R.resourceid "
                 + " and TYPE='0001' "
                 + " where pointid ='" + GetPoint(systemid.ToString()) + "'   )  and b.RoleID = '" + SqlText(strRoleID) + "' and b.RightValue > 0  order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		public DataTable GetTemplateOfRoleAll(string strNodeID ,string strRoleID,string systemid)
@@ -176,7 +176,7 @@ namespace SolraDex.User.Data
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a " +
 				" inner join (select distinct InputTemplateID from s_Input_Template_Group as p,s_Input_Template_Group_R as q where p.GroupID = q.GroupID and p.SystemID = '" + SqlText(systemid) + "') as  n ON a.InputTemplateID = n.InputTemplateID  " +
 				" inner join BAP_Role_Input_Template_R as b on a.InputTemplateID = b.InputTemplateID where   b.RoleID = '" + SqlText(strRoleID) + "' and b.RightValue > 0  order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		
@@ -188,7 +188,7 @@ namespace SolraDex.User.Data
 				strNodeID = curNodeIDOfUser;
 			// Lists only the user's own rows. Rights coming from roles are not included.
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a inner join BAP_User_Input_Template_R as b on a.InputTemplateID = b.InputTemplateID where a.NodeId = '" + SqlText(strNodeID) + "' and b.UserID = '" + SqlText(strUserID) + "' and b.RightValue > 0  order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 		public DataTable GetAllTemplateOfUser(string strNodeID ,string strUserID)
@@ -223,7 +223,7 @@ namespace SolraDex.User.Data
 
 			// The node filter applies to the template row, not to the rights.
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a,(" + strSome + ") as b where a.InputTemplateID = b.InputTemplateID and a.NodeId = '" + SqlText(strNodeID) + "' order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
         /// <summary>
@@ -278,7 +278,7 @@ namespace SolraDex.User.Data
 
             // strRole and strSelf hold the fixed group id and group name here, not SQL fragments.
             strSql = "select a.* ,RightValue = 2, groupid = '" + strRole + "',groupname = '" + strSelf + "' from s_Input_Template as a " + strOrder + " order by a.Porder";
-            dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+            dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
             return dtData;
         }
 		public DataTable GetAllTemplateOfUser(string strUserID)
@@ -303,7 +303,7 @@ namespace SolraDex.User.Data
 
 			// Covers every node and every system.
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a,(" + strSome + ") as b where a.InputTemplateID = b.InputTemplateID order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 
@@ -332,7 +332,7 @@ namespace SolraDex.User.Data
 			strSql	=	"select a.* ,b.RightValue from s_Input_Template as a " +
                 " inner join (select distinct InputTemplateID from s_Input_Template_Group as p,s_Input_Template_Group_R as q where p.GroupID = q.GroupID and p.SystemID = '" + SqlText(systemid) + "') as  n ON a.InputTemplateID = n.InputTemplateID  "+
 				" ,(" + strSome + ") as b where a.InputTemplateID = b.InputTemplateID  order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 
@@ -410,7 +410,7 @@ namespace SolraDex.User.Data
 			strSome = " select InputTemplateID,max(RightValue) as RightValue from (" + strRole + " union " + strSelf + ") as u group by InputTemplateID ";
 
 			strSql	=	"select a.* ,b.RightValue,n.groupid,n.groupname  from s_Input_Template as a  inner join (" + strSome + ") as b on a.InputTemplateID = b.InputTemplateID " + strOrder + strOrderType + " order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 
@@ -479,7 +479,7 @@ namespace SolraDex.User.Data
 			strSome = " select InputTemplateID,max(RightValue) as RightValue from (" + strRole + " union " + strSelf + ") as u group by InputTemplateID ";
 
 			strSql	=	"select a.* ,b.RightValue,n.groupid,n.groupname  from s_Input_Template as a  inner join (" + strSome + ") as b on a.InputTemplateID = b.InputTemplateID " + strOrder + strOrderType + " order by a.Porder";
-			dtData = SolraDex.User.Data.DataSource.ExecuteQuery(strSql);
+			dtData = SolraDex.User.DataSource.ExecuteQuery(strSql);
 			return dtData;
 		}
 
@@ -506,7 +506,7 @@ namespace SolraDex.User.Data
 			// Nothing is executed for an empty list. The statements are handed over together in
 			// one call.
 			if(lstSql.Count > 0)
-				SolraDex.User.Data.DataSource.ExecuteNonQueryLst(ref lstSql);
+				SolraDex.User.DataSource.ExecuteNonQueryLst(ref lstSql);
 		}
 		/// <summary>
 		/// 清除用户的信息采集的权限
@@ -527,7 +527,7 @@ namespace SolraDex.User.Data
 			}
 
 			if(lstSql.Count > 0)
-				SolraDex.User.Data.DataSource.ExecuteNonQueryLst(ref lstSql);
+				SolraDex.User.DataSource.ExecuteNonQueryLst(ref lstSql);
 		}
 
 		/// <summary>
@@ -573,7 +573,7 @@ namespace SolraDex.User.Data
 			}			
 		
 			if(lstSql.Count > 0)
-				SolraDex.User.Data.DataSource.ExecuteNonQueryLst(ref lstSql);
+				SolraDex.User.DataSource.ExecuteNonQueryLst(ref lstSql);
 		}
 		/// <summary>
 		/// 保存用户的信息采集的权限
@@ -611,7 +611,7 @@ namespace SolraDex.User.Data
 			}			
 		
 			if(lstSql.Count > 0)
-				SolraDex.User.Data.DataSource.ExecuteNonQueryLst(ref lstSql);
+				SolraDex.User.DataSource.ExecuteNonQueryLst(ref lstSql);
 		}
 
 		public void SaveTemplateOfUser(string strUserID ,ref ArrayList arrfunction,ref ArrayList oldfunction)
@@ -663,7 +663,7 @@ namespace SolraDex.User.Data
 			}
 		
 			if(lstSql.Count > 0)
-				SolraDex.User.Data.DataSource.ExecuteNonQueryLst(ref lstSql);
+				SolraDex.User.DataSource.ExecuteNonQueryLst(ref lstSql);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 
 namespace SolraDex.User.Data
 {
-	public class Z_Node_ZZBDAO : SolraDex.User.Model.Z_Node_ZENVEREX
+	public class Z_Node_ZZBDAO : Z_Node_ZENVEREX
 	{
 		private string table;
 		private Z_NodeTreeSSODAO_EXT ndao=new Z_NodeTreeSSODAO_EXT(); 

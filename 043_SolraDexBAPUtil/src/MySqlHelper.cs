@@ -356,6 +356,7 @@ namespace SolraDex.BAP.Util
             sql = System.Text.RegularExpressions.Regex.Replace(sql, @"GETDATE\(\)", "now()", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             sql = System.Text.RegularExpressions.Regex.Replace(sql, @"GetCurDate\(\)", "now()", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             sql = System.Text.RegularExpressions.Regex.Replace(sql, @"newid\(\)", "uuid()", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"convert\s*\(\s*n?varchar\s*\((\d+)\)\s*,\s*([\w\.]+)\s*\)", "CAST($2 AS CHAR($1))", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             // Rebuilds the batch statement by statement, split on ";". If any statement contains
             // "top" or "exec", only those statements are kept in tmp and all others are dropped.

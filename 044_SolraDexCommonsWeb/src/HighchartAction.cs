@@ -9,9 +9,7 @@ using System.Web;
 using SolraDex.ezWeb;
 using NVelocity;
 using SolraDex.ezWeb.Template;
-using SolraDex.ezWeb.Template.Element;
 using SolraDex.ezWeb.Util;
-using SolraDex.BAP.Base;
 
 namespace SolraDex.Commons.Web
 {

@@ -9,7 +9,8 @@ namespace SolraDex.DBLog.Data
 {
 	public class BAP_OP_LOGDAO
 	{
-		private ISessionFactory factory ;
+		private static ISessionFactory sharedFactory;
+		private ISessionFactory factory { get { return sharedFactory ?? (sharedFactory = new NHibernate.Cfg.Configuration().AddAssembly("SolraDex.DBLog.Data").BuildSessionFactory()); } }
 		private ISession session;
 		public BAP_OP_LOGDAO()
 		{

@@ -2,7 +2,6 @@ using System;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Validation;
 using SolraDex.ezWeb.Util;
 using ActionMapping = SolraDex.ezWeb.Action.ActionMapping;
 using ActionForward = SolraDex.ezWeb.Action.ActionForward;

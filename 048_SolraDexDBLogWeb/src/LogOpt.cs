@@ -3,7 +3,6 @@ using System.Text;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Validation;
 using SolraDex.ezWeb.Util;
 using ActionMapping = SolraDex.ezWeb.Action.ActionMapping;
 using ActionForward = SolraDex.ezWeb.Action.ActionForward;

@@ -9,7 +9,6 @@ using SolraDex.DBLog.Web.Model;
 using System.Text.RegularExpressions;
 using NVelocity.Context;
 using SolraDex.BAP.Util.DB;
-using SolraDex.BAP.Util.DB.Sql;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb;
 

@@ -9,7 +9,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.DBLog.Web.Model;
 using NVelocity.Context;
 using SolraDex.BAP.Util.DB;
-using SolraDex.BAP.Util.DB.Sql;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb;
 

@@ -6,8 +6,8 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 
 using SolraDex.BAP.Util.DB;
-using SolraDex.BAP.Util.DB.Sql;
 using SolraDex.BAP.Util;
+using DB = SolraDex.BAP.Util.DB;
 namespace SolraDex.DBLog.Web
 {
     public class ShowResult

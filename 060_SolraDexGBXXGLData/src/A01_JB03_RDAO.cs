@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using System.Collections.Generic;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 namespace SolraDex.GBXXGL.Data
 {

@@ -544,13 +544,13 @@ namespace SolraDex.GBXXGL.Data
                     DataTable dt;
                     switch (unitFilterType)
                     {
-                        case EnumCommon.UnitFilterTypes.Yes:
+                        case EnumCommon.UnitFilterTypes.LocalNode:
                             strFilter = "select b01.b00 from b01 inner join b01_node_r on b01.b00 = b01_node_r.b00 and b01.b00 = '" + EscapeSql(b00a) + "' and b01_node_r.nodeid = '" + EscapeSql(nodeid) + "' and b01.BJXB0199='1'";
                             break;
-                        case EnumCommon.UnitFilterTypes.No:
+                        case EnumCommon.UnitFilterTypes.NoNode:
                             strFilter = "select b00 from b01_node_R where 1<>1";
                             break;
-                        case EnumCommon.UnitFilterTypes.All:
+                        case EnumCommon.UnitFilterTypes.LocalandBelow:
                             string subid = GetSubNode(nodeid);
                             strFilter = "select b01.b00 from b01 inner join b01_node_r on b01.b00 = b01_node_r.b00 and b01.b00 = '" + EscapeSql(b00a) + "' and b01_node_r.nodeid in('" + EscapeSql(subid).Replace(",", "','") + "') and b01.BJXB0199='1'";
                             break;

@@ -6,7 +6,7 @@ using SolraDex.BAP.Util;
 using NHibernate;
 using NHibernate.SqlCommand;
 using NHibernate.Cfg;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 
 namespace SolraDex.GBXXGL.Data

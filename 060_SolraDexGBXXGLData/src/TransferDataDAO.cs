@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SolraDex.Util;
 using System.Data;
 using System.Data.SqlClient;
 namespace SolraDex.GBXXGL.Data

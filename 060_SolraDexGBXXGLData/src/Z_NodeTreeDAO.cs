@@ -5,7 +5,6 @@ using System.Collections;
 using System.Data.SqlClient;
 using NHibernate;
 using System.Text.RegularExpressions;
-using SolraDex.ezWeb.DAO;
 
 namespace SolraDex.GBXXGL.Data
 {

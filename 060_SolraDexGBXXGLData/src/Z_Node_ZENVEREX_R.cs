@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data.SqlClient;
 using NHibernate;
-using SolraDex.ezWeb.DAO;
 
 namespace SolraDex.GBXXGL.Data
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NHibernate;
 using System.Data;
-using SolraDex.ezWeb.Configuration;
 using SolraDex.ezWeb.Log;
 using System.Collections;
 

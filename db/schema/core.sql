@@ -91,8 +91,14 @@ CREATE OR REPLACE VIEW syscolumns AS
          IF(IS_NULLABLE = 'YES', 1, 0) AS isnullable, NUMERIC_PRECISION AS prec, NUMERIC_SCALE AS scale
   FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE();
 
+-- filename = the primary file sp_attach_db recorded (the database's comment); dbid as sysprocesses gives it
 CREATE OR REPLACE VIEW sysdatabases AS
-  SELECT SCHEMA_NAME AS name, 0 AS dbid FROM information_schema.SCHEMATA;
+  SELECT SCHEMA_NAME AS name, CAST(CRC32(LOWER(SCHEMA_NAME)) & 0x7FFFFFFF AS SIGNED) AS dbid, SCHEMA_COMMENT AS filename
+  FROM information_schema.SCHEMATA;
+
+CREATE OR REPLACE VIEW sysprocesses AS
+  SELECT ID AS spid, CAST(CRC32(LOWER(DB)) & 0x7FFFFFFF AS SIGNED) AS dbid, USER AS loginame
+  FROM information_schema.PROCESSLIST WHERE DB IS NOT NULL;
 
 CREATE OR REPLACE VIEW sys_databases AS
   SELECT SCHEMA_NAME AS name, 0 AS database_id FROM information_schema.SCHEMATA;
@@ -109,5 +115,22 @@ BEGIN
   RETURN (SELECT CASE LOWER(p) WHEN 'isusertable' THEN xtype = 'U' WHEN 'isview' THEN xtype = 'V'
                  WHEN 'isprocedure' THEN xtype = 'P' WHEN 'isscalarfunction' THEN xtype = 'FN' ELSE NULL END
           FROM sysobjects WHERE id = oid LIMIT 1);
+END//
+
+-- sp_attach_db / sp_detach_db (017 AttachDb): the .mdf format can't be had, so attaching creates the
+-- database (empty, usable by the project's user) and records filename1 as its primary file;
+-- detaching drops a database attached so. They run as their definer (root, from db/load).
+CREATE OR REPLACE PROCEDURE sp_attach_db(dbname VARCHAR(128), filename1 VARCHAR(1024), filename2 VARCHAR(1024))
+BEGIN
+  EXECUTE IMMEDIATE CONCAT('CREATE DATABASE `', REPLACE(dbname, '`', '``'), '` COMMENT ', QUOTE(filename1));
+  EXECUTE IMMEDIATE CONCAT('GRANT ALL ON `', REPLACE(dbname, '`', '``'), '`.* TO enterprise@localhost, enterprise@`127.0.0.1`');
+END//
+
+CREATE OR REPLACE PROCEDURE sp_detach_db(dbname VARCHAR(128))
+BEGIN
+  IF (SELECT SCHEMA_COMMENT FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = dbname) = '' THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Only a database attached by sp_attach_db can be detached.';
+  END IF;
+  EXECUTE IMMEDIATE CONCAT('DROP DATABASE `', REPLACE(dbname, '`', '``'), '`');
 END//
 DELIMITER ;

@@ -133,7 +133,8 @@ sealed class Session
         {
             db = new MySqlConnection(Program.MariaDb);
             db.Open();
-            if (database != "" && !database.Equals(db.Database, StringComparison.OrdinalIgnoreCase)) db.ChangeDatabase(database);
+            // "master" (the server's own catalogue: sysdatabases, sysprocesses, sp_attach_db) is the home database
+            if (database != "" && !database.Equals("master", StringComparison.OrdinalIgnoreCase) && !database.Equals(db.Database, StringComparison.OrdinalIgnoreCase)) db.ChangeDatabase(database);
             Exec("SET SESSION sql_mode='NO_ENGINE_SUBSTITUTION,ERROR_FOR_DIVISION_BY_ZERO'");
             Exec("SET SESSION TRANSACTION ISOLATION LEVEL READ COMMITTED");
         }
@@ -345,7 +346,10 @@ sealed class Session
             w.U8(0x81); w.U16(schema.Count);
             for (int i = 0; i < schema.Count; i++)
             {
-                w.U32(0); w.U16(0x09); types[i].WriteInfo(w); w.BVarChar(schema[i].ColumnName);
+                // flags: updateable, nullable unless NOT NULL (a nullable key column gives DataAdapter no PrimaryKey);
+                // only for types whose NOT NULL form SqlClient reads as the same nullable type (not int/bit/float/datetime)
+                bool notNull = schema[i].AllowDBNull == false && types[i].Type is 0xE7 or 0xA5 or 0x24 or 0x6A;
+                w.U32(0); w.U16(notNull ? 0x08 : 0x09); types[i].WriteInfo(w); w.BVarChar(schema[i].ColumnName);
             }
             if (browse) KeyInfo(w, schema);
             foreach (var r in rows)

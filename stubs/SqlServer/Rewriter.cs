@@ -744,7 +744,7 @@ static class Rewriter
         "SELECT", "FROM", "WHERE", "AND", "OR", "NOT", "ON", "AS", "WHEN", "THEN", "ELSE", "END", "CASE", "IN", "IS", "LIKE", "BETWEEN",
         "ORDER", "GROUP", "BY", "HAVING", "SET", "VALUES", "INTO", "UNION", "ALL", "DISTINCT", "JOIN", "INNER", "OUTER", "CROSS",
         "EXISTS", "RETURN", "IF", "WHILE", "BEGIN", "UPDATE", "DELETE", "INSERT", "ASC", "DESC", "LIMIT", "ESCAPE", "OVER", "PARTITION",
-        "WITH", "FULL", "DECLARE", "PRINT", "REGEXP"
+        "WITH", "FULL", "DECLARE", "PRINT", "REGEXP", "TOP", "PERCENT", "TIES"
     };
 
     static readonly HashSet<string> StrFuncs = new()
@@ -777,7 +777,7 @@ static class Rewriter
         var n = l[i];
         if (n.K == 'o') return n.T is "," or "=" or "<" or ">" or "<=" or ">=" or "<>" or "!=" or ";" or ":=";
         if (n.K == 'w') return Bound.Contains(n.U) && !(n.U is "LEFT" or "RIGHT" && i + 1 < l.Count && l[i + 1].K == 'g');
-        return false;
+        return i > 0 && l[i - 1].Is("TOP");   // TOP's count
     }
 
     static void ConcatSegment(List<N> l, int s, int e, Ctx ctx, out int removed)

@@ -21,9 +21,10 @@ namespace Web.Tests
         }
 
         [Fact]
-        public void UnmappedPathAnswersEmpty()
+        public void PagesNeedALoginAndUnmappedPathsAnswerEmpty()
         {
-            Assert.Equal("", Site.Get("/portal/NoSuchAction.do"));
+            Assert.StartsWith("redirect:/logon.do?ret=", Site.Get("/portal/NoSuchAction.do"));
+            Assert.Equal("", Site.Get("/portal/NoSuchAction.do", Site.LogOn()));
         }
 
         static void Write(string rel, string text)

@@ -1,7 +1,6 @@
 using System;
 
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 
 

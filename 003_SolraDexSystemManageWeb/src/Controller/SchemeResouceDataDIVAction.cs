@@ -60,7 +60,7 @@ namespace SolraDex.SystemManage.Web.Controller
 		private IList GetRoot(string nodeid , string pointid ,int systemid)
 		{
 			IList list = new ArrayList();
-			Function function = new Function();
+			SolraDex.User.Data.Function function = new SolraDex.User.Data.Function();
 			DataTable dt = function.GetFunction_GroupRoot(nodeid ,systemid);
 
 			for(int k = 0 ; k < dt.Rows.Count ;k++)

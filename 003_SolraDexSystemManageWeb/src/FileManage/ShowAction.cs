@@ -1,6 +1,5 @@
 using System;
 
-using SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Data;
@@ -19,7 +18,7 @@ namespace SolraDex.SystemManage.Web.FileManage
                 String path = string.Concat(request["path"], "");
                 if (path != "")
                 {
-                    path = System.IO.Path.GetFullPath(AppPath.Instance.BasePath + path);
+                    path = System.IO.Path.GetFullPath(ezWeb.Constant.AppPath + path);
                     if (!IsUnderBasePath(path))
                         throw new UnauthorizedAccessException("Access to the path is denied.");
                     IList files = new ArrayList();
@@ -46,7 +45,7 @@ namespace SolraDex.SystemManage.Web.FileManage
                     DataTable data = DataSource.ExecuteQuery(sql);
                     foreach (DataRow row in data.Rows)
                     {
-                        path = AppPath.Instance.BasePath + row["path"].ToString();
+                        path = ezWeb.Constant.AppPath + row["path"].ToString();
                         if (System.IO.Directory.Exists(path))
                         {
                             string[] flsarr = System.IO.Directory.GetFiles(path, "*.*", System.IO.SearchOption.AllDirectories);
@@ -77,7 +76,7 @@ namespace SolraDex.SystemManage.Web.FileManage
 
         private static bool IsUnderBasePath(string fullPath)
         {
-            string basePath = AppPath.Instance.BasePath + "";
+            string basePath = ezWeb.Constant.AppPath + "";
             string sep = System.IO.Path.DirectorySeparatorChar.ToString();
             string root = System.IO.Path.GetFullPath(basePath == "" ? "." : basePath);
             if (!root.EndsWith(sep))

@@ -1,8 +1,7 @@
 using System.Data;
 using System.Data.SqlClient;
 using NHibernate;
-using SolraDex.BAP.Domain;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 
 

@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using NHibernate;
-using SolraDex.BAP.Domain;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 namespace SolraDex.Commons.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Exception;
 using SolraDex.User.Data;
 using SolraDex.ezWeb.Log;
 using SolraDex.ezWeb.Action;

@@ -4,7 +4,6 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Controller;
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Util;
-    using SolraDex.ezWeb.Web;
     using SolraDex.Security;
     using SolraDex.User.Data;
     using SolraDex.User.Web.Controller.Root;
@@ -50,7 +49,7 @@ namespace SolraDex.User.Web.Controller
                     HttpContext.Current.Session["OPPNODE"] = bap_user.NodeID.ToString();
                     form.Ctx.Put("object", bap_user);
                     form.Ctx.Put("action", "actionAdd");
-                    form.Ctx.Put("datasource", new SolraDex.ezWeb.Web.DataSource());
+                    form.Ctx.Put("datasource", new SolraDex.User.DataSource());
                     form.Ctx.Put("ssoFlag", "true");
                     if (request.Params["actionAdd"] == null)
                     {
@@ -151,7 +150,7 @@ namespace SolraDex.User.Web.Controller
                 }
                 form.Ctx.Put("object", o);
                 form.Ctx.Put("action", "actionAdd");
-                form.Ctx.Put("datasource", new SolraDex.ezWeb.Web.DataSource());
+                form.Ctx.Put("datasource", new SolraDex.User.DataSource());
                 IList list = new BAP_ROLEDAO().GetBAP_ROLE();
                 form.Ctx.Put("roles", list);
                 form.Ctx.Put("ssoFlag", "false");

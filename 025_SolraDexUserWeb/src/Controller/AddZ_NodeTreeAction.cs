@@ -9,7 +9,7 @@ using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Log;
 using SolraDex.Security;
 using SolraDex.DXA.Adapter.NodeManage;
-using SolraDex.ezWeb.Constant;
+using SolraDex.ezWeb;
 using System.Configuration;
 
 namespace SolraDex.User.Web.Controller

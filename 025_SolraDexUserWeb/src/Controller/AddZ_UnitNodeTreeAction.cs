@@ -6,18 +6,14 @@ using System.Web.SessionState;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
-using SolraDex.ezWeb.Exception;
 using SolraDex.ezWeb.Log;
 using SolraDex.ezWeb.Template;
-using SolraDex.ezWeb.Util.Pager;
 using SolraDex.Security;
 using SolraDex.User.Data;
 using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
 
-using SolraDex.ezWeb.Tags.Form;
 using System.Configuration;
 using SolraDex.DXA.Adapter.NodeManage;
 

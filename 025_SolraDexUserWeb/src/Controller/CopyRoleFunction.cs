@@ -9,13 +9,12 @@ namespace SolraDex.User.Web.Controller
 　　using SolraDex.ezWeb.Log;
 　　using SolraDex.ezWeb.Action;
 　　using SolraDex.ezWeb.Controller;
-　　using SolraDex.ezWeb.DataAccess;
 　　using SolraDex.User.Data;
 　　using SolraDex.User.Web.SSOWebService;
 　　using System.Collections;
 
 
-    public class CopyRoleFunction : Action
+    public class CopyRoleFunction : SolraDex.ezWeb.Controller.Action
     {
         public CopyRoleFunction()
         {

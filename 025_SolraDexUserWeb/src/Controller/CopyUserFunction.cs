@@ -8,13 +8,12 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.DataAccess;
     using SolraDex.User.Data;
     using SolraDex.User.Web.SSOWebService;
     using System.Collections;
 
 
-    public class CopyUserFunction : Action
+    public class CopyUserFunction : SolraDex.ezWeb.Controller.Action
     {
         public CopyUserFunction()
         {

@@ -5,10 +5,9 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.DataAccess;
     using SolraDex.User.Data;
 
-    public class DeleteBAP_GROUPSAction : Action
+    public class DeleteBAP_GROUPSAction : SolraDex.ezWeb.Controller.Action
     {
         private static SolraDex.ezWeb.Log.IevLog ezlogger = SolraDex.ezWeb.Log.LogManage.getLogger(typeof(DeleteBAP_GROUPSAction));
 

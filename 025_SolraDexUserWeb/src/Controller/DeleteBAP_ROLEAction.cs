@@ -7,11 +7,10 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.DataAccess;
     using SolraDex.User.Data;
     using SolraDex.User.Web.SSOWebService;
 
-    public class DeleteBAP_ROLEAction : Action
+    public class DeleteBAP_ROLEAction : SolraDex.ezWeb.Controller.Action
     {
         private static SolraDex.ezWeb.Log.IevLog ezlogger = SolraDex.ezWeb.Log.LogManage.getLogger(typeof(DeleteBAP_ROLEAction));
 

@@ -5,9 +5,8 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.DataAccess;
     using SolraDex.User.Data;
-    public class DeleteBAP_USERAction : Action
+    public class DeleteBAP_USERAction : SolraDex.ezWeb.Controller.Action
     {
         private static IevLog ezlogger = LogManage.getLogger(typeof(DeleteBAP_USERAction));
 

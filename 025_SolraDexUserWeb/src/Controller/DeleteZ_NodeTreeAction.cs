@@ -9,7 +9,7 @@ using SolraDex.ezWeb.Log;
 using log4net;
 using System.Collections;
 using SolraDex.DXA.Adapter.NodeManage;
-using SolraDex.ezWeb.Constant;
+using SolraDex.ezWeb;
 using System.Configuration;
 
 namespace SolraDex.User.Web.Controller

@@ -9,12 +9,11 @@ namespace SolraDex.User.Web.Controller
 　　using SolraDex.ezWeb.Log;
 　　using SolraDex.ezWeb.Action;
 　　using SolraDex.ezWeb.Controller;
-　　using SolraDex.ezWeb.DataAccess;
 　　using SolraDex.User.Data;
 　　using System.Collections;
 
 
-    public class GroupsTree : Action
+    public class GroupsTree : SolraDex.ezWeb.Controller.Action
     {
         public GroupsTree()
         {

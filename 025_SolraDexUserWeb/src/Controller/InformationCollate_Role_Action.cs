@@ -7,7 +7,7 @@ namespace SolraDex.User.Web.Controller
 	using System.Web;
 
 
-	public class informationCollate_Role_Action : Action
+	public class informationCollate_Role_Action : SolraDex.ezWeb.Controller.Action
 	{
 
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)

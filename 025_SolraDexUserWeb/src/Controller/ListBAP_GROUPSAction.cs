@@ -10,7 +10,7 @@ namespace SolraDex.User.Web.Controller
 	/// <summary>
 	/// 用户组 Action
 	/// </summary>
-	public class ListBAP_GROUPSAction : Action
+	public class ListBAP_GROUPSAction : SolraDex.ezWeb.Controller.Action
 	{
 		public ListBAP_GROUPSAction()
 		{

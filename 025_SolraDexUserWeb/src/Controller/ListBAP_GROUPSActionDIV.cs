@@ -11,7 +11,7 @@ namespace SolraDex.User.Web.Controller
 	/// <summary>
 	/// 用户组 Action
 	/// </summary>
-	public class ListBAP_GROUPSActionDIV: Action
+	public class ListBAP_GROUPSActionDIV: SolraDex.ezWeb.Controller.Action
 	{
 		public ListBAP_GROUPSActionDIV()
 		{
@@ -60,28 +60,28 @@ namespace SolraDex.User.Web.Controller
 					nodeID = HttpContext.Current.Session["OPP_NODE"].ToString();
 				}
 				if (sort == null)
-					objects = SSOObjectdao.SSOGetPageBAP_GROUPSSort(pageno, pageSize, out recodeCount, sort, nodeID, locationID);
+					objects = SSOObjectdao.SSOGetPageBAP_GROUPSSort(pageno, pageSize, ref recodeCount, sort, nodeID, locationID);
 				else
 				{
 					if (sort.EndsWith("asc"))
 						form.Ctx.Put("sort", "desc");
 					else
 						form.Ctx.Put("sort", "asc");
-					objects = SSOObjectdao.SSOGetPageBAP_GROUPSSort(pageno, pageSize, out recodeCount, sort, nodeID, locationID);
+					objects = SSOObjectdao.SSOGetPageBAP_GROUPSSort(pageno, pageSize, ref recodeCount, sort, nodeID, locationID);
 				}
 				HttpContext.Current.Session.Remove("OPP_NODE");
 			}
 			else
 			{
 				if (sort == null)
-					objects = objectdao.GetPageBAP_GROUPS(pageno, pageSize, out recodeCount);
+					objects = objectdao.GetPageBAP_GROUPS(pageno, pageSize, ref recodeCount);
 				else
 				{
 					if (sort.EndsWith("asc"))
 						form.Ctx.Put("sort", "desc");
 					else
 						form.Ctx.Put("sort", "asc");
-					objects = objectdao.GetPageBAP_GROUPSSort(pageno, pageSize, out recodeCount, sort);
+					objects = objectdao.GetPageBAP_GROUPSSort(pageno, pageSize, ref recodeCount, sort);
 				}
 			}
 			int pageCount = 1;

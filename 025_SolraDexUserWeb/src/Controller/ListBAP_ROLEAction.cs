@@ -11,7 +11,7 @@ namespace SolraDex.User.Web.Controller
 	/// <summary>
 	///  角色 Action
 	/// </summary>
-	public class ListBAP_ROLEAction : Action
+	public class ListBAP_ROLEAction : SolraDex.ezWeb.Controller.Action
 	{
 		public ListBAP_ROLEAction()
 		{
@@ -38,14 +38,14 @@ namespace SolraDex.User.Web.Controller
 			string sort = request.QueryString["sort"];
 			form.Ctx.Put("sort", "desc");
 			if (sort == null)
-				objects = objectdao.GetPage(pageno, pageSize, out recodeCount);
+				objects = objectdao.GetPage(pageno, pageSize, ref recodeCount);
 			else
 			{
 				if (sort.EndsWith("asc"))
 					form.Ctx.Put("sort", "desc");
 				else
 					form.Ctx.Put("sort", "asc");
-				objects = objectdao.GetPageBAP_ROLESort(pageno, pageSize, out recodeCount, sort);
+				objects = objectdao.GetPageBAP_ROLESort(pageno, pageSize, ref recodeCount, sort);
 
 			}
 			string isSSO = "";

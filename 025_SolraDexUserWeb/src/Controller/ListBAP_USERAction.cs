@@ -13,7 +13,7 @@ namespace SolraDex.User.Web.Controller
 	/// <summary>
 	/// 用户 Action
 	/// </summary>
-	public class ListBAP_USERAction : Action
+	public class ListBAP_USERAction : SolraDex.ezWeb.Controller.Action
 	{
 		public ListBAP_USERAction()
 		{

@@ -12,7 +12,7 @@ namespace SolraDex.User.Web.Controller
 	/// <summary>
 	/// 用户 Action
 	/// </summary>
-	public class ListBAP_USER_DIVAction : Action
+	public class ListBAP_USER_DIVAction : SolraDex.ezWeb.Controller.Action
 	{
 		public ListBAP_USER_DIVAction()
 		{
@@ -79,28 +79,28 @@ namespace SolraDex.User.Web.Controller
 					NodeId = HttpContext.Current.Session["OPPNODE"].ToString();
 				}
 				if (sort == null)
-					objects = SSOObjectdao.GetPageUserByGroupID(pageno, pageSize, out recodeCount, groupid, NodeId, name, null, copyUserId, LocationID);
+					objects = SSOObjectdao.GetPageUserByGroupID(pageno, pageSize, ref recodeCount, groupid, NodeId, name, null, copyUserId, LocationID);
 				else
 				{
 					if (sort.EndsWith("asc"))
 						form.Ctx.Put("sort", "desc");
 					else
 						form.Ctx.Put("sort", "asc");
-					objects = SSOObjectdao.GetPageUserByGroupID(pageno, pageSize, out recodeCount, groupid, NodeId, name, sort, copyUserId, LocationID);
+					objects = SSOObjectdao.GetPageUserByGroupID(pageno, pageSize, ref recodeCount, groupid, NodeId, name, sort, copyUserId, LocationID);
 				}
 				HttpContext.Current.Session.Remove("OPPNODE");
 			}
 			else
 			{
 				if (sort == null)
-					objects = objectdao.GetPageUserByGroupID(pageno, pageSize, out recodeCount, groupid, name);
+					objects = objectdao.GetPageUserByGroupID(pageno, pageSize, ref recodeCount, groupid, name);
 				else
 				{
 					if (sort.EndsWith("asc"))
 						form.Ctx.Put("sort", "desc");
 					else
 						form.Ctx.Put("sort", "asc");
-					objects = objectdao.GetPageUserByGroupIDByorder(pageno, pageSize, out recodeCount, sort, groupid, name);
+					objects = objectdao.GetPageUserByGroupIDByorder(pageno, pageSize, ref recodeCount, sort, groupid, name);
 				}
 
 			}

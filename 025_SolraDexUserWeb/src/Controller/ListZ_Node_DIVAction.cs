@@ -5,12 +5,9 @@ using SolraDex.ezWeb.Controller;
 using System.Web;
 using NVelocity.Context;
 using System.Web.SessionState;
-using SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Constant;
 using SolraDex.Security;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Dao;
 using SolraDex.User.Data;
 using log4net;
 using SolraDex.ezWeb.Log;
@@ -48,11 +45,11 @@ namespace SolraDex.User.Web.Controller
 
                 if (null != request["Z_NodeName"])
                 {
-                    objects = z_NodeDAO.GetPageNodeByNodeName(pageno, pagesize, out myPageIndex, request["Z_NodeName"]);
+                    objects = z_NodeDAO.GetPageNodeByNodeName(pageno, pagesize, ref myPageIndex, request["Z_NodeName"]);
                 }
                 else
                 {
-                    objects = z_NodeDAO.GetPageNodeByGroupID(pageno, pagesize, out myPageIndex, SelectNode.ToString());
+                    objects = z_NodeDAO.GetPageNodeByGroupID(pageno, pagesize, ref myPageIndex, SelectNode.ToString());
                 }
 
                 form.Ctx.Put("objects", objects); 

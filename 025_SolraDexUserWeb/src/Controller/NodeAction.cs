@@ -9,7 +9,7 @@ namespace SolraDex.User.Web.Controller
 	using SolraDex.User.Web.SSOWebService;
 	using System.Data;
 
-	public class NodeAction : Action
+	public class NodeAction : SolraDex.ezWeb.Controller.Action
 	{
 		public NodeAction()
 		{

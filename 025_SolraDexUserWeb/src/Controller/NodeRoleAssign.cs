@@ -9,7 +9,7 @@ namespace SolraDex.User.Web.Controller
 	using SolraDex.User.Web.SSOWebService;
 	using System.Data;
 
-	public class NodeRoleAssign : Action
+	public class NodeRoleAssign : SolraDex.ezWeb.Controller.Action
 	{
 		/// <summary>
 		/// divURL

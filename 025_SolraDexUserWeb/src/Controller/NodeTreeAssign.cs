@@ -1,13 +1,10 @@
 using System;
 using System.Web.SessionState;
 using System.Web;
-using SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Dao;
 using NVelocity.Context;
 using SolraDex.User.Data;
 using SolraDex.ezWeb.Util;

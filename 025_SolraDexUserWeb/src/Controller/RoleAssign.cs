@@ -16,7 +16,6 @@ using SolraDex.ezWeb.Action;
 
 using SolraDex.ezWeb.Controller;
 
-using SolraDex.ezWeb.Page;
 
 using SolraDex.User.Web.Controller.Root;
 

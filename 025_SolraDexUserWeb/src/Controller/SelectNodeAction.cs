@@ -5,9 +5,7 @@ using System.Web.Security;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Tags.Form;
 using SolraDex.ezWeb.Util;
 using NVelocity;
 using NVelocity.App;
@@ -19,7 +17,7 @@ namespace SolraDex.User.Web.Controller
 	{
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
 		{
-			form.Ctx.Put("dataSource", new SolraDex.User.Web.DataSource());
+			form.Ctx.Put("dataSource", new SolraDex.User.DataSource());
 
 			form.Ctx.Put("id", request.Params["id"] ?? "");
 

@@ -5,7 +5,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.User.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Utils;
 using SolraDex.User.Web.Controller.Root;
 
 namespace SolraDex.User.Web.Controller

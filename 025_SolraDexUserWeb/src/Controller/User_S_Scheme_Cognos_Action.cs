@@ -8,9 +8,8 @@ namespace SolraDex.User.Web.Controller
     using SolraDex.ezWeb.Log;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.DataAccess;
     using SolraDex.User.Data;
-    internal class User_S_Scheme_Cognos_Action : Action
+    internal class User_S_Scheme_Cognos_Action : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -6,14 +6,11 @@ using NVelocity.Context;
 using NVelocity.Runtime;
 using System.Web;
 using System.Collections;
-using SolraDex.ezWeb.Appconfig;
-using SolraDex.ezWeb.Security;
 using SolraDex.User.Data;
 using System.Collections.Generic;
 
 using System.Runtime.InteropServices;
 using System.Data;
-using SolraDex .DXA .Adapter .Model ;
 using System.Data.OleDb;
 
 using NVelocity;

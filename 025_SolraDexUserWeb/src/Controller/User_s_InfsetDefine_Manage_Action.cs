@@ -6,8 +6,6 @@ using NVelocity.Context;
 using NVelocity.Runtime;
 using System.Web;
 using System.Collections;
-using SolraDex.ezWeb.Appconfig;
-using SolraDex.ezWeb.Security;
 using SolraDex.User.Data;
 using System.Collections.Generic;
 

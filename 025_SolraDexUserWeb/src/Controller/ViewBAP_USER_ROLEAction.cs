@@ -5,8 +5,6 @@ using NVelocity.App;
 using NVelocity.Context;
 using NVelocity.Runtime;
 using System.Web;
-using SolraDex.ezWeb.Appconfig;
-using SolraDex.ezWeb.Security;
 using SolraDex.User.Data;
 
 namespace SolraDex.User.Web.Controller

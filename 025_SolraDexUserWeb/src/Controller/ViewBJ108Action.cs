@@ -6,7 +6,7 @@ namespace SolraDex.User.Web.Controller
 	using SolraDex.ezWeb.Action;
 	using System.Web;
 	
-	public class ViewBJ108Action: Action
+	public class ViewBJ108Action: SolraDex.ezWeb.Controller.Action
 	{
 		public ViewBJ108Action()
 		{

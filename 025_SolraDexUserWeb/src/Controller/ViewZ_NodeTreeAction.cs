@@ -5,13 +5,9 @@ using System.Web.SessionState;
 
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Data;
 using SolraDex.ezWeb.Log;
 using NVelocity;
 using NVelocity.Context;
-using SD;
-using SolraDex.DXA.Database;
-using SolraDex.User.Web.Helper;
 using SolraDex.User.Data;
 using SolraDex.Security;
 using SolraDex.ezWeb.Config;

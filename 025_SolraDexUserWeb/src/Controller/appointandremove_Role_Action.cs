@@ -2,7 +2,6 @@ namespace SolraDex.User.Web.Controller
 {
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.Web;
     using SolraDex.Security;
     using SolraDex.User.Data;
     using System;

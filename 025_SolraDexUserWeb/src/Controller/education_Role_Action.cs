@@ -4,12 +4,9 @@ namespace SolraDex.User.Web.Controller
     using System.Web;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
-    using SolraDex.ezWeb.Orm;
-    using SolraDex.ezWeb.Orm.Config;
-    using SolraDex.ezWeb.Orm.DataAccess;
     using SolraDex.User.Data;
 
-    public class education_Role_Action : Action
+    public class education_Role_Action : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -4,7 +4,6 @@ using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.User.Data;
-using SolraDex.User.Data.DTODaoImpl;
 namespace SolraDex.User.Web.Controller
 {
 	/// <summary>

@@ -6,7 +6,6 @@ using SolraDex.ezWeb.Action;
 using System.Web.SessionState;
 using System.Web;
 using SolraDex.User.Data;
-using SolraDex.User.Data.DTODaoImpl;
 
 namespace SolraDex.User.Web.Controller
 {

@@ -2,7 +2,6 @@ using System;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.User.Data;
-using SolraDex.User.Data.DTODaoImpl;
 
 namespace SolraDex.User.Web.Controller
 {

@@ -60,13 +60,13 @@ namespace SolraDex.User.Web.SSOWebService {
         /// rethrown.
         /// </summary>
         private void OnAddGroupsOperationCompleted(object arg) {
-            if ((this.aj != null)) {
+            if ((this.AddGroupsCompleted != null)) {
                 // The cast relies on InvokeAsync handing its completion data as
                 // InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are passed on unchanged, including the
                 // whole Results array.
-                this.aj(this, new AddGroupsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.AddGroupsCompleted(this, new AddGroupsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -105,9 +105,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnAddGroupsAddLocationIDOperationCompleted(object arg) {
-            if ((this.ak != null)) {
+            if ((this.AddGroupsAddLocationIDCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ak(this, new AddGroupsAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.AddGroupsAddLocationIDCompleted(this, new AddGroupsAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -136,9 +136,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetSSO_UserNodeInfoOperationCompleted(object arg) {
-            if ((this.al != null)) {
+            if ((this.GetSSO_UserNodeInfoCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.al(this, new GetSSO_UserNodeInfoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetSSO_UserNodeInfoCompleted(this, new GetSSO_UserNodeInfoCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -172,9 +172,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetLocationURLOperationCompleted(object arg) {
-            if ((this.am != null)) {
+            if ((this.GetLocationURLCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.am(this, new GetLocationURLCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetLocationURLCompleted(this, new GetLocationURLCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -209,9 +209,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDeleteGroupOperationCompleted(object arg) {
-            if ((this.an != null)) {
+            if ((this.DeleteGroupCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.an(this, new DeleteGroupCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.DeleteGroupCompleted(this, new DeleteGroupCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -254,9 +254,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdateGroupsOperationCompleted(object arg) {
-            if ((this.ao != null)) {
+            if ((this.UpdateGroupsCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ao(this, new UpdateGroupsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.UpdateGroupsCompleted(this, new UpdateGroupsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -291,9 +291,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnAddRoleOperationCompleted(object arg) {
-            if ((this.ap != null)) {
+            if ((this.AddRoleCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ap(this, new AddRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.AddRoleCompleted(this, new AddRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -326,9 +326,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnInitRoleOperationCompleted(object arg) {
-            if ((this.aq != null)) {
+            if ((this.InitRoleCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.aq(this, new InitRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.InitRoleCompleted(this, new InitRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -365,9 +365,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdateRoleOperationCompleted(object arg) {
-            if ((this.ar != null)) {
+            if ((this.UpdateRoleCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ar(this, new UpdateRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.UpdateRoleCompleted(this, new UpdateRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -395,9 +395,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDeleteRoleOperationCompleted(object arg) {
-            if ((this.at != null)) {
+            if ((this.DeleteRoleCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.at(this, new DeleteRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.DeleteRoleCompleted(this, new DeleteRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -431,9 +431,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnRoleAuthentyOperationCompleted(object arg) {
-            if ((this.au != null)) {
+            if ((this.RoleAuthentyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.au(this, new RoleAuthentyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.RoleAuthentyCompleted(this, new RoleAuthentyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -465,9 +465,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUserRoleAuthenOperationCompleted(object arg) {
-            if ((this.av != null)) {
+            if ((this.UserRoleAuthenCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.av(this, new UserRoleAuthenCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.UserRoleAuthenCompleted(this, new UserRoleAuthenCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -499,9 +499,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnSSO_CopyRoleOppOperationCompleted(object arg) {
-            if ((this.aw != null)) {
+            if ((this.SSO_CopyRoleOppCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.aw(this, new SSO_CopyRoleOppCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SSO_CopyRoleOppCompleted(this, new SSO_CopyRoleOppCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -535,9 +535,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnSSO_SaveUserToRoleOperationCompleted(object arg) {
-            if ((this.ax != null)) {
+            if ((this.SSO_SaveUserToRoleCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ax(this, new SSO_SaveUserToRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SSO_SaveUserToRoleCompleted(this, new SSO_SaveUserToRoleCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -566,9 +566,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetNodeUserListOperationCompleted(object arg) {
-            if ((this.ay != null)) {
+            if ((this.GetNodeUserListCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ay(this, new GetNodeUserListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetNodeUserListCompleted(this, new GetNodeUserListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -605,9 +605,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnSSO_CopyUserOppOperationCompleted(object arg) {
-            if ((this.az != null)) {
+            if ((this.SSO_CopyUserOppCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.az(this, new SSO_CopyUserOppCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SSO_CopyUserOppCompleted(this, new SSO_CopyUserOppCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }

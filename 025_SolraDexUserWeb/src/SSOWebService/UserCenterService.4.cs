@@ -53,11 +53,11 @@ namespace SolraDex.User.Web.SSOWebService {
         /// moment, the result and any error are dropped without notice.
         /// </summary>
         private void OnGetRoleIDListOperationCompleted(object arg) {
-            if ((this.GetRoleIDListCompleted != null)) {
+            if ((this.br != null)) {
                 // Failures and cancellation arrive in Error and Cancelled here instead of being
                 // thrown, so a handler must check them before reading the result.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetRoleIDListCompleted(this, new GetRoleIDListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.br(this, new GetRoleIDListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -89,9 +89,9 @@ namespace SolraDex.User.Web.SSOWebService {
         /// with no subscriber is discarded.
         /// </summary>
         private void OnGetNodeRoleNameLstOperationCompleted(object arg) {
-            if ((this.GetNodeRoleNameLstCompleted != null)) {
+            if ((this.bs != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetNodeRoleNameLstCompleted(this, new GetNodeRoleNameLstCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bs(this, new GetNodeRoleNameLstCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -129,9 +129,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnInsertSSOUserOperationCompleted(object arg) {
-            if ((this.InsertSSOUserCompleted != null)) {
+            if ((this.bt != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.InsertSSOUserCompleted(this, new InsertSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bt(this, new InsertSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -164,9 +164,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdateSSOUserOperationCompleted(object arg) {
-            if ((this.UpdateSSOUserCompleted != null)) {
+            if ((this.bu != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdateSSOUserCompleted(this, new UpdateSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bu(this, new UpdateSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -201,9 +201,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdatePasswordOperationCompleted(object arg) {
-            if ((this.UpdatePasswordCompleted != null)) {
+            if ((this.bv != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.UpdatePasswordCompleted(this, new UpdatePasswordCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bv(this, new UpdatePasswordCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -236,9 +236,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDELETE_BAP_USEROperationCompleted(object arg) {
-            if ((this.DELETE_BAP_USERCompleted != null)) {
+            if ((this.bw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DELETE_BAP_USERCompleted(this, new DELETE_BAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bw(this, new DELETE_BAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -274,9 +274,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDELETE_BAP_USERAddLocationIDOperationCompleted(object arg) {
-            if ((this.DELETE_BAP_USERAddLocationIDCompleted != null)) {
+            if ((this.bx != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.DELETE_BAP_USERAddLocationIDCompleted(this, new DELETE_BAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bx(this, new DELETE_BAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -312,9 +312,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetPageBAP_GROUPSSortOperationCompleted(object arg) {
-            if ((this.GetPageBAP_GROUPSSortCompleted != null)) {
+            if ((this.bz != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPageBAP_GROUPSSortCompleted(this, new GetPageBAP_GROUPSSortCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bz(this, new GetPageBAP_GROUPSSortCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -348,9 +348,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetPageBAP_GROUPSSortAddLocationIDOperationCompleted(object arg) {
-            if ((this.GetPageBAP_GROUPSSortAddLocationIDCompleted != null)) {
+            if ((this.ca != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPageBAP_GROUPSSortAddLocationIDCompleted(this, new GetPageBAP_GROUPSSortAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ca(this, new GetPageBAP_GROUPSSortAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

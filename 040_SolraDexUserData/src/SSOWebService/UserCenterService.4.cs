@@ -376,9 +376,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetPageBAP_USERAddLocationIDOperationCompleted(object arg) {
-            if ((this.GetPageBAP_USERAddLocationIDCompleted != null)) {
+            if ((this.aw != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPageBAP_USERAddLocationIDCompleted(this, new GetPageBAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.aw(this, new GetPageBAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -417,9 +417,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetPageBAP_USEROperationCompleted(object arg) {
-            if ((this.GetPageBAP_USERCompleted != null)) {
+            if ((this.ax != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetPageBAP_USERCompleted(this, new GetPageBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ax(this, new GetPageBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -448,9 +448,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSRootOperationCompleted(object arg) {
-            if ((this.GetBAP_GROUPSRootCompleted != null)) {
+            if ((this.ay != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBAP_GROUPSRootCompleted(this, new GetBAP_GROUPSRootCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ay(this, new GetBAP_GROUPSRootCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -483,9 +483,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSRootAddLocationIDOperationCompleted(object arg) {
-            if ((this.GetBAP_GROUPSRootAddLocationIDCompleted != null)) {
+            if ((this.az != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBAP_GROUPSRootAddLocationIDCompleted(this, new GetBAP_GROUPSRootAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.az(this, new GetBAP_GROUPSRootAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -516,9 +516,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GroupsChildTableOperationCompleted(object arg) {
-            if ((this.GetBAP_GroupsChildTableCompleted != null)) {
+            if ((this.ba != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBAP_GroupsChildTableCompleted(this, new GetBAP_GroupsChildTableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.ba(this, new GetBAP_GroupsChildTableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -551,9 +551,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GroupsChildTableAddLocationIDOperationCompleted(object arg) {
-            if ((this.GetBAP_GroupsChildTableAddLocationIDCompleted != null)) {
+            if ((this.bb != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBAP_GroupsChildTableAddLocationIDCompleted(this, new GetBAP_GroupsChildTableAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bb(this, new GetBAP_GroupsChildTableAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -582,9 +582,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSOperationCompleted(object arg) {
-            if ((this.GetBAP_GROUPSCompleted != null)) {
+            if ((this.bc != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetBAP_GROUPSCompleted(this, new GetBAP_GROUPSCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.bc(this, new GetBAP_GROUPSCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

@@ -147,7 +147,7 @@ namespace SolraDex.DBLog.Web.Controller
             int total = 0;
             IList objs = null;
             form.Ctx.Put("cur_sort", sort);
-            objs = dao.GetPage_Data(condition, pageno, pagesize, out total);
+            objs = dao.GetPage_Data(condition, pageno, pagesize, ref total);
             form.Ctx.Put("sort", "desc");
             SetPagerData(form, total, pagesize, pageno);
             form.Ctx.Put("objects", objs);

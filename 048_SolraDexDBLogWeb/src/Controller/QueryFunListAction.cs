@@ -219,7 +219,7 @@ namespace SolraDex.DBLog.Web.Controller
             form.Ctx.Put("cur_sort", sort);
             if (sort == "")
             {
-                objs = dao.GetPage_Function(condition, pageno, pagesize, out total);
+                objs = dao.GetPage_Function(condition, pageno, pagesize, ref total);
                 form.Ctx.Put("sort", "desc");
             }
             else
@@ -228,7 +228,7 @@ namespace SolraDex.DBLog.Web.Controller
                     form.Ctx.Put("sort", "desc");
                 else
                     form.Ctx.Put("sort", "asc");
-                objs = dao.GetPageBAP_OP_LOGSort(condition, pageno, pagesize, out total, sort);
+                objs = dao.GetPageBAP_OP_LOGSort(condition, pageno, pagesize, ref total, sort);
             }
             SetPagerData(form, total, pagesize, pageno);
             form.Ctx.Put("objects", objs);

@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Controller;
 
 
 using SolraDex.BAP.Util.DB;
-using SolraDex.BAP.Util.DB.Sql;
 using SolraDex.ezWeb;
 using NVelocity.Context;
 using SolraDex.DBLog.Data;

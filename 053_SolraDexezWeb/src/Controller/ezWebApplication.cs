@@ -79,7 +79,9 @@ namespace SolraDex.ezWeb.Controller
 
         protected void Application_BeginRequest(Object sender, EventArgs e)
         {
-
+            // Mono fills Request.Params lazily and the first foreach over it throws "Collection was
+            // modified"; reading Count once fills it before any action loops over it.
+            int n = Request.Params.Count;
         }
 
         protected void Application_EndRequest(Object sender, EventArgs e)

@@ -159,7 +159,7 @@ namespace SolraDex.ezWeb.Log
         update = 2,
         delete = 3,
         // The names callers pass (the audit log writes the name, so each keeps its own value).
-        Add, Update, Delete, Modify, modify, UPDATE, DeleteData, 插入, 增加, INSERT, Insert, DELETE, DEL, Del, MOD, MODIFY, Alter, Create, E, Normal
+        Add, Update, Delete, Modify, modify, UPDATE, DeleteData, 插入, 增加, INSERT, Insert, DELETE, DEL, Del, MOD, MODIFY, Alter, Create, E, Normal, CommonAdd, CommonEdit
     }
     public enum SecurityType
     {

@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb;
 using System.Collections;
-using Solradex.MoveZB;
 using System.IO;
 using System.Data;
 using SolraDex.DXA.Adapter.JalviRex;

@@ -30,7 +30,7 @@ namespace SolraDex.Portal.Data {
             if (factory == null && !manualConfig) {
                 lock (cfg) {
                     if (factory == null && !manualConfig) {
-                        if (!cfg.Properties.Contains("SolraDex.Portal.Data")) {
+                        if (!cfg.Properties.ContainsKey("SolraDex.Portal.Data")) {
                             cfg.AddAssembly("SolraDex.Portal.Data");
                         }
                         factory = cfg.BuildSessionFactory();

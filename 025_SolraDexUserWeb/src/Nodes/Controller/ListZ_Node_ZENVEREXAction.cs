@@ -7,12 +7,8 @@ using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Data;
 using NVelocity;
 using NVelocity.Context;
-using SD;
-using SolraDex.DXA.Database;
-using SolraDex.User.Web.Helper;
 using SolraDex.User.Data;
 using SolraDex.ezWeb.Config;
 

@@ -58,7 +58,7 @@ namespace SolraDex.User
                     {
                         // Skips adding the mapping assembly when it is already listed, so a
                         // repeated call does not register the mappings twice.
-                        if (!cfg.Properties.Contains("SolraDex.User.Data"))
+                        if (!cfg.Properties.ContainsKey("SolraDex.User.Data"))
                         {
                             cfg.AddAssembly("SolraDex.User.Data");
                         }

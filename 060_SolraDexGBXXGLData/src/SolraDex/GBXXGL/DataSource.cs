@@ -35,7 +35,7 @@ namespace SolraDex.GBXXGL
 				{
 					if(factory == null && !manualConfig)
 					{
-						if (!cfg.Properties.Contains("SolraDex.GBXXGL.Data"))
+						if (!cfg.Properties.ContainsKey("SolraDex.GBXXGL.Data"))
 						{
 							cfg.AddAssembly("SolraDex.GBXXGL.Data");
 						}
@@ -48,7 +48,7 @@ namespace SolraDex.GBXXGL
 
 		public static void ConfigFactory(string server,string user,string pwd,string db)
 		{
-            NHibernate.Cfg.Configuration _cfg = new Configuration();
+            NHibernate.Cfg.Configuration _cfg = new NHibernate.Cfg.Configuration();
                    
             _cfg =_cfg.SetProperty("hibernate.show_sql", "false");
             _cfg = _cfg.SetProperty("hibernate.connection.provider", "NHibernate.Connection.DriverConnectionProvider");

@@ -11,7 +11,7 @@ namespace SolraDex.Portal.Function.Data
 {
 	public class s_Function_GroupDAO
 	{
-        private ISessionFactory factory;
+        private ISessionFactory factory { get { return SolraDex.Portal.Data.DataSource.GetSessionFactory(); } }
 			private ISession session;
 
 			private log4net.ILog log;
@@ -115,14 +115,14 @@ namespace SolraDex.Portal.Function.Data
 			public string GetNodeIdName(string id)
 			{
 				if((id ?? "") == "")return "";
-				return DataSource.ExecuteScalar("Select NodeID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id+"'") + "";
+				return DataSource.ExecuteScalar("Select NodeID from Z_NodeTree Where NodeID='"+id+"'") + "";
 			}
 			///<summary>
 			///外键NodeID对应表
 			///</summary>
 			public object[] GetFkNodeIdPair()
 			{
-				string sqlStr = "Select NodeID,${field.Pkcolumn.ColumnName} from ${field.Pktable.TableName}";
+				string sqlStr = "Select NodeID,NodeID from Z_NodeTree";
 				DataTable dt = DataSource.ExecuteQuery(sqlStr);
 				IList keyList=new ArrayList() ;
 				IList valueList=new ArrayList();
@@ -139,14 +139,14 @@ namespace SolraDex.Portal.Function.Data
 			public string GetSystemIdName(string id)
 			{
 				if((id ?? "") == "")return "";
-				return DataSource.ExecuteScalar("Select SystmID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id+"'") + "";
+				return DataSource.ExecuteScalar("Select SystemID from JB_SystemID Where SystemID='"+id+"'") + "";
 			}
 			///<summary>
 			///外键SystmID对应表
 			///</summary>
 			public object[] GetFkSystemIdPair()
 			{
-				string sqlStr = "Select SystmID,${field.Pkcolumn.ColumnName} from ${field.Pktable.TableName}";
+				string sqlStr = "Select SystemID,SystemID from JB_SystemID";
 				DataTable dt = DataSource.ExecuteQuery(sqlStr);
 				IList keyList=new ArrayList() ;
 				IList valueList=new ArrayList();
@@ -413,7 +413,7 @@ namespace SolraDex.Portal.Function.Data
 
 					for(int i=0;i<dt.Rows.Count;i++)
 					{
-						SolraDex.Portal.Data.JB_SystemID sys = new JB_SystemID();
+						SolraDex.Portal.Data.JB_SystemID sys = new SolraDex.Portal.Data.JB_SystemID();
 						sys.SystemID = (int)dt.Rows[i]["systemid"];
 						sys.SystemName = dt.Rows[i]["systemname"].ToString();
 						sys.SysNavUrl = dt.Rows[i]["sysnavurl"].ToString();
@@ -465,7 +465,7 @@ namespace SolraDex.Portal.Function.Data
                 int i = 0;
                 for(i=0;i<dt.Rows.Count;i++)
                 {
-                    Jb_SystemExt sys = new Jb_SystemExt();
+                    SolraDex.Portal.Data.Jb_SystemExt sys = new SolraDex.Portal.Data.Jb_SystemExt();
                     row = dt.Rows[i];
                     nodeid = row["nodeid"] + string.Empty ;
                     locationid = row["locationid"] + string.Empty; 
