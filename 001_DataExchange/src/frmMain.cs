@@ -129,8 +129,12 @@ namespace DataExchange
                 {
                     return 1;
                 }
-                return StrCmpLogicalW(name1.ToString(), name2.ToString());
+                try { return StrCmpLogicalW(name1.ToString(), name2.ToString()); }
+                // Shlwapi.dll is Windows-only; elsewhere runs of digits compare as numbers, the rest case-insensitively.
+                catch (DllNotFoundException) { return string.Compare(Numbered(name1.ToString()), Numbered(name2.ToString()), StringComparison.OrdinalIgnoreCase); }
             }
+
+            static string Numbered(string s) { return System.Text.RegularExpressions.Regex.Replace(s, @"\d+", m => m.Value.PadLeft(20, '0')); }
         }
         /// <summary>
         /// 升级

@@ -14,7 +14,9 @@ namespace AttachDb
         /// authentication, against master so the target database can be detached and attached from
         /// outside it.
         /// </summary>
-        const string strConnection = @"server=.\SQLEXPRESS;Initial Catalog=master;Integrated Security=SSPI";
+        // The code named server=.\SQLEXPRESS (Windows login); the server now comes from connection
+        // string "master" in app.config, on this machine the stand-in at 127.0.0.1.
+        static readonly string strConnection = System.Configuration.ConfigurationManager.ConnectionStrings["master"].ConnectionString;
         public Form_AttchDb(string path)
         {
             // An empty path makes AttachDb fall back to the registry lookup in regread.

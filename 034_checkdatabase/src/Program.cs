@@ -9,7 +9,9 @@ namespace checkdatabase
     public class Program
     {
         public string dbname = "";
-        const string strConnection = @"server=.\SQLEXPRESS;Initial Catalog=master;Integrated Security=SSPI";
+        // The code named server=.\SQLEXPRESS (Windows login); the server now comes from connection
+        // string "master" in app.config, on this machine the stand-in at 127.0.0.1.
+        static readonly string strConnection = System.Configuration.ConfigurationManager.ConnectionStrings["master"].ConnectionString;
 
         /// <summary>
         /// Counts sessions on the named database by one sysprocesses row per spid; nanmber ends

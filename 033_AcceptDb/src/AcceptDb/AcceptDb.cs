@@ -46,7 +46,7 @@ namespace AcceptDb
             string cPostilBackSql = "select [fileId],[fileCellData] from [Stat_RptPostil_Files] where [fileId] in (" + nj1 + ")";
             string cDscrBackSql1 = "select [fileId],[fileCellData] from [Stat_RptTemplatesExp_Files] where [fileId] in (" + nj2 + ")";
 
-            string doc = "..\\Bapportal\\modules\\Stat\\doc";
+            string doc = "..\\BapPortal\\modules\\Stat\\doc";
             string cover = doc + "\\CoverTemp";
             string posti = doc + "\\PostilTemp";
             string temp = doc + "\\temp";

@@ -1,0 +1,15 @@
+// Entry point of the upgrade tool (missing from the repo): opens its only form, frmMain.
+using System;
+using System.Windows.Forms;
+
+namespace DataExchange
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new frmMain());
+        }
+    }
+}
