@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlClient;
 using SolraDex.BAP.Util;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 
 namespace SolraDex.XTDZ.Data
 {

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Collections;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using System.Data.SqlClient;
 using SolraDex.BAP.Util;
 namespace SolraDex.XTDZ.Data

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using SolraDex.XTDZ.Data;
 
 namespace SolraDex.XTDZ.Data

@@ -1,5 +1,4 @@
 using System;
-using SolraDex.BAP.Data;
 
 namespace SolraDex.XTDZ.Data
 {

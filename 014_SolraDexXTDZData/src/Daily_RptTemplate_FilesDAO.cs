@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Collections;
 using System.Collections.Generic;
-using SolraDex.BAP.Data;
+using NHibernate;
 namespace SolraDex.XTDZ.Data
 {
 	/// <summary>

@@ -1,4 +1,3 @@
-using SolraDex.BAP.Data;
 
 namespace SolraDex.XTDZ.Data
 {

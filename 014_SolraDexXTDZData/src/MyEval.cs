@@ -1,6 +1,5 @@
 using Microsoft.JScript;
 using Microsoft.JScript.Vsa;
-using Microsoft.Vsa;
 
 namespace SolraDex.XTDZ.Data
 {

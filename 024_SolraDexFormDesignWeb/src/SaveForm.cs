@@ -24,11 +24,11 @@ namespace SolraDex.FormDesign.Web
 			string formName = request["FormName"];
 			if(formName.IndexOf(":") == -1)
 			{
-				formName = ezWeb.Constant.AppPath + @"\modules\FormDesign\Template\" + formName;
+				formName = ezWeb.Constant.AppPath + @"\modules\formdesign\Template\" + formName;
 			}
 			
 			formName = formName.Substring(Math.Max(formName.LastIndexOf(@"\"), formName.LastIndexOf("/")));
-			string fileName = ezWeb.Constant.AppPath + @"\modules\FormDesign\Template" + formName + ".htm";
+			string fileName = ezWeb.Constant.AppPath + @"\modules\formdesign\Template" + formName + ".htm";
 			
 
 			try

@@ -30,7 +30,7 @@ namespace SolraDex.FormDesign.Web
 				formName = request["XFormName"];
 			}
 		
-			if(formName.IndexOf(":") == -1)
+			if(!Path.IsPathRooted(formName))
 			{
 				formName = ezWeb.Constant.AppPath + @"\Resource\\" + formName;
 			}
@@ -44,7 +44,7 @@ namespace SolraDex.FormDesign.Web
 				context.Put(key,request.QueryString[key]);
 			}
 
-			foreach(string key in request.Params)
+			foreach(string key in request.Params.AllKeys)
 			{
 				context.Put(key,request.Params[key]);
 			}

@@ -17,10 +17,10 @@ namespace SolraDex.XTDZ.Web
             // Strips the move-cursor style so it is not saved into the template.
             html = html.Replace(" CURSOR: move", "");
             string name = request["FormName"];
-            string path = Constant.AppPath;
+            string path = SolraDex.ezWeb.Constant.AppPath;
             path = Path.Combine(path, "Resource\\" + name + ".htm");
             // Rejects names that resolve outside Resource, e.g. "..\x".
-            if (!IsUnderFolder(path, Path.Combine(Constant.AppPath, "Resource")))
+            if (!IsUnderFolder(path, Path.Combine(SolraDex.ezWeb.Constant.AppPath, "Resource")))
                 throw new ArgumentException("FormName");
             FileUtil.WriteFile(path, html, true);
         }

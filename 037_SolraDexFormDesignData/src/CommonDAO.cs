@@ -6,11 +6,6 @@ using System.Collections;
 using SolraDex.BAP.Util;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Data.SqlClient;
-using SolraDex.DXA.Adapter.JalviRex.ZDGL;
-using SolraDex.DXA.Adapter.JalviRex.LogEngine;
-using SolraDex.DXA.Adapter.JalviRex.DBEngine;
-using SolraDex.DXA.Adapter.JalviRex.DBUtility;
-using SolraDex.BAP.Security;
 using System.Text;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 

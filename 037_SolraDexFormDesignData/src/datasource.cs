@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 
 using NHibernate;
 using NHibernate.Cfg;
+using Configuration = NHibernate.Cfg.Configuration;
 using System.Data.OleDb;
 namespace SolraDex.FormDesign.Data
 {

@@ -26,10 +26,10 @@ namespace SolraDex.XTDZ.Web.Condition
         {
             string filename = request["filename"].ToString().Trim();
             string filedatasource = request["filedatasource"].ToString();
-            string filepath = Constant.AppPath;
-            filepath = filepath + "modules\\REPORT\\doc\\" + filename + ".data.definition.xml";
+            string filepath = SolraDex.ezWeb.Constant.AppPath;
+            filepath = filepath + "modules\\report\\doc\\" + filename + ".data.definition.xml";
             // Rejects names that resolve outside the doc folder.
-            if (!IsUnderFolder(filepath, Constant.AppPath + "modules\\REPORT\\doc\\"))
+            if (!IsUnderFolder(filepath, SolraDex.ezWeb.Constant.AppPath + "modules\\report\\doc\\"))
                 throw new ArgumentException("filename");
 
 

@@ -21,7 +21,7 @@ namespace SolraDex.XTDZ.Web.OutputDZ
            fileDataSource = request["fileDataSource"].ToString();
            flag = request["flag"].ToString();
            string physicalFildPath = SolraDex.ezWeb.Constant.AppPath;
-           physicalFildPath = physicalFildPath + "modules\\REPORT\\doc\\" + _fileName1 + ".data.definition.xml";
+           physicalFildPath = physicalFildPath + "modules\\report\\doc\\" + _fileName1 + ".data.definition.xml";
            System.Data.DataSet _ds = new System.Data.DataSet();
            System.Data.DataTable dt = new System.Data.DataTable();
            if (!System.IO.File.Exists(physicalFildPath))

@@ -25,9 +25,9 @@ namespace SolraDex.XTDZ.Web.OutputDZ
             string filename = request["filename"].ToString().Trim();
             string filedatasource = request["filedatasource"].ToString();
             string jsdata = request["jsdata"].ToString().Trim();
-            string filepath = Constant.AppPath;
-            filepath = filepath + "modules\\REPORT\\doc\\" + filename + ".data.definition.xml";
-            if (!IsUnderFolder(filepath, Constant.AppPath + "modules\\REPORT\\doc\\"))
+            string filepath = SolraDex.ezWeb.Constant.AppPath;
+            filepath = filepath + "modules\\report\\doc\\" + filename + ".data.definition.xml";
+            if (!IsUnderFolder(filepath, SolraDex.ezWeb.Constant.AppPath + "modules\\report\\doc\\"))
                 throw new ArgumentException("filename");
             DataSet ds = new DataSet();
 

@@ -18,19 +18,19 @@ namespace SolraDex.XTDZ.Web.Template
             // A name without a drive colon is taken as relative to Resource. Either way, only the
             // last path segment is kept below.
             if (!name.Contains(":"))
-                name = Constant.AppPath + "\\Resource\\" + name;
+                name = SolraDex.ezWeb.Constant.AppPath + "\\Resource\\" + name;
             // The substring keeps its leading backslash, e.g. "C:\a\b" gives "\b". GetFullPath
             // collapses the doubled separator this creates in the combined path.
             name = name.Substring(name.LastIndexOf("\\"));
 
-            string path = Constant.AppPath;
+            string path = SolraDex.ezWeb.Constant.AppPath;
             path = Path.Combine(path ,"Resource\\"  + name + ".htm");
 
             // Any exception ends the save without an error reaching the caller.
             try
             {
                 // A path outside Resource returns without writing anything.
-                if (!IsUnderFolder(path, Path.Combine(Constant.AppPath, "Resource")))
+                if (!IsUnderFolder(path, Path.Combine(SolraDex.ezWeb.Constant.AppPath, "Resource")))
                     return;
                 if (File.Exists(path))
                 {

@@ -33,7 +33,7 @@ namespace SolraDex.XTDZ
                 {
                     if (factory == null && !manualConfig)
                     {
-                        if (!cfg.Properties.Contains("SolraDex.XTDZ.Data"))
+                        if (!cfg.Properties.ContainsKey("SolraDex.XTDZ.Data"))
                         {
                             cfg.AddAssembly("SolraDex.XTDZ.Data");
                         }

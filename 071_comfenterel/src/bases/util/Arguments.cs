@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using com.fenterel.bases.config;
 namespace com.fenterel.bases.util {
   /// <summary> 表达计算或排序计算需要的参数。内部用一个数组保存这些参数。
   ///  如构造对象时数组长度不够会自动扩充。

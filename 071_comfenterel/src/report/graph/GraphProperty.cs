@@ -226,7 +226,7 @@ namespace com.fenterel.report.graph
 				value_Renamed = Escape.addEscAndQuote(value_Renamed, true);
 			}
 			
-			props.put(key, (object) value_Renamed);
+			props.put(key, value_Renamed);
 		}
 		
 		/// <summary> 获取指定Key的属性值</summary>

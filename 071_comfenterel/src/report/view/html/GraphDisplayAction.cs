@@ -4,7 +4,6 @@ using System.Web;
 {
 	
 	
-	using com.fenterel.report.common;
 	using com.fenterel.report.view;
 	public class GraphDisplayAction
 	{
@@ -21,12 +20,12 @@ using System.Web;
 				}
 				httpContext.Response.ContentType = "image/jpeg";
 				
-				httpContext.Response.OutputStream.Write(com.fenterel.bases.SupportClass.ToByteArray(bout), 0, bout.Length);
+				httpContext.Response.OutputStream.Write(SupportClass.ToByteArray(bout), 0, bout.Length);
 				httpContext.Response.OutputStream.Flush();
 			}
 			catch (System.Exception exc)
 			{
-				com.fenterel.bases.SupportClass.WriteStackTrace(exc, Console.Error);
+				SupportClass.WriteStackTrace(exc, Console.Error);
 			}
 		}
 	}
