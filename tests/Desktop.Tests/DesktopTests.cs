@@ -48,7 +48,7 @@ namespace Desktop.Tests
     {
         static void Run(string exeDir, string installPath)
         {
-            var p = Process.Start(new ProcessStartInfo("xvfb-run", "-a mono AttachDb.exe " + installPath)
+            var p = Process.Start(new ProcessStartInfo("xvfb-run", "-a timeout 80 mono AttachDb.exe " + installPath)
             { WorkingDirectory = exeDir, UseShellExecute = false });
             bool done = p.WaitForExit(90000);
             if (!done) p.Kill();
