@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using System.Collections;
-using SolraDex.Util;
-using SolraDex.Web;
 using NHibernate;
 using NHibernate.Type;
 using log4net;

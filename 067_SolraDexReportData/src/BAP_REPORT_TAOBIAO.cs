@@ -1,6 +1,4 @@
 using System;
-using SolraDex.Util;
-using SolraDex.Web;
 using NHibernate;
 using log4net;
 

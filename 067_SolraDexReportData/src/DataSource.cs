@@ -34,7 +34,7 @@ namespace SolraDex.Report.Data
 				{
 					if (factory == null && !manualConfig)
 					{
-						if (!cfg.Properties.Contains("SolraDex.Report.Data"))
+						if (!cfg.Properties.ContainsKey("SolraDex.Report.Data"))
 						{
 							cfg.AddAssembly("SolraDex.Report.Data");
 						}
@@ -58,7 +58,7 @@ namespace SolraDex.Report.Data
 		public static string ManualConnStr = ConfigurationSettings.AppSettings["DBConStr"];
 		public static void ExecuteNonQuery(string sql)
 		{
-			MySqlConnection conn = new MySqlConnection(ManualConnStr);
+			MySqlConnection conn = new MySqlConnection(ManualConnStr == "" ? ConfigurationSettings.AppSettings["DBConStr"] : ManualConnStr);
 			conn.Open();
 			try
 			{

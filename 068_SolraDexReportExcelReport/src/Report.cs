@@ -36,7 +36,7 @@ namespace SolraDex.Report.ExcelReport
         public Report()
         {
             // This constructor only configures logging and creates no processors or workbook.
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="templateName">报表模板名称</param>
         public Report(string templateName)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
             
             _reportConfig = new ReportConfig(templateName);
             _reportSet = _reportConfig.ReportSet;
@@ -70,7 +70,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="templateName">报表模板名称</param>
         public Report(string templatePath, string templateName)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File); //设置日志类打印信息级别和输出位置
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender); //设置日志类打印信息级别和输出位置
 
             //load配置信息
             _reportConfig = new ReportConfig(templatePath, templateName);
@@ -92,7 +92,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="sql">Sql语句</param>
         public Report(string templatePath, string templateName, string sql)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
 
             _reportConfig = new ReportConfig(templatePath, templateName, sql);
             _reportSet = _reportConfig.ReportSet;
@@ -110,7 +110,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="config">报表配置信息</param>
         public Report(ReportConfig config)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
 
             // The caller's config object is used as given, so the report shares its ReportSet and
             // ReportStyle instances.
@@ -131,7 +131,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="reportParams"></param>
         public Report(string templateName , Dictionary<string, object> reportParams)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
             
             //设置报表参数
             ReportParam.InitParams(reportParams);
@@ -152,7 +152,7 @@ namespace SolraDex.Report.ExcelReport
         /// <param name="reportParams"></param>
         public Report(string templatePath, string templateName, Dictionary<string, object> reportParams)
         {
-            Logger.Instance().Config(LogLevel.INFO, LogAppender.File);
+            Logger.Instance().Config(LogLevel.Info, LogAppender.FileAppender);
 
             //设置报表参数
             ReportParam.InitParams(reportParams);

@@ -180,7 +180,7 @@ namespace SolraDex.Report.Web
             EXCELREPORT_TEMPLATE_PATH;
 
         public static String ZipTEMP_FILE_PATH,
-                             DataBindExt, DATASOURCE_PREFIX, DATASOURCE_CONNECTION,
+                             DataBindExt, DATASOURCE_PREFIX, DATASOURCE_CONNECTION, QYDATASOURCE_CONNECTION,
                              PICTURE, Picture_Width, Picture_Length, BACKUP_PATH,
                              DATABASE_BACKUP, RestoreDBConStr;
 
@@ -198,6 +198,7 @@ namespace SolraDex.Report.Web
             DataBindExt = ".data.xml";
             DATASOURCE_PREFIX = "ds.";
             DATASOURCE_CONNECTION = System.Configuration.ConfigurationManager.AppSettings["DBCONSTR"] == null ? "" : System.Configuration.ConfigurationManager.AppSettings["DBCONSTR"];
+            QYDATASOURCE_CONNECTION = System.Configuration.ConfigurationManager.AppSettings["DBConStrQY"] ?? "";
             PICTURE = SolraDex.ezWeb.Constant.s_ConstantHashtable["ZHAOPIAN_PATH"] + "";
             Picture_Width = SolraDex.ezWeb.Constant.s_ConstantHashtable["PICTURE_WIDTH"] + "";
             Picture_Length = SolraDex.ezWeb.Constant.s_ConstantHashtable["PICTURE_HEIGHT"] + "";

@@ -15,7 +15,9 @@ using SolraDex.ezWeb.Action;
 using SolraDex.Report.Data;
 using SolraDex.BAP.Util;
 using SolraDex.Report.Web.Controller.WordReport;
+using BindData = SolraDex.Report.Web.Controller.WordReport.BindData;
 using Aspose.Cells;
+using Style = Aspose.Cells.Style;
 
 namespace SolraDex.Report.Web
 {

@@ -19,7 +19,7 @@ namespace SolraDex.Report.Web
                                                                      SolraDex.ezWeb.Action.ActionForm form, SolraDex.ezWeb.Action.ActionMapping mapping)
         {   
             System.Data.SqlClient.SqlConnection conn =
-                new System.Data.SqlClient.SqlConnection("server=db.example;uid=sa;pwd=<password>;database=reportdb");
+                new System.Data.SqlClient.SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             String templateid = request["templateID"].ToString();
             String PersonList = request["PersonList"].ToString();
             System.Data.SqlClient.SqlDataAdapter myEncoders =

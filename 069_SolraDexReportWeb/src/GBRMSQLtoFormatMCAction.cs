@@ -11,11 +11,11 @@ using System.Web.UI.WebControls.WebParts;
 using NVelocity;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Template;
-using SolraDex.ezWeb.Exceptions;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Report.Data;
 using SolraDex.Report.Web.Controller.WordReport;
+using BindData = SolraDex.Report.Web.Controller.WordReport.BindData;
 using SolraDex.BAP.Util;
 using Aspose.Cells;
 

@@ -10,6 +10,7 @@ using NVelocity;
 using System.Data;
 using System.IO;
 using SolraDex.Report.Web.Controller.WordReport;
+using BindData = SolraDex.Report.Web.Controller.WordReport.BindData;
 using Aspose.Cells;
 
 namespace SolraDex.Report.Web

@@ -12,9 +12,6 @@ using System.Text.RegularExpressions;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.ezWeb.Action;
 
 

@@ -14,9 +14,6 @@ using System.Data.SqlClient;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.ezWeb.Action;
 /// <summary>
 /// GetXmlAction 的摘要说明。
@@ -44,7 +41,7 @@ namespace SolraDex.Report.Web
 			string templateName = splits1[0];
 			
 			
-			SqlConnection myConnection = new SqlConnection("server=db.example;uid=sa;pwd=<password>;database=zenverex_v3");	
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);	
 			
 			//得到一个指定名称的Word模板对应的全部标签
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter("select BmkName from s_Output_Bookmarks where TmpName =@tmpName", myConnection);  
@@ -94,7 +91,7 @@ namespace SolraDex.Report.Web
 		
 		public string getSql(string TigName,string sCondition)
 		{
-			SqlConnection myConnection = new SqlConnection("server=db.example;uid=sa;pwd=<password>;database=zenverex_v3");
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter("select BmkValue from s_Output_Bookmarks where BmkName = @bmkName", myConnection);
 			myDataAdapter.SelectCommand.Parameters.AddWithValue("@bmkName", TigName);
 			DataSet myDataSet = new DataSet();

@@ -1,9 +1,6 @@
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DataBase;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
 using System;
 using System.Data.SqlClient;
 using System.Web;

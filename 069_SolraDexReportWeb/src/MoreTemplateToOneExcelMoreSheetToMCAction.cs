@@ -7,6 +7,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Template;
 using SolraDex.Report.Data;
 using SolraDex.Report.Web.Controller.WordReport;
+using BindData = SolraDex.Report.Web.Controller.WordReport.BindData;
 using SolraDex.BAP.Util;
 using System.IO;
 

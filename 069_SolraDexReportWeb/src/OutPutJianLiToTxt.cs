@@ -3,7 +3,6 @@ using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Framework.DB.Helper;
 using SolraDex.Report.Data;
 using System.IO;
 using System.Configuration;

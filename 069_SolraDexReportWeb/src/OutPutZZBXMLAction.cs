@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Controller;
 using System.IO;
 using System.Xml;
 using SolraDex.Report.Data;
-using SolraDex.Framework.DB.Helper;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Data;

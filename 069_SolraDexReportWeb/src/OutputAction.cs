@@ -12,11 +12,7 @@ using System.Data.SqlClient;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Common;
 using NVelocity.Context;
 
 
@@ -50,7 +46,7 @@ namespace SolraDex.Report.Web
 			_dataObjectName = request.QueryString["DataObjectName"].ToString();
 			_objectIdName = request.QueryString["ObjectIDName"].ToString();	
 			fname = request["filename"].ToString();
-			SqlConnection myConnection = new SqlConnection("server=db.example;database=zenverex_v3;uid=sa;pwd=<password>;");
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			//得到数据库中文件名对应的文档内容。
 
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter("select FileData from s_System_Files where FileName like @fileName", myConnection);

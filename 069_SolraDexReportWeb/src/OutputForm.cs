@@ -9,7 +9,6 @@ using Aspose.Word;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DataBase;
 
 /// <summary>
 /// OutputForm 的摘要说明。

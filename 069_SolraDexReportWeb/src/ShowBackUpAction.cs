@@ -1,7 +1,6 @@
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Report.ExcelReport;
-using SolraDex.Report.ReportDAO;
 using System;
 using System.Data;
 using System.Data.SqlClient;

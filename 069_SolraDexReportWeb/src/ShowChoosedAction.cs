@@ -11,7 +11,6 @@ using System.Web.UI.WebControls;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.Report.Data;
 using NVelocity.Context;
 
@@ -29,7 +28,7 @@ namespace SolraDex.Report.Web
 		public override ActionForward Execute(HttpRequest request, HttpResponse response,ActionForm form, ActionMapping mapping)
 		{
 
-			SqlConnection myConnection = new SqlConnection("server=db.example;database=zenverex_v3;uid=sa;pwd=<password>");
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter("select fileName from s_System_Files", myConnection);
 			DataSet myDataSet = new DataSet();
 			myDataAdapter.Fill(myDataSet,"TempName");

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DataBase;
 
 /// <summary>
 /// ShowChoosedForm 的摘要说明。

@@ -12,9 +12,6 @@ using System.Data.SqlClient;
 
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.ezWeb.Action;
 /// <summary>
 /// ShowMcAction 的摘要说明。
@@ -29,7 +26,7 @@ namespace SolraDex.Report.Web
 
 		public DataSet CreateDateSet(string strSQL)
 		{
-			SqlConnection myConnection = new SqlConnection("server=db.example;uid=sa;pwd=<password>;database=zenverex_v3");
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter(strSQL, myConnection);
 			DataSet myDataSet = new DataSet();
 			myDataAdapter.Fill(myDataSet,"User");
@@ -39,7 +36,7 @@ namespace SolraDex.Report.Web
 
 		private DataSet CreateDateSet(string strSQL, string[] persons)
 		{
-			SqlConnection myConnection = new SqlConnection("server=db.example;uid=sa;pwd=<password>;database=zenverex_v3");
+			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter(strSQL, myConnection);
 			for (int i = 0; i < persons.Length; i++)
 				myDataAdapter.SelectCommand.Parameters.AddWithValue("@person" + i, persons[i]);

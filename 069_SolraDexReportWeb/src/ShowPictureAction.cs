@@ -1,8 +1,5 @@
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DispatchEngine;
-using SolraDex.ezWeb.Service;
-using SolraDex.ezWeb.DataBase;
 using SolraDex.ezWeb.Action;
 using SolraDex.Report.Data;
 

@@ -6,7 +6,6 @@ using System.Web;
 using SolraDex.Report.Data;
 using System.Data.SqlClient;
 using SolraDex.Report.ExcelReport;
-using SolraDex.Report.ReportDAO;
 
 namespace SolraDex.Report.Web
 {

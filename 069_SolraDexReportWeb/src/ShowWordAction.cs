@@ -6,7 +6,6 @@ using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Web.Controller;
 using Aspose.Word;
 using System.Collections;
 
@@ -23,7 +22,7 @@ namespace SolraDex.Report.Web
             
             string mFilePath;
             //从服务器数据库中获取模版,存至服务器，再次读取进来
-            SqlConnection myConn = new SqlConnection("server=dbserver.example" + ";" + "database=" + "zenverex_v3" + ";" + "uid=" + "sa" + ";" + "pwd=" + "YOUR_PASSWORD" + ";");
+            SqlConnection myConn = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             SqlDataAdapter myCommand = new SqlDataAdapter("select FileData from s_System_Files where FileName like @FileName", myConn);
             myCommand.SelectCommand.Parameters.AddWithValue("@FileName", mFileName);
             DataSet myDataSet = new DataSet();
@@ -135,7 +134,7 @@ namespace SolraDex.Report.Web
         //获取具体sql
         public string getSql(string TigName,string  sCondition)
         {
-            SqlConnection myConnection = new SqlConnection("server=" + "dbserver.example" + ";uid=" + "sa" + ";pwd=" + "YOUR_PASSWORD" + ";database=" + "zenverex_v3");
+            SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             SqlDataAdapter myCommand = new SqlDataAdapter("select BmkValue from s_Output_Bookmarks where BmkName = @BmkName", myConnection);
             myCommand.SelectCommand.Parameters.AddWithValue("@BmkName", TigName ?? "");
             DataSet myDataSet = new DataSet();

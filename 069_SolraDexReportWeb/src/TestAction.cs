@@ -9,9 +9,7 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Xml;
 using System.Xml.XPath;
-using SolraDex.ezWeb.Web.Controller;
 using Aspose.Cells;
-using Aspose.Cells.Charts;
 using System.IO;
 using System.Drawing;
 using System.Collections.Generic;
@@ -389,7 +387,7 @@ namespace SolraDex.Report.Web
 
         private DataSet CreateDateSet(string strSQL, List<string> personIDs)
         {
-            SqlConnection myConnection = new SqlConnection("server=" + "dbserver.example" + ";uid=" + "sa" + ";pwd=" + "YOUR_PASSWORD" + ";database=" + "zenverex_v3");
+            SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 
             SqlDataAdapter myCommand = new SqlDataAdapter(strSQL, myConnection);
             for (int p = 0; p < personIDs.Count; p++)

@@ -8,9 +8,7 @@ using SolraDex.Report.Data;
 using System.Data.SqlClient;
 using System.Data;
 using System.Xml.XPath;
-using SolraDex.ezWeb.Web.Controller;
 using Aspose.Cells;
-using Aspose.Cells.Charts;
 
 namespace SolraDex.Report.Web
 {
@@ -22,7 +20,7 @@ namespace SolraDex.Report.Web
             string year = request["year"].ToString();
             string halfyear = request["halfyear"].ToString();
             //取得数据
-            SqlConnection myConnection1 = new SqlConnection("server=" + "dbserver.example" + ";uid=" + "sa" + ";pwd=" + "YOUR_PASSWORD" + ";database=" + "zenverex_v3");
+            SqlConnection myConnection1 = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 
             string sql = "SELECT RecordID,A01.A00, A01_P0121_G099.dmcpt as [单位], B01_B0131_ZB04.dmcpt as [单位性质],A01.A0101 AS [姓名],dbo.A02_A0215(a01.A00,A01.p0121) as [职务],A01_A0119_ZB09.dmcpt as [职级],BJJA31.BJJA3101 as [申报年度],BJJA31_BJJA3102_BJ051.dmcpt as [申报半年度],BJJA31.BJJA3103 as [工资收入],BJJA31.BJJA3104 as [各类奖金补贴等收入],BJJA31.BJJA3105 as [劳务所得收入],BJJA31.BJJA3106 as [企事业单位人员经营所得收入],BJJA31.BJJA3107 as [半年总收入],BJJA31.BJJA3108 as [全年总收入],BJJA31.BJJA3109 as [说明],BJJA31_BJ106_State.dmcpt as [信息状态] FROM  BJJA31 LEFT OUTER JOIN A01  ON BJJA31.A00=A01.A00 LEFT OUTER JOIN B01  ON A01.P0121=B01.B00 LEFT OUTER JOIN G099 A01_P0121_G099 ON A01.P0121=A01_P0121_G099.DMCOD LEFT OUTER JOIN ZB09 A01_A0119_ZB09 ON A01.A0119=A01_A0119_ZB09.DMCOD LEFT OUTER JOIN BJ051 BJJA31_BJJA3102_BJ051 ON BJJA31.BJJA3102=BJJA31_BJJA3102_BJ051.DMCOD LEFT OUTER JOIN BJ106 BJJA31_BJ106_State ON BJJA31.State=BJJA31_BJ106_State.DMCOD LEFT OUTER JOIN ZB04 B01_B0131_ZB04 ON B01.B0131=B01_B0131_ZB04.DMCOD";
             sql = sql + " where BJJA31.BJJA3101=@year and BJJA31_BJJA3102_BJ051.dmcpt = @halfyear";

@@ -8,7 +8,6 @@ using System.Data;
 using System.Data.SqlClient;
 using SolraDex.Report.ExcelReport;
 using System.Collections;
-using SolraDex.Report.ReportDAO;
 
 namespace SolraDex.Report.Web
 {

@@ -7,7 +7,6 @@ using SolraDex.Report.Data;
 using System.Data;
 using System.Data.SqlClient;
 using SolraDex.Report.ExcelReport;
-using SolraDex.Report.ReportDAO;
 
 namespace SolraDex.Report.Web
 {

@@ -17,7 +17,7 @@ namespace SolraDex.Report.Web
         {
             _objectId = request.QueryString["ObjectID"].ToString();
             fname = request["filename"].ToString();
-            SqlConnection objConnection = new SqlConnection("server=db.example;database=zenverex_v3;uid=sa;pwd=PASSWORD_PLACEHOLDER;");
+            SqlConnection objConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             SqlDataAdapter da = new SqlDataAdapter("select FileData from s_System_Files where FileName like @fname", objConnection);
             da.SelectCommand.Parameters.AddWithValue("@fname", fname);
             DataSet ds = new DataSet();

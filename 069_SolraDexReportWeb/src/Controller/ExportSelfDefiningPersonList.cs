@@ -10,7 +10,6 @@ using SolraDex.Report.Data;
 using Newtonsoft.Json.Linq;
 using AsposeCream = Aspose.Cells;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Exception;
 
 using NVelocity.Context;
 

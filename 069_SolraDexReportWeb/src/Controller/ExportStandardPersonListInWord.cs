@@ -8,13 +8,10 @@ using System.Data.SqlClient;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Security;
 using SolraDex.Report.Data;
 
-using SolraDex.BAP.Model;
 using SolraDex.BAP.Util;
 using SolraDex.Report.ExcelReport;
-using SolraDex.Report.ExcelReport.Model;
 
 using Aspose.Words;
 using Aspose.Words.Tables;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Data;
 using SolraDex.Report.Data;
 using SolraDex.Report.Web.Controller.WordReport;
+using BindData = SolraDex.Report.Web.Controller.WordReport.BindData;
 using NVelocity.Context;
 
 namespace SolraDex.Report.Web.Controller

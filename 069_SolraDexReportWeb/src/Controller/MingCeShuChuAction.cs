@@ -8,6 +8,7 @@ using System.Data;
 using Aspose.Cells;
 using SolraDex.Report.Data;
 using SolraDex.Framework.IO;
+using Path = System.IO.Path;
 using Newtonsoft.Json;
 namespace SolraDex.Report.Web.Controller
 {

@@ -7,29 +7,18 @@ using System.Drawing;
 
 using Aspose.Cells;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Response;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Display;
-using SolraDex.ezWeb.Action.LocalSource;
-using SolraDex.ezWeb.Action.LocalSource.Collections;
 
-using SolraDex.Report.Cfg.aspose;
 
-using SolraDex.Framework.PropertysConfig;
 
-using SolraDex.Report.Cfg;
-using SolraDex.Report.Cfg.entity;
 
 using NVelocity.Context;
 
 using System.Web;
 using log4net;
 
-using SolraDex.Report.Model;
 using SolraDex.Report.Data;
-using SolraDex.Report.Common;
 using System.Web.UI.HtmlControls;
-using SolraDex.BAP.Util.Measure.Evaluation;
 
 namespace SolraDex.Report.Web.Controller
 {

@@ -8,25 +8,16 @@ using System.Drawing;
 
 using Aspose.Cells;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Response;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Display;
-using SolraDex.ezWeb.Action.LocalSource;
-using SolraDex.ezWeb.Action.LocalSource.Collections;
 
 
-using SolraDex.Framework.PropertysConfig;
 
-using SolraDex.Report.Cfg;
-using SolraDex.Report.Cfg.entity;
 
 using SolraDex.Report.Data;
 using NVelocity.Context;
 
 using System.Web;
 
-using SolraDex.Report.Model;
-using SolraDex.Report.Common;
 
 namespace SolraDex.Report.Web.Controller
 {

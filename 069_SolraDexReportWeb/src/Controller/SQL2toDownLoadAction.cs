@@ -2,7 +2,6 @@ using Aspose.Cells;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Exceptions;
 using SolraDex.Report.Data;
 using System;
 using System.Data;

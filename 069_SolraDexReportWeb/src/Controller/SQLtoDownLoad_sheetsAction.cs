@@ -3,9 +3,7 @@ using Aspose.Cells;
 using System.IO;
 using System.Data;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Query;
 using System.Web;
-using SolraDex.ezWeb.MiddleData;
 using SolraDex.ezWeb;
 using SolraDex.Report.Data;
 

@@ -5,18 +5,10 @@ using System.Data;
 
 using Aspose.Cells;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Response;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Display;
-using SolraDex.ezWeb.Action.LocalSource;
-using SolraDex.ezWeb.Action.LocalSource.Collections;
 
-using SolraDex.Report.Cfg.aspose;
 
-using SolraDex.Framework.PropertysConfig;
 
-using SolraDex.Report.Cfg;
-using SolraDex.Report.Cfg.entity;
 using SolraDex.Report.Data;
 using NVelocity.Context;
 

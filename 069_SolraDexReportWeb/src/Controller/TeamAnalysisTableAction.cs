@@ -10,9 +10,7 @@ using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Util;
-using SolraDex.Report.Business;
 using SolraDex.Report.Data;
-using SolraDex.Report.Web.Model;
 
 using NVelocity;
 

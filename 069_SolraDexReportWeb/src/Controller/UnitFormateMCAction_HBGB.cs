@@ -11,8 +11,7 @@ using System.Data;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Config;
-using SolraDex.ezWeb.Session;
-using SolraDex.ezWeb.Constant;
+using ConstantValue = SolraDex.ezWeb.Constant;
 using SolraDex.Report.ExcelReport;
 
 using SolraDex.Report;

@@ -9,7 +9,6 @@ using NVelocity.Context;
 
 using System.Web;
 using System.Collections;
-using SolraDex.Report.Funcs;
 
 using Aspose.Cells;
 

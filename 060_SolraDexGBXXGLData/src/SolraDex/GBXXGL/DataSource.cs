@@ -27,6 +27,17 @@ namespace SolraDex.GBXXGL
 		{
         }
 
+        // MySql.Data 6.9 reads SHOW WARNINGS after any statement that warns; MariaDB sends those
+        // columns as utf8mb3, a name its charset map lacks, and the read fails. Same encoding as utf8.
+        static DataSource()
+        {
+            Type map = typeof(MySqlConnection).Assembly.GetType("MySql.Data.MySqlClient.CharSetMap");
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(map.TypeHandle);
+            System.Collections.IDictionary names = (System.Collections.IDictionary)map.GetField("mapping",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            lock (names) if (!names.Contains("utf8mb3")) names["utf8mb3"] = names["utf8"];
+        }
+
 		public static ISessionFactory GetSessionFactory()
 		{			
 			if(factory == null && !manualConfig)
@@ -71,8 +82,12 @@ namespace SolraDex.GBXXGL
 		{
 			try
 			{
-				MySqlHelper.ExecuteNonQuery(sql);
+				MySqlHelper.ExecuteNonQuery(Braces(sql));
             }
+			catch (MySqlException ex) when (IsTSql(ex))
+			{
+				TSql(sql, false);
+			}
 			catch(Exception ex)
 			{
 				throw new ApplicationException(sql+ex);
@@ -84,7 +99,11 @@ namespace SolraDex.GBXXGL
 			DataTable dt = null;
 			try
 			{
-				dt = MySqlHelper.ExecuteDataset(sql).Tables[0];
+				dt = MySqlHelper.ExecuteDataset(Braces(sql)).Tables[0];
+			}
+			catch (MySqlException ex) when (IsTSql(ex))
+			{
+				dt = TSql(sql, true);
 			}
 			catch(Exception ex)
 			{
@@ -98,13 +117,53 @@ namespace SolraDex.GBXXGL
             object result = null;
             try
             {
-                result = MySqlHelper.ExecuteScalar(sql);
+                result = MySqlHelper.ExecuteScalar(Braces(sql));
+            }
+            catch (MySqlException ex) when (IsTSql(ex))
+            {
+                DataTable dt = TSql(sql, true);
+                result = dt.Rows.Count > 0 && dt.Columns.Count > 0 ? dt.Rows[0][0] : null;
             }
             catch (Exception ex)
             {
                 throw new ApplicationException(sql + ex);
             }
             return result;
+        }
+
+        // The callers' SQL is partly T-SQL that MySqlHelper.GetSQLStr does not turn into MySQL
+        // (#temp tables, SELECT ... INTO, "expr, *", CAST AS int, DECLARE ...). MariaDB refuses such
+        // a batch at parse time (syntax / wrong function or argument count); it then runs through
+        // SqlClient, i.e. the SQL Server stand-in, which rewrites T-SQL for the same database.
+        // SQL Server reads '{guid}' as a uniqueidentifier; MariaDB's UUID columns refuse the braces.
+        private static string Braces(string sql)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'");
+        }
+
+        private static bool IsTSql(MySqlException ex)
+        {
+            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305;
+        }
+
+        private static DataTable TSql(string sql, bool query)
+        {
+            try
+            {
+                using (SqlConnection con = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]))
+                {
+                    SqlCommand cmd = new SqlCommand(sql, con);
+                    cmd.CommandTimeout = 1000;
+                    DataSet ds = new DataSet();
+                    if (query) new SqlDataAdapter(cmd).Fill(ds);
+                    else { con.Open(); cmd.ExecuteNonQuery(); }
+                    return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new ApplicationException(sql + ex);
+            }
         }
 
 		public static void SetPagerData(ActionForm form, int total, int pagesize,int pageno)

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using SolraDex.Report;
 using SolraDex.Report.ExcelReport;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Common.Component;
-using SolraDex.ezWeb.ORM.ORMapping;
-using SolraDex.ezWeb.DB;
-using SolraDex.ezWeb.Cmd;
-using SolraDex.ezWeb.Utils;
 using System.Web;
 using System.Web.SessionState;
 using SolraDex.ezWeb.Action;
@@ -17,9 +12,6 @@ using System.Web.UI.HtmlControls;
 using NVelocity;
 using NVelocity.Context;
 using NVelocity.App;
-using SolraDex.ezWeb.DB.Aspect;
-using SolraDex.ezWeb.Common;
-using SolraDex.ezWeb.DB.DataBaseType;
 using SolraDex.Framework.IO;
 using Newtonsoft.Json;
 namespace SolraDex.Report.Web.Controller.ExcelReport
@@ -55,7 +47,7 @@ namespace SolraDex.Report.Web.Controller.ExcelReport
 
             if (download)
             {
-                FileDownload.DownLoadByResponseWriteFile(HttpContext.Current.Response, file);
+                SolraDex.ezWeb.Extentions.HttpResponseExtentions.WriteFile(HttpContext.Current.Response, new System.IO.FileInfo(file), null);
                 return mapping.FindForward("download");
             }
             form.Ctx.Put("guid", guid);

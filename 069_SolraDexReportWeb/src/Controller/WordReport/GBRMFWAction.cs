@@ -6,7 +6,6 @@ using System.Web;
 using Aspose.Word;
 
 using Aspose.Cells;
-using SolraDex.Report.Module.Report;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;

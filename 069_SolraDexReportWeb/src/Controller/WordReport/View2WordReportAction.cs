@@ -10,7 +10,6 @@ using SolraDex.Report.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.BAP.Util;
-using SolraDex.BAP.Exception;
 using NVelocity;
 using SolraDex.ezWeb.Template;
 using System.Data;

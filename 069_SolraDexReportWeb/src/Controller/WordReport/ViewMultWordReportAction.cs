@@ -15,9 +15,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string file1 = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + "4a269fbb-82a6-4557-b060-c7980a19abac.doc";
-            string file2 = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + "544b7c6c-a0a5-4a24-bb85-19de075727f4.doc";
-            string FilePath = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH;
+            string file1 = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + "4a269fbb-82a6-4557-b060-c7980a19abac.doc";
+            string file2 = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + "544b7c6c-a0a5-4a24-bb85-19de075727f4.doc";
+            string FilePath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH;
             string fName = FilePath + "ddd.doc";
             FileStream fs = new FileStream(file1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             Document doc = new Document(fs);

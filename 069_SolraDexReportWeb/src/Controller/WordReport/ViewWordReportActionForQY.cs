@@ -5,7 +5,6 @@ using SolraDex.Report.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Core;
 using Aspose.Word;
 using SolraDex.ezWeb.Template;
 using NVelocity;

@@ -62,7 +62,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 {
                     VelocityContext vctx = new VelocityContext();
                     string templateDirHead = GetTemplatePath(mergedHeadFile);
-                    string fileNameHead = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + System.Guid.NewGuid() + ".doc";
+                    string fileNameHead = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + System.Guid.NewGuid() + ".doc";
                     if (File.Exists(templateDirHead))
                     {
                         File.Copy(templateDirHead, fileNameHead, true);
@@ -79,7 +79,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     vctx.Put("datasource", new DataSource());
                     vctx.Put("session", HttpContext.Current.Session);
                     vctx.Put("request", HttpContext.Current.Request);
-                    string headFileStr = FileUtil.GetFile(templateDirHead + Report.Web.Controller.WordReport.ReportConstant.DataBindExt);
+                    string headFileStr = FileUtil.GetFile(templateDirHead + ReportConstant.DataBindExt);
                     headFileStr = VelocityHelper.EvaluateString(vctx, headFileStr);
                     ZALDETORWordReportGenerator.GenerateDoc(templateDirHead, fileNameHead, headFileStr, "", request["databaseflag"]??"", hasPhoto);
                     //文档处理 (获取文档标题)
@@ -248,7 +248,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
         /// <returns></returns>
         private static string GetTemplatePath(string name)
         {
-            string baseDir = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMPLATE_PATH;
+            string baseDir = Constant.AppPath + ReportConstant.TEMPLATE_PATH;
             string path = baseDir + name + ".doc";
             string fullBase = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir);
             if (!Path.GetFullPath(path).StartsWith(fullBase, StringComparison.OrdinalIgnoreCase))
@@ -361,7 +361,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string templateFlag, string templateFlagFir)
         {
             string templateDir = GetTemplatePath(template);
-            string tempStr = FileUtil.GetFile(templateDir + Report.Web.Controller.WordReport.ReportConstant.DataBindExt);
+            string tempStr = FileUtil.GetFile(templateDir + ReportConstant.DataBindExt);
             tempStr = VelocityHelper.EvaluateString(vtx, tempStr);
             BindData bindData = new BindData();
             bindData.LoadFromString(tempStr);
@@ -477,7 +477,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             {
                 vtx.Put("B00", arrB00[i]);
                 vtx.Put("A00", hshUnitA00[arrB00[i]] + "");
-                string templateStr = FileUtil.GetFile(templateDir + Report.Web.Controller.WordReport.ReportConstant.DataBindExt);
+                string templateStr = FileUtil.GetFile(templateDir + ReportConstant.DataBindExt);
                 templateStr = VelocityHelper.EvaluateString(vtx, templateStr);
                 BindData tempBindData = new BindData();
                 tempBindData.LoadFromString(templateStr);
@@ -539,7 +539,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     string tempFileName = Guid.NewGuid() + "";
                     string A00 = drDyn["A00"] + "";
                     string templateFileName = GetFileName(A00, Ismerged);
-                    fileName = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + templateFileName + ".doc";
+                    fileName = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + templateFileName + ".doc";
 
                     //填充数据
 
@@ -587,10 +587,10 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string templateFileName = GetFileName(A00, Ismerged);
             if (fileName=="")
                 fileName = templateFileName;
-            string tempGUFile = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + templateFileName + "[" + tempFileName + "].doc";
+            string tempGUFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + templateFileName + "[" + tempFileName + "].doc";
             
             string templateDir = GetTemplatePath(template);
-            string tempStr = FileUtil.GetFile(templateDir + Report.Web.Controller.WordReport.ReportConstant.DataBindExt);
+            string tempStr = FileUtil.GetFile(templateDir + ReportConstant.DataBindExt);
             tempStr = VelocityHelper.EvaluateString(vctx, tempStr);
             ZALDETORWordReportGenerator.GenerateDoc(templateDir, tempGUFile, tempStr, A00, "",hasPhoto);
             return tempGUFile;
@@ -599,9 +599,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
         {
             string fileFileName = "报表" + Guid.NewGuid() + "";
             string templateDir = GetTemplatePath(template);
-            string tempGUFile = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH + fileFileName + ".doc";
+            string tempGUFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + fileFileName + ".doc";
              
-            string tempStr = FileUtil.GetFile(templateDir + Report.Web.Controller.WordReport.ReportConstant.DataBindExt);
+            string tempStr = FileUtil.GetFile(templateDir + ReportConstant.DataBindExt);
             tempStr = VelocityHelper.EvaluateString(vctx, tempStr);
             ZALDETORWordReportGenerator.GenerateDoc(templateDir, tempGUFile, tempStr, A00, databaseflag,hasPhoto);
             return fileFileName;
@@ -614,7 +614,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
         public string MergeWordDocs(ArrayList files)
         {
             string fstPath = files[0].ToString();
-            string savepath = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH;
+            string savepath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH;
             string fName = "报表" + Guid.NewGuid() + "";
             string targetPath = savepath + fName + ".doc";
 
@@ -702,7 +702,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
         public string MergeWordDocs(ArrayList files, bool shi_fou_fen_ye, bool FenMian_FirstPage_Split)
         {
             string fstPath = files[0].ToString();
-            string savepath = Constant.AppPath + Report.Web.Controller.WordReport.ReportConstant.TEMP_FILE_PATH;
+            string savepath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH;
             string fName = "报表" + Guid.NewGuid() + "";
             string targetPath = savepath + fName + ".doc";
 

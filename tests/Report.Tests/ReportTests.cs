@@ -1,0 +1,212 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text.RegularExpressions;
+using SolraDex.Report.Data;
+using SolraDex.Report.Web.Controller;
+using Xunit;
+
+namespace Report.Tests
+{
+    /// <summary>The report module's jobs over HTTP, one per job group, on two test persons.</summary>
+    public class ReportTests
+    {
+        const string P1 = "eeeeeeee-0000-4000-8000-000000000001", P2 = "eeeeeeee-0000-4000-8000-000000000002";
+        const string Unit = "eeeeeeee-0000-4000-8000-0000000000b1";
+        // The persons' A01_Order marks them, so the SQL a form sends needs no quotes (the injection check refuses them).
+        const string Sql = "select A0101, A0104 from A01 where A01_Order >= 990001 order by A01_Order";
+
+        public ReportTests()
+        {
+            Db.Exec("DELETE FROM A01 WHERE A00 IN (@p0, @p1)", P1, P2);
+            Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A01_Order, BJXA0116, A0184) VALUES (@p0, '报表甲', '1', 990001, @p2, '110101199001010011'), (@p1, '报表乙', '2', 990002, @p2, '')", P1, P2, Unit);
+        }
+
+        static string Link(string page, string ext)
+        {
+            Match m = Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+" + Regex.Escape(ext) + ")\"");
+            Assert.True(m.Success, page);
+            return m.Groups[1].Value;
+        }
+
+        static string Cells(string path)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, Site.Bytes(path));
+            Aspose.Cells.Workbook wb = new Aspose.Cells.Workbook();
+            wb.Open(file);
+            string text = "";
+            foreach (Aspose.Cells.Worksheet ws in wb.Worksheets)
+                for (int r = 0; r <= ws.Cells.MaxDataRow; r++)
+                    for (int c = 0; c <= ws.Cells.MaxDataColumn; c++) text += ws.Cells[r, c].StringValue + "|";
+            return text;
+        }
+
+        static string WordText(byte[] docx)
+        {
+            using (ZipArchive z = new ZipArchive(new MemoryStream(docx)))
+            using (StreamReader r = new StreamReader(z.GetEntry("word/document.xml").Open()))
+                return Regex.Replace(Regex.Replace(r.ReadToEnd(), "<[^>]+>", ""), @"\s+", "");
+        }
+
+        [Fact]
+        public void MainPageLeadsToTheReportJobs()
+        {
+            Assert.Contains("/report/HomeAction.do", Site.Send("/user/GetUserUrlAction.do"));
+            Assert.Contains("action=\"/report/SQLtoMCAction.do\"", Site.Send("/report/HomeAction.do"));
+        }
+
+        [Fact]
+        public void YearReportSubmitSetsTheUnitState()
+        {
+            Db.Exec("DELETE FROM RptUnitSubmitY05 WHERE Uid = @p0", "rt-unit");
+            string q = "gid=1&tid=7&uid=rt-unit&yidType=Y";
+            Assert.Contains("录入", Site.Send("/report/ShowCellDocAction.do?unitType=2&" + q));
+            Assert.Equal("0", Site.Send("/report/GetStateAction.do?" + q));
+            Site.Send("/report/DealSubmitAction.do?type=2&" + q);
+            Assert.Equal("3", Site.Send("/report/GetStateAction.do?" + q));
+        }
+
+        [Fact]
+        public void BackupListAndNameCheck()
+        {
+            Db.Exec("DELETE FROM Rap_DBbackup WHERE fileName = 'rt-backup'");
+            Db.Exec("INSERT INTO Rap_DBbackup (descript, backTime, Name, fileName, dbName) VALUES ('报表测试', '2024', 'admin', 'rt-backup', @p0)",
+                System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);
+            Assert.Contains("rt-backup", Site.Send("/report/ShowBackUpAction.do"));
+            Assert.Equal("true", Site.Send("/report/BackUpFileNameAction.do?fileName=rt-backup"));
+            Assert.Equal("false", Site.Send("/report/BackUpFileNameAction.do?fileName=rt-other"));
+        }
+
+        [Fact]
+        public void SqlRosterFillsTheOutputSheet()
+        {
+            string page = Site.Send("/report/SQLtoMCAction.do", "template=PersonList&year=2024&SQL=" + Site.Enc(Sql));
+            string cells = Cells(Link(page, ".xls"));
+            Assert.Contains("2024年干部名册", cells);
+            Assert.Contains("1|报表甲|1|", cells);
+            Assert.Contains("2|报表乙|2|", cells);
+        }
+
+        [Fact]
+        public void RosterTemplateGetsCountOrderAndColumns()
+        {
+            string page = Site.Send("/report/GBRMSQLtoMCAction.do", "template=PersonList&SQL=" + Site.Enc(Sql));
+            string cells = Cells(Link(page, ".xls"));
+            Assert.Contains("干部名册（共 2 人）", cells);
+            Assert.Contains("|1|报表甲|1|", cells);
+            Assert.DoesNotContain("$order", cells);
+        }
+
+        [Fact]
+        public void RosterByPersonsListsOnlyThem()
+        {
+            string page = Site.Send("/report/MingCeShuChuAction.do", "template=PersonList&persons=" + P2);
+            string cells = Cells(Link(page, ".xls"));
+            Assert.Contains("报表乙", cells);
+            Assert.DoesNotContain("报表甲", cells);
+        }
+
+        [Fact]
+        public void RosterSqlBuilderReadsTemplateSettings()
+        {
+            out_SQLInfo own = MingCeData.CreateSQL("PersonList");
+            Assert.StartsWith("select A01.A0101", own.strSQL);
+            Assert.Equal(2, own.OutputColumns);
+            // without its own .xls.data.xml a template is looked up in doc/templates.xml
+            Assert.Equal("12,20,10,10,10,10,10,10,10,10", MingCeData.CreateSQL("UnitMC").ColumnsWidth);
+            Assert.Equal("", MingCeData.CreateSQL("NoSuchTemplate").strSQL);
+        }
+
+        [Fact]
+        public void SqlDownloadSendsTheRows()
+        {
+            byte[] xls = Site.Bytes("/report/SQLtoDownLoadAction.do", "keycount=0&SQL=" + Site.Enc(Sql));
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, xls);
+            Aspose.Cells.Workbook wb = new Aspose.Cells.Workbook();
+            wb.Open(file);
+            Assert.Equal("报表乙", wb.Worksheets[0].Cells[2, 0].StringValue);
+        }
+
+        [Fact]
+        public void StandardPersonListInWordNamesThePersons()
+        {
+            string page = Site.Send("/report/ExportStandardPersonListInWordByA00.do", "A00s=" + P1 + "," + P2);
+            string text = WordText(Site.Bytes(Link(page, ".doc")));
+            Assert.Contains("报表甲等2名同志_标准名册", page);
+            Assert.Contains("报表乙", text);
+        }
+
+        [Fact]
+        public void WordReportFillsMergeFieldsFromTheBinding()
+        {
+            string page = Site.Send("/report/ViewWordReportAction.do?template=PersonInfo&isMulti=false&multiField=id&Ismerged=1&hasPhoto=0&id=" + P2);
+            Assert.Contains("姓名：报表乙", WordText(Site.Bytes(Link(page, ".doc"))));
+        }
+
+        [Fact]
+        public void StoredDocumentBookmarksComeBackAsXml()
+        {
+            Db.Exec("DELETE FROM s_System_Files WHERE FileName = 'rt-doc'");
+            Db.Exec("DELETE FROM s_Output_Bookmarks WHERE TmpName = 'rt-doc'");
+            Db.Exec("INSERT INTO s_System_Files (FileName, FileData) VALUES ('rt-doc', @p0)", new byte[] { 1, 2, 3 });
+            Db.Exec("INSERT INTO s_Output_Bookmarks VALUES ('rt-doc', 'rt-name', 'x￡A01.A0101￡￡￡￡￡￡0￡0￡')");
+            Assert.Contains("/modules/report/doc/rt-doc.doc", Site.Send("/report/ViewWordAction.do?filename=rt-doc&ObjectID=" + P1));
+            Assert.Contains("<BindInfo FieldName=\"rt-name\">报表甲", Site.Send("/report/GetXmlAction.do"));
+        }
+
+        [Fact]
+        public void DutySortMovesADutyDown()
+        {
+            Db.Exec("DELETE FROM A02 WHERE A00 = @p0", P1);
+            Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0223, A0255) VALUES ('eeeeeeee-0000-4000-8000-0000000000a1', @p0, @p1, 0, '1'), ('eeeeeeee-0000-4000-8000-0000000000a2', @p0, @p1, 1, '1')", P1, Unit);
+            Site.Send("/report/UpDateSortResultAction.do", "PersonName=x&Orient=Down&PersonID=" + P1 + "&RecordID=eeeeeeee-0000-4000-8000-0000000000a1");
+            Assert.Equal("1", Db.Scalar("SELECT A0223 FROM A02 WHERE RecordID = 'eeeeeeee-0000-4000-8000-0000000000a1'").ToString());
+            Assert.Equal("0", Db.Scalar("SELECT A0223 FROM A02 WHERE RecordID = 'eeeeeeee-0000-4000-8000-0000000000a2'").ToString());
+        }
+
+        [Fact]
+        public void IdentitiesAreStoredWithTheClass()
+        {
+            Db.Exec("DELETE FROM A01_JB03_R WHERE A00 = @p0", P1);
+            Site.Send("/report/UpDateOfIdentityAction.do", "ClassId=rt-class&Identity=rt-a,rt-b&PersonID=" + P1);
+            Assert.Equal("2", Db.Scalar("SELECT COUNT(*) FROM A01_JB03_R WHERE A00 = @p0", P1).ToString());
+            Assert.Equal("rt-class", Db.Scalar("SELECT BJXA0109 FROM A01 WHERE A00 = @p0", P1));
+        }
+
+        [Fact]
+        public void WorkReportIsWrittenAndStoredForTheBatch()
+        {
+            Db.Exec("DELETE FROM BJGZ01 WHERE BatchID = 'rt-batch'");
+            Db.Exec("INSERT INTO BJGZ01 (BatchID) VALUES ('rt-batch')");
+            string page = Site.Send("/report/showGBGZReportAction.do?handlerType=Word&promType=1&batchID=rt-batch&id=" + P1);
+            string file = Link(page, ".doc").Substring("/modules/report/doc/temp/".Length);
+            Assert.Contains("保存成功", Site.Send("/report/SaveWordAction.do", "A00=&batchID=rt-batch&fileName=" + Site.Enc(file)));
+            Assert.Contains("姓名：报表甲", WordText((byte[])Db.Scalar("SELECT UploadFile FROM BJGZ01 WHERE BatchID = 'rt-batch'")));
+        }
+
+        [Fact]
+        public void ApprovalAfterAnEnterpriseWordReportStillWrites()
+        {
+            // the enterprise generator empties 067's shared connection string; later writes must still reach the database
+            Site.Send("/report/ViewWordReportActionForQY.do?template=PersonInfo&isMulti=false&multiField=id&Ismerged=1&hasPhoto=0&id=" + P1);
+            Db.Exec("DELETE FROM BJGZ02 WHERE BatchID = 'rt-batch'");
+            Db.Exec("INSERT INTO BJGZ02 (A00, BatchID, Status) VALUES (@p0, 'rt-batch', 0)", P1);
+            Assert.Contains("通过审核", Site.Send("/report/approveReportAction.do", "type=GW&approve=true&promType=1&batchID=rt-batch&idea=ok&id=" + P1));
+            Assert.Equal("1", Db.Scalar("SELECT Status FROM BJGZ02 WHERE BatchID = 'rt-batch'").ToString());
+        }
+
+        [Fact]
+        public void ExcelReportStopsAtTheMissingLicence()
+        {
+            Assert.Contains("License file not found", Site.Send("/report/ExcelReportAction.do?template=PersonReport"));
+        }
+
+        [Fact]
+        public void HtmlResumeShowsThePerson()
+        {
+            Assert.Contains("姓名 报表乙", Site.Send("/report/ViewHtmlAction.do?template=Resume&A00=" + P2));
+        }
+    }
+}
