@@ -9,6 +9,7 @@ using SolraDex.BAP.Util;
 
 using NHibernate;
 using NHibernate.Cfg;
+using Configuration = NHibernate.Cfg.Configuration;
 using NHibernate.Type;
 using SolraDex.ezWeb.Action;
 using NVelocity.Context;

@@ -1,4 +1,5 @@
-using NHibernate.Expression;
+using NHibernate;
+using NHibernate.Criterion;
 using System.Collections;
 
 namespace SolraDex.Stat.Data{

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Microsoft.JScript;
 using Microsoft.JScript.Vsa;
 
-using Microsoft.Vsa;
 namespace SolraDex.Stat.Data
 {
 	public   class   Evaluator

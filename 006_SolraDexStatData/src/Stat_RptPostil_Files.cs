@@ -1,5 +1,5 @@
 using System;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 namespace SolraDex.Stat.Data{
 	/// <summary>
 	/// Entity for an attached comment file; FileId gets a new Guid on construction, so a fresh

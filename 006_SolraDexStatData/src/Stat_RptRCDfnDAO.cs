@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.Security;
 using NHibernate;
 using NHibernate.Cfg;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using NHibernate.SqlCommand;
 namespace SolraDex.Stat.Data {
 	public class Stat_RptRCDfnDAO {

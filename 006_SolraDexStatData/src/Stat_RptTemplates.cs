@@ -1,10 +1,6 @@
 using NHibernate;
 using System;
 using System.Data;
-using SolraDex.BAP.Common;
-using SolraDex.BAP.Data;
-using SolraDex.Stat.Common;
-using SolraDex.Stat.Prop;
 namespace SolraDex.Stat.Data
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using SolraDex.Stat.Prop;
 namespace SolraDex.Stat.Data
 {
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using NHibernate;
 using System.Collections;
 using System.Data;
 using SolraDex.Dyxxgl.Data;

@@ -6,15 +6,10 @@ using System.Data.SqlClient;
 
 
 using System.Web;
-using SolraDex.ezWeb.DotNetPages;
-using SolraDex.ezWeb.Reporting.NHibernate;
-using SolraDex.ezWeb.Reporting.NHibernate.Category;
-using SolraDex.ezWeb.Reporting.Util;
 
 using SolraDex.DXA.Adapter.Common;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.JalviRex.ADAPTER;
 using SolraDex.ezWeb;
 
 using SolraDex.Dyxxgl.Data.Common;

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using SolraDex.ezWeb.Data;
-using SolraDex.ezWeb.Business;
 
 namespace SolraDex.Dyxxgl.Data
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using SolraDex.DXA.Adapter.Common;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Diagnostics;
 namespace SolraDex.DataMoveObbevik.Data
@@ -256,7 +256,7 @@ namespace SolraDex.DataMoveObbevik.Data
                         string arguments = "x -inul -IBCK -y -o+";
                         // Quote characters are removed from both paths so they cannot break the
                         // quoted arguments.
-                        arguments += " \"" + rarFileToDecompress.Replace("\"", "") + "\" \"" + directoryToSave.Replace("\"", "") + "\"";
+                        arguments += " \"" + rarFileToDecompress.Replace("\"", "") + "\" \"" + directoryToSave.Replace("\"", "").TrimEnd('\\') + "\""; // a closing \" is an escaped quote to Mono's process launcher
 
                         proc.StartInfo.Arguments = arguments;
                         proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -5,10 +5,8 @@ using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Resource;
 
 using SolraDex.Stat.Data;
-using SolraDex.DXA.Data.StatMng;
 
 namespace SolraDex.Stat.Web
 {

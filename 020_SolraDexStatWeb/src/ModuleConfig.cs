@@ -1,7 +1,6 @@
 using log4net;
 
 using SolraDex.ezWeb;
-using SolraDex.BAP.Data.Util;
 using SolraDex.BAP.Util;
 
 namespace SolraDex.Stat.Web

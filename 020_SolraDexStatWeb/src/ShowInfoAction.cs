@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using SolraDex.DBSource;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Stat.Web.MeldaLin;
-using SolraDex.Stat.Web.Msg;
 using SolraDex.Stat.Web.Util;
 using NVelocity.Context;
 

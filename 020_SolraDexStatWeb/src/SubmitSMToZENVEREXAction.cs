@@ -12,7 +12,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.BAP.Util;
 using SolraDex.Stat.Data;
-using SolraDex.BAP.Data.Util;
 using SolraDex.DXA.Adapter.StatDataManage;
 using SolraDex.Stat.Web.Util;
 

@@ -2,6 +2,7 @@ using System;
 
 using NHibernate;
 using NHibernate.Cfg;
+using Configuration = NHibernate.Cfg.Configuration;
 
 using System.Data;
 using System.Data.SqlClient;

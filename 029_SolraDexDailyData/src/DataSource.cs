@@ -7,6 +7,7 @@ using System.Configuration;
 using SolraDex.ezWeb.Action;
 
 using NHibernate.Cfg;
+using Configuration = NHibernate.Cfg.Configuration;
 using NHibernate;
 using System.Collections;
 

@@ -1,6 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMoveObbevik.Data;
 using System.Web;
@@ -25,7 +25,7 @@ namespace SolraDex.DataMoveObbevik.Web
             string bagsize = WebCommon.GetContextValue(form, request, "bagsize").ToString();
             if ((bagsize + "") == "")
                 bagsize = "5000";
-            exportPath = AppPath.Path + "\\modules\\DataMoveObbevik\\ExportBag\\";
+            exportPath = AppPath + "\\modules\\DataMoveObbevik\\ExportBag\\";
             exportPath = exportPath + system + "\\";
 
 
@@ -35,7 +35,7 @@ namespace SolraDex.DataMoveObbevik.Web
                 SystemType = "WW";
             try
             {
-                if (!IsUnderFolder(exportPath, AppPath.Path + "\\modules\\DataMoveObbevik\\ExportBag\\"))
+                if (!IsUnderFolder(exportPath, AppPath + "\\modules\\DataMoveObbevik\\ExportBag\\"))
                     throw new Exception("导出路径无效");
                 if (operate == "1")
                 {
@@ -46,7 +46,7 @@ namespace SolraDex.DataMoveObbevik.Web
                 else if (operate=="2")
                 {
                     DataTable dt = DataSource.ExecuteQuery("select * from  MessageSendIndex where State <>"
-                                                             +IndexState.Finish.GetHashCode()+" and systemid ="
+                                                             +IndexState.AlreadyComplate.GetHashCode()+" and systemid ="
                                                              + systemid + "");
                     if (dt.Rows.Count > 0)
                     {
@@ -71,7 +71,7 @@ namespace SolraDex.DataMoveObbevik.Web
                     }
                     else
                     {
-                        dt = DataSource.ExecuteQuery("select  * from  MessageSendIndex where id=(select max(id) from MessageSendIndex where systemid =2000) and  MessageSendIndex.state ="+ IndexState.Finish.GetHashCode()+"");
+                        dt = DataSource.ExecuteQuery("select  * from  MessageSendIndex where id=(select max(id) from MessageSendIndex where systemid =2000) and  MessageSendIndex.state ="+ IndexState.AlreadyComplate.GetHashCode()+"");
                         if (dt.Rows.Count > 0)
                         {
                             MessageSendIndex mi = new MessageSendIndex(new Guid(dt.Rows[0]["index"].ToString()), (AppVariable.SystemType)Enum.Parse(typeof(AppVariable.SystemType), SystemType));
@@ -159,8 +159,8 @@ namespace SolraDex.DataMoveObbevik.Web
         }
         private static bool IsUnderFolder(string path, string baseFolder)
         {
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -1,6 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 
 using System.Web;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMoveObbevik.Data;
 using System.Web;
@@ -77,7 +77,7 @@ namespace SolraDex.DataMoveObbevik.Web
                         {
                             if (retryCount > 3)
                             {
-                                string sql = " update Message_index_r set state = " + Message_index_State.Exception.GetHashCode() + " where msgid='" + msgid.Replace("'", "''") + "'";
+                                string sql = " update Message_index_r set state = " + Message_index_State.Abandon.GetHashCode() + " where msgid='" + msgid.Replace("'", "''") + "'";
                                 DataSource.ExecuteNonQuery(sql);
                                 msg = "上条数据未处理，重试第" + System.Convert.ToString(retryCount + 1) +"次,还有"+ (int.Parse(dt.Rows[0]["cn"].ToString())-1).ToString() + "条未处理";
                                 msg = "上条数据未处理，开始执行下条数据,还有" + (int.Parse(dt.Rows[0]["cn"].ToString()) - 1).ToString() + "条未处理";
@@ -150,15 +150,15 @@ namespace SolraDex.DataMoveObbevik.Web
             string ImportFilePath = "";
             if (systemtype.ToLower() == "ww")
             {
-                ImportFilePath = AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
+                ImportFilePath = AppPath + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
             }
             else
             {
-                ImportFilePath = AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
+                ImportFilePath = AppPath + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
             }
             try
             {
-                if (!IsUnderFolder(ImportFilePath, AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\"))
+                if (!IsUnderFolder(ImportFilePath, AppPath + "modules\\DataMoveObbevik\\ImportBag\\"))
                 {
                     log.WriteLoge("消息导入出现错误:没有找到文件");
                     return false;
@@ -218,8 +218,8 @@ namespace SolraDex.DataMoveObbevik.Web
         }
         private static bool IsUnderFolder(string path, string baseFolder)
         {
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
     }

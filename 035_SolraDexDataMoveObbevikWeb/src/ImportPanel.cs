@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMoveObbevik.Data;
 using System.Web;
@@ -34,11 +34,11 @@ namespace SolraDex.DataMoveObbevik.Web
             {
                 string ImportFilePath = "";
 
-                ImportFilePath = AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
+                ImportFilePath = AppPath + "modules\\DataMoveObbevik\\ImportBag\\" + foldername + "";
 
                 try
                 {
-                    if (!IsUnderFolder(ImportFilePath, AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\"))
+                    if (!IsUnderFolder(ImportFilePath, AppPath + "modules\\DataMoveObbevik\\ImportBag\\"))
                     {
                         form.Ctx.Put("alert", "没有找到文件");
                         return mapping.FindForward("success");
@@ -145,8 +145,8 @@ namespace SolraDex.DataMoveObbevik.Web
         }
         private static bool IsUnderFolder(string path, string baseFolder)
         {
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -1,6 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMoveObbevik.Data;
 using System.Web;
@@ -29,11 +29,11 @@ namespace SolraDex.DataMoveObbevik.Web
 
             if (systemtype.ToLower() == "ww")
             {
-                savePath = AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\";
+                savePath = AppPath + "modules\\DataMoveObbevik\\ImportBag\\";
             }
             else
             {
-                savePath = AppPath.Path + "modules\\DataMoveObbevik\\ImportBag\\";  
+                savePath = AppPath + "modules\\DataMoveObbevik\\ImportBag\\";  
             }
             string importRoot = savePath;
             savePath = savePath+system+"\\";
@@ -90,8 +90,8 @@ namespace SolraDex.DataMoveObbevik.Web
         }
         private static bool IsUnderFolder(string path, string baseFolder)
         {
-            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
-            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
+            string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
     }

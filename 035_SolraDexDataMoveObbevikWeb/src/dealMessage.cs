@@ -1,5 +1,5 @@
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMoveObbevik.Data;
 using System.Web;

@@ -1,5 +1,4 @@
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Exceptions;
 
 namespace SolraDex.Daily.Web
 {

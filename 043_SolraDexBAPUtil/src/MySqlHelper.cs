@@ -13,6 +13,17 @@ namespace SolraDex.BAP.Util
     /// </summary>
     public sealed class MySqlHelper
     {
+        // MySql.Data 6.9 reads SHOW WARNINGS after any statement that warns; MariaDB sends those
+        // columns as utf8mb3, a name its charset map lacks, and the read fails. Same encoding as utf8.
+        static MySqlHelper()
+        {
+            Type map = typeof(MySqlConnection).Assembly.GetType("MySql.Data.MySqlClient.CharSetMap");
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(map.TypeHandle);
+            System.Collections.IDictionary names = (System.Collections.IDictionary)map.GetField("mapping",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            lock (names) if (!names.Contains("utf8mb3")) names["utf8mb3"] = names["utf8"];
+        }
+
         /// <summary>
         /// 获取数据库连接
         /// </summary>

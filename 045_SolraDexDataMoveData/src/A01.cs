@@ -8,6 +8,20 @@ namespace SolraDex.DataMove.Data
     public class A01
     {
 
+        /// <summary>
+        /// SQL giving six (name, count) rows for the people whose organisation (BJXA0112) is in
+        /// organSql: personCount, then one per category BJXA0111 P1..P5. Written from its callers in
+        /// 046, which put each row into the view context by name.
+        /// </summary>
+        public static string getPersonCount(string organSql)
+        {
+            string from = " from A01 where BJXA0112 in (" + organSql + ")";
+            string sql = "select 'personCount' as name, count(*) as cnt" + from;
+            for (int i = 1; i <= 5; i++)
+                sql += " union all select 'P" + i + "', count(*)" + from + " and BJXA0111 = 'P" + i + "'";
+            return sql;
+        }
+
         public static DataTable GetA01sByOrgan(string organIDs,string type)
         {
             string items = organIDs;

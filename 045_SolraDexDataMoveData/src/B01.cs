@@ -6,8 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using SolraDex.DataMove.DataMove;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.DataMove.Data
 {
@@ -359,6 +357,17 @@ namespace SolraDex.DataMove.Data
         /// </summary>
         /// <param name="parentID"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Fills DataExport_B01_temp with the units of the organisations in DataExport_D01_temp
+        /// (d01_b01_r) and returns them (one column). Written from its callers in 046, which run
+        /// D01.GetAllIDsUnder first.
+        /// </summary>
+        public static System.Data.DataTable GetB01IdsByOrgan()
+        {
+            DataSource.ExecuteNonQuery("delete from DataExport_B01_temp; insert into DataExport_B01_temp (Dmcod) select distinct b00 from d01_b01_r where d00 in (select Dmcod from DataExport_D01_temp)");
+            return DataSource.ExecuteQuery("select Dmcod from DataExport_B01_temp");
+        }
+
         public static System.Data.DataTable GetB01sByParent(string parentID)
         {
             // This returns direct children of parentID, at hierarchy level 0 or 1, where BJXB0198

@@ -139,11 +139,11 @@ namespace SolraDex.DataMove.Data
             log = new WriteLog("agent.txt");
             this.path = path;
             FileName = new String[5];
-            FileName[0] = "A01_Agent.XML";
-            FileName[1] = "B01_Agent.XML";
-            FileName[2] = "D01_Agent.XML";
-            FileName[3] = "ZB02_Agent.XML";
-            FileName[4] = "PartyMana_Agent.XML";
+            FileName[0] = "A01_Agent.xml";
+            FileName[1] = "B01_Agent.xml";
+            FileName[2] = "D01_Agent.xml";
+            FileName[3] = "ZB02_Agent.xml";
+            FileName[4] = "PARTYMANA_Agent.xml";
 
             if (!Directory.Exists(path)) log.WriteLoge("传入的路径信息错误");          
         }
@@ -152,11 +152,11 @@ namespace SolraDex.DataMove.Data
             log = new WriteLog("agent.txt");
             this.path = path;
             FileName = new String[5];
-            FileName[0] = "A01_Agent.XML";
-            FileName[1] = "B01_Agent.XML";
-            FileName[2] = "D01_Agent.XML";
-            FileName[3] = "ZB02_Agent.XML";
-            FileName[4] = "PartyMana_Agent.XML";
+            FileName[0] = "A01_Agent.xml";
+            FileName[1] = "B01_Agent.xml";
+            FileName[2] = "D01_Agent.xml";
+            FileName[3] = "ZB02_Agent.xml";
+            FileName[4] = "PARTYMANA_Agent.xml";
             sesstionID = SesstionID;
             if (!Directory.Exists(path)) log.WriteLoge("传入的路径信息错误");
         }
@@ -292,7 +292,7 @@ namespace SolraDex.DataMove.Data
 
             log.WriteLoge("ZB02_Agent生成开始");
             bool value = false;
-            if (!FileEXT("B01.XML"))
+            if (!FileEXT("B01.xml"))
             {
                 log.WriteLoge("B01.XML的数据文件不存在，ZB02_agent生成失败");
                 return false;
@@ -305,7 +305,7 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsB01 = new DataSet();
                 DataTable dtB01 = new DataTable();
-                dsB01.ReadXml(Path.Combine(path, "B01.XML"), XmlReadMode.ReadSchema);
+                dsB01.ReadXml(Path.Combine(path, "B01.xml"), XmlReadMode.ReadSchema);
                 dtB01 = dsB01.Tables[0];
                 int i;
                 // For a two-dimensional array, Length counts every cell, so Length / 3 is the row
@@ -372,7 +372,7 @@ namespace SolraDex.DataMove.Data
         {
             log.WriteLoge("PartyMana_Agent生成开始");
             bool value = false;
-            if (!FileEXT("D01.XML"))
+            if (!FileEXT("D01.xml"))
             {
                 log.WriteLoge("D01.XML的数据文件不存在，PartyMana_Agent生成失败");
                 return false;
@@ -385,7 +385,7 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsD01 = new DataSet();
                 DataTable dtD01 = new DataTable();
-                dsD01.ReadXml(Path.Combine(path, "D01.XML"), XmlReadMode.ReadSchema);
+                dsD01.ReadXml(Path.Combine(path, "D01.xml"), XmlReadMode.ReadSchema);
                 dtD01 = dsD01.Tables[0];
                 int i;
                 for (i = 0; i < Aparty.Length / 3; i++)
@@ -631,7 +631,7 @@ namespace SolraDex.DataMove.Data
         {
             log.WriteLoge("A01_Agent补录开始");
             bool value = false;
-            if (!FileEXT("A01.XML"))
+            if (!FileEXT("A01.xml"))
             {
                 log.WriteLoge("a01的数据文件不存在，a01_agent补录失败");
                 return false;
@@ -643,11 +643,11 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsA01 = new DataSet();
                 DataTable dtA01 = new DataTable();
-                dsA01.ReadXml(Path.Combine(path, "A01.XML"), XmlReadMode.ReadSchema);
+                dsA01.ReadXml(Path.Combine(path, "A01.xml"), XmlReadMode.ReadSchema);
                 dtA01 = dsA01.Tables[0];
 
                 DataSet dsA01_Agent = new DataSet();
-                dsA01_Agent.ReadXml(Path.Combine(path, "A01_Agent.XML"), XmlReadMode.ReadSchema);
+                dsA01_Agent.ReadXml(Path.Combine(path, "A01_Agent.xml"), XmlReadMode.ReadSchema);
                 dtAgent = dsA01_Agent.Tables[0];
                 int num = 0;
                 num =  Ba01.Length / 3;
@@ -713,7 +713,7 @@ namespace SolraDex.DataMove.Data
                 }
                 // A01.XML is rewritten only after all rows are merged. An exception before this
                 // point leaves the file unchanged.
-                dtA01.WriteXml(Path.Combine(path, "A01.XML"), XmlWriteMode.WriteSchema);
+                dtA01.WriteXml(Path.Combine(path, "A01.xml"), XmlWriteMode.WriteSchema);
                 log.WriteLoge("a01_agent补录成功！");
                 value = true;
                 #endregion
@@ -731,7 +731,7 @@ namespace SolraDex.DataMove.Data
         {
             log.WriteLoge("B01_Agent补录开始");
             bool value = false;
-            if (!FileEXT("B01.XML"))
+            if (!FileEXT("B01.xml"))
             {
                 log.WriteLoge("B01数据文件不存在，B01_agent补录失败");
                 return false;
@@ -743,17 +743,17 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsB01 = new DataSet();
                 DataTable dtB01 = new DataTable();
-                dsB01.ReadXml(Path.Combine(path, "B01.XML"), XmlReadMode.ReadSchema);
+                dsB01.ReadXml(Path.Combine(path, "B01.xml"), XmlReadMode.ReadSchema);
                 dtB01 = dsB01.Tables[0];
 
                 DataSet dsA01_Agent = new DataSet();
-                dsA01_Agent.ReadXml(Path.Combine(path, "B01_Agent.XML"), XmlReadMode.ReadSchema);
+                dsA01_Agent.ReadXml(Path.Combine(path, "B01_Agent.xml"), XmlReadMode.ReadSchema);
                 dtAgent = dsA01_Agent.Tables[0];
 
                 DataTable dtB99 = new DataTable();
                 DataSet dsB99 = new DataSet();
-                if (FileEXT("B99.XML")) {
-                    dsB99.ReadXml(Path.Combine(path, "B99.XML"), XmlReadMode.ReadSchema);
+                if (FileEXT("B99.xml")) {
+                    dsB99.ReadXml(Path.Combine(path, "B99.xml"), XmlReadMode.ReadSchema);
                     dtB99 = dsB99.Tables[0];
                 }
                 foreach (DataRow dr1 in dtAgent.Rows)
@@ -815,10 +815,10 @@ namespace SolraDex.DataMove.Data
                         }
                     }
                 }
-                dtB01.WriteXml(Path.Combine(path, "B01.XML"), XmlWriteMode.WriteSchema);
+                dtB01.WriteXml(Path.Combine(path, "B01.xml"), XmlWriteMode.WriteSchema);
                 if (dtB99.Rows.Count > 1)
                 {
-                    dtB99.WriteXml(Path.Combine(path, "B99.XML"), XmlWriteMode.WriteSchema);
+                    dtB99.WriteXml(Path.Combine(path, "B99.xml"), XmlWriteMode.WriteSchema);
                 }
                 log.WriteLoge("b01_agent补录成功！");
                 value = true;
@@ -838,6 +838,67 @@ namespace SolraDex.DataMove.Data
             return true;
         }
         /// <summary>
+        /// 生产a01_agent基础数据 (written from its callers: one row per A01 person with the Aa01
+        /// headers, a display column taking its caption from the previous row's dictionary, then
+        /// the Aa02 headers from the person's first A02.XML row when the package has one).
+        /// </summary>
+        private bool A01_Agent()
+        {
+            log.WriteLoge("A01_Agent开始生成");
+            if (!FileEXT("A01.xml"))
+            {
+                log.WriteLoge("a01的数据文件不存在，A01_agent生成失败");
+                return false;
+            }
+            try
+            {
+                DataSet dsA01 = new DataSet();
+                dsA01.ReadXml(Path.Combine(path, "A01.xml"), XmlReadMode.ReadSchema);
+                DataTable dtA01 = dsA01.Tables[0];
+                DataTable dtA02 = null;
+                if (FileEXT("A02.xml"))
+                {
+                    DataSet dsA02 = new DataSet();
+                    dsA02.ReadXml(Path.Combine(path, "A02.xml"), XmlReadMode.ReadSchema);
+                    if (dsA02.Tables.Count > 0) dtA02 = dsA02.Tables[0];
+                }
+                DataTable dtAgent = new DataTable();
+                for (int j = 0; j < Aa01.Length / 3; j++) dtAgent.Columns.Add(Aa01[j, 0]);
+                for (int j = 0; j < Aa02.Length / 3; j++) dtAgent.Columns.Add(Aa02[j, 0]);
+                foreach (DataRow dr in dtA01.Rows)
+                {
+                    string[] dr1 = new string[dtAgent.Columns.Count];
+                    int i = 0;
+                    for (int j = 0; j < Aa01.Length / 3; j++)
+                    {
+                        if (Aa01[j, 1] == "" && i != 0)
+                            dr1[i++] = getDmcod(Aa01[j - 1, 2], dtA01.Columns.Contains(Aa01[j - 1, 1]) ? dr[Aa01[j - 1, 1]].ToString() : "");
+                        else
+                            dr1[i++] = dtA01.Columns.Contains(Aa01[j, 1]) ? dr[Aa01[j, 1]].ToString() : "";
+                    }
+                    DataRow[] drA02 = dtA02 == null || !dtA02.Columns.Contains("A00") ? new DataRow[0] : dtA02.Select("A00='" + dr["A00"].ToString().Replace("'", "''") + "'");
+                    for (int j = 0; j < Aa02.Length / 3; j++)
+                    {
+                        if (drA02.Length == 0) dr1[i++] = "";
+                        else if (Aa02[j, 1] == "")
+                            dr1[i++] = getDmcod(Aa02[j - 1, 2], dtA02.Columns.Contains(Aa02[j - 1, 1]) ? drA02[0][Aa02[j - 1, 1]].ToString() : "");
+                        else
+                            dr1[i++] = dtA02.Columns.Contains(Aa02[j, 1]) ? drA02[0][Aa02[j, 1]].ToString() : "";
+                    }
+                    dtAgent.Rows.Add(dr1);
+                }
+                dtAgent.TableName = FileName[0];
+                dtAgent.WriteXml(Path.Combine(path, FileName[0]), XmlWriteMode.WriteSchema);
+                log.WriteLoge("A01_agent生成成功！");
+                return true;
+            }
+            catch (Exception ex)
+            {
+                log.WriteLoge("A01_agent生成失败" + ex.Message.ToString());
+                return false;
+            }
+        }
+        /// <summary>
         /// 生产b01_agent基础数据
         /// </summary>
         private bool B01_Agent()
@@ -845,7 +906,7 @@ namespace SolraDex.DataMove.Data
             log.WriteLoge("B01_Agent开始生成");
             bool value = false;
             bool issort = false;
-            if (!FileEXT("B01.XML"))
+            if (!FileEXT("B01.xml"))
             {
                 log.WriteLoge("b01的数据文件不存在，B01_agent生成失败");
                 return false;
@@ -858,7 +919,7 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsB01 = new DataSet();
                 DataTable dtB01 = new DataTable();
-                dsB01.ReadXml(Path.Combine(path, "B01.XML"), XmlReadMode.ReadSchema);
+                dsB01.ReadXml(Path.Combine(path, "B01.xml"), XmlReadMode.ReadSchema);
                 dtB01 = dsB01.Tables[0];
 
                 //把扩展信息，转换成datatsource
@@ -869,7 +930,7 @@ namespace SolraDex.DataMove.Data
                 // for every unit.
                 try
                 {
-                    dsB99.ReadXml(Path.Combine(path, "B99.XML"), XmlReadMode.ReadSchema);
+                    dsB99.ReadXml(Path.Combine(path, "B99.xml"), XmlReadMode.ReadSchema);
                     dtB99 = dsB99.Tables[0];
                     issort = true;
                 }
@@ -966,7 +1027,7 @@ namespace SolraDex.DataMove.Data
         {
             log.WriteLoge("D01_Agent开始生成");
             bool value = false;
-            if (!FileEXT("D01.XML") || !FileEXT("PARTYMANA_Agent.xml"))
+            if (!FileEXT("D01.xml") || !FileEXT("PARTYMANA_Agent.xml"))
             {
                 log.WriteLoge("D01或者PartyMana的数据文件不存在，D01_agent生成失败");                
                 return true;
@@ -979,12 +1040,12 @@ namespace SolraDex.DataMove.Data
                 DataTable dtAgent = new DataTable();
                 DataSet dsD01 = new DataSet();
                 DataTable dtD01 = new DataTable();
-                dsD01.ReadXml(Path.Combine(path, "D01.XML"), XmlReadMode.ReadSchema);
+                dsD01.ReadXml(Path.Combine(path, "D01.xml"), XmlReadMode.ReadSchema);
                 dtD01 = dsD01.Tables[0];
 
                 DataSet dsPART_Agent = new DataSet();
                 DataTable dtPART_Agent = new DataTable();
-                dsPART_Agent.ReadXml(Path.Combine(path, "PARTYMANA_Agent.XML"), XmlReadMode.ReadSchema);
+                dsPART_Agent.ReadXml(Path.Combine(path, "PARTYMANA_Agent.xml"), XmlReadMode.ReadSchema);
                 dtPART_Agent = dsPART_Agent.Tables[0];
                 
                 //插入表头

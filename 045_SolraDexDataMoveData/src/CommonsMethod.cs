@@ -29,7 +29,16 @@ namespace SolraDex.DataMove.Data
             /// <summary>
             /// 流出人员报文
             /// </summary>
-            LiuchuBag = 4
+            LiuchuBag = 4,
+            // Names 046 (another version) writes, joined to the values this version reads back
+            // from ConfigFile.xml; WZZ (whole-organisation transfer) and ComeFromTop are new.
+            ZhengTiSource = NomalBag,
+            DaoChuSource = SinglePersonBag,
+            DangYuanSource = PinKunBag,
+            DangYuanFlowInSource = LiuruBag,
+            DangYuanFlowOutSource = LiuchuBag,
+            WZZ = 5,
+            ComeFromTop = 6
         }
 
         /// <summary>
@@ -163,7 +172,7 @@ namespace SolraDex.DataMove.Data
         {
             // The version is read from the DLL on disk under the application path, not from the
             // running assembly. A missing file makes LoadFrom throw.
-            string strModuleInstallPath = SolraDex.ezWeb.Constant.AppPath+"modules\\DataMove\\bin\\";
+            string strModuleInstallPath = SolraDex.ezWeb.Constant.AppPath+"modules\\datamove\\bin\\";
             strModuleInstallPath +=  "SolraDex.DataMove.Data.dll";
             System.Reflection.Assembly lAssembly = System.Reflection.Assembly.LoadFrom(strModuleInstallPath);
             System.Reflection.AssemblyName lAssemblyName = new System.Reflection.AssemblyName(lAssembly.FullName);

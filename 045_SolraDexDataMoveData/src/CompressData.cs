@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using System.IO;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Diagnostics;
 
@@ -27,7 +27,7 @@ namespace SolraDex.DataMove.Data
       /// </summary>
       public void ZipFileMain(string[] args)
       {
-          args[0] = args[0].ToString().Replace("/", "");   //替换路径[2013.11.11]
+          args[0] = args[0].ToString().Replace("//", "");   //替换路径[2013.11.11]
           string[] filenames = Directory.GetFiles(args[0]);
           Crc32 crc = new Crc32();
           ZipOutputStream s = new ZipOutputStream(File.Create(args[1]));
@@ -40,7 +40,7 @@ namespace SolraDex.DataMove.Data
 
               byte[] buffer = new byte[fs.Length];
               fs.Read(buffer, 0, buffer.Length);
-              string tempfile = file.Replace(args[0] + "\\", "");
+              string tempfile = file.Replace(args[0] + System.IO.Path.DirectorySeparatorChar, "");
               ZipEntry entry = new ZipEntry(tempfile);
 
               entry.DateTime = DateTime.Now;
@@ -121,7 +121,7 @@ namespace SolraDex.DataMove.Data
               fs.Read(buffer, 0, buffer.Length);
               log.WriteLoge("path=" + path);
               log.WriteLoge("path.Replace ('\\\\','\\')=" + path.Replace("\\\\", "\\"));
-              string tempfile = file.Replace(path.Replace("\\\\", "\\") + "\\", "");
+              string tempfile = file.Replace(System.IO.Path.GetFullPath(path.Replace("\\\\", "\\")) + System.IO.Path.DirectorySeparatorChar, "");
               log.WriteLoge("shortfile=" + tempfile);
               ZipEntry entry = new ZipEntry(tempfile);
 
@@ -163,6 +163,8 @@ namespace SolraDex.DataMove.Data
               if (fileName != string.Empty)
               {
                   string targetPath = System.IO.Path.GetFullPath(args[1] + entry.Name);
+                  // the code names package files "*.xml"; packages made elsewhere also carry "*.XML" (case matters here)
+                  if (targetPath.EndsWith(".XML")) targetPath = targetPath.Substring(0, targetPath.Length - 4) + ".xml";
                   if (!targetPath.StartsWith(System.IO.Path.GetFullPath(args[1]), StringComparison.OrdinalIgnoreCase))
                   {
                       continue;

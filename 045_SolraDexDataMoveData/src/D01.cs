@@ -352,6 +352,35 @@ namespace SolraDex.DataMove.Data
         }
 
         #endregion
+        /// <summary>
+        /// Fills DataExport_D01_temp with the organisations in ids, and for idsThen each one with
+        /// every organisation below it (partymana_hiber). Written from its callers in 046 (export
+        /// scope counts, which then read the table).
+        /// </summary>
+        public static void GetAllIDsUnder(string ids, string idsThen)
+        {
+            System.Collections.Generic.List<System.Data.SqlClient.SqlParameter> ps = new System.Collections.Generic.List<System.Data.SqlClient.SqlParameter>();
+            string inIds = ParamList("i", ids, ps), inThen = ParamList("t", idsThen, ps);
+            string sql = "delete from DataExport_D01_temp; insert into DataExport_D01_temp (Dmcod) select distinct a.dmcod from ("
+                + " select dmcod from partymana where dmcod in (" + inIds + ") or dmcod in (" + inThen + ")"
+                + " union select dmcod from partymana_hiber where dmparentcod in (" + inThen + ")) a";
+            SolraDex.BAP.Util.SqlHelper.ExecuteNonQuery(System.Configuration.ConfigurationManager.AppSettings["DBConStr"], CommandType.Text, sql, ps.ToArray());
+        }
+
+        /// <summary>"@p0,@p1,…" for the comma-separated ids (added to ps), or "''" when there are none.</summary>
+        internal static string ParamList(string prefix, string ids, System.Collections.Generic.List<System.Data.SqlClient.SqlParameter> ps)
+        {
+            string list = "";
+            foreach (string id in (ids ?? "").Split(','))
+            {
+                if (id.Trim() == "") continue;
+                string name = "@" + prefix + ps.Count;
+                ps.Add(new System.Data.SqlClient.SqlParameter(name, id.Trim()));
+                list += (list == "" ? "" : ",") + name;
+            }
+            return list == "" ? "''" : list;
+        }
+
         #region 构造方法
         public D01()
         {

@@ -879,7 +879,7 @@ namespace SolraDex.DataMove.Data
             DataTable dt = null;
             try
             {
-                dt = SolraDex.BAP.Util.MySqlHelper.ExecuteDataset(ConfigurationSettings.AppSettings["DBConStr"], sql).Tables[0];
+                dt = SolraDex.BAP.Util.SqlHelper.ExecuteDataset(ConfigurationSettings.AppSettings["DBConStr"], CommandType.Text, sql).Tables[0];
             }
             catch (Exception ex)
             {
@@ -894,12 +894,22 @@ namespace SolraDex.DataMove.Data
         /// </summary>
         /// <param name="sql">sql语句</param>
         /// <returns></returns>
+        /// <summary>
+        /// Query with a command type and parameters on DBConStr (written from its caller, 046
+        /// CanExportDataAction: a stored procedure with SqlParameters); first table or null.
+        /// </summary>
+        public static DataTable ExecuteQuery(string sql, CommandType type, SqlParameter[] parms)
+        {
+            DataSet ds = SolraDex.BAP.Util.SqlHelper.ExecuteDataset(ConfigurationSettings.AppSettings["DBConStr"], type, sql, parms);
+            return ds.Tables.Count > 0 ? ds.Tables[0] : null;
+        }
+
         public static DataTable ExecuteQuery(string sql, SqlConnection conn)
         {
             DataTable dt = null;
             try
             {
-                dt = SolraDex.BAP.Util.MySqlHelper.ExecuteDataset(sql).Tables[0];
+                dt = SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conn, CommandType.Text, sql).Tables[0];
             }
             catch (Exception ex)
             {
@@ -921,7 +931,7 @@ namespace SolraDex.DataMove.Data
 
 			try
 			{
-				obj = SolraDex.BAP.Util.MySqlHelper.ExecuteScalar(sql);
+				obj = SolraDex.BAP.Util.SqlHelper.ExecuteScalar(ConfigurationSettings.AppSettings["DBConStr"], CommandType.Text, sql);
 			}
 			catch (Exception ex)
 			{

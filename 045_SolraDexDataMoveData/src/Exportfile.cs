@@ -15,24 +15,24 @@ namespace SolraDex.DataMove.Data
         private bool exportPic = true;
         private CommonsMethod.BagSource bagsource = CommonsMethod.BagSource.NomalBag;
         private string DanweiIDs = "";
-        private string DanweiInfoAgentXMLName = "B01Info_Agent.XML";
+        private string DanweiInfoAgentXMLName = "B01Info_Agent.xml";
         private string DanweiInfos = "";
-        private string DanweiXMLName = "B01_Agent.XML";
+        private string DanweiXMLName = "B01_Agent.xml";
         private string err = string.Empty;
         private string ForderName = "";
         private string nodeName = "";
         private string OrganCount = "";
         private string OrganIDs = "";
-        private string OrganInfoAgentXMLName = "D01Info_Agent.XML";
+        private string OrganInfoAgentXMLName = "D01Info_Agent.xml";
         private string OrganInfos = "";
-        private string OrganXMLName = "D01_Agent.XML";
+        private string OrganXMLName = "D01_Agent.xml";
         private string path = "";
         private string PersonCount = "";
         private string PersonIDs = "";
-        private string PersonInfoAgentXMLName = "A01Info_Agent.XML";
+        private string PersonInfoAgentXMLName = "A01Info_Agent.xml";
         private string PersonInfos = "";
         private string personsingle = "0";
-        private string PersonXMLName = "A01_Agent.XML";
+        private string PersonXMLName = "A01_Agent.xml";
         private string SystemID = "";
         private bool TSsige = false;
         private string UnitCount = "";
@@ -361,6 +361,8 @@ namespace SolraDex.DataMove.Data
             this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
             this.exportAllInfoStruct(str);
             this.exportNODEInfo(str);
+            // the cadre import (ImportShowWindow, stage 2) reads A01_JB01_R/A01_JB03_R.xml: written by ExportPersonRight
+            if (this.SystemID == "1011") this.ExportPersonRight(str);
             if (this.SystemID == "1011")
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
@@ -814,7 +816,7 @@ namespace SolraDex.DataMove.Data
         public void ExportA01NodeR(string path)
         {
             string cmdstr = string.Empty;
-            path = path + @"\A01_NODE_R.xml";
+            path = path + @"\A01_Node_R.xml";
             DataTable src = new DataTable();
             cmdstr = "select * from a01_node_r where a00 in (" + this.PersonIDs + ")";
             src = DataSource.ExecuteQuery(cmdstr);
@@ -824,7 +826,7 @@ namespace SolraDex.DataMove.Data
         public void ExportA01NodeRAll(string path)
         {
             string cmdstr = string.Empty;
-            path = path + @"\A01_NODE_R.xml";
+            path = path + @"\A01_Node_R.xml";
             DataTable src = new DataTable();
             cmdstr = "select * from a01_node_r where a00 in (" + this.PersonIDs + ")";
             src = DataSource.ExecuteQuery(cmdstr);

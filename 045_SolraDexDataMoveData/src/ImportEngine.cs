@@ -4,8 +4,6 @@ using System.Data;
 using System.Collections;
 using System.Data.SqlClient;
 using System.IO;
-using SolraDex.BAP.DbOp;
-using SolraDex.ezWeb.Utility;
 using SolraDex.DXA.Adapter;
 using System.Web;
 using System.Web.Security;

@@ -3,16 +3,11 @@ using System.Data;
 using System.Collections;
 using System.Web;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Data;
-using SolraDex.BAP.BaseDAO;
-using SolraDex.BAP.BasePage;
 using ICSharpCode.SharpZipLib.Zip;
 using NVelocity;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.JalviRex.Data;
-using SolraDex.DXA.Adapter.JalviRex.Dataobj;
 
 namespace SolraDex.DataMove.Data
 {

@@ -296,7 +296,7 @@ namespace SolraDex.DataMove.Data
             string[] array2 = tblName.Split(',');
             Hashtable hashtable = new Hashtable();
             DataSet dataSet2 = new DataSet();
-            string acFile = this.forderPath.Replace("/", "\\") + "\\A01_Agent.XML";
+            string acFile = this.forderPath.Replace("/", "\\") + "\\A01_Agent.xml";
             if (System.IO.File.Exists(acFile))
             {
                 dataSet2.ReadXml(acFile);
@@ -1921,7 +1921,7 @@ namespace SolraDex.DataMove.Data
                 else
                 {
                     DirectoryInfo info = new DirectoryInfo(forderPathTemp);
-                    string A01FilePath = this.forderPath + "\\a01.xml";
+                    string A01FilePath = this.forderPath + "\\A01.xml";
                     DataSet ds = new DataSet();
 
                     ds.ReadXml(A01FilePath, XmlReadMode.ReadSchema);

@@ -5,7 +5,6 @@ using System.IO;
 using System.Web;
 using System.Collections;
 using System.Globalization;
-using BE.DataBaseLib;
 namespace SolraDex.DataMove.Data
 {
     #region 类名称：ImportRule

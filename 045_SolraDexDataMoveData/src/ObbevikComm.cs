@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Configuration;
-using SolraDex.ezWeb.DAL.CML;
 using SolraDex.ezWeb;
 
 namespace SolraDex.DataMove.Data

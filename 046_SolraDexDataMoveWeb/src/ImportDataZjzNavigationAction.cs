@@ -14,7 +14,7 @@ namespace SolraDex.DataMove.Web
 {
     class ImportDataZjzNavigationAction : SolraDex.ezWeb.Controller.Action
     {
-        private string path_B01_Agent = "B01_Agent.XML";
+        private string path_B01_Agent = "B01_Agent.xml";
         /// <summary>
         /// Read when the action is created, so it throws if the session has no NODE_ID.
         /// </summary>
@@ -22,12 +22,12 @@ namespace SolraDex.DataMove.Web
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
 
-            string foldername = form.GetContextValue(request, "foldername");
-            string Zb02_toLocalOrgan = form.GetContextValue(request, "toLocalOrgan");
-            string organ_value = form.GetContextValue(request, "toLocalOrgan_value");//导入单位
-            string moveInDate = form.GetContextValue(request, "MoveInDate");//导入时间
+            string foldername = WebCommon.GetContextValue(form, request, "foldername");
+            string Zb02_toLocalOrgan = WebCommon.GetContextValue(form, request, "toLocalOrgan");
+            string organ_value = WebCommon.GetContextValue(form, request, "toLocalOrgan_value");//导入单位
+            string moveInDate = WebCommon.GetContextValue(form, request, "MoveInDate");//导入时间
             string path = SolraDex.ezWeb.Constant.AppPath + "modules\\datamove\\ZipFolder\\DataImport\\";
-            string D01_path = "D01_Agent.XML";
+            string D01_path = "D01_Agent.xml";
             DataSet A01InfoDs = new DataSet();
             DataTable A01InfoDtCheckSubTable = new DataTable();
 

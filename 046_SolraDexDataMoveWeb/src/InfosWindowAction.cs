@@ -4,7 +4,6 @@ using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Controller;
 using NVelocity.Context;
 using System.Data;
-using SolraDex.DataMove.Data.DAS;
 
 namespace SolraDex.DataMove.Web
 {

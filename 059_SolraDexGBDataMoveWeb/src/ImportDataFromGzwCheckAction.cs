@@ -43,7 +43,7 @@ namespace SolraDex.GBDataMove.Web
 				string sqlstr = "select A00,A0101,A0184 from A01 where a00 in (" + a00strs + ")";
 				// This query runs on the default target database; people found here are offered
 				// for overwrite and unchecked by default.
-				DataTable source_dt_a01 =DataSource.ExecuteQuery(sqlstr);
+				DataTable source_dt_a01 =SolraDex.DataMove.Data.DataSource.ExecuteQuery(sqlstr);
 		
 				for (i=0; i<source_dt_a01.Rows.Count; i++)
 				{
@@ -81,7 +81,7 @@ namespace SolraDex.GBDataMove.Web
 					// The remaining ids are read from the source database named by DBConStrGZW and
 					// are checked by default as new people.
 					SqlConnection cn = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStrGZW"]);
-					DataTable dt_a01 =DataSource.ExecuteQuery(sqlstr,cn);
+					DataTable dt_a01 =SolraDex.DataMove.Data.DataSource.ExecuteQuery(sqlstr,cn);
 						
 					for (i=0; i<dt_a01.Rows.Count; i++)
 					{

@@ -37,7 +37,7 @@ namespace SolraDex.GBDataMove.Web
 			form.Ctx.Put("glcs",glcs);
 			form.Ctx.Put("glcsDmcpt",glcsDmcpt);
 
-			string agentFileName="B01_Agent.XML";
+			string agentFileName="B01_Agent.xml";
 
 			//获取代理ZIP程序解压后的临时文件夹
 			string strDataZipFilePath= Constant.AppPath+"modules\\gbxxgl\\ZipFolder\\DataImport\\";

@@ -6,9 +6,7 @@ using SolraDex.ezWeb.Controller;
 using System.Data.SqlClient;
 using System.Data;
 using NVelocity;
-using SolraDex.GBXXGL.Data.BSMessage;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.GBXXGL.Data.ObbevikModel;
 
 namespace SolraDex.GBXXGL.Web
 {

@@ -2,7 +2,6 @@ using System;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Data;
-using SolraDex.BAP.Util.Graphics;
 
 namespace SolraDex.GBXXGL.Web
 {

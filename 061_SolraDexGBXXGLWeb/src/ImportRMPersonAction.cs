@@ -5,7 +5,6 @@ using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Action;
 
 using NVelocity.Context;
-using SolraDex.Data.Transaction;
 using System.Web;
 namespace SolraDex.GBXXGL.Web
 {

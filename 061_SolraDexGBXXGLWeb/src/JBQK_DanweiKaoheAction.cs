@@ -3,12 +3,9 @@ using System.Linq;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.GBXXGL.Exceptions;
 using SolraDex.GBXXGL.Data;
-using SolraDex.ezWeb.Database;
 using SolraDex.GBXXGL.Web.Controller;
 using SolraDex.Report.Data;
-using SolraDex.BAP.Base;
 using System.Data;
 
 namespace SolraDex.GBXXGL.Web

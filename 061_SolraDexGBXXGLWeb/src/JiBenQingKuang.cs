@@ -1,16 +1,12 @@
 using NVelocity.Context;
 
-using SolraDex.Data;
-using SolraDex.Data.Access;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.App;
 using SolraDex.BAP.Util;
 using SolraDex.GBXXGL.Web.Controller;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
 
-using SolraDex.DocX.ModelHelper;
 
 namespace SolraDex.GBXXGL.Web
 {

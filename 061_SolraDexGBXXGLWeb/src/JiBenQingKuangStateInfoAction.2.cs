@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
-using SolraDex.ezWeb.Interface;
 using System.Data;
 using System.Text.RegularExpressions;
 
 namespace SolraDex.GBXXGL.Web
 {
-    public class JiBenQingKuangStateInfoAction : SolraDex.ezWeb.Controller.Action
+    public partial class JiBenQingKuangStateInfoAction : SolraDex.ezWeb.Controller.Action
     {
         private static string EscapeSqlValue(string value)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DataSource;
 using SolraDex.GBXXGL.Data;
 using System.Web;
 using System.Text.RegularExpressions;

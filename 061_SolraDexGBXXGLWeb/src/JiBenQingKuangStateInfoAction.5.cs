@@ -3,11 +3,9 @@ using SolraDex.ezWeb.Controller;
 using System.Data;
 using SolraDex.ezWeb;
 using SolraDex.GBXXGL.Data;
-using SolraDex.ezWeb.Utils;
 using SolraDex.GBXXGL.Web;
 using System.Web;
 using System.Web.SessionState;
-using SolraDex.ezWeb.ExpressionParser;
 using log4net;
 using Aspose.Cells;
 

@@ -1,26 +1,17 @@
 using System;
  
-using SolraDex.ezWeb.Controller.JsonData;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Model;
-using SolraDex.ezWeb.xml;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.SessionState;
 using System.Text.RegularExpressions;
-using SolraDex.BAP.Util.GUID;
  
  
 namespace SolraDex.GBXXGL.Web
 {
     public partial class JiBenQingKuangStateInfoAction : SolraDex.ezWeb.Controller.Action
     {
-        private static string SqlText(string text)
-        {
-            return text == null ? null : text.Replace("'", "''");
-        }
-
         public void UpdateTableSJDW(string B00, string json, string saveType, string tableTitle, string historyid)
         {
             string sql = "";
@@ -28,7 +19,7 @@ namespace SolraDex.GBXXGL.Web
             string useid = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string username = System.Web.HttpContext.Current.Session["USER_NAME"].ToString();
 
-            List<Info> list = Newtonsoft.Json.JavaScriptConvert.DeserializeObject<List<Info>>(json);
+            List<Info> list = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Info>>(json);
             if (list.Count > 0)
             {
                 foreach (var s in list)
@@ -152,7 +143,7 @@ namespace SolraDex.GBXXGL.Web
             string useid = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string username = System.Web.HttpContext.Current.Session["USER_NAME"].ToString();
 
-            List<Info> list = Newtonsoft.Json.JavaScriptConvert.DeserializeObject<List<Info>>(json);
+            List<Info> list = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Info>>(json);
             if (list.Count > 0)
             {
                 foreach (var s in list)
@@ -302,7 +293,7 @@ namespace SolraDex.GBXXGL.Web
             string sql = "";
             string guidnew = Guid.NewGuid().ToString();
             //解析为对象
-            List<Info> list = Newtonsoft.Json.JavaScriptConvert.DeserializeObject<List<Info>>(json);
+            List<Info> list = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Info>>(json);
 
             //获取当前修改人；
             string useid = System.Web.HttpContext.Current.Session["USER_ID"].ToString();

@@ -181,7 +181,7 @@ namespace SolraDex.GBXXGL.Web
             string strSql = "";
             string row_userid = HttpContext.Current.Session["USER_ID"].ToString();
             string row_username = HttpContext.Current.Session["USER_NAME"].ToString();
-            List<Info> list = Newtonsoft.Json.JavaScriptConvert.DeserializeObject<List<Info>>(json);
+            List<Info> list = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Info>>(json);
             if (list.Count > 0)
             {
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Database;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using System.Data;

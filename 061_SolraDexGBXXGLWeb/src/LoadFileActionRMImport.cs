@@ -67,7 +67,7 @@ namespace SolraDex.GBXXGL.Web
 
                     try
                     {
-                        CZip.UnZip(UriA, ExtractPath);
+                        CZip.UnZip(new string[] { UriA, ExtractPath });
                     }
                     catch (Exception Err)
                     {

@@ -43,7 +43,7 @@ namespace SolraDex.GBXXGL.Web
             }
             string userCode = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string sql = "select bap_groups.groupname as cs,bap_groups.jb01_dmcod as cscode from bap_user inner join bap_groups on bap_user.groupid=bap_groups.groupid where user_id='" + userCode.Replace("'", "''") + "';";
-            DataTable dt = ezWeb.Data.DataSource.ExecuteQuery(sql);
+            DataTable dt = SolraDex.GBXXGL.DataSource.ExecuteQuery(sql);
             string cs = "";
             string cscode = "";
             if (dt.Rows.Count == 1)

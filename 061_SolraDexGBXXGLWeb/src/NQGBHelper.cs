@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.Util.Graphics;
 
 
 namespace SolraDex.GBXXGL.Web

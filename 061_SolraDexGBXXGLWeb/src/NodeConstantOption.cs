@@ -1,7 +1,6 @@
 using System;
 
 using System.Data;
-using SolraDex.BAP.Util.Graphics;
 
 namespace SolraDex.GBXXGL.Web
 {

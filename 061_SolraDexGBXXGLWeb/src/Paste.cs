@@ -1,6 +1,5 @@
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.Util.Graphics;
 using SolraDex.ezWeb;
 using System.Web;
 using System;

@@ -2,9 +2,7 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
 using NVelocity.Runtime;
-using SolraDex.BAP.Adapter;
 
 namespace SolraDex.GBXXGL.Web
 {

@@ -297,11 +297,11 @@ namespace SolraDex.GBXXGL.Web
                 ";
 				string garights = UserRight.GetUnitRight();
 				strSQL = string.Format(strSQL, garights, nodeID);
-				DataTable dt = DataSource.ExecuteQuery(strSQL);
-				for (int i = 0; i < dt.Rows.Count; i++)
+				DataTable dtPoints = DataSource.ExecuteQuery(strSQL);
+				for (int i = 0; i < dtPoints.Rows.Count; i++)
 				{
-					string pointid = dt.Rows[i]["pid"].ToString();
-					string type = dt.Rows[i]["type"].ToString();
+					string pointid = dtPoints.Rows[i]["pid"].ToString();
+					string type = dtPoints.Rows[i]["type"].ToString();
 					// The menu name encodes the type and the upper-cased point id. For example,
 					// type PAD with point ab12 gives "MenuDW_PAD_AB12".
 					string memu = "MenuDW_" + type + "_" + pointid.ToUpper();

@@ -4,7 +4,6 @@ using System.Data;
 
 using SolraDex.ezWeb.Action;
 using NVelocity.Context;
-using SolraDex.Data.Transaction;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.DBLog.Web;

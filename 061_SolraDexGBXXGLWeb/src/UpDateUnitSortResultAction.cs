@@ -4,12 +4,9 @@ using System.Data;
 
 using SolraDex.ezWeb.Action;
 using NVelocity.Context;
-using SolraDex.Data.Transaction;
 using System.Diagnostics;
 
-using WebMenu.LibManageNodeConstant;
 using System.Web;
-using SolraDex.Security.Web.UsageManage;
 using SolraDex.GBXXGL.Data;
 using SolraDex.GBXXGL.Web.Controller;
 

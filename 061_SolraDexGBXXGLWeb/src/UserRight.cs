@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using System.Web;
-using SolraDex.AppContainer.Security.Auth;
-using SolraDex.AppContainer.Util;
 
 namespace SolraDex.GBXXGL.Web
 {
@@ -57,6 +55,7 @@ namespace SolraDex.GBXXGL.Web
             // trip. Returns an empty string when the flag was never set. Callers compare against
             // "1" and "0", so an empty value matches neither.
             string returnstr = HttpContext.Current.Session["Node_HasJB01"] + "";
+            if (returnstr == "") HttpContext.Current.Session["Node_HasJB01"] = returnstr = GetNodeHaveJb01(nodeid); // nothing in the code fills the flag: read the login node's setting
             return returnstr;
         }
 
@@ -77,6 +76,7 @@ namespace SolraDex.GBXXGL.Web
         public static string GetNodeHaveJb03()
         {
             string returnstr = HttpContext.Current.Session["Node_HasJB03"] + "";
+            if (returnstr == "") HttpContext.Current.Session["Node_HasJB03"] = returnstr = GetNodeHaveJb03(nodeid); // nothing in the code fills the flag: read the login node's setting
             return returnstr;
         }
 
@@ -94,6 +94,7 @@ namespace SolraDex.GBXXGL.Web
         public static string GetNodeHaveJb02()
         {
             string returnstr = HttpContext.Current.Session["Node_HasJB02"] + "";
+            if (returnstr == "") HttpContext.Current.Session["Node_HasJB02"] = returnstr = GetNodeHaveJb02(nodeid); // nothing in the code fills the flag: read the login node's setting
             return returnstr;
         }
 
@@ -113,6 +114,7 @@ namespace SolraDex.GBXXGL.Web
             // An unset session flag is forced to "0". That sends the user down the ordinary-node
             // branch of the person and unit rules, not the "1" or "2" branches.
             string returnstr = HttpContext.Current.Session["Node_IsQY"] + "";
+            if (returnstr == "") HttpContext.Current.Session["Node_IsQY"] = returnstr = GetNodeNodetype(nodeid); // nothing in the code fills the flag: read the login node's setting
             if (returnstr == "")
             {
                 returnstr = "0";
@@ -140,6 +142,7 @@ namespace SolraDex.GBXXGL.Web
         public static string GetNodeType()
         {
             string returnstr = HttpContext.Current.Session["Node_Type"] + "";
+            if (returnstr == "") HttpContext.Current.Session["Node_Type"] = returnstr = GetNodeType(nodeid); // nothing in the code fills the flag: read the login node's setting
             return returnstr;
         }
 

@@ -3,22 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Data;
-using SolraDex.DXA.Adapter.JalviRex.DBUtility;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Cache;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezResult;
-using SolraDex.Web.Util;
 using Newtonsoft.Json;
 using System.Web.Configuration;
 
 using Aspose.Cells;
-using SolraDex.BAP.DAL;
-using SolraDex.Report.dbDAL;
 
-using SolraDex.ezWeb.Filter;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Cache;
 using SolraDex.ezWeb.Controller;
@@ -31,9 +25,7 @@ using Aspose.Words.Tables;
 using Aspose.Words;
 using Aspose.Words.Drawing;
 using Aspose.Words.Reporting;
-using Aspose.Words.Properties;
 using Aspose.Words.Fields;
-using SolraDex.GBXXGL.Data.Model;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 #endregion
@@ -678,7 +670,7 @@ namespace SolraDex.GBXXGL.Web
 									EXEC ComputeStatInfoQTDW '{0}'
 									END";
                                 strcacluateSql = string.Format(strcacluateSql, EscapeSqlValue(queryB00));
-                                SolraDex.GBXXGL.Data.DataSource.ExecuteNonQuery(strcacluateSql);
+                                SolraDex.GBXXGL.DataSource.ExecuteNonQuery(strcacluateSql);
                             }
                             // Reads the report template of the unit and its combined partner ids
                             // from the first configuration row. B is the parent unit of the unit
@@ -689,7 +681,7 @@ namespace SolraDex.GBXXGL.Web
                      WHERE B09_PeiZhi.B00='{0}'
             ";
                             strSQLUnitType = string.Format(strSQLUnitType, EscapeSqlValue(queryB00));
-                            DataTable dt_SQLUnitType = SolraDex.GBXXGL.Data.DataSource.ExecuteQuery(strSQLUnitType);
+                            DataTable dt_SQLUnitType = SolraDex.GBXXGL.DataSource.ExecuteQuery(strSQLUnitType);
                             // The defaults apply when the unit has no configuration rows, so
                             // UnitType then stays "SJ".
                             string UnitType = "SJ", memo_RenDa = "", memo_XieShang = "", memo_ZhengFu = "", CombinebB00_QW = "", CombinebB00_ZF = "", CombinebB00_RD = "", CombinebB00_ZX = "", CombinebB00_FJLZ = "";
@@ -746,7 +738,7 @@ namespace SolraDex.GBXXGL.Web
                             string depname = "";
                             // Rows[0] below throws when B00 matches no B01 row.
                             string strSQLDepName = "select B0101,B0104 from B01 where B00 = '" + EscapeSqlValue(queryB00) + "'";
-                            DataTable dtDepName = SolraDex.GBXXGL.Data.DataSource.ExecuteQuery(strSQLDepName);
+                            DataTable dtDepName = SolraDex.GBXXGL.DataSource.ExecuteQuery(strSQLDepName);
                             //SJ
                             if (UnitType == "SJ")
                             {
@@ -794,7 +786,7 @@ namespace SolraDex.GBXXGL.Web
                         {
                             // A missing "json" field throws at ToString.
                             string json = request["json"].ToString();
-                            List<Info_CfgContents> listInfo = JavaScriptConvert.DeserializeObject<List<Info_CfgContents>>(json);
+                            List<Info_CfgContents> listInfo = JsonConvert.DeserializeObject<List<Info_CfgContents>>(json);
                             string strSQL = " ";
                             // Each element count selects a template. For any other count strSQL
                             // stays " ", so only strdel runs (when editing) and nothing is
@@ -919,7 +911,7 @@ namespace SolraDex.GBXXGL.Web
                                 // The delete and the insert are sent as one batch. Any exception
                                 // is swallowed, and the page then reloads as if the save had
                                 // worked.
-                                SolraDex.GBXXGL.Data.DataSource.ExecuteNonQuery(strdel + strSQL);
+                                SolraDex.GBXXGL.DataSource.ExecuteNonQuery(strdel + strSQL);
                             }
                             catch 
                             {
@@ -1269,7 +1261,7 @@ namespace SolraDex.GBXXGL.Web
             ";
             strSql = string.Format(strSql, EscapeSqlValue(B00));
             DataTable dt = new DataTable();
-            DataTable dt1 = SolraDex.GBXXGL.Data.DataSource.ExecuteQuery(strSql);
+            DataTable dt1 = SolraDex.GBXXGL.DataSource.ExecuteQuery(strSql);
 
             return dt1;
         }

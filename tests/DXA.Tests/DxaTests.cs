@@ -40,6 +40,8 @@ public class DxaTests : IDisposable
     {
         HttpContext.Current = new HttpContext(new SimpleWorkerRequest("x.do", "", new StringWriter()));
         oldObbevik = Sql("select CValue from s_Constant where CName='IsObbevik'") as string;
+        Sql("delete from Z_SendQueue");   // ReadMsgSend takes the next queued message: only this test's
+
         SetObbevik("1");
         // A05 in the info-set catalogue where it is missing: multi-record person set, the fields the row fills
         Sql("if not exists (select * from s_InfsetDefine where TblCod='A05') insert into s_InfsetDefine(TblCod,TableDsc,GrpCod,IsSingleRecord) values('A05','dxa-tests','A',0)");

@@ -134,7 +134,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
                 ZipUtil.ServerDir = str_path;
                 // The zip is built from the folder of XML files written above, so every query must
                 // run first.
-                ZipUtil.ZipFolder(savePath.Trim(new char[] { '\\', '/', ' ' }), zip_file.Trim(new char[] { '\\', '/', ' ' }));
+                ZipUtil.ZipFolder(savePath.TrimEnd(new char[] { '\\', '/', ' ' }), zip_file.TrimEnd(new char[] { '\\', '/', ' ' }));
 
                 zip_path = "\\" + zip_path.Trim (new char [2]{'\\',' '}) + "\\" + zipname + ".zip";
             }

@@ -10,6 +10,7 @@ using System.Collections;
 using DAL.SqlHelper;
 using System.Data.SqlClient;
 using SolraDex.DataShare.Data;
+using DataSource = SolraDex.DataShare.Data.DataSource;
 using SolraDex.ezWeb.Log;
 using SolraDex.DataShare.Data.Common;
 using SolraDex.DataShare.Data.ZuzhiGuanxi;

@@ -6,9 +6,8 @@ using System.Configuration;
 using SolraDex.ezWeb;
 using System.Web;
 
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.Common.Utils;
 
 namespace SolraDex.Dyxxgl.Data.Common
 {

@@ -175,12 +175,12 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                     if (flagSingle)
                     {
                         SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() },
-                            tblcodStr.ToUpper(), SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "", true);
+                            tblcodStr.ToUpper(), new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "", true);
                     }
                     else
                     {
                         SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() },
-                           tblcodStr.ToUpper(), SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.AddAndUpdate, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "", true);
+                           tblcodStr.ToUpper(), new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.AddAndUpdate }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "", true);
                     }
                 }
                 else
@@ -192,19 +192,19 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                         if (tblcodStr.ToUpper() == "A01")
                         {
                             SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                         tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "7", ref conn, "2000", ""));
+                         tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "7", ref conn, "2000", ""));
 
                         }
                         else
                         {
                             SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                         tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
+                         tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                         }
                     }
                     else
                     {
                         SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                         tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.AddAndUpdate, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
+                         tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.AddAndUpdate }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                     }
                 }
             }
@@ -274,12 +274,12 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                 if (!KuaQuXianFlag)
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() },
-                        tblcodStr.ToUpper(), SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
+                        tblcodStr.ToUpper(), new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
                 }
                 else
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                         tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
+                         tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                 }
             }
         }
@@ -338,12 +338,12 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                 if (!KuaQuXianFlag)
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() },
-                        tblcodStr.ToUpper(), SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
+                        tblcodStr.ToUpper(), new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
                 }
                 else
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                        tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
+                        tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                 }
             }
         }
@@ -417,7 +417,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                 if (!KuaQuXianFlag)
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() },
-                        tblcodStr.ToUpper(), SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
+                        tblcodStr.ToUpper(), new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), "");
                 }
                 else
                 {
@@ -425,7 +425,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                     // pairs, so they match the key= entry format, where the other paths append
                     // bare node ids.
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "=" + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() + "=" + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                        tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
+                        tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation", new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                 }
             }
         }
@@ -519,7 +519,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                 if (KuaQuXianFlag)
                 {
                     SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { list[i1].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                        tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation",
+                        tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation",
                         new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
                 }
             }
@@ -540,7 +540,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             if (KuaQuXianFlag)
             {
                 SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend fts = new SolraDex.DXA.Adapter.JalviRex.FunctionTableRelationSend(new string[] { drs[0][0].ToString() + "," + KuaQuXianAimNode + "," + System.Web.HttpContext.Current.Session["NODE_ID"].ToString() },
-                    tblcodStr.ToUpper(), new string[] { }, SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation",
+                    tblcodStr.ToUpper(), new string[] { }, new[] { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.Update }, 2000, System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "DiaoRuDiaoChuOperation",
                     new SolraDex.DXA.Adapter.Common.Message("5", System.Web.HttpContext.Current.Session["NODE_ID"].ToString(), KuaQuXianAimNode, "", "", "6", ref conn, "2000", ""));
             }
         }

@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
-using SolraDex.ezWeb.Orm;
-using LMC.Data;
-using SolraDex.Dyxxgl.Data.ZuzhiGuanli;
 using System.Data.Common;
 
 namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi

@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.DBManager;
 using SolraDex.Dyxxgl.Data.Common;
-using SolraDex.Dyxxgl.Data.Organization;
 using SolraDex.Dyxxgl.Data.Person;
 using System.Data.Common;
 namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi

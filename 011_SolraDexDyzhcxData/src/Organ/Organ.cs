@@ -1,13 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using NHibernate.Expression;
-using SolraDex.Organize.ExceptionManage;
-using SolraDex.Organize.LogManage;
-using SolraDex.Organize.NodeManage;
-using SolraDex.Organize.Framework;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.Dyzhcx.Data.Organ
 {

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Configuration;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Collections;
-using SolraDex.ezWeb.DB.NH;
-using SolraDex.ezWeb.Common;
 using System.Web;
 using NHibernate;
 

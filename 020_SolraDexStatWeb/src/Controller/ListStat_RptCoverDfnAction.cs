@@ -9,7 +9,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Data;
 using SolraDex.Stat.Data;
 
 namespace SolraDex.Stat.Web.Controller

@@ -6,7 +6,6 @@ using System.Data;
 using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
-using SolraDex.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;

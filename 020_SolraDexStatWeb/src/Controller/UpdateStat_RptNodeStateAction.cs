@@ -10,7 +10,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.Model;
-using SolraDex.Data;
 namespace SolraDex.Stat.Web.Controller
 {
 	internal class UpdateStat_RptNodeStateAction : Action

@@ -10,7 +10,6 @@ using NVelocity.Context;
 
 using SolraDex.ezWeb.Controller;
 
-using SolraDex.ezWeb.DbAccess;
 using SolraDex.ezWeb.Action;
 
 

@@ -6,13 +6,9 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Xml;
-using SolraDex.ezWeb.ezDB;
 using SolraDex.Stat.Web;
-using SolraDex.Stat.Web.BLL;
-using SolraDex.Stat.Web.DAL;
 using SolraDex.Stat.Web.Util;
 using ICSharpCode.SharpZipLib.Zip;
-using SolraDex.Stat.Web.DXA.Web.ReportSet;
 
 
 ///备份主模块
@@ -469,8 +465,8 @@ namespace SolraDex.Stat.Web.DingZhi
                     SELECT DISTINCT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}' UNION 
                     SELECT DISTINCT Uid FROM Stat_RptUnitSubmit WHERE submitUid IN (SELECT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}'))", Pid));
 
-                DBTable Stat_RptUnits_Hiber = (DBTable)sht["Stat_RptUnits_Hiber"];
-                foreach (DataRow dr in Stat_RptUnits_Hiber.dt.Rows)
+                DBTable unitsHiber = (DBTable)sht["Stat_RptUnits_Hiber"];
+                foreach (DataRow dr in unitsHiber.dt.Rows)
                 {
 
                     string DmCod = SqlText(dr.ItemArray[0]);
@@ -497,7 +493,7 @@ namespace SolraDex.Stat.Web.DingZhi
                     END
                     IF @canUpdate = 1", DmCod, DmParentCod, NodeID, SqlText(oldTopUid)));
                     string where = " where DmCod = '" + DmCod + "' and DmParentCod = '" + DmParentCod + "'";
-                    Stat_RptUnits_Hiber2.AppendLine(getSql(Stat_RptUnits_Hiber.dt, dr, Stat_RptUnits_Hiber.tablename, where));
+                    Stat_RptUnits_Hiber2.AppendLine(getSql(unitsHiber.dt, dr, unitsHiber.tablename, where));
                     ds.ExecuteNonQuery(Stat_RptUnits_Hiber2.ToString());
                 }
 

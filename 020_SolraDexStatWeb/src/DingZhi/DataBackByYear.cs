@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.SessionState;
-using SolraDex.ezWeb.Configuration;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;

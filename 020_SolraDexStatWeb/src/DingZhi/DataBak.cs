@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Web;
-using SolraDex.ezWeb.Conf;
 using System.Data;
 using System.IO;
 using SolraDex.BAP.Util;
@@ -245,7 +244,7 @@ namespace SolraDex.Stat.Web.DingZhi
             {
                 //修改编码
                 Encoding encoding = Encoding.GetEncoding("gbk");
-                ZipConstants.DefaultCodePage = encoding.CodePage;
+                ZipStrings.CodePage = encoding.CodePage;
                 destFileName = destPath.TrimEnd('\\', ' ') + ".zip";   
                 // 变为服务器地址  
                 ZipUtil.ServerDir= ten_filepath;

@@ -11,7 +11,6 @@ using NVelocity.Context;
 
 using SolraDex.ezWeb.Controller;
 
-using SolraDex.ezWeb.DbAccess;
 using SolraDex.ezWeb.Action;
 using System.Collections;
 

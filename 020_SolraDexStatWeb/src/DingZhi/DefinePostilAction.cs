@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Controller.Util;
 using NVelocity.Context;
 using SolraDex.Stat.Data;
 

@@ -1,17 +1,11 @@
 using System;
-using SolraDex.ezWeb.Performance;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.DTTP;
 using SolraDex.ezWeb;
-using SolraDex.Log;
-using SolraDex.BAP.Memory;
 using NVelocity.Context;
 
 using System.IO;
-using SolraDex.Util;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.DingZhi
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using SolraDex.ezWeb.Performance;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Data;
@@ -9,17 +8,10 @@ using SolraDex.Stat.Data;
 
 using System.Web;
 using System.Data;
-using SolraDex.DTTP;
 using SolraDex.ezWeb;
-using SolraDex.Log;
 using System.Collections.Generic;
-using SolraDex.BAP.Memory;
-using SolraDex.Stat.Exception;
 using System.Text.RegularExpressions;
 using NVelocity.Context;
-using SolraDex.BAP.Package.Attachment;
-using Word=SolraDex.Stat.Design.WdOperate.Word;
-using Action=SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.DingZhi
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SolraDex.Data.Database;
 using System.Data;
 using System.IO;
 using SolraDex.BAP.Util;

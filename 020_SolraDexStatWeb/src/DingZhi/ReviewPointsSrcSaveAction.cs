@@ -1,6 +1,5 @@
     using System;
     using SolraDex.ezWeb.Action;
-    using SolraDex.Web.TestTools ;
     using System.Data.SqlClient ;
 using SolraDex.ezWeb.Controller;
 

@@ -1,6 +1,5 @@
 using System;
 
-using SolraDex.ezWeb.Performance;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Data;
@@ -8,16 +7,9 @@ using SolraDex.Stat.Data;
 
 using System.Web;
 using System.Data;
-using SolraDex.DTTP;
 using SolraDex.ezWeb;
-using SolraDex.Log;
-using SolraDex.BAP.Memory;
-using SolraDex.Stat.Exception;
 using System.Text.RegularExpressions;
 using NVelocity.Context;
-using SolraDex.BAP.Package.Attachment;
-using Word=SolraDex.Stat.Design.WdOperate.Word;
-using Action=SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.DingZhi
 {

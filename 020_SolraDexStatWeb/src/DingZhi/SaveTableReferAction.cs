@@ -1,21 +1,13 @@
 using System;
 
-using SolraDex.ezWeb.Performance;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Data;
 
 
 using System.Web;
-using SolraDex.DTTP;
 using SolraDex.ezWeb;
-using SolraDex.Log;
-using SolraDex.BAP.Memory;
-using SolraDex.Stat.Exception;
 using NVelocity.Context;
-using SolraDex.BAP.Package.Attachment;
-using Word=SolraDex.Stat.Design.WdOperate.Word;
-using Action=SolraDex.ezWeb.Controller.Action;
 
 
 namespace SolraDex.Stat.Web.DingZhi

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using NVelocity.Context;
-using SolraDex.ezWeb.Configuration;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Web.Util;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Controller.Util;
 using NVelocity.Context;
 
 namespace SolraDex.Stat.Web.DingZhi

@@ -8,11 +8,9 @@ using NVelocity.App;
 using NVelocity.Runtime;
 
 using NVelocity.Context;
-using Solradex.UnitReport.ModProcessorProvider;
 
 using SolraDex.ezWeb.Controller;
 
-using SolraDex.ezWeb.DbAccess;
 using SolraDex.ezWeb.Action;
 
 namespace SolraDex.Stat.Web.DingZhi

@@ -1,7 +1,6 @@
     using System;
     using System.Data ;
     using SolraDex.ezWeb.Action;
-    using SolraDex.Web.TestTools ;
     using System.Data.SqlClient ;
 using SolraDex.ezWeb.Controller;
 

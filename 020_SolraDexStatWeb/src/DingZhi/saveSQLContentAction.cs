@@ -1,10 +1,8 @@
     using System;
 using System.Data;
 using SolraDex.ezWeb.Action;
-using SolraDex.Web.TestTools ;
 using System.Data.SqlClient ;
 using System.Text ;
-using SolraDex.Stat.Data.DbStatQuerySQL;
 using System.IO;
 using System.Web.Caching;
 using System.Text.RegularExpressions;

@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.Stat.Web.SinoReport;
 using NVelocity.Context;
 using System.Data;
 using SolraDex.Stat.Web.MeldaLin;

@@ -10,9 +10,7 @@ using System.Web;
 using SolraDex.Stat.Data;
 using NVelocity.Context;
 using System.Text.RegularExpressions;
-using ezWeb.Data;
 using SolraDex.Stat.Web.Template;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

@@ -10,7 +10,6 @@ using NVelocity.Context;
 using System.Data;
 using SolraDex.Stat.Web.Util;
 using SolraDex.Stat.Web.DingZhi;
-using JbImportData;
 
 
 namespace SolraDex.Stat.Web.MeldaLin

@@ -106,7 +106,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 // 根据岗位过滤
                 if (systemid != "2015")
                 {
-                    sql_peo = SolraDex.GBXXGL.Web.UserRight.GetPersonRight();
+                    sql_peo = SolraDex.SystemRight.GBXXGL.UserRight.GetPersonRight();
                     sql_peo += " and  BJXA0109 ='1' ";
                 }
                 else

@@ -5,9 +5,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.Util;
-using SolraDex.User.Action;
 using System.Xml.Xsl;
-using SolraDex.ezWeb.Tools;
 using System;
 
 namespace SolraDex.Stat.Web.MeldaLin

@@ -4,7 +4,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.Util;
-using SolraDex.User.Action;
 using System.Collections;
 using System.Xml.Xsl;
 using System;

@@ -7,7 +7,6 @@ using System.Data;
 using System.IO;
 using NVelocity.Context;
 using SolraDex.ezWeb;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Data;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb;
+using NVelocity.Context;
 
 
 

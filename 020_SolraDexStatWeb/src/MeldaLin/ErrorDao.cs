@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
-using SolraDex.Util;
 using System.Data;
-using SolraDex.Loging;
 using SolraDex.Stat.Web.Check;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.DingZhi;
-using SolraDex.Stat.Web.ReportRuleManage;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

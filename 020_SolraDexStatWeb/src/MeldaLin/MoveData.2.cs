@@ -7,7 +7,6 @@ using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.Util;
 using Microsoft.SqlServer.Server;
 using NVelocity.Context;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

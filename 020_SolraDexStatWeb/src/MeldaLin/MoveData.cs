@@ -8,9 +8,6 @@ using SolraDex.BAP.Util;
 using System.Web;
 using System.Linq;
 using log4net;
-using SolraDex.util;
-using SolraDex.Core.Dictionary.Bizobject; 
-using SolraDex.GBXXGL.Web;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

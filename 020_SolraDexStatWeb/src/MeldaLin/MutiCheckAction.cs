@@ -11,7 +11,6 @@ using SolraDex.ezWeb.Action;
 using NVelocity.Context;
 using SolraDex.Stat.Web.Util;
 using SolraDex.Stat.Web.DingZhi;
-using JbImportData;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

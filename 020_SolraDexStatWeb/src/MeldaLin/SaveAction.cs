@@ -4,20 +4,16 @@ using System.Web;
 using System.Xml;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Data;
-using SolraDex.Stat.Web.Form;
-using SolraDex.Stat.Web.State;
 using SolraDex.Stat.Web.Util;
 using SolraDex.ezWeb;
 using SolraDex.Stat.Web.Template;
 using System.Threading;
 using System.Collections;
-using SolraDex.Stat.Web.User;
 using SolraDex.Stat.Web.Check;
 using NVelocity;
 using NVelocity.Context;
 using NVelocity.App;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Stat.Web.Report;
 namespace SolraDex.Stat.Web.MeldaLin
 {
     /// <summary>

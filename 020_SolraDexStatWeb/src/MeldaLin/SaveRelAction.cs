@@ -73,13 +73,13 @@ namespace SolraDex.Stat.Web.MeldaLin{
            )
             {
                 //子节点
-                ArrayList childnodes = unitdao.GetChildUnitRel(parentid);
+                DataTable childnodes = unitdao.GetChildUnitRel(parentid);
                 ((AbstractContext)form.Ctx).Put("nodes", childnodes);
             }
             else
             {
                 //一级节点
-                ArrayList nodes = unitdao.GetUnitRel(nodeid, systemid);
+                DataTable nodes = unitdao.GetUnitRel(nodeid, systemid);
                 ((AbstractContext)form.Ctx).Put("nodes", nodes);
             }
             ((AbstractContext)form.Ctx).Put("dao", unitdao);

@@ -3,7 +3,6 @@ using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Stat.Web.MeldaLin
 {

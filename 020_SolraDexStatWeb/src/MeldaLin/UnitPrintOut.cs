@@ -6,7 +6,6 @@ using System.Web;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Plugin;
 using SolraDex.Stat.Data;
 
 namespace SolraDex.Stat.Web.MeldaLin

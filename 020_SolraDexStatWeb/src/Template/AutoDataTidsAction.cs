@@ -4,16 +4,11 @@ using System.Linq;
 using SolraDex.Stat.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.Stat.Util.Excel;
 using Aspose.Cells;
-using SolraDex.Stat.Data.SQL;
 using log4net;
-using SolraDex.ezWeb.Attributes;
-using SolraDex.ezWeb.Sql;
 using SolraDex.ezWeb.Context;
 using System.Web;
 using SolraDex.Stat.Web.Util;
-using SolraDex.Stat.Data.Model;
 
 namespace SolraDex.Stat.Web.Template
 {

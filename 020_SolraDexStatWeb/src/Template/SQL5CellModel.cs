@@ -1,5 +1,4 @@
 using SolraDex.Stat.Data;
-using SolraDex.Stat.Web.Common;
 using SolraDex.Stat.Web.Template.Formula;
 using log4net;
 

@@ -23,7 +23,7 @@ namespace SolraDex.Stat.Web.Template
             string sql = "select * from Stat_RptPeriodsCatalog_R where PID='{0}'";
             sql = string.Format(sql, (pID ?? string.Empty).Replace("'", "''"));
 
-            DataTable dt = SolraDex.Stat.Data.DataSource.ExecuteQuery(sql);
+            DataTable dt = SolraDex.Stat.DataSource.ExecuteQuery(sql);
             // When no period row matches, StartTime and EndTime stay at DateTime.MinValue.
             if (dt.Rows.Count > 0)
             {

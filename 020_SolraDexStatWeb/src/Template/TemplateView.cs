@@ -1,7 +1,5 @@
 using SolraDex.Stat.Data;
-using SolraDex.Stat.Web.Common;
 using log4net;
-using SolraDex.Stat.Web.Calculate;
 
 namespace SolraDex.Stat.Web.Template
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using SolraDex.Stat.Web.util;
 using SolraDex.Stat.Web.MeldaLin;
 using SolraDex.Stat.Data;
 

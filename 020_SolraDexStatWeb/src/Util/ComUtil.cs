@@ -3,8 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web;
-using SolraDex.BAP.tableNotWithDB.Helper;
-using SolraDex.Stat.Common.Util;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web.MeldaLin;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Data;
-using SolraDex.BAP.tableNotWithDB.Helper;
 using SolraDex.Stat.Data;
-using SolraDex.Stat.Data.Task;
 using System.Web;
-using SolraDex.Stat.Common.Util;
 
 namespace SolraDex.Stat.Web.Util
 {

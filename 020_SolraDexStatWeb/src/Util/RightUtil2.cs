@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using SolraDex.DataBase;
 using System.Web.UI.WebControls;
 using System.Web;
 using SolraDex.Stat.Data;

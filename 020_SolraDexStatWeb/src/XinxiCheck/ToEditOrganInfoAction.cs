@@ -3,22 +3,14 @@ using NVelocity;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.JSON;
-using SolraDex.Stat.Util;
 using SolraDex.Stat.Data;
 using System.Web;
-using SolraDex.WordDocument;
 
 using SolraDex.ezWeb.Util;
 using SolraDex.Stat.Web.Model;
-using SolraDex.LogManage;
 using System.Data.OleDb;
-using SolraDex.User.Util;
-using SolraDex.excelDocument;
 
-using SolraDex.Stat.Util.StatTableUtil;
 
-using ClientUtil;
 using ICSharpCode.SharpZipLib.Zip;
 
 

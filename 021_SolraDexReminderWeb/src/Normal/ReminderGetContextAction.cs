@@ -4,8 +4,6 @@ using System.Data;
 using log4net;
 using ezWeb = SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
-using Persistent = SolraDex.ezWeb.Persistent;
-using SolraDex.ezWeb.Dao;
 using SolraDex.Reminder.Data;
 
 

@@ -8,6 +8,7 @@ using System.Configuration;
 using SolraDex.DataMove.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.AllayPerson
 {

@@ -3,21 +3,15 @@ using System.Web;
 using System.Web.SessionState;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Collection;
-using SolraDex.ezWeb.Common;
 using SolraDex.ezWeb.Config;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Core;
-using SolraDex.ezWeb.IEV.Function;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Log.LogObj;
-using SolraDex.ezWeb.State;
-using SolraDex.ezWeb.Velocity;
 using SolraDex.Dyxxgl.Data;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ApplyPerson
 {

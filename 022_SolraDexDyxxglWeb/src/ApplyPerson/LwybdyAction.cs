@@ -8,13 +8,12 @@ using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Rule.Form;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Util.CEncode;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using HandleTypes = SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes;
 using Person = SolraDex.Dyxxgl.Data.Person;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.ApplyPerson
 {
     class LwybdyAction : SolraDex.ezWeb.Controller.Action

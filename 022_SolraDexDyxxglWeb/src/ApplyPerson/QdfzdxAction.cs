@@ -7,13 +7,12 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.Util.CEncode;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
-using SolraDex.Dyxxgl.Data.Query;
 using HandleTypes = SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes;
 using Person = SolraDex.Dyxxgl.Data.Person;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.ApplyPerson
 {
     class QdfzdxAction : SolraDex.ezWeb.Controller.Action

@@ -9,7 +9,6 @@ using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Rule.Tree;
 using SolraDex.ezWeb.Util;
 using Person = SolraDex.Dyxxgl.Data.Person;
 

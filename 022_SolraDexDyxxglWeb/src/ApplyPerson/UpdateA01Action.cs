@@ -10,6 +10,7 @@ using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Log;
 using System.Text.RegularExpressions;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 
 namespace SolraDex.Dyxxgl.Web.ApplyPerson

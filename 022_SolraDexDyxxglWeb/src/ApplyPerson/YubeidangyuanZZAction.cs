@@ -10,6 +10,7 @@ using SolraDex.DXA.Adapter.JalviRex;
 using System.Text.RegularExpressions;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Log;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ApplyPerson
 {

@@ -9,16 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 
 
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Action.UI;
-using SolraDex.ezWeb.Collection;
-using SolraDex.ezWeb.Common;
-using SolraDex.ezWeb.Encode;
-using SolraDex.ezWeb.Config.ApplicationModel.Program;
-using SolraDex.BAP.UI.ProgramComp;
-using SolraDex.BAP.Page;
-using SolraDex.ezWeb.Format;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Log.LogObj;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 using SolraDex.DXA.Adapter.JalviRex;
@@ -26,14 +17,12 @@ using SolraDex.DXA.Adapter.JalviRex;
 using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
-using SolraDex.ezWeb.Velocity;
 
 using Aspose.Cells;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Query.Data;
 using SolraDex.Dyxxgl.Data.Person;
 using System.Transactions;
-using SolraDex.UserManager.Client;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ApplyPerson
 {

@@ -8,16 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 
 
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Action.UI;
-using SolraDex.ezWeb.Collection;
-using SolraDex.ezWeb.Common;
-using SolraDex.ezWeb.Encode;
-using SolraDex.ezWeb.Config.ApplicationModel.Program;
-using SolraDex.BAP.UI.ProgramComp;
-using SolraDex.BAP.Page;
-using SolraDex.ezWeb.Format;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Log.LogObj;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 using SolraDex.DXA.Adapter.JalviRex;
@@ -25,24 +16,16 @@ using SolraDex.DXA.Adapter.JalviRex;
 using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
-using SolraDex.ezWeb.Velocity;
 
 using Aspose.Cells;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.Dyxxgl.Data.Common;
-using SolraDex.BAP.PageOffice.Data;
-using SolraDex.BAP.PageOffice;
-using SolraDex.BAP.Util.Global.YwyyCommon;
-using SolraDex.ezWeb.Web;
-using SolraDex.ReportModelEditor.Client;
 using SolraDex.Report.Data;
-using SolraDex.Query.Data;
 using SolraDex.FormDesign.Data;
-using SolraDex.FormDesign.Client;
 using System.Transactions;
-using SolraDex.UserManager.Client;
 using SolraDex.User.Data;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.CheckDate
 {

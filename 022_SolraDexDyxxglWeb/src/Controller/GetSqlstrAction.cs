@@ -6,21 +6,9 @@ using System.Web;
 using System.Security.Cryptography;
 using System.Xml;
 
-using SolraDex.Util;
-using SolraDex.DXA.Facade;
-using SolraDex.DXA.Web;
-using SolraDex.DXA.Domain;
 using SolraDex.DXA.Adapter;
-using SolraDex.DXA.Domain.Dac;
-using SolraDex.DXA.Domain.DacFactory;
-using SolraDex.DXA.Adapter.DBAccess;
-using SolraDex.DXA.Adapter.DataAccess;
 
-using SolraDex.Data.ParameterRuleDAC;
-using SolraDex.Data.ConditionRuleDAC;
 
-using SolraDex.Query.Data;
-using SolraDex.ezWeb.Form;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 
@@ -28,7 +16,6 @@ using Aspose.Cells;
 using NVelocity.Context;
 using NVelocity.Runtime;
 using SolraDex.DataMove.Data;
-using SolraDex.ezWeb.Result;
 using SolraDex.Dyxxgl.Data;
 
 namespace SolraDex.Dyxxgl.Web.Controller

@@ -9,7 +9,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Model;
 using System.Web;
 
 namespace SolraDex.Dyxxgl.Web.Controller

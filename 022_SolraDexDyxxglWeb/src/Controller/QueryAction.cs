@@ -4,11 +4,9 @@ using System.Data;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Query.Data;
 using SolraDex.Dyxxgl.Data;
 using NVelocity.Context;
 using System.Web;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.Dyxxgl.Web.Controller
 {

@@ -7,12 +7,12 @@ using System.Web;
 using System.Data;
 
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Query.Data;
 using SolraDex.DataMove.Data;
 using System.Configuration;
 
 
 using System.IO;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Controller
 {

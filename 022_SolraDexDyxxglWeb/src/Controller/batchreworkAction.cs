@@ -10,9 +10,9 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Model;
 using System.Web;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Controller
 {

@@ -7,7 +7,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Model;
 
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.Dyxxgl.Data.Common;

@@ -9,6 +9,8 @@ using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Data;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
+using InfoMationAction = SolraDex.Dyxxgl.Data.InfoMationAction;
 
 namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
 {

@@ -5,8 +5,9 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 
 namespace SolraDex.Dyxxgl.Web.DangfeiGuanli

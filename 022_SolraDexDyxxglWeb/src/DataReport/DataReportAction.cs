@@ -2,11 +2,11 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Report.Web;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
 using SolraDex.Dyxxgl.Data;
 using System.Data;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.DataReport
 {
     public class DataReportAction : SolraDex.ezWeb.Controller.Action

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Report.Web;
 using System.Data;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;

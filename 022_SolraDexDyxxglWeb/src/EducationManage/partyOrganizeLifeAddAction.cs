@@ -7,7 +7,6 @@ using SolraDex.Dyxxgl.Data;
 using log4net;
 using System.Text;
 using System.Collections.Generic;
-using SolraDex.Dyxxgl.Data.PrintDocument;
 namespace SolraDex.Dyxxgl.Web.EducationManage
 {
     /// <summary>

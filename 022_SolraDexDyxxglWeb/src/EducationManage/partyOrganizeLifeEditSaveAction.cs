@@ -3,7 +3,6 @@ using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data.InfoMationAction;
-using SolraDex.Dyxxgl.Data.PrintDocument;
 namespace SolraDex.Dyxxgl.Web.EducationManage
 {
     /// <summary>

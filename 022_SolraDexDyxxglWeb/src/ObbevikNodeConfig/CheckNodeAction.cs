@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Controller;
 using NVelocity;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.ezWeb.User;
 using SolraDex.Dyxxgl.Web.Common;
 
 

@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using NVelocity;
 using NVelocity.Context;
-using SolraDex.ezWeb.User;
 using SolraDex.Dyxxgl.Data;
 using System.Data;
 

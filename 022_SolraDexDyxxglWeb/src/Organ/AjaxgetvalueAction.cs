@@ -13,7 +13,7 @@ using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {
-    class AjaxgetvalueAction: Controller.Action
+    class AjaxgetvalueAction: SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Log;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.UserManage;
 using NVelocity;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 using JalviRex = SolraDex.DXA.Adapter.JalviRex;

@@ -6,7 +6,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Log;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.UserManage;
 using NVelocity;
 
 

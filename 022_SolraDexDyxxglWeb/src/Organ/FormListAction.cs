@@ -5,7 +5,6 @@ using System.Web;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.Dyxxgl.Web.User;
 using NVelocity;
 using SolraDex.User.Data;
 

@@ -3,11 +3,11 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Data.SqlClient;
 using System.Data;
-using SolraDex.ezWeb.ODbc;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using System.Web;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {
@@ -132,7 +132,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
             }
             else
             {
-                DataTable dt = Unit.GetAllParentCodes(parentCode, "PartyMana_Hiber", "PartyMana", myTrans);
+                DataTable dt = Data.Unit.GetAllParentCodes(parentCode, "PartyMana_Hiber", "PartyMana", myTrans);
 
                 strSql = "insert into PartyMana_Hiber(DmCod,DmParentCod,DmParentLev)  values('" + organid + "','" + parentCode + "',1) ";
                 DataSource.ExecuteNonQuery(strSql, cmd);

@@ -24,9 +24,9 @@ namespace SolraDex.Dyxxgl.Web.Organ
                 {
                     DataTable dt = null;
                     if (parentid == "{" + Guid.Empty.ToString() + "}")
-                        dt = Unit.GetTopUnit(nodeid);
+                        dt = Data.Unit.GetTopUnit(nodeid);
                     else
-                        dt = Unit.GetChildUnit(nodeid, parentid);
+                        dt = Data.Unit.GetChildUnit(nodeid, parentid);
 
                     string[] unitIds = result.Split(',');
                     System.Collections.ArrayList list = new System.Collections.ArrayList();
@@ -36,7 +36,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                         {
                             int i = index;
                             string org = unitIds[i];
-                            list.Add(Unit.updateinpfrq(org, i.ToString()));
+                            list.Add(Data.Unit.updateinpfrq(org, i.ToString()));
                         }
                     }
 

@@ -4,11 +4,10 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Data.SqlClient;
 using System.Data;
-using SolraDex.ezWeb.ODbc;
-using SolraDex.Data.Common;
 using SolraDex.Dyxxgl.Data;
 using System.Web;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {

@@ -5,7 +5,6 @@ using SolraDex.Dyxxgl.Data;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Query.Data;
 
 
 namespace SolraDex.Dyxxgl.Web.Organ

@@ -4,7 +4,6 @@ using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Web.Common;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Query.Data;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {
@@ -20,9 +19,9 @@ namespace SolraDex.Dyxxgl.Web.Organ
             string parentid = request["parentid"] ?? "";
             string underall = request["underall"] ?? "";
             if (underall == "")
-            { underall = ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Get("underall") + ""; }
+            { underall = ((NVelocity.Context.AbstractContext)form.Ctx).Get("underall") + ""; }
             if (NodeID == "" || NodeID == null)
-            { NodeID = ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Get("NodeID") + ""; }
+            { NodeID = ((NVelocity.Context.AbstractContext)form.Ctx).Get("NodeID") + ""; }
 
             if (NodeID == "" || NodeID == null)
             {
@@ -35,16 +34,16 @@ namespace SolraDex.Dyxxgl.Web.Organ
                     HttpContext.Current.Session["phrestore"]=1;
                 }
                 if(underall!="1")
-                    ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrgan(NodeID));
+                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrgan(NodeID));
                 else
-                    ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrganUnderAll(NodeID));
+                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrganUnderAll(NodeID));
 
             }
             else
             {
-                ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetChildOrgan(NodeID, parentid));
+                ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetChildOrgan(NodeID, parentid));
             }
-            ((SolraDex.ezWeb.Action.ActionContext)form.Ctx).Put("newLine", Environment.NewLine);
+            ((NVelocity.Context.AbstractContext)form.Ctx).Put("newLine", Environment.NewLine);
             return mapping.FindForward("success");
         }
     }

@@ -8,7 +8,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Log;
-using SolraDex.Dyxxgl.Data.PartyBranch;
 using System.Data.SqlClient;
 using SolraDex.Dyxxgl.Data.InfoMationAction;
 using System.Configuration;
@@ -384,7 +383,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
             }
             else
             {
-                dt = Unit.GetAllParentCodes(strParentS, "PartyMana_Hiber", "PartyMana", myTrans);
+                dt = Data.Unit.GetAllParentCodes(strParentS, "PartyMana_Hiber", "PartyMana", myTrans);
 
                 //添加直接父组织关系--处理过dt查询后
                 strSql = "insert into PartyMana_Hiber(DmCod,DmParentCod,DmParentLev) "

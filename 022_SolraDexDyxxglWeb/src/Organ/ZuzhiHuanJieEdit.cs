@@ -7,6 +7,7 @@ using SolraDex.Dyxxgl.Data.InfoMationAction;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {
@@ -79,7 +80,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                         {
                             dxcodes += dt.Rows[i]["recordid"].ToString() + ",";
                         }
-                        dxcodes = dxcodes.GetLastSignDelete(",");
+                        dxcodes = SolraDex.DXA.Adapter.JalviRex.CommonsMethod.GetLastSignDelete(dxcodes, ",");
 
                         string[] para = { id, dxcodes, guid };
                         string strid = "D01,D03,D03";

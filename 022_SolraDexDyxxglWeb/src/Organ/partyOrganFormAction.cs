@@ -3,7 +3,6 @@ using System.Data;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Query.Data;
 
 namespace SolraDex.Dyxxgl.Web.Organ
 {

@@ -3,8 +3,6 @@ using System;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.Query;
-using SolraDex.Query.Data;
 using SolraDex.Dyxxgl.Data.Person;
 
 namespace SolraDex.Dyxxgl.Web.Organ

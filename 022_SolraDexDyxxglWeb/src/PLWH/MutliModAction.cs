@@ -6,6 +6,7 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.PLWH
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
 
@@ -11,7 +10,7 @@ namespace SolraDex.Dyxxgl.Web.PartyGroup
     /// <summary>
     /// 删除党小组信息
     /// </summary>
-    public class DelPartyGroupInfoAction : Controller.Action
+    public class DelPartyGroupInfoAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

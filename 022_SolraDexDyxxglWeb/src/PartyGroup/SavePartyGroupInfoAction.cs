@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.FormDesign.Data;
@@ -12,7 +11,7 @@ namespace SolraDex.Dyxxgl.Web.PartyGroup
     /// <summary>
     /// 保存党小组信息
     /// </summary>
-    public class SavePartyGroupInfoAction : Controller.Action
+    public class SavePartyGroupInfoAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -3,18 +3,16 @@ using System.Web;
 
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using System.Data;
 using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Entities;
 
 namespace SolraDex.Dyxxgl.Web.PartyGroup
 {
     /// <summary>
     /// 显示党小组详细信息
     /// </summary>
-    public class ShowPartyGroupInfoAction : Controller.Action
+    public class ShowPartyGroupInfoAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

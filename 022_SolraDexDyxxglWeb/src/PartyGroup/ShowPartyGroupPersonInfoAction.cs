@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using System.Data;
 using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
@@ -12,7 +11,7 @@ namespace SolraDex.Dyxxgl.Web.PartyGroup
     /// <summary>
     /// 显示选择成员页面成员数据
     /// </summary>
-    public class ShowPartyGroupPersonInfoAction : Controller.Action
+    public class ShowPartyGroupPersonInfoAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -10,6 +10,7 @@ using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
 using NVelocity.Context;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
    public class DeleteA01ByIDAction:SolraDex.ezWeb.Controller.Action

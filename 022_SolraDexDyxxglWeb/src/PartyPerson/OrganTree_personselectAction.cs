@@ -52,19 +52,19 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 {
                     if (otherNodeIsNotMove == "true")
                     {
-                        form.Ctx.Put("Organs", Organ.GetTopOrgan_otherNodeIsNotMove(nodeid));
+                        form.Ctx.Put("Organs", Data.Organ.GetTopOrgan_otherNodeIsNotMove(nodeid));
                         form.Ctx.Get("otherNodeIsNotMove");
                     }
                     else
                     {
-                        form.Ctx.Put("Organs", Organ.GetTopOrgan_withOtherNode(nodeid));
+                        form.Ctx.Put("Organs", Data.Organ.GetTopOrgan_withOtherNode(nodeid));
                         form.Ctx.Get("withOtherNode");
                     }
                 }
  
                 else
                 {
-                    form.Ctx.Put("Organs", Organ.GetTopOrgan(nodeid));
+                    form.Ctx.Put("Organs", Data.Organ.GetTopOrgan(nodeid));
                     form.Ctx.Get("withOtherNode");
                 }
 
@@ -75,29 +75,29 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
 
                 if (parentFlag == "true")//有下级时
                 {
-                    form.Ctx.Put("Organs", Organ.GetOrgan(nodeid, parentid));
+                    form.Ctx.Put("Organs", Data.Organ.GetOrgan(nodeid, parentid));
                 }
                 
        
                 else if (parentFlag == "false" && withOtherNode == "" || withOtherNode == null)
                 {
-                    form.Ctx.Put("Organs", Organ.GetChildOrganInNodes(nodeid, parentid));
+                    form.Ctx.Put("Organs", Data.Organ.GetChildOrganInNodes(nodeid, parentid));
                 }
                 else if (withOtherNode == "true")
                 {
                     if (otherNodeIsNotMove == "true")
                     {
-                        form.Ctx.Put("Organs", Organ.GetChildOrganInNodes_otherNodeIsNotMove(nodeid, parentid));
+                        form.Ctx.Put("Organs", Data.Organ.GetChildOrganInNodes_otherNodeIsNotMove(nodeid, parentid));
                     }
                     else
                     {
-                        form.Ctx.Put("Organs", Organ.GetChildOrganInNodes_withOtherNode(nodeid, parentid));
+                        form.Ctx.Put("Organs", Data.Organ.GetChildOrganInNodes_withOtherNode(nodeid, parentid));
                     }
 
                 }
                 else
                 {
-                    form.Ctx.Put("Organs", Organ.GetChildOrgan(nodeid, parentid));
+                    form.Ctx.Put("Organs", Data.Organ.GetChildOrgan(nodeid, parentid));
                 }
             }
             return mapping.FindForward("success");

@@ -8,12 +8,11 @@ using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Query;
 using SolraDex.DXA.Adapter.JalviRex;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.Dyxxgl.Data.Common;
-using Action = SolraDex.ezWeb.Controller.Action;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {

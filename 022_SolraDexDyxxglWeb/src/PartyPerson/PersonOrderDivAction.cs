@@ -6,7 +6,6 @@ using System.Web;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using System.Collections.Generic;
-using SolraDex.Dyxxgl.Data.Table;
 using System.Collections;
 /// <summary>
 /// 树信息采集员排序的 Div 页面

@@ -9,6 +9,7 @@ using NVelocity.Context;
 using SolraDex.Dyxxgl.Data;
 using System.IO;
 using System.Drawing.Imaging;
+using ImageHelp = SolraDex.Framework.Drawing.ImageUtil;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
@@ -65,7 +66,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 if (File.Exists(strAppPath + "/照片/Upload/" + strImageName))
                 {
                     //获取图片的宽度和高度
-                    ImageInformation imaginfo = h.GetImageInfo(strAppPath + "/照片/Upload/" + strImageName);
+                    var imaginfo = h.GetImageInfo(strAppPath + "/照片/Upload/" + strImageName);
                     width = imaginfo.Width;
                     height = imaginfo.Height;
                     isExistsPhoto = "true";
@@ -74,7 +75,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 if (File.Exists(strAppPath + "/照片/" + strImageName))
                 {
                     //获取图片的宽度和高度
-                    ImageInformation imaginfo = h.GetImageInfo(strAppPath + "/照片/" + strImageName);
+                    var imaginfo = h.GetImageInfo(strAppPath + "/照片/" + strImageName);
                     cuttedWidth = imaginfo.Width;
                     cuttedHeight = imaginfo.Height;
                     isExistsPhoto = "true";
@@ -109,7 +110,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                             ezlogger.DataModify("BJXA0106=" + strFileName + "(更新照片文件)", "BJXA0106=" + DataSource.ExecuteScalar("select bjxa0106 from a01 where a00='"+(request["personID"] ?? "").Replace("'", "''")+"'"), "A01", DataOpType.Update, request["personID"]);
                             //生成小头像
                             ImageHelp imageHelp = new ImageHelp();
-                            ImageInformation imaginfo = imageHelp.GetImageInfo(strAppPath + "/照片/Upload/" + strFileName);
+                            var imaginfo = imageHelp.GetImageInfo(strAppPath + "/照片/Upload/" + strFileName);
                             imageHelp.CreateThumbnail(strAppPath + "/照片/" + strFileName, imaginfo.Width / 2, imaginfo.Height / 2).Save(strAppPath + "/照片/Upload/" + strFileThumbnailName, ImageFormat.Jpeg);
                             form.Ctx.Put("info", "{success:true,info:{width:" + imaginfo.Width + ",height:" + imaginfo.Height + "}}");
                         }

@@ -47,7 +47,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             if (ap0101 != "" || nodeID == "")
             {
                 //添加借调人员的情况(是专干人员，但是是属于他所在的那级党组织，就不让编辑、删除)
-                canEditAndDelete = Organ.FlagOfOrgan(nodeID, ap0101);
+                canEditAndDelete = Data.Organ.FlagOfOrgan(nodeID, ap0101);
                 if (canEditAndDelete||againFlag)
                 {
                     table = DataSource.ExecuteQuery("select dmcod as zhiBu_hidden,dmcpt as zhiBu from partymana where dmcod = '" + ap0101.Replace("'", "''") + "'");

@@ -8,12 +8,11 @@ using System.Data;
 using System.Configuration;
 using System.IO;
 using SolraDex.Dyxxgl.Data.Person;
-using SolraDex.Dyxxgl.Data.Entities;
 using log4net;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
-    public class ShowA01ForP4Action : Controller.Action
+    public class ShowA01ForP4Action : SolraDex.ezWeb.Controller.Action
     {
         private static ILog log = LogManager.GetLogger(typeof(ShowA01ForP4Action));
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)

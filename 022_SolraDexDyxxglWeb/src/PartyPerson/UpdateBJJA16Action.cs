@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using System.Data;
 using SolraDex.ezWeb;
 using SolraDex.Dyxxgl.Data;
@@ -15,12 +14,12 @@ using NVelocity.Context;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
 using SolraDex.DXA.Adapter.JalviRex;
 
-using SolraDex.Query.Data;
 using SolraDex.Dyxxgl.Data.Common;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
-    public class UpdateBJJA16Action : Controller.Action
+    public class UpdateBJJA16Action : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

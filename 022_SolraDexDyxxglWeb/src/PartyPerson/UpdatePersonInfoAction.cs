@@ -6,7 +6,6 @@ using SolraDex.FormDesign.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Deploy;
 using SolraDex.Dyxxgl.Data;
 
 using log4net;
@@ -16,7 +15,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
     /// <summary>
     /// 保存人员信息
     /// </summary>
-    public class UpdatePersonInfoAction : Controller.Action
+    public class UpdatePersonInfoAction : SolraDex.ezWeb.Controller.Action
     {
         #region 已定义的Key
         /// <summary>

@@ -6,10 +6,11 @@ using SolraDex.Dyxxgl.Data;
 using System.Configuration;
 using SolraDex.DataMove.Data;
 using SolraDex.BAP.Util;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
-    public class UploadPicAction : Controller.Action
+    public class UploadPicAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

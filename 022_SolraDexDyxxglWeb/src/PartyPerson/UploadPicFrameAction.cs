@@ -6,7 +6,7 @@ using SolraDex.Dyxxgl.Data;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
-    public class UploadPicFrameAction : Controller.Action
+    public class UploadPicFrameAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

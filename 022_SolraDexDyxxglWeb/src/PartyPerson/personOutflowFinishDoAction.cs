@@ -8,6 +8,7 @@ using System.Data;
 using System.Data.SqlClient;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
 {

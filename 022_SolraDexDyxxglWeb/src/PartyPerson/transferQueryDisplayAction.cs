@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Manage;
 using SolraDex.Dyxxgl.Web.Controller;
 
 

@@ -6,11 +6,11 @@ using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Manage;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Text.RegularExpressions;
 using SolraDex.ezWeb.Log;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 
 namespace SolraDex.Dyxxgl.Web.PartyPerson
@@ -38,7 +38,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             }
             if (AllInfo != "")
             {
-                AllInfo = AllInfo.Replace("", "·").Replace("•", "·");
+                AllInfo = AllInfo.Replace("�", "·").Replace("•", "·");
                 AllInfo = AllInfo.Substring(1, AllInfo.Length - 1);
                 string[] objectInfos = AllInfo.Split('&');
                 if (objectInfos.Length != 1000)

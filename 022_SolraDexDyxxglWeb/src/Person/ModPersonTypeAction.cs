@@ -6,22 +6,17 @@ using System.Web.UI.WebControls;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data.Person;
-using SolraDex.Dyxxgl.Data.Query;
 using SolraDex.DXA.Adapter;
-using SolraDex.DXA.Adapter.BSMainService;
 using SolraDex.DXA.Adapter.JalviRex;
 using NVelocity.Context;
-using SolraDex.Modal.Reader;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
-using SolraDex.Dyxxgl.Query.Implements;
 using System.Xml.Serialization;
 using System.Data.SqlClient;
-using SolraDex.Dyxxgl.Query.Utils;
 using SolraDex.Dyxxgl.Web.Controller;
-using Action = SolraDex.ezWeb.Controller.Action;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
-namespace SolraDex.Dyxxgl.Web.Person
+namespace SolraDex.Dyxxgl.Web.PartyPerson
 {
     /// <summary>
     /// ModPersonTypeAction 的摘要说明。

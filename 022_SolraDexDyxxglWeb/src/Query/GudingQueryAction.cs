@@ -1,13 +1,10 @@
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.CustomTable.Data;
 using SolraDex.FormDesign.Data;
 using System.Collections;
 using NVelocity;
 using System;
-using SolraDex.ezWeb.DAO;
 using System.Collections.Generic;
-using SolraDex.ezWeb.SecondaryDev;
 using System.Web;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Web.Controller;

@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using SolraDex.DXA.Data.DataManager2;
-using SolraDex.DXA.EntityRegistry;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 namespace SolraDex.Dyxxgl.Web.Train

@@ -1,10 +1,9 @@
 using System;
 using System.Web;
-using SolraDex.Lib.Common;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Library;
 using SolraDex.ezWeb.Action;
+using InfoMationAction = SolraDex.Dyxxgl.Data.InfoMationAction;
 
 namespace SolraDex.Dyxxgl.Web.Train
 {

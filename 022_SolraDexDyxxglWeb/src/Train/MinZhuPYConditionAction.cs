@@ -1,10 +1,7 @@
 using System;
 using System.Web;
 using SolraDex.ezWeb.Controller;
-using SolraDex.DXA.Data.DataManager2;
-using SolraDex.DXA.EntityRegistry;
 using SolraDex.DXA;
-using SolraDex.DXA.Data.DataManager;
 using SolraDex.ezWeb.Action;
 namespace SolraDex.Dyxxgl.Web.Train
 {

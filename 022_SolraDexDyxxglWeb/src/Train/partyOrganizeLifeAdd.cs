@@ -1,15 +1,11 @@
 using System;
 using System.Web;
-using SolraDex.Dyxxgl.Library;
-using SolraDex.DXA.Data.DataManager;
 using SolraDex.DXA;
-using SolraDex.DXA.Data.DataManager2;
-using SolraDex.Query.Data;
-using SolraDex.Lib.Common;
 using SolraDex.ezWeb.Controller;
 using System.Data.SqlClient;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Action;
+using InfoMationAction = SolraDex.Dyxxgl.Data.InfoMationAction;
 
 namespace SolraDex.Dyxxgl.Web.Train
 {

@@ -16,7 +16,9 @@ using SolraDex.ezWeb.Log;
 using SolraDex.DataMove.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
+using PersistenceContext = NVelocity.Context.AbstractContext;
 namespace SolraDex.Dyxxgl.Web.TransferDataMove
 {
     class DeleteP3 : SolraDex.ezWeb.Controller.Action

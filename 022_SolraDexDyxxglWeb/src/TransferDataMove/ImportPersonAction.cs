@@ -7,6 +7,7 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
 using SolraDex.Dyxxgl.Data;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 
 namespace SolraDex.Dyxxgl.Web.TransferDataMove

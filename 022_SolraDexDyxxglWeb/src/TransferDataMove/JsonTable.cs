@@ -9,6 +9,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
 using SolraDex.Dyxxgl.Data;
 using System.Collections;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.TransferDataMove
 {

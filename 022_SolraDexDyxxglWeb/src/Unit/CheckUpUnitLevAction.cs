@@ -6,9 +6,10 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Data.SqlClient;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Query.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.ezWeb.Log;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
+using PersistenceContext = NVelocity.Context.AbstractContext;
 
 namespace SolraDex.Dyxxgl.Web.Unit
 {

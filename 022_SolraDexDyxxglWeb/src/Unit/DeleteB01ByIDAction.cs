@@ -5,13 +5,13 @@ using System.Configuration;
 using System.Net.Mail;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.User;
 using NVelocity;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data;
 using System.Data;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Unit
 {

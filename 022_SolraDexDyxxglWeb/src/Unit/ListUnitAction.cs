@@ -17,7 +17,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
             string vtype = (WebCommon.GetContextValue(request, form, "type"));
             ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodeid", node);
             ((NVelocity.Context.AbstractContext)form.Ctx).Put("parentid", parentid);
-            Organ Org = new Organ();
+            Data.Organ Org = new Data.Organ();
             System.Data.DataTable odt = Data.Unit.GetChildUnitInNodes2(node, parentid);
             ((NVelocity.Context.AbstractContext)form.Ctx).Put("objects", odt);
             ((NVelocity.Context.AbstractContext)form.Ctx).Put("fd_nodeid", node);

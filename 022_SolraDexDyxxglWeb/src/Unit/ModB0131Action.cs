@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 using System.Web.SessionState;
 using System.Web;
 using SolraDex.Dyxxgl.Data;
+using PersistenceContext = NVelocity.Context.AbstractContext;
 
 namespace SolraDex.Dyxxgl.Web.Unit
 {

@@ -2,7 +2,6 @@ using System;
 using NVelocity;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.Dyxxgl.Util;
 using System.Data;
 
 

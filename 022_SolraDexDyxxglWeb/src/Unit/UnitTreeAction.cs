@@ -1,9 +1,7 @@
 using System;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.Dyxxgl.Script;
 using SolraDex.Dyxxgl.Web.Common;
-using SolraDex.Dyxxgl.Util;
 
 namespace SolraDex.Dyxxgl.Web.Unit
 {

@@ -14,8 +14,9 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.ezWeb.Log;
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
 using SolraDex.ezWeb;
+using PersistenceContext = NVelocity.Context.AbstractContext;
 
 namespace SolraDex.Dyxxgl.Web.Unit
 {

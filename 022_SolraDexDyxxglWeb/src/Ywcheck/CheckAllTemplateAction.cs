@@ -13,7 +13,6 @@ using System.Xml;
 using System.IO;
 using SolraDex.ezWeb;
 using System.Configuration;
-using SolraDex.Report.Web.DataMove;
 
 namespace SolraDex.Dyxxgl.Web.Ywcheck
 {

@@ -15,7 +15,6 @@ using NVelocity.Context;
 
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Web.Controller;
-using SolraDex.Dyxxgl.Data.Util;
 
 namespace SolraDex.Dyxxgl.Web.Ywcheck
 {

@@ -14,7 +14,6 @@ using log4net;
 using NVelocity.Context;
 
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Util;
 
 namespace SolraDex.Dyxxgl.Web.Ywcheck
 {

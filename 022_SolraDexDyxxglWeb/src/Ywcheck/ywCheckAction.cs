@@ -13,11 +13,9 @@ using SolraDex.ezWeb.Action;
 using log4net;
 
 using SolraDex.Dyxxgl.Data;
-using SolraDex.BD.Util;
 using NVelocity.Context;
 using System.Xml.XPath;
 using SolraDex.Dyxxgl.Web.Controller;
-using SolraDex.Dyxxgl.Data.Util;
 
 namespace SolraDex.Dyxxgl.Web.Ywcheck
 {

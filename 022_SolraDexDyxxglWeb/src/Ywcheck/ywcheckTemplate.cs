@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Web;
-using SolraDex.DXA.UserRights;
 using SolraDex.Dyxxgl.Data;
 using System.Data;
-using SolraDex.Lib.Common;
-using SolraDex.DXA.QuerySolution.AutoPersonGroup.Report.DataSource;
-using SolraDex.Personel.Function.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 

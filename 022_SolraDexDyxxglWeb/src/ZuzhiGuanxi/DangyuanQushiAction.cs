@@ -8,15 +8,13 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Log;
 using NVelocity.Context;
-using SolraDex.ezWeb.OleDb;
 using System.Text.RegularExpressions;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.BAP.Util;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.JalviRex.XmlEntity;
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {
@@ -154,7 +152,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                     Person.strLogOlddyDeath = "";
                 }
                 ObbevikCommon.DoObbevik(msg, sqlUpdate, script,
-                    new HandleTypes[] { HandleTypes.CalculateDB, HandleTypes.CalculateDB, HandleTypes.CalculateDB, HandleTypes.Database });
+                    new HandleTypes[] { HandleTypes.CalculateDB, HandleTypes.CalculateDB, HandleTypes.CalculateDB, HandleTypes.Database }, true);
             }
             catch (Exception ex)
             {

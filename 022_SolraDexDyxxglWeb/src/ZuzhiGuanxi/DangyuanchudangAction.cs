@@ -8,15 +8,13 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Log;
 using NVelocity.Context;
-using SolraDex.ezWeb.OleDb;
 using System.Text.RegularExpressions;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.BAP.Util;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.DXA.Adapter.JalviRex.XmlEntity;
-using SolraDex.DXA.Adapter.JalviRex.EnumCommon;
+using static SolraDex.DXA.Adapter.JalviRex.EnumCommon;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {
@@ -143,7 +141,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                         }
 
                         mystrMsgAllotInfo = CommonsMethod.GetLastSignDelete(mystrMsgAllotInfo, ",");
-                        ObbevikCommon.DoObbevik(new string[] { A0000, A0000, mystrA0000 }, sqlUpdate, msg, handTypes);
+                        ObbevikCommon.DoObbevik(new string[] { A0000, A0000, mystrA0000 }, sqlUpdate, msg, handTypes, true);
                     }
                 }
 

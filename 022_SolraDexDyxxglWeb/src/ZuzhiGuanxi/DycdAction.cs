@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using NVelocity.Context;
-using SolraDex.ezWeb.OleDb;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.BAP.Util;
 using SolraDex.Dyxxgl.Data;

@@ -14,9 +14,11 @@ using SolraDex.ezWeb.Log;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.DataMove.Data;
+using WriteLog = SolraDex.DataMove.Data.WriteLog;
+using DataSource = SolraDex.DataMove.Data.DataSource;
+using CommonsMethod = SolraDex.DataMove.Data.CommonsMethod;
 using NVelocity.Context;
 
-using SolraDex.ezWeb.Database;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {
@@ -27,7 +29,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             Person.strLogNewdydr = "";
             string urlparms = request["urlparms"];
             string FilePath = WebCommon.GetContextValue(form, request, "FilePath");
-            string Where = AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\";
+            string Where = SolraDex.ezWeb.Constant.AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\";
             if (FilePath != null && FilePath != "")
             {
                 FilePath = Where + FilePath;
@@ -65,7 +67,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                     log.SetFileName("人员调入");
                     string InfsetPath = InfsetDefineDao.GetInfSetDefineFromBaoAndDatabase(FilePath, "A");
                     ImportPerson person = new ImportPerson(FilePath, null, InfsetPath, "", personid, log);
-                    SendParaObj para = new SendParaObj(HttpContext.Current.Session["NODE_ID"].ToString());
+                    SendParaObj para = new SendParaObj(HttpContext.Current.Session["NODE_ID"].ToString(), string.Empty, 2000);
                     SqlLst.AddRange(person.GetPersonUpdateSql(ref para));//执行人员记录的更新和插入
                     SqlLst.AddRange(person.GetPersonsInsertSql(ref para));
                     string[] dmCols = { "SynA01_C02" };

@@ -8,8 +8,6 @@ using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
-using SolraDex.Report.Web;
-using SolraDex.Dyxxgl.Data.Common.acs;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

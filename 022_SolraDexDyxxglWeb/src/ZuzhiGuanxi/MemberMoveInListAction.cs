@@ -12,7 +12,7 @@ using System.Xml;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
-using SolraDex.Report.Web;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

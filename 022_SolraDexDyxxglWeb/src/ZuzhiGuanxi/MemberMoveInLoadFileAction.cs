@@ -19,7 +19,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             string FilePath = "noFile";
             WriteLog datamove_logWriter = new WriteLog("数据上传日志");
             System.Web.HttpFileCollection files = request.Files;
-            string Filepath = AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\"; //指定保存到的路径   
+            string Filepath = SolraDex.ezWeb.Constant.AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\"; //指定保存到的路径   
             string newFileName = System.DateTime.Now.Ticks.ToString();//名称供压缩文件解压两次使用
             Filepath = Filepath + newFileName;
             if (files.Count > 0)
@@ -30,9 +30,9 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 filename = filename.Substring(0, filename.LastIndexOf("."));
                 FilePath = Filepath + filename + ".zip";//要保存的路径名包括文件名
                 datamove_logWriter.WriteLoge("保存文件名为:" + FilePath);
-                if (!Directory.Exists(AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\"))
+                if (!Directory.Exists(SolraDex.ezWeb.Constant.AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\"))
                 {
-                    Directory.CreateDirectory(AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\");
+                    Directory.CreateDirectory(SolraDex.ezWeb.Constant.AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\");
                 }
                 file.SaveAs(FilePath);
                 string[] parameter1 = new string[2];

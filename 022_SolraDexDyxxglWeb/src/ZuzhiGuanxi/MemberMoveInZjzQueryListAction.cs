@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.User;
 using NVelocity;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data;
@@ -13,6 +12,7 @@ using System.Data;
 using SolraDex.Report.Data;
 using System.IO;
 using SolraDex.ezWeb;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

@@ -8,7 +8,7 @@ using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.ezWeb.Log;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.Dyxxgl.Data.Common.acs;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

@@ -13,11 +13,7 @@ using SolraDex.Dyxxgl.Data.Person;
 using System.Web.Configuration;
 using SolraDex.Dyxxgl.Data;
 using System.Text.RegularExpressions;
-using SolraDex.Report.Data.ReportSearch;
-using SolraDex.Dyxxgl.Data.Codetable;
-using SolraDex.DataMove.Data.Person;
-using SolraDex.DataMove.Data.ZuzhiGuanxi;
-using SolraDex.DataMove.Data.Zzgx;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

@@ -1,8 +1,5 @@
 using SolraDex.DataMove.Data;
-using SolraDex.DataMove.Data.Person;
-using SolraDex.DataMove.Data.Zzgx;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyxxgl.Data.Codetable;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.Dyxxgl.Data.ZuzhiGuanxi;
 using SolraDex.ezWeb.Action;
@@ -12,6 +9,7 @@ using NVelocity.Context;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

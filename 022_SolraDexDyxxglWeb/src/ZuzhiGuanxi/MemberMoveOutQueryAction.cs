@@ -7,7 +7,6 @@ using SolraDex.Report.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using NVelocity.Context;
-using SolraDex.ezWeb.OleDb;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.BAP.Util;
 

@@ -13,6 +13,8 @@ using SolraDex.DXA.Adapter.JalviRex;
 using System.Configuration;
 using System.Text.RegularExpressions;
 using SolraDex.DXA.Adapter.JalviRex.DYGL;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
+using Person = SolraDex.Dyxxgl.Data.Person;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {
@@ -123,7 +125,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                     string resultStatus = nodeRule1.GetResult();
                     string[] resultstr = { resultStatus, resultStatus, resultStatus, resultStatus, resultStatus };
 
-                    Common.ObbevikCommon.DoObbevik(resultstr, strZdxlbs, strZjzt, new EnumCommon.HandleTypes[] { 
+                    SolraDex.Dyxxgl.Data.Common.ObbevikCommon.DoObbevik(resultstr, strZdxlbs, strZjzt, new EnumCommon.HandleTypes[] { 
                         EnumCommon.HandleTypes.Learn2Logic, EnumCommon.HandleTypes.Learn2Logic, 
                         EnumCommon.HandleTypes.Learn2Logic, EnumCommon.HandleTypes.NodeRule, 
                         EnumCommon.HandleTypes.Learn2Logic }, false);

@@ -8,6 +8,7 @@ using SolraDex.Dyxxgl.Data.Common;
 using SolraDex.DXA.Adapter.JalviRex;
 using System.Text.RegularExpressions;
 using SolraDex.ezWeb.Log;
+using Person = SolraDex.Dyxxgl.Data.Person;
 
 namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 {

@@ -16,7 +16,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             // key and ToString then throws.
             string tagID = request["orgId"].ToString();
             string shiftOrgId = request["nodeid"].ToString();
-            bool flag = Organ.FlagOfOrgan(shiftOrgId, tagID);
+            bool flag = Data.Organ.FlagOfOrgan(shiftOrgId, tagID);
 
             // Boxed so the template context holds it as an object.
             form.Ctx.Put("flag", (object)flag);

@@ -1,16 +1,13 @@
 using System;
 using System.Text;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Connection;
 using SolraDex.ezWeb;
 using SolraDex.Report.Data;
 using System.Web;
-using SolraDex.ezWeb.Service;
 using System.IO;
 using NVelocity;
 using SolraDex.ezWeb.Template;
 using SolraDex.BAP.Util;
-using SolraDex.Report.Web.Controller.WordReport;
 using Aspose.Cells;
 using System.Drawing;
 using SolraDex.Dyxxgl.Web.Common;

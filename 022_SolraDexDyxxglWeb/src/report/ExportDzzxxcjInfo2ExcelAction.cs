@@ -9,14 +9,10 @@ using SolraDex.Dyxxgl.Data;
 using System.Data;
 using NVelocity;
 using SolraDex.ezWeb.Template;
-using SolraDex.ezWeb.OfficeControl;
 using SolraDex.ezWeb;
 using Aspose.Cells;
 using System.IO;
-using SolraDex.ezWeb.DAO;
-using SolraDex.Query.Business;
 using SolraDex.DataMove.Data;
-using SolraDex.Report.Web.Controller.WordReport;
 using SolraDex.BAP.Util;
 
 namespace SolraDex.Dyxxgl.Web.report

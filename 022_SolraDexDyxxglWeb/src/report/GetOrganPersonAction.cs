@@ -1,14 +1,10 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Connection;
-using SolraDex.ezWeb.Constants;
 using SolraDex.Report.Data;
 using System.Web;
-using SolraDex.ezWeb.Service;
 using NVelocity;
 using SolraDex.ezWeb.Template;
 using SolraDex.BAP.Util;
-using SolraDex.Report.Web.Controller.WordReport;
 using SolraDex.Dyxxgl.Data;
 using System.Data;
 

@@ -29,9 +29,9 @@ namespace SolraDex.Dyxxgl.Web.report
                 return mapping.FindForward("error");
 
             if (string.IsNullOrEmpty(parentID) || parentID == "00000000-0000-0000-0000-000000000000")
-                form.Ctx.Put("Organs", Organ.GetTopOrganUnderAll(nodeID));
+                form.Ctx.Put("Organs", Data.Organ.GetTopOrganUnderAll(nodeID));
             else
-                form.Ctx.Put("Organs", Organ.GetChildOrgan(nodeID, parentID));
+                form.Ctx.Put("Organs", Data.Organ.GetChildOrgan(nodeID, parentID));
 
             if (string.IsNullOrEmpty(parentID))
                 form.Ctx.Put("parentID", "topparentid");

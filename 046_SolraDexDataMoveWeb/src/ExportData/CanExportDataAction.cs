@@ -214,7 +214,7 @@ namespace SolraDex.DataMove.Web.ExportData
             if (organCount > 0)
             {
                 //单位范围统计
-                DataTable dtB01Ids = B01.GetB01IdsByOrgan();
+                DataTable dtB01Ids = SolraDex.DataMove.Data.B01.GetB01IdsByOrgan();
                 if (dtB01Ids != null && dtB01Ids.Rows.Count > 0)
                 {
                     StringBuilder sbo = new StringBuilder();

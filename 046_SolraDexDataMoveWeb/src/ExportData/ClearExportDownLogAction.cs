@@ -13,7 +13,7 @@ namespace SolraDex.DataMove.Web.ExportData
     using SolraDex.ezWeb;
     
 
-    internal class ClearExportDownLogAction : Action
+    internal class ClearExportDownLogAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

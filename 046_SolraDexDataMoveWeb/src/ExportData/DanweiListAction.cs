@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolraDex.ezWeb.Action;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Controller;
-using SolraDex.DataMove.Data.DAS;
 using System.Collections;
 using System.Data;
 using NVelocity.Context;

@@ -6,7 +6,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMove.Data;
 using System.Data;
-using SolraDex.DataMove.Data.DAS;
 
 namespace SolraDex.DataMove.Web.ExportData
 {

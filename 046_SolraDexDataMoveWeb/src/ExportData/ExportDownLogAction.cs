@@ -8,7 +8,7 @@ namespace SolraDex.DataMove.Web.ExportData
     using SolraDex.ezWeb;
     
 
-    internal class ExportDownLogAction : Action
+    internal class ExportDownLogAction : SolraDex.ezWeb.Controller.Action
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {

@@ -11,7 +11,7 @@ namespace SolraDex.DataMove.Web.ExportData
     using NVelocity.Context;
     using SolraDex.ezWeb;
 
-    internal class GetDanweiIdByOganIdAction : Action
+    internal class GetDanweiIdByOganIdAction : SolraDex.ezWeb.Controller.Action
     {
         private string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
 

@@ -2,7 +2,6 @@ using System;
 using SolraDex.ezWeb.Action;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Controller;
-using SolraDex.DataMove.Data.DAS;
 
 namespace SolraDex.DataMove.Web.ExportData
 {

@@ -93,7 +93,7 @@ namespace SolraDex.DataMove.Web.ImportData
 
         private static bool IsInsideFolder(string baseDir, string candidate)
         {
-            string root = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string full = Path.GetFullPath(candidate);
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }

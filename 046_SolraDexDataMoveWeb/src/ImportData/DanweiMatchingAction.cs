@@ -29,7 +29,7 @@ namespace SolraDex.DataMove.Web.ImportData
         /// <summary>
         /// This file name is appended to the chosen import folder in Execute.
         /// </summary>
-        string path = "B01_Agent.XML";
+        string path = "B01_Agent.xml";
         /// <summary>
         /// Read when the action is constructed, so a session with no NODE_ID fails before Execute
         /// runs.
@@ -210,7 +210,7 @@ namespace SolraDex.DataMove.Web.ImportData
         }
         private static bool IsInsideFolder(string baseDir, string candidate)
         {
-            string root = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string full = Path.GetFullPath(candidate);
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }

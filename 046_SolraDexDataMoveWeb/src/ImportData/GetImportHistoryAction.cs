@@ -22,10 +22,10 @@ namespace SolraDex.DataMove.Web.ImportData
             // Throws if the session has no NODE_ID; the listing covers this node and its direct
             // children in Z_Nodetree_PartyHiber.
             string G_nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
-            string _pagesize = form.GetContextValue(request, "pagesize");
-            string _curpage = form.GetContextValue(request, "curpage");
-            string _pagecount = form.GetContextValue(request, "pagecount");
-            string sqlString = form.GetContextValue(request, "sqlstring");
+            string _pagesize = WebCommon.GetContextValue(form, request, "pagesize");
+            string _curpage = WebCommon.GetContextValue(form, request, "curpage");
+            string _pagecount = WebCommon.GetContextValue(form, request, "pagecount");
+            string sqlString = WebCommon.GetContextValue(form, request, "sqlstring");
             // A non-empty posted sqlstring only signals a paging request; the SQL actually run is
             // the copy kept in session, or empty when the session holds none, which rebuilds the
             // query.

@@ -3,7 +3,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
 using SolraDex.DataMove.Data;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.DataMove.Web.ImportData
 {
@@ -13,8 +12,8 @@ namespace SolraDex.DataMove.Web.ImportData
         {
             // Built here but not used further in this method.
             string path = SolraDex.ezWeb.Constant.AppPath + "modules\\datamove\\ZipFolder\\DataExport\\";
-            string IsErrLog = form.GetContextValue(request, "IsErrLog");
-            string logPath = form.GetContextValue(request, "logPath");
+            string IsErrLog = WebCommon.GetContextValue(form, request, "IsErrLog");
+            string logPath = WebCommon.GetContextValue(form, request, "logPath");
             string NodeID = HttpContext.Current.Session["NODE_ID"].ToString();
             try
             {

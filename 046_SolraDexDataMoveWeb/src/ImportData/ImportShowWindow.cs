@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
@@ -99,7 +99,7 @@ namespace SolraDex.DataMove.Web.ImportData
                 //专门处理流动党员
                 if (engin.FLAGEnd && !engin.FlagLiudong && engin.BagSource == CommonsMethod.BagSource.ComeFromTop)
                 {
-                    int LiudongNum = ImportPerson.CheckLiuDong(ForlderPath + "\\a01.xml");
+                    int LiudongNum = ImportPerson.CheckLiuDong(ForlderPath + "\\A01.xml");
 
                     if (LiudongNum > 0)
                     {

@@ -14,8 +14,8 @@ namespace SolraDex.DataMove.Web.ImportData
     class OrganMatchingAction : SolraDex.ezWeb.Controller.Action
     {
         string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
-        string path = "D01_Agent.XML";
-        string pathUnit = "B01_Agent.XML";
+        string path = "D01_Agent.xml";
+        string pathUnit = "B01_Agent.xml";
         public override ActionForward Execute(HttpRequest request, HttpResponse response,
             ActionForm form, ActionMapping mapping)
         {

@@ -7,14 +7,12 @@ using SolraDex.DataMove.Data;
 using System.Collections;
 using System.Data;
 using SolraDex.GBXXGL.Data;
-using SolraDex.GBXXGL.Data.Dao;
-using SolraDex.GBXXGL.Data.Engine.Common;
 namespace SolraDex.DataMove.Web.ImportData
 {
     class PersonMatchingAction : SolraDex.ezWeb.Controller.Action
     {
-        string path = "A01_Agent.XML";
-        string pathOrgan = "D01_Agent.XML";
+        string path = "A01_Agent.xml";
+        string pathOrgan = "D01_Agent.xml";
         public override SolraDex.ezWeb.Action.ActionForward Execute(HttpRequest request, HttpResponse response,
             ActionForm form, ActionMapping mapping)
         {

@@ -8,7 +8,6 @@ using SolraDex.DataMove.Data;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.DataMove.Web.ImportData
 {

@@ -6,7 +6,6 @@ using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using ICSharpCode.SharpZipLib.Zip;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.DataMove.Web.ImportTable
 {

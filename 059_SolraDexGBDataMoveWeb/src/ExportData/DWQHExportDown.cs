@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Data;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;

@@ -1,11 +1,6 @@
 using System;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Component.ViewTemplate.Grid;
-using SolraDex.ezWeb.Component.ViewTemplate.List;
-using SolraDex.ezWeb.Component.ViewTemplate.Nav;
-using SolraDex.ezWeb.Component.ViewTemplate;
-using SolraDex.ezWeb.Component.ViewTemplate.Tree;
 using SolraDex.ezWeb.Action;
 namespace SolraDex.GBDataMove.Web.ExportData
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using NVelocity;
 using System.Web;
-using SolraDex.ezWeb.Component;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Controller;

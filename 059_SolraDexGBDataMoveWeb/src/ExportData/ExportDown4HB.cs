@@ -6,12 +6,10 @@ using SolraDex.ezWeb.Action;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb;
 using System.IO;
-using SolraDex.ezWeb.Xml;
 using SolraDex.ezWeb.Util;
 using System.Web.Caching;
 using System.Data;
 using System.Data.SqlClient;
-using SolraDex.DBLog.Logic;
 using System.Configuration;
 namespace SolraDex.GBDataMove.Web.ExportData
 {

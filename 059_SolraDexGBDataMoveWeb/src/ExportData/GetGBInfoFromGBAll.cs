@@ -3,11 +3,9 @@ using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Xml;
 using SolraDex.ezWeb.Util;
 using System.Web.Caching;
 using System.Data.SqlClient;
-using SolraDex.DBLog.Logic;
 using SolraDex.DataMove.Data;
 
 namespace SolraDex.GBDataMove.Web.ExportData

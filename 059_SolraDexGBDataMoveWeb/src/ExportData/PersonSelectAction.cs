@@ -1,7 +1,6 @@
 using System;
 using NVelocity;
 using System.Web;
-using SolraDex.ezWeb.Component;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Controller;

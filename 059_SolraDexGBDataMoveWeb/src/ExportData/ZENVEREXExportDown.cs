@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Data;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;

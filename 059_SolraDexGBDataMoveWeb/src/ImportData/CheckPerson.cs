@@ -7,11 +7,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Util;
 using SolraDex.DataMove.Data;
-using SolraDex.ezWeb.Exception;
-using SolraDex.ezWeb.Model;
-using SolraDex.FW.Model;
 using SolraDex.DBLog.Web;
-using SolraDex.ezWeb.ReportView;
 using System.Data.SqlClient;
 
 using NVelocity;
@@ -21,8 +17,8 @@ namespace SolraDex.GBDataMove.Web.ImportData
 {
     class CheckPerson : SolraDex.ezWeb.Controller.Action
     {
-        string path = "A01_Agent.XML";  //人员基本情况表 
-        string pathtemp = "A01_function.XML";
+        string path = "A01_Agent.xml";  //人员基本情况表 
+        string pathtemp = "A01_function.xml";
         string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
         /// <summary>
         /// The log file name comes from the current time with colons removed, giving a new file for

@@ -16,7 +16,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
     /// </summary>
     class DanweiMatchingAction : SolraDex.ezWeb.Controller.Action
     {
-        private string path = "B01_Agent.XML";
+        private string path = "B01_Agent.xml";
 
         /// <summary>
         /// Read once when the action object is built, so a missing NODE_ID in the session throws at

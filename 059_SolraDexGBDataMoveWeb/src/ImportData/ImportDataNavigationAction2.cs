@@ -5,6 +5,7 @@ using SolraDex.ezWeb.Action;
 using System.Web;
 using System.Data;
 using SolraDex.DataMove.Data;
+using BuildXmlFile = SolraDex.DataMove.Web.ZALDETOR.ImportData.BuildXmlFile;
 
 namespace SolraDex.GBDataMove.Web.ImportData
 {

@@ -3,7 +3,6 @@ using System.Web.SessionState;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Util.Serializer;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMove.Data;
 using SolraDex.GBXXGL.Web;

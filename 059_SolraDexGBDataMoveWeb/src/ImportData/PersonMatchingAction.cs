@@ -7,7 +7,6 @@ using System.Xml;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Util.Serializer;
 using SolraDex.ezWeb.Controller;
 using SolraDex.DataMove.Data;
 using SolraDex.GBXXGL.Web;
@@ -28,7 +27,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             string _filefullpath = HttpContext.Current.Session["FilePathname"].ToString();
             _filefullpath = _filefullpath.Replace("/", @"\");
             //获取根目录
-            string filepath = Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
+            string filepath = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
             DataSet ds = new DataSet();
             if (_filefullpath != null && _filefullpath != "")
             {
@@ -396,6 +395,6 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             return Convert.ToString(value).Replace("'", "''");
         }
 
-        private  string path = "A01_Agent.XML";
+        private  string path = "A01_Agent.xml";
     }
 }

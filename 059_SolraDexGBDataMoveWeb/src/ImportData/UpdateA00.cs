@@ -8,11 +8,7 @@ using System.Web.UI.HtmlControls;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Logger;
-using SolraDex.ezWeb.Configuration;
-using SolraDex.ezWeb.Configuration.Action;
 using SolraDex.DataMove.Data;
-using SolraDex.DataMove.BLL;
 using SolraDex.GBXXGL.Data.DataMoveObbevik;
 using SolraDex.GBXXGL.Web;
 using System.Data.SqlClient;
@@ -55,7 +51,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                     Data.ImportA002A00(A00arr[i], importA00Arr[i], log);
                     sql += "INSERT [dbo].[A01_ImportRelation] ([ID], [A00], [ImportA00], [Date] ) VALUES (NEWID(),'" + A00arr[i].Replace("'", "''") + "' ,'" + importA00Arr[i].Replace("'", "''") + "' ,GETDATE() ) ; ";
                 }          
-                DataSource.ExecuteNonQuery(sql);
+                SolraDex.DataMove.Data.DataSource.ExecuteNonQuery(sql);
             }
 
             return mapping.FindForward("success");

@@ -12,11 +12,7 @@ using System.Data.OleDb;
 using System.Text;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Logger;
-using SolraDex.ezWeb.Configuration;
-using SolraDex.ezWeb.Configuration.Action;
 using SolraDex.DataMove.Data;
-using SolraDex.DataMove.BLL;
 using SolraDex.GBXXGL.Data.DataMoveObbevik;
 using SolraDex.GBXXGL.Web;
 
@@ -92,7 +88,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         serPath[1] = UploadPath + "\\" + fileName + "\\";             
                         try
                         {
-                            CompressData myzip = new CompressData();
+                            SolraDex.DataMove.Data.CompressData myzip = new SolraDex.DataMove.Data.CompressData();
                             myzip.UnZip(serPath);                       //文件进行物理解压缩                                 
                         }
                         catch (Exception e)

@@ -8,13 +8,10 @@ using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
 
 using Aspose.Words;
 
-using SolraDex.GBXXGL.Selector.Tree;
 using SolraDex.GBXXGL.Web.Model;
-using SolraDex.GBXXGL.Web.Tools;
 using SolraDex.GBXXGL.Data;
 
 using SolraDex.ezWeb.Action;
@@ -25,21 +22,17 @@ using NVelocity.App;
 using NVelocity.Context;
 
 using SolraDex.GBXXGL.Web.Model;
-using SolraDex.GBXXGL.Web.Tools;
 
 using System.Web.Security;
 
 using System.Linq;
 using SolraDex.DXA.Adapter;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.GBXXGL.Web.Adapter;
 
 using Newtonsoft.Json;
 
 using SolraDex.Security;
 using SolraDex.Report.Data;
-using SolraDex.Report.Service;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {
@@ -242,7 +235,6 @@ namespace SolraDex.GBXXGL.Web.Controller
             form.Ctx.Put("objects", objects);
 
             // Throws when ROLE_ID is missing or is not a whole number.
-            int roleDJ = int.Parse(HttpContext.Current.Session["ROLE_ID"].ToString());
 
             string gbjbValues = HttpContext.Current.Session["USER_ID"].ToString().ToString();
             IList resultUserconfig = null;

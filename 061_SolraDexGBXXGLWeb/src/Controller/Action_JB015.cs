@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.GBXXGL.Web.Model;
-using SolraDex.GBXXGL.Web.Tools;
-using SolraDex.GBXXGL.Selector.Tree;
 using System.Collections;
-using Action = SolraDex.ezWeb.Controller.Action;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     /// <summary>
@@ -31,7 +27,6 @@ HttpResponse response, ActionForm form, ActionMapping mapping)
             
             // Throws unless the session USER_ID is a whole number, even though the value is not
             // used afterwards.
-            int id = int.Parse(HttpContext.Current.Session["USER_ID"].ToString());
 
             form.Ctx.Put("objects", objects);
 

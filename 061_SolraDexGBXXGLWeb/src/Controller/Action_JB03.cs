@@ -4,17 +4,13 @@ using System.Collections.Generic;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.GBXXGL.Web.Model;
 using SolraDex.DXA.Adapter;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.GBXXGL.Web.Tools;
-using SolraDex.GBXXGL.Selector.Tree;
 using System.Data;
 using System.Data.SqlClient;
-using Action = SolraDex.ezWeb.Controller.Action;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     /// <summary>
@@ -293,7 +289,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string nodeid = UserRight.GetNodeId();
             if (sort == "")
             {                
-                list = dao.GetPage(pageNo, pageSize, out totalCount, nodeid);
+                list = dao.GetPage(pageNo, pageSize, ref totalCount, nodeid);
                 // The count covers JB03 rows of every node and is set only when no sort is given;
                 // otherwise it stays empty.
                 allRows = DataSource.ExecuteQuery("SELECT * FROM JB03");
@@ -309,7 +305,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 else
                     form.Ctx.Put("sort", "asc");
                 
-                list = dao.GetPageJB03Sort(pageNo, pageSize, out totalCount, sort,nodeid);
+                list = dao.GetPageJB03Sort(pageNo, pageSize, ref totalCount, sort,nodeid);
             }
 
             DataSource.SetPagerData(form, totalCount, pageSize, pageNo);

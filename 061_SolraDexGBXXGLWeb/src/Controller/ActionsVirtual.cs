@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Collections;
 using SolraDex.ezWeb.Config;
-using SolraDex.ezWeb.Dao.Util;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.GBXXGL.Data;

@@ -1,6 +1,5 @@
 using System;
 using NVelocity.Context;
-using SolraDex.DBLog.Logger;
 using SolraDex.DBLog.Web;
 using SolraDex.ezWeb.Controller;
 using System.Net.Mail;
@@ -11,7 +10,6 @@ using SolraDex.GBXXGL.Web.Model;
 using SolraDex.ezWeb.Action;
 using NVelocity.App;
 using NVelocity;
-using SolraDex.GBXXGL.Web.Util;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -6,8 +6,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Web.Model;
 using SolraDex.GBXXGL.Data;
-using SolraDex.ezWeb.Core.Page;
-using SolraDex.ezWeb.Core.Data;
 using JalviRex = SolraDex.DXA.Adapter.JalviRex;
 
 namespace SolraDex.GBXXGL.Web.Controller

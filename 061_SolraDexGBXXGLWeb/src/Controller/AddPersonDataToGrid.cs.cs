@@ -4,9 +4,6 @@ using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Authing;
-using SolraDex.ezWeb.ORMap;
-using SolraDex.ezWeb.ORMap.ORMapping;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 namespace SolraDex.GBXXGL.Web.Controller
@@ -54,12 +51,12 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 if (querysSql != "")
                 {
-                    dtResult = bpl_sd.GetPersonDataTableByStrColAndA00NoDemo(strCol, strA00, queryPageSize, queryCurentPage, out strQueryCount, out dtAll, strIsPreview, strParams);
+                    dtResult = bpl_sd.GetPersonDataTableByStrColAndA00NoDemo(strCol, strA00, queryPageSize, queryCurentPage, ref strQueryCount, ref dtAll, strIsPreview, strParams);
                 }
                 else
                 {
 
-                    dtResult = bpl_sd.GetPersonDataTableByStrColAndA00(strCol, strA00, strB00, queryPageSize, queryCurentPage, out strQueryCount, out dtAll, strIsPreview, strParams);
+                    dtResult = bpl_sd.GetPersonDataTableByStrColAndA00(strCol, strA00, strB00, queryPageSize, queryCurentPage, ref strQueryCount, ref dtAll, strIsPreview, strParams);
                 }
             }
             else if (strA00 == "" && strB00 != "")

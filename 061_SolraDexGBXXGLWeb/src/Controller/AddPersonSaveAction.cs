@@ -5,7 +5,6 @@ using System.Web;
 using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Data.Access;
 using SolraDex.GBXXGL.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 
@@ -71,7 +70,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             sql2 = string.Format(sql2, log_id2, OP_DATE, EscapeSql(OP_NEW2), EscapeSql(OP_USER_NAME), OP_USER_ID, EscapeSql(OP_USERIP), nodeid, BAPSystem, EscapeSql(A00));
 
             sql = sql1 + " " + sql2;
-            SolraDex.ezWeb.Data.Access.DataSource.ExecuteNonQuery(sql);
+            SolraDex.GBXXGL.DataSource.ExecuteNonQuery(sql);
 
             return mapping.FindForward("success");
         }
@@ -251,7 +250,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     sql = "select max([ID])+1 from " + ht["Table"] + " where " + primarykeyfield + "='" + EscapeSql(ht[primarykeyfield].ToString()) + "'";
                 }
-                object o = SolraDex.ezWeb.Data.Access.DataSource.ExecuteScalar(sql);
+                object o = SolraDex.GBXXGL.DataSource.ExecuteScalar(sql);
                 nextId = o.ToString() == string.Empty ? "1" : o.ToString();
                 strSqlValues += nextId;
             }
@@ -362,7 +361,7 @@ namespace SolraDex.GBXXGL.Web.Controller
         {
             string sqlCmd = "select * from s_FieldsDefine where TblCod='{0}'";
             sqlCmd = string.Format(sqlCmd, EscapeSql(tableName));
-            DataTable dt = SolraDex.ezWeb.Data.Access.DataSource.ExecuteQuery(sqlCmd);
+            DataTable dt = SolraDex.GBXXGL.DataSource.ExecuteQuery(sqlCmd);
             return dt;
         }
 

@@ -4,7 +4,6 @@ using SolraDex.ezWeb.Controller;
 
 using System.Web;
 
-using SolraDex.Security.MYSQL;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

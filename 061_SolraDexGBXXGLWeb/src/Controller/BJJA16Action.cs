@@ -11,8 +11,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;
 using Aspose.Cells;
 using Aspose.Words;
-using SolraDex.ezWeb.Data;
-using SolraDex.GBXXGL.Controller.Bll;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

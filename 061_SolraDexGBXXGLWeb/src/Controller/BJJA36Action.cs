@@ -6,7 +6,6 @@ using NVelocity;
 using System.Web;
 using System.Data;
 
-using SolraDex.DataType;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

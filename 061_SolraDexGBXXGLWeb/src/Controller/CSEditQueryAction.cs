@@ -4,7 +4,6 @@ using System.Web;
 using SolraDex.ezWeb.Config;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Dao.Util;
 using SolraDex.GBXXGL.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 

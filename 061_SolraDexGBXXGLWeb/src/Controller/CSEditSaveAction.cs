@@ -4,7 +4,6 @@ using SolraDex.GBXXGL.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Dao.Util;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

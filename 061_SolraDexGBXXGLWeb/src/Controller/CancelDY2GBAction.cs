@@ -1,6 +1,5 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.ORMap;
 using SolraDex.BAP.Util;
 using SolraDex.GBXXGL.Data;
 

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Service;
 using NVelocity.Context;
 
 namespace SolraDex.GBXXGL.Web.Controller

@@ -3,13 +3,9 @@ using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Data;
-using TG.Tree;
-using TG.query;
-using SolraDex.BA01;
 using NVelocity.Runtime;
 using NVelocity;
 using NVelocity.App;
-using SolraDex.GBXXGL.Standard.DataSource;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

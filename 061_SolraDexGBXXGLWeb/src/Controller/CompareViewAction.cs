@@ -5,10 +5,7 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using Newtonsoft.Json;
 using System.Data;
-using SolraDex.BA01;
 using System.Text;
-using TG.Tree;
-using TG.query;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

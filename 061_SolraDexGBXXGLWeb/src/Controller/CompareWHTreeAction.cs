@@ -4,10 +4,7 @@ using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Data;
-using TG.Tree;
-using TG.query;
 using System.Collections;
-using SolraDex.BA01;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Web;
-using SolraDex.ezWeb.ORMap;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Xml;

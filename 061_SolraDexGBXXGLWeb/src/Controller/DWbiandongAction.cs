@@ -13,7 +13,7 @@ namespace SolraDex.GBXXGL.Web.Controller
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string user = Web.Controller.UserRight.GetPersonRight();
+            string user = Web.UserRight.GetPersonRight();
             string meetID = request["meetname"];
             string endTime = request["endtime"];
             string beginTime = request["begintime"];

@@ -3,7 +3,6 @@ using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Dao.Util;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Data;
 using System.Web;
-using SolraDex.ezWeb.ORMap;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;

@@ -5,14 +5,8 @@ using SolraDex.ezWeb.Action;
 using SolraDex.GBXXGL.Data;
 using System.Data.SqlClient;
 using SolraDex.ezWeb;
-using SolraDex.Config;
 using SolraDex.Security;
-using SolraDex.ezWeb.DataSource;
-using SolraDex.GBXXGL.Web.Portal;
-using SolraDex.ezWeb.DataPermission;
-using SolraDex.Util.DataCollections;
 using System.Data.Sql;
-using SolraDex.DAC;
 using SolraDex.ezWeb.Log;
 
 namespace SolraDex.GBXXGL.Web.Controller

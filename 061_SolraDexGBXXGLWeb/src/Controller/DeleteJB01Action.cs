@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;
-using SolraDex.GBXXGL.Web.Util;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

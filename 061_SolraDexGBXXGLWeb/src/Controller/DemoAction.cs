@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Data;
 using NVelocity;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -98,12 +98,12 @@ namespace SolraDex.GBXXGL.Web.Controller
             string appPath = ezWeb.Constant.AppPath;
 
             //去除后一个\
-            if (appPath.EndsWith("\\"))
+            if (appPath.EndsWith("\\") || appPath.EndsWith("/"))
             {
                 appPath = appPath.Substring(0, appPath.Length - 1);
             }
 
-            appPath = appPath.Substring(0, appPath.LastIndexOf("\\"));
+            appPath = appPath.Substring(0, appPath.LastIndexOfAny(new char[] { '\\', '/' }));
 
 
             string appFilePath = System.IO.Path.Combine(ezWeb.Constant.AppPath, zhaopianStr.Replace("/", "\\"));

@@ -59,11 +59,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                     string path = "TempFile\\ExportRMFile\\" + _nowDateTime + _a0101;
                     string WebRootPath = SolraDex.ezWeb.Constant.AppPath;
 
-                    if (WebRootPath.EndsWith("\\"))
+                    if (WebRootPath.EndsWith("\\") || WebRootPath.EndsWith("/"))
                     {
                         WebRootPath = WebRootPath.Substring(0, WebRootPath.Length - 1);
                     }
-                    WebRootPath = WebRootPath.Substring(0, WebRootPath.LastIndexOf("\\"));
+                    WebRootPath = WebRootPath.Substring(0, WebRootPath.LastIndexOfAny(new char[] { '\\', '/' }));
                     String executablePath = System.IO.Path.Combine(WebRootPath, path);
                     if (!Directory.Exists(executablePath))
                     {

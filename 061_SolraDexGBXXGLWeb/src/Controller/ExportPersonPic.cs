@@ -41,11 +41,11 @@ namespace SolraDex.GBXXGL.Web.Controller
 
             //导出文件的文件夹
             string targetRootPath = appPath;
-            if (appPath.EndsWith("\\"))
+            if (appPath.EndsWith("\\") || appPath.EndsWith("/"))
             {
                 targetRootPath = appPath.Substring(0, appPath.Length - 1);
             }
-            targetRootPath = targetRootPath.Substring(0, targetRootPath.LastIndexOf("\\")) + "\\";
+            targetRootPath = targetRootPath.Substring(0, targetRootPath.LastIndexOfAny(new char[] { '\\', '/' })) + "\\";
 
             string savePicName = string.Empty;
             try

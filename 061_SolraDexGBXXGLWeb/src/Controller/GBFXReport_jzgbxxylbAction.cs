@@ -6,7 +6,6 @@ using System.Web.SessionState;
 using Aspose.Words;
 using SolraDex.DBLog.Web;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Authority;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -5,7 +5,6 @@ using System.Security.Principal;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Security;
-using SolraDex.ezWeb.Service;
 using NVelocity.Context;
 using System.Data;
 using System.Data.SqlClient;

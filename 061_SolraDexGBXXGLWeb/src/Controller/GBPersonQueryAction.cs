@@ -5,8 +5,6 @@ using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using NVelocity.Context;
-using SolraDex.DBLog.Common;
-using SolraDex.DBLog.Service;
 using SolraDex.DXA.Adapter.JalviRex;
 using Aspose.Words;
 using Aspose.Words.Tables;

@@ -4,9 +4,6 @@ using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Authing;
-using SolraDex.ezWeb.ORMap;
-using SolraDex.ezWeb.ORMap.ORMapping;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     class GetHistorySelfDefiningPersonList : SolraDex.ezWeb.Controller.Action

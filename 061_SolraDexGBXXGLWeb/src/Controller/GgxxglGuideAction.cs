@@ -32,6 +32,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             // An empty SYSTEM_ID falls back to a fixed system code. Placeholder {1} in the query
             // takes systemid and {0} takes userid.
             if (systemid == "") systemid = "1011";
+            System.Web.HttpContext.Current.Session["SYSTEM_ID"] = systemid; // entering the module enters its system; the rights SQL reads it
 
             // nodeId is defaulted but is not passed to the query.
             if (nodeId == "") nodeId = "0A6BDA5C-8305-4F5C-B41C-CB0B7157EF84";//若节点信息为空，则设置为默认值

@@ -6,7 +6,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Web;
 using System.Data;
-using SolraDex.ezWeb.Data;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     class JYBatchReworkAction : SolraDex.ezWeb.Controller.Action

@@ -4,7 +4,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Web;
 using System.Data;
-using SolraDex.ezWeb.Data;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     public class JYGetClassNameAction : SolraDex.ezWeb.Controller.Action

@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Controller;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using System.Data;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

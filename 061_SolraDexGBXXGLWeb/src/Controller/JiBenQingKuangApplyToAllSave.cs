@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Com.Seezt.WebLoader;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;

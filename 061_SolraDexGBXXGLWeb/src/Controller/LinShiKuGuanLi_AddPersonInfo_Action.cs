@@ -7,13 +7,11 @@ using System.Web.UI.HtmlControls;
 
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Service;
 using NVelocity.Context;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.SqlClient;
-using SolraDex.Security.Customize;
 
 
 namespace SolraDex.GBXXGL.Web.Controller

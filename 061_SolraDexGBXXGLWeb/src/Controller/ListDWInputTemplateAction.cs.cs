@@ -1,6 +1,5 @@
 using System.Data;
 using System.Web;
-using SolraDex.ezWeb.ORMap;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 namespace SolraDex.GBXXGL.Web.Controller

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NVelocity.Context;
-using SolraDex.DBLog.Logger;
 using SolraDex.DBLog.Web;
 using SolraDex.ezWeb.Controller;
 using System.Net.Mail;
@@ -14,7 +13,6 @@ using SolraDex.GBXXGL.Web.Model;
 using SolraDex.ezWeb.Action;
 using NVelocity.App;
 using NVelocity;
-using SolraDex.GBXXGL.Web.Util;
 
 
 namespace SolraDex.GBXXGL.Web.Controller

@@ -6,7 +6,6 @@ using SolraDex;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Web;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using SolraDex.GBXXGL.Data;
 using SolraDex.DXA.Adapter.JalviRex;
-using SolraDex.GBXXGL.Data.Sys;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 
@@ -60,7 +59,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             form.Ctx.Put("cur_sort", sort);
             if (sort == "")
             {
-                list = dao.GetPage(pageno, pageSize, out count, node);
+                list = dao.GetPage(pageno, pageSize, ref count, node);
                 form.Ctx.Put("sort", "desc");
             }
             else
@@ -69,7 +68,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     form.Ctx.Put("sort", "desc");
                 else
                     form.Ctx.Put("sort", "asc");
-                list = dao.GetPageZb02Sort(pageno, pageSize, out count, sort, node);
+                list = dao.GetPageZb02Sort(pageno, pageSize, ref count, sort, node);
             }
             DataSource.SetPagerData(form, count, pageSize, pageno);
             form.Ctx.Put("objects", list);

@@ -8,7 +8,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Web.Model;
 using SolraDex.GBXXGL.Data;
 
-using SolraDex.ezWeb.Core.Context;
 using NVelocity.Context;
 using System.Data;
 using JalviRex = SolraDex.DXA.Adapter.JalviRex;

@@ -1,6 +1,5 @@
 using System;
 using SolraDex.ezWeb.Action;
-using SolraDex.DxaSecurity;
 using System.Web;
 using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Controller;

@@ -28,9 +28,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             string[] strArrayErrorIds = errorIds.Split(':');
             string[] strArrayUnitAndPerson = unitAndPerson.Split(':');
             checkResultAction checkRst = new checkResultAction();
-            string node = Web.Controller.UserRight.GetNodeId();
+            string node = Web.UserRight.GetNodeId();
             BAP_QUERY_TEMPLATEDAO templateDAO = new BAP_QUERY_TEMPLATEDAO();
-            string PersonName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + Web.Controller.UserRight.GetUserId() + "'") + "";
+            string PersonName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + Web.UserRight.GetUserId() + "'") + "";
             DataTable returnDT = templateDAO.Get_SpecialTypeCheck("5B9089C9-C7C1-43F9-B005-F9A688498913");
             BAP_DataCheck_ListDAO bdclist = new BAP_DataCheck_ListDAO();
             foreach (DataRow dr in returnDT.Rows)

@@ -12,10 +12,8 @@ using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
 
-using SolraDex.ezWeb.Service;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Performance.Velocity;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -5,7 +5,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;
 using System.Web;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -250,7 +250,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         person.hyzk_Hidden = wt_hyzk;
 
                         //家庭成员
-                        List<JTCYInfo> jtcyList = JavaScriptConvert.DeserializeObject<List<JTCYInfo>>(wt_jtcyInfo);
+                        List<JTCYInfo> jtcyList = JsonConvert.DeserializeObject<List<JTCYInfo>>(wt_jtcyInfo);
                         person.jtcyList = jtcyList;
 
                         //管理岗位

@@ -17,7 +17,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string node = Web.Controller.UserRight.GetNodeId();
+            string node = Web.UserRight.GetNodeId();
           
             ArrayList arr = new ArrayList();
 

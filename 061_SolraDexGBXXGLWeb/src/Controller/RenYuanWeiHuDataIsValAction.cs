@@ -4,7 +4,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
 using System.Data;
-using SolraDex.GBXXGL.Data.DataSearch;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     /// <summary>

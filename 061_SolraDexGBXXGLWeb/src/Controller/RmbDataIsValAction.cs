@@ -3,7 +3,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
 using System.Data;
-using SolraDex.GBXXGL.Data.DataSearch;
 namespace SolraDex.GBXXGL.Web.Controller
 {
     public class RmbDataIsValAction : SolraDex.ezWeb.Controller.Action

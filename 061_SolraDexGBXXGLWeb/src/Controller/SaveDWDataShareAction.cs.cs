@@ -1,8 +1,6 @@
 using System.Web;
-using SolraDex.ezWeb.ORMap;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.GBXXGL.Data.MessageServers;
 using SolraDex.GBXXGL.Data;
 using System.Data.SqlClient;
 using System;

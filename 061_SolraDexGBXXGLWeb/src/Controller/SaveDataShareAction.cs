@@ -53,7 +53,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 new SqlParameter("@NodeID", new Guid(NodeID)),
                                 new SqlParameter("@A00Str", a00Arr)
                                 };
-                        DataSource.ExecuteNonQuery(procame, para_sql);
+                        SolraDex.GBXXGL.DataSource.ExecuteNonQuery(procame, para_sql);
 
                         //自动报送
                         try

@@ -4,7 +4,6 @@ using System.Runtime;
 using System.Data.OleDb;
 
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Controller.ControllerEvent;
 
 using SolraDex.DXA.Adapter.JalviRex;
 

@@ -6,15 +6,12 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Com.Seezt.WebLoader;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Data;
 using Aspose.Cells;
-using SolraDex.ezWeb.Data;
 using System.Collections;
 using SolraDex.BAP.Util;
-using SolraDex.JalviRex.MessageRoute;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -29,11 +29,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             GKNames = HttpUtility.UrlDecode(GKNames);
             GKDmcod = HttpUtility.UrlDecode(GKDmcod);
             BJ074Names = HttpUtility.UrlDecode(BJ074Names);
-            string sysid = this.UserRight.GetSysID();
-            string nodeid = this.UserRight.GetNodeId();
-            string userID = this.UserRight.GetUserId();
-            string UserRight = this.UserRight.GetPersonRight();
-            string UnitRight = this.UserRight.GetUnitRight();
+            string sysid = SolraDex.GBXXGL.Web.UserRight.GetSysID();
+            string nodeid = SolraDex.GBXXGL.Web.UserRight.GetNodeId();
+            string userID = SolraDex.GBXXGL.Web.UserRight.GetUserId();
+            string UserRight = SolraDex.GBXXGL.Web.UserRight.GetPersonRight();
+            string UnitRight = SolraDex.GBXXGL.Web.UserRight.GetUnitRight();
             string XTDmcod = (isgirl + "_" + unhanzu) == "_" ? GKDmcod : (isgirl + "_" + unhanzu);
 
             if (isLoad != "")

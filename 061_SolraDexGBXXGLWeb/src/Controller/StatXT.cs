@@ -13,7 +13,7 @@ namespace SolraDex.GBXXGL.Web.Controller
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string statname = (string)request["statname"] == null ? "" : (string)request["statname"];
-            string UnitRight = this.UserRight.GetUnitRight();
+            string UnitRight = SolraDex.GBXXGL.Web.UserRight.GetUnitRight();
             form.Ctx.Put("right", UnitRight);
             form.Ctx.Put("statname", statname);
             return mapping.FindForward("success");

@@ -15,7 +15,7 @@ namespace SolraDex.GBXXGL.Web.Controller
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string UnitRight = this.UserRight.GetPersonRight();
+            string UnitRight = SolraDex.GBXXGL.Web.UserRight.GetPersonRight();
             string loadpara = (string)WebCommon.GetContextValue(form, request, "loadpara");
             string displaytempid = (string)WebCommon.GetContextValue(form, request, "displaytempid");
             string staturl = (string)WebCommon.GetContextValue(form, request, "staturl");

@@ -4,7 +4,6 @@ using SolraDex.GBXXGL.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using System.Web;
-using Action = SolraDex.ezWeb.Controller.Action;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

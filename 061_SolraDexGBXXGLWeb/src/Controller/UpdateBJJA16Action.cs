@@ -5,8 +5,6 @@ using System.Web;
 using System.Data;
 using MySql.Data.MySqlClient;
 using System.Data.SqlClient;
-using SolraDex.GBXXGL.Data.DataUpdate;
-using SolraDex.GBXXGL.Data.DataOutPut;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.GBXXGL.Data;
 

@@ -3,7 +3,6 @@ using System.Web;
 using System.IO;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Dao.Util;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

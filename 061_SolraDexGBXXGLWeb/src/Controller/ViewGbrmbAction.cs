@@ -40,7 +40,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             if (sql.Length >= 6)
             {
                 sql = sql.Substring(0, sql.Length - 6) + " order by [porder]";
-                DataTable tempDatatable = SolraDex.ezWeb.Data.DataSource.ExecuteQuery(sql);
+                DataTable tempDatatable = SolraDex.GBXXGL.DataSource.ExecuteQuery(sql);
                 for (int i = 0; i < tempDatatable.Rows.Count; i++)
                 {
                     ilist.Add(tempDatatable.Rows[i]);

@@ -758,18 +758,4 @@ namespace SolraDex.GBXXGL.Web.Controller
         }
 
     }
-
-    /// <summary>
-    /// SQL文本中字符串常量的转义
-    /// </summary>
-    internal static class SqlText
-    {
-        public static string Quote(string value)
-        {
-            // Doubles backslashes and then single quotes, so a value placed inside a '...' SQL
-            // literal cannot end the literal early. Example: O'Brien\x becomes O''Brien\\x. A null
-            // value is returned as null.
-            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
-        }
-    }
 }

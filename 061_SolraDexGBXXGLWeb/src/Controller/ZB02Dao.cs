@@ -8,9 +8,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Net.Mail;
 using log4net;
-using SolraDex.DBLog.Logger;
 using SolraDex.DBLog.Web;
-using SolraDex.GBXXGL.Web.Util;
 
 
 namespace SolraDex.GBXXGL.Web.Controller

@@ -6,8 +6,6 @@ using SolraDex.GBXXGL.Data;
 using System.Data.SqlClient;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Exception;
-using SolraDex.Config;
 using SolraDex.DBLog.Web;
 
 namespace SolraDex.GBXXGL.Web.Controller

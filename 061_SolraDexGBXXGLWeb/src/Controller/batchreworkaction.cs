@@ -10,7 +10,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Web.Model;
 using SolraDex.GBXXGL.Data;
 using System.Data;
-using SolraDex.ezWeb.Core.Context;
 using NVelocity.Context;
 
 namespace SolraDex.GBXXGL.Web.Controller

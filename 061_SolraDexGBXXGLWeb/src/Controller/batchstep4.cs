@@ -8,14 +8,9 @@ using System.Data.SqlClient;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.GBXXGL.Data;
-using SolraDex.Config;
-using SolraDex.ezWeb.Exception;
-using SolraDex.ezWeb.Tag;
-using SolraDex.Config.Data;
 using SolraDex.Security;
 using System.Security.Cryptography;
 using SolraDex.ezWeb.Log;
-using SolraDex.ezWeb.DataSource;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

@@ -28,7 +28,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                       LEFT JOIN GB4762 GB4762_3 ON GB4762_3.dmcod=A39.A3905 
                 where A01.a00='" + MySqlHelper.EscapeString(Oid) + "';";
 
-                DataTable tb = SolraDex.ezWeb.DataSource.ExecuteQuery(sql_get);
+                DataTable tb = SolraDex.GBXXGL.DataSource.ExecuteQuery(sql_get);
                 if (tb.Rows.Count == 1)
                 {
 

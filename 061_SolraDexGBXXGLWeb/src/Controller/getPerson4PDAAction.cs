@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
 using System.Web;
-using SolraDex.ezWeb.Utils;
 using System.Data;
 
 namespace SolraDex.GBXXGL.Web.Controller

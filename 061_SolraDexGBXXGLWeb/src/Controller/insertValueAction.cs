@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Controller.ControllerEvent;
 using SolraDex.GBXXGL.Data;
 using SolraDex.DBLog.Web;
 using SolraDex.DXA.Adapter.JalviRex;

@@ -26,11 +26,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             string[] strArray = errorIds.Split(',');
 
             string IsPass = "";
-            string node = Web.Controller.UserRight.GetNodeId();
+            string node = Web.UserRight.GetNodeId();
             DataTable dt = null;
             BAP_DataCheck_ListDAO bdclistDao = new BAP_DataCheck_ListDAO();
             BAP_QUERY_TEMPLATEDAO bqtdao = new BAP_QUERY_TEMPLATEDAO();
-            string PersonName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + Web.Controller.UserRight.GetUserId() + "'") + "";
+            string PersonName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + Web.UserRight.GetUserId() + "'") + "";
             DataTable returnDT = bqtdao.Get_SpecialTypeCheck("5B9089C9-C7C1-43F9-B005-F9A688498913");
             string isSuccess = "1";
             for (int s = 0; s < strArray.Length; s++)

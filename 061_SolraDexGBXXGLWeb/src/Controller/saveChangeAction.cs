@@ -2,7 +2,6 @@ using System;
 using System.Runtime;
 
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Controller.ControllerEvent;
 using SolraDex.GBXXGL.Data;
 using SolraDex.DXA.Adapter.JalviRex;
 using SolraDex.DBLog.Web;

@@ -3,8 +3,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
 using System.Data;
-using SolraDex.GBXXGL.Data.DataUpdate;
-using SolraDex.GBXXGL.Data.DataOutPut;
 
 namespace SolraDex.GBXXGL.Web.Controller
 {

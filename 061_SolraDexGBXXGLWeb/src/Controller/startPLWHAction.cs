@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Web;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Controller.ControllerEvent;
 using SolraDex.GBXXGL.Data;
 
 namespace SolraDex.GBXXGL.Web.Controller

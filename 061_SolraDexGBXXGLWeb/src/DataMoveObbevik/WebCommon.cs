@@ -1,5 +1,4 @@
 using System;
-using SolraDex.ezWeb.Data;
 using System.Web;
 
 using SolraDex.ezWeb.Action;

@@ -77,8 +77,8 @@ namespace SolraDex.GBXXGL.Web.SearchEngine
 
                 try
                 {
-                    dtResult = SolraDex.ezWeb.DataSource.ExecuteQuery(sql);
-                    SolraDex.QFG.Business.XXJY2.tjfx.Unit unit = new SolraDex.QFG.Business.XXJY2.tjfx.Unit();
+                    dtResult = SolraDex.GBXXGL.DataSource.ExecuteQuery(sql);
+                    Unit unit = new Unit();
                     if (dtResult.Rows.Count > 0)
                     {
                        

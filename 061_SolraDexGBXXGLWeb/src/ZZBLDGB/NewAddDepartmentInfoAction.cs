@@ -4,8 +4,6 @@ using System.Web;
 using System.Data;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.BSFramwork.BLL;
-using SolraDex.BSFramwork.COM.Util;
 using MySql.Data.MySqlClient;
 
 namespace SolraDex.GBXXGL.Web.ZZBLDGB
@@ -29,7 +27,7 @@ namespace SolraDex.GBXXGL.Web.ZZBLDGB
 	                            LEFT JOIN b01 AS b01Parent ON b01.B0144B = b01Parent.B00 
                             where b01.B00='{0}';";
                 sql = string.Format(sql, MySqlHelper.EscapeString(B00));
-                DataTable dt = BSFramwork.COM.Util.DataSource.ExecuteQuery(sql);
+                DataTable dt = SolraDex.GBXXGL.DataSource.ExecuteQuery(sql);
                 form.Ctx.Put("dt", dt);
                 form.Ctx.Put("B00", B00);
             }

@@ -1,6 +1,5 @@
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.GBXXGL.Data.Unit;
 using System;
 using System.Linq;
 using System.Data;
@@ -10,8 +9,6 @@ using NVelocity;
 using NVelocity.Runtime;
 using NVelocity.Texen;
 using NVelocity.App;
-using SolraDex.BSFramwork.COM.Util;
-using SolraDex.BSFramwork.Data;
 using System.Data.OleDb;
 using MySql.Data.MySqlClient;
 

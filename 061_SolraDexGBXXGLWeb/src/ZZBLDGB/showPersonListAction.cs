@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using System.Web;
-using SolraDex.BSFramwork.BLL;
-using SolraDex.BSFramwork.COM.Util;
 using SolraDex.ezWeb.Action;
 using SolraDex.GBXXGL.Web.Controller;
 using SolraDex.ezWeb.Controller;
 using System.Data;
-using SolraDex.JBXXGL.Web.Controller;
 using MySql.Data.MySqlClient;
 
 namespace SolraDex.GBXXGL.Web.ZZBLDGB

@@ -6,7 +6,6 @@ using System.IO;
 using MySql.Data.MySqlClient;
 using SolraDex.DBLog;
 using NVelocity.Context;
-using SolraDex.DBLog.BLL;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using Config = SolraDex.ezWeb.Constant;

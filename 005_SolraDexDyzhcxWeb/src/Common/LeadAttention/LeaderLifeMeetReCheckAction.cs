@@ -4,15 +4,12 @@ using System.Data;
 using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Security;
 
 using SolraDex.Dyzhcx.Data.LeadAttention.Common;
 using System.Collections;
 using SolraDex.Dyxxgl.Data.Person;
 using SolraDex.Dyzhcx.Web.Util;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Dyzhcx.Data.Common.Struts;
-using SolraDex.Dyxxgl.Data.Org;
 using SolraDex.Dyzhcx.Web.Common.Query;
 
 

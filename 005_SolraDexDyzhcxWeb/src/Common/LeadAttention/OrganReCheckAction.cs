@@ -4,7 +4,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.Dyzhcx.Data;
 using SolraDex.Dyzhcx.Data.LeadAttention.Common;
 using SolraDex.User.Data;
-using SolraDex.ezWeb.Web.View;
+using BAP_QUERY_TEMPLATE = SolraDex.Dyzhcx.Data.LeadAttention.Common.BAP_QUERY_TEMPLATE;
 using SolraDex.Dyzhcx.Web.Util;
 using System.Web;
 namespace SolraDex.Dyzhcx.Web.Common.LeadAttention

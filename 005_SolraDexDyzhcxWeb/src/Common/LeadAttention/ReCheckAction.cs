@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Security;
 
 using SolraDex.Dyzhcx.Data.LeadAttention.Common;
 using SolraDex.Dyxxgl.Data.Person;

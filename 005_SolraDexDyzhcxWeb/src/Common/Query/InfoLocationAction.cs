@@ -10,7 +10,7 @@ using SolraDex.Dyzhcx.Web.Util;
 using System.Data;
 using SolraDex.User.Data;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.ezWeb.Web.View;
+using DataSource = SolraDex.Dyzhcx.Data.DataSource;
 
 
 namespace SolraDex.Dyzhcx.Web.Common.Query

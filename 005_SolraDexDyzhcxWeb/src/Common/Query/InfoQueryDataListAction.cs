@@ -7,12 +7,12 @@ using SolraDex.ezWeb.Action;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyzhcx.Web.Util;
 using SolraDex.User.Data;
-using SolraDex.Dyzhcx.Data.ReportExport;
 using System.Text;
 using SolraDex.Dyzhcx.Data;
 using System.Configuration;
 using SolraDex.BAP.Util;
 using DataSource = SolraDex.Dyxxgl.Data.DataSource;
+using BAP_QUERY_DISPLAY_TEMPLATE = SolraDex.Dyxxgl.Data.BAP_QUERY_DISPLAY_TEMPLATE;
 
 namespace SolraDex.Dyzhcx.Web.Common.Query
 {

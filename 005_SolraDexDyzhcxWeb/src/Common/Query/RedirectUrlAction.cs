@@ -44,7 +44,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             }
             if (type == "unit")
             {
-                SolraDex.Dyxxgl.Data.Unit unit = new Unit();
+                SolraDex.Dyxxgl.Data.Unit unit = new SolraDex.Dyxxgl.Data.Unit();
                 pclass = unit.GetUnitTypeOfJB005(id);
                 if (pclass == "" || pclass == null)
                 {

@@ -9,7 +9,6 @@ using SolraDex.Dyzhcx.Data;
 using SolraDex.Dyzhcx.Data.Organ;
 using SolraDex.Dyzhcx.Web.Util;
 using SolraDex.BAP.Util;
-using SolraDex.Dyzhcx.Data.Query;
 
 namespace SolraDex.Dyzhcx.Web.Common.Tree
 {

@@ -18,7 +18,7 @@ namespace SolraDex.Stat
 	{
 		private static ISessionFactory factory;
 		private static bool manualConfig = false;
-        private static Configuration cfg = new Configuration();
+        private static NHibernate.Cfg.Configuration cfg = new NHibernate.Cfg.Configuration();
 
 		public DataSource()
 		{
@@ -33,7 +33,7 @@ namespace SolraDex.Stat
 					if (factory == null && !manualConfig)
 					{
                         
-						if (!cfg.Properties.Contains("SolraDex.Stat.Data"))
+						if (!cfg.Properties.ContainsKey("SolraDex.Stat.Data"))
 						{
                             cfg.AddAssembly("SolraDex.Stat.Data");
 						}
@@ -47,7 +47,7 @@ namespace SolraDex.Stat
 
 		public static void ConfigFactory(string server,string user,string pwd,string db)
 		{
-			Configuration conf=new Configuration() ;
+			NHibernate.Cfg.Configuration conf=new NHibernate.Cfg.Configuration() ;
 			conf.SetProperty("hibernate.show_sql","false") ;
 			conf.SetProperty("hibernate.connection.provider","NHibernate.Connection.DriverConnectionProvider");
 			conf.SetProperty("hibernate.dialect","NHibernate.Dialect.MsSql2000Dialect");

@@ -4,7 +4,7 @@ using System.Data;
 using System.IO;
 using System.Web;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
+using static SolraDex.ezWeb.Constant;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Stat.Data;
 using NVelocity.Context;

@@ -4,16 +4,9 @@ using System.Web;
 
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Exchanger;
-using SolraDex.ezWeb.Configuration.Element;
-using SolraDex.BAP.Data;
-using SolraDex.BAP.Data.SQLManager;
 using SolraDex.BAP.Util;
 using SolraDex.Stat.Data;
 using SolraDex.Stat.Web;
-using SolraDex.Stat.Src;
-using SolraDex.Stat.SM;
-using SolraDex.GBXXGL.Web;
 using NVelocity.Context;
 using System.IO;
 

@@ -16,24 +16,17 @@ using NVelocity.App;
 using NVelocity.Context;
 
 
-using Commons.Collections;
 
 using ICSharpCode.SharpZipLib.Zip;
 using SolraDex.BAP.Util;
 using log4net;
 
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Exception;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Struct;
-using SolraDex.ezWeb.Util.Compress;
-using SolraDex.ezWeb.Controller.Struct;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.DbControl;
 
 using SolraDex.User.Data;
-using SolraDex.User.Data.Procedure;
 using SolraDex.User.Web;
 using SolraDex.Stat.Web.Util;
 

@@ -4,7 +4,6 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
     using System.IO;
     using System.Data;
     using System.Web;
-    using SolraDex.ezWeb.Constant;
     using SolraDex.ezWeb.Action;
     using SolraDex.ezWeb.Controller;
     using SolraDex.Stat.Data;
@@ -13,7 +12,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
     using System.Data.SqlClient;
     using System.Text.RegularExpressions;
     using SolraDex.Stat.Web.Util;
-    class fromshuomingZIPtoDatabaseAction : Action
+    class fromshuomingZIPtoDatabaseAction : SolraDex.ezWeb.Controller.Action
     {
         string result;
         int systemID;

@@ -3,7 +3,6 @@ using System.Web;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Controller.Util;
 using NVelocity.Context;
 
 

@@ -3,8 +3,6 @@ using System.Web;
 using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Controller.Util;
-using SolraDex.ezWeb.Dao;
 using NVelocity.Context;
 
 namespace SolraDex.Stat.Web.DingZhi.condition

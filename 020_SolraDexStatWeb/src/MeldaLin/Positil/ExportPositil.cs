@@ -3,17 +3,11 @@ using System.Web;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Math;
-using SolraDex.ezWeb.Session;
-using SolraDex.ezWeb.Constant;
-using SolraDex.ezWeb.Sql;
 using NVelocity.Context;
-using SolraDex.Stat.Web.Permission;
-using SolraDex.Stat.Web.DataSourceMgr;
 
 namespace SolraDex.Stat.Web.MeldaLin.Positil
 {
-	class ExportPositil : Controller.Action 
+	class ExportPositil : SolraDex.ezWeb.Controller.Action 
 	{
         #region Method - public FDat_Result Execute(  )
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)

@@ -1,6 +1,5 @@
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Session;
 using NVelocity.Context;
 using System;
 using System.Data;
@@ -8,7 +7,7 @@ using System.Web;
 
 namespace SolraDex.Stat.Web.MeldaLin.Postil
 {
-    internal class ShuLiPostil : Controller.Action
+    internal class ShuLiPostil : SolraDex.ezWeb.Controller.Action
     {
         #region Method - public FDat_Result Execute(  )
 

@@ -1,6 +1,5 @@
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Session;
 using NVelocity.Context;
 using System;
 using System.Data;
@@ -8,7 +7,7 @@ using System.Web;
 
 namespace SolraDex.Stat.Web.MeldaLin.Postil
 {
-    internal class EditPostil : Controller.Action
+    internal class EditPostil : SolraDex.ezWeb.Controller.Action
     {
         #region Method - public FDat_Result Execute(  )
 
@@ -51,7 +50,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Postil
     /// <summary>
     /// 初始化批注
     /// </summary>
-    internal class GetPostilFromCell : Controller.Action
+    internal class GetPostilFromCell : SolraDex.ezWeb.Controller.Action
     {
         #region Method - public FDat_Result Execute(  )
 

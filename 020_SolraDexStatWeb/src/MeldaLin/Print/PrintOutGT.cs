@@ -7,8 +7,6 @@ using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Resource;
-using SolraDex.ezWeb.Parser;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Stat.Web.DingZhi.Cover;

@@ -8,14 +8,11 @@ using NVelocity;
 using NVelocity.App;
 using NVelocity.Context;
 using SolraDex.ezWeb;
-using SolraDex.ezWeb.Resource;
-using SolraDex.ezWeb.Parser;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 
 using SolraDex.Stat.Web.DingZhi.Cover;
 using SolraDex.Stat.Web.Util;
-using SolraDex.Stat.Web.BaseInfo;
 
 using Aspose.Cells;
 

@@ -6,7 +6,6 @@ using System.Web;
 
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Session;
 using NVelocity.Context;
 using SolraDex.Stat.Web.DingZhi.Cover;
 
@@ -15,7 +14,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
 	/// <summary>
 	/// 预览、打印
 	/// </summary>
-	class PrintOut : Controller.Action
+	class PrintOut : SolraDex.ezWeb.Controller.Action
 	{
 		private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(PrintOut));
 		#region Method - public Print_Result Execute(  )
@@ -171,7 +170,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
             return value == null ? "" : value.Replace("'", "''");
         }
     }
-	class PrintOutSelect : Controller.Action 
+	class PrintOutSelect : SolraDex.ezWeb.Controller.Action 
 	{
 		#region Method - public Print_Result Execute(  )
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)

@@ -1,16 +1,14 @@
 using SolraDex.Dyxxgl.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.CustomTable.Data;
 using SolraDex.FormDesign.Data;
 using System.Data;
 using NVelocity;
 using System;
-using SolraDex.ezWeb.DAO;
-using SolraDex.ezWeb.SecondaryDev;
 using System.Web;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.Dyxxgl.Web.Controller;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 
 namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
 {

@@ -4,14 +4,9 @@ using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 
-using SolraDex.Util;
-using SolraDex.Util.ctx;
-using SolraDex.Util.page;
 
-using SolraDex.DataMove.util;
 
 using SolraDex.Dyxxgl.Data;
-using SolraDex.Query.Data;
 using SolraDex.DXA;
 using System.Data;
 

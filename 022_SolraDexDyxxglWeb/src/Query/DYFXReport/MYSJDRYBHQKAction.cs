@@ -7,13 +7,12 @@ using SolraDex.ezWeb.Action;
 using SolraDex.FormDesign.Data;
 using SolraDex.FormDesign;
 using SolraDex.DataMove;
-using SolraDex.Query.Data;
 using NVelocity.Context;
-using SolraDex.Report.Web;
 using SolraDex.Dyxxgl.Data;
 using SolraDex.User.Data;
 using System.Data.SqlClient;
 using Aspose.Cells;
+using DataSource = SolraDex.Dyxxgl.Data.DataSource;
 namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
 {
     class MYSJDRYBHQKAction : SolraDex.ezWeb.Controller.Action

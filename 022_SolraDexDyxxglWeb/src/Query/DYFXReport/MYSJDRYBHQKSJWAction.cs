@@ -2,11 +2,9 @@ using System;
 
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.User.Model;
 using System.Data;
 using System.Data.OleDb;
 using SolraDex.Dyxxgl.Data;
-using SolraDex.DXA.Spring;
 
 namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
 {

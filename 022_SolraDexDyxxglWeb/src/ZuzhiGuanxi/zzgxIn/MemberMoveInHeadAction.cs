@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.User;
 using NVelocity;
 using NVelocity.Context;
 using SolraDex.Dyxxgl.Data;

@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.DataMove.Data.DAS;
 using SolraDex.DataMove.Data;
 
 namespace SolraDex.DataMove.Web.ZALDETOR.ExportData

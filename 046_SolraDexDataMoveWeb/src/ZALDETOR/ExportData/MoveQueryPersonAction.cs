@@ -58,7 +58,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             sql += " order by a01f.A01_order Asc ";
 
             list = GetPage(pageno, pagesize, ref total, sql);
-            context.Put("persondt", list);
+            form.Ctx.Put("persondt", list);
             SolraDex.GBXXGL.DataSource.SetPagerData(form, total, pagesize, pageno);
             return mapping.FindForward("success");
         }

@@ -63,8 +63,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                     b00 = b00 == "" ? dr["单位"].ToString() : b00 + "," + dr["单位"].ToString();
                 }
             }
-            context.Put("data", dt);
-            context.Put("B01_ids", b00);
+            form.Ctx.Put("data", dt);
+            form.Ctx.Put("B01_ids", b00);
             return mapping.FindForward("success");
         }
 

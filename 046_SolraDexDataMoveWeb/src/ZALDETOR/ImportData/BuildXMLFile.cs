@@ -12,7 +12,7 @@ using SolraDex.BAP.Util;
 
 namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 {
-    class BuildXmlFile
+    public class BuildXmlFile
     {
         DataTable xmldt;
         string tblcod;

@@ -17,8 +17,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 {
     class CheckPerson : SolraDex.ezWeb.Controller.Action
     {
-        string path = "A01_Agent.XML";
-        string pathtemp = "A01_function.XML";
+        string path = "A01_Agent.xml";
+        string pathtemp = "A01_function.xml";
         string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
         WriteLog log = new WriteLog("updateA00" + DateTime.Now.ToString().Replace(":", "") + ".txt");
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
@@ -42,7 +42,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 }
                 catch (Exception ex)
                 {
-                    context.Put("err", ex.Message.ToString());
+                    form.Ctx.Put("err", ex.Message.ToString());
                     return mapping.FindForward("success");
                 }
             }
@@ -111,8 +111,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 
                     }
                 }
-                context.Put("DWDataTble", dtable);
-                context.Put("OldDWDataTble", oldtable);
+                form.Ctx.Put("DWDataTble", dtable);
+                form.Ctx.Put("OldDWDataTble", oldtable);
             }
             catch
             {

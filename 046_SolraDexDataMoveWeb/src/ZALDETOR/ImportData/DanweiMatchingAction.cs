@@ -17,7 +17,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 {
     class DanweiMatchingAction : SolraDex.ezWeb.Controller.Action
     {
-        string path = "B01_Agent.XML";
+        string path = "B01_Agent.xml";
         string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
@@ -25,8 +25,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             DataTable dtable = new DataTable();
             string glcs = request["glcs"] ?? "";
             string glcsDmcpt = request["glcsDmcpt"] ?? "";
-            context.Put("glcs", glcs);
-            context.Put("glcsDmcpt", glcsDmcpt);
+            form.Ctx.Put("glcs", glcs);
+            form.Ctx.Put("glcsDmcpt", glcsDmcpt);
             string filePath = HttpContext.Current.Session["FilePathname"].ToString();
             filePath = filePath.Replace("/", "\\");
             string FilePathTemp = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
@@ -39,7 +39,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 }
                 catch (Exception ex)
                 {
-                    context.Put("err", ex.Message.ToString());
+                    form.Ctx.Put("err", ex.Message.ToString());
                     return mapping.FindForward("success");
                 }
             }
@@ -69,8 +69,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             {
                 haveglcs = "false";
             }
-            context.Put("havegk", havegk);
-            context.Put("haveglcs", haveglcs);
+            form.Ctx.Put("havegk", havegk);
+            form.Ctx.Put("haveglcs", haveglcs);
             try
             {
                 foreach (DataRow dr in dtable.Rows)
@@ -176,8 +176,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                         }
                     }
                 }
-                context.Put("DWDataTble", dtable);
-                context.Put("cCount", dtable.Columns.Count - 1);
+                form.Ctx.Put("DWDataTble", dtable);
+                form.Ctx.Put("cCount", dtable.Columns.Count - 1);
             }
             catch
             {

@@ -93,10 +93,10 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                     }
                 }
             }
-            context.Put("strTag", strTag);
-            context.Put("infoIds", infoIds);
+            form.Ctx.Put("strTag", strTag);
+            form.Ctx.Put("infoIds", infoIds);
             Array.Sort<string>(tagstr);
-            context.Put("strTblCod", tagstr);
+            form.Ctx.Put("strTblCod", tagstr);
             return mapping.FindForward("success");
         }
     }

@@ -188,7 +188,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 
             SolraDex.DataMove.Data.ImportEngine IE = new SolraDex.DataMove.Data.ImportEngine(A01_ids, B01_ids, null, A01_ids_Rule, B01_ids_Rule, D01_ids_Rule, A_ids, B_ids, D_ids, "", ForlderPath, 1011, Index, havegk, haveglcs, havegbsf, wl);
 
-            if (Index == 2)
+            if (Index == 2 && !string.IsNullOrEmpty(A01_ids)) // persons only inserted (A01_ids_Rule) get their links in stage 3
             {
                 #region 增加后续登记生活小组 和 管理关系
                 string personids = JoinDanPie(A01_ids);

@@ -27,7 +27,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             string str2 = request["glcsDmcpt"] != null ? request["glcsDmcpt"] : "";
             form.Ctx.Put("glcs", str1);
             form.Ctx.Put("glcsDmcpt", str2);
-            string btpersonxml = "B01_Agent.XML";
+            string btpersonxml = "B01_Agent.xml";
             string path = Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             if (folderName != null && folderName != "")
             {

@@ -4,15 +4,12 @@ using System.Web;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Command;
-using SolraDex.ezWeb.Xml;
 using System.Collections;
 using System.Collections.Generic;
 using NVelocity;
 using SolraDex.ezWeb.Util;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Data.SqlClient;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 {
@@ -374,7 +371,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             return mapping.FindForward("success");
         }
 
-        private string path = "A01_Agent.XML";
+        private string path = "A01_Agent.xml";
 
         /// <summary>
         /// 人员匹配

@@ -2,13 +2,9 @@ using System;
 using System.IO;
 using SolraDex.DataMove.Data;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Command;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Message;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Xml;
 
-using SolraDex.DataMove.Web.ZALDETOR.DataMove.DataImport;
 using SolraDex.DataMove.Web;
 using ICSharpCode.SharpZipLib.Zip;
 using NVelocity;

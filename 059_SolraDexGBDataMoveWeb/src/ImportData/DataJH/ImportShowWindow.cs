@@ -4,11 +4,6 @@ using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Component.ViewTemplate.Grid;
-using SolraDex.ezWeb.Component.ViewTemplate.List;
-using SolraDex.ezWeb.Component.ViewTemplate.Nav;
-using SolraDex.ezWeb.Component.ViewTemplate;
-using SolraDex.ezWeb.Component.ViewTemplate.Tree;
 using SolraDex.DataMove.Data;
 namespace SolraDex.GBDataMove.Web.ImportData.DataJH
 {

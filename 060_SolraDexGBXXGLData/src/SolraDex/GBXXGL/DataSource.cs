@@ -27,17 +27,6 @@ namespace SolraDex.GBXXGL
 		{
         }
 
-        // MySql.Data 6.9 reads SHOW WARNINGS after any statement that warns; MariaDB sends those
-        // columns as utf8mb3, a name its charset map lacks, and the read fails. Same encoding as utf8.
-        static DataSource()
-        {
-            Type map = typeof(MySqlConnection).Assembly.GetType("MySql.Data.MySqlClient.CharSetMap");
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(map.TypeHandle);
-            System.Collections.IDictionary names = (System.Collections.IDictionary)map.GetField("mapping",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            lock (names) if (!names.Contains("utf8mb3")) names["utf8mb3"] = names["utf8"];
-        }
-
 		public static ISessionFactory GetSessionFactory()
 		{			
 			if(factory == null && !manualConfig)
@@ -80,6 +69,7 @@ namespace SolraDex.GBXXGL
 
 		public static void ExecuteNonQuery(string sql)
 		{
+			if (ExecBatch(sql)) { TSql(sql, false); return; }
 			try
 			{
 				MySqlHelper.ExecuteNonQuery(Braces(sql));
@@ -139,6 +129,13 @@ namespace SolraDex.GBXXGL
         private static string Braces(string sql)
         {
             return System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'");
+        }
+
+        // GetSQLStr turns only "exec p @a=1" forms into CALL and then drops the batch's other
+        // statements; a batch that calls a procedure the T-SQL way goes to the stand-in instead.
+        private static bool ExecBatch(string sql)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         }
 
         private static bool IsTSql(MySqlException ex)

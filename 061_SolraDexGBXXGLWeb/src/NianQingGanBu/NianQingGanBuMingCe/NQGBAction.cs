@@ -5,17 +5,11 @@ using System.Collections.Generic;
 using System.Web;
 using NVelocity.Context;
 using SolraDex.ezWeb.Action;
-using SolraDex.Util;
-using SolraDex.BAP.UI.Menu;
 using SolraDex.BAP.Util;
-using SolraDex.ezWeb.Util.Common;
-using SolraDex.XZXXGL.Data;
 using SolraDex.Report.Web.Controller;
+using SolraDex.Report.Data;
 using SolraDex.GBXXGL.Data;
 using System.Text.RegularExpressions;
-using SolraDex.Report.Data.Interface;
-using SolraDex.BAP.Data;
-using SolraDex.XZXXGL.Web.LeadCadre.Publicity;
 
 namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
 {

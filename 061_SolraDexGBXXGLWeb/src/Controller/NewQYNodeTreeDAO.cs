@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using SolraDex.Query.Data;
-using SolraDex.Query.BLL;
-using SolraDex.Query.SQL.Model;
-namespace SolraDex.Query.Web.Controller
+namespace SolraDex.GBXXGL.Web.Controller
 {
     public class NewQYNodeTreeDAO
     {

@@ -1,0 +1,32 @@
+// StatIndexAction: the module entry /stat/statIndex.do, which SuccessAction redirects to with
+// SystemId=2015 and which the main-page menu opens. Missing from the repo; written from its callers:
+// every action of the module reads the statistics system from Session SYSTEM_ID (SysUtil.SystemID) and
+// the current period from Session CurrentPid, which nothing else sets. The entry takes the system from
+// SystemId (else the one in session, else 2015), takes the node's current period from Stat_RptNodeState
+// (the row SelectCurrentPeriodsAction writes), puts both into the session and shows the module index.
+using System;
+using System.Web;
+using SolraDex.ezWeb.Action;
+using SolraDex.ezWeb.Controller;
+
+namespace SolraDex.Stat.Web
+{
+    public class StatIndexAction : SolraDex.ezWeb.Controller.Action
+    {
+        public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
+        {
+            System.Web.SessionState.HttpSessionState session = HttpContext.Current.Session;
+            int systemId;
+            if (!int.TryParse(request["SystemId"] ?? session["SYSTEM_ID"] + "", out systemId))
+                systemId = 2015;
+            session["SYSTEM_ID"] = systemId.ToString();
+            string nodeId = session["NODE_ID"] + "";
+            object pid = DataSource.ExecuteScalar("select Pid from Stat_RptNodeState where SystemID=" + systemId + " and NodeId='" + nodeId.Replace("'", "''") + "'");
+            session["CurrentPid"] = pid == null || pid == DBNull.Value ? "" : pid.ToString();
+            form.Ctx.Put("SystemId", systemId);
+            form.Ctx.Put("CurrentPid", session["CurrentPid"]);
+            form.Ctx.Put("Period", DataSource.ExecuteScalar("select Description from Stat_RptNodePeriods where Pid='" + session["CurrentPid"] + "'"));
+            return mapping.FindForward("success");
+        }
+    }
+}

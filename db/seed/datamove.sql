@@ -1,0 +1,30 @@
+-- Data move seed: the field definitions of the three info sets a package carries (persons A01, units B01,
+-- organisations D01) for the party (2000) and cadre (1011) systems (the export/import pages list info sets
+-- through S_FieldDefine_SysID, the import rules compare s_FieldsDefine with the package's infoStruct.xml),
+-- a few code rows the package agent sheets caption, and the main-page entries of the three modules.
+-- (A01's key A00 and name A0101 are in gbxxgl.sql's seed.)
+INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES
+  ('A01', '人员基本信息', 'A', 1), ('B01', '单位基本信息', 'B', 1), ('D01', '组织基本信息', 'D', 1);
+INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength, IsPrim) VALUES
+  ('d4a00000-0000-4000-8000-000000000003', 'A01', 'A0104', '性别', 'C', 10, 0),
+  ('d4a00000-0000-4000-8000-000000000004', 'A01', 'BJXA0111', '党员管理分类', 'C', 10, 0),
+  ('d4a00000-0000-4000-8000-000000000005', 'A01', 'BJXA0112', '所在党组织', 'C', 36, 0),
+  ('d4a00000-0000-4000-8000-000000000006', 'A01', 'BJXA0109', '干部类别', 'C', 10, 0),
+  ('d4a00000-0000-4000-8000-000000000007', 'A01', 'BJXA0110', '人员管理分类', 'C', 200, 0),
+  ('d4b00000-0000-4000-8000-000000000001', 'B01', 'B00', '单位编码', 'C', 36, 1),
+  ('d4b00000-0000-4000-8000-000000000002', 'B01', 'B0101', '单位名称', 'C', 200, 0),
+  ('d4b00000-0000-4000-8000-000000000003', 'B01', 'B0104', '单位简称', 'C', 200, 0),
+  ('d4d00000-0000-4000-8000-000000000001', 'D01', 'D00', '组织编码', 'C', 36, 1),
+  ('d4d00000-0000-4000-8000-000000000002', 'D01', 'D0101', '组织名称', 'C', 200, 0),
+  ('d4d00000-0000-4000-8000-000000000003', 'D01', 'D0104', '组织简称', 'C', 200, 0),
+  ('d4d00000-0000-4000-8000-000000000004', 'D01', 'D0121', '组织类别', 'C', 20, 0);
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
+  SELECT ID, 2000 FROM s_FieldsDefine WHERE ID LIKE 'd4_00000-0000-4000-8000-%';
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
+  SELECT ID, 1011 FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
+INSERT IGNORE INTO GB22611 (DmCod, DmCpt) VALUES ('1', '男'), ('2', '女');
+INSERT IGNORE INTO JB007 (DmCod, DmCpt) VALUES ('P1', '正式党员'), ('P2', '预备党员'), ('P3', '减员与调出人员'), ('P4', '流动党员');
+INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES
+  ('5a0c0017-0000-4000-8000-000000000001', '党员数据交换', '/datamove/Index.do?SystemId=2000', 40),
+  ('5a0c0017-0000-4000-8000-000000000002', '干部数据交换', '/gbdatamove/Index.do?SystemId=1011', 41),
+  ('5a0c0017-0000-4000-8000-000000000003', '离线消息包', '/datamoveobbevik/Index.do?SystemId=2000', 42);

@@ -1,0 +1,159 @@
+using System;
+using System.Data;
+using Xunit;
+
+// The combined party query (005/011), data sharing (007/013), statistics analysis (027/041), daily
+// reports (029/039) and reminders (002/021), against the started site and database. Rows get fresh
+// keys and are removed again.
+namespace Party.Tests
+{
+    public class PartyTests
+    {
+        [Fact]
+        public void StatisticCountsTheMembersBelowAnOrganisationAndDrillsDownToThem()
+        {
+            string top = Db.Organ("统计党委", null, "121"), branch = Db.Organ("统计支部", top, "141"), other = Db.Organ("别的党委", null, "121");
+            string woman = Db.Person("统计甲", "2", branch), man = Db.Person("统计乙", "1", branch), outside = Db.Person("统计丙", "2", other);
+            try
+            {
+                string page = Site.Get("/dyzhcx/Default2014/InfoBrowse/StatisticInfoAction.do?NodeID=" + Db.Root + "&OrganID=" + top
+                    + "&StatisticType=dyjbqk&showType=table&computeFlag=true");
+                Assert.Contains("统计党委 党员基本情况", page);
+                Assert.Contains("ItemKey=dyjbqk_zs&number=2'>2</a>", page);
+                Assert.Contains("ItemKey=dyjbqk_nv&number=1'>1</a>", page);
+
+                string list = Site.Get("/dyzhcx/Common/LeadAttention/ReCheckAction.do?D00=" + top + "&ItemKey=dyjbqk_nv&number=1");
+                Assert.StartsWith("redirect:/Dyzhcx/Common/Query/GetSqlStrAction.do?tempid=", list);
+                list = Site.Get(list.Substring("redirect:".Length));
+                Assert.Contains("统计甲", list);
+                Assert.DoesNotContain("统计乙", list);
+                Assert.DoesNotContain("统计丙", list);
+            }
+            finally { Db.Drop(woman, man, outside, branch, top, other); }
+        }
+
+        [Fact]
+        public void MergedPersonKeepsTheFirstRecordWithBothSystemsAndNodes()
+        {
+            string first = Db.Person("合并人", "1", null), second = Db.Person("合并人", "1", null), node = Db.Id();
+            Db.Exec("update A01_Node_R set NodeID = @p0 where A00 = @p1", node, second);
+            try
+            {
+                Assert.Contains("合并完成", Site.Post("/datashare/SharePersonAction.do", "firstid=" + first + "&firsttype=2&secondid=" + second + "&secondtype=1"));
+                Assert.Empty(Db.Query("select A00 from A01 where A00 = @p0", second).Rows);
+                Assert.Equal("3", Db.Query("select BJXA0198 from A01 where A00 = @p0", first).Rows[0][0]);
+                Assert.Equal(2, Db.Query("select NodeID from A01_Node_R where A00 = @p0", first).Rows.Count);
+
+                Assert.Contains("合并失败", Site.Post("/datashare/SharePersonAction.do", "firstid=" + first + "&firsttype=2&secondid=" + first + "&secondtype=2"));
+                Assert.Single(Db.Query("select A00 from A01 where A00 = @p0", first).Rows);
+            }
+            finally { Db.Drop(first, second); }
+        }
+
+        [Fact]
+        public void UnitsThatAreParentAndChildAreNotMerged()
+        {
+            string parent = Db.Id(), child = Db.Id();
+            Db.Exec("insert into B01 (B00, B0101) values (@p0, '上级单位'), (@p1, '下级单位')", parent, child);
+            Db.Exec("insert into ZB02_Hiber (DmCod, DmParentCod, DmParentLev) values (@p0, @p1, 1)", child, parent);
+            try
+            {
+                Assert.Contains("不能合并有上下级关系的两个单位", Site.Post("/datashare/ShareUnitAction.do", "firstid=" + parent + "&firsttype=2&secondid=" + child + "&secondtype=2"));
+                Assert.Equal(2, Db.Query("select B00 from B01 where B00 in (@p0, @p1)", parent, child).Rows.Count);
+            }
+            finally
+            {
+                Db.Exec("delete from ZB02_Hiber where DmCod = @p0", child);
+                Db.Exec("delete from B01 where B00 in (@p0, @p1)", parent, child);
+            }
+        }
+
+        [Fact]
+        public void AnalysisRelatesAUnitToTheSameNamedUnitsOfTheEarlierYears()
+        {
+            string table = Db.Id();
+            string[] cid = new string[3], uid = new string[3], pid = new string[3];
+            for (int i = 0; i < 3; i++)
+            {
+                cid[i] = Db.Id(); uid[i] = Db.Id(); pid[i] = Db.Id();
+                Db.Exec("insert into Stat_RptCatalog (Cid, SystemID, Name, Description, OrderID) values (@p0, 2015, @p1, @p2, @p3)", cid[i], "分析测试" + (2013 + i), "" + (2013 + i), -1000 + i);
+                Db.Exec("insert into Stat_RptUnits (Uid, Name) values (@p0, '分析测试单位')", uid[i]);
+                Db.Exec("insert into Stat_RptNodePeriods (Pid, NodeID) values (@p0, @p1)", pid[i], Db.Root);
+                Db.Exec("insert into Stat_RptPeriodsCatalog_R (Pid, Cid) values (@p0, @p1)", pid[i], cid[i]);
+                Db.Exec("insert into Stat_RptUnits_Periods_R (Uid, Pid) values (@p0, @p1)", uid[i], pid[i]);
+            }
+            Db.Exec("insert into Analysis_Units (A_Uid) values (@p0)", uid[2]);
+            Db.Exec("insert into Analysis_Table (TableID, TableName, Years) values (@p0, '分析测试表', 3)", table);
+            try
+            {
+                Assert.Contains("complete", Site.Post("/dyanalysis/GetZhibiaoAction.do", "nodeID=" + Db.Root + "&systemID=2015"));
+                Assert.Equal("&p_cid=" + cid[2] + "&p_cid=" + cid[1] + "&p_cid=" + cid[0] + "&p_uid=" + uid[2] + "&p_uid=" + uid[1] + "&p_uid=" + uid[0],
+                    Site.Get("/dyanalysis/GetPartyUrlOfCidUidAction.do?tableid=" + table + "&cid=" + cid[2] + "&uid=" + uid[2] + "&bnorbi=1"));
+            }
+            finally
+            {
+                Db.Exec("delete from Analysis_Stat_Units_R where A_Uid = @p0", uid[2]);
+                Db.Exec("delete from Analysis_Units where A_Uid = @p0", uid[2]);
+                Db.Exec("delete from Analysis_Table where TableID = @p0", table);
+                for (int i = 0; i < 3; i++)
+                {
+                    Db.Exec("delete from Stat_RptUnits_Periods_R where Uid = @p0", uid[i]);
+                    Db.Exec("delete from Stat_RptPeriodsCatalog_R where Pid = @p0", pid[i]);
+                    Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid[i]);
+                    Db.Exec("delete from Stat_RptUnits where Uid = @p0", uid[i]);
+                    Db.Exec("delete from Stat_RptCatalog where Cid = @p0", cid[i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void DailyPageListsItsGroupsAndTheTreeShowsTheChildrenOfTheFlag()
+        {
+            string groups = Site.Get("/daily/CellListAction.do");
+            Assert.True(groups.IndexOf("党组织日常报表") >= 0 && groups.IndexOf("党组织日常报表") < groups.IndexOf("党员日常报表"), groups);
+
+            string top = Db.Organ("日报党委", null, "123"), branch = Db.Organ("日报支部", top, "141"), temp = Db.Organ("日报临时", top, "311");
+            try
+            {
+                string tree = "/daily/OrganTreeCurrentNodeandChildNodeAction.do?NodeID=" + Db.Root;
+                Assert.Contains("parentid=" + top + "&treeFlag=2032", Site.Get(tree + "&treeFlag=2032"));
+                string df = Site.Get(tree + "&parentid=" + top + "&treeFlag=df");
+                Assert.Contains("日报支部", df);
+                Assert.DoesNotContain("日报临时", df);
+            }
+            finally { Db.Drop(branch, temp, top); }
+        }
+
+        [Fact]
+        public void ReminderNoticeComesWithTheRecordsItFindsAndGoesWithThem()
+        {
+            string person = Db.Person("", "1", null), reminder = Db.Id(), template = Db.Id();
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, JoinSQL, WhereSQL) values (@p0, '提醒测试', 'A01', 'A00', '', @p1)",
+                template, "A01.A00 = '" + person + "' and A01.A0101 = ''");
+            Db.Exec("insert into Rmd_Reminder (ReminderID, ReminderName, SystemID) values (@p0, '提醒测试', '2000')", reminder);
+            Db.Exec("insert into Rmd_Reminder_Query_R (ReminderID, TemplateID) values (@p0, @p1)", reminder, template);
+            Db.Exec("insert into Rmd_Reminder_Setting (ReminderID, NodeID, IsOnUse) values (@p0, @p1, 1)", reminder, Db.Root);
+            Db.Exec("insert into BAP_User_Reminder_R (UserID, ReminderID) values ('33333333-3333-3333-3333-333333333333', @p0)", reminder);
+            try
+            {
+                Assert.StartsWith("redirect:", Site.Get("/reminder/ReminderDispatchAction.do"));
+                Assert.Contains("ReminderID=" + reminder + "\">提醒测试：1</a>", Site.Get("/reminder/Reminder_NotifyAction.do"));
+                Assert.Contains(person, Site.Get("/reminder/ReminderGetContextAction.do?ReminderID=" + reminder));
+
+                Db.Exec("update A01 set A0101 = '提醒人' where A00 = @p0", person);
+                Site.Get("/reminder/ReminderDispatchAction.do");
+                Assert.DoesNotContain("提醒测试", Site.Get("/reminder/Reminder_NotifyAction.do"));
+            }
+            finally
+            {
+                Db.Exec("delete from Rmd_Notify where ReminderID = @p0", reminder);
+                Db.Exec("delete from BAP_User_Reminder_R where ReminderID = @p0", reminder);
+                Db.Exec("delete from Rmd_Reminder_Setting where ReminderID = @p0", reminder);
+                Db.Exec("delete from Rmd_Reminder_Query_R where ReminderID = @p0", reminder);
+                Db.Exec("delete from Rmd_Reminder where ReminderID = @p0", reminder);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", template);
+                Db.Drop(person);
+            }
+        }
+    }
+}
