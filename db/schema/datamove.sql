@@ -17,9 +17,6 @@ CREATE TABLE IF NOT EXISTS BJ520 (DmCod VARCHAR(20) NOT NULL PRIMARY KEY, DmCpt 
 CREATE TABLE IF NOT EXISTS DataExport_D01_temp (Dmcod CHAR(36) NOT NULL);
 CREATE TABLE IF NOT EXISTS DataExport_B01_temp (Dmcod CHAR(36) NOT NULL);
 
--- ---- offline message bags (015): the send-queue template an imported down-bag is copied through ----
-CREATE TABLE IF NOT EXISTS Z_SendQueueTemplate LIKE Z_SendQueue;
-
 -- ---- code tables of units (ZB02) and organisations (PartyMana) as a package carries them (ZB02_Agent,
 --      PARTYMANA_Agent) and the import writes them back ----
 CREATE TABLE IF NOT EXISTS ZB02 (DmCod CHAR(36) NOT NULL PRIMARY KEY);

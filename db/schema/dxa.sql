@@ -12,6 +12,8 @@ CREATE TABLE IF NOT EXISTS Z_SendQueue (
   MsgLevel TINYINT UNSIGNED NOT NULL, SystemID INT NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS Z_ReceiveQueue LIKE Z_SendQueue;
 ALTER TABLE Z_SendQueue MODIFY EventType VARCHAR(200) NOT NULL DEFAULT '';
+-- offline message bags (015): the send-queue template an imported down-bag is copied through
+CREATE TABLE IF NOT EXISTS Z_SendQueueTemplate LIKE Z_SendQueue;
 ALTER TABLE Z_ReceiveQueue MODIFY EventType VARCHAR(200) NOT NULL DEFAULT '';
 
 -- msgtype -> dealtype (2 web-service method, 3 plug-in "assembly,type"), read by OprMessage.ReadMsg

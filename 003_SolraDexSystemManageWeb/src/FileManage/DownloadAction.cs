@@ -3,7 +3,6 @@ using System;
 
 using SolraDex.Stat.Web;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.Constant;
 using SolraDex.SystemManage.Data;
 
 namespace SolraDex.SystemManage.Web.FileManage
@@ -36,7 +35,7 @@ namespace SolraDex.SystemManage.Web.FileManage
 
         private static bool IsUnderBasePath(string fullPath)
         {
-            string basePath = AppPath.Instance.BasePath + "";
+            string basePath = ezWeb.Constant.AppPath + "";
             string sep = System.IO.Path.DirectorySeparatorChar.ToString();
             string root = System.IO.Path.GetFullPath(basePath == "" ? "." : basePath);
             if (!root.EndsWith(sep))
