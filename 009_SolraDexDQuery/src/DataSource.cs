@@ -3,7 +3,8 @@ using System.Configuration;
 using System.Data;
 using NHibernate;
 using NHibernate.Cfg;
-using NHibernate.Expression;
+using Configuration = NHibernate.Cfg.Configuration;
+using NHibernate.Criterion;
 using System.Data.SqlClient;
 using SolraDex.ezWeb.Action;
 

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.Core;
 using NVelocity;
 using SolraDex.DQuery.Util;
 using SolraDex.BAP.Util;

@@ -53,7 +53,7 @@ namespace SolraDex.DQuery
         /// <returns>返回传入的sql的分页形式</returns>
         /// select * from  ( select  top 5 * from  ( select * from { select sql}) tb1
         /// order by tid desc) tb2  order by tid asc
-        public static string GetPageSql(int pagesize, int pageno, string sql, string orderField, bool isAsc, ref int total,string keyField)
+        public static string GetPageSql(int pagesize, int pageno, string sql, string orderField, bool isAsc, out int total,string keyField)
         {
             keyField = keyField == null ? "" : keyField;
             //当前页为空id值为undefined  
@@ -478,7 +478,7 @@ namespace SolraDex.DQuery
         /// <param name="total">总数</param>
         /// <param name="keyField">自定义的唯一标识</param>
         /// <returns>返回传入的sql的分页形式</returns>
-        public static string DyGetPageSql(int pagesize, int pageno, string sql, string orderField, bool isAsc, ref int total, string keyField)
+        public static string DyGetPageSql(int pagesize, int pageno, string sql, string orderField, bool isAsc, out int total, string keyField)
         {
             Regex orderRegex = new Regex(@"\w+\.");
             keyField = keyField == null ? "" : keyField;
@@ -660,7 +660,7 @@ namespace SolraDex.DQuery
         /// <param name="total">总数</param>
         /// <param name="keyField">自定义的唯一标识</param>
         /// <returns></returns>
-        public static string GetPageSql_Stat(int pagesize, int pageno, string sql, string orderField, bool isAsc, ref int total, string keyField)
+        public static string GetPageSql_Stat(int pagesize, int pageno, string sql, string orderField, bool isAsc, out int total, string keyField)
         {
             keyField = keyField == null ? "" : keyField;
             //当前页的keyField为空 keyField=undefined  

@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections;
 using NHibernate;
 using NHibernate.Cfg;
+using Configuration = NHibernate.Cfg.Configuration;
 using NHibernate.Tool.hbm2ddl;
 using MySql.Data.MySqlClient;
 using System.Data;
@@ -36,7 +37,7 @@ namespace SolraDex.Query
                 {
                     if (factory == null && !manualConfig)
                     {
-                        if (!cfg.Properties.Contains("SolraDex.Query.Data"))
+                        if (!cfg.Properties.ContainsKey("SolraDex.Query.Data"))
                         {
                             cfg.AddAssembly("SolraDex.Query.Data");
                         }
@@ -121,12 +122,9 @@ namespace SolraDex.Query
         
         public static void ExecuteNonQuery(string sql)
         {
-            MySqlConnection conn = new MySqlConnection(ConnectionString);
-            conn.Open();
-            MySqlCommand cmd = conn.CreateCommand();
-            cmd.CommandText = sql;  
-            cmd.ExecuteNonQuery();      
-            conn.Close();
+            // The code's SQL is T-SQL: it runs on SqlClient (the SQL Server stand-in), as the
+            // parameterised overloads below do.
+            SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text, sql);
         }
 
         /// <summary>
@@ -138,13 +136,7 @@ namespace SolraDex.Query
         {
             try
             {
-                MySqlConnection conn = new MySqlConnection(ConnectionString);
-                conn.Open();
-                MySqlCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                cmd.CommandTimeout = 1000;
-                cmd.ExecuteNonQuery();
-                conn.Close();
+                SqlHelper.ExecuteNonQuery(ConnectionString, CommandType.Text, sql);
             }
             catch (Exception ox)
             {
@@ -183,19 +175,7 @@ namespace SolraDex.Query
         /// <param name="parms"></param>
         public static void ExecuteNonQuery(string sql, CommandType type, SqlParameter[] parms)
         {
-            MySqlConnection conn = new MySqlConnection(ConnectionString);
-            conn.Open();
-            MySqlCommand cmd = conn.CreateCommand();
-            cmd.CommandType = type;
-            cmd.CommandText = sql;
-            cmd.CommandTimeout = 1000;
-            for (int i = 0; i < parms.Length; i++)
-            {
-                cmd.Parameters.Add(parms[i]);
-                
-            }
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            SqlHelper.ExecuteNonQuery(ConnectionString, type, sql, parms);
         }
         
         /// <summary>
@@ -212,7 +192,7 @@ namespace SolraDex.Query
             DataTable dt = null;
             try
             {
-                dt=SolraDex.BAP.Util.MySqlHelper.ExecuteDataset(sql).Tables[0];
+                dt = SqlHelper.ExecuteDataset(ConnectionString, CommandType.Text, sql).Tables[0];
             }
             catch (Exception ox)
             {
@@ -283,16 +263,7 @@ namespace SolraDex.Query
             DataTable dt = null;
             try
             {
-                MySqlConnection conn = new MySqlConnection(ConnectionString);
-                conn.Open();
-                MySqlCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                cmd.CommandTimeout=ct;
-                MySqlDataAdapter da = new MySqlDataAdapter(cmd);
-                DataSet ds = new DataSet();
-                da.Fill(ds);
-                dt = ds.Tables[0];
-                conn.Close();
+                dt = SqlHelper.ExecuteDataset(ConnectionString, CommandType.Text, sql).Tables[0];
             }
             catch (Exception ox)
             {
@@ -311,7 +282,7 @@ namespace SolraDex.Query
             object o = null;
             try
             {
-                o = SolraDex.BAP.Util.MySqlHelper.ExecuteScalar(sql);
+                o = SqlHelper.ExecuteScalar(ConnectionString, CommandType.Text, sql);
                 
 
             }

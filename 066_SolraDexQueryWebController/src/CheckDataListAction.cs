@@ -6,7 +6,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.DataModel;
 using System.Data;
 using SolraDex.Query.Data;
 using SolraDex.GBXXGL.Web;

@@ -7,7 +7,6 @@ using NVelocity;
 using SolraDex.ezWeb.Controller;
 using System.Web;
 using System.Web.UI;
-using SolraDex.ezWeb.Exp;
 using SolraDex.Query.Data;
 using SolraDex.GBXXGL.Web;
 namespace SolraDex.Query.Web.Controller

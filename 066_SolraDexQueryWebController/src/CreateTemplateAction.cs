@@ -7,7 +7,6 @@ namespace SolraDex.Query.Web.Controller
     using SolraDex.ezWeb.Controller;
 	using SolraDex.ezWeb.Action;
 	using SolraDex.ezWeb.Template;
-	using SolraDex.Query.Web.Function;
     using System.Collections;
     using System.Xml;
 	using System.IO;
@@ -15,7 +14,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// 常用查询模板生成
 	/// </summary>
-	public class CreateTemplateAction:Action
+	public class CreateTemplateAction:SolraDex.ezWeb.Controller.Action
 	{
 		//模板保存路径常量
 		string strAppPath = AppDomain.CurrentDomain.BaseDirectory;

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.GBXXGL.Web;
-using SolraDex.ezWeb.Model;
 using SolraDex.BAP.Util;
 using NVelocity.Context;
 using log4net;

@@ -4,7 +4,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.BAP.Util;
-using SolraDex.BAP.DataModel;
 using SolraDex.Query.Data;
 
 namespace SolraDex.Query.Web.Controller

@@ -6,7 +6,7 @@ namespace SolraDex.Query.Web.Controller
     using SolraDex.ezWeb.Controller;
     using SolraDex.ezWeb.Action;
 
-    public class EditTemplateParasAction : Action
+    public class EditTemplateParasAction : SolraDex.ezWeb.Controller.Action
     {
         public EditTemplateParasAction()
         {

@@ -7,9 +7,7 @@ using System.Web.UI;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Exp;
 using SolraDex.Query.Data;
-using SolraDex.Query.Biz;
 
 namespace SolraDex.Query.Web.Controller
 {

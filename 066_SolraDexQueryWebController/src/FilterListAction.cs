@@ -4,7 +4,6 @@ using NVelocity.Context;
 using SolraDex.ezWeb.Controller;
 using SolraDex.BAP.Util;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.DataModel;
 using System.Data;
 using SolraDex.Query.Data;
 

@@ -3,7 +3,6 @@ using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.ORMap;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -7,7 +7,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Query.Data;
-using SolraDex.ezWeb.Exp;
 using SolraDex.GBXXGL.Web;
 
 namespace SolraDex.Query.Web.Controller

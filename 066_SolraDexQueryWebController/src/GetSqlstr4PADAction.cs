@@ -7,7 +7,6 @@ using NVelocity;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Util;
-using SolraDex.ezWeb.Exp;
 using SolraDex.Query.Data;
 using SolraDex.GBXXGL.Web;
 

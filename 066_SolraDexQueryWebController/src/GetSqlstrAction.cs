@@ -547,7 +547,7 @@ namespace SolraDex.Query.Web.Controller
                     string strPhot = getPhotoSQL(sqlstr, " a01.a00 ,A01.A0101 ,A01.BJXa0106,a01_function.GetPersonBaseInf as PersonBaseInf ");
 
 
-                    _DTResult = DataSource.ExecuteQuery_ISOLATIONLEVEL(strPhot, DataSource.e_TRANSACTION_ISOLATION_LEVEL.ReadUncommitted);
+                    _DTResult = DataSource.ExecuteQuery_ISOLATIONLEVEL(strPhot, DataSource.e_TRANSACTION_ISOLATION_LEVEL.READ_UNCOMMITTED);
                     string tempa00colname = Convert.ToString(DataSource.ExecuteScalar("select top 1 columnname from BAP_QUERY_DISPLAY_COLUMNS where displaytemplateid ='" + displaytempid + "' and fldcod='A00' order by pindex"));
                     if (tempa00colname != string.Empty)
                     {

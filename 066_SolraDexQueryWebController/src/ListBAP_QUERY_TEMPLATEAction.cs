@@ -10,7 +10,6 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Util;
 using SolraDex.Query.Data;
-using SolraDex.Query.Assembler;
 using SolraDex.Query.Web.Model;
 using Vf = NVelocity.VelocityContext;
 

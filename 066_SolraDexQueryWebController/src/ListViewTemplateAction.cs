@@ -8,7 +8,6 @@ using SolraDex.ezWeb.Action;
 using NVelocity.Context;
 using System.Data;
 using System.Data.SqlClient;
-using SolraDex.GBXXGL.Data;
 using SolraDex.Query.Data;
 using SolraDex.Query.Web;
 namespace SolraDex.Query.Web.Controller

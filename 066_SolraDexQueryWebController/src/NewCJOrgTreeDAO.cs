@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 
-using SolraDex.BAP.Util.SQLUtil;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SolraDex.Query.Data;
-using SolraDex.ezWeb.DAO;
 using System.Data;
 
 namespace SolraDex.Query.Web.Controller

@@ -6,15 +6,11 @@ using NVelocity.App;
 using NVelocity;
 using log4net;
 
-using SolraDex.ezWEB.Web.Controller;
 using System.Data;
 using System.Collections;
 using System.Web.SessionState;
 using System.Web.Security;
 using System.Security.Cryptography;
-using YttsWeb;
-using YttsWeb.DAO;
-using YttsWeb.DbUtil;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.ezWeb.DAO;
 using SolraDex.Query.Data;
 
 namespace SolraDex.Query.Web.Controller

@@ -4,7 +4,6 @@ using System.Collections;
 using NVelocity;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.Util.SQLUtil;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -8,7 +8,6 @@ using SolraDex.BAP.Util;
 using System.Collections;
 using NVelocity.Context;
 using SolraDex.GBXXGL.Web;
-using SolraDex.ezWeb.Data;
 
 namespace SolraDex.Query.Web.Controller
 {

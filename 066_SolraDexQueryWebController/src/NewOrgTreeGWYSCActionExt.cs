@@ -8,7 +8,6 @@ using SolraDex.BAP.Util;
 using System.Collections;
 using NVelocity.Context;
 using SolraDex.GBXXGL.Web;
-using SolraDex.ezWeb.Data;
 namespace SolraDex.Query.Web.Controller
 {
     public class NewOrgTreeGWYSCActionExt : Action
@@ -79,7 +78,7 @@ namespace SolraDex.Query.Web.Controller
                 NewOrgTreeGWYSCAction orgTreeAction = new NewOrgTreeGWYSCAction();
                 string treeType = orgTreeAction.GetNodeJb02Type(nodeId0);
                 string sql = "select top 1 [name] from z_nodetree where nodeid='" + (nodeId0 + "").Replace("'", "''") + "'";
-                string treeName = string.Concat(SolraDex.ezWeb.Data.DataSource.ExecuteScalar(sql));
+                string treeName = string.Concat(SolraDex.Query.DataSource.ExecuteScalar(sql));
                 form.Ctx.Put("treeType", treeType);
                 form.Ctx.Put("Isvirtual", Isvirtual);
                 form.Ctx.Put("rootname", treeName);

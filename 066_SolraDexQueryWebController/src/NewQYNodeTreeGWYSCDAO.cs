@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Collections;
-using SolraDex.BAP.Util.Log;
 using System.Security.Principal;
 using System.Security.Cryptography;
 using SolraDex.GBXXGL.Web;
@@ -108,7 +107,7 @@ namespace SolraDex.Query.Web.Controller
                      + " left join (" + childrenGK + ") as ct on ct.fdmcod=b01.b00 where ((s.dmparentlev='0') or (s.dmparentlev='1'))  "
                      + VirtualDW
                      + " order by InpFrq; drop table   #tempUserright ; drop table   #tempChildNode ; drop table   #tempAllNode ;";
-            DataTable dt = SolraDex.Query.Data.DataSource.ExecuteQuery(strsql);
+            DataTable dt = SolraDex.Query.DataSource.ExecuteQuery(strsql);
             if (dt.Rows.Count > 0)
             {
 
@@ -156,7 +155,7 @@ namespace SolraDex.Query.Web.Controller
                      + " inner join b01 on sb.b00 = b01.b00 and b01.BJXB0199='1' group by sz.dmcod)"
                      + "as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev "
                      + "left join (" + childrenGK + ") as ct on ct.fdmcod=b01.b00 where s.dmparentcod='" + DwDmcod + "' union " + childrenDW + "order by zb02.InpFrq; drop table   #tempUserright ; drop table   #tempChildNode ; drop table   #tempAllNode ;";
-            DataTable dt = SolraDex.Query.Data.DataSource.ExecuteQuery(strsql);
+            DataTable dt = SolraDex.Query.DataSource.ExecuteQuery(strsql);
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
@@ -201,7 +200,7 @@ namespace SolraDex.Query.Web.Controller
                        + " left join (" + childrenGK + ") as ct on ct.fdmcod=b01.b00 "
                        + " union " + childrenDW + "order by zb02.Inpfrq ";
 
-            DataTable dt = SolraDex.Query.Data.DataSource.ExecuteQuery(strOrg);
+            DataTable dt = SolraDex.Query.DataSource.ExecuteQuery(strOrg);
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
@@ -260,7 +259,7 @@ namespace SolraDex.Query.Web.Controller
                      + " where self.dmparentcod not in ( select distinct b00 from  #tempUserright) ) as rightnofather on b01.b00 = rightnofather.dmcod " 
 
                      + "left join (" + childrenDW + ") as ct on ct.fdmcod=b01.b00 order by zb02.inpfrq;  drop table   #tempUserright ; drop table   #tempChildNode ; drop table   #tempAllNode ;";
-            DataTable dt = SolraDex.Query.Data.DataSource.ExecuteQuery(strsql);
+            DataTable dt = SolraDex.Query.DataSource.ExecuteQuery(strsql);
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
@@ -299,7 +298,7 @@ namespace SolraDex.Query.Web.Controller
             string strsql = "select * into #tempUserright from ("+strjb+") tempUserright ;select * into #tempChildNode from (select nodeid from z_nodetree where nodeid in ("+children+")) temchild;select * into #tempAllNode from #tempChildNode ;insert into #tempAllNode(nodeid) values('" + nodeid + "');"
                           + "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild  "
                          + " FROM B01 inner join zb02_hiber s on b01.b00=s.dmcod inner join zb02 on b01.b00=zb02.dmcod inner join b01_node_r bn on b01.b00=bn.b00 and bn.NodeID='" + nodeid + "' inner join #tempUserright as ur on ur.b00=b01.b00 left join (" + childhassubdw + ") as ct on ct.fdmcod=b01.b00 where s.dmparentlev=1 and s.dmparentcod='" + DwDmcod + "' union " + childrenDW + "order by zb02.inpfrq; drop table   #tempUserright ; drop table   #tempChildNode ; drop table   #tempAllNode ;";
-            DataTable dt = SolraDex.Query.Data.DataSource.ExecuteQuery(strsql);
+            DataTable dt = SolraDex.Query.DataSource.ExecuteQuery(strsql);
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)

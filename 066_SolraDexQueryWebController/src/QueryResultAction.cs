@@ -5,11 +5,7 @@ using System.Web;
 using System.Xml;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.BAF;
-using Commons.Collections;
 using SolraDex.Query.Data;
-using SolraDex.ezWeb.Data;
-using SolraDex.Query.Data.Common;
 using System.Data;
 
 namespace SolraDex.Query.Web.Controller

@@ -5,11 +5,9 @@ namespace SolraDex.Query.Web.Controller
     using System.Web;
     using SolraDex.ezWeb.Controller;
     using SolraDex.ezWeb.Action;
-    using SolraDex.Query.Web.Function;
     using System.Xml;
-    using SolraDex.Query.Web.Jason;
 
-    public class QueryTemplateTreeAction:Action
+    public class QueryTemplateTreeAction:SolraDex.ezWeb.Controller.Action
     {
         public QueryTemplateTreeAction()
         {

@@ -5,10 +5,8 @@ using System.Data;
 using System.Xml;
 
 using NVelocity;
-using SolraDex.ezWeb.Util.MVCUtil;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
-using SolraDex.BAP.Util.SQLUtil;
 using SolraDex.GBXXGL.Web;
 
 namespace SolraDex.Query.Web.Controller

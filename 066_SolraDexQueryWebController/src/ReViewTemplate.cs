@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using SolraDex.ezWeb;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.DAO;
 using NVelocity;
 using SolraDex.Query.Data;
 using SolraDex.ezWeb.Action;

@@ -8,7 +8,6 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.GBXXGL.Web;
 using SolraDex.BAP.Util;
 using SolraDex.Query.Web;
-using SolraDex.Query.Web.View;
 using System.Collections;
 using System.Data.SqlClient;
 

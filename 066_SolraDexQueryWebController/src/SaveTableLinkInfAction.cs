@@ -10,6 +10,7 @@ using NVelocity;
 using System.Text;
 using System.Collections;
 using SolraDex.Query.Data;
+using SolraDex.Commons.Data;
 using System.Data.SqlClient;
 using log4net;
 using SolraDex.GBXXGL.Web;

@@ -18,12 +18,12 @@ namespace SolraDex.Query.Web.Controller
 
             //置为所有的调查表都没有人员审核
             string strSql = "update s_review set personcheck = 0";
-            ezWeb.DAO.DataSource.ExecuteNonQuery(strSql);
+            DataSource.ExecuteNonQuery(strSql);
 
             if (ischeck == "1")
             {
                 strSql = "update s_review set personcheck = " + ischeck + " where Reviewid = '" + reviewid.Replace("'", "''") + "'";
-                ezWeb.DAO.DataSource.ExecuteNonQuery(strSql);
+                DataSource.ExecuteNonQuery(strSql);
             }
             return mapping.FindForward("success");
         }

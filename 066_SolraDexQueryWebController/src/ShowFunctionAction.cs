@@ -16,7 +16,7 @@ namespace SolraDex.Query.Web.Controller
 		}
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
 		{
-			SolraDex.Query.Data.s_FldFunctionDAO myDAO = new s_FldFunctionDAO();
+			SolraDex.Commons.Data.s_FldFunctionDAO myDAO = new SolraDex.Commons.Data.s_FldFunctionDAO();
 
 			System.Collections.IList myList = myDAO.GetAll();
 			form.Ctx.Put("functions", myList);

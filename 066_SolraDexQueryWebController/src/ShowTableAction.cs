@@ -4,6 +4,7 @@ using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Query.Data;
+using SolraDex.Commons.Data;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -10,7 +10,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// QueryView 的摘要说明。
 	/// </summary>
-	class SuperQueryAction : Action 
+	class SuperQueryAction : SolraDex.ezWeb.Controller.Action 
 	{
 		public SuperQueryAction()
 		{

@@ -12,7 +12,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// 获取显示列表模板ID及文本
 	/// </summary>
-    class SuperQueryTemplateAction : Action 
+    class SuperQueryTemplateAction : SolraDex.ezWeb.Controller.Action 
 	{
 	    public SuperQueryTemplateAction()
 		{

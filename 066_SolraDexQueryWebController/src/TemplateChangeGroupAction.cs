@@ -9,7 +9,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// 查询模板分组变动
 	/// </summary>
-	public class TemplateChangeGroupAction:Action
+	public class TemplateChangeGroupAction:SolraDex.ezWeb.Controller.Action
 	{
 		public TemplateChangeGroupAction()
 		{

@@ -9,7 +9,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// 查询模板分组管理
 	/// </summary>
-	public class TemplateGroupManageAction:Action
+	public class TemplateGroupManageAction:SolraDex.ezWeb.Controller.Action
 	{
 		public TemplateGroupManageAction()
 		{

@@ -10,7 +10,6 @@ using SolraDex.Query.Web;
 using SolraDex.Query.Data;
 using SolraDex.GBXXGL.Web.Controller;
 using SolraDex.GBXXGL.Web;
-using SolraDex.GBXXGL.Logic;
 
 namespace SolraDex.Query.Web.Controller
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.LogUtility;
 using System.Web ;
 using SolraDex.Query.Data ;
 using System.Collections ;

@@ -10,7 +10,7 @@ namespace SolraDex.Query.Web.Controller
 	/// <summary>
 	/// 取得查询模板类
 	/// </summary>
-	public class UserTemplateDesignViewAction:Action
+	public class UserTemplateDesignViewAction:SolraDex.ezWeb.Controller.Action
 	{
 		public override ActionForward Execute(HttpRequest request,HttpResponse response,ActionForm form,ActionMapping mapping)
 		{

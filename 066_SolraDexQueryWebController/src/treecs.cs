@@ -3,7 +3,6 @@ using System.Web;
 
 
 using SolraDex.GBXXGL.Web;
-using SolraDex.ezWeb.ORMap;
 using System.Data.SqlClient;
 namespace SolraDex.Query.Web.Controller
 {

@@ -1,5 +1,4 @@
 using System;
-using Solradex.BAP.Data.MetaDataDAO;
 using SolraDex.BAP.Util;
 namespace SolraDex.Query.Data
 {

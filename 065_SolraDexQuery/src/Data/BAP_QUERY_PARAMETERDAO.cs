@@ -1,8 +1,8 @@
 using System;
+using NHibernate;
 using System.Collections;
 using System.Data;
 using System.Text.RegularExpressions;
-using Solradex.BAP.Data.MetaDataDAO;
 using SolraDex.BAP.Util;
 namespace SolraDex.Query.Data
 {

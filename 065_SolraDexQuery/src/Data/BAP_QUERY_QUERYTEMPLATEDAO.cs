@@ -1,4 +1,5 @@
 using System;
+using NHibernate;
 using System.Data;
 
 namespace SolraDex.Query.Data

@@ -1,4 +1,5 @@
 using System;
+using NHibernate;
 using System.Data;
 using System.Web;
 namespace SolraDex.Query.Data
@@ -406,8 +407,10 @@ namespace SolraDex.Query.Data
 		#region 获取数据类型参数HTML内容
 		public string GetParameterHTML(string id)
 		{
-			BAP_QUERY_TEMPLATE table = GetBAP_QUERY_TEMPLATE(id);
-			return table.ParamHtml;
+			// GetBAP_QUERY_TEMPLATE leaves ParamHtml out of its row, so the column is read here.
+			System.Data.DataTable table = DataSource.ExecuteQuery("select ParamHtml from BAP_QUERY_TEMPLATE where TemplateID=@id", CommandType.Text,
+				new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@id", id) });
+			return table.Rows.Count > 0 ? table.Rows[0][0] + "" : "";
 		}
 		#endregion
 

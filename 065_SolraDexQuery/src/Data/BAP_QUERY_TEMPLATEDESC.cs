@@ -1,5 +1,4 @@
 using System;
-using SolraDex.BAP.DataAccess;
 using NHibernate;
 namespace SolraDex.Query.Data
 { 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using SolraDex.BAP.DataAccess;
 using NHibernate;
 namespace SolraDex.Query.Data
 {

@@ -1,5 +1,4 @@
 using System;
-using SolraDex.BAP.DataAccess;
 using System.Data.SqlClient;
 using NHibernate;
 

@@ -1,7 +1,6 @@
 using System;
 using NHibernate;
 using log4net;
-using SolraDex.Util;
 
 namespace SolraDex.Query.Data
 {

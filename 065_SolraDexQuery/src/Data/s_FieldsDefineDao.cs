@@ -4,7 +4,6 @@ using System.Collections;
 using NHibernate;
 using log4net;
 using System.Data;
-using SolraDex.Util;
 
 
 namespace SolraDex.Query.Data

@@ -1,7 +1,6 @@
 using System;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
-using SolraDex.ezWeb.LogUtility;
 using System.Web;
 using SolraDex.Query.Data;
 using SolraDex.Query.Web.Model;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using NHibernate;
-using NHibernate.Expression;
+using NHibernate.Criterion;
 using System.Data.SqlClient; 
 using SolraDex.Portal.Data;   
 namespace SolraDex.Portal.Function.Data

@@ -1,0 +1,104 @@
+-- Query module seed: the main-page row, the catalogue roots, one query template (persons by name,
+-- parameter "姓名") with its display template and columns, so that job 1 has something to run,
+-- the A01/B01 link rows the condition builder joins with, and the comparison operators.
+INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES
+  ('5d0c0065-0000-4000-8000-000000000001', '查询', '/query/Guide.do', 35);
+
+INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
+  ('0a0e0000-0000-4000-8000-000000000001', '查询模板', '查询模板目录', 'ChaXunMuBan', 1, '0a0e0000-0000-4000-8000-000000000001', 1, 1011),
+  ('0a0e0000-0000-4000-8000-000000000002', '人员查询', '人员查询模板', 'RenYuanChaXun', 1, '0a0e0000-0000-4000-8000-000000000001', 1, 1011),
+  ('0a0e0000-0000-4000-8000-000000000003', '人员视图', '人员显示模板', 'ChaXunShiTu_RenYuan', 2, '0a0e0000-0000-4000-8000-000000000001', 1, 1011);
+
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, Template_Desc, MainTable, MainField, WhereSQL, JoinSQL, TypeID, ParamHtml, GroupId, IsAdvanced, PIndex) VALUES
+  ('0a0e0001-0000-4000-8000-000000000001', '按姓名查询人员', '姓名包含所填文字的人员', 'A01', 'A00',
+   '|A01.A0101 like ''%${0a0e0003-0000-4000-8000-000000000001}%''|', '', '0a0e0000-0000-4000-8000-000000000002',
+   '姓名 <input name="0a0e0003-0000-4000-8000-000000000001" value="$!{0a0e0003-0000-4000-8000-000000000001}">', 'A', 0, 1);
+INSERT IGNORE INTO BAP_QUERY_TEMPLATEDESC (QuerySubID, TemplateID, ItemID, TblCod, FldCod, FldCpt, DataType, LeftTerm_Name, LeftTerm_Value,
+  Operator_Id, Operator_Name, Operator_Value, Value1_IsParameter, Value1_Name, Value1_Value, And_Or, Bracket_Left, Bracket_Right) VALUES
+  ('0a0e0004-0000-4000-8000-000000000001', '0a0e0001-0000-4000-8000-000000000001', 1, 'A01', 'A0101', '姓名', 'C', '姓名', 'A01.A0101',
+   '7', '包含', ' like ', 'True', '姓名', '0a0e0003-0000-4000-8000-000000000001', '', '', '');
+INSERT IGNORE INTO BAP_QUERY_PARAMETER (ParaID, PIndex, CName, ParaName, ParaDesc, ParaType, DefaultValue, TemplateID) VALUES
+  ('0a0e0003-0000-4000-8000-000000000001', 1, '姓名', '姓名', '人员姓名（部分）', 'C', '', '0a0e0001-0000-4000-8000-000000000001');
+INSERT IGNORE INTO BAP_Query_Template_Group_R (QueryTemplateID, GroupID) VALUES ('0a0e0001-0000-4000-8000-000000000001', '0a0e0000-0000-4000-8000-000000000002');
+
+INSERT IGNORE INTO BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, DisplayTemplateDesc, SqlSelect, SqlJoin, SqlWhere, SqlOrderBy, GroupId, KeyCount, PIndex, MainTable, IsAdvanced) VALUES
+  ('0a0e0002-0000-4000-8000-000000000001', '人员基本信息', '姓名、性别、出生日期',
+   'select A01.A00 as A00, A01.A0101 as 姓名, A01.A0104 as 性别, A01.A0107 as 出生日期 from A01', '', '', 'order by A01.A0101', 'A', 1, 1, 'A01', 0);
+INSERT IGNORE INTO BAP_QUERY_DISPLAY_COLUMNS (ColumnId, DisplayTemplateId, ColumnName, DataType, TblCod, FldCod, ColumnSource, PIndex, IsVisible, IsFilter) VALUES
+  ('0a0e0005-0000-4000-8000-000000000001', '0a0e0002-0000-4000-8000-000000000001', 'A00', 'C', 'A01', 'A00', 'A01.A00', 1, 0, 0),
+  ('0a0e0005-0000-4000-8000-000000000002', '0a0e0002-0000-4000-8000-000000000001', '姓名', 'C', 'A01', 'A0101', 'A01.A0101', 2, 1, 1),
+  ('0a0e0005-0000-4000-8000-000000000003', '0a0e0002-0000-4000-8000-000000000001', '性别', 'C', 'A01', 'A0104', 'A01.A0104', 3, 1, 1),
+  ('0a0e0005-0000-4000-8000-000000000004', '0a0e0002-0000-4000-8000-000000000001', '出生日期', 'D', 'A01', 'A0107', 'A01.A0107', 4, 1, 0);
+INSERT IGNORE INTO BAP_Query_Display_Template_Group_R (DisplayTemplateID, GroupID) VALUES ('0a0e0002-0000-4000-8000-000000000001', '0a0e0000-0000-4000-8000-000000000003');
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex) VALUES
+  ('0a0e0006-0000-4000-8000-000000000001', '0a0e0001-0000-4000-8000-000000000001', '0a0e0002-0000-4000-8000-000000000001', 1, 1);
+
+-- reserve states (ZB43)
+INSERT IGNORE INTO ZB43 (Dmcod, DmCpt, DmGrp, InpFrq) VALUES
+  ('1', '推荐', 'ZB43', 1), ('2', '考察', 'ZB43', 2), ('3', '确定', 'ZB43', 3), ('4', '退出', 'ZB43', 4), ('5', '使用', 'ZB43', 5);
+-- the sample template is also a common query (group 811fec65-…, which ChangYongQueryAction lists)
+INSERT IGNORE INTO BAP_Query_Template_Group_R (QueryTemplateID, GroupID) VALUES ('0a0e0001-0000-4000-8000-000000000001', '811fec65-39df-4eb7-8fd8-8bcd7c5a9e43');
+-- the administrator's personal grants on the sample templates (UserRight.GetTemplateRight / GetDisplayTemplateRight)
+INSERT IGNORE INTO BAP_User_Query_Template_R (Rid, UserID, QueryTemplateID, RightValue) VALUES
+  ('0a0e0007-0000-4000-8000-000000000001', '33333333-3333-3333-3333-333333333333', '0a0e0001-0000-4000-8000-000000000001', 1);
+INSERT IGNORE INTO BAP_User_Query_Display_Template_R (Rid, UserID, DisplayTemplateID, RightValue) VALUES
+  ('0a0e0007-0000-4000-8000-000000000002', '33333333-3333-3333-3333-333333333333', '0a0e0002-0000-4000-8000-000000000001', 1);
+INSERT IGNORE INTO s_DataTypes (dbcode, typedesc) VALUES ('C', '字符'), ('N', '数字'), ('D', '日期'), ('B', '是否');
+INSERT IGNORE INTO S_CodeTableDefine (DMGRP, CODTBLDSC, LEVELNUM, HIBERARCHY) VALUES ('ZB43', '后备干部状态', 1, '');
+INSERT IGNORE INTO QueryOperator (Id, UseTyp, Operator, Name, Element, Type, ForType) VALUES
+  (1, '1', '=', '等于', 1, 'compare', 'C,N,D,B'), (2, '1', '<>', '不等于', 1, 'compare', 'C,N,D,B'),
+  (3, '1', '>', '大于', 1, 'compare', 'N,D'), (4, '1', '<', '小于', 1, 'compare', 'N,D'),
+  (5, '1', '>=', '大于等于', 1, 'compare', 'N,D'), (6, '1', '<=', '小于等于', 1, 'compare', 'N,D'),
+  (7, '1', ' like ', '包含', 1, 'compare', 'C'), (8, '1', ' between ', '介于', 2, 'compare', 'N,D');
+-- fields of A01 offered to the condition builder of system 1011 (QueryTypeListAction, DropDownListAction)
+INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
+  SELECT '0a0e0008-0000-4000-8000-000000000001', 'A01', 'A0101', '姓名', 'C', 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0101');
+INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
+  SELECT '0a0e0008-0000-4000-8000-000000000002', 'A01', 'A0104', '性别', 'C', 2 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0104');
+INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
+  SELECT '0a0e0008-0000-4000-8000-000000000003', 'A01', 'A0107', '出生日期', 'D', 3 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0107');
+INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A01', '人员基本信息', 'A', 1), ('B01', '单位基本信息', 'B', 1);
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField, IsDisplayField)
+  SELECT f.ID, 1011, f.ID, 1, 1, 1 FROM s_FieldsDefine f WHERE f.TblCod = 'A01' AND f.FldCod IN ('A0101', 'A0104', 'A0107');
+
+-- sample units (root unit named by the RootB00 constant, one child) and persons with a reserve row,
+-- in the root org node, so the lists and trees have rows of their own
+INSERT IGNORE INTO B01 (B00, B0101, B0104, B0144B, BJXB0199, B01_Order) VALUES
+  ('0a0e0009-0000-4000-8000-000000000001', '示例局', '示例局', NULL, '1', 1),
+  ('0a0e0009-0000-4000-8000-000000000002', '示例局办公室', '办公室', '0a0e0009-0000-4000-8000-000000000001', '1', 2);
+INSERT IGNORE INTO B01_Node_R (B00, NodeID, PK) VALUES
+  ('0a0e0009-0000-4000-8000-000000000001', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', '1'),
+  ('0a0e0009-0000-4000-8000-000000000002', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', '1');
+INSERT IGNORE INTO s_Constant (CName, CValue) VALUES ('RootB00', '0a0e0009-0000-4000-8000-000000000001');
+INSERT IGNORE INTO A01 (A00, A0101, A0104, A0107, BJXA0109) VALUES
+  ('0a0e000a-0000-4000-8000-000000000001', '王一', '1', '1975-03-01', '1'),
+  ('0a0e000a-0000-4000-8000-000000000002', '王二', '2', '1985-06-01', '1');
+INSERT IGNORE INTO BJJA23 (RecordID, A00, BJJA2301B, BJJA2303, BJJA2314, BJJA2399) VALUES
+  ('0a0e000b-0000-4000-8000-000000000001', '0a0e000a-0000-4000-8000-000000000001', '0a0e0009-0000-4000-8000-000000000001', '正处', '2', 1);
+
+-- business-data review: a check template (persons without a birth date) in the review catalogue, a
+-- person-range template (all persons) and one review using both
+INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
+  ('0a0e0000-0000-4000-8000-000000000004', '业务信息审核', '审核用的校核模板', 'gbxxgl_YeWuXinXiShenHe', 3, '0a0e0000-0000-4000-8000-000000000001', 1, 1011),
+  ('0a0e0000-0000-4000-8000-000000000005', '基本信息校核', '人员基本信息的校核', 'JiBenXinXiJiaoHe', 1, '0a0e0000-0000-4000-8000-000000000004', 1, 1011);
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, Template_Desc, MainTable, MainField, WhereSQL, JoinSQL, TypeID, GroupId, IsAdvanced, PIndex) VALUES
+  ('0a0e0001-0000-4000-8000-000000000002', '未填出生日期', '出生日期未填写', 'A01', 'A00', 'A01.A0107 is null', '', '0a0e0000-0000-4000-8000-000000000005', 'a', 0, 2),
+  ('0a0e0001-0000-4000-8000-000000000003', '全部人员', '所有人员', 'A01', 'A00', '1=1', '', '0a0e0000-0000-4000-8000-000000000002', 'A', 0, 3);
+INSERT IGNORE INTO BAP_Query_Template_Group_R (QueryTemplateID, GroupID) VALUES
+  ('0a0e0001-0000-4000-8000-000000000002', '0a0e0000-0000-4000-8000-000000000005'),
+  ('0a0e0001-0000-4000-8000-000000000003', '0a0e0000-0000-4000-8000-000000000002');
+INSERT IGNORE INTO s_review (Reviewid, NodeID, Name, TemplateId, Pindex, personCheck) VALUES
+  ('0a0e000c-0000-4000-8000-000000000001', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', '基本信息审核', '0a0e0001-0000-4000-8000-000000000003', 1, 0);
+INSERT IGNORE INTO s_Review_Template_R (RID, Reviewid, TemplateId, IsRemind, Porder) VALUES
+  ('0a0e000d-0000-4000-8000-000000000001', '0a0e000c-0000-4000-8000-000000000001', '0a0e0001-0000-4000-8000-000000000002', 0, 1);
+INSERT IGNORE INTO s_Input_Template (InputTemplateID, TemplateName, URL) VALUES
+  ('0a0e000e-0000-4000-8000-000000000001', '人员基本信息', '/formdesign/XFormAction.do?XFormName=A01');
+INSERT IGNORE INTO s_Input_Template_xh_R (RID, codeid, xhtemplateid, inputTemplateID, isremind) VALUES
+  ('0a0e000f-0000-4000-8000-000000000001', '0a0e0000-0000-4000-8000-000000000005', '0a0e0001-0000-4000-8000-000000000002', '0a0e000e-0000-4000-8000-000000000001', 0);
+-- how the condition builder joins A01 to the sets its sample templates touch (s_TableLinkInf)
+INSERT IGNORE INTO s_TableLinkInf (SrcTbl, DesTbl, CmpExpr, YesSgl, LinkDsc, IsDefault) VALUES
+  ('A01', 'A02', 'A01.A00=A02.A00', 0, '人员-职务', 1),
+  ('A01', 'BJJA23', 'A01.A00=BJJA23.A00', 0, '人员-后备', 1);
