@@ -70,7 +70,9 @@ static class Rewriter
                 if (c != '\'') { i++; st++; }
                 i++;
                 while (i < s.Length && !(s[i] == '\'' && At(i + 1) != '\'')) i += s[i] == '\'' ? 2 : 1;
-                l.Add(new N('s', s[st..Math.Min(++i, s.Length)].Replace("\\", "\\\\"))); continue;   // MariaDB escapes with \\ 
+                // a GUID literal as SQL Server reads it for a uniqueidentifier: braces and trailing blanks dropped
+                string lit = System.Text.RegularExpressions.Regex.Replace(s[st..Math.Min(++i, s.Length)], @"^'\{?([0-9A-Fa-f]{8}-(?:[0-9A-Fa-f]{4}-){3}[0-9A-Fa-f]{12})\}? *'$", "'$1'");
+                l.Add(new N('s', lit.Replace("\\", "\\\\"))); continue;   // MariaDB escapes with \\ 
             }
             if (c is '[' or '"' or '`')
             {

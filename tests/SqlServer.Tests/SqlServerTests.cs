@@ -41,6 +41,10 @@ namespace SqlServer.Tests
             Assert.Equal("中文-中文", r["s2"]);
             Assert.IsType<Guid>(r["g"]);
             Assert.InRange((int)r["age"], 0, 60);
+            // a uniqueidentifier compares equal to its literal with braces or trailing blanks, as on SQL Server
+            string g = r["g"].ToString();
+            Assert.Equal(1, One("SELECT COUNT(*) FROM t_ss WHERE g = '{" + g + "}'"));
+            Assert.Equal(1, One("SELECT COUNT(*) FROM t_ss WHERE g = '" + g.ToUpper() + "  '"));
         }
 
         [Fact]
