@@ -274,7 +274,7 @@ namespace SolraDex.BAP.Util
         /// <param name="path">目录名</param>
         public static void CreateDirectory(string path)
         {
-            path = path.Replace("/", "\\");
+            path = path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);   // the platform's separator (Windows: \\)
             // Collapses one level of doubled backslashes. This also changes a leading "\\" UNC
             // prefix into a single backslash.
             path = path.Replace("\\\\", "\\");
