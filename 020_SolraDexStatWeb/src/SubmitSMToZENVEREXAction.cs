@@ -96,7 +96,7 @@ where A.uid='{0}'";
                 System.IO.Directory.Delete(filePath2, true);
 
             }
-            System.IO.Directory.CreateDirectory(filePath2);
+            SolraDex.BAP.Util.FileUtil.CreateDirectory(filePath2);
             DirectoryInfo dif = new DirectoryInfo(filePath2);
             dif.Attributes = FileAttributes.Normal;
             File.SetAttributes(filePath2, FileAttributes.Normal);
@@ -152,7 +152,7 @@ where A.uid in ({0})";
                             System.IO.Directory.Delete(filePath_child2, true);
 
                         }
-                        System.IO.Directory.CreateDirectory(filePath_child2);
+                        SolraDex.BAP.Util.FileUtil.CreateDirectory(filePath_child2);
                         DirectoryInfo dirchild = new DirectoryInfo(filePath_child2);
                         dirchild.Attributes = FileAttributes.Normal;
                         File.SetAttributes(filePath_child2, FileAttributes.Normal);

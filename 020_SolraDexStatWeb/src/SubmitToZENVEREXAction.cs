@@ -129,8 +129,8 @@ namespace SolraDex.Stat.Web
             // Any existing temp folder with the same name is removed first, so no stale files get
             // into the package.
             if (Directory.Exists(ServerDir)) { Directory.Delete(ServerDir, true); }
-            Directory.CreateDirectory(ServerDir);
-            if (!Directory.Exists(ZipPath)) { Directory.CreateDirectory(ZipPath); }
+            SolraDex.BAP.Util.FileUtil.CreateDirectory(ServerDir);
+            if (!Directory.Exists(ZipPath)) { SolraDex.BAP.Util.FileUtil.CreateDirectory(ZipPath); }
 
             DirectoryInfo d = new DirectoryInfo(ServerDir);
             d.Attributes = FileAttributes.Normal;
@@ -217,7 +217,7 @@ namespace SolraDex.Stat.Web
                         // + child name.
                         string childFilePath = FilePath + guid + unitName + @"\";
                         string childServerDir = ServerDir + @"\" + guid + unitName;
-                        Directory.CreateDirectory(childServerDir);
+                        SolraDex.BAP.Util.FileUtil.CreateDirectory(childServerDir);
                         DirectoryInfo dd = new DirectoryInfo(childServerDir);
                         dd.Attributes = FileAttributes.Normal;
                         File.SetAttributes(childServerDir, FileAttributes.Normal);

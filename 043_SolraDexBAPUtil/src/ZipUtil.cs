@@ -32,6 +32,7 @@ namespace SolraDex.BAP.Util
 
 		public static void ZipFolder(string path, string zipname) 
 		{ 
+			path = path.Replace('\\', Path.DirectorySeparatorChar); zipname = zipname.Replace('\\', Path.DirectorySeparatorChar);   // the platform's separator
 			if(!Directory.Exists(path)) 
 				return; 
 			// creates zip file in current directory of server 

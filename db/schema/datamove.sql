@@ -35,6 +35,10 @@ ALTER TABLE PartyMana ADD COLUMN IF NOT EXISTS DmGrp VARCHAR(50), ADD COLUMN IF 
   ADD COLUMN IF NOT EXISTS IsCanUse TINYINT(1) DEFAULT 1, ADD COLUMN IF NOT EXISTS Flag INT DEFAULT 0,
   ADD COLUMN IF NOT EXISTS CanMana TINYINT(1) DEFAULT 1;
 
+-- units: the agent sheet's 单位常用缩名 (045 B01 agent SQL, CheckAgent writes it back to B0108)
+CREATE TABLE IF NOT EXISTS B01 (B00 CHAR(36) NOT NULL PRIMARY KEY);
+ALTER TABLE B01 ADD COLUMN IF NOT EXISTS B0108 VARCHAR(100);
+
 -- ---- functions the import SQL calls (045 ImportUnit/ImportOrgan), written from those callers ----
 DELIMITER //
 -- level code of a code being added under p_parent: the parent's level code followed by the next
@@ -56,6 +60,11 @@ BEGIN
   END IF;
   RETURN CONCAT(v_base, LPAD((SELECT COUNT(*) + 1 FROM PartyMana_Hiber WHERE DmParentCod = p_parent AND DmParentLev IN (0, 1)), 3, '0'));
 END//
+-- after a unit/organisation/person stage of the import (045 ImportEngine, by name B00|D00|A00 and TblCod):
+-- the derived data of the imported row, as the party module's own saves make it
+CREATE OR REPLACE PROCEDURE SYNB01_Dygl_Function(IN B00 VARCHAR(40), IN TblCod VARCHAR(20)) CALL synB01(B00)//
+CREATE OR REPLACE PROCEDURE SYND01_Function(IN D00 VARCHAR(40), IN TblCod VARCHAR(20)) CALL synD01(D00)//
+CREATE OR REPLACE PROCEDURE SYNA01_Function_Dygl(IN A00 VARCHAR(40), IN TblCod VARCHAR(20)) CALL synA01(A00)//
 DELIMITER ;
 
 -- ---- export/import logs (046 ExportDownLog/GetExportHistory/ClearExportDownLog and the import twins) ----
@@ -70,6 +79,9 @@ CREATE TABLE IF NOT EXISTS Z_Nodetree_PartyHiber (NodeID CHAR(36) NOT NULL, Pare
 -- import concurrency gate (045 ImportCurrentLog: PackageName, NodeID, UserId, ImportTime in this order)
 CREATE TABLE IF NOT EXISTS DataMoveCurrentLog (PackageName VARCHAR(500) NOT NULL, NodeID CHAR(36), UserId CHAR(36), ImportTime VARCHAR(50));
 CREATE TABLE IF NOT EXISTS DataImport_D01_Temp (D00 CHAR(36) NOT NULL);
+-- the persons of one import batch per user (045 ImportOrgan/ImportEngine: A00, userID, NodeID, then the A01 values kept)
+CREATE TABLE IF NOT EXISTS A01_DataImport_Temp (A00 CHAR(36) NOT NULL, userID VARCHAR(50), NodeID CHAR(36), BJXA0110 VARCHAR(100),
+  BJXA0111 VARCHAR(100), BJXA0112 VARCHAR(100), BJXA0113 VARCHAR(100), BJXA0198 VARCHAR(100), KEY (userID));
 
 -- ---- cadre (059): the Tables-package column lists, the person finder's derived columns, staffing import ----
 CREATE TABLE IF NOT EXISTS S_INPUT_OUTPUT_XML (TBLCOD VARCHAR(50) NOT NULL, FLDCOD VARCHAR(50) NOT NULL, porder INT DEFAULT 0, PRIMARY KEY (TBLCOD, FLDCOD));

@@ -101,6 +101,7 @@ CREATE TABLE IF NOT EXISTS s_SystemID_B01_R (B00 CHAR(36) NOT NULL, NodeID CHAR(
 ALTER TABLE s_SystemID_B01_R ADD COLUMN IF NOT EXISTS RID CHAR(36);
 -- derived unit data: the unit's type (B0131) as the pages filter on it
 CREATE TABLE IF NOT EXISTS B01_Dygl_Function (B00 CHAR(36) NOT NULL PRIMARY KEY, UnitType VARCHAR(20), UnitTypeOfJB005 VARCHAR(20));
+ALTER TABLE B01_Dygl_Function ADD COLUMN IF NOT EXISTS UnitLev INT;
 
 -- ---- transfer of organisational relationship (008 ZuzhiGuanxiData, TransferPerson) ----
 CREATE TABLE IF NOT EXISTS T_TransferPerson (ApplyID CHAR(36) NOT NULL PRIMARY KEY, A00 CHAR(36), NewA00 CHAR(36), KEY (A00));
@@ -420,6 +421,31 @@ ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BP0102 VARCHAR(100), ADD COLUMN IF NOT 
 ALTER TABLE A01 ADD COLUMN IF NOT EXISTS AP0101 VARCHAR(100), ADD COLUMN IF NOT EXISTS P0121 VARCHAR(100),
   ADD COLUMN IF NOT EXISTS P0192A VARCHAR(100), ADD COLUMN IF NOT EXISTS PA0901 VARCHAR(100);
 
+-- business-data review (022 Ywcheck): the review tables (query.sql has them too; created here first on a new
+-- database), the review type, who set a verdict, and the verdicts on units and organisations
+CREATE TABLE IF NOT EXISTS s_review (Reviewid CHAR(36) NOT NULL PRIMARY KEY, NodeID CHAR(36), Name VARCHAR(200),
+  TemplateId CHAR(36), Pindex INT DEFAULT 0, personCheck TINYINT DEFAULT 0);
+ALTER TABLE s_review ADD COLUMN IF NOT EXISTS ReviewType VARCHAR(2);
+CREATE TABLE IF NOT EXISTS BAP_DATACHECK_REMIND (rid CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, a00 CHAR(36), templateid CHAR(36),
+  ispass TINYINT(1) DEFAULT 0, suggestion VARCHAR(1000));
+ALTER TABLE BAP_DATACHECK_REMIND ADD COLUMN IF NOT EXISTS UserId CHAR(36);
+CREATE TABLE IF NOT EXISTS BAP_DATACHECK_REMIND_B01 (Rid CHAR(36) NOT NULL PRIMARY KEY, B00 CHAR(36), TemplateID CHAR(36),
+  ispass TINYINT(1) DEFAULT 0, UserId CHAR(36), Suggestion VARCHAR(1000));
+CREATE TABLE IF NOT EXISTS BAP_DATACHECK_REMIND_D01 (Rid CHAR(36) NOT NULL PRIMARY KEY, D00 CHAR(36), TemplateID CHAR(36),
+  ispass TINYINT(1) DEFAULT 0, UserId CHAR(36), Suggestion VARCHAR(1000));
+
+-- Excel export (022 report): the persons a list export pages over, and the output captions of codes
+CREATE TABLE IF NOT EXISTS tempTableA00 (A00 CHAR(36) NOT NULL, KEY (A00));
+CREATE TABLE IF NOT EXISTS ZB_Output_Standard (DmGrp VARCHAR(20) NOT NULL, Dmcod VARCHAR(50) NOT NULL, OutDmcod VARCHAR(50), OutDmCpt VARCHAR(200),
+  PRIMARY KEY (DmGrp, Dmcod));
+-- Import of the summary workbooks (022 InfoCollect/LoadFile): the sheet rows are bulk-copied here, then
+-- ImportDzzxxhzData / ImportDyxxhzData take them in; sheet column j is column j of the table, in this order
+CREATE TABLE IF NOT EXISTS Dzzxxhzb_2017_Import (D0101 VARCHAR(200), D0121 VARCHAR(50), D0123 VARCHAR(50), BJXD0125 VARCHAR(100),
+  BJXD0121 VARCHAR(100), BJXD0124 VARCHAR(100), B0101 VARCHAR(200), B0131 VARCHAR(50), B9911 VARCHAR(50), DmlevCod VARCHAR(100));
+CREATE TABLE IF NOT EXISTS Dyxxhzb_2017_Import (A0101 VARCHAR(100), D0101 VARCHAR(200), A0184 VARCHAR(50), A0104 VARCHAR(10),
+  A0117 VARCHAR(50), A0107 VARCHAR(30), BJJA0801 VARCHAR(50), A0141 VARCHAR(50), C0201 VARCHAR(30), C0217 VARCHAR(30),
+  BJXA0101 VARCHAR(50), A3707C VARCHAR(100), A3707B VARCHAR(100), A3711 VARCHAR(200), C0234 VARCHAR(50), A3902 TINYINT(1),
+  BJJC0901 VARCHAR(30), A3905 TINYINT(1), A3906C VARCHAR(200));
 DELIMITER //
 -- Level of an organisation: 1 for a top one, one more per ancestor.
 CREATE FUNCTION IF NOT EXISTS GetOrgLev(p_dmcod VARCHAR(40)) RETURNS INT READS SQL DATA
@@ -567,4 +593,185 @@ CREATE OR REPLACE FUNCTION TinyintToChar(p VARCHAR(20)) RETURNS VARCHAR(20) DETE
 -- Age of a person in whole years from A0107 (birth date).
 CREATE OR REPLACE FUNCTION Age(p_a00 VARCHAR(40)) RETURNS INT READS SQL DATA
   RETURN (SELECT TIMESTAMPDIFF(YEAR, A0107, NOW()) FROM A01 WHERE A00 = p_a00)//
+-- Adds or rewrites a review of the party module: its name, range template, and one s_Review_Template_R row per
+-- check template in xhtemplateidLst (comma list), marked "remind" as the template is.
+CREATE OR REPLACE PROCEDURE procAddReview_party(IN reviewid VARCHAR(36), IN nodeid VARCHAR(36), IN name VARCHAR(200),
+  IN templateid VARCHAR(36), IN xhtemplateidLst LONGTEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE tid VARCHAR(36);
+  IF EXISTS (SELECT 1 FROM s_review r WHERE r.Reviewid = reviewid) THEN
+    UPDATE s_review SET Name = name, TemplateId = templateid WHERE s_review.Reviewid = reviewid;
+    DELETE FROM s_Review_Template_R WHERE s_Review_Template_R.Reviewid = reviewid;
+  ELSE
+    INSERT INTO s_review (Reviewid, NodeID, Name, TemplateId, Pindex, personCheck)
+      VALUES (reviewid, nodeid, name, templateid, (SELECT IFNULL(MAX(r.Pindex), 0) + 1 FROM s_review r WHERE r.NodeID = nodeid), 0);
+  END IF;
+  WHILE i <= LENGTH(xhtemplateidLst) - LENGTH(REPLACE(xhtemplateidLst, ',', '')) + 1 DO
+    SET tid = TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(xhtemplateidLst, ',', i), ',', -1));
+    IF tid <> '' THEN
+      INSERT INTO s_Review_Template_R (RID, Reviewid, TemplateId, IsRemind, Porder)
+        VALUES (UUID(), reviewid, tid, IFNULL((SELECT t.IsRemind FROM BAP_QUERY_TEMPLATE t WHERE t.TemplateID = tid), 0), i);
+    END IF;
+    SET i = i + 1;
+  END WHILE;
+END//
+-- Runs the check templates of a review over its objects (persons, units or organisations: the template's
+-- group): those objectBound selects, else those of node NodeID (persons of organisation orgID when given).
+-- One row per object and broken check template, an object's rows together: the object (objectID, its name,
+-- its organisation, orderby, 错误说明 of the rule), epcount (rules it breaks), the rule (TemplateID,
+-- maintable, isremind 0/1, errdsc), the input template that mends it (inputtemplateid, name, url) and the
+-- suggestion recorded for it. showType 'showremind' keeps only the "remind" rules. The caller writes its own
+-- results over columns 3 to 6 of this table, so those are text.
+CREATE OR REPLACE PROCEDURE proc_YWShenHe_party(IN ReviewID VARCHAR(36), IN orgID VARCHAR(36), IN NodeID VARCHAR(36),
+  IN showType VARCHAR(20), IN objectBound LONGTEXT)
+BEGIN
+  DECLARE done INT DEFAULT 0;
+  DECLARE tid, mt, mf VARCHAR(100);
+  DECLARE js, ws LONGTEXT;
+  DECLARE rem INT;
+  DECLARE g CHAR(1);
+  DECLARE cur CURSOR FOR SELECT t.TemplateID, t.MainTable, t.MainField, IFNULL(t.JoinSQL, ''), IFNULL(t.WhereSQL, ''), IFNULL(r.IsRemind, 0)
+    FROM s_Review_Template_R r INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = r.TemplateId
+    WHERE r.Reviewid = ReviewID AND (IFNULL(showType, '') <> 'showremind' OR r.IsRemind = 1) ORDER BY r.Porder;
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET done = 1;
+  CREATE OR REPLACE TEMPORARY TABLE ywsh_party (objectID CHAR(36), TemplateID CHAR(36), grp CHAR(1), IsRemind INT);
+  OPEN cur;
+  check_loop: LOOP
+    FETCH cur INTO tid, mt, mf, js, ws, rem;
+    IF done THEN LEAVE check_loop; END IF;
+    SET g = UPPER(LEFT(mt, 1));
+    EXECUTE IMMEDIATE CONCAT('INSERT INTO ywsh_party SELECT DISTINCT e.chk, ', QUOTE(tid), ', ', QUOTE(g), ', ', rem,
+      ' FROM (SELECT DISTINCT ', mt, '.', mf, ' AS chk FROM ', mt, ' ', js, IF(TRIM(ws) = '', '', IF(TRIM(ws) LIKE 'where %', CONCAT(' ', ws), CONCAT(' WHERE (', ws, ')'))), ') e WHERE e.chk IN (',
+      IF(IFNULL(objectBound, '') <> '', objectBound,
+        CONCAT('SELECT n.', g, '00 FROM ', g, '01_Node_R n', IF(g = 'A', ' INNER JOIN A01 ON A01.A00 = n.A00', ''), ' WHERE n.NodeID = ', QUOTE(NodeID),
+          IF(g = 'A' AND IFNULL(orgID, '') <> '', CONCAT(' AND A01.BJXA0112 = ', QUOTE(orgID)), ''))), ')');
+  END LOOP;
+  CLOSE cur;
+  SELECT e.objectID,
+    CASE e.grp WHEN 'A' THEN (SELECT A01.A0101 FROM A01 WHERE A01.A00 = e.objectID) WHEN 'D' THEN (SELECT D01.D0101 FROM D01 WHERE D01.D00 = e.objectID)
+      ELSE (SELECT B01.B0101 FROM B01 WHERE B01.B00 = e.objectID) END AS `名称`,
+    IF(e.grp = 'A', (SELECT D01.D0101 FROM A01 INNER JOIN D01 ON D01.D00 = A01.BJXA0112 WHERE A01.A00 = e.objectID), '') AS `所在组织`,
+    CONCAT('', e.objectID) AS orderby, IFNULL(NULLIF(t.Template_Desc, ''), t.TemplateName) AS `错误说明`,
+    CONCAT((SELECT COUNT(*) FROM ywsh_party x WHERE x.objectID = e.objectID)) AS epcount, CONCAT('', e.TemplateID) AS TemplateID,
+    t.MainTable AS maintable, e.IsRemind AS isremind,
+    IFNULL(xr.inputTemplateID, '') AS inputtemplateid, IFNULL(it.TemplateName, '') AS name, IFNULL(it.URL, '') AS url,
+    IFNULL(CASE e.grp WHEN 'A' THEN (SELECT MAX(d.suggestion) FROM BAP_DATACHECK_REMIND d WHERE d.a00 = e.objectID AND d.templateid = e.TemplateID)
+      WHEN 'D' THEN (SELECT MAX(d.Suggestion) FROM BAP_DATACHECK_REMIND_D01 d WHERE d.D00 = e.objectID AND d.TemplateID = e.TemplateID)
+      ELSE (SELECT MAX(d.Suggestion) FROM BAP_DATACHECK_REMIND_B01 d WHERE d.B00 = e.objectID AND d.TemplateID = e.TemplateID) END, '') AS suggestion,
+    '' AS errdsc
+  FROM ywsh_party e INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = e.TemplateID
+  LEFT JOIN s_Input_Template_xh_R xr ON xr.xhtemplateid = e.TemplateID LEFT JOIN s_Input_Template it ON it.InputTemplateID = xr.inputTemplateID
+  ORDER BY `名称`, e.objectID, inputtemplateid;
+  DROP TEMPORARY TABLE ywsh_party;
+END//
+-- Takes in the organisations of the staged organisation sheet under the grassroots committee named jcdwName
+-- (an organisation of that name): each row's organisation (found by name below the committee, else added as its
+-- child with the row's code, in the committee's node), its type and situation, and its unit (found by name, else
+-- added) linked to it.
+CREATE OR REPLACE PROCEDURE ImportDzzxxhzData(IN jcdwName VARCHAR(200))
+BEGIN
+  DECLARE done INT DEFAULT 0;
+  DECLARE top, d, b, node VARCHAR(36);
+  DECLARE nm, typ, sit, x125, x121, x124, un, ut, us, lev VARCHAR(200);
+  DECLARE cur CURSOR FOR SELECT D0101, D0121, D0123, BJXD0125, BJXD0121, BJXD0124, B0101, B0131, B9911, DmlevCod
+    FROM Dzzxxhzb_2017_Import WHERE IFNULL(D0101, '') <> '';
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET done = 1;
+  SET top = (SELECT D01.D00 FROM D01 WHERE D01.D0101 = jcdwName LIMIT 1);
+  SET node = (SELECT r.NodeID FROM D01_Node_R r WHERE r.D00 = top LIMIT 1);
+  OPEN cur;
+  row_loop: LOOP
+    FETCH cur INTO nm, typ, sit, x125, x121, x124, un, ut, us, lev;
+    IF done THEN LEAVE row_loop; END IF;
+    IF top IS NULL THEN LEAVE row_loop; END IF;
+    SET d = IF(nm = jcdwName, top, (SELECT D01.D00 FROM D01 JOIN PartyMana_Hiber h ON h.DmCod = D01.D00 AND h.DmParentCod = top
+      WHERE D01.D0101 = nm LIMIT 1));
+    IF d IS NULL THEN
+      SET d = UUID();
+      INSERT INTO PartyMana (DmCod, DmGrp, DmCpt, DmAbr1, DmLevCod, InpFrq, IsCanUse, CanMana)
+        VALUES (d, 'PartyMana', nm, nm, lev, (SELECT IFNULL(MAX(p.InpFrq), 0) + 1 FROM PartyMana p), 1, 1);
+      INSERT INTO PartyMana_Hiber (DmCod, DmParentCod, DmParentLev)
+        SELECT d, h.DmParentCod, h.DmParentLev + 1 FROM PartyMana_Hiber h WHERE h.DmCod = top AND h.DmParentLev > 0
+        UNION ALL SELECT d, top, 1;
+      INSERT INTO D01 (D00, D0101, D0104) VALUES (d, nm, nm);
+      INSERT INTO D01_Node_R (D00, NodeID) VALUES (d, node);
+    ELSEIF IFNULL(lev, '') <> '' THEN
+      UPDATE PartyMana SET DmLevCod = lev WHERE PartyMana.DmCod = d;
+    END IF;
+    UPDATE D01 SET D0121 = typ, D0123 = sit, BJXD0125 = x125, BJXD0121 = x121, BJXD0124 = x124 WHERE D01.D00 = d;
+    IF IFNULL(un, '') <> '' THEN
+      SET b = (SELECT B01.B00 FROM B01 WHERE B01.B0101 = un LIMIT 1);
+      IF b IS NULL THEN
+        SET b = UUID();
+        INSERT INTO B01 (B00, B0101) VALUES (b, un);
+        INSERT INTO ZB02 (DmCod, DmGrp, DmCpt, DmAbr1) VALUES (b, 'ZB02', un, un);
+        INSERT INTO B01_Node_R (B00, NodeID) VALUES (b, node);
+      END IF;
+      UPDATE B01 SET B0131 = ut WHERE B01.B00 = b;
+      IF EXISTS (SELECT 1 FROM B99 WHERE B99.B00 = b) THEN UPDATE B99 SET B9911 = us WHERE B99.B00 = b;
+      ELSE INSERT INTO B99 (RecordID, ID, B00, B9911) VALUES (UUID(), 1, b, us); END IF;
+      IF NOT EXISTS (SELECT 1 FROM D01_B01_R r WHERE r.D00 = d AND r.B00 = b) THEN
+        INSERT INTO D01_B01_R (RID, D00, B00) VALUES (UUID(), d, b);
+      END IF;
+      CALL synd01_b01_r(d);
+    END IF;
+    CALL synD01(d);
+  END LOOP;
+  CLOSE cur;
+END//
+-- Takes in the members of the staged member sheet under the grassroots committee named jcdwName: each row's
+-- branch is found by name below the committee (rows of an unknown branch are left out); the member is found by
+-- identity number (A0184), else added to the branch as a party member, numbered after its last one, in the
+-- committee's node; the person's fields are set, and the communication, party, reduction, award and contact
+-- records a member lacks are added. importRes is '1' when members of the committee's branches are missing
+-- from the sheet (reduced or moved out: to be handled by hand), else '0'.
+CREATE OR REPLACE PROCEDURE ImportDyxxhzData(IN jcdwName VARCHAR(200), OUT importRes VARCHAR(1))
+BEGIN
+  DECLARE done INT DEFAULT 0;
+  DECLARE top, d, a, node VARCHAR(36);
+  DECLARE nm, dn, card, sex, nat, birth, edu, kind, c01, c17, job, tel1, tel2, addr, st, lost, lostd, flow, flowto VARCHAR(200);
+  DECLARE cur CURSOR FOR SELECT A0101, D0101, A0184, A0104, A0117, A0107, BJJA0801, A0141, C0201, C0217, BJXA0101, A3707C, A3707B,
+    A3711, C0234, A3902, BJJC0901, A3905, A3906C FROM Dyxxhzb_2017_Import WHERE IFNULL(A0101, '') <> '' AND IFNULL(D0101, '') <> '';
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET done = 1;
+  SET top = (SELECT D01.D00 FROM D01 WHERE D01.D0101 = jcdwName LIMIT 1);
+  SET node = (SELECT r.NodeID FROM D01_Node_R r WHERE r.D00 = top LIMIT 1);
+  OPEN cur;
+  row_loop: LOOP
+    FETCH cur INTO nm, dn, card, sex, nat, birth, edu, kind, c01, c17, job, tel1, tel2, addr, st, lost, lostd, flow, flowto;
+    IF done THEN LEAVE row_loop; END IF;
+    SET d = IF(dn = jcdwName, top, (SELECT D01.D00 FROM D01 JOIN PartyMana_Hiber h ON h.DmCod = D01.D00 AND h.DmParentCod = top
+      WHERE D01.D0101 = dn LIMIT 1));
+    IF d IS NOT NULL THEN
+      SET a = (SELECT A01.A00 FROM A01 WHERE A01.A0184 = card AND IFNULL(card, '') <> '' LIMIT 1);
+      IF a IS NULL THEN
+        SET a = UUID();
+        INSERT INTO A01 (A00, A0101, BJXA0111, BJXA0112, BJXA0113)
+          VALUES (a, nm, 'P1', d, (SELECT IFNULL(MAX(x.BJXA0113), 0) + 1 FROM A01 x WHERE x.BJXA0112 = d));
+        INSERT INTO A01_Node_R (A00, NodeID, pk) VALUES (a, node, '1');
+      END IF;
+      UPDATE A01 SET A0101 = nm, A0184 = card, A0104 = sex, A0117 = nat, A0107 = NULLIF(birth, ''), A0141 = kind, BJXA0101 = job, BJXA0112 = d
+        WHERE A01.A00 = a;
+      IF NOT EXISTS (SELECT 1 FROM A37 WHERE A37.A00 = a) THEN INSERT INTO A37 (RecordID, ID, A00, A3707C, A3707B, A3711) VALUES (UUID(), 1, a, tel1, tel2, addr); END IF;
+      IF NOT EXISTS (SELECT 1 FROM C02 WHERE C02.A00 = a) THEN INSERT INTO C02 (RecordID, ID, A00, C0201, C0217, C0234) VALUES (UUID(), 1, a, c01, c17, st); END IF;
+      IF NOT EXISTS (SELECT 1 FROM A39 WHERE A39.A00 = a) THEN INSERT INTO A39 (RecordID, ID, A00, A3902, A3905, A3906C) VALUES (UUID(), 1, a, lost, flow, flowto); END IF;
+      IF NOT EXISTS (SELECT 1 FROM BJJA08 WHERE BJJA08.A00 = a) AND IFNULL(edu, '') <> '' THEN INSERT INTO BJJA08 (RecordID, ID, A00, BJJA0801) VALUES (UUID(), 1, a, edu); END IF;
+      IF NOT EXISTS (SELECT 1 FROM BJJC09 WHERE BJJC09.A00 = a) AND IFNULL(lostd, '') <> '' THEN INSERT INTO BJJC09 (RecordID, ID, A00, BJJC0901) VALUES (UUID(), 1, a, lostd); END IF;
+      CALL synA01(a);
+    END IF;
+  END LOOP;
+  CLOSE cur;
+  SET importRes = IF(EXISTS (SELECT 1 FROM A01 WHERE A01.BJXA0111 = 'P1'
+    AND (A01.BJXA0112 = top OR EXISTS (SELECT 1 FROM PartyMana_Hiber h WHERE h.DmCod = A01.BJXA0112 AND h.DmParentCod = top))
+    AND NOT EXISTS (SELECT 1 FROM Dyxxhzb_2017_Import i WHERE i.A0184 = A01.A0184)), '1', '0');
+END//
+-- After a member's party record (C02) came in with an import or a transfer: A01's party-join date (A0144) follows
+-- the join date (C0201) of the latest record.
+CREATE OR REPLACE PROCEDURE SynA01_C02(IN A00 VARCHAR(40))
+BEGIN
+  UPDATE A01 SET A0144 = (SELECT c.C0201 FROM C02 c WHERE c.A00 = A00 ORDER BY c.ID DESC LIMIT 1)
+    WHERE A01.A00 = A00 AND EXISTS (SELECT 1 FROM C02 c WHERE c.A00 = A00);
+END//
+-- 1 when the node has a child node in Z_NodeTree.
+CREATE OR REPLACE FUNCTION nodeHaschild(p_nodeid VARCHAR(40)) RETURNS INT READS SQL DATA
+  RETURN EXISTS (SELECT 1 FROM Z_NodeTree WHERE ParentID = p_nodeid)//
 DELIMITER ;

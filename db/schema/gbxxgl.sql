@@ -447,13 +447,14 @@ CREATE TABLE IF NOT EXISTS BAP_User_JKUser_R (UserID CHAR(36) NOT NULL, JKUserID
 DELIMITER //
 -- synA01(a00): after a person's A01 row changes (AddPersonSaveAction, batch saves) the derived row
 -- A01_Function is brought up to date: created when missing, name, order and age taken from A01.
-CREATE OR REPLACE PROCEDURE synA01(IN pa00 VARCHAR(36))
+-- (the parameter is A00 as the callers name it: SqlParameter "@A00", "exec SynA01 @A00=")
+CREATE OR REPLACE PROCEDURE synA01(IN A00 VARCHAR(36))
 BEGIN
-  INSERT IGNORE INTO A01_Function (A00) SELECT A00 FROM A01 WHERE A00 = pa00;
+  INSERT IGNORE INTO A01_Function (A00) SELECT a.A00 FROM A01 a WHERE a.A00 = A00;
   UPDATE A01_Function f JOIN A01 a ON a.A00 = f.A00
     SET f.A01_A0101 = a.A0101, f.A01_Order = a.A01_Order,
         f.age = IF(a.A0107 IS NULL, NULL, TIMESTAMPDIFF(YEAR, a.A0107, NOW()))
-    WHERE f.A00 = pa00;
+    WHERE f.A00 = A00;
 END //
 DELIMITER ;
 ALTER TABLE A02 ADD COLUMN IF NOT EXISTS ID INT DEFAULT 0, ADD COLUMN IF NOT EXISTS A0243 VARCHAR(50), ADD COLUMN IF NOT EXISTS A0245 VARCHAR(200), ADD COLUMN IF NOT EXISTS BJXA0202 INT DEFAULT 0, ADD COLUMN IF NOT EXISTS BJXA0204 VARCHAR(50);
@@ -534,3 +535,329 @@ CREATE OR REPLACE PROCEDURE GBXXGL_JYCZ_QuShi(IN personid VARCHAR(36), IN qushit
   CALL GBXXGL_JYCZ_Exit(personid, '6', qushitime, NULL, qushiyuanyin, op_user_id, userip, nodeid) //
 DELIMITER ;
 ALTER TABLE A30 ADD COLUMN IF NOT EXISTS A3011 VARCHAR(500);
+-- ==== 9 moves between nodes (调出 / 调入 / 处室调动) ====
+-- A01_Node_Move: one row per move of a person from node Node_Src to Node_Des; State 1 sent and
+-- waiting, 2 received, 3 sent back by the receiving node, 4 withdrawn by the sender (the states
+-- the move pages filter on). Outside the system (视外) the target is the empty guid.
+CREATE TABLE IF NOT EXISTS A01_Node_Move (RID CHAR(36) NOT NULL PRIMARY KEY, A00 CHAR(36), Node_Src CHAR(36), Node_Des CHAR(36),
+  State VARCHAR(10), `Desc` VARCHAR(1000), StartTime DATETIME(3), EndTime DATETIME(3), KEY (A00), KEY (Node_Des));
+DELIMITER //
+-- the person (active, BJXA0109 '1', in the sending node, with no move waiting) is sent to node
+-- op_new: the move waits (State 1) and the person is marked as moving out (BJXA0109 '3') until the
+-- other node receives or sends back, or the sender withdraws. One value back: '1' done, else the id.
+CREATE OR REPLACE PROCEDURE GBXXGL_JYCZ_shineidiaochu(IN person VARCHAR(36), IN time VARCHAR(50), IN op_user_id VARCHAR(36), IN op_old VARCHAR(36),
+  IN op_new VARCHAR(36), IN userip VARCHAR(50), IN nodeid VARCHAR(36), IN rid VARCHAR(36))
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM A01 a JOIN A01_Node_R r ON r.A00 = a.A00 AND r.NodeID = nodeid WHERE a.A00 = person AND IFNULL(a.BJXA0109, '1') = '1')
+     OR EXISTS (SELECT 1 FROM A01_Node_Move m WHERE m.A00 = person AND m.State = '1') OR IFNULL(op_new, '') = '' THEN
+    SELECT person AS result;
+  ELSE
+    INSERT INTO A01_Node_Move (RID, A00, Node_Src, Node_Des, State, StartTime)
+      VALUES (IF(IFNULL(rid, '') = '', UUID(), rid), person, op_old, op_new, '1', IFNULL(NULLIF(time, ''), NOW()));
+    UPDATE A01 SET BJXA0109 = '3' WHERE A00 = person;
+    INSERT INTO BAP_OP_LOG (LOG_ID, LOG_DATE, LOG_TYPE, OP_NAME, OP_TYPE, OP_TABLE, OP_PK_VALUE, OP_USER_ID, OP_OLD, OP_NEW, USERIP)
+      VALUES (UUID(), NOW(), 'database', 'move out', 'shinei', 'A01_Node_Move', person, op_user_id, op_old, op_new, userip);
+    SELECT '1' AS result;
+  END IF;
+END //
+-- the person leaves the system (视外调出): the move is done at once (State 2, no receiving node),
+-- the person leaves post (BJXA0109 '2', current posts ended).
+CREATE OR REPLACE PROCEDURE GBXXGL_JYCZ_shiwaidiaochu(IN person VARCHAR(36), IN time VARCHAR(50), IN op_user_id VARCHAR(36), IN op_old VARCHAR(36),
+  IN op_new VARCHAR(36), IN userip VARCHAR(50), IN nodeid VARCHAR(36), IN `desc` VARCHAR(1000))
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM A01 a JOIN A01_Node_R r ON r.A00 = a.A00 AND r.NodeID = nodeid WHERE a.A00 = person AND IFNULL(a.BJXA0109, '1') = '1') THEN
+    SELECT person AS result;
+  ELSE
+    INSERT INTO A01_Node_Move (RID, A00, Node_Src, Node_Des, State, `Desc`, StartTime, EndTime)
+      VALUES (UUID(), person, op_old, op_new, '2', `desc`, IFNULL(NULLIF(time, ''), NOW()), NOW());
+    UPDATE A01 SET BJXA0109 = '2' WHERE A00 = person;
+    UPDATE A02 SET A0255 = '0' WHERE A00 = person AND A0255 = '1';
+    INSERT INTO BAP_OP_LOG (LOG_ID, LOG_DATE, LOG_TYPE, OP_NAME, OP_TYPE, OP_TABLE, OP_PK_VALUE, OP_USER_ID, OP_OLD, OP_NEW, USERIP)
+      VALUES (UUID(), NOW(), 'database', 'move out', 'shiwai', 'A01_Node_Move', person, op_user_id, op_old, `desc`, userip);
+    SELECT '1' AS result;
+  END IF;
+END //
+-- the receiving node takes the person in: the record is copied under NewA00 (the copy made on an
+-- earlier move into this node, else a new id) into Node_Des, with the office (JB01) and identity
+-- (JB03) picked; the history links the copy to the sent record; the sent record leaves (BJXA0109
+-- '2'), the copy is active, and the move is done (State 2).
+CREATE OR REPLACE PROCEDURE GBXXGL_PersonNodeMoveIn(IN A00 VARCHAR(36), IN NewA00 VARCHAR(36), IN NodeID_Src VARCHAR(36), IN NodeID_Des VARCHAR(36),
+  IN JB01 VARCHAR(50), IN JB03 VARCHAR(50))
+BEGIN
+  DECLARE cols TEXT;
+  IF NOT EXISTS (SELECT 1 FROM A01 a WHERE a.A00 = NewA00) THEN
+    SELECT GROUP_CONCAT(CONCAT('`', COLUMN_NAME, '`')) INTO cols FROM information_schema.COLUMNS
+      WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = 'A01' AND COLUMN_NAME <> 'A00';
+    SET @copy_sql = CONCAT('INSERT INTO A01 (A00, ', cols, ') SELECT ?, ', cols, ' FROM A01 WHERE A00 = ?');
+    SET @copy_new = NewA00, @copy_old = A00;
+    PREPARE st FROM @copy_sql;
+    EXECUTE st USING @copy_new, @copy_old;
+    DEALLOCATE PREPARE st;
+  END IF;
+  UPDATE A01 a SET a.BJXA0109 = '1' WHERE a.A00 = NewA00;
+  UPDATE A01 a SET a.BJXA0109 = '2' WHERE a.A00 = A00 AND A00 <> NewA00;
+  INSERT IGNORE INTO A01_Node_R (A00, NodeID, pk) VALUES (NewA00, NodeID_Des, '1');
+  IF NOT EXISTS (SELECT 1 FROM A01_Node_History h WHERE h.A00 = NewA00 AND h.A00_history = NewA00) THEN
+    INSERT INTO A01_Node_History (id, A00, A00_history, Node_history) VALUES (UUID(), NewA00, NewA00, NodeID_Des);
+  END IF;
+  INSERT INTO A01_Node_History (id, A00, A00_history, Node_history) VALUES (UUID(), NewA00, A00, NodeID_Src);
+  IF IFNULL(JB01, '') <> '' THEN INSERT INTO A01_JB01_R (RID, A00, Dmcod, NodeID) VALUES (UUID(), NewA00, JB01, NodeID_Des); END IF;
+  IF IFNULL(JB03, '') <> '' THEN INSERT INTO A01_JB03_R (RID, A00, Dmcod, NodeID) VALUES (UUID(), NewA00, JB03, NodeID_Des); END IF;
+  UPDATE A01_Node_Move m SET m.State = '2', m.EndTime = NOW() WHERE m.A00 = A00 AND m.Node_Des = NodeID_Des AND m.State = '1';
+END //
+DELIMITER ;
+
+-- 11 rosters: a saved roster row has no user, group, date or order of its own (the history row class writes
+-- none; the list queries read UserID from the list name and A02_Order from A02_Function unqualified)
+ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS GroupID, DROP COLUMN IF EXISTS UserID,
+  DROP COLUMN IF EXISTS SaveDate, DROP COLUMN IF EXISTS A02_Order;
+-- a roster's change log (MingCeLog, NQGBMingCeLog)
+CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
+  LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
+  MingCeID CHAR(36), B00 CHAR(36), A00 CHAR(36), OP_type VARCHAR(20), OP_value LONGTEXT, USERIP VARCHAR(50), KEY (B00));
+-- end 11
+-- ==== 16 comparison with the standard database (比对) ====
+-- the standard copies of people (Bap_Compare_A01, matched to the formal record by A00) and their
+-- posts (Bap_Compare_A02); the comparison batches (the open one has IsCanUse 1, a saved one its
+-- BatchDate) and per person the differences found (Error: not in the standard copy; A01Error:
+-- basic information; A02Error: posts; A05Error: grade)
+CREATE TABLE IF NOT EXISTS Bap_Compare_A01 (A00 CHAR(36) NOT NULL PRIMARY KEY, A0101 VARCHAR(100), BJXA0118 VARCHAR(100), A0501B VARCHAR(50),
+  curGradeTime VARCHAR(50), IsZaiRenShiGuan INT DEFAULT 0);
+CREATE TABLE IF NOT EXISTS Bap_Compare_A02 (RecordID CHAR(36) NOT NULL PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A0201B VARCHAR(100),
+  BJXA0201C VARCHAR(200), A0215B VARCHAR(100), A0217 VARCHAR(200), A0255 VARCHAR(10) DEFAULT '1', KEY (A00));
+CREATE TABLE IF NOT EXISTS Bap_Compare_Batch (BatchID CHAR(36) NOT NULL PRIMARY KEY, BatchDate VARCHAR(20) DEFAULT '', IsCanUse INT DEFAULT 1);
+CREATE TABLE IF NOT EXISTS Bap_Compare_Info (RID CHAR(36) NOT NULL PRIMARY KEY, A00 CHAR(36), A0101 VARCHAR(100), Error VARCHAR(1000) DEFAULT '',
+  A01Error VARCHAR(1000) DEFAULT '', A02Error VARCHAR(1000) DEFAULT '', A05Error VARCHAR(1000) DEFAULT '', JB01Cod VARCHAR(50), BatchID CHAR(36),
+  Status VARCHAR(10) DEFAULT '0', KEY (A00), KEY (BatchID));
+-- appointment duty flow (the comparison reads which proposals of a person are in step '07')
+CREATE TABLE IF NOT EXISTS BJQEDutyFlow (RecordID CHAR(36) NOT NULL, MType VARCHAR(10), KEY (RecordID));
+DELIMITER //
+-- proc_ComparePerson(type, personidstr, sqljoin, sqlwhere, isbz, isReBulit): the people of
+-- personidstr (a quoted list "'id1','id2'") are compared with their standard copies into the open
+-- batch (made when none is open); isReBulit drops their earlier results first.
+CREATE OR REPLACE PROCEDURE proc_ComparePerson(IN type VARCHAR(10), IN personidstr LONGTEXT, IN sqljoin LONGTEXT, IN sqlwhere LONGTEXT,
+  IN isbz VARCHAR(10), IN isReBulit INT)
+BEGIN
+  DECLARE b CHAR(36);
+  SELECT BatchID INTO b FROM Bap_Compare_Batch WHERE IsCanUse = 1 LIMIT 1;
+  IF b IS NULL THEN SET b = UUID(); INSERT INTO Bap_Compare_Batch (BatchID, BatchDate, IsCanUse) VALUES (b, '', 1); END IF;
+  IF isReBulit = 1 THEN
+    DELETE FROM Bap_Compare_Info WHERE BatchID = b AND LOCATE(CONCAT('''', A00, ''''), personidstr) > 0;
+  END IF;
+  INSERT INTO Bap_Compare_Info (RID, A00, A0101, Error, A01Error, A02Error, A05Error, JB01Cod, BatchID, Status)
+  SELECT UUID(), a.A00, a.A0101,
+    IF(s.A00 IS NULL, '标准库中无此人', ''),
+    IF(s.A00 IS NULL, '', CONCAT(IF(IFNULL(a.A0101, '') <> IFNULL(s.A0101, ''), CONCAT('姓名：', IFNULL(s.A0101, ''), '；'), ''),
+                                 IF(IFNULL(a.BJXA0118, '') <> IFNULL(s.BJXA0118, ''), CONCAT('所在单位：', IFNULL(s.BJXA0118, ''), '；'), ''))),
+    IF(s.A00 IS NULL, '', IF((SELECT COUNT(*) FROM A02 p WHERE p.A00 = a.A00 AND p.A0255 = '1' AND NOT EXISTS (SELECT 1 FROM Bap_Compare_A02 q
+         WHERE q.A00 = p.A00 AND IFNULL(q.A0201B, '') = IFNULL(p.A0201B, '') AND IFNULL(q.A0215B, '') = IFNULL(p.A0215B, ''))) > 0
+       OR (SELECT COUNT(*) FROM A02 p WHERE p.A00 = a.A00 AND p.A0255 = '1') <> (SELECT COUNT(*) FROM Bap_Compare_A02 q WHERE q.A00 = a.A00 AND IFNULL(q.A0255, '1') = '1'),
+       '现任职务与标准库不一致；', '')),
+    IF(s.A00 IS NULL OR IFNULL(a.A0501B, '') = IFNULL(s.A0501B, ''), '', CONCAT('职级：', IFNULL(s.A0501B, ''), '；')),
+    (SELECT j.Dmcod FROM A01_JB01_R j WHERE j.A00 = a.A00 LIMIT 1), b, '0'
+  FROM A01 a LEFT JOIN Bap_Compare_A01 s ON s.A00 = a.A00
+  WHERE LOCATE(CONCAT('''', a.A00, ''''), personidstr) > 0;
+  SELECT COUNT(*) AS result FROM Bap_Compare_Info WHERE BatchID = b;
+END //
+-- proc_MatchComparPerson(personstr): the standard people of the list take the key of the one
+-- formal person of the same name (people with no or more than one namesake stay as they are).
+CREATE OR REPLACE PROCEDURE proc_MatchComparPerson(IN personstr LONGTEXT)
+BEGIN
+  UPDATE Bap_Compare_A02 q JOIN Bap_Compare_A01 s ON s.A00 = q.A00
+    JOIN (SELECT MIN(A00) A00, A0101 FROM A01 GROUP BY A0101 HAVING COUNT(*) = 1) a ON a.A0101 = s.A0101
+    SET q.A00 = a.A00 WHERE LOCATE(CONCAT('''', s.A00, ''''), personstr) > 0 AND NOT EXISTS (SELECT 1 FROM Bap_Compare_A01 x WHERE x.A00 = a.A00);
+  UPDATE Bap_Compare_A01 s JOIN (SELECT MIN(A00) A00, A0101 FROM A01 GROUP BY A0101 HAVING COUNT(*) = 1) a ON a.A0101 = s.A0101
+    SET s.A00 = a.A00 WHERE LOCATE(CONCAT('''', s.A00, ''''), personstr) > 0 AND NOT EXISTS (SELECT 1 FROM Bap_Compare_A01 x WHERE x.A00 = a.A00);
+  SELECT '1' AS result;
+END //
+-- proc_SynComparePerson(type, personidstr, recordidstr): the standard copy is written into the
+-- formal record: type 2 the posts of recordidstr (replacing the person's current posts), else the
+-- basic information (name, unit, grade) of the people of personidstr.
+CREATE OR REPLACE PROCEDURE proc_SynComparePerson(IN type VARCHAR(10), IN personidstr LONGTEXT, IN recordidstr LONGTEXT)
+BEGIN
+  IF type = '2' THEN
+    UPDATE A02 p SET p.A0255 = '0' WHERE p.A0255 = '1' AND p.A00 IN (SELECT q.A00 FROM Bap_Compare_A02 q WHERE LOCATE(CONCAT('''', q.RecordID, ''''), recordidstr) > 0);
+    INSERT INTO A02 (RecordID, A00, ID, A0201B, A0215B, A0255)
+      SELECT UUID(), q.A00, q.ID, q.A0201B, q.A0215B, '1' FROM Bap_Compare_A02 q WHERE LOCATE(CONCAT('''', q.RecordID, ''''), recordidstr) > 0;
+  ELSE
+    UPDATE A01 a JOIN Bap_Compare_A01 s ON s.A00 = a.A00 SET a.A0101 = s.A0101, a.BJXA0118 = s.BJXA0118, a.A0501B = IFNULL(s.A0501B, a.A0501B)
+      WHERE LOCATE(CONCAT('''', a.A00, ''''), personidstr) > 0;
+  END IF;
+  -- one row per person: synced (issyn) or not, as the caller reads it (a person with no standard copy is not)
+  CREATE OR REPLACE TEMPORARY TABLE syn_result (a0101 VARCHAR(100), issyn TINYINT(1));
+  INSERT INTO syn_result SELECT a.A0101, s.A00 IS NOT NULL FROM A01 a LEFT JOIN Bap_Compare_A01 s ON s.A00 = a.A00
+    WHERE LOCATE(CONCAT('''', a.A00, ''''), personidstr) > 0;
+  SELECT a0101, issyn FROM syn_result;
+  DROP TEMPORARY TABLE syn_result;
+END //
+DELIMITER ;
+
+-- 12 young cadres (NianQingGanBuAction): a recognition (BJJA25 row) is mirrored in NQGB_LinXuan;
+-- exit (出库) fills BJJA2510/2511; its code tables are read for the change log.
+ALTER TABLE BJJA25 ADD COLUMN IF NOT EXISTS BJJA2507 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJJA2510 VARCHAR(50),
+  ADD COLUMN IF NOT EXISTS BJJA2511C VARCHAR(500);
+CREATE TABLE IF NOT EXISTS NQGB_LinXuan (
+  RecordID CHAR(36) NOT NULL PRIMARY KEY, A00 CHAR(36), BJJA2501 VARCHAR(500), BJJA2507 VARCHAR(500), LaiYuan VARCHAR(10),
+  BJJA2511 VARCHAR(500), RuKu_UserID VARCHAR(50), RuKu_Time DATETIME, GroupID VARCHAR(50), ChuKu_UserID VARCHAR(50),
+  ChuKu_Time DATETIME, ShanChu_UserID VARCHAR(50), ShanChu_Time DATETIME, IsDelete VARCHAR(1));
+CREATE TABLE IF NOT EXISTS BJ251 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ252 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ255 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ258 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ259 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ262 LIKE JB004;
+CREATE TABLE IF NOT EXISTS BJ112A LIKE JB004;
+DELIMITER //
+-- synbjja25(A00): after a person's recognitions change, the latest one (highest ID) is the current one
+-- (BJJA2599 = '1'), which exit and delete then address.
+CREATE OR REPLACE PROCEDURE synbjja25(IN A00 VARCHAR(36))
+BEGIN
+  UPDATE BJJA25 b SET b.BJJA2599 = IF(b.ID = (SELECT MAX(m.ID) FROM (SELECT ID, A00 FROM BJJA25) m WHERE m.A00 = A00), '1', '0')
+    WHERE b.A00 = A00;
+END //
+DELIMITER ;
+-- end 12
+-- ==== 17 imports (任免表 .lrm files) ====
+DELIMITER //
+-- GBRM_RMDataInput(NodeID, ganburenzhi, guanlichushi, ganbushenfen, flag, strInfo): one person of
+-- an uploaded appointment-form file (LoadPersonAction: the file's lines joined with '~', quoted
+-- comma-separated values, the first line starting with name, sex and birth month). The person is
+-- added to the node with the state (BJXA0109), identity (BJXA0110, A01_JB03_R) and office
+-- (A01_JB01_R) picked on the page, unless the node already holds a person of that name and birth
+-- and flag is 0; the import is logged (BAP_OP_LOG OP_NAME 'RMImport', which GetImportRmbDataLogAction lists).
+CREATE OR REPLACE PROCEDURE GBRM_RMDataInput(IN NodeID VARCHAR(36), IN ganburenzhi VARCHAR(50), IN guanlichushi VARCHAR(50),
+  IN ganbushenfen VARCHAR(50), IN flag INT, IN strInfo LONGTEXT)
+BEGIN
+  DECLARE line LONGTEXT DEFAULT SUBSTRING_INDEX(strInfo, '~', 1);
+  DECLARE pname VARCHAR(100) DEFAULT TRIM(BOTH '"' FROM TRIM(SUBSTRING_INDEX(line, ',', 1)));
+  DECLARE psex VARCHAR(100) DEFAULT TRIM(BOTH '"' FROM TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(line, ',', 2), ',', -1)));
+  DECLARE pbirth VARCHAR(100) DEFAULT TRIM(BOTH '"' FROM TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(line, ',', 3), ',', -1)));
+  DECLARE id CHAR(36) DEFAULT UUID();
+  IF IFNULL(flag, 0) = 0 AND EXISTS (SELECT 1 FROM A01 a JOIN A01_Node_R r ON r.A00 = a.A00 AND r.NodeID = NodeID
+       WHERE a.A0101 = pname AND IFNULL(a.A0107, '') = pbirth) THEN
+    SELECT 200 AS result;
+  ELSE
+    INSERT INTO A01 (A00, A0101, A0104, A0107, BJXA0109, BJXA0110)
+      VALUES (id, pname, IFNULL((SELECT g.DmCod FROM GB22611 g WHERE g.DmCpt = psex LIMIT 1), psex), pbirth,
+              IFNULL(NULLIF(ganburenzhi, ''), '1'), ganbushenfen);
+    INSERT INTO A01_Node_R (A00, NodeID, pk) VALUES (id, NodeID, '1');
+    IF IFNULL(guanlichushi, '') <> '' THEN INSERT INTO A01_JB01_R (RID, A00, Dmcod, NodeID) VALUES (UUID(), id, guanlichushi, NodeID); END IF;
+    IF IFNULL(ganbushenfen, '') <> '' THEN INSERT INTO A01_JB03_R (RID, A00, Dmcod, NodeID) VALUES (UUID(), id, ganbushenfen, NodeID); END IF;
+    CALL synA01(id);
+    INSERT INTO BAP_OP_LOG (LOG_ID, LOG_DATE, LOG_TYPE, OP_NAME, OP_TYPE, OP_TABLE, OP_PK_VALUE, NODEID)
+      VALUES (UUID(), NOW(), 'database', 'RMImport', 'add', 'A01', id, NodeID);
+    SELECT 0 AS result;
+  END IF;
+END //
+DELIMITER ;
+
+-- 15 data checks (DataAudit, DataAudit_NQGB): proc_PersonDataAudit_BTG(from-where) clears the earlier findings of
+-- the people that "SELECT A01.A00 <from-where>" names (the page then records the photo findings);
+-- GetDataAudit_BTG(a00) names a person's findings.
+DELIMITER //
+CREATE OR REPLACE PROCEDURE proc_PersonDataAudit_BTG(IN strWhere TEXT)
+BEGIN
+  SET @sql = CONCAT('DELETE FROM A01_DataAudit_BTG WHERE A00 IN (SELECT A00 FROM (SELECT DISTINCT A01.A00 ', strWhere, ') p)');
+  PREPARE s FROM @sql;
+  EXECUTE s;
+  DEALLOCATE PREPARE s;
+END //
+CREATE OR REPLACE FUNCTION GetDataAudit_BTG(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(DISTINCT IFNULL(t.Name, a.type) SEPARATOR '；') FROM A01_DataAudit_BTG a
+          LEFT JOIN DataAudit_Type t ON t.RID = a.type WHERE a.A00 = pa00) //
+DELIMITER ;
+-- the checks' lists read the duty flow's office group and start, and a result's provisional document number
+ALTER TABLE BJQEDutyFlow ADD COLUMN IF NOT EXISTS GroupID VARCHAR(50), ADD COLUMN IF NOT EXISTS StartDate DATETIME;
+-- a result row as the code's column-less INSERT ... VALUES (newid(), a00, errRecordID, null, isPass, nodeId, temWH)
+-- lists it (checkResultAction, CompareAction; reCheckClass reads its NodeID); TemplateID stays, unlisted
+ALTER TABLE BAP_DataCheck_List_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST, MODIFY CheckDate DATETIME(3) AFTER ErrRecordID,
+  MODIFY IsPass INT DEFAULT 0 AFTER CheckDate, ADD COLUMN IF NOT EXISTS NodeID CHAR(36) AFTER IsPass,
+  ADD COLUMN IF NOT EXISTS temWH VARCHAR(200), MODIFY temWH VARCHAR(200) AFTER NodeID, MODIFY TemplateID CHAR(36) INVISIBLE;
+-- end 15
+-- ==== 19 person and unit documents (个人/单位资料: folders and files under a person A00 or unit B00) ====
+ALTER TABLE DeptAndPersonFile ADD COLUMN IF NOT EXISTS FID VARCHAR(50), ADD COLUMN IF NOT EXISTS FName VARCHAR(500), ADD COLUMN IF NOT EXISTS NameExt VARCHAR(50),
+  ADD COLUMN IF NOT EXISTS FilePath VARCHAR(1000), ADD COLUMN IF NOT EXISTS UploadUserID VARCHAR(36), ADD COLUMN IF NOT EXISTS UploadUserName VARCHAR(100),
+  ADD COLUMN IF NOT EXISTS IsFolder INT DEFAULT 0, ADD COLUMN IF NOT EXISTS UploadTime DATETIME, ADD COLUMN IF NOT EXISTS UpdateTime DATETIME,
+  ADD COLUMN IF NOT EXISTS DataType VARCHAR(10) DEFAULT '0', ADD COLUMN IF NOT EXISTS FileSize DOUBLE DEFAULT 0, ADD COLUMN IF NOT EXISTS attachmentType VARCHAR(50),
+  ADD COLUMN IF NOT EXISTS attachmentTimeStatus INT DEFAULT 1;
+ALTER TABLE DeptAndPersonFile_Relation ADD COLUMN IF NOT EXISTS RecordID CHAR(36);
+
+-- 13 unit basic situation (基本情况): the whole node's (QS_*), an office's (CS_*, JB01) texts: AValue the
+-- situation, CValue the remarks one edits (changes logged in BAP_OP_LOG); a unit's texts in BJJB60 / B02;
+-- units' yearly assessment (Examine_B01). (BJJB60's and Bap_Groups' columns: seed, their tables come later)
+CREATE TABLE IF NOT EXISTS S_BaseStatInfo (
+  RecordID CHAR(36) NOT NULL PRIMARY KEY, sType VARCHAR(50), JB01 VARCHAR(50) DEFAULT '', NodeID CHAR(36),
+  CValue LONGTEXT, AValue LONGTEXT, UpdateTime DATETIME DEFAULT CURRENT_TIMESTAMP, Porder INT DEFAULT 0);
+CREATE TABLE IF NOT EXISTS B02 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, B00 CHAR(36), BJXB0271 LONGTEXT, KEY (B00));
+CREATE TABLE IF NOT EXISTS Examine_B01 (
+  RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, B00 CHAR(36), Niandu VARCHAR(10), Pingjunfen DECIMAL(10,2),
+  Paiming INT, Danweishu INT, Haolv DECIMAL(10,4), Jiaohaolv DECIMAL(10,4), KEY (B00));
+-- a unit's post configuration (configPositionsMainAction) and its statistics template (JiBenQingKuangStateInfoAction)
+CREATE TABLE IF NOT EXISTS B09_PeiZhi (
+  RecordID CHAR(36) NOT NULL PRIMARY KEY, B00 CHAR(36), ZhiWu_PeiZhi_info VARCHAR(500), ZhiWu_PeiZhi_condition LONGTEXT,
+  RenYuan_PeiZhi_info VARCHAR(500), RenYuan_PeiZhi_condition LONGTEXT, B09_Dmcod VARCHAR(50), functiontype VARCHAR(50),
+  classtype VARCHAR(50), Template VARCHAR(50), Style VARCHAR(50), RenYuan_ChangeLineBefore VARCHAR(50),
+  RenYuan_ChangeLineAfter VARCHAR(50), ZhiWu_ChangeLineBefore VARCHAR(50), ZhiWu_ChangeLineAfter VARCHAR(50), P_Order INT DEFAULT 0,
+  CombinebB00 VARCHAR(300), KEY (B00));
+-- end 13
+-- ==== 21 units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
+ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
+
+-- 14 statistics and analysis reports (GBFXReport_*): part-time posts (BJJA94, kinds BJ545), grass-roots
+-- experience (BJJA16.BJJA1615), a post's unit affiliation (A02.A0205)
+CREATE TABLE IF NOT EXISTS BJJA94 (
+  RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, BJJA9408 VARCHAR(50),
+  BJJA9409 VARCHAR(500), BJJA9410 VARCHAR(500), BJJA9411 DATETIME, BJJA9412 VARCHAR(500), BJJA9413 VARCHAR(500),
+  BJJA9414 DATETIME, KEY (A00));
+CREATE TABLE IF NOT EXISTS BJ545 LIKE JB004;
+ALTER TABLE BJJA16 ADD COLUMN IF NOT EXISTS BJJA1615 VARCHAR(50);
+ALTER TABLE A02 ADD COLUMN IF NOT EXISTS A0205 VARCHAR(50);
+ALTER TABLE A05 ADD COLUMN IF NOT EXISTS A0504 DATETIME;
+ALTER TABLE A49 ADD COLUMN IF NOT EXISTS A4917 VARCHAR(50);
+-- trips abroad (GoAbroadPersonAction): approving body, purpose
+ALTER TABLE A12 ADD COLUMN IF NOT EXISTS A1217 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJXA1231 VARCHAR(500);
+-- end 14
+-- ==== 22 the rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
+-- the sync of derived person rows (UpdateSYNAction) ====
+ALTER TABLE BJQEMeet ADD COLUMN IF NOT EXISTS MBeginTime DATETIME(3);
+ALTER TABLE BJQEDutyFlow ADD COLUMN IF NOT EXISTS BatchID CHAR(36), ADD COLUMN IF NOT EXISTS FlID VARCHAR(10), ADD COLUMN IF NOT EXISTS IsEnd INT DEFAULT 0,
+  ADD COLUMN IF NOT EXISTS Idea VARCHAR(10);
+DELIMITER //
+-- GBXXGL_UpdateSYNTimer(b00s): the derived rows (synA01) of the people holding a current post in the
+-- units of the comma list b00s, or of every person when the list is empty.
+CREATE OR REPLACE PROCEDURE GBXXGL_UpdateSYNTimer(IN b00s LONGTEXT)
+BEGIN
+  DECLARE done INT DEFAULT 0;
+  DECLARE p CHAR(36);
+  DECLARE c CURSOR FOR SELECT a.A00 FROM A01 a WHERE IFNULL(b00s, '') = ''
+    OR EXISTS (SELECT 1 FROM A02 x WHERE x.A00 = a.A00 AND x.A0255 = '1' AND FIND_IN_SET(x.A0201B, b00s) > 0);
+  DECLARE CONTINUE HANDLER FOR NOT FOUND SET done = 1;
+  OPEN c;
+  l: LOOP
+    FETCH c INTO p;
+    IF done = 1 THEN LEAVE l; END IF;
+    CALL synA01(p);
+  END LOOP;
+  CLOSE c;
+END //
+DELIMITER ;
+DELIMITER //
+-- the office (JB01) captions of a comma list of codes (transfer lists: where a person belongs), and
+-- of a person in a node (处室调整), joined with '，' in office order
+CREATE OR REPLACE FUNCTION A01_JB01_Dmcpt(codes TEXT) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(DISTINCT DmCpt ORDER BY InpFrq SEPARATOR '，') FROM JB01 WHERE FIND_IN_SET(Dmcod, codes) > 0) //
+CREATE OR REPLACE FUNCTION a01_jb01_node(pa00 VARCHAR(36), pnode VARCHAR(36)) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(DISTINCT j.DmCpt ORDER BY j.InpFrq SEPARATOR '，') FROM A01_JB01_R r JOIN JB01 j ON j.Dmcod = r.Dmcod AND j.NodeID = pnode
+          WHERE r.A00 = pa00 AND r.NodeID = pnode) //
+DELIMITER ;
+DELIMITER //
+-- GetAge(birth): age in whole years today of a birth date written 'yyyy-mm-dd', 'yyyy.mm' or 'yyyymm' (PDA person pages)
+CREATE OR REPLACE FUNCTION GetAge(d VARCHAR(30)) RETURNS INT DETERMINISTIC
+  RETURN TIMESTAMPDIFF(YEAR, STR_TO_DATE(CONCAT(LEFT(REPLACE(REPLACE(REPLACE(d, '.', ''), '-', ''), '/', ''), 6), '01'), '%Y%m%d'), CURDATE()) //
+DELIMITER ;
+DELIMITER //
+-- DateFmt3(date): the month 'yyyy.mm' of a record date (PDA information sets, GBGZ report); NULL stays NULL
+CREATE OR REPLACE FUNCTION DateFmt3(d DATETIME) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y.%m') //
+DELIMITER ;
+-- professional titles: the date of the title (PDA person pages)
+ALTER TABLE A06 ADD COLUMN IF NOT EXISTS A0604 VARCHAR(50);

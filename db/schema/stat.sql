@@ -68,9 +68,9 @@ CREATE TABLE IF NOT EXISTS Stat_RptCheckCdt (
   Tid UUID NOT NULL, CheckScope VARCHAR(20), CheckType VARCHAR(20), CheckCdt LONGTEXT, CheckDsc LONGTEXT, KEY (Tid));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckStateDesc (State VARCHAR(10) NOT NULL PRIMARY KEY, StatDesc VARCHAR(100));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckPoint (
-  Id UUID NOT NULL, Tid UUID, SqlStr LONGTEXT, SqlName VARCHAR(500), SqlDesc LONGTEXT, HasError INT DEFAULT 0,
+  Id INT NOT NULL, Tid UUID, SqlStr LONGTEXT, SqlName VARCHAR(500), SqlDesc LONGTEXT, HasError INT DEFAULT 0,
   OrderId INT DEFAULT 0, KEY (Tid));
-CREATE TABLE IF NOT EXISTS Stat_RptCheckPointNodeState (NodeId UUID, Id UUID, Tid UUID, HasError INT DEFAULT 0, KEY (Tid));
+CREATE TABLE IF NOT EXISTS Stat_RptCheckPointNodeState (NodeId UUID, Id INT, Tid UUID, HasError INT DEFAULT 0, KEY (Tid));
 CREATE TABLE IF NOT EXISTS Stat_RptCellSql (
   ID UUID NOT NULL PRIMARY KEY, Tid UUID, RelRid INT NOT NULL DEFAULT 0, RowId INT NOT NULL DEFAULT 0, ColId INT NOT NULL DEFAULT 0,
   `SQL` LONGTEXT, SQL1 LONGTEXT, SQL2 LONGTEXT, SQL3 LONGTEXT, SQL4 LONGTEXT, SQL5 LONGTEXT, KEY (Tid, RelRid, RowId, ColId));
@@ -213,5 +213,80 @@ BEGIN
     SET r = CONCAT(r, UPPER(IFNULL(p, ch))); SET i = i + 1;
   END WHILE;
   RETURN r;
+END//
+-- Filter check of a postil (说明) a unit must fill (createPostilLjjh writes the call into Stat_RptCheckPoint,
+-- FilterCheck runs it per unit): one row when the unit's postil of the cell, or of any cell of the postil
+-- block pieceId, is empty in its catalog's Stat_RptPostil<cid>.
+CREATE OR REPLACE PROCEDURE Stat_PostilLJJH(IN p_tid VARCHAR(40), IN p_relrid VARCHAR(20), IN p_colid VARCHAR(20), IN p_rowid VARCHAR(20),
+  IN p_flag VARCHAR(20), IN p_piece VARCHAR(50), IN p_uid VARCHAR(40))
+BEGIN
+  DECLARE c VARCHAR(40);
+  SELECT Cid INTO c FROM Stat_RptUnitRptRelate WHERE Uid = p_uid AND Tid = p_tid LIMIT 1;
+  SET @s = CONCAT('SELECT 1 AS HasError FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM `Stat_RptPostil', IFNULL(c, ''), '` p ',
+    'WHERE p.Uid = ? AND p.Tid = ? AND IFNULL(p.Val, '''') <> '''' AND (? <> '''' AND EXISTS (SELECT 1 FROM Stat_RptCellPostil cp ',
+    'WHERE cp.Tid = p.Tid AND cp.PieceId = ? AND cp.RelRid = p.RelRid AND cp.RowId = p.RowId AND cp.ColId = p.ColId) ',
+    'OR ? = '''' AND p.RelRid = ? AND p.RowId = ? AND p.ColId = ?))');
+  SET @u = p_uid, @t = p_tid, @pc = IFNULL(p_piece, ''), @r = p_relrid, @row = p_rowid, @col = p_colid;
+  PREPARE st FROM @s; EXECUTE st USING @u, @t, @pc, @pc, @pc, @r, @row, @col; DEALLOCATE PREPARE st;
+END//
+
+-- Period initialisation (SetInit): the old period's units under the old top unit oldDmcod are copied into the
+-- new period under its top unit dmcod (units already carried over, in Stat_RptCompareUnit, are kept), with
+-- their hierarchy, report relations and submit lines mapped through Stat_RptCompareTemplates, their
+-- organisation ranges and the old -> new unit pairs; the catalog is then marked initialised for the node.
+CREATE OR REPLACE PROCEDURE stat_rptInitUnit(IN p_pid VARCHAR(40), IN p_cid VARCHAR(40), IN p_oldPid VARCHAR(40), IN p_oldCid VARCHAR(40),
+  IN p_dmcod VARCHAR(40), IN p_oldDmcod VARCHAR(40), IN p_node VARCHAR(40), IN p_system VARCHAR(20))
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS stat_initmap;
+  CREATE TEMPORARY TABLE stat_initmap (Uid UUID NOT NULL, LastUid UUID NOT NULL PRIMARY KEY, IsNew INT NOT NULL DEFAULT 1);
+  INSERT IGNORE INTO stat_initmap (Uid, LastUid, IsNew) VALUES (p_dmcod, p_oldDmcod, 0);
+  INSERT IGNORE INTO stat_initmap (Uid, LastUid, IsNew)
+    WITH RECURSIVE u (DmCod) AS (SELECT DmCod FROM Stat_RptUnits_Hiber WHERE DmParentCod = p_oldDmcod AND DmParentLev = 1
+      UNION SELECT h.DmCod FROM Stat_RptUnits_Hiber h JOIN u ON h.DmParentCod = u.DmCod AND h.DmParentLev = 1)
+    SELECT IFNULL(MAX(c.Uid), UUID()), u.DmCod, MAX(c.Uid) IS NULL FROM u
+      LEFT JOIN Stat_RptCompareUnit c ON c.LastUid = u.DmCod AND c.Cid = p_cid AND c.LastCid = p_oldCid GROUP BY u.DmCod;
+  INSERT INTO Stat_RptUnits (Uid, Uorder, Name, RptName, Tel, USpell, UnitCode, Address, RelMan, RelLeader, RegionCode, PostCode, Dept,
+      Subject, IsCenter, UnitLevel, PrepareLevel, GKDmcod, UnitType, MobileTel, Email)
+    SELECT m.Uid, Uorder, Name, RptName, Tel, USpell, UnitCode, Address, RelMan, RelLeader, RegionCode, PostCode, Dept,
+      Subject, IsCenter, UnitLevel, PrepareLevel, GKDmcod, UnitType, MobileTel, Email
+    FROM stat_initmap m JOIN Stat_RptUnits u ON u.Uid = m.LastUid WHERE m.IsNew = 1;
+  INSERT IGNORE INTO Stat_RptUnits_Hiber (DmCod, DmParentCod, DmParentLev)
+    SELECT a.Uid, b.Uid, h.DmParentLev FROM Stat_RptUnits_Hiber h JOIN stat_initmap a ON h.DmCod = a.LastUid
+      JOIN stat_initmap b ON h.DmParentCod = b.LastUid WHERE a.IsNew = 1;
+  INSERT IGNORE INTO Stat_RptUnits_Periods_R (Uid, Pid, NodeID) SELECT Uid, p_pid, p_node FROM stat_initmap WHERE IsNew = 1;
+  INSERT INTO Stat_RptUnitSubmit (Uid, SubmitUid, SubmitLevel, Cid, Gid, Tid, State)
+    SELECT a.Uid, b.Uid, s.SubmitLevel, t.Cid, t.Gid, t.Tid, '1' FROM Stat_RptUnitSubmit s
+      JOIN stat_initmap a ON s.Uid = a.LastUid JOIN stat_initmap b ON s.SubmitUid = b.LastUid
+      JOIN Stat_RptCompareTemplates t ON s.Tid = t.LastTid AND s.Gid = t.LastGid AND s.Cid = t.LastCid
+    WHERE t.Cid = p_cid AND a.IsNew = 1;
+  INSERT IGNORE INTO Stat_RptUnitRptRelate (Uid, Cid, Gid, Tid, OrderId)
+    SELECT a.Uid, t.Cid, t.Gid, t.Tid, r.OrderId FROM Stat_RptUnitRptRelate r JOIN stat_initmap a ON r.Uid = a.LastUid
+      JOIN Stat_RptCompareTemplates t ON r.Tid = t.LastTid AND r.Gid = t.LastGid AND r.Cid = t.LastCid
+    WHERE t.Cid = p_cid AND a.IsNew = 1;
+  INSERT IGNORE INTO Stat_RptUnitRel (Uid, RelB00, IsIncludeChild)
+    SELECT a.Uid, r.RelB00, r.IsIncludeChild FROM Stat_RptUnitRel r JOIN stat_initmap a ON r.Uid = a.LastUid WHERE a.IsNew = 1;
+  INSERT INTO Stat_RptCompareUnit (Pid, Cid, Uid, LastPid, LastCid, LastUid)
+    SELECT p_pid, p_cid, Uid, p_oldPid, p_oldCid, LastUid FROM stat_initmap WHERE IsNew = 1;
+  INSERT INTO Stat_CheckCalogInit (Cid, NodeId, State, UpdateTime) VALUES (p_cid, p_node, '1', NOW());
+  DROP TEMPORARY TABLE stat_initmap;
+END//
+
+-- Organisations (B01, comma-separated B00s) added as statistical units of the node's period: each one not yet
+-- a unit there becomes a unit named after it, under the period's top unit, with the organisation as its range.
+CREATE OR REPLACE PROCEDURE stat_SelectOrgansAsStat(IN p_b00s LONGTEXT, IN p_pid VARCHAR(40), IN p_node VARCHAR(40))
+BEGIN
+  DECLARE top VARCHAR(40);
+  SELECT h.DmCod INTO top FROM Stat_RptUnits_Hiber h JOIN Stat_RptUnits_Periods_R p ON p.Uid = h.DmCod
+    WHERE p.Pid = p_pid AND p.NodeID = p_node AND h.DmParentLev = 0 LIMIT 1;
+  DROP TEMPORARY TABLE IF EXISTS stat_organs;
+  CREATE TEMPORARY TABLE stat_organs SELECT UUID() AS Uid, B00, B0101 FROM B01
+    WHERE FIND_IN_SET(B00, REPLACE(p_b00s, ' ', '')) AND NOT EXISTS (SELECT 1 FROM Stat_RptUnitRel r
+      JOIN Stat_RptUnits_Periods_R p ON p.Uid = r.Uid AND p.Pid = p_pid WHERE r.RelB00 = B01.B00);
+  INSERT INTO Stat_RptUnits (Uid, Uorder, Name, RptName, UnitType) SELECT Uid, 0, B0101, B0101, 0 FROM stat_organs;
+  INSERT INTO Stat_RptUnits_Hiber (DmCod, DmParentCod, DmParentLev)
+    SELECT Uid, IFNULL(top, '00000000-0000-0000-0000-000000000000'), IF(top IS NULL, 0, 1) FROM stat_organs;
+  INSERT INTO Stat_RptUnits_Periods_R (Uid, Pid, NodeID) SELECT Uid, p_pid, p_node FROM stat_organs;
+  INSERT INTO Stat_RptUnitRel (Uid, RelB00, IsIncludeChild) SELECT Uid, B00, 0 FROM stat_organs;
+  DROP TEMPORARY TABLE stat_organs;
 END//
 DELIMITER ;

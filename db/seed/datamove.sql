@@ -22,6 +22,12 @@ INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
   SELECT ID, 2000 FROM s_FieldsDefine WHERE ID LIKE 'd4_00000-0000-4000-8000-%';
 INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
   SELECT ID, 1011 FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
+-- (the party module's cadre-version export lists the info sets of system 1013)
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
+  SELECT ID, 1013 FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
+-- the columns the cadre submission package (059 ZENVEREXExportDown, Tables\<TBLCOD>.xml) carries
+INSERT IGNORE INTO S_INPUT_OUTPUT_XML (TBLCOD, FLDCOD, porder) VALUES
+  ('A01', 'A00', 1), ('A01', 'A0101', 2), ('A01', 'A0104', 3), ('A01', 'BJXA0109', 4), ('B01', 'B00', 1), ('B01', 'B0101', 2);
 INSERT IGNORE INTO GB22611 (DmCod, DmCpt) VALUES ('1', '男'), ('2', '女');
 INSERT IGNORE INTO JB007 (DmCod, DmCpt) VALUES ('P1', '正式党员'), ('P2', '预备党员'), ('P3', '减员与调出人员'), ('P4', '流动党员');
 INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES

@@ -5,6 +5,8 @@
 ALTER TABLE Bap_Role_JB01_R ADD COLUMN IF NOT EXISTS RightValue INT NOT NULL DEFAULT 0;
 ALTER TABLE Bap_Role_JB03_R ADD COLUMN IF NOT EXISTS RightValue INT NOT NULL DEFAULT 0;
 ALTER TABLE S_FieldDefine_SysID ADD COLUMN IF NOT EXISTS IsMust INT DEFAULT 0;
+-- a user group's office (LoadPersonAction: where the imports of the user's group go)
+ALTER TABLE BAP_Groups ADD COLUMN IF NOT EXISTS JB01_Dmcod VARCHAR(50);
 INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES
   ('5d0c0061-0000-4000-8000-000000000001', '干部信息管理', '/gbxxgl/GgxxglGuideAction.do', 30);
 
@@ -45,3 +47,36 @@ INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsDisplay
 INSERT IGNORE INTO Bap_Role_FieldsDefine_R (Rid, RoleID, FieldID, RightValue) VALUES
   ('5d0c0061-0000-4000-8000-0000000002f2', '22222222-2222-2222-2222-222222222222', '5d0c0061-0000-4000-8000-0000000001f2', 1),
   ('5d0c0061-0000-4000-8000-0000000002f3', '22222222-2222-2222-2222-222222222222', '5d0c0061-0000-4000-8000-0000000001f3', 1);
+
+-- 9 moves: the login node in the node list the move pages name nodes from; the fields of the exit
+-- (A30) and entry (A29) sets that the move forms save (personMoveOutAction/PersonMoveInAction.DoSave)
+INSERT IGNORE INTO Z_Node_ZENVEREX_R (NodeID, ParentID, FullName, Name, IsRegisted, NodeType)
+  VALUES ('5d877897-fd3e-44ac-9096-d3fa9a948ca7', '00000000-0000-0000-0000-000000000000', '根节点', '根节点', 1, 0);
+INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength, IsPrim) VALUES
+  ('5d0c0061-0000-4000-8000-000000000301', 'A30', 'A00', '人员主键', 'C', 36, 1),
+  ('5d0c0061-0000-4000-8000-000000000302', 'A30', 'RecordID', '记录主键', 'C', 36, 0),
+  ('5d0c0061-0000-4000-8000-000000000303', 'A30', 'A3004', '退出时间', 'C', 50, 0),
+  ('5d0c0061-0000-4000-8000-000000000304', 'A30', 'A3007', '批准文号', 'C', 500, 0),
+  ('5d0c0061-0000-4000-8000-000000000305', 'A30', 'A3011', '退出原因', 'C', 500, 0),
+  ('5d0c0061-0000-4000-8000-000000000291', 'A29', 'A00', '人员主键', 'C', 36, 1),
+  ('5d0c0061-0000-4000-8000-000000000292', 'A29', 'RecordID', '记录主键', 'C', 36, 0),
+  ('5d0c0061-0000-4000-8000-000000000293', 'A29', 'A2907', '进入时间', 'C', 500, 0),
+  ('5d0c0061-0000-4000-8000-000000000294', 'A29', 'A2911', '进入方式', 'C', 500, 0),
+  ('5d0c0061-0000-4000-8000-000000000295', 'A29', 'A2917', '进入原因', 'C', 500, 0);
+
+-- 15 data checks: the finding the check page records itself (a photo file that is missing); it doesn't hold a person back from submission
+INSERT IGNORE INTO DataAudit_Type (RID, type, Name) VALUES ('a5577e4d-44d8-41f6-9aed-f91b89904ee6', '0', '照片文件缺失');
+-- end 15
+
+-- 13 unit basic situation: a unit's texts (BJJB60, made by query.sql) and an office group's JB01 code (Bap_Groups, user.sql)
+ALTER TABLE BJJB60 ADD COLUMN IF NOT EXISTS BJJB6010 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6011 LONGTEXT,
+  ADD COLUMN IF NOT EXISTS BJJB6012 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6013 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6014 LONGTEXT,
+  ADD COLUMN IF NOT EXISTS BJJB6015 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6016 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6017 LONGTEXT,
+  ADD COLUMN IF NOT EXISTS BJJB6024 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6025 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6026 LONGTEXT,
+  ADD COLUMN IF NOT EXISTS BJJB6027 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6028 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6029 LONGTEXT,
+  ADD COLUMN IF NOT EXISTS BJJB6030 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6048 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6049 LONGTEXT;
+ALTER TABLE Bap_Groups ADD COLUMN IF NOT EXISTS JB01_Dmcod VARCHAR(50);
+-- end 13
+
+-- 20 PDA package: the folder the static pages are written to before they are zipped (PDAFileDownloadAction)
+INSERT IGNORE INTO s_Constant (CName, CValue, CDscp) VALUES ('PDAOUTPUTPATH', '/tmp/enterprise-pda/', 'PDA 数据包生成目录');

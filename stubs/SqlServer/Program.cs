@@ -1,7 +1,8 @@
 // SQL Server stand-in (stubs/SqlServer), part 2 of 3: the listener and one session per client
 // connection: pre-login, login, SQL batches, RPC (sp_executesql, sp_prepexec/sp_execute, stored
-// procedures with output parameters), transaction-manager requests and attention. Each T-SQL batch
-// is rewritten (Rewriter.cs) and run on MariaDB through MySqlConnector; rows go back as typed TDS.
+// procedures with output parameters), transaction-manager requests, bulk load (SqlBulkCopy) and
+// attention. Each T-SQL batch is rewritten (Rewriter.cs) and run on MariaDB through MySqlConnector;
+// rows go back as typed TDS.
 // It stands for Microsoft SQL Server as the project's SqlClient code talks to it.
 // Usage: dotnet SqlServer.dll [port] [MariaDB connection string]
 using System.Data;
@@ -87,6 +88,7 @@ sealed class Session
                     case 1: Batch(msg, w); break;
                     case 3: Rpc(msg, w); break;
                     case 14: Tm(msg, w); break;
+                    case 7: BulkLoad(msg, w); break;
                     case 6: w.Done(0xFD, 0x20, 0, 0); break;
                     default: w.Error(4002, "Unsupported TDS request type " + type); w.Done(0xFD, 2, 0, 0); break;
                 }
@@ -102,7 +104,9 @@ sealed class Session
     void Reset(bool rollback)
     {
         if (rollback && tx != null) { try { tx.Rollback(); } catch { } tx = null; }
+        if (rollback) Exec("ROLLBACK");   // also what a batch's BEGIN TRAN left open
         foreach (var t in Temps.ToList()) Exec("DROP TEMPORARY TABLE IF EXISTS `" + t + "`");
+        if (fmtOnly) Exec("SET SESSION sql_select_limit=DEFAULT");
         Temps.Clear(); prepared.Clear(); fmtOnly = browse = false;
     }
 
@@ -166,6 +170,13 @@ sealed class Session
         int p = SkipHeaders(m);
         string sql = Encoding.Unicode.GetString(m, p, m.Length - p);
         last = -1;
+        var bulk = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*insert\s+bulk\s+(\S+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (bulk.Success)
+        {   // SqlBulkCopy: the rows follow in a bulk load message
+            bulkTable = bulk.Groups[1].Value.Split('.')[^1].Trim('[', ']');
+            bulkKeepNulls = sql.Contains("KEEP_NULLS", StringComparison.OrdinalIgnoreCase);
+            w.Done(0xFD, 0, 0, 0); return;
+        }
         Run(sql, new List<Param>(), w, 0xFD);
         Finish(w, last, 0xFD);
     }
@@ -211,8 +222,14 @@ sealed class Session
         switch (name.ToLowerInvariant())
         {
             case "#10": case "sp_executesql":
-                Run(ps.Count > 0 ? ps[0].Value as string ?? "" : "", ps.Skip(2).ToList(), w, 0xFF);
-                break;
+                {
+                    // SET options inside the call (FMTONLY, NO_BROWSETABLE) last only for that call
+                    bool fmt = fmtOnly, br = browse;
+                    Run(ps.Count > 0 ? ps[0].Value as string ?? "" : "", ps.Skip(2).ToList(), w, 0xFF);
+                    if (fmtOnly != fmt) { fmtOnly = fmt; Exec("SET SESSION sql_select_limit=" + (fmtOnly ? "0" : "DEFAULT")); }
+                    browse = br;
+                    break;
+                }
             case "#13": case "sp_prepexec":
                 {
                     int h = prepared.Count + 1; prepared[h] = ps[2].Value as string;
@@ -277,7 +294,7 @@ sealed class Session
     void Run(string tsql, List<Param> ps, Wr w, int doneToken)
     {
         List<string> stmts;
-        var ctx = new Rewriter.Ctx { Temps = Temps, Db = db, Params = ps.ToDictionary(p => p.Name.TrimStart('@'), p => p.Type.IsString, StringComparer.OrdinalIgnoreCase) };
+        var ctx = new Rewriter.Ctx { Temps = Temps, Db = db, Params = ps.ToDictionary(p => p.Name.TrimStart('@'), p => p.Type.IsString, StringComparer.OrdinalIgnoreCase), InTx = tx != null };
         try { stmts = Rewriter.Rewrite(tsql, ctx); }
         catch (Exception e) { Fail(w, doneToken, 102, "Incorrect syntax: " + e.Message, tsql, ""); return; }
         var outs = ps.Where(p => p.Output).ToList();
@@ -317,7 +334,8 @@ sealed class Session
             var opt = sql[1..];
             if (opt.StartsWith("FMTONLY")) { fmtOnly = opt.EndsWith("ON"); Exec("SET SESSION sql_select_limit=" + (fmtOnly ? "0" : "DEFAULT")); }
             if (opt.StartsWith("NO_BROWSETABLE")) browse = opt.EndsWith("ON");
-            if (opt == "DDL") Rewriter.ColumnTypes = null;
+            if (opt == "DDL") { Rewriter.ColumnTypes = null; if (tx != null) Exec("START TRANSACTION"); }   // DDL ended the client's transaction
+            if (opt.StartsWith("INSERT")) InsertExec(opt.Split('\u0001'), ps, w, doneToken);
             return;
         }
         string head = sql.TrimStart().Split(' ', '(')[0].ToUpperInvariant();
@@ -346,10 +364,10 @@ sealed class Session
             w.U8(0x81); w.U16(schema.Count);
             for (int i = 0; i < schema.Count; i++)
             {
-                // flags: updateable, nullable unless NOT NULL (a nullable key column gives DataAdapter no PrimaryKey);
-                // only for types whose NOT NULL form SqlClient reads as the same nullable type (not int/bit/float/datetime)
-                bool notNull = schema[i].AllowDBNull == false && types[i].Type is 0xE7 or 0xA5 or 0x24 or 0x6A;
-                w.U32(0); w.U16(notNull ? 0x08 : 0x09); types[i].WriteInfo(w); w.BVarChar(schema[i].ColumnName);
+                // flags: updateable, nullable unless NOT NULL (a nullable key column gives DataAdapter no PrimaryKey), identity
+                bool notNull = schema[i].AllowDBNull == false && rows.All(r => r[i] is not (DBNull or DateTime { Year: < 1753 }));
+                if (notNull && types[i].Type is 0x26 or 0x68 or 0x6D or 0x6F) types[i] = new TdsType { Type = types[i].Type, Len = types[i].Len, Fixed = true };
+                w.U32(0); w.U16((notNull ? 0x08 : 0x09) | (schema[i].IsAutoIncrement == true ? 0x10 : 0)); types[i].WriteInfo(w); w.BVarChar(schema[i].ColumnName);
             }
             if (browse) KeyInfo(w, schema);
             foreach (var r in rows)
@@ -363,6 +381,25 @@ sealed class Session
         rd.Close();
         if (dml) { last = (int)w.M.Length + 1; w.Done(doneToken, 0x11, 0xC3, Math.Max(rd.RecordsAffected, 0)); }
         else if (head is "CREATE" or "ALTER" or "DROP") Rewriter.ColumnTypes = null;
+    }
+
+    /// <summary>INSERT INTO t [(cols)] EXEC p: the rows of the CALL's first result go into t.</summary>
+    void InsertExec(string[] into, List<Param> ps, Wr w, int doneToken)
+    {
+        var rows = new List<object[]>();
+        using (var c = new MySqlCommand(into[1], db, tx))
+        {
+            foreach (var p in ps) c.Parameters.AddWithValue(p.Name, p.Value is Guid g ? g.ToString() : p.Value);
+            using var rd = c.ExecuteReader();
+            while (rd.Read()) { var v = new object[rd.FieldCount]; rd.GetValues(v); rows.Add(v); }
+        }
+        foreach (var r in rows)
+        {
+            using var c = new MySqlCommand(into[0] + " VALUES (" + string.Join(", ", r.Select((_, i) => "@__r" + i)) + ")", db, tx);
+            for (int i = 0; i < r.Length; i++) c.Parameters.AddWithValue("@__r" + i, r[i]);
+            c.ExecuteNonQuery();
+        }
+        if (w != null) { last = (int)w.M.Length + 1; w.Done(doneToken, 0x11, 0xC3, rows.Count); }
     }
 
     /// <summary>TABNAME and COLINFO tokens, which SqlCommandBuilder needs to find base tables and keys.</summary>
@@ -418,6 +455,44 @@ sealed class Session
         catch (Exception e) { w.M.SetLength(mark); Fail(w, 0xFF, (e as MySqlException)?.Number ?? 0, e.Message, name, "CALL " + name); }
     }
 
+    string bulkTable;
+    bool bulkKeepNulls;   // else a NULL takes the column's default, as SQL Server loads it
+
+    /// <summary>A bulk load message (SqlBulkCopy): COLMETADATA, ROW tokens, DONE; the rows go in as multi-row INSERTs.</summary>
+    void BulkLoad(byte[] m, Wr w)
+    {
+        var r = new Rd(m, m[0] == 0x81 ? 0 : SkipHeaders(m));
+        var cols = new List<(string Name, TdsType Type)>();
+        var rows = new List<object[]>();
+        try
+        {
+            while (r.More)
+            {
+                int token = r.U8();
+                if (token == 0x81)
+                    for (int n = r.U16(), i = 0; i < n; i++)
+                    {
+                        r.I32(); r.U16();   // user type, flags
+                        var t = TdsType.Read(r);
+                        if (t.Type is 0x22 or 0x23 or 0x63) for (int parts = r.U8(); parts > 0; parts--) r.UsVarChar();
+                        cols.Add((r.BVarChar(), t));
+                    }
+                else if (token == 0xD1) rows.Add(cols.Select(c => c.Type.ReadValue(r)).ToArray());
+                else break;   // DONE
+            }
+            string head = $"INSERT INTO `{bulkTable}` ({string.Join(", ", cols.Select(c => "`" + c.Name + "`"))}) VALUES ";
+            foreach (var chunk in rows.Chunk(500))
+            {
+                using var c = new MySqlCommand(head + string.Join(", ", chunk.Select((row, k) => "(" + string.Join(", ", cols.Select((_, i) => row[i] is DBNull && !bulkKeepNulls ? "DEFAULT" : $"@b{k}_{i}")) + ")")), db, tx);
+                for (int k = 0; k < chunk.Length; k++)
+                    for (int i = 0; i < cols.Count; i++) c.Parameters.AddWithValue($"@b{k}_{i}", chunk[k][i] is Guid g ? g.ToString() : chunk[k][i]);
+                c.ExecuteNonQuery();
+            }
+            w.Done(0xFD, 0x10, 0, rows.Count);
+        }
+        catch (Exception e) { Fail(w, 0xFD, (e as MySqlException)?.Number ?? 0, e.Message, "insert bulk " + bulkTable, ""); }
+    }
+
     // ---------------- transactions ----------------
 
     void Tm(byte[] m, Wr w)
@@ -437,6 +512,7 @@ sealed class Session
                         bool again = r.More && (r.U8() & 1) != 0;
                         if (req == 8 && name != "" && tx != null) { Exec("ROLLBACK TO SAVEPOINT `" + name + "`"); break; }
                         if (tx != null) { if (req == 7) tx.Commit(); else tx.Rollback(); tx = null; }
+                        else Exec(req == 7 ? "COMMIT" : "ROLLBACK");
                         w.EnvChange(req == 7 ? 9 : 10, [], BitConverter.GetBytes(txId));
                         if (again) Begin(r.U8(), w);
                         break;

@@ -3,7 +3,8 @@
 // TOP, ISNULL/GETDATE/NEWID/LEN/CHARINDEX/STUFF/REPLICATE/DATEADD/DATEDIFF/DATEPART/DATENAME,
 // CONVERT/CAST with styles, + on strings (CONCAT), @@IDENTITY/SCOPE_IDENTITY, table hints,
 // #temp tables and table variables, SELECT INTO, UPDATE/DELETE ... FROM, DECLARE/SET/IF/WHILE/
-// BEGIN..END (a MariaDB compound statement), EXEC -> CALL, object_id('tempdb..#t').
+// BEGIN..END (a MariaDB compound statement), EXEC -> CALL, EXEC sp_executesql N'..' in a batch,
+// CREATE/ALTER PROCEDURE (a MariaDB procedure), cursors, INSERT .. EXEC, object_id('tempdb..#t').
 // What MariaDB takes as written passes through unchanged.
 using System.Text;
 using MySqlConnector;
@@ -19,6 +20,10 @@ static class Rewriter
         public Dictionary<string, bool> Params;            // sp_executesql parameter -> is a string
         public readonly HashSet<string> TableVars = new(StringComparer.OrdinalIgnoreCase);
         public int Loop;
+        public bool InTx;                                  // the client holds a transaction: BEGIN/COMMIT TRAN nest in it
+        public bool InProc;                                // rewriting a procedure body: RETURN leaves it
+        public readonly HashSet<string> Saves = new(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> VarTypes = new(StringComparer.OrdinalIgnoreCase);   // DECLAREd @variable -> MariaDB type
     }
 
     /// <summary>One token, or a parenthesised group / CASE..END expression of tokens.</summary>
@@ -38,18 +43,75 @@ static class Rewriter
 
     // ---------------- entry ----------------
 
-    public static List<string> Rewrite(string tsql, Ctx ctx)
+    public static List<string> Rewrite(string tsql, Ctx ctx) => Rewrite(Lex(tsql), ctx);
+
+    static List<string> Rewrite(List<N> toks, Ctx ctx)
     {
-        int i = 0;
-        var top = CaseGroups(Nest(Lex(tsql), ref i));
-        i = 0;
-        var stmts = new List<St>();
-        while (i < top.Count) { var s = Parse(top, ref i); if (s != null) stmts.Add(s); }
-        if (stmts.All(s => s.Kind == "s"))
+        var stmts = Statements(toks);
+        if (stmts.All(s => s.Kind == "s" && !IsCursor(s.Toks)))
             return stmts.SelectMany(s => Simple(s.Toks, ctx)).Where(x => x != "").ToList();
         var sb = new StringBuilder("BEGIN NOT ATOMIC ");
-        foreach (var s in stmts) Compound(s, ctx, sb);
+        Compounds(stmts, ctx, sb);
         return [sb.Append("END").ToString()];
+    }
+
+    static bool IsCursor(List<N> t) => t is { Count: > 3 } && t[0].Is("DECLARE") && t[2].Is("CURSOR");
+
+    /// <summary>Statements of a compound. DECLARE c CURSOR .. FOR select opens a block holding the statements after
+    /// it, with locals for the variables its FETCHes fill and a NOT FOUND handler that stands for @@FETCH_STATUS.</summary>
+    static void Compounds(List<St> stmts, Ctx ctx, StringBuilder sb)
+    {
+        for (int k = 0; k < stmts.Count; k++)
+        {
+            var t = stmts[k].Toks;
+            int f = stmts[k].Kind == "s" && IsCursor(t) ? t.FindIndex(n => n.Is("FOR")) : -1;
+            if (f < 0) { Compound(stmts[k], ctx, sb); continue; }
+            var rest = stmts.Skip(k + 1).ToList();
+            var vars = new List<string>();
+            Fetches(rest, t[1].T, vars);
+            sb.Append("BEGIN ");
+            foreach (var v in vars.Distinct(StringComparer.OrdinalIgnoreCase)) sb.Append($"DECLARE {Text(new N('q', v))} {ctx.VarTypes.GetValueOrDefault(v, "LONGTEXT")}; ");
+            sb.Append($"DECLARE {Text(new N('q', t[1].T))} CURSOR FOR {Simple(t.Skip(f + 1).ToList(), ctx)[0]}; DECLARE CONTINUE HANDLER FOR NOT FOUND SET @__fetch = -1; ");
+            Compounds(rest, ctx, sb);
+            sb.Append("END; ");
+            return;
+        }
+    }
+
+    static void Fetches(IEnumerable<St> l, string cursor, List<string> vars)
+    {
+        foreach (var s in l.Where(s => s != null))
+        {
+            if (s.Kind == "s" && s.Toks[0].Is("FETCH") && FetchInto(s.Toks) is var (c, v) && c.Equals(cursor, StringComparison.OrdinalIgnoreCase)) vars.AddRange(v);
+            Fetches(s.Body ?? [], cursor, vars); Fetches([s.A, s.B], cursor, vars);
+        }
+    }
+
+    /// <summary>FETCH [NEXT] [FROM] c INTO @a, ..: the cursor and the variables.</summary>
+    static (string Cursor, List<string> Vars) FetchInto(List<N> t)
+    {
+        int i = 1; while (i < t.Count - 1 && t[i].U is "NEXT" or "PRIOR" or "FIRST" or "LAST" or "FROM") i++;
+        int into = t.FindIndex(n => n.Is("INTO"));
+        return (t[i].T, into < 0 ? [] : Split(t.Skip(into + 1).ToList(), n => n.Op(",")).Where(x => x.Count > 0).Select(x => x[0].T).ToList());
+    }
+
+    static List<St> Statements(List<N> toks)
+    {
+        int i = 0;
+        var top = CaseGroups(Nest(toks, ref i));
+        i = 0;
+        var stmts = new List<St>();
+        while (i < top.Count) { var s = Parse(top, ref i); if (s != null) stmts.Add(DropIfExists(s)); }
+        return stmts;
+    }
+
+    /// <summary>IF EXISTS (..) DROP PROCEDURE|FUNCTION x becomes DROP .. IF EXISTS x (MariaDB drops no routine inside a compound statement).</summary>
+    static St DropIfExists(St s)
+    {
+        if (s.Kind != "if") return s;
+        var a = s.A?.Kind == "block" && s.A.Body.Count == 1 ? s.A.Body[0] : s.A;
+        if (s.B != null || a?.Kind != "s" || s.Cond.Count == 0 || !s.Cond[0].Is("EXISTS") || !a.Toks[0].Is("DROP") || !(a.Toks[1].U is "PROC" or "PROCEDURE" or "FUNCTION")) return s;
+        return new St { Kind = "s", Toks = [a.Toks[0], W(a.Toks[1].Is("PROC") ? "PROCEDURE" : a.Toks[1].T), W("IF"), W("EXISTS"), .. a.Toks.Skip(2)] };
     }
 
     // ---------------- lexer and tree ----------------
@@ -176,7 +238,7 @@ static class Rewriter
     };
 
     static bool IsStart(List<N> l, int i) =>
-        l[i].K == 'w' && Starts.Contains(l[i].U) && !(l[i].Is("WITH") && i + 1 < l.Count && l[i + 1].K == 'g');
+        l[i].K == 'w' && Starts.Contains(l[i].U) && !(l[i].Is("WITH") && i + 1 < l.Count && (l[i + 1].K == 'g' || l[i + 1].U is "CHECK" or "NOCHECK"));
 
     static St Parse(List<N> l, ref int i)
     {
@@ -199,13 +261,13 @@ static class Rewriter
             i++;
             bool isTry = next == "TRY"; if (isTry) i++;
             var body = new List<St>();
-            while (i < l.Count && !l[i].Is("END")) { var s = Parse(l, ref i); if (s != null) body.Add(s); }
+            while (Skip(l, ref i) && !l[i].Is("END")) { var s = Parse(l, ref i); if (s != null) body.Add(s); }
             i++;
             if (isTry)
             {
                 i++; // TRY
                 if (i + 1 < l.Count && l[i].Is("BEGIN") && l[i + 1].Is("CATCH"))
-                { i += 2; while (i < l.Count && !l[i].Is("END")) Parse(l, ref i); i += 2; }
+                { i += 2; while (Skip(l, ref i) && !l[i].Is("END")) Parse(l, ref i); i += 2; }
             }
             return new St { Kind = "block", Body = body };
         }
@@ -214,11 +276,18 @@ static class Rewriter
         return new St { Kind = "s", Toks = ParseSimple(l, ref i) };
     }
 
+    /// <summary>Steps over semicolons; false at the end.</summary>
+    static bool Skip(List<N> l, ref int i)
+    {
+        while (i < l.Count && l[i].Op(";")) i++;
+        return i < l.Count;
+    }
+
     static List<N> ParseSimple(List<N> l, ref int i)
     {
         int start = i; string first = l[i].U ?? "";
         bool wholeBatch = first is "CREATE" or "ALTER" && i + 1 < l.Count && l[i + 1].U is "PROC" or "PROCEDURE" or "FUNCTION" or "TRIGGER" or "VIEW";
-        bool seenSet = false, seenSelect = first == "SELECT", seenValues = false;
+        bool seenSet = false, seenSelect = first == "SELECT", seenValues = false, seenExec = false;
         for (i++; i < l.Count; i++)
         {
             var x = l[i];
@@ -228,7 +297,7 @@ static class Rewriter
             string u = x.U, prev = l[i - 1].U;
             bool cont = u switch
             {
-                "SELECT" => prev is "UNION" or "ALL" or "EXCEPT" or "INTERSECT" || (first == "INSERT" && !seenValues && !seenSelect)
+                "SELECT" => prev is "UNION" or "ALL" or "EXCEPT" or "INTERSECT" || (first == "INSERT" && !seenValues && !seenSelect && !seenExec)
                             || first == "WITH" && !seenSelect || (first == "DECLARE" && prev == "FOR"),
                 "SET" => first == "UPDATE" && !seenSet,
                 "EXEC" or "EXECUTE" => first == "INSERT" && !seenSelect && !seenValues,
@@ -238,6 +307,7 @@ static class Rewriter
             if (!cont) break;
             if (u == "SELECT") seenSelect = true;
             if (u == "SET") seenSet = true;
+            if (u is "EXEC" or "EXECUTE") seenExec = true;
         }
         return l.GetRange(start, i - start);
     }
@@ -247,9 +317,14 @@ static class Rewriter
         switch (s.Kind)
         {
             case "s":
-                foreach (var x in Simple(s.Toks, ctx)) if (x != "" && !x.StartsWith('\u0001')) sb.Append(x).Append("; ");
+                foreach (var x in Simple(s.Toks, ctx))
+                {
+                    if (x.StartsWith("\u0001INSERT")) throw new NotSupportedException("INSERT .. EXEC inside IF/WHILE");
+                    if (x != "" && !x.StartsWith('\u0001')) sb.Append(x).Append("; ");
+                    if (x == "\u0001DDL" && ctx.InTx) sb.Append("START TRANSACTION; ");   // DDL ended the client's transaction
+                }
                 break;
-            case "block": foreach (var b in s.Body) Compound(b, ctx, sb); break;
+            case "block": Compounds(s.Body, ctx, sb); break;
             case "if":
                 sb.Append("IF ").Append(Expr(s.Cond, ctx)).Append(" THEN ");
                 Body(s.A, ctx, sb);
@@ -288,13 +363,19 @@ static class Rewriter
         string first = l[0].U ?? "", second = l.Count > 1 ? l[1].U ?? "" : "";
         switch (first)
         {
-            case "GO": case "PRINT": case "RAISERROR": case "WAITFOR": case "OPEN": case "CLOSE": case "DEALLOCATE": case "FETCH": case "GRANT":
+            case "GO": case "PRINT": case "RAISERROR": case "WAITFOR": case "DEALLOCATE": case "GRANT":
                 return [];
-            case "RETURN": return [];
-            case "BEGIN": return ["START TRANSACTION"];
-            case "COMMIT": return ["COMMIT"];
-            case "ROLLBACK": return ["ROLLBACK"];
-            case "SAVE": return ["SAVEPOINT " + Text(l[^1])];
+            case "OPEN": case "CLOSE": return [first + " " + Text(new N('q', l[^1].T))];
+            case "FETCH":
+                {
+                    var (c, v) = FetchInto(l);
+                    return v.Count == 0 ? [] : [$"SET @__fetch = 0; FETCH {Text(new N('q', c))} INTO {string.Join(", ", v.Select(x => Text(new N('q', x))))}; SET {string.Join(", ", v.Select(x => x + " = " + Text(new N('q', x))))}"];
+                }
+            case "RETURN": return ctx.InProc ? ["LEAVE proc_body"] : [];
+            case "BEGIN": return ctx.InTx ? [] : ["START TRANSACTION"];
+            case "COMMIT": return ctx.InTx ? [] : ["COMMIT"];
+            case "ROLLBACK": return l.Count > 2 && ctx.Saves.Contains(l[2].T) ? ["ROLLBACK TO SAVEPOINT " + Text(l[2])] : ["ROLLBACK"];
+            case "SAVE": ctx.Saves.Add(l[^1].T); return ["SAVEPOINT " + Text(l[^1])];
             case "DECLARE": return Declare(l, ctx);
             case "SET":
                 if (second.StartsWith('@'))
@@ -309,7 +390,8 @@ static class Rewriter
                     "TRANSACTION" => [Emit(l)],
                     _ => []
                 };
-            case "EXEC": case "EXECUTE": return [Exec(l, ctx)];
+            case "EXEC": case "EXECUTE":
+                return l.Count > 2 && l[1].T.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) ? ExecSql(l, ctx) : [Exec(l, ctx)];
             case "DROP":
                 if (second == "TABLE" && l.Count > 2 && (l[2].T.StartsWith('#') || ctx.TableVars.Contains(l[2].T)))
                 {
@@ -320,6 +402,11 @@ static class Rewriter
                 Xf(l, ctx); return [Emit(l), "\u0001DDL"];
             case "CREATE": case "ALTER":
                 return Ddl(l, ctx);
+        }
+        if (first == "INSERT" && l.FindIndex(n => n.U is "EXEC" or "EXECUTE") is var ex and > 0)
+        {   // INSERT INTO t [(cols)] EXEC p ..: the session runs the CALL and inserts its rows
+            var target = l.Take(ex).ToList(); Names(target, ctx);
+            return ["\u0001" + Emit(target) + "\u0001" + Exec(l.Skip(ex).ToList(), ctx)];
         }
         Xf(l, ctx);
         if (first == "SELECT" && l.FindIndex(n => n.Is("INTO")) is var into and > 0 && Before(l, into, "FROM"))
@@ -357,12 +444,37 @@ static class Rewriter
                 continue;
             }
             if (t < item.Count && item[t].Is("CURSOR")) throw new NotSupportedException("cursors");
+            if (t < item.Count && item[t].K is 'w' or 'q') ctx.VarTypes[name] = MapType(item[t].T, t + 1 < item.Count && item[t + 1].K == 'g' ? item[t + 1] : null);
             int eq = item.FindIndex(n => n.Op("="));
             sets.Add(name + " = " + (eq < 0 ? "NULL" : Expr(item.Skip(eq + 1).ToList(), ctx)));
         }
         if (sets.Count > 0) r.Add("SET " + string.Join(", ", sets));
         return r;
     }
+
+    /// <summary>EXEC sp_executesql N'stmt', N'@a type, ..', @a = v, ..: the statement with each parameter
+    /// replaced by its value converted to the declared type.</summary>
+    static List<string> ExecSql(List<N> l, Ctx ctx)
+    {
+        var a = Split(l.Skip(2).ToList(), n => n.Op(",")).Where(x => x.Count > 0).ToList();
+        if (a[0][0].K != 's') throw new NotSupportedException("dynamic sp_executesql");
+        int k = 0;
+        var decls = a.Count < 2 ? [] : Split(Nest(Lex(Unquote(a[1][0])), ref k), n => n.Op(",")).Where(x => x.Count > 1).ToList();
+        var subst = decls.ToDictionary(d => d[0].T, d => Raw("NULL"), StringComparer.OrdinalIgnoreCase);
+        for (int j = 2; j < a.Count; j++)
+        {
+            var v = a[j]; string name = j - 2 < decls.Count ? decls[j - 2][0].T : "";
+            if (v.Count > 2 && v[0].T.StartsWith('@') && v[1].Op("=")) { name = v[0].T; v = v.Skip(2).ToList(); }
+            if (v.Count > 1 && v[^1].U is "OUTPUT" or "OUT") v = v.SkipLast(1).ToList();
+            var d = decls.FirstOrDefault(x => x[0].T.Equals(name, StringComparison.OrdinalIgnoreCase));
+            if (d == null) continue;
+            Xf(v, ctx);
+            subst[name] = Convert(d[1].T, d.Count > 2 && d[2].K == 'g' ? d[2] : null, v, null);
+        }
+        return Rewrite(Lex(Unquote(a[0][0])).Select(t => t.K == 'w' && subst.TryGetValue(t.T, out var x) ? x : t).ToList(), ctx);
+    }
+
+    static string Unquote(N s) => s.K == 's' ? s.T[1..^1].Replace("''", "'").Replace("\\\\", "\\") : s.T;
 
     static string Exec(List<N> l, Ctx ctx)
     {
@@ -372,6 +484,12 @@ static class Rewriter
         if (l[i].K == 'g' || l[i].T.StartsWith('@')) throw new NotSupportedException("dynamic EXEC");
         var name = l[i++].T;
         while (i + 1 < l.Count && l[i].Op(".")) { name = l[i + 1].T; i += 2; }
+        if (name.StartsWith("sp_tablecollations", StringComparison.OrdinalIgnoreCase) && i < l.Count)
+        {   // SqlBulkCopy's look-up before insert bulk: a row per column, no collation named
+            string t = Unquote(l[i]).Split('.')[^1].Trim('[', ']').Replace("'", "''");
+            return "SELECT ORDINAL_POSITION AS colid, COLUMN_NAME AS name, CAST(NULL AS BINARY(5)) AS tds_collation, CAST(NULL AS CHAR(1)) AS collation_name "
+                + $"FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = '{t}' ORDER BY ORDINAL_POSITION";
+        }
         var given = Split(l.Skip(i).ToList(), n => n.Op(",")).Where(a => a.Count > 0).ToList();
         var decl = ProcParams(ctx.Db, name);
         var values = new List<string>();
@@ -384,7 +502,11 @@ static class Rewriter
             else values.Add(Expr(v, ctx));
         }
         if (decl != null)
+        {
             values = decl.Select((d, k) => named.TryGetValue(d.Name, out var x) ? x : k < values.Count ? values[k] : "NULL").ToList();
+            for (int k = 0; k < values.Count; k++)   // an OUTPUT parameter given a value takes it through a variable
+                if (decl[k].Mode != "IN" && !values[k].StartsWith('@')) { pre += $"SET @__o{k} = {values[k]}; "; values[k] = "@__o" + k; }
+        }
         else values.AddRange(named.Values);
         return pre + "CALL " + Text(new N('q', name)) + "(" + string.Join(", ", values) + ")";
     }
@@ -392,6 +514,7 @@ static class Rewriter
     static List<string> Ddl(List<N> l, Ctx ctx)
     {
         string second = l.Count > 1 ? l[1].U ?? "" : "";
+        if (second is "PROC" or "PROCEDURE") return [Procedure(l, ctx), "\u0001DDL"];
         if (l[0].Is("CREATE") && second == "TABLE")
         {
             bool temp = l[2].T.StartsWith('#');
@@ -403,7 +526,9 @@ static class Rewriter
         if (l[0].Is("ALTER") && second == "TABLE")
         {
             Names(l, ctx);
-            int a = l.FindIndex(n => n.U is "ADD" or "ALTER");
+            if (l.Count > 3 && l[3].U is "CHECK" or "NOCHECK" or "ENABLE" or "DISABLE") return [];   // constraints, triggers on/off: MariaDB has no switch
+            if (l.Count > 4 && l[3].Is("WITH") && l[4].U is "CHECK" or "NOCHECK") l.RemoveRange(3, 2);
+            int a = l.FindIndex(2, n => n.U is "ADD" or "ALTER");
             if (a > 2 && l[a].Is("ALTER")) { l[a] = W("MODIFY"); var defs = ColumnDefs(l.Skip(a + 2).ToList(), ctx); return [Emit(l.Take(a + 2)) + " " + Emit(defs), "\u0001DDL"]; }
             if (a > 2 && !(a + 1 < l.Count && l[a + 1].U is "CONSTRAINT" or "PRIMARY" or "UNIQUE" or "FOREIGN"))
                 return [Emit(l.Take(a + 1)) + " " + Text(G(ColumnDefs(l.Skip(a + 1).ToList(), ctx))), "\u0001DDL"];
@@ -420,6 +545,33 @@ static class Rewriter
         return [Emit(l), "\u0001DDL"];
     }
 
+    /// <summary>CREATE/ALTER PROCEDURE name @p type [= default] [OUTPUT], .. AS body: a MariaDB procedure whose
+    /// parameters keep their names (`@p`, so they never stand for a column); the body works on user variables
+    /// as batches do, set from the parameters on entry and copied back to the OUTPUT ones on leaving.</summary>
+    static string Procedure(List<N> l, Ctx ctx)
+    {
+        int i = l.FindIndex(n => n.Is("AS"));
+        var head = l.GetRange(2, i - 2); Names(head, ctx);
+        var ps = head.Skip(1).ToList();
+        if (ps.Count == 1 && ps[0].K == 'g') ps = ps[0].Kids;
+        var decl = new List<string>(); var enter = new List<string>(); var leave = new List<string>();
+        foreach (var p in Split(ps, n => n.Op(",")).Where(p => p.Count > 1))
+        {
+            string v = p[0].T, q = Text(new N('q', v));
+            bool output = p[^1].U is "OUTPUT" or "OUT";
+            int t = p[1].Is("AS") ? 2 : 1, eq = p.FindIndex(n => n.Op("="));
+            decl.Add((output ? "INOUT " : "IN ") + q + " " + MapType(p[t].T, t + 1 < p.Count && p[t + 1].K == 'g' ? p[t + 1] : null));
+            enter.Add(v + " = " + (eq < 0 ? q : $"IFNULL({q}, {Expr(p.GetRange(eq + 1, p.Count - eq - 1 - (output ? 1 : 0)), ctx)})"));
+            if (output) leave.Add(q + " = " + v);
+        }
+        var body = new Ctx { Temps = new(StringComparer.OrdinalIgnoreCase), Db = ctx.Db, Params = new(), InProc = true };
+        var sb = new StringBuilder();
+        Compounds(Statements(l.Skip(i + 1).ToList()), body, sb);
+        return (l[0].Is("ALTER") ? "CREATE OR REPLACE" : "CREATE") + " PROCEDURE " + Text(head[0]) + "(" + string.Join(", ", decl) + ") BEGIN "
+            + (enter.Count > 0 ? "SET " + string.Join(", ", enter) + "; " : "") + "proc_body: BEGIN " + sb + "END; "
+            + (leave.Count > 0 ? "SET " + string.Join(", ", leave) + "; " : "") + "END";
+    }
+
     /// <summary>Column definitions of CREATE TABLE / ALTER TABLE ADD / table variables.</summary>
     static List<N> ColumnDefs(List<N> defs, Ctx ctx)
     {
@@ -429,7 +581,7 @@ static class Rewriter
             if (item.Count == 0) continue;
             if (r.Count > 0) r.Add(new N('o', ","));
             Names(item, ctx);
-            var o = new List<N>();
+            var o = new List<N>(); List<N> key = null;
             bool pk = item.Any(n => n.Is("PRIMARY"));
             for (int i = 0; i < item.Count; i++)
             {
@@ -441,7 +593,10 @@ static class Rewriter
                 }
                 if (u is "CLUSTERED" or "NONCLUSTERED" or "ROWGUIDCOL") continue;
                 if (u == "COLLATE") { i++; continue; }
-                if (u == "CONSTRAINT" && i + 2 < item.Count && item[i + 2].Is("DEFAULT")) { i++; continue; }
+                if (u == "CONSTRAINT" && i > 0 && i + 2 < item.Count) { i++; continue; }   // a named constraint inside a column
+                // a column's PRIMARY KEY (cols) names the table's key
+                if (u == "PRIMARY" && i > 1 && item.Skip(i + 2).SkipWhile(x => x.U is "CLUSTERED" or "NONCLUSTERED").FirstOrDefault() is { K: 'g' } cols)
+                { key = [new N('o', ","), W("PRIMARY"), W("KEY"), cols]; i = item.IndexOf(cols); continue; }
                 if (u == "IDENTITY") { if (i + 1 < item.Count && item[i + 1].K == 'g') i++; o.Add(Raw(pk ? "AUTO_INCREMENT" : "AUTO_INCREMENT UNIQUE")); continue; }
                 if (u == "WITH" && i + 1 < item.Count && item[i + 1].K == 'g') { i++; continue; }
                 if (u == "ON" && i + 1 < item.Count && item[i + 1].T.Equals("PRIMARY", StringComparison.OrdinalIgnoreCase)) { i++; continue; }
@@ -455,6 +610,7 @@ static class Rewriter
                 o.Add(n);
             }
             r.AddRange(o);
+            if (key != null) r.AddRange(key);
         }
         return r;
     }
@@ -506,7 +662,7 @@ static class Rewriter
             }
             else if (n.K == 'w') l[i] = n.U switch
             {
-                "@@IDENTITY" => Raw("LAST_INSERT_ID()"), "@@ROWCOUNT" => Raw("ROW_COUNT()"), "@@ERROR" => Raw("0"),
+                "@@IDENTITY" => Raw("LAST_INSERT_ID()"), "@@ROWCOUNT" => Raw("ROW_COUNT()"), "@@ERROR" => Raw("0"), "@@FETCH_STATUS" => Raw("@__fetch"),
                 "@@TRANCOUNT" => Raw("0"), "@@SPID" => Raw("CONNECTION_ID()"), "@@VERSION" => Raw("VERSION()"),
                 "CURRENT_TIMESTAMP" => Raw("NOW()"),
                 _ => n
@@ -531,6 +687,11 @@ static class Rewriter
             if ((n.K is 'w' or 'q') && dot && i + 2 < l.Count && l[i + 2].Op(".")) { l.RemoveRange(i, 3); i--; continue; }
             if ((n.K is 'w' or 'q') && dot && n.T.ToLowerInvariant() is "master" or "tempdb" or "msdb") { l.RemoveRange(i, 2); i--; continue; }
             if ((n.K is 'w' or 'q') && dot && i + 2 < l.Count && n.T.Equals("sys", StringComparison.OrdinalIgnoreCase) && l[i + 2].T.ToLowerInvariant() is "objects" or "databases") { l[i] = new N('q', "sys_" + l[i + 2].T); l.RemoveRange(i + 1, 2); continue; }
+            if ((n.K is 'w' or 'q') && dot && i + 2 < l.Count && n.T.Equals("sys", StringComparison.OrdinalIgnoreCase) && l[i + 2].T.Equals("columns", StringComparison.OrdinalIgnoreCase))
+            {
+                bool alias = i + 3 < l.Count && (l[i + 3].K == 'q' || l[i + 3].K == 'w' && !Bound.Contains(l[i + 3].U));
+                l[i] = Raw("(SELECT id AS object_id, name, colid AS column_id FROM syscolumns)" + (alias ? "" : " AS sys_columns")); l.RemoveRange(i + 1, 2); continue;
+            }
             if (n.K == 'w' && (n.T.StartsWith('#') || ctx.TableVars.Contains(n.T))) l[i] = new N('q', n.T);
             if (n.Is("WITH") && i + 1 < l.Count && l[i + 1].K == 'g' && l[i + 1].Kids.Count > 0 && Hint(l[i + 1].Kids[0])) { l.RemoveRange(i, 2); i--; continue; }
             if (n.K == 'g' && n.Kids.Count == 1 && Hint(n.Kids[0]) && i > 0 && l[i - 1].K is 'w' or 'q') { l.RemoveAt(i); i--; continue; }
@@ -577,7 +738,7 @@ static class Rewriter
         {
             var a = Args(g);
             var type = a[0]; var e = a[1]; Xf(e, ctx);
-            return Convert(type[0].T, type.Count > 1 ? type[1] : null, e, a.Count > 2 ? Emit(a[2]) : null);
+            return Convert(type[0].T, type.Count > 1 ? type[1] : null, e, a.Count > 2 ? Emit(a[2]) : null, Class(e, ctx));
         }
         if (f is "CAST" or "TRY_CAST")
         {
@@ -631,8 +792,8 @@ static class Rewriter
                     r.Cls = c.Contains(3) ? 3 : c.Contains(2) ? 2 : c.Contains(1) ? 1 : 0;
                     return r;
                 }
-            case "GETDATE": case "SYSDATETIME": return Raw("NOW(3)");
-            case "GETUTCDATE": return Raw("UTC_TIMESTAMP(3)");
+            case "GETDATE": case "SYSDATETIME": return Raw("NOW(3)", 4);
+            case "GETUTCDATE": return Raw("UTC_TIMESTAMP(3)", 4);
             case "NEWID": return Raw("UUID()");
             case "LEN": return Call("CHAR_LENGTH", [Call("RTRIM", args[0])]);
             case "DATALENGTH": return Call("LENGTH", args.ToArray());
@@ -662,14 +823,17 @@ static class Rewriter
         ["23"] = "%Y-%m-%d", ["126"] = "%Y-%m-%dT%H:%i:%s.%f", ["127"] = "%Y-%m-%dT%H:%i:%s.%f"
     };
 
-    static N Convert(string type, N targs, List<N> e, string style)
+    static N Convert(string type, N targs, List<N> e, string style, int cls = 0)
     {
-        var r = Convert0(type, targs, e, style);
-        r.Cls = type.ToLowerInvariant() is "varchar" or "nvarchar" or "char" or "nchar" or "text" or "ntext" or "sysname" or "xml" or "uniqueidentifier" ? 3 : 2;
+        var r = Convert0(type, targs, e, style, cls);
+        r.Cls = type.ToLowerInvariant() is "varchar" or "nvarchar" or "char" or "nchar" or "text" or "ntext" or "sysname" or "xml" or "uniqueidentifier" ? 3
+            : type.ToLowerInvariant() is "datetime" or "smalldatetime" or "datetime2" or "date" ? 4 : 2;
         return r;
     }
 
-    static N Convert0(string type, N targs, List<N> e, string style)
+    /// <summary>A style formats only a date (cls 4, or 0: not known, when DATE_FORMAT takes it); string or number
+    /// operands (cls 1-3) convert as they are, as SQL Server ignores the style for them.</summary>
+    static N Convert0(string type, N targs, List<N> e, string style, int cls)
     {
         string x = Emit(e), t = type.ToLowerInvariant();
         var a = targs == null ? new List<string>() : Args(targs).Select(Emit).ToList();
@@ -677,15 +841,16 @@ static class Rewriter
         switch (t)
         {
             case "varchar": case "nvarchar": case "char": case "nchar": case "text": case "ntext": case "sysname": case "xml":
-                if (style != null && Styles.TryGetValue(style, out var fmt))
+                if (style != null && cls is 0 or 4 && Styles.TryGetValue(style, out var fmt))
                 {
                     string s = $"DATE_FORMAT({x}, '{fmt}')";
                     if (style is "21" or "121" or "126" or "127") s = $"LEFT({s}, {(style is "21" or "121" ? 23 : 23)})";
+                    if (cls == 0) s = $"IFNULL({s}, {x})";
                     return Raw(len > 0 ? $"LEFT({s}, {len})" : s);
                 }
                 return Raw(len > 0 ? $"CAST({x} AS CHAR({len}))" : $"CAST({x} AS CHAR)");
             case "int": case "integer": case "bigint": case "smallint": case "tinyint": return Raw($"CAST({x} AS SIGNED)");
-            case "bit": return Raw($"({x} <> 0)");
+            case "bit": return Raw(cls == 2 ? $"({x} <> 0)" : $"(CASE UPPER({x}) WHEN 'TRUE' THEN 1 WHEN 'FALSE' THEN 0 ELSE {x} <> 0 END)");
             case "decimal": case "numeric": return Raw($"CAST({x} AS DECIMAL({(a.Count > 0 ? string.Join(",", a) : "18,0")}))");
             case "money": case "smallmoney": return Raw($"CAST({x} AS DECIMAL(19,4))");
             case "float": case "real": return Raw($"CAST({x} AS DOUBLE)");
@@ -802,7 +967,7 @@ static class Rewriter
         removed = e - s - 1;
     }
 
-    /// <summary>3 string for sure, 2 number, 1 string column or parameter, 0 unknown.</summary>
+    /// <summary>3 string for sure, 2 number, 1 string column or parameter, 4 date, 0 unknown.</summary>
     static int Class(List<N> o, Ctx ctx)
     {
         if (o.Count == 1)
@@ -851,15 +1016,16 @@ static class Rewriter
         if (m == null)
         {
             m = new(StringComparer.OrdinalIgnoreCase);
-            var votes = new Dictionary<string, (int s, int n)>(StringComparer.OrdinalIgnoreCase);
+            var votes = new Dictionary<string, (int s, int n, int d)>(StringComparer.OrdinalIgnoreCase);
             foreach (var (name, type) in Meta<(string, string)>("SELECT COLUMN_NAME, DATA_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE()", r => (r.GetString(0), r.GetString(1))))
             {
                 votes.TryGetValue(name, out var v);
                 if (type is "char" or "varchar" or "text" or "tinytext" or "mediumtext" or "longtext" or "enum" or "set" or "uuid") v.s++;
                 else if (type is "int" or "bigint" or "smallint" or "tinyint" or "mediumint" or "decimal" or "float" or "double" or "bit") v.n++;
+                else if (type is "datetime" or "date" or "timestamp") v.d++;
                 votes[name] = v;
             }
-            foreach (var (k, v) in votes) m[k] = v.s > v.n ? 1 : v.n > v.s ? 2 : 0;
+            foreach (var (k, v) in votes) m[k] = v.s > v.n + v.d ? 1 : v.n > v.s + v.d ? 2 : v.d > v.s + v.n ? 4 : 0;
             ColumnTypes = m;
         }
         return m.TryGetValue(col, out var c) ? c : 0;
@@ -899,6 +1065,17 @@ static class Rewriter
                 }
             }
             i = j + 1;
+        }
+        // only assignments: SELECT x, .. INTO @v, .. [LIMIT 1], which gives no rows back, as in T-SQL; kept as :=
+        // when a variable takes in its own value (SELECT @s = @s + x FROM t runs over every row)
+        var items = Split(l.GetRange(1, end - 1), n => n.Op(","));
+        static bool Uses(N n, string v) => System.Text.RegularExpressions.Regex.IsMatch(Text(n), System.Text.RegularExpressions.Regex.Escape(v) + @"(?![\w@#$])", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (items.All(it => it.Count > 2 && it[0].T.StartsWith('@') && it[1].Op(":=") && !it.Skip(2).Any(n => Uses(n, it[0].T))) && !l.Any(n => n.U is "UNION" or "INTO"))
+        {
+            bool limit = end < l.Count && !l.Any(n => n.K == 'r' && n.T.StartsWith("LIMIT "));
+            l.RemoveRange(1, end - 1);
+            l.InsertRange(1, [Raw(string.Join(", ", items.Select(it => Emit(it.Skip(2))))), Raw("INTO " + string.Join(", ", items.Select(it => it[0].T)))]);
+            if (limit) l.Add(Raw("LIMIT 1"));
         }
     }
 
@@ -972,6 +1149,6 @@ static class Rewriter
         var exists = Meta("SELECT 1 FROM information_schema.ROUTINES WHERE ROUTINE_SCHEMA = @d AND ROUTINE_NAME = @p AND ROUTINE_TYPE = 'PROCEDURE'", r => 1, ("@d", db.Database), ("@p", proc));
         if (exists.Count == 0) return null;
         return Meta("SELECT PARAMETER_NAME, PARAMETER_MODE FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = @d AND SPECIFIC_NAME = @p AND ROUTINE_TYPE = 'PROCEDURE' ORDER BY ORDINAL_POSITION",
-            r => (r.GetString(0), r.GetString(1)), ("@d", db.Database), ("@p", proc));
+            r => (r.GetString(0).TrimStart('@'), r.GetString(1)), ("@d", db.Database), ("@p", proc));
     }
 }

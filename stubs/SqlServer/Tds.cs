@@ -101,6 +101,7 @@ sealed class Wr
 sealed class TdsType
 {
     public byte Type; public int Len; public byte Prec, Scale; public byte[] Collation; public bool Plp;
+    public bool Fixed;   // a NOT NULL int/bit/float/datetime column goes as its fixed-length type, as SQL Server sends it
 
     // Chinese_PRC_CI_AS: LCID 0x0804, ignore case/kana/width; varchar values use code page 936.
     public static readonly byte[] Collation936 = [0x04, 0x08, 0xD0, 0x00, 0x00];
@@ -191,7 +192,7 @@ sealed class TdsType
         return ms.ToArray();
     }
 
-    // ---- columns and output values (always the nullable forms) ----
+    // ---- columns and output values (the nullable forms, or Fixed) ----
 
     /// <summary>The TDS type for a .NET value type read from MariaDB.</summary>
     public static TdsType For(Type t, long size, int scale)
@@ -213,6 +214,11 @@ sealed class TdsType
 
     public void WriteInfo(Wr w)
     {
+        if (Fixed)
+        {
+            w.U8(Type switch { 0x26 => Len switch { 1 => 0x30, 2 => 0x34, 4 => 0x38, _ => 0x7F }, 0x68 => 0x32, 0x6D => Len == 4 ? 0x3B : 0x3E, _ => 0x3D });
+            return;
+        }
         w.U8(Type);
         switch (Type)
         {
@@ -236,19 +242,19 @@ sealed class TdsType
         switch (Type)
         {
             case 0x26:
-                long l = Convert.ToInt64(v is ulong u ? (long)u : v); w.U8(Len);
+                long l = Convert.ToInt64(v is ulong u ? (long)u : v); if (!Fixed) w.U8(Len);
                 for (int i = 0; i < Len; i++) w.U8((int)(l >> (8 * i)));
                 break;
-            case 0x68: w.U8(1); w.U8(Convert.ToBoolean(v) ? 1 : 0); break;
+            case 0x68: if (!Fixed) w.U8(1); w.U8(Convert.ToBoolean(v) ? 1 : 0); break;
             case 0x6D:
-                w.U8(Len); w.Bytes(Len == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v)));
+                if (!Fixed) w.U8(Len); w.Bytes(Len == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v)));
                 break;
             case 0x6F:
                 {
                     var d = v is DateTimeOffset o ? o.DateTime : (DateTime)v;
                     var day = d.Date; long ticks = (long)Math.Round((d - day).TotalMilliseconds * 0.3);
                     if (ticks >= 25920000) { day = day.AddDays(1); ticks = 0; }
-                    w.U8(8); w.U32((int)(day - new DateTime(1900, 1, 1)).TotalDays); w.U32(ticks);
+                    if (!Fixed) w.U8(8); w.U32((int)(day - new DateTime(1900, 1, 1)).TotalDays); w.U32(ticks);
                     break;
                 }
             case 0x6A:

@@ -1046,7 +1046,7 @@ namespace SolraDex.Stat.Web.DingZhi
             if (File.Exists(ZipFile))
             {
                 if (!Directory.Exists(UnZipFilePath))
-                    Directory.CreateDirectory(UnZipFilePath);
+                    SolraDex.BAP.Util.FileUtil.CreateDirectory(UnZipFilePath);
                 ZipInputStream s = new ZipInputStream(File.OpenRead(ZipFile));
                 ZipEntry theEntry;
                 Hashtable sht = new Hashtable();
@@ -1055,7 +1055,7 @@ namespace SolraDex.Stat.Web.DingZhi
                     string directoryName = Path.GetFileName(theEntry.Name);
                     if (directoryName != string.Empty)
                     {
-                        string fileNamePath = UnZipFilePath + "\\" + directoryName;
+                        string fileNamePath = Path.Combine(UnZipFilePath, directoryName);
                         FileStream streamWriter = File.Create(fileNamePath);
                         int size = 2048;
                         byte[] data = new byte[2048];

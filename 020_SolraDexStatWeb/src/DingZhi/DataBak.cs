@@ -223,7 +223,7 @@ namespace SolraDex.Stat.Web.DingZhi
             ten_filepath.TrimEnd('\\', ' ') + "\\"
             + XMLName + "数据备份\\";   
             EnsureUnderBase(ten_filepath, destPath);
-            Directory.CreateDirectory(destPath);
+            FileUtil.CreateDirectory(destPath);
             
             IEnumerator enumerator = sqlHash.Keys.GetEnumerator();
             IEnumerator enumerator1 = sqlHash.Values.GetEnumerator();
@@ -267,7 +267,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         ten_filepath.TrimEnd('\\', ' ') + "\\"
                         + XMLName + "年数据备份\\";          
             EnsureUnderBase(ten_filepath, destPath);
-            Directory.CreateDirectory(destPath);
+            FileUtil.CreateDirectory(destPath);
             IEnumerator enumerator = sqlHash.Keys.GetEnumerator();
             IEnumerator enumerator1 = sqlHash.Values.GetEnumerator();
 
@@ -303,8 +303,8 @@ namespace SolraDex.Stat.Web.DingZhi
         // 备份目录必须位于文件服务器地址之下
         private static void EnsureUnderBase(string baseDir, string path)
         {
-            string root = Path.GetFullPath(baseDir.TrimEnd('\\', ' ') + "\\");
-            string full = Path.GetFullPath(path);
+            string root = Path.GetFullPath((baseDir.TrimEnd('\\', ' ') + "\\").Replace('\\', Path.DirectorySeparatorChar));
+            string full = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
             if (!full.StartsWith(root, StringComparison.OrdinalIgnoreCase) || full.Length <= root.Length)
             {
                 throw new ArgumentException("备份文件名无效！");

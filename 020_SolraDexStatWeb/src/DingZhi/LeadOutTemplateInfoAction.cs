@@ -75,7 +75,7 @@ namespace SolraDex.Stat.Web.DingZhi
             {
                 if (!Directory.Exists(UnZipFilePath))
                 {
-                    Directory.CreateDirectory(UnZipFilePath);
+                    FileUtil.CreateDirectory(UnZipFilePath);
                 }
 
                 ZipInputStream s = new ZipInputStream(File.OpenRead(ZipFile));

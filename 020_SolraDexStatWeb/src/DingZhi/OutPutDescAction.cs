@@ -41,12 +41,12 @@ namespace SolraDex.Stat.Web.DingZhi
             string path=Constant.AppPath+"modules\\stat\\doc\\dsczip";
             if (!Directory.Exists(path))
             {
-                Directory.CreateDirectory(path);
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(path);
             }        
             string path2 = Constant.AppPath + "modules\\stat\\doc\\dsczip\\" + idTemp + "DscZip";
             if (!Directory.Exists(path2))
             {
-                Directory.CreateDirectory(path2);
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(path2);
             }
             string fileName = "";
             if (dt.Rows.Count > 0)

@@ -126,7 +126,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         sourtdir.TrimEnd('\\', ' ') + "\\"
                         + XMLName + "数据备份\\";
 
-            Directory.CreateDirectory(destPath);
+            FileUtil.CreateDirectory(destPath);
 
             IEnumerator enumerator = datasqlHash.Keys.GetEnumerator();
             IEnumerator enumerator1 = datasqlHash.Values.GetEnumerator();

@@ -74,7 +74,7 @@ namespace SolraDex.Stat.Web.DingZhi
                     string sPath1 = sPath.Substring(0,sPath.LastIndexOf('\\')+1);
                     if (!Directory.Exists(sPath1))
                     {
-                        Directory.CreateDirectory(sPath1);
+                        SolraDex.BAP.Util.FileUtil.CreateDirectory(sPath1);
                     }
                     if(File.Exists(sPath))
                     {

@@ -90,7 +90,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                 string physicFloderPath = SolraDex.ezWeb.Constant.AppPath + "modules\\stat\\doc\\AcceptData\\" + floderName + "";
                                 if (!System.IO.Directory.Exists(physicFloderPath))
                                 {
-                                    System.IO.Directory.CreateDirectory(physicFloderPath);
+                                    SolraDex.BAP.Util.FileUtil.CreateDirectory(physicFloderPath);
                                 }
                                 string savePath = System.IO.Path.Combine(SolraDex.ezWeb.Constant.AppPath, "modules\\stat\\doc\\acceptData");
                                 savePath = System.IO.Path.Combine(savePath, fileNameWithoutPath);

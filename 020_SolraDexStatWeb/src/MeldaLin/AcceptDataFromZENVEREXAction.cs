@@ -76,7 +76,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             string filePath = System.IO.Path.Combine(Constant.AppPath, @"modules\stat\doc\AcceptData");
             if (!System.IO.Directory.Exists(filePath))
             {
-                System.IO.Directory.CreateDirectory(filePath); // 如果位置不存在，创建到指定文件夹下
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(filePath); // 如果位置不存在，创建到指定文件夹下
             }
             filePath = System.IO.Path.Combine(filePath, fileName);
             postFile.SaveAs(filePath);
@@ -459,7 +459,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             string floder = SolraDex.ezWeb.Constant.AppPath + "modules\\stat\\doc\\AcceptData\\" + fileFloder+System.DateTime.Now.ToString("yyyyMMddHHmmss");
             if (!System.IO.Directory.Exists(floder))
             {
-                System.IO.Directory.CreateDirectory(floder); // 如果位置不存在，创建到指定文件夹下
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(floder); // 如果位置不存在，创建到指定文件夹下
             }
             lti.UnZipFile(filePath, floder);
             string[] files = System.IO.Directory.GetFiles(floder);
@@ -474,7 +474,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 uidList = new List<string>();
                 for (int i = 0; i < files.Length; i++)
                 {
-                    string returnError = ZENVEREXDataToDB(conn, postFile, lti, files[i], files[i].Split('\\')[files[i].Split('\\').Length - 1], CID, curentUid, Pid, NodeId);
+                    string returnError = ZENVEREXDataToDB(conn, postFile, lti, files[i], files[i].Split('\\', '/')[files[i].Split('\\', '/').Length - 1], CID, curentUid, Pid, NodeId);
                     if (!string.IsNullOrEmpty(returnError))
                     {
                         return returnError;
@@ -506,7 +506,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 string pCid = "";
                 for (int i = 0; i < files.Length; i++)
                 {
-                    string[] strTemps = files[i].Split('\\');
+                    string[] strTemps = files[i].Split('\\', '/');
                     int j = strTemps.Length - 1;
                     string dwuid = strTemps[j].ToLower().Replace(".xml", "");
                     //*******判断报表入口************************************************
@@ -546,7 +546,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     //添加版本判断
                     if (xmlfiles.Count > 0)
                     {
-                        string xmlRuKouPath = xmlfiles[0].ToString().Substring(0, xmlfiles[0].ToString().LastIndexOf("\\") + 1) + "入口.xml";
+                        string xmlRuKouPath = xmlfiles[0].ToString().Substring(0, xmlfiles[0].ToString().LastIndexOfAny(new[] { '\\', '/' }) + 1) + "入口.xml";
                         XmlDocument xmlptt = new XmlDocument();
                         xmlptt.Load(xmlRuKouPath);
                         XmlNode root = xmlptt.SelectSingleNode("/NewDataSet");
@@ -569,7 +569,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     string curentUid_ZENVEREX = "";
                     for (int i = 0; i < xmlfiles.Count; i++)
                     {
-                        string[] strTemps1 = xmlfiles[i].ToString().Split('\\');
+                        string[] strTemps1 = xmlfiles[i].ToString().Split('\\', '/');
                         int j1 = strTemps1.Length - 1;
                         string dwuid = strTemps1[j1].ToLower().Replace(".xml", "");
                         if (dwuid == "rpt000")
@@ -595,7 +595,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                         string currentDWID = "";
                         try
                         {
-                            string[] strTemps = xmlfiles[i].ToString().Split('\\');
+                            string[] strTemps = xmlfiles[i].ToString().Split('\\', '/');
                             int j = strTemps.Length - 1;
                             currentDWID = strTemps[j].ToLower().Replace(".xml", "");
                             log4.Error("    " + strTemps[j]);

@@ -56,7 +56,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 
                 if (!Directory.Exists(fileDir))
                 {
-                    Directory.CreateDirectory(fileDir);
+                    SolraDex.BAP.Util.FileUtil.CreateDirectory(fileDir);
                 }
 
                 fileDir = global::SolraDex.ezWeb.Constant.AppPath + "modules\\stat\\doc\\datacomeback\\" + tempFormName;

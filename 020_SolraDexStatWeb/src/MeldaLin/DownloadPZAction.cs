@@ -29,7 +29,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 
             if (!Directory.Exists(filePath))
             {
-                Directory.CreateDirectory(filePath);
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(filePath);
             }
             string baseDir = Path.GetFullPath(filePath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             if (type == "C")

@@ -138,7 +138,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 System.IO.Directory.Delete(Dir, true);
             }
             //创建临时目录
-            System.IO.Directory.CreateDirectory(Dir);
+            SolraDex.BAP.Util.FileUtil.CreateDirectory(Dir);
             //设置临时目录为读写等属性
             DirectoryInfo diSub = new DirectoryInfo(Dir);
             diSub.Attributes = FileAttributes.Normal;

@@ -1511,7 +1511,7 @@ namespace SolraDex.Stat.Web.Util
                     Directory.Delete(path, true);
                 }
                 //创建目标文件夹存储XML
-                Directory.CreateDirectory(path);
+                SolraDex.BAP.Util.FileUtil.CreateDirectory(path);
                 //去掉属性
                 DirectoryInfo dirInfo = new DirectoryInfo(path);
                 dirInfo.Attributes = FileAttributes.Normal;

@@ -38,7 +38,7 @@ namespace SolraDex.Dyxxgl.Web.report
 
             string sqlName = "SQL";
             string excelName = "excelxml";
-            int exportCount = (int)SolraDex.Report.Data.DataSource.ExecuteScalar("select count(1) from tempTableA00");
+            int exportCount = Convert.ToInt32(SolraDex.Report.Data.DataSource.ExecuteScalar("select count(1) from tempTableA00"));
             int exportPageSize = 20000;
             int worksheetNum;
 

@@ -160,7 +160,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                     string zipFileFill = cTempateZipPath.TrimEnd(new char[] { '\\', ' ' }) + "\\" + cZipFileName + "\\";//压缩文件文件夹
 
                     #region 创建目录
-                    Directory.CreateDirectory(zipFileFill);
+                    FileUtil.CreateDirectory(zipFileFill);
                     #endregion
 
                     JoinSelectSql fjss = null;

@@ -859,7 +859,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
             {
                 if (!Directory.Exists(UnZipFilePath))
                 {
-                    Directory.CreateDirectory(UnZipFilePath);
+                    FileUtil.CreateDirectory(UnZipFilePath);
                 }
 
                 ZipInputStream s = new ZipInputStream(File.OpenRead(ZipFile));

@@ -223,7 +223,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
             if (File.Exists(ZipFile))
             { //判断要解压的文件是否存在
                 if (!Directory.Exists(UnZipFilePath)) //如果不存在就Create
-                    Directory.CreateDirectory(UnZipFilePath);
+                    SolraDex.BAP.Util.FileUtil.CreateDirectory(UnZipFilePath);
                 ICSharpCode.SharpZipLib.Zip.ZipInputStream s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(ZipFile));
                 ICSharpCode.SharpZipLib.Zip.ZipEntry theEntry;
                 while ((theEntry = s.GetNextEntry()) != null)

@@ -118,7 +118,7 @@ class AcceptDataMultiAction : SolraDex.ezWeb.Controller.Action
 
                     if (!Directory.Exists(strDestDirectory))
                     {
-                        Directory.CreateDirectory(strDestDirectory);
+                        SolraDex.BAP.Util.FileUtil.CreateDirectory(strDestDirectory);
                     }
 
                     unzipArr[i] = strDestDirectory;

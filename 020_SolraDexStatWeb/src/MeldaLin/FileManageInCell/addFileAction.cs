@@ -48,7 +48,7 @@ namespace SolraDex.Stat.Web.MeldaLin.FileManageInCell
                     savePath = Path.Combine(fileDir, fileName);
 
                     if (!Directory.Exists(fileDir))
-                        Directory.CreateDirectory(fileDir);
+                        SolraDex.BAP.Util.FileUtil.CreateDirectory(fileDir);
                     if (File.Exists(savePath))
                         File.Delete(savePath);
                     newfile.SaveAs(savePath);

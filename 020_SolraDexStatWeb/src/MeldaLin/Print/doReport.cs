@@ -155,7 +155,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                 // 创建文件夹
                 if (!Directory.Exists(statExcelPath))
                 {
-                    Directory.CreateDirectory(statExcelPath);
+                    SolraDex.BAP.Util.FileUtil.CreateDirectory(statExcelPath);
                 }
             }
             catch (Exception e)

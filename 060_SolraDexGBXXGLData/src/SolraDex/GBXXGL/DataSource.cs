@@ -87,6 +87,7 @@ namespace SolraDex.GBXXGL
 		public static DataTable ExecuteQuery(string sql)
 		{
 			DataTable dt = null;
+			if (ExecBatch(sql)) return TSql(sql, true);
 			try
 			{
 				dt = MySqlHelper.ExecuteDataset(Braces(sql)).Tables[0];
@@ -105,6 +106,7 @@ namespace SolraDex.GBXXGL
         public static object ExecuteScalar(string sql)
         {
             object result = null;
+            if (ExecBatch(sql)) { DataTable t = TSql(sql, true); return t.Rows.Count > 0 && t.Columns.Count > 0 ? t.Rows[0][0] : null; }
             try
             {
                 result = MySqlHelper.ExecuteScalar(Braces(sql));
@@ -123,7 +125,8 @@ namespace SolraDex.GBXXGL
 
         // The callers' SQL is partly T-SQL that MySqlHelper.GetSQLStr does not turn into MySQL
         // (#temp tables, SELECT ... INTO, "expr, *", CAST AS int, DECLARE ...). MariaDB refuses such
-        // a batch at parse time (syntax / wrong function or argument count); it then runs through
+        // a batch at parse time (syntax / wrong function or argument count, or a T-SQL "alias = expr" read as a
+        // column, or a SQL Server collation); it then runs through
         // SqlClient, i.e. the SQL Server stand-in, which rewrites T-SQL for the same database.
         // SQL Server reads '{guid}' as a uniqueidentifier; MariaDB's UUID columns refuse the braces.
         private static string Braces(string sql)
@@ -132,15 +135,16 @@ namespace SolraDex.GBXXGL
         }
 
         // GetSQLStr turns only "exec p @a=1" forms into CALL and then drops the batch's other
-        // statements; a batch that calls a procedure the T-SQL way goes to the stand-in instead.
+        // statements; a batch that calls a procedure the T-SQL way goes to the stand-in instead. So
+        // does one that joins strings with '+' (MariaDB would add them as numbers, without error).
         private static bool ExecBatch(string sql)
         {
-            return System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         }
 
         private static bool IsTSql(MySqlException ex)
         {
-            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305;
+            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273;
         }
 
         private static DataTable TSql(string sql, bool query)
@@ -383,6 +387,7 @@ namespace SolraDex.GBXXGL
 					{
 						tx.Rollback();
 					}
+					if (ex is MySqlException && IsTSql((MySqlException)ex)) { TSql(string.Join(";\n", arrSQLst.ToArray()), false); return; }
 
 					throw ex;
 				}
