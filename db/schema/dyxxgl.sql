@@ -151,6 +151,8 @@ ALTER TABLE BAP_QUERY_DISPLAY_COLUMNS ADD COLUMN IF NOT EXISTS DisplayTemplateId
 CREATE TABLE IF NOT EXISTS BAP_QUERY_PARAMETER (ParaID CHAR(36) NOT NULL PRIMARY KEY, PIndex INT DEFAULT 0, CName VARCHAR(100),
   ParaName VARCHAR(100), ParaDesc VARCHAR(500), ParaType VARCHAR(50), DefaultValue VARCHAR(200), CodeTableName VARCHAR(50),
   CodeType VARCHAR(50), CodeEnumXML LONGTEXT, TemplateID CHAR(36), KEY (TemplateID));
+-- what a query template may list: a select of the ids of its main table ($ROLEID, $P0109, $ZB910 filled in); none, nothing
+CREATE TABLE IF NOT EXISTS BAP_Role_QueryTemplate_Limit (TemplateID CHAR(36) NOT NULL PRIMARY KEY, `Limit` LONGTEXT);
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TEMPLATEDESC (QuerySubID CHAR(36) NOT NULL PRIMARY KEY, TemplateID CHAR(36), ItemID INT DEFAULT 0, KEY (TemplateID));
 ALTER TABLE BAP_QUERY_TEMPLATEDESC ADD COLUMN IF NOT EXISTS TblCod VARCHAR(200),
   ADD COLUMN IF NOT EXISTS FldCod VARCHAR(200), ADD COLUMN IF NOT EXISTS FldCpt VARCHAR(200),
@@ -447,25 +449,7 @@ CREATE TABLE IF NOT EXISTS Dyxxhzb_2017_Import (A0101 VARCHAR(100), D0101 VARCHA
   BJXA0101 VARCHAR(50), A3707C VARCHAR(100), A3707B VARCHAR(100), A3711 VARCHAR(200), C0234 VARCHAR(50), A3902 TINYINT(1),
   BJJC0901 VARCHAR(30), A3905 TINYINT(1), A3906C VARCHAR(200));
 DELIMITER //
--- Level of an organisation: 1 for a top one, one more per ancestor.
-CREATE FUNCTION IF NOT EXISTS GetOrgLev(p_dmcod VARCHAR(40)) RETURNS INT READS SQL DATA
-  RETURN (SELECT IFNULL(MAX(DmParentLev), 0) + 1 FROM PartyMana_Hiber WHERE DmCod = p_dmcod)//
--- 1 when the organisation has a direct child organisation.
-CREATE FUNCTION IF NOT EXISTS OrganhasChild(p_nodeid VARCHAR(40), p_dmcod VARCHAR(40)) RETURNS INT READS SQL DATA
-  RETURN EXISTS (SELECT 1 FROM PartyMana_Hiber WHERE DmParentCod = p_dmcod AND DmParentLev = 1)//
--- 1 when node p_child lies below node p_parent in Z_NodeTree.
-CREATE FUNCTION IF NOT EXISTS IsParentChildNode(p_parent VARCHAR(40), p_child VARCHAR(40)) RETURNS INT READS SQL DATA
-BEGIN
-  DECLARE cur VARCHAR(40);
-  DECLARE n INT DEFAULT 0;
-  SELECT ParentID INTO cur FROM Z_NodeTree WHERE NodeID = p_child;
-  WHILE cur IS NOT NULL AND n < 100 DO
-    IF cur = p_parent THEN RETURN 1; END IF;
-    SET cur = (SELECT ParentID FROM Z_NodeTree WHERE NodeID = cur);
-    SET n = n + 1;
-  END WHILE;
-  RETURN 0;
-END//
+-- GetOrgLev, OrganhasChild, IsParentChildNode: db/schema/daily.sql (loaded before this file)
 -- The organisation's type as the pages test it (otype): its D0121 code.
 CREATE OR REPLACE FUNCTION GetOrgTypeOfJB006(p_d00 VARCHAR(40)) RETURNS VARCHAR(20) READS SQL DATA
   RETURN IFNULL((SELECT OrgTypeOfjB006 FROM D01_Function WHERE D00 = p_d00), (SELECT D0121 FROM D01 WHERE D00 = p_d00))//
@@ -594,12 +578,17 @@ CREATE OR REPLACE FUNCTION TinyintToChar(p VARCHAR(20)) RETURNS VARCHAR(20) DETE
 CREATE OR REPLACE FUNCTION Age(p_a00 VARCHAR(40)) RETURNS INT READS SQL DATA
   RETURN (SELECT TIMESTAMPDIFF(YEAR, A0107, NOW()) FROM A01 WHERE A00 = p_a00)//
 -- Adds or rewrites a review of the party module: its name, range template, and one s_Review_Template_R row per
--- check template in xhtemplateidLst (comma list), marked "remind" as the template is.
+-- check template in xhtemplateidLst (comma list), marked "remind" as the template is. Return status 1 (@__return, the
+-- stand-in's "return status"), changing nothing, when another review of the node has that name; else 0.
 CREATE OR REPLACE PROCEDURE procAddReview_party(IN reviewid VARCHAR(36), IN nodeid VARCHAR(36), IN name VARCHAR(200),
   IN templateid VARCHAR(36), IN xhtemplateidLst LONGTEXT)
-BEGIN
+proc: BEGIN
   DECLARE i INT DEFAULT 1;
   DECLARE tid VARCHAR(36);
+  IF EXISTS (SELECT 1 FROM s_review r WHERE r.Name = name AND r.NodeID = nodeid AND r.Reviewid <> reviewid) THEN
+    SET @__return = 1;
+    LEAVE proc;
+  END IF;
   IF EXISTS (SELECT 1 FROM s_review r WHERE r.Reviewid = reviewid) THEN
     UPDATE s_review SET Name = name, TemplateId = templateid WHERE s_review.Reviewid = reviewid;
     DELETE FROM s_Review_Template_R WHERE s_Review_Template_R.Reviewid = reviewid;
@@ -770,6 +759,10 @@ CREATE OR REPLACE PROCEDURE SynA01_C02(IN A00 VARCHAR(40))
 BEGIN
   UPDATE A01 SET A0144 = (SELECT c.C0201 FROM C02 c WHERE c.A00 = A00 ORDER BY c.ID DESC LIMIT 1)
     WHERE A01.A00 = A00 AND EXISTS (SELECT 1 FROM C02 c WHERE c.A00 = A00);
+END//
+-- Run after every import into the party system (045 DataSource ExecuteNonQueryLst, system 2000); its callers pass nothing.
+CREATE OR REPLACE PROCEDURE s_DataImport_Update_Party()
+BEGIN
 END//
 -- 1 when the node has a child node in Z_NodeTree.
 CREATE OR REPLACE FUNCTION nodeHaschild(p_nodeid VARCHAR(40)) RETURNS INT READS SQL DATA

@@ -453,7 +453,7 @@ BEGIN
   INSERT IGNORE INTO A01_Function (A00) SELECT a.A00 FROM A01 a WHERE a.A00 = A00;
   UPDATE A01_Function f JOIN A01 a ON a.A00 = f.A00
     SET f.A01_A0101 = a.A0101, f.A01_Order = a.A01_Order,
-        f.age = IF(a.A0107 IS NULL, NULL, TIMESTAMPDIFF(YEAR, a.A0107, NOW()))
+        f.age = GetAge(a.A0107)
     WHERE f.A00 = A00;
 END //
 DELIMITER ;
@@ -725,6 +725,7 @@ DELIMITER //
 -- added to the node with the state (BJXA0109), identity (BJXA0110, A01_JB03_R) and office
 -- (A01_JB01_R) picked on the page, unless the node already holds a person of that name and birth
 -- and flag is 0; the import is logged (BAP_OP_LOG OP_NAME 'RMImport', which GetImportRmbDataLogAction lists).
+-- Return status (the stand-in's @__return): 0 imported, 200 already there.
 CREATE OR REPLACE PROCEDURE GBRM_RMDataInput(IN NodeID VARCHAR(36), IN ganburenzhi VARCHAR(50), IN guanlichushi VARCHAR(50),
   IN ganbushenfen VARCHAR(50), IN flag INT, IN strInfo LONGTEXT)
 BEGIN
@@ -735,7 +736,7 @@ BEGIN
   DECLARE id CHAR(36) DEFAULT UUID();
   IF IFNULL(flag, 0) = 0 AND EXISTS (SELECT 1 FROM A01 a JOIN A01_Node_R r ON r.A00 = a.A00 AND r.NodeID = NodeID
        WHERE a.A0101 = pname AND IFNULL(a.A0107, '') = pbirth) THEN
-    SELECT 200 AS result;
+    SET @__return = 200;
   ELSE
     INSERT INTO A01 (A00, A0101, A0104, A0107, BJXA0109, BJXA0110)
       VALUES (id, pname, IFNULL((SELECT g.DmCod FROM GB22611 g WHERE g.DmCpt = psex LIMIT 1), psex), pbirth,
@@ -746,7 +747,7 @@ BEGIN
     CALL synA01(id);
     INSERT INTO BAP_OP_LOG (LOG_ID, LOG_DATE, LOG_TYPE, OP_NAME, OP_TYPE, OP_TABLE, OP_PK_VALUE, NODEID)
       VALUES (UUID(), NOW(), 'database', 'RMImport', 'add', 'A01', id, NodeID);
-    SELECT 0 AS result;
+    SET @__return = 0;
   END IF;
 END //
 DELIMITER ;
@@ -799,6 +800,8 @@ CREATE TABLE IF NOT EXISTS B09_PeiZhi (
   classtype VARCHAR(50), Template VARCHAR(50), Style VARCHAR(50), RenYuan_ChangeLineBefore VARCHAR(50),
   RenYuan_ChangeLineAfter VARCHAR(50), ZhiWu_ChangeLineBefore VARCHAR(50), ZhiWu_ChangeLineAfter VARCHAR(50), P_Order INT DEFAULT 0,
   CombinebB00 VARCHAR(300), KEY (B00));
+-- a post's kind (BJ120: 10 concurrent, 11 from the army) in the post configurations' person texts
+ALTER TABLE A02 ADD COLUMN IF NOT EXISTS BJXA0230 VARCHAR(50);
 -- end 13
 -- ==== 21 units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
@@ -816,6 +819,34 @@ ALTER TABLE A05 ADD COLUMN IF NOT EXISTS A0504 DATETIME;
 ALTER TABLE A49 ADD COLUMN IF NOT EXISTS A4917 VARCHAR(50);
 -- trips abroad (GoAbroadPersonAction): approving body, purpose
 ALTER TABLE A12 ADD COLUMN IF NOT EXISTS A1217 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJXA1231 VARCHAR(500);
+-- the rank of the current post, caption and code (cadre-unit report, PDA filter a01f.a02_a0215_dpc_dmcod)
+ALTER TABLE A01_Function ADD COLUMN IF NOT EXISTS A02_A0215_DPC VARCHAR(200), ADD COLUMN IF NOT EXISTS A02_A0215_DPC_DmCod VARCHAR(50);
+DELIMITER //
+-- a02_a0201b_bjxa0204(person, unit): the mark BJXA0204 of the person's current posts (A0255 not '0') in the
+-- unit, '0' when one of them is 0 (the reports' "A02.BJXA0204=0 and A0255<>'0'"); NULL without such a post
+CREATE OR REPLACE FUNCTION a02_a0201b_bjxa0204(pa00 VARCHAR(36), pb00 VARCHAR(36)) RETURNS VARCHAR(50) READS SQL DATA
+  RETURN (SELECT MIN(IFNULL(BJXA0204, '0')) FROM A02 WHERE A00 = pa00 AND A0201B = pb00 AND IFNULL(A0255, '0') <> '0') //
+-- GetB01_BJXA0118(person): the rank (职级, A02.A0221: '0121','0131', …) of the person's current post in the
+-- unit of A01.BJXA0118, the highest (lowest code) when there are several
+CREATE OR REPLACE FUNCTION GetB01_BJXA0118(pa00 VARCHAR(36)) RETURNS VARCHAR(50) READS SQL DATA
+  RETURN (SELECT MIN(A02.A0221) FROM A01 JOIN A02 ON A02.A00 = A01.A00 AND A02.A0201B = A01.BJXA0118
+          WHERE A01.A00 = pa00 AND IFNULL(A02.A0255, '0') <> '0') //
+-- A16_BJJA1601_GetPersonInSW_Time(person): the start BJJA1601 of the person's first resume line (BJJA16)
+-- in the city committee (市委, text BJJA1603): the years-in-office report counts from it
+CREATE OR REPLACE FUNCTION A16_BJJA1601_GetPersonInSW_Time(pa00 VARCHAR(36)) RETURNS DATETIME READS SQL DATA
+  RETURN (SELECT MIN(CAST(BJJA1601 AS DATETIME)) FROM BJJA16 WHERE A00 = pa00 AND BJJA1603 LIKE '%市委%') //
+DELIMITER ;
+-- the cadre-data collection checks (GBStatCheckAction, TGGBStatCheckAction, CheckResult, CheckStatAction): a
+-- collection template of a stat catalogue (RptCid), a node's collected result with its edit counts ('3人…'),
+-- the collected row values (RelID 1 = persons) and each row's formula and condition
+CREATE TABLE IF NOT EXISTS Stat_CollectTemplateDefine (TemplateID CHAR(36) NOT NULL PRIMARY KEY, Name VARCHAR(200), RptCid CHAR(36), KEY (RptCid));
+CREATE TABLE IF NOT EXISTS Stat_CollectTemplateData (TemplateID CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, DifDegree DECIMAL(18,2),
+  EditDegree DECIMAL(18,2), Degree DECIMAL(18,2), Date DATETIME(3), A02Edit VARCHAR(200), BJJA08Edit VARCHAR(200), A15Edit VARCHAR(200),
+  BJJA16Edit VARCHAR(200), A36Edit VARCHAR(200), BadEdit VARCHAR(200), PhotoEdit VARCHAR(200), CjgbCount INT DEFAULT 0, PRIMARY KEY (TemplateID, NodeID));
+CREATE TABLE IF NOT EXISTS Stat_CollectTPData (TemplateID CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, RelID INT NOT NULL, RelData INT DEFAULT 0,
+  RptData INT DEFAULT 0, PRIMARY KEY (TemplateID, NodeID, RelID));
+CREATE TABLE IF NOT EXISTS Stat_CollectTPContentDefine (TemplateID CHAR(36) NOT NULL, RelID INT NOT NULL, RowID INT DEFAULT 0, Con LONGTEXT,
+  SqlWhere LONGTEXT, PRIMARY KEY (TemplateID, RelID));
 -- end 14
 -- ==== 22 the rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
 -- the sync of derived person rows (UpdateSYNAction) ====

@@ -65,7 +65,8 @@ CREATE TABLE IF NOT EXISTS Stat_RptComputeRCDfn (
 CREATE TABLE IF NOT EXISTS Stat_RptCheckType (TypeId VARCHAR(20) NOT NULL PRIMARY KEY, TypeDesc VARCHAR(100));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckScope (ScopeId VARCHAR(20) NOT NULL PRIMARY KEY, ScopeDesc VARCHAR(100));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckCdt (
-  Tid UUID NOT NULL, CheckScope VARCHAR(20), CheckType VARCHAR(20), CheckCdt LONGTEXT, CheckDsc LONGTEXT, KEY (Tid));
+  Tid UUID NOT NULL, CheckScope VARCHAR(20) NOT NULL, CheckType VARCHAR(20) NOT NULL, CheckCdt LONGTEXT, CheckDsc LONGTEXT,
+  PRIMARY KEY (Tid, CheckType, CheckScope));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckStateDesc (State VARCHAR(10) NOT NULL PRIMARY KEY, StatDesc VARCHAR(100));
 CREATE TABLE IF NOT EXISTS Stat_RptCheckPoint (
   Id INT NOT NULL, Tid UUID, SqlStr LONGTEXT, SqlName VARCHAR(500), SqlDesc LONGTEXT, HasError INT DEFAULT 0,
@@ -83,7 +84,7 @@ CREATE TABLE IF NOT EXISTS Stat_RptReSqlSelect (SystemId INT, BrowseType VARCHAR
 -- postils (批注), review points, files, covers
 CREATE TABLE IF NOT EXISTS Stat_RptCellPostil (
   Tid UUID NOT NULL, RelRid INT, RowId INT, ColId INT, StyleFile VARCHAR(500), Title VARCHAR(500), Flag INT DEFAULT 0,
-  TName VARCHAR(200), TOrder INT, TotalRowId INT, TotalColId INT, StartRow INT, CountCol INT, PieceId VARCHAR(50), KEY (Tid));
+  TName VARCHAR(200), TOrder INT, TotalRowId INT, TotalColId INT, StartRow INT, CountCol INT, PieceId VARCHAR(50), InpFrq INT, KEY (Tid));
 CREATE TABLE IF NOT EXISTS Stat_RptTemplatesExpDfn (
   Tid UUID NOT NULL, OrderId INT NOT NULL DEFAULT 0, Name VARCHAR(200), Description VARCHAR(1000), StyleFile VARCHAR(500),
   StartRow INT, TotalRowId INT, TotalColId INT, CountCol INT, Flag INT DEFAULT 0, DataSrc LONGTEXT, Val LONGTEXT, KEY (Tid));

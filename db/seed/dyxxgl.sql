@@ -34,6 +34,8 @@ INSERT IGNORE INTO BAP_QUERY_DISPLAY_COLUMNS (ColumnId, DisplayTemplateId, Colum
   ('d7000000-0000-4000-8000-000000000023', 'd7000000-0000-4000-8000-000000000021', '姓名', 'C', 'A01', 'A0101', 'A01.A0101', 2, 1, 1);
 INSERT IGNORE INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault) VALUES
   ('d7000000-0000-4000-8000-000000000031', 'd7000000-0000-4000-8000-000000000011', 'd7000000-0000-4000-8000-000000000021', 1);
+-- what it may list (QueryDataList lists nothing of a template without its limit)
+INSERT IGNORE INTO BAP_Role_QueryTemplate_Limit (TemplateID, `Limit`) VALUES ('d7000000-0000-4000-8000-000000000011', 'select A01.A00 from A01');
 -- and under the person ranges (dyxxgl_query_template_3) a review or a query starts from
 INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
   ('d7000000-0000-4000-8000-000000000004', '人员范围', '党员信息管理', 'dyxxgl_query_template_3', 4, 'd7000000-0000-4000-8000-000000000004', 1, 2000);

@@ -58,7 +58,7 @@ INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
   SELECT '0a0e0008-0000-4000-8000-000000000002', 'A01', 'A0104', '性别', 'C', 2 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0104');
 INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
-  SELECT '0a0e0008-0000-4000-8000-000000000003', 'A01', 'A0107', '出生日期', 'D', 3 FROM DUAL
+  SELECT '0a0e0008-0000-4000-8000-000000000003', 'A01', 'A0107', '出生日期', 'T', 3 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0107');
 INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A01', '人员基本信息', 'A', 1), ('B01', '单位基本信息', 'B', 1);
 INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField, IsDisplayField)

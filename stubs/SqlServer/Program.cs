@@ -217,7 +217,7 @@ sealed class Session
     void RunRpc(string proc, List<Param> ps, Wr w)
     {
         last = -1;
-        string name = proc.Replace("[", "").Replace("]", "");
+        string name = proc.Replace("[", "").Replace("]", "").Trim();   // SQL Server ignores trailing blanks in names
         if (name.StartsWith("dbo.", StringComparison.OrdinalIgnoreCase)) name = name[4..];
         switch (name.ToLowerInvariant())
         {
@@ -245,12 +245,13 @@ sealed class Session
             case "#15": case "sp_unprepare": break;
             default: CallProc(name, ps, w); break;
         }
-        w.U8(0x79); w.U32(0);
+        w.U8(0x79); w.U32(status); status = 0;
         if (outputs != null) { foreach (var (i, p, v) in outputs) ReturnValue(w, i, p, v); outputs = null; }
         w.Done(0xFE, errored ? 2 : 0, 0xE0, 0);
     }
 
     List<(int, Param, object)> outputs;
+    int status;   // the return status of the procedure called
     int last;   // offset of the status byte of the last DONE written
     int mark;   // output length before the statement being run
     bool errored;
@@ -295,6 +296,15 @@ sealed class Session
     {
         List<string> stmts;
         var ctx = new Rewriter.Ctx { Temps = Temps, Db = db, Params = ps.ToDictionary(p => p.Name.TrimStart('@'), p => p.Type.IsString, StringComparer.OrdinalIgnoreCase), InTx = tx != null };
+        var ins = ps.Where(p => !p.Output).ToList();
+        ctx.Stmt = s => { mark = (int)w.M.Length; RunOne(s, ins, w, doneToken); };   // for a batch that EXECs a string it builds
+        ctx.Value = e =>
+        {
+            using var c = new MySqlCommand("SELECT " + e, db, tx);
+            foreach (var p in ins) c.Parameters.AddWithValue(p.Name, p.Value is Guid g ? g.ToString() : p.Value);
+            return c.ExecuteScalar();
+        };
+        ctx.Batch = t => Run(t, [], w, doneToken);
         try { stmts = Rewriter.Rewrite(tsql, ctx); }
         catch (Exception e) { Fail(w, doneToken, 102, "Incorrect syntax: " + e.Message, tsql, ""); return; }
         var outs = ps.Where(p => p.Output).ToList();
@@ -302,7 +312,7 @@ sealed class Session
         try
         {
             foreach (var p in outs) RunOne("SET @" + p.Name.TrimStart('@') + " = @__v", [new Param { Name = "@__v", Value = p.Value }], null, doneToken);
-            foreach (var s in stmts) { mark = (int)w.M.Length; RunOne(s, ps.Where(p => !p.Output).ToList(), w, doneToken); }
+            foreach (var s in stmts) { mark = (int)w.M.Length; if (s == "\u0001DYN") Rewriter.Interpret(ctx); else RunOne(s, ins, w, doneToken); }
             if (outs.Count > 0)
             {
                 using var c = new MySqlCommand("SELECT " + string.Join(",", outs.Select(p => "@" + p.Name.TrimStart('@'))), db, tx);
@@ -443,14 +453,14 @@ sealed class Session
         mark = (int)w.M.Length;
         try
         {
-            if (pre.Count > 0) RunOne("SET " + string.Join(",", pre.Select(v => v + "=@__i" + v[4..])), ins.Where(x => x.Name.StartsWith("@__i")).ToList(), null, 0);
+            // the return status: what the procedure left in @__return (RETURN n of a T-SQL procedure; a MariaDB
+            // procedure in db/schema sets it itself, e.g. SET @__return = 200), else 0
+            RunOne("SET " + string.Join(",", pre.Select(v => v + "=@__i" + v[4..]).Append("@__return=NULL")), ins.Where(x => x.Name.StartsWith("@__i")).ToList(), null, 0);
             RunOne("CALL `" + name + "`(" + string.Join(",", args) + ")", ins.Where(x => x.Name.StartsWith("@__a")).ToList(), w, 0xFF);
-            if (outs.Count > 0)
-            {
-                using var c = new MySqlCommand("SELECT " + string.Join(",", outs.Select(o => o.var)), db, tx);
-                using var rd = c.ExecuteReader(); rd.Read();
-                outputs = outs.Select((o, i) => (ps.IndexOf(o.p), o.p, rd.GetValue(i))).ToList();
-            }
+            using var c = new MySqlCommand("SELECT " + string.Join(",", outs.Select(o => o.var).Prepend("CAST(IFNULL(@__return, 0) AS SIGNED)")), db, tx);
+            using var rd = c.ExecuteReader(); rd.Read();
+            status = Convert.ToInt32(rd.GetValue(0));
+            if (outs.Count > 0) outputs = outs.Select((o, i) => (ps.IndexOf(o.p), o.p, rd.GetValue(i + 1))).ToList();
         }
         catch (Exception e) { w.M.SetLength(mark); Fail(w, 0xFF, (e as MySqlException)?.Number ?? 0, e.Message, name, "CALL " + name); }
     }

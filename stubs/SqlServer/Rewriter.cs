@@ -4,7 +4,8 @@
 // CONVERT/CAST with styles, + on strings (CONCAT), @@IDENTITY/SCOPE_IDENTITY, table hints,
 // #temp tables and table variables, SELECT INTO, UPDATE/DELETE ... FROM, DECLARE/SET/IF/WHILE/
 // BEGIN..END (a MariaDB compound statement), EXEC -> CALL, EXEC sp_executesql N'..' in a batch,
-// CREATE/ALTER PROCEDURE (a MariaDB procedure), cursors, INSERT .. EXEC, object_id('tempdb..#t').
+// CREATE/ALTER PROCEDURE (a MariaDB procedure), cursors, INSERT .. EXEC, object_id('tempdb..#t'),
+// WITH (RECURSIVE when a query names itself), EXEC(@sql) (the batch then runs statement by statement).
 // What MariaDB takes as written passes through unchanged.
 using System.Text;
 using MySqlConnector;
@@ -24,6 +25,10 @@ static class Rewriter
         public bool InProc;                                // rewriting a procedure body: RETURN leaves it
         public readonly HashSet<string> Saves = new(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, string> VarTypes = new(StringComparer.OrdinalIgnoreCase);   // DECLAREd @variable -> MariaDB type
+        internal object Dyn;                               // a batch with EXEC(@sql): its statements, for Interpret
+        public Action<string> Stmt;                        // the session's: runs one MariaDB statement, rows to the client
+        public Func<string, object> Value;                 // the session's: the value of one MariaDB expression
+        public Action<string> Batch;                       // the session's: runs T-SQL text as a batch of its own
     }
 
     /// <summary>One token, or a parenthesised group / CASE..END expression of tokens.</summary>
@@ -48,12 +53,64 @@ static class Rewriter
     static List<string> Rewrite(List<N> toks, Ctx ctx)
     {
         var stmts = Statements(toks);
+        if (ctx.Stmt != null && ctx.Dyn == null && stmts.Any(Dynamic)) { ctx.Dyn = stmts; return ["\u0001DYN"]; }
         if (stmts.All(s => s.Kind == "s" && !IsCursor(s.Toks)))
             return stmts.SelectMany(s => Simple(s.Toks, ctx)).Where(x => x != "").ToList();
         var sb = new StringBuilder("BEGIN NOT ATOMIC ");
         Compounds(stmts, ctx, sb);
         return [sb.Append("END").ToString()];
     }
+
+    // ---------------- EXEC(@sql): statement by statement ----------------
+
+    static bool Dynamic(St s) => s != null && (s.Kind == "s" ? DynExec(s.Toks) != null : (s.Body ?? []).Any(Dynamic) || Dynamic(s.A) || Dynamic(s.B));
+
+    /// <summary>EXEC (@a [+ ..]) or EXEC sp_executesql @a[, ..]: the parts of the string, and the sp_executesql arguments after it.</summary>
+    static (List<List<N>> Parts, string Args)? DynExec(List<N> t)
+    {
+        if (t.Count < 2 || !(t[0].U is "EXEC" or "EXECUTE")) return null;
+        if (t.Count == 2 && t[1].K == 'g') return (Split(t[1].Kids, n => n.Op("+")), null);
+        if (t.Count > 2 && t[1].T.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) && t[2].T.StartsWith('@'))
+            return ([[t[2]]], t.Count > 3 ? " " + Emit(t.Skip(3)) : "");
+        return null;
+    }
+
+    /// <summary>Runs a batch that EXECs a string it builds through the session, statement by statement: IF and WHILE are
+    /// decided on the values at that point, and the text the string then holds is rewritten and run as a batch.
+    /// (Its variables are session variables, so they carry from one statement to the next; no cursors here.)</summary>
+    public static void Interpret(Ctx ctx) => Steps((List<St>)ctx.Dyn, ctx);
+
+    static string Steps(IEnumerable<St> l, Ctx ctx)
+    {
+        foreach (var s in l.Where(s => s != null))
+        {
+            string r = null;
+            switch (s.Kind)
+            {
+                case "s":
+                    if (DynExec(s.Toks) is var (parts, rest))
+                    {
+                        var v = ctx.Value("CONCAT(" + string.Join(", ", parts.Select(x => Expr(x, ctx))) + ")");
+                        string sql = v is byte[] b ? Encoding.UTF8.GetString(b) : v is DBNull ? "" : v.ToString();
+                        ctx.Batch(rest == null ? sql : "EXEC sp_executesql N'" + sql.Replace("'", "''") + "'" + rest);
+                    }
+                    else if (s.Toks[0].Is("RETURN")) return "return";
+                    else foreach (var x in Simple(s.Toks, ctx)) if (x != "") ctx.Stmt(x);
+                    break;
+                case "block": r = Steps(s.Body, ctx); break;
+                case "if": r = Steps([Truth(s.Cond, ctx) ? s.A : s.B], ctx); break;
+                case "while":
+                    while (Truth(s.Cond, ctx) && (r = Steps([s.A], ctx)) is null or "continue") { }
+                    if (r != "return") r = null;
+                    break;
+                default: return s.Kind;   // break, continue
+            }
+            if (r != null) return r;
+        }
+        return null;
+    }
+
+    static bool Truth(List<N> cond, Ctx ctx) => System.Convert.ToInt64(ctx.Value("(" + Expr(cond, ctx) + ") IS TRUE")) == 1;
 
     static bool IsCursor(List<N> t) => t is { Count: > 3 } && t[0].Is("DECLARE") && t[2].Is("CURSOR");
 
@@ -301,6 +358,7 @@ static class Rewriter
                             || first == "WITH" && !seenSelect || (first == "DECLARE" && prev == "FOR"),
                 "SET" => first == "UPDATE" && !seenSet,
                 "EXEC" or "EXECUTE" => first == "INSERT" && !seenSelect && !seenValues,
+                "INSERT" => first == "WITH" && !seenSelect,
                 "DELETE" or "UPDATE" => prev == "ON",
                 _ => false
             };
@@ -371,7 +429,7 @@ static class Rewriter
                     var (c, v) = FetchInto(l);
                     return v.Count == 0 ? [] : [$"SET @__fetch = 0; FETCH {Text(new N('q', c))} INTO {string.Join(", ", v.Select(x => Text(new N('q', x))))}; SET {string.Join(", ", v.Select(x => x + " = " + Text(new N('q', x))))}"];
                 }
-            case "RETURN": return ctx.InProc ? ["LEAVE proc_body"] : [];
+            case "RETURN": return !ctx.InProc ? [] : l.Count > 1 ? ["SET __ret = " + Expr(l.Skip(1).ToList(), ctx), "LEAVE proc_body"] : ["LEAVE proc_body"];
             case "BEGIN": return ctx.InTx ? [] : ["START TRANSACTION"];
             case "COMMIT": return ctx.InTx ? [] : ["COMMIT"];
             case "ROLLBACK": return l.Count > 2 && ctx.Saves.Contains(l[2].T) ? ["ROLLBACK TO SAVEPOINT " + Text(l[2])] : ["ROLLBACK"];
@@ -408,6 +466,7 @@ static class Rewriter
             var target = l.Take(ex).ToList(); Names(target, ctx);
             return ["\u0001" + Emit(target) + "\u0001" + Exec(l.Skip(ex).ToList(), ctx)];
         }
+        if (first == "WITH") With(l);
         Xf(l, ctx);
         if (first == "SELECT" && l.FindIndex(n => n.Is("INTO")) is var into and > 0 && Before(l, into, "FROM"))
         {
@@ -421,6 +480,27 @@ static class Rewriter
         if (first == "DELETE") DeleteFrom(l);
         if (first == "INSERT" && l.Count > 2 && l[^2].Is("DEFAULT") && l[^1].Is("VALUES")) { l.RemoveAt(l.Count - 2); l.Add(G([])); }
         return [Emit(l)];
+    }
+
+    /// <summary>WITH name [(cols)] AS (..), ..: RECURSIVE when a query names itself; an INSERT after the
+    /// queries goes ahead of them (MariaDB's INSERT INTO t WITH .. SELECT).</summary>
+    static void With(List<N> l)
+    {
+        static bool Refers(List<N> k, string t) => k.Any(n => n.K is 'w' or 'q' && n.T.Equals(t, StringComparison.OrdinalIgnoreCase) || n.Kids != null && Refers(n.Kids, t));
+        int i = 1; bool recursive = false;
+        while (i + 2 < l.Count && l[i].K is 'w' or 'q')
+        {
+            int a = l[i + 1].K == 'g' ? i + 2 : i + 1;
+            if (a + 1 >= l.Count || !l[a].Is("AS") || l[a + 1].K != 'g') break;
+            recursive |= Refers(l[a + 1].Kids, l[i].T);
+            i = a + 2;
+            if (i < l.Count && l[i].Op(",")) i++; else break;
+        }
+        if (recursive) { l.Insert(1, Raw("RECURSIVE")); i++; }
+        if (i < l.Count && l[i].Is("INSERT") && l.FindIndex(i, n => n.Is("SELECT")) is var sel and > 0)
+        {
+            var insert = l.GetRange(i, sel - i); l.RemoveRange(i, sel - i); l.InsertRange(0, insert);
+        }
     }
 
     static bool Before(List<N> l, int at, string word)
@@ -480,7 +560,8 @@ static class Rewriter
     {
         int i = 1;
         var pre = "";
-        if (i + 1 < l.Count && l[i].T.StartsWith('@') && l[i + 1].Op("=")) { pre = "SET " + l[i].T + " = 0; "; i += 2; }
+        string post = "";   // EXEC @r = p: the procedure's return status (@__return, see Procedure)
+        if (i + 1 < l.Count && l[i].T.StartsWith('@') && l[i + 1].Op("=")) { pre = "SET @__return = NULL; "; post = $"; SET {l[i].T} = CAST(IFNULL(@__return, 0) AS SIGNED)"; i += 2; }
         if (l[i].K == 'g' || l[i].T.StartsWith('@')) throw new NotSupportedException("dynamic EXEC");
         var name = l[i++].T;
         while (i + 1 < l.Count && l[i].Op(".")) { name = l[i + 1].T; i += 2; }
@@ -508,7 +589,7 @@ static class Rewriter
                 if (decl[k].Mode != "IN" && !values[k].StartsWith('@')) { pre += $"SET @__o{k} = {values[k]}; "; values[k] = "@__o" + k; }
         }
         else values.AddRange(named.Values);
-        return pre + "CALL " + Text(new N('q', name)) + "(" + string.Join(", ", values) + ")";
+        return pre + "CALL " + Text(new N('q', name)) + "(" + string.Join(", ", values) + ")" + post;
     }
 
     static List<string> Ddl(List<N> l, Ctx ctx)
@@ -547,7 +628,9 @@ static class Rewriter
 
     /// <summary>CREATE/ALTER PROCEDURE name @p type [= default] [OUTPUT], .. AS body: a MariaDB procedure whose
     /// parameters keep their names (`@p`, so they never stand for a column); the body works on user variables
-    /// as batches do, set from the parameters on entry and copied back to the OUTPUT ones on leaving.</summary>
+    /// as batches do, set from the parameters on entry and copied back to the OUTPUT ones on leaving.
+    /// RETURN n leaves with n in the session variable @__return, which the stand-in reads after each CALL as
+    /// the procedure's return status (a procedure written for MariaDB gives its status the same way).</summary>
     static string Procedure(List<N> l, Ctx ctx)
     {
         int i = l.FindIndex(n => n.Is("AS"));
@@ -567,9 +650,9 @@ static class Rewriter
         var body = new Ctx { Temps = new(StringComparer.OrdinalIgnoreCase), Db = ctx.Db, Params = new(), InProc = true };
         var sb = new StringBuilder();
         Compounds(Statements(l.Skip(i + 1).ToList()), body, sb);
-        return (l[0].Is("ALTER") ? "CREATE OR REPLACE" : "CREATE") + " PROCEDURE " + Text(head[0]) + "(" + string.Join(", ", decl) + ") BEGIN "
+        return (l[0].Is("ALTER") ? "CREATE OR REPLACE" : "CREATE") + " PROCEDURE " + Text(head[0]) + "(" + string.Join(", ", decl) + ") BEGIN DECLARE __ret INT DEFAULT 0; "
             + (enter.Count > 0 ? "SET " + string.Join(", ", enter) + "; " : "") + "proc_body: BEGIN " + sb + "END; "
-            + (leave.Count > 0 ? "SET " + string.Join(", ", leave) + "; " : "") + "END";
+            + "SET " + string.Join(", ", leave.Append("@__return = __ret")) + "; END";
     }
 
     /// <summary>Column definitions of CREATE TABLE / ALTER TABLE ADD / table variables.</summary>
@@ -697,6 +780,8 @@ static class Rewriter
             if (n.K == 'g' && n.Kids.Count == 1 && Hint(n.Kids[0]) && i > 0 && l[i - 1].K is 'w' or 'q') { l.RemoveAt(i); i--; continue; }
             if (n.Is("COLLATE") && i + 1 < l.Count) { l.RemoveRange(i, 2); i--; continue; }
             if (n.K == 'w' && Reserved.Contains(n.U) && !(i + 1 < l.Count && l[i + 1].K == 'g')) l[i] = new N('q', n.T);
+            // LIMIT: MariaDB's clause in text written for it (LIMIT n[, m]), else a name
+            if (n.Is("LIMIT") && !(i + 1 < l.Count && (l[i + 1].K == 'n' || l[i + 1].T.StartsWith('@')))) l[i] = new N('q', n.T);
         }
     }
 
@@ -789,7 +874,7 @@ static class Rewriter
                 {
                     var c = args.Select(x => Class(x, ctx)).ToList();
                     var r = Call("IFNULL", args.ToArray());
-                    r.Cls = c.Contains(3) ? 3 : c.Contains(2) ? 2 : c.Contains(1) ? 1 : 0;
+                    r.Cls = c[0] != 0 ? c[0] : c.Contains(3) ? 3 : c.Contains(2) ? 2 : c.Contains(1) ? 1 : 0;   // the first argument's type, as SQL Server gives it
                     return r;
                 }
             case "GETDATE": case "SYSDATETIME": return Raw("NOW(3)", 4);
@@ -810,7 +895,7 @@ static class Rewriter
             case "SQUARE": return Raw("POW(" + Emit(args[0]) + ", 2)");
             case "CEILING": return Call("CEIL", args.ToArray());
         }
-        return new N('w', name.T + "(" + string.Join(", ", args.Select(Emit)) + ")") { };
+        return new N('w', name.T + "(" + string.Join(", ", args.Select(Emit)) + ")") { Cls = f is "MAX" or "MIN" && args.Count == 1 ? Class(args[0], ctx) : -1 };
     }
 
     static readonly Dictionary<string, string> Styles = new()

@@ -28,6 +28,19 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void DataListOfATemplateListsItsMembersWithinTheLimit()
+        {
+            string branch = Db.Organ("列表支部", "631", "944"), a = Db.Person("0DataListMember", branch);
+            try
+            {
+                string page = Site.Get(M + "Controller/QueryDataList.do?tempid=d7000000-0000-4000-8000-000000000011&displaytempid=d7000000-0000-4000-8000-000000000021");
+                Assert.Contains("<td>" + a + "</td><td>0DataListMember</td>", page);
+                Assert.Contains("and ( A01.A00 in (select A01.A00 from A01) )", page);
+            }
+            finally { Db.DropPerson(a); Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void BatchEditSetsTheFieldForEverySelectedMember()
         {
             string branch = Db.Organ("批量支部", "631", "932"), a = Db.Person("批量甲", branch), b = Db.Person("批量乙", branch);
@@ -157,12 +170,12 @@ namespace Dyxxgl.Tests
             return jar;
         }
 
-        /// <summary>Uploads the workbook to the import page, logged in as the seeded admin.</summary>
-        static string Upload(byte[] book)
+        /// <summary>Uploads the workbook (or another file) to the import page, logged in as the seeded admin.</summary>
+        static string Upload(byte[] book, string page = "InfoCollect/LoadFile.do")
         {
             CookieContainer jar = LogOn();
             string boundary = "----" + Guid.NewGuid().ToString("N");
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Site.Url + M + "InfoCollect/LoadFile.do");
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Site.Url + M + page);
             req.CookieContainer = jar; req.Method = "POST";
             req.ContentType = "multipart/form-data; boundary=" + boundary;
             byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"hz.xls\"\r\nContent-Type: application/vnd.ms-excel\r\n\r\n");
@@ -196,6 +209,26 @@ namespace Dyxxgl.Tests
                 if (branch != null) Db.DropOrgan(branch);
                 Db.DropOrgan(top);
             }
+        }
+
+        [Fact]
+        public void TransferPackageBringsTheMemberInWithTheBirthDate()
+        {
+            string branch = Db.Organ("转入支部", "631", "943"), a = Db.Person("TransferMember", branch);
+            try
+            {
+                CookieContainer jar = LogOn();
+                Send(jar, M + "Organ/ToOrganBrowse.do", null);
+                string path = Regex.Match(Send(jar, "/datamove/ExportDown.do", "PartyPersonBrowse=true&PersonSingle=true&A01_ids=" + a + "&A_ids=A01&exportpic=false"),
+                    "<b>path</b> ([^<]+)<").Groups[1].Value;
+                byte[] zip;
+                using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + "/modules/datamove/ZipFolder/DataExport/" + string.Join("/", Array.ConvertAll(path.Split('/'), Uri.EscapeDataString)));
+                Db.DropPerson(a);
+                string file = Regex.Match(Upload(zip, "TransferDataMove/UpFile.do"), "Page_FileName: ([^<]+)<").Groups[1].Value;
+                Assert.Contains("result: True", Send(jar, M + "TransferDataMove/ImportPerson.do", "filename=" + Uri.EscapeDataString(file) + "&bjxa0112=" + a + "=" + branch + "=TRUE"));
+                Assert.StartsWith("1980-01-02", Db.Scalar("select A0107 from A01 where A00 = @p0 and BJXA0112 = @p1", a, branch).ToString());
+            }
+            finally { Db.DropPerson(a); Db.DropOrgan(branch); }
         }
 
         [Fact]
@@ -245,7 +278,7 @@ namespace Dyxxgl.Tests
             try
             {
                 CookieContainer jar = LogOn();
-                Send(jar, "/datamove/Index.do?SystemId=2000", null);
+                Send(jar, M + "Organ/ToOrganBrowse.do", null);
                 string page = Send(jar, M + "Controller/insertValue.do", "tableId=C04&type=&p_id=" + a + "," + b + "&personId=" + a + "|" + b + "|&insertValue=" +
                     WebUtility.UrlEncode("C0401|12.5||:C0407|2020-01-01||"));
                 Assert.Contains("录入乙", page);

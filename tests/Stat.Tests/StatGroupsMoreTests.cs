@@ -51,14 +51,20 @@ namespace Stat.Tests
                 Db.Exec("insert into Stat_RptGroups (Gid, Name, GrpType, Cmpodr) values (@p0, '包组', '1', '1')", gid);
                 Db.Exec("insert into Stat_RptGroupsCatalog_R (ID, Cid, Gid) values (@p0, @p1, @p2)", Id(), cid, gid);
                 Db.Exec("insert into Stat_RptTemplates (Tid, Gid, Name, Cmpodr) values (@p0, @p1, '包表', '1')", tid, gid);
+                Db.Exec("insert into Stat_RptAreaDfn (Tid, RelRid, ShId, AbsRow, AbsCol, RowNum, ColNum) values (@p0, 1, 0, 3, 2, 2, 2)", tid);
+                Db.Exec("insert into Stat_RptCheckCdt (Tid, CheckScope, CheckType, CheckCdt, CheckDsc) values (@p0, '1', '1', '1>=2', '包内校核')", tid);
                 Assert.Equal("ok", Shown(Site.Get("/stat/ToXmlToZipAction.do?catalogIDs=" + cid), "isItSuccess"));
                 byte[] zip = Download(name + ".zip");
                 Db.Exec("delete from Stat_RptCatalog where Cid = @p0", cid);
-                Db.Exec("delete from Stat_RptTemplates where Tid = @p0", tid);
+                foreach (string t in new[] { "Stat_RptTemplates", "Stat_RptAreaDfn", "Stat_RptCheckCdt" })
+                    Db.Exec("delete from " + t + " where Tid = @p0", tid);
 
                 Assert.Equal("接收成功", Shown(Upload("/stat/fromZIPtoDatabaseAction.do", name + ".zip", zip, Site.LogOn("admin")), "result"));
                 Assert.Equal(name, Db.Query("select Name from Stat_RptCatalog where Cid = @p0", cid).Rows[0][0]);
                 Assert.Equal("包表", Db.Query("select Name from Stat_RptTemplates where Tid = @p0", tid).Rows[0][0]);
+                // tables keyed on several columns come back too
+                Assert.Equal(new object[] { 3, 2, 2, 2 }, Db.Query("select AbsRow, AbsCol, RowNum, ColNum from Stat_RptAreaDfn where Tid = @p0 and RelRid = 1", tid).Rows[0].ItemArray);
+                Assert.Equal("1>=2", Db.Query("select CheckCdt from Stat_RptCheckCdt where Tid = @p0", tid).Rows[0][0]);
                 // the received year gets its data tables and a period on the node
                 Assert.Equal(1, Db.Query("select count(*) from information_schema.tables where table_name = @p0", "stat_rptdata" + cid).Rows[0][0]);
                 Assert.Equal(name, Db.Query("select Description from Stat_RptNodePeriods where NodeId = @p0 and Pid in (select Pid from Stat_RptPeriodsCatalog_R where Cid = @p1)", Db.Root, cid).Rows[0][0]);
@@ -70,7 +76,8 @@ namespace Stat.Tests
                 foreach (string t in new[] { "Stat_RptPeriodsCatalog_R", "Stat_RptGroupsCatalog_R", "Stat_RptCatalog" })
                     Db.Exec("delete from " + t + " where Cid = @p0", cid);
                 Db.Exec("delete from Stat_RptGroups where Gid = @p0", gid);
-                Db.Exec("delete from Stat_RptTemplates where Tid = @p0", tid);
+                foreach (string t in new[] { "Stat_RptTemplates", "Stat_RptAreaDfn", "Stat_RptCheckCdt" })
+                    Db.Exec("delete from " + t + " where Tid = @p0", tid);
             }
         }
 
@@ -390,6 +397,88 @@ namespace Stat.Tests
                 Assert.DoesNotContain("核对人", Site.Get("/stat/ToEditPersonInfoAction.do?type=dy&personbrouse=1&pclass=P2&ap0101=" + unit));
             }
             finally { Db.Exec("delete from A01 where A00 = @p0", a00); }
+        }
+
+        /// <summary>The text of one entry of a zip the site wrote (each local header holds its size, or a zip64 field does).</summary>
+        static string ZipEntry(byte[] zip, string name)
+        {
+            for (int at = 0; BitConverter.ToInt32(zip, at) == 0x04034b50; )
+            {
+                int method = BitConverter.ToInt16(zip, at + 8), size = BitConverter.ToInt32(zip, at + 18);
+                int nameLength = BitConverter.ToInt16(zip, at + 26), data = at + 30 + nameLength + BitConverter.ToInt16(zip, at + 28);
+                if (size == -1) size = (int)BitConverter.ToInt64(zip, at + 30 + nameLength + 12);
+                string entry = Encoding.UTF8.GetString(zip, at + 30, nameLength);
+                if (entry.EndsWith(name))
+                    using (Stream s = new MemoryStream(zip, data, size))
+                    using (StreamReader r = new StreamReader(method == 8 ? new System.IO.Compression.DeflateStream(s, System.IO.Compression.CompressionMode.Decompress) : s))
+                        return r.ReadToEnd();
+                at = data + size;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void YearReturnOfAUnitWithItsChildrenPacksTheChildrensData()
+        {
+            string tid = Db.Template("退回表");
+            string parent = Db.Unit("退回上级", Db.Top, tid);
+            string child = Db.Unit("退回下级", parent, tid);
+            string data = "[Stat_RptData" + Db.Cid + "]";
+            try
+            {
+                Db.Exec("insert into " + data + " (Uid, Tid, RelRid, RowId, ColId, Val, V_Type) values (@p0, @p1, 1, 1, 1, 61, 0)", child, tid);
+                string page = Site.Get("/stat/ReturnDataByYearAction.do?uid=" + parent + "&cid=" + Db.Cid + "&hasChild=1");
+                Assert.Equal("success", Shown(page, "result"));
+                byte[] zip = Download(Shown(page, "zipName"));
+                string units = ZipEntry(zip, "Stat_RptUnits.xml");
+                Assert.Contains(parent, units);
+                Assert.Contains(child, units);
+                Assert.Contains(child, ZipEntry(zip, "Stat_RptData" + Db.Cid + ".xml"));
+                // without hasChild only the unit itself is packed
+                page = Site.Get("/stat/ReturnDataByYearAction.do?uid=" + parent + "&cid=" + Db.Cid);
+                Assert.DoesNotContain(child, ZipEntry(Download(Shown(page, "zipName")), "Stat_RptUnits.xml"));
+            }
+            finally
+            {
+                Db.Exec("delete from " + data + " where Uid = @p0", child);
+                Db.Drop(tid, parent, child);
+            }
+        }
+
+        [Fact]
+        public void CatalogIsCopiedWithItsTemplatesAndTheirChecksPointAtTheNewTemplates()
+        {
+            string src = Id(), des = Id(), gid = Id(), tid = Id();
+            try
+            {
+                Db.Exec("insert into Stat_RptCatalog (Cid, SystemId, Name, OrderId, StartTime, EndTime) values (@p0, 2015, '源年', 6, '2029-01-01', '2029-12-31'), (@p1, 2015, '新年', 6, '2030-01-01', '2030-12-31')", src, des);
+                Db.Exec("insert into Stat_RptGroups (Gid, Name, GrpType, Cmpodr) values (@p0, '源组', '1', '1')", gid);
+                Db.Exec("insert into Stat_RptGroupsCatalog_R (ID, Cid, Gid) values (@p0, @p1, @p2)", Id(), src, gid);
+                Db.Exec("insert into Stat_RptTemplates (Tid, Gid, Name, Cmpodr) values (@p0, @p1, '源表', '1')", tid, gid);
+                Db.Exec("insert into Stat_RptAreaDfn (Tid, RelRid, ShId, AbsRow, AbsCol, RowNum, ColNum) values (@p0, 1, 0, 3, 2, 2, 2)", tid);
+                Db.Exec("insert into Stat_RptCheckCdt (Tid, CheckScope, CheckType, CheckCdt, CheckDsc) values (@p0, '4', '1', @p1, '本表')", tid, "[" + tid + ",1,1]>=0");
+
+                Assert.Equal("成功", Shown(Site.Get("/stat/CopyCatalogAction.do?sourceCid=" + src + "&desCid=" + des), "result"));
+                DataTable copied = Db.Query("select t.Tid, t.Name, t.Gid, (select count(*) from Stat_RptAreaDfn a where a.Tid = t.Tid) from Stat_RptTemplates t join Stat_RptGroupsCatalog_R r on r.Gid = t.Gid where r.Cid = @p0", des);
+                Assert.Equal(1, copied.Rows.Count);
+                Assert.NotEqual(Guid.Parse(tid), copied.Rows[0][0]);
+                Assert.NotEqual(Guid.Parse(gid), copied.Rows[0][2]);
+                Assert.Equal(new object[] { "源表", 1 }, new[] { copied.Rows[0][1], Convert.ToInt32(copied.Rows[0][3]) });
+                string newTid = copied.Rows[0][0].ToString();
+                Assert.Equal("[" + newTid + ",1,1]>=0", Db.Query("select CheckCdt from Stat_RptCheckCdt where Tid = @p0", newTid).Rows[0][0]);
+                // a year that already has groups is not copied into again
+                Assert.Equal("", Shown(Site.Get("/stat/CopyCatalogAction.do?sourceCid=" + src + "&desCid=" + des), "result"));
+                Assert.Equal(1, Db.Query("select count(*) from Stat_RptGroupsCatalog_R where Cid = @p0", des).Rows[0][0]);
+            }
+            finally
+            {
+                foreach (string t in new[] { "Stat_RptAreaDfn", "Stat_RptCheckCdt", "Stat_RptTemplates" })
+                    Db.Exec("delete from " + t + " where Tid = @p0 or Tid in (select Tid from Stat_RptCompareTemplates where Cid = @p1)", tid, des);
+                Db.Exec("delete from Stat_RptGroups where Gid = @p0 or Gid in (select Gid from Stat_RptGroupsCatalog_R where Cid = @p1)", gid, des);
+                foreach (string t in new[] { "Stat_RptCompareTemplates", "Stat_RptGroupsCatalog_R", "Stat_RptCatalogCfg", "Stat_RptCoverDfn", "Stat_RptCatalog" })
+                    Db.Exec("delete from " + t + " where Cid in (@p0, @p1)", src, des);
+                Db.Exec("delete from Stat_RptCatalog_Files where FileId = @p0", des);
+            }
         }
     }
 }

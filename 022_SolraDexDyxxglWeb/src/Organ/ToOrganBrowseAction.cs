@@ -21,6 +21,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
             {
                 System.Web.HttpContext.Current.Session["phrestore"] = 1;
             }
+            System.Web.HttpContext.Current.Session["SYSTEM_ID"] = SolraDex.Dyxxgl.Data.DataSource.systemid; // entering the module enters the party system; the rights SQL reads it
             return mapping.FindForward("success");
         }
     }

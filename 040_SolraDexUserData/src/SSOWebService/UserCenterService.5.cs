@@ -1,6 +1,9 @@
 // Parts of the generated UserCenterService proxy (wsdl.exe) that this copy lacks: the fields behind
 // its accessor events, the operations its callers use (signatures as in the complete copy in
-// 023_SolraDexSystemManageData), the completion delegates and event data.
+// 023_SolraDexSystemManageData), the completion delegates and event data (which 023's and 025's
+// copies of the proxy use too).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SolraDex.User.Web")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SolraDex.SystemManage.Data")]
 namespace SolraDex.User.Data.SSOWebService {
     public partial class UserCenterService {
         private GetPageBAP_USERAddLocationIDCompletedEventHandler aw;

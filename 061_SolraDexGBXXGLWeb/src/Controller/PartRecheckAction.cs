@@ -99,7 +99,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                         DataRow[] dataRows = tempDataTable.Select("ErrRecordID = '" + strErr[j] + "'");
                                         if (dataRows.Length == 0)
                                         {
-                                            string sqlR = "insert into BAP_DataCheck_List_R values( newid(),'" + strArrayA00[s] + "','" + strErr[j] + "',null,'0','" + node + "')";
+                                            string sqlR = "insert into BAP_DataCheck_List_R (RID, A00, ErrRecordID, CheckDate, IsPass, NodeID) values( newid(),'" + strArrayA00[s] + "','" + strErr[j] + "',null,'0','" + node + "')";
                                             DataSource.ExecuteNonQuery(sqlR);
                                             bdclist.WriteToLog(strArrayA00[s], strErr[j], "", "BAP_DataCheck_List_R", PersonName);
                                         }

@@ -41,7 +41,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DataRow[] dataRows = tempDataTable.Select("ErrRecordID = '" + strArray[s].ToString() + "'");
                     if (dataRows.Length == 0)
                     {
-                        string message = "insert into BAP_DataCheck_List_R values( newid(),'" + strA00 + "','" + strArray[s] + "',null,'" + isSuccess + "','" + node + "')";
+                        string message = "insert into BAP_DataCheck_List_R (RID, A00, ErrRecordID, CheckDate, IsPass, NodeID) values( newid(),'" + strA00 + "','" + strArray[s] + "',null,'" + isSuccess + "','" + node + "')";
                         DataSource.ExecuteNonQuery(message);
                         bdclistDao.WriteToLog(strA00, strArray[s], "", "BAP_DataCheck_List_R", PersonName);
                     }
