@@ -767,4 +767,52 @@ END//
 -- 1 when the node has a child node in Z_NodeTree.
 CREATE OR REPLACE FUNCTION nodeHaschild(p_nodeid VARCHAR(40)) RETURNS INT READS SQL DATA
   RETURN EXISTS (SELECT 1 FROM Z_NodeTree WHERE ParentID = p_nodeid)//
+-- Organisation move (OrganMove): d00 and the organisations under it go below d0127 (empty: to the top), into node nodeid
+-- (the organisations that were in d00's node); D0114_List (its units) is moved by Dyxxgl_Unit_InfoChange.
+CREATE OR REPLACE PROCEDURE Dyxxgl_Org_InfoChange(IN d00 VARCHAR(40), IN d0127 VARCHAR(40), IN nodeid VARCHAR(40), IN D0114_List VARCHAR(4000))
+BEGIN
+  DECLARE p VARCHAR(40) DEFAULT IFNULL(NULLIF(d0127, ''), '00000000-0000-0000-0000-000000000000');
+  DECLARE oldnode VARCHAR(40) DEFAULT (SELECT MIN(r.NodeID) FROM D01_Node_R r WHERE r.D00 = d00);
+  DECLARE plev VARCHAR(200) DEFAULT (SELECT IFNULL(m.DmLevCod, '') FROM PartyMana m WHERE m.DmCod = p);
+  DROP TEMPORARY TABLE IF EXISTS t_orgmove;
+  CREATE TEMPORARY TABLE t_orgmove AS SELECT h.DmCod, h.DmParentLev AS lev FROM PartyMana_Hiber h WHERE h.DmParentCod = d00 AND h.DmParentLev > 0
+    UNION SELECT d00, 0;
+  DELETE h FROM PartyMana_Hiber h JOIN t_orgmove s ON s.DmCod = h.DmCod WHERE h.DmParentLev > s.lev OR h.DmParentLev = 0;
+  IF p = '00000000-0000-0000-0000-000000000000' THEN
+    INSERT INTO PartyMana_Hiber (DmCod, DmParentCod, DmParentLev) VALUES (d00, p, 0);
+  ELSE
+    INSERT INTO PartyMana_Hiber (DmCod, DmParentCod, DmParentLev) SELECT s.DmCod, p, s.lev + 1 FROM t_orgmove s;
+    INSERT INTO PartyMana_Hiber (DmCod, DmParentCod, DmParentLev) SELECT s.DmCod, a.DmParentCod, s.lev + 1 + a.DmParentLev
+      FROM t_orgmove s JOIN PartyMana_Hiber a ON a.DmCod = p AND a.DmParentLev > 0;
+  END IF;
+  UPDATE D01 SET D01.D0127 = p WHERE D01.D00 = d00;
+  UPDATE PartyMana m SET m.DmLevCod = CONCAT(IFNULL(plev, ''), RIGHT(IFNULL(m.DmLevCod, ''), 3)) WHERE m.DmCod = d00;
+  CALL SYNCHANGEDMLEVCOD(d00, 'D');
+  IF IFNULL(nodeid, '') <> '' THEN
+    UPDATE D01_Node_R r JOIN t_orgmove s ON s.DmCod = r.D00 SET r.NodeID = nodeid WHERE r.NodeID = oldnode;
+  END IF;
+  DROP TEMPORARY TABLE t_orgmove;
+END//
+-- Unit move (OrganMove): b00 and the units under it go below b0144b (empty: to the top), into node nodeid.
+CREATE OR REPLACE PROCEDURE Dyxxgl_Unit_InfoChange(IN b00 VARCHAR(40), IN b0144b VARCHAR(40), IN nodeid VARCHAR(40))
+BEGIN
+  DECLARE p VARCHAR(40) DEFAULT IFNULL(NULLIF(b0144b, ''), '00000000-0000-0000-0000-000000000000');
+  DECLARE oldnode VARCHAR(40) DEFAULT (SELECT MIN(r.NodeID) FROM B01_Node_R r WHERE r.B00 = b00);
+  DROP TEMPORARY TABLE IF EXISTS t_unitmove;
+  CREATE TEMPORARY TABLE t_unitmove AS SELECT h.DmCod, h.DmParentLev AS lev FROM ZB02_Hiber h WHERE h.DmParentCod = b00 AND h.DmParentLev > 0
+    UNION SELECT b00, 0;
+  DELETE h FROM ZB02_Hiber h JOIN t_unitmove s ON s.DmCod = h.DmCod WHERE h.DmParentLev > s.lev OR h.DmParentLev = 0;
+  IF p = '00000000-0000-0000-0000-000000000000' THEN
+    INSERT INTO ZB02_Hiber (DmCod, DmParentCod, DmParentLev) VALUES (b00, p, 0);
+  ELSE
+    INSERT INTO ZB02_Hiber (DmCod, DmParentCod, DmParentLev) SELECT s.DmCod, p, s.lev + 1 FROM t_unitmove s;
+    INSERT INTO ZB02_Hiber (DmCod, DmParentCod, DmParentLev) SELECT s.DmCod, a.DmParentCod, s.lev + 1 + a.DmParentLev
+      FROM t_unitmove s JOIN ZB02_Hiber a ON a.DmCod = p AND a.DmParentLev > 0;
+  END IF;
+  UPDATE B01 SET B01.B0144B = p WHERE B01.B00 = b00;
+  IF IFNULL(nodeid, '') <> '' THEN
+    UPDATE B01_Node_R r JOIN t_unitmove s ON s.DmCod = r.B00 SET r.NodeID = nodeid WHERE r.NodeID = oldnode;
+  END IF;
+  DROP TEMPORARY TABLE t_unitmove;
+END//
 DELIMITER ;

@@ -456,6 +456,12 @@ BEGIN
         f.age = GetAge(a.A0107)
     WHERE f.A00 = A00;
 END //
+-- SYNPerson_wh(A00): the person sync the batch edit (061 saveChangeAction, batchUpdateAction) and the import
+-- (046 ImportDataAction) start in a thread (ThreadWork, SqlParameter "@A00") once a person's records changed:
+-- the person's derived row, as synA01 makes it.
+CREATE OR REPLACE PROCEDURE SYNPerson_wh(IN A00 VARCHAR(36)) CALL synA01(A00) //
+-- SYNPerson_Function(A00): the same sync ("同步A01") the cadre import (059 ThreadWork.SynA01) starts for each imported person.
+CREATE OR REPLACE PROCEDURE SYNPerson_Function(IN A00 VARCHAR(36)) CALL synA01(A00) //
 DELIMITER ;
 ALTER TABLE A02 ADD COLUMN IF NOT EXISTS ID INT DEFAULT 0, ADD COLUMN IF NOT EXISTS A0243 VARCHAR(50), ADD COLUMN IF NOT EXISTS A0245 VARCHAR(200), ADD COLUMN IF NOT EXISTS BJXA0202 INT DEFAULT 0, ADD COLUMN IF NOT EXISTS BJXA0204 VARCHAR(50);
 DELIMITER //
@@ -690,6 +696,11 @@ BEGIN
   SELECT a0101, issyn FROM syn_result;
   DROP TEMPORARY TABLE syn_result;
 END //
+-- ComparePersonDWZW(a00): a standard person's current posts, unit and post joined, with '，'
+CREATE OR REPLACE FUNCTION ComparePersonDWZW(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(CONCAT(IFNULL(NULLIF(q.BJXA0201C, ''), IFNULL(z2.DmCpt, '')), IFNULL(NULLIF(q.A0217, ''), IFNULL(z8.DmCpt, '')))
+          ORDER BY q.ID SEPARATOR '，') FROM Bap_Compare_A02 q LEFT JOIN ZB02 z2 ON z2.DmCod = q.A0201B
+          LEFT JOIN ZB08 z8 ON z8.DmCod = q.A0215B WHERE q.A00 = pa00 AND IFNULL(q.A0255, '1') = '1') //
 DELIMITER ;
 
 -- 12 young cadres (NianQingGanBuAction): a recognition (BJJA25 row) is mirrored in NQGB_LinXuan;
@@ -782,6 +793,9 @@ ALTER TABLE DeptAndPersonFile ADD COLUMN IF NOT EXISTS FID VARCHAR(50), ADD COLU
   ADD COLUMN IF NOT EXISTS DataType VARCHAR(10) DEFAULT '0', ADD COLUMN IF NOT EXISTS FileSize DOUBLE DEFAULT 0, ADD COLUMN IF NOT EXISTS attachmentType VARCHAR(50),
   ADD COLUMN IF NOT EXISTS attachmentTimeStatus INT DEFAULT 1;
 ALTER TABLE DeptAndPersonFile_Relation ADD COLUMN IF NOT EXISTS RecordID CHAR(36);
+-- the organisation-work materials (组工资料, ZuGongZiLiao): a tree of titles (top level under the zero id) with their text and attachment folder
+CREATE TABLE IF NOT EXISTS IPAD_Material (ID CHAR(36) NOT NULL PRIMARY KEY, ParentID CHAR(36), Title VARCHAR(500), Content LONGTEXT,
+  Attachment VARCHAR(500), AttachmentPath VARCHAR(1000), InpFrq INT DEFAULT 0, KEY (ParentID));
 
 -- 13 unit basic situation (基本情况): the whole node's (QS_*), an office's (CS_*, JB01) texts: AValue the
 -- situation, CValue the remarks one edits (changes logged in BAP_OP_LOG); a unit's texts in BJJB60 / B02;
@@ -807,7 +821,8 @@ ALTER TABLE A02 ADD COLUMN IF NOT EXISTS BJXA0230 VARCHAR(50);
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
 
 -- 14 statistics and analysis reports (GBFXReport_*): part-time posts (BJJA94, kinds BJ545), grass-roots
--- experience (BJJA16.BJJA1615), a post's unit affiliation (A02.A0205)
+-- experience (BJJA16.BJJA1615), a post's unit affiliation (A02.A0205); a report's description by its procedure name (StatBaoBiaoAction)
+CREATE TABLE IF NOT EXISTS s_StatInfo (StatName VARCHAR(200) NOT NULL PRIMARY KEY, StatDesc LONGTEXT, StatInfo LONGTEXT);
 CREATE TABLE IF NOT EXISTS BJJA94 (
   RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, BJJA9408 VARCHAR(50),
   BJJA9409 VARCHAR(500), BJJA9410 VARCHAR(500), BJJA9411 DATETIME, BJJA9412 VARCHAR(500), BJJA9413 VARCHAR(500),

@@ -135,6 +135,10 @@ CREATE TABLE IF NOT EXISTS Stat_RptFeedbackCmdInfo (DmCod VARCHAR(50) NOT NULL P
 CREATE TABLE IF NOT EXISTS Z_Node_PartyStat_R (NodeID UUID NOT NULL PRIMARY KEY, ParentID UUID);
 CREATE TABLE IF NOT EXISTS Z_Node_ZENVEREXStat_R LIKE Z_Node_PartyStat_R;
 CREATE TABLE IF NOT EXISTS Z_Node_ZaldetorStat_R LIKE Z_Node_PartyStat_R;
+-- a node's name (the submission overview, SubmitQueryAction)
+ALTER TABLE Z_Node_PartyStat_R ADD COLUMN IF NOT EXISTS Name VARCHAR(100);
+ALTER TABLE Z_Node_ZENVEREXStat_R ADD COLUMN IF NOT EXISTS Name VARCHAR(100);
+ALTER TABLE Z_Node_ZaldetorStat_R ADD COLUMN IF NOT EXISTS Name VARCHAR(100);
 CREATE TABLE IF NOT EXISTS Stat_Input_Query_Template_R (QueryTemplateId UUID NOT NULL PRIMARY KEY);
 
 -- package import: old id -> new id while a template package is read in

@@ -33,6 +33,16 @@ INSERT IGNORE INTO BAP_Query_Display_Template_Group_R (DisplayTemplateID, GroupI
 INSERT IGNORE INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex) VALUES
   ('0a0e0006-0000-4000-8000-000000000001', '0a0e0001-0000-4000-8000-000000000001', '0a0e0002-0000-4000-8000-000000000001', 1, 1);
 
+-- the fixed display template of the data-move result export (ExportShowResultAction)
+INSERT IGNORE INTO BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, DisplayTemplateDesc, SqlSelect, SqlJoin, SqlWhere, SqlOrderBy, GroupId, KeyCount, PIndex, MainTable, IsAdvanced) VALUES
+  ('7d4017bd-fdb9-4b5d-bdcb-87890fc4c552', '导出人员', '姓名、性别、出生日期',
+   'select A01.A00 as A00, A01.A0101 as 姓名, A01.A0104 as 性别, A01.A0107 as 出生日期 from A01', '', '', 'order by A01.A0101', 'A', 1, 2, 'A01', 0);
+INSERT IGNORE INTO BAP_QUERY_DISPLAY_COLUMNS (ColumnId, DisplayTemplateId, ColumnName, DataType, TblCod, FldCod, ColumnSource, PIndex, IsVisible, IsFilter) VALUES
+  ('0a0e0005-0000-4000-8000-000000000011', '7d4017bd-fdb9-4b5d-bdcb-87890fc4c552', 'A00', 'C', 'A01', 'A00', 'A01.A00', 1, 0, 0),
+  ('0a0e0005-0000-4000-8000-000000000012', '7d4017bd-fdb9-4b5d-bdcb-87890fc4c552', '姓名', 'C', 'A01', 'A0101', 'A01.A0101', 2, 1, 1),
+  ('0a0e0005-0000-4000-8000-000000000013', '7d4017bd-fdb9-4b5d-bdcb-87890fc4c552', '性别', 'C', 'A01', 'A0104', 'A01.A0104', 3, 1, 1),
+  ('0a0e0005-0000-4000-8000-000000000014', '7d4017bd-fdb9-4b5d-bdcb-87890fc4c552', '出生日期', 'D', 'A01', 'A0107', 'A01.A0107', 4, 1, 0);
+
 -- reserve states (ZB43)
 INSERT IGNORE INTO ZB43 (Dmcod, DmCpt, DmGrp, InpFrq) VALUES
   ('1', '推荐', 'ZB43', 1), ('2', '考察', 'ZB43', 2), ('3', '确定', 'ZB43', 3), ('4', '退出', 'ZB43', 4), ('5', '使用', 'ZB43', 5);

@@ -5,7 +5,8 @@
 // #temp tables and table variables, SELECT INTO, UPDATE/DELETE ... FROM, DECLARE/SET/IF/WHILE/
 // BEGIN..END (a MariaDB compound statement), EXEC -> CALL, EXEC sp_executesql N'..' in a batch,
 // CREATE/ALTER PROCEDURE (a MariaDB procedure), cursors, INSERT .. EXEC, object_id('tempdb..#t'),
-// WITH (RECURSIVE when a query names itself), EXEC(@sql) (the batch then runs statement by statement).
+// WITH (RECURSIVE when a query names itself), EXEC(@sql) (the batch then runs statement by statement; in a
+// procedure a prepared statement of the string as it stands), int / int as DIV.
 // What MariaDB takes as written passes through unchanged.
 using System.Text;
 using MySqlConnector;
@@ -38,6 +39,7 @@ static class Rewriter
         public string T;
         public List<N> Kids;
         public int Cls = -1;  // for rewritten calls: what Class() would say of the result
+        public bool Int;      // for rewritten calls: an integer as T-SQL types it (int / int divides whole)
         public N(char k, string t, List<N> kids = null) { K = k; T = t; Kids = kids; }
         public string U => K == 'w' ? T.ToUpperInvariant() : null;
         public bool Is(string w) => U == w;
@@ -449,6 +451,9 @@ static class Rewriter
                     _ => []
                 };
             case "EXEC": case "EXECUTE":
+                // EXEC(@sql) in a procedure: MariaDB runs the string as it stands (a prepared statement), unrewritten
+                if (ctx.InProc && DynExec(l) is var (parts, rest) && string.IsNullOrEmpty(rest))
+                    return ["PREPARE __dyn FROM CONCAT(" + string.Join(", ", parts.Select(x => Expr(x, ctx))) + ")", "EXECUTE __dyn", "DEALLOCATE PREPARE __dyn"];
                 return l.Count > 2 && l[1].T.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) ? ExecSql(l, ctx) : [Exec(l, ctx)];
             case "DROP":
                 if (second == "TABLE" && l.Count > 2 && (l[2].T.StartsWith('#') || ctx.TableVars.Contains(l[2].T)))
@@ -638,16 +643,16 @@ static class Rewriter
         var ps = head.Skip(1).ToList();
         if (ps.Count == 1 && ps[0].K == 'g') ps = ps[0].Kids;
         var decl = new List<string>(); var enter = new List<string>(); var leave = new List<string>();
+        var body = new Ctx { Temps = new(StringComparer.OrdinalIgnoreCase), Db = ctx.Db, Params = new(), InProc = true };
         foreach (var p in Split(ps, n => n.Op(",")).Where(p => p.Count > 1))
         {
             string v = p[0].T, q = Text(new N('q', v));
             bool output = p[^1].U is "OUTPUT" or "OUT";
             int t = p[1].Is("AS") ? 2 : 1, eq = p.FindIndex(n => n.Op("="));
-            decl.Add((output ? "INOUT " : "IN ") + q + " " + MapType(p[t].T, t + 1 < p.Count && p[t + 1].K == 'g' ? p[t + 1] : null));
+            decl.Add((output ? "INOUT " : "IN ") + q + " " + (body.VarTypes[v] = MapType(p[t].T, t + 1 < p.Count && p[t + 1].K == 'g' ? p[t + 1] : null)));
             enter.Add(v + " = " + (eq < 0 ? q : $"IFNULL({q}, {Expr(p.GetRange(eq + 1, p.Count - eq - 1 - (output ? 1 : 0)), ctx)})"));
             if (output) leave.Add(q + " = " + v);
         }
-        var body = new Ctx { Temps = new(StringComparer.OrdinalIgnoreCase), Db = ctx.Db, Params = new(), InProc = true };
         var sb = new StringBuilder();
         Compounds(Statements(l.Skip(i + 1).ToList()), body, sb);
         return (l[0].Is("ALTER") ? "CREATE OR REPLACE" : "CREATE") + " PROCEDURE " + Text(head[0]) + "(" + string.Join(", ", decl) + ") BEGIN DECLARE __ret INT DEFAULT 0; "
@@ -743,6 +748,10 @@ static class Rewriter
                 if (n.K == 'g' && i > 0 && l[i - 1].U is "IN" or "ANY" or "ALL" or "SOME" && n.Kids.Any(k => k.K == 'r' && k.T.StartsWith("LIMIT ")))
                     n.Kids = [W("SELECT"), Raw("*"), W("FROM"), G(n.Kids), Raw("AS _in")];
             }
+            else if (n.Is("LIKE") && i + 1 < l.Count && l[i + 1].K == 's' && l[i + 1].T.Contains('['))
+            {
+                l[i] = W("REGEXP"); l[i + 1] = new N('s', LikeRegex(Unquote(l[i + 1])));   // [..] classes: T-SQL's LIKE only
+            }
             else if (n.K == 'w') l[i] = n.U switch
             {
                 "@@IDENTITY" => Raw("LAST_INSERT_ID()"), "@@ROWCOUNT" => Raw("ROW_COUNT()"), "@@ERROR" => Raw("0"), "@@FETCH_STATUS" => Raw("@__fetch"),
@@ -752,9 +761,23 @@ static class Rewriter
             };
         }
         Concat(l, ctx);
+        Div(l, ctx);
         Top(l);
         ForXml(l);
         if (l.Count > 0 && l[0].Is("SELECT")) SelectList(l);
+    }
+
+    /// <summary>A T-SQL LIKE pattern as a MariaDB REGEXP literal: % and _ as .* and ., [..] kept, the rest literal.</summary>
+    static string LikeRegex(string like)
+    {
+        var sb = new StringBuilder("^");
+        for (int i = 0; i < like.Length; i++)
+        {
+            char c = like[i];
+            if (c == '[') { int j = like.IndexOf(']', i + 1); if (j > i) { sb.Append(like, i, j - i + 1); i = j; continue; } }
+            sb.Append(c switch { '%' => ".*", '_' => ".", _ => ".^$*+?(){}|\\[]".Contains(c) ? "\\" + c : c.ToString() });
+        }
+        return "'" + sb.Append('$').ToString().Replace("\\", "\\\\").Replace("'", "''") + "'";
     }
 
     static bool IsQuery(N g) => g.Kids.Count > 0 && g.Kids[0].U is "SELECT" or "WITH";
@@ -846,7 +869,7 @@ static class Rewriter
             if (f == "DATEDIFF")
             {
                 string a = Emit(args[1]), b = Emit(args[2]);
-                return Raw(u switch
+                return new N('r', u switch
                 {
                     "DAY" or "DAYOFYEAR" or "WEEKDAY" => $"DATEDIFF({b}, {a})",
                     "YEAR" => $"(YEAR({b}) - YEAR({a}))",
@@ -855,7 +878,7 @@ static class Rewriter
                     "WEEK" => $"FLOOR(DATEDIFF({b}, {a}) / 7)",
                     "MILLISECOND" => $"FLOOR(TIMESTAMPDIFF(MICROSECOND, {a}, {b}) / 1000)",
                     _ => $"TIMESTAMPDIFF({u}, {a}, {b})"
-                });
+                }) { Int = true };
             }
             string d = Emit(args[1]);
             string part = u switch
@@ -865,7 +888,7 @@ static class Rewriter
                 "MILLISECOND" => $"FLOOR(MICROSECOND({d}) / 1000)",
                 _ => $"{u}({d})"
             };
-            return Raw(f == "DATENAME" && !part.Contains("NAME(") ? $"CAST({part} AS CHAR)" : part);
+            return f == "DATENAME" ? Raw(!part.Contains("NAME(") ? $"CAST({part} AS CHAR)" : part) : new N('r', part) { Int = true };
         }
         foreach (var x in args) Xf(x, ctx);
         switch (f)
@@ -875,14 +898,18 @@ static class Rewriter
                     var c = args.Select(x => Class(x, ctx)).ToList();
                     var r = Call("IFNULL", args.ToArray());
                     r.Cls = c[0] != 0 ? c[0] : c.Contains(3) ? 3 : c.Contains(2) ? 2 : c.Contains(1) ? 1 : 0;   // the first argument's type, as SQL Server gives it
+                    r.Int = args.All(x => IsInt(x, ctx));
                     return r;
                 }
             case "GETDATE": case "SYSDATETIME": return Raw("NOW(3)", 4);
             case "GETUTCDATE": return Raw("UTC_TIMESTAMP(3)", 4);
             case "NEWID": return Raw("UUID()");
-            case "LEN": return Call("CHAR_LENGTH", [Call("RTRIM", args[0])]);
-            case "DATALENGTH": return Call("LENGTH", args.ToArray());
-            case "CHARINDEX": return Call("LOCATE", args.ToArray());
+            case "LEN": return new N('r', $"CHAR_LENGTH(RTRIM({Emit(args[0])}))") { Int = true };
+            case "DATALENGTH": return new N('r', $"LENGTH({Emit(args[0])})") { Int = true };
+            case "CHARINDEX":   // a start of 0 or less counts from the first character, as SQL Server takes it
+                return new N('r', args.Count > 2 ? $"LOCATE({Emit(args[0])}, {Emit(args[1])}, GREATEST({Emit(args[2])}, 1))" : Emit([Call("LOCATE", args.ToArray())])) { Int = true };
+            case "SUBSTRING" when args.Count == 3 && args[1] is [{ K: 'n', T: "0" }]:   // from 0: SQL Server counts the place before the first character
+                return Raw($"SUBSTRING({Emit(args[0])}, 1, ({Emit(args[2])}) - 1)");
             case "STUFF": return Call("INSERT", args.ToArray());
             case "REPLICATE": return Call("REPEAT", args.ToArray());
             case "SCOPE_IDENTITY": case "IDENT_CURRENT": return Raw("LAST_INSERT_ID()");
@@ -895,7 +922,12 @@ static class Rewriter
             case "SQUARE": return Raw("POW(" + Emit(args[0]) + ", 2)");
             case "CEILING": return Call("CEIL", args.ToArray());
         }
-        return new N('w', name.T + "(" + string.Join(", ", args.Select(Emit)) + ")") { Cls = f is "MAX" or "MIN" && args.Count == 1 ? Class(args[0], ctx) : -1 };
+        return new N('w', name.T + "(" + string.Join(", ", args.Select(Emit)) + ")")
+        {
+            Cls = f is "MAX" or "MIN" && args.Count == 1 ? Class(args[0], ctx) : -1,
+            Int = f is "COUNT" or "ROW_NUMBER" or "RANK" or "DENSE_RANK" or "YEAR" or "MONTH" or "DAY" or "ASCII" or "UNICODE"
+                  || f is "MAX" or "MIN" or "SUM" or "ABS" && args.Count == 1 && IsInt(args[0], ctx)
+        };
     }
 
     static readonly Dictionary<string, string> Styles = new()
@@ -911,6 +943,7 @@ static class Rewriter
     static N Convert(string type, N targs, List<N> e, string style, int cls = 0)
     {
         var r = Convert0(type, targs, e, style, cls);
+        r.Int = type.ToLowerInvariant() is "int" or "integer" or "bigint" or "smallint" or "tinyint";
         r.Cls = type.ToLowerInvariant() is "varchar" or "nvarchar" or "char" or "nchar" or "text" or "ntext" or "sysname" or "xml" or "uniqueidentifier" ? 3
             : type.ToLowerInvariant() is "datetime" or "smalldatetime" or "datetime2" or "date" ? 4 : 2;
         return r;
@@ -1089,7 +1122,7 @@ static class Rewriter
         }
         if (o.Count == 3 && o[1].Op(".") && o[2].K is 'w' or 'q') return ColType(o[2].T);
         if (o.Count == 2 && o[0].Op("-") && o[1].K == 'n') return 2;
-        if (o.Any(n => n.K == 'o' && n.T is "*" or "/" or "%" or "-")) return 2;
+        if (o.Any(n => n.K == 'o' && n.T is "*" or "/" or "%" or "-" or "DIV")) return 2;
         return 0;
     }
 
@@ -1101,19 +1134,66 @@ static class Rewriter
         if (m == null)
         {
             m = new(StringComparer.OrdinalIgnoreCase);
-            var votes = new Dictionary<string, (int s, int n, int d)>(StringComparer.OrdinalIgnoreCase);
+            var votes = new Dictionary<string, (int s, int n, int d, int i, int all)>(StringComparer.OrdinalIgnoreCase);
             foreach (var (name, type) in Meta<(string, string)>("SELECT COLUMN_NAME, DATA_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE()", r => (r.GetString(0), r.GetString(1))))
             {
                 votes.TryGetValue(name, out var v);
                 if (type is "char" or "varchar" or "text" or "tinytext" or "mediumtext" or "longtext" or "enum" or "set" or "uuid") v.s++;
                 else if (type is "int" or "bigint" or "smallint" or "tinyint" or "mediumint" or "decimal" or "float" or "double" or "bit") v.n++;
                 else if (type is "datetime" or "date" or "timestamp") v.d++;
+                if (type is "int" or "bigint" or "smallint" or "tinyint" or "mediumint") v.i++;
+                v.all++;
                 votes[name] = v;
             }
-            foreach (var (k, v) in votes) m[k] = v.s > v.n + v.d ? 1 : v.n > v.s + v.d ? 2 : v.d > v.s + v.n ? 4 : 0;
+            // 8 added: an integer column in every table that has it
+            foreach (var (k, v) in votes) m[k] = (v.s > v.n + v.d ? 1 : v.n > v.s + v.d ? 2 : v.d > v.s + v.n ? 4 : 0) | (v.i == v.all ? 8 : 0);
             ColumnTypes = m;
         }
-        return m.TryGetValue(col, out var c) ? c : 0;
+        return m.TryGetValue(col, out var c) ? c & 7 : 0;
+    }
+
+    static bool IntCol(string col) { ColType(col); return ColumnTypes is { } m && m.TryGetValue(col, out var c) && (c & 8) != 0; }
+
+    // ---------------- int / int ----------------
+
+    /// <summary>T-SQL divides two integers whole: a / b becomes a DIV b where both sides are integers as far as the
+    /// rewriter can tell (literals, int columns and variables, COUNT, LEN, CHARINDEX, DATEDIFF, ..); else / stays.</summary>
+    static void Div(List<N> l, Ctx ctx)
+    {
+        for (int i = 1; i + 1 < l.Count; i++)
+        {
+            if (!l[i].Op("/")) continue;
+            // the left side: the operands joined by * / % before it; the right side: the next operand
+            bool isInt = true;
+            for (int j = i - 1; ; )
+            {
+                int s = j; while (s >= 2 && l[s - 1].Op(".")) s -= 2;
+                isInt &= IsInt(l.GetRange(s, j - s + 1), ctx);
+                if (s < 2 || !(l[s - 1].K == 'o' && l[s - 1].T is "*" or "%" or "DIV" or "/")) break;
+                isInt &= !l[s - 1].Op("/"); j = s - 2;
+            }
+            int e = i + 1; if (l[e].K == 'o' && l[e].T is "-" or "+" && e + 1 < l.Count) e++;
+            while (e + 2 < l.Count && l[e + 1].Op(".")) e += 2;
+            if (isInt && IsInt(l.GetRange(i + 1, e - i), ctx)) l[i] = new N('o', "DIV");
+        }
+    }
+
+    static bool IsInt(List<N> o, Ctx ctx)
+    {
+        if (o.Count > 1 && o[0].K == 'o' && o[0].T is "-" or "+") o = o.Skip(1).ToList();
+        if (o.Count == 3 && o[1].Op(".") && o[2].K is 'w' or 'q') return IntCol(o[2].T);
+        if (o.Count != 1) return false;
+        var n = o[0];
+        return n.K switch
+        {
+            'n' => n.T.All(char.IsDigit) && n.T.Length < 10,
+            'r' => n.Int,
+            'q' => IntCol(n.T),
+            'w' => n.Int || (n.T.StartsWith('@') ? ctx.VarTypes.TryGetValue(n.T, out var t) && t is "INT" or "BIGINT" or "SMALLINT" or "TINYINT UNSIGNED" : !n.T.Contains('(') && IntCol(n.T)),
+            'g' => n.Kids.Count > 0 && !IsQuery(n) && !n.Kids.Any(k => k.Op("/"))
+                   && Split(n.Kids, k => k.K == 'o' && k.T is "+" or "-" or "*" or "%" or "DIV").All(p => p.Count == 0 || IsInt(p, ctx)),
+            _ => false
+        };
     }
 
     // ---------------- statement-level forms ----------------
@@ -1151,11 +1231,21 @@ static class Rewriter
             }
             i = j + 1;
         }
-        // only assignments: SELECT x, .. INTO @v, .. [LIMIT 1], which gives no rows back, as in T-SQL; kept as :=
-        // when a variable takes in its own value (SELECT @s = @s + x FROM t runs over every row)
+        // only assignments: SELECT x, .. INTO @v, .. [LIMIT 1], which gives no rows back, as in T-SQL; when a variable
+        // takes in its own value (SELECT @s = @s + x FROM t runs over every row) the := select goes into a derived
+        // table whose rows are counted INTO @__rows, so no rows come back either
         var items = Split(l.GetRange(1, end - 1), n => n.Op(","));
         static bool Uses(N n, string v) => System.Text.RegularExpressions.Regex.IsMatch(Text(n), System.Text.RegularExpressions.Regex.Escape(v) + @"(?![\w@#$])", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        if (items.All(it => it.Count > 2 && it[0].T.StartsWith('@') && it[1].Op(":=") && !it.Skip(2).Any(n => Uses(n, it[0].T))) && !l.Any(n => n.U is "UNION" or "INTO"))
+        if (!items.All(it => it.Count > 2 && it[0].T.StartsWith('@') && it[1].Op(":=")) || l.Any(n => n.U is "UNION" or "INTO")) return;
+        if (items.Any(it => it.Skip(2).Any(n => Uses(n, it[0].T))))
+        {
+            var inner = new List<N> { l[0] };
+            for (int k = 0; k < items.Count; k++) inner.AddRange([.. k > 0 ? [new N('o', ",")] : new List<N>(), .. items[k], Raw("AS _v" + k)]);
+            inner.AddRange(l.Skip(end));
+            if (l.Any(n => n.Is("ORDER")) && !l.Any(n => n.K == 'r' && n.T.StartsWith("LIMIT "))) inner.Add(Raw("LIMIT 18446744073709551615"));   // keeps the ORDER BY
+            l.Clear(); l.AddRange([W("SELECT"), Raw("COUNT(*) INTO @__rows FROM"), G(inner), Raw("AS _a")]);
+        }
+        else
         {
             bool limit = end < l.Count && !l.Any(n => n.K == 'r' && n.T.StartsWith("LIMIT "));
             l.RemoveRange(1, end - 1);

@@ -30,7 +30,7 @@ namespace Query.Tests
         {
             CookieContainer jar = Site.LogOn();
             Assert.Contains("href=\"/query/Guide.do\"", Site.Send("/user/GetUserUrlAction.do", null, jar));
-            Assert.Contains("/query/TemplateTypeListAction.do?codevalue=ChaXunMuBan", Site.Send("/query/Guide.do", null, jar));
+            Assert.Contains("/query/TemplateTypeListAction.do?id=0a0e0000-0000-4000-8000-000000000001", Site.Send("/query/Guide.do", null, jar));
         }
 
         [Fact]

@@ -10,8 +10,10 @@ namespace SqlServer.Tests
 {
     // More T-SQL forms the modules send: recursive CTEs (020 catalogue copy), ISNULL(MAX(id),'0')+1 (061),
     // MariaDB reserved words as names (005, 022), procedure return status (061, 022), EXEC(@sql) (061 position
-    // configuration).
-    // Scratch objects are named zz_ss2_*.
+    // configuration), CHARINDEX and SUBSTRING from 0 (061 GBStatCheckAction, CompareWHTreeAction), int / int (061 zswzzbgzm5nlist), accumulating
+    // SELECT @s = @s + x in EXEC'd text (061 position configuration), EXEC(@sql) in a procedure (054 kill2),
+    // SYNPerson_wh (061/046 ThreadWork).
+    // Scratch objects are named zz_ss2_* and zz_ss3_*.
     public class SqlServerMoreFormTests : IDisposable
     {
         static readonly string Cs = ConfigurationManager.AppSettings["DBConStr"];
@@ -21,10 +23,14 @@ namespace SqlServer.Tests
 
         public void Dispose()
         {
-            foreach (var t in new[] { "zz_ss2_t", "zz_ss2_u", "zz_ss2_l" })
+            foreach (var t in new[] { "zz_ss2_t", "zz_ss2_u", "zz_ss2_l", "zz_ss3_t" })
                 Run("IF OBJECT_ID('" + t + "') IS NOT NULL DROP TABLE " + t);
             Run("if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[zz_ss2_p]') and OBJECTPROPERTY(id, N'IsProcedure') = 1) drop procedure [dbo].[zz_ss2_p]");
+            Run("if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[zz_ss3_k]') and OBJECTPROPERTY(id, N'IsProcedure') = 1) drop procedure [dbo].[zz_ss3_k]");
+            Run("DELETE FROM A01_Function WHERE A00 = '" + P + "'; DELETE FROM A01 WHERE A00 = '" + P + "'");
         }
+
+        const string P = "0f3a7c55-3b1e-4d6a-9c2b-7a5e1d2c3b01";   // the person of the SYNPerson_wh test
 
         static object One(string sql) => SqlHelper.ExecuteScalar(Cs, CommandType.Text, sql);
         static int Run(string sql) => SqlHelper.ExecuteNonQuery(Cs, CommandType.Text, sql);
@@ -84,6 +90,15 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void LikeWithACharacterClassMatchesAsSqlServerDoes()
+        {
+            // AddBJ108Action numbers a new code after the highest one that starts with no letter
+            Run("CREATE TABLE zz_ss2_l (templateid nvarchar(36) NULL, [Limit] nvarchar(50) NULL)");
+            Run("INSERT INTO zz_ss2_l (templateid) VALUES ('01'), ('07'), ('a9'), ('1.5')");
+            Assert.Equal("07", One("SELECT MAX(templateid) FROM zz_ss2_l where templateid like '[^a-z]%' and templateid not like '_.[0-9]'"));
+        }
+
+        [Fact]
         public void ProcedureReturnStatusReachesTheCaller()
         {
             // T-SQL RETURN n in a procedure made through the stand-in; ImportRMPersonAction's RPC with a ReturnValue parameter
@@ -127,6 +142,78 @@ namespace SqlServer.Tests
                     END
                     select pcount from #zz_ss2_c");
             Assert.Equal(new object[] { 1, 5 }, Col(t));
+        }
+
+        [Fact]
+        public void CharIndexAndSubstringFromZeroStartAtTheFirstCharacter()
+        {
+            // GBStatCheckAction: the cadre and civil-servant catalogues; ExcelImportAction: the text before a blank
+            Run("CREATE TABLE zz_ss3_t (name nvarchar(50) NULL)");
+            Run("INSERT INTO zz_ss3_t VALUES (N'干部统计'), (N'公务员统计'), (N'其他 表')");
+            Assert.Equal(new object[] { 1, 2 }, Col(Q("select (case when charindex('干部',name,0)<>0 then 1 when charindex('公务员',name,0)<>0 then 2 else 4 end) as ctype from zz_ss3_t where (charindex('干部',name,0)<>0 or charindex('公务员',name,0)<>0) order by ctype")));
+            Assert.Equal("其他 ", One("select left(name,charindex(' ',name,0)) from zz_ss3_t where name like N'其他%'"));
+            // CompareWHTreeAction: the number before '、' of a document number
+            Assert.Equal(12, One("select convert(int,substring(whcode,0,charindex('、',whcode,0))) from (select N'12、13' as whcode) t"));
+        }
+
+        [Fact]
+        public void IntegerDivisionDropsTheFraction()
+        {
+            // GBFXReport_zswzzbgzm5nlistAction: whole years in office from months; decimals still divide exactly
+            Run("CREATE TABLE zz_ss3_t (d datetime NULL, n int NULL, m decimal(10,2) NULL)");
+            Run("INSERT INTO zz_ss3_t VALUES (DATEADD(month, -223, GETDATE()), 7, 7)");
+            var r = Q("select datediff(month,d,getdate())/12 AS RBNX, n/2 AS a, m/2 AS b, n/2.0 AS c from zz_ss3_t where datediff(month,d,getdate())/12>5").Rows[0];
+            Assert.Equal(18, Convert.ToInt32(r["RBNX"]));
+            Assert.Equal(3, Convert.ToInt32(r["a"]));
+            Assert.Equal(3.5m, Convert.ToDecimal(r["b"]));
+            Assert.Equal(3.5m, Convert.ToDecimal(r["c"]));
+        }
+
+        [Fact]
+        public void AccumulatingVariableSelectSendsNoRows()
+        {
+            // Calculat_PersontionPersons: the stored person condition, run with EXEC, appends names to @renyuan;
+            // the batch's only result is its final select
+            Run("CREATE TABLE zz_ss3_t (recordid nvarchar(10) NULL, nm nvarchar(20) NULL, o int NULL, cond nvarchar(2000) NULL)");
+            Run("INSERT INTO zz_ss3_t VALUES ('p', N'乙', 2, NULL), ('p', N'甲', 1, NULL), ('r1', NULL, 0, N'DECLARE @renyuan NVARCHAR(2000);SET @renyuan=''''; SELECT @renyuan=@renyuan+nm+''<br>'' FROM zz_ss3_t WHERE recordid=''p'' ORDER BY o INSERT INTO #zz_ss3_r VALUES(@renyuan)')");
+            var ds = SqlHelper.ExecuteDataset(Cs, CommandType.Text, @"DECLARE @cond NVARCHAR(2000)
+                    DECLARE @names NVARCHAR(2000)
+                    SET @names=''
+                    CREATE TABLE #zz_ss3_r (renyuan nvarchar(2000))
+                    SELECT @cond=cond FROM dbo.zz_ss3_t WHERE recordid = 'r1'
+                    SELECT @names=@names+nm+',' FROM zz_ss3_t WHERE recordid='p' ORDER BY o DESC
+                    EXEC (@cond)
+                    select @names, (SELECT renyuan FROM #zz_ss3_r)");
+            Assert.Single(ds.Tables);
+            Assert.Equal(new object[] { "乙,甲,", "甲<br>乙<br>" }, ds.Tables[0].Rows[0].ItemArray);
+        }
+
+        [Fact]
+        public void ExecOfAStringInAProcedureRunsIt()
+        {
+            // kill2: a session's connection ended by EXEC('Kill ' + spid) inside the procedure
+            Run(@"CREATE PROCEDURE zz_ss3_k @spid INT
+                    AS
+                        DECLARE @killcmd VARCHAR(100)
+                        SET @killcmd = 'Kill ' + CONVERT(VARCHAR(100), @spid)
+                        EXEC(@killcmd)");
+            using (var victim = new SqlConnection(Cs + ";Pooling=false"))
+            {
+                victim.Open();
+                var spid = new SqlCommand("SELECT @@SPID", victim).ExecuteScalar();
+                Assert.Equal(1, One("SELECT COUNT(*) FROM master.dbo.sysprocesses WHERE spid = " + spid));
+                SqlHelper.ExecuteNonQuery(Cs, CommandType.StoredProcedure, "zz_ss3_k", new SqlParameter("@spid", spid));
+                Assert.ThrowsAny<Exception>(() => new SqlCommand("SELECT 1", victim).ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void SynPersonWhBringsTheDerivedRowUpToDate()
+        {
+            // ThreadWork after a batch edit: "SYNPerson_wh " with @A00
+            Run("INSERT INTO A01 (A00, A0101, A01_Order, A0107) VALUES ('" + P + "', N'测试人', 7, '1980-05-01')");
+            SqlHelper.ExecuteNonQuery(Cs, CommandType.StoredProcedure, "SYNPerson_wh ", new SqlParameter("@A00", P));
+            Assert.Equal("测试人", One("SELECT A01_A0101 FROM A01_Function WHERE A00 = '" + P + "'"));
         }
     }
 }

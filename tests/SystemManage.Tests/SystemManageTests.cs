@@ -121,11 +121,10 @@ namespace SystemManage.Tests
         }
 
         [Fact]
-        public void UserSyncFormNeedsNoServiceUntilSentAndFailsWithoutOne()
+        public void UserSyncFormNeedsNoServiceUntilSentThenSendsTheTable()
         {
             Assert.Contains("value=\"1011," + Db.Root + "\"", Site.Get("/systemmanage/SynchronUserList.do?id=1011," + Db.Root));
-            // SSO off: no SSO_ServicePath, which the sync reads with ToString() before calling the service
-            Assert.Contains("NullReferenceException", Site.Post("/systemmanage/SynchronUserList.do", "id=1011," + Db.Root + "&first=1&type=bap_user"));
+            Assert.Contains("同步完成", Site.Post("/systemmanage/SynchronUserList.do", "id=1011," + Db.Root + "&first=1&type=all"));
         }
 
         [Fact]
