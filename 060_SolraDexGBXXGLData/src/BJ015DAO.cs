@@ -137,7 +137,7 @@ namespace SolraDex.GBXXGL.Data
 			{
                 session = factory.OpenSession();
 				transaction=session.BeginTransaction();
-				session.Update(table,id);
+				session.Update(table,id.ToString());
 				transaction.Commit();
 				session.Close();
 			}

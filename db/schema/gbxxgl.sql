@@ -907,3 +907,22 @@ CREATE OR REPLACE FUNCTION DateFmt3(d DATETIME) RETURNS VARCHAR(10) DETERMINISTI
 DELIMITER ;
 -- professional titles: the date of the title (PDA person pages)
 ALTER TABLE A06 ADD COLUMN IF NOT EXISTS A0604 VARCHAR(50);
+DELIMITER //
+-- f_GetAllChildB00(b00): the unit and all units under it (B01.B0144B is the parent), as a comma list (rosters "含下级")
+CREATE OR REPLACE FUNCTION f_GetAllChildB00(pb00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
+BEGIN
+  DECLARE r TEXT DEFAULT pb00;
+  DECLARE lvl TEXT DEFAULT pb00;
+  WHILE lvl IS NOT NULL DO
+    SET lvl = (SELECT GROUP_CONCAT(B00) FROM B01 WHERE FIND_IN_SET(B0144B, lvl) > 0 AND FIND_IN_SET(B00, r) = 0);
+    IF lvl IS NOT NULL THEN SET r = CONCAT(r, ',', lvl); END IF;
+  END WHILE;
+  RETURN r;
+END //
+DELIMITER ;
+-- concurrent posts (BJJA60): the unit/post codes and free texts the statistics and the post ordering read
+ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF NOT EXISTS bjja6001C VARCHAR(200),
+  ADD COLUMN IF NOT EXISTS bjja6003B VARCHAR(50), ADD COLUMN IF NOT EXISTS bjja6003C VARCHAR(200), ADD COLUMN IF NOT EXISTS BJJA6007 INT, ADD COLUMN IF NOT EXISTS bjja6016 VARCHAR(50);
+-- the last result of each statistic per user, node and group (StatAction: written after a run, shown with isLoad)
+CREATE TABLE IF NOT EXISTS StatValue (statname VARCHAR(200), `condition` LONGTEXT, results LONGTEXT, `rowcount` VARCHAR(20),
+  sqlwhere LONGTEXT, `date` VARCHAR(50), UserID CHAR(36), XTDmcod VARCHAR(200), NodeID CHAR(36), KEY (statname, UserID));

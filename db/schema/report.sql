@@ -124,3 +124,30 @@ BEGIN
   SELECT B00 AS b00 FROM B01 WHERE FIND_IN_SET(B00, b00str) > 0 ORDER BY B01_Order, B00;
 END //
 DELIMITER ;
+
+-- ---- résumé text file per person (OutPutJianLiToTxt): the résumé, one period a line (gbxxgl.sql's a17_jianli) ----
+DELIMITER //
+CREATE OR REPLACE FUNCTION A17_Jianli_GWY(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
+  RETURN a17_jianli(pa00) //
+DELIMITER ;
+
+-- ---- appointment / removal document numbers the cadre comparison's document tree reads
+-- (061 CompareWHTreeAction: A0243/A0245 appointment date and number, A0265/A0267 removal date and number,
+-- on A02 and on its comparison copy Bap_Compare_A02; both tables come from earlier files) ----
+ALTER TABLE A02 ADD COLUMN IF NOT EXISTS A0267 VARCHAR(200);
+ALTER TABLE Bap_Compare_A02 ADD COLUMN IF NOT EXISTS A0243 VARCHAR(50), ADD COLUMN IF NOT EXISTS A0245 VARCHAR(200),
+  ADD COLUMN IF NOT EXISTS A0265 VARCHAR(30), ADD COLUMN IF NOT EXISTS A0267 VARCHAR(200);
+
+-- ---- half-year income roster (TestOutputAction): the declarations (BJJA31) with their half-year and state
+-- codes, the person's grade (A01.A0119), the unit code table G099 (DmCod = B00) and the person's posts ----
+ALTER TABLE BJJA31 ADD COLUMN IF NOT EXISTS BJJA3102 VARCHAR(10), ADD COLUMN IF NOT EXISTS State VARCHAR(10);
+ALTER TABLE A01 ADD COLUMN IF NOT EXISTS A0119 VARCHAR(50);
+CREATE TABLE IF NOT EXISTS G099 (DmCod VARCHAR(50) NOT NULL PRIMARY KEY, DmCpt VARCHAR(200), DmLevCod VARCHAR(100), InpFrq INT, DmOrder INT);
+CREATE TABLE IF NOT EXISTS BJ051 (DmCod VARCHAR(10) NOT NULL PRIMARY KEY, DmCpt VARCHAR(50));
+CREATE TABLE IF NOT EXISTS BJ106 (DmCod VARCHAR(10) NOT NULL PRIMARY KEY, DmCpt VARCHAR(50));
+DELIMITER //
+-- the person's posts (A0215A, else the duty code's caption) in the unit, joined with '，'
+CREATE OR REPLACE FUNCTION A02_A0215(pa00 VARCHAR(36), pb00 VARCHAR(36)) RETURNS VARCHAR(2000) READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(IFNULL(A02.A0215A, ZB08.DmCpt) ORDER BY A02.RecordID SEPARATOR '，')
+          FROM A02 LEFT JOIN ZB08 ON ZB08.DmCod = A02.A0215B WHERE A02.A00 = pa00 AND A02.A0201B = pb00) //
+DELIMITER ;

@@ -649,7 +649,7 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             form.Ctx.Put("C2401", "递补后，实有市委委员、候补委员" + sumNum.ToString() + "名，其中市委委员" + number1.ToString() + "名，市委候补委员" + number2.ToString() + "名。");
 
             int num601 = 0;
-            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A02.A00 AND A02.A0255=1 AND CONVERT(VARCHAR(10),A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "'";
+            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "'";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
@@ -665,7 +665,7 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             }
             int num602 = 0;
             string str602 = "";
-            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A02.A00 AND A02.A0255=1 AND CONVERT(VARCHAR(10),A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "' and BJXA0271 in ('13','1E')";
+            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "' and A022.BJXA0271 in ('13','1E')";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
@@ -683,7 +683,7 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             }
             form.Ctx.Put("C2601", startTime + "至" + endTime + "，" + swwyNum + "名市委委员中有" + num601.ToString() + "名工作职务发生变化。其中，退休" + num602.ToString() + "名" + str602 + "；。");
             int num701 = 0;
-            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002P' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A02.A00 AND A02.A0255=1 AND CONVERT(VARCHAR(10),A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "'";
+            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002P' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "'";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
@@ -699,7 +699,7 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             }
             int num702 = 0;
             string str702 = "";
-            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002P' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A02.A00 AND A02.A0255=1 AND CONVERT(VARCHAR(10),A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "' and BJXA0271 in ('13','1E')";
+            sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002P' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "' and A022.BJXA0271 in ('13','1E')";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
