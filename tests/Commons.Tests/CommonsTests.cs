@@ -8,7 +8,7 @@ using NPOI.HSSF.UserModel;
 using SolraDex.DBLog.Web;
 using SolraDex.UnStructured.Interface;
 using Xunit;
-using static Commons.Tests.Site;
+using static Site;
 
 namespace Commons.Tests
 {

@@ -1,64 +1,13 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
-using System.IO;
-using System.Net;
-using System.Text;
 
 namespace GBXXGLWeb.Tests
 {
-    /// <summary>The started site (./start; SITE_URL overrides the address), logged in as admin.</summary>
-    public static class Site
-    {
-        public static readonly string Url = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080";
-
-        public static CookieContainer LogOn()
-        {
-            CookieContainer jar = new CookieContainer();
-            Send("/logon.do", "actionLogon=1&UserName=admin&Password=admin123", jar);
-            return jar;
-        }
-
-        /// <summary>The page, or "redirect:" and its target; a POST when form is given.</summary>
-        public static string Send(string path, string form, CookieContainer jar)
-        {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Url + path);
-            req.CookieContainer = jar;
-            req.AllowAutoRedirect = false;
-            if (form != null)
-            {
-                byte[] body = Encoding.UTF8.GetBytes(form);
-                req.Method = "POST";
-                req.ContentType = "application/x-www-form-urlencoded";
-                using (Stream s = req.GetRequestStream()) s.Write(body, 0, body.Length);
-            }
-            HttpWebResponse res;
-            try { res = (HttpWebResponse)req.GetResponse(); }
-            catch (WebException e) when (e.Response != null) { res = (HttpWebResponse)e.Response; }
-            using (res)
-            using (StreamReader r = new StreamReader(res.GetResponseStream()))
-            {
-                string text = r.ReadToEnd();
-                return (int)res.StatusCode == 302 ? "redirect:" + res.Headers["Location"] : text;
-            }
-        }
-    }
-
-    /// <summary>Test rows, through SqlClient and the SQL Server stand-in.</summary>
+    /// <summary>Test rows (tests/Shared/Site.cs); Exec here gives back the first value of its answer.</summary>
     public static class Db
     {
-        public const string Root = "5d877897-fd3e-44ac-9096-d3fa9a948ca7";
+        public const string Root = global::Db.Root;
 
-        public static object Exec(string sql, params object[] values)
-        {
-            using (SqlConnection c = new SqlConnection(ConfigurationManager.AppSettings["DBConStr"]))
-            {
-                SqlCommand cmd = new SqlCommand(sql, c);
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                c.Open();
-                return cmd.ExecuteScalar();
-            }
-        }
+        public static object Exec(string sql, params object[] values) { return global::Db.Scalar(sql, values); }
 
         public static string Key() { return Guid.NewGuid().ToString(); }
 
