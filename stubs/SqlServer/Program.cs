@@ -106,11 +106,18 @@ sealed class Session
         if (rollback && tx != null) { try { tx.Rollback(); } catch { } tx = null; }
         if (rollback) Exec("ROLLBACK");   // also what a batch's BEGIN TRAN left open
         foreach (var t in Temps.ToList()) Exec("DROP TEMPORARY TABLE IF EXISTS `" + t + "`");
-        if (fmtOnly) Exec("SET SESSION sql_select_limit=DEFAULT");
-        Temps.Clear(); prepared.Clear(); fmtOnly = browse = false;
+        FmtOnly(false);
+        Temps.Clear(); prepared.Clear(); browse = false;
     }
 
     void Exec(string sql) { try { using var c = new MySqlCommand(sql, db, tx); c.ExecuteNonQuery(); } catch { } }
+
+    /// <summary>SET FMTONLY: statements give their columns but no rows (MariaDB: a select limit of 0).</summary>
+    void FmtOnly(bool on) { if (fmtOnly != on) Exec("SET SESSION sql_select_limit=" + (on ? "0" : "DEFAULT")); fmtOnly = on; }
+
+    /// <summary>The parameters on a MariaDB command; a GUID goes as its text, as the UUID columns take it.</summary>
+    static void Bind(MySqlCommand c, IEnumerable<Param> ps) { foreach (var p in ps) c.Parameters.AddWithValue(p.Name, DbValue(p.Value)); }
+    static object DbValue(object v) => v is Guid g ? g.ToString() : v;
 
     // ---------------- pre-login and login ----------------
 
@@ -226,7 +233,7 @@ sealed class Session
                     // SET options inside the call (FMTONLY, NO_BROWSETABLE) last only for that call
                     bool fmt = fmtOnly, br = browse;
                     Run(ps.Count > 0 ? ps[0].Value as string ?? "" : "", ps.Skip(2).ToList(), w, 0xFF);
-                    if (fmtOnly != fmt) { fmtOnly = fmt; Exec("SET SESSION sql_select_limit=" + (fmtOnly ? "0" : "DEFAULT")); }
+                    FmtOnly(fmt);
                     browse = br;
                     break;
                 }
@@ -301,7 +308,7 @@ sealed class Session
         ctx.Value = e =>
         {
             using var c = new MySqlCommand("SELECT " + e, db, tx);
-            foreach (var p in ins) c.Parameters.AddWithValue(p.Name, p.Value is Guid g ? g.ToString() : p.Value);
+            Bind(c, ins);
             return c.ExecuteScalar();
         };
         ctx.Batch = t => Run(t, [], w, doneToken);
@@ -342,7 +349,7 @@ sealed class Session
         if (sql.StartsWith('\u0001'))
         {
             var opt = sql[1..];
-            if (opt.StartsWith("FMTONLY")) { fmtOnly = opt.EndsWith("ON"); Exec("SET SESSION sql_select_limit=" + (fmtOnly ? "0" : "DEFAULT")); }
+            if (opt.StartsWith("FMTONLY")) FmtOnly(opt.EndsWith("ON"));
             if (opt.StartsWith("NO_BROWSETABLE")) browse = opt.EndsWith("ON");
             if (opt == "DDL") { Rewriter.ColumnTypes = null; if (tx != null) Exec("START TRANSACTION"); }   // DDL ended the client's transaction
             if (opt.StartsWith("INSERT")) InsertExec(opt.Split('\u0001'), ps, w, doneToken);
@@ -352,8 +359,7 @@ sealed class Session
         bool dml = head is "INSERT" or "UPDATE" or "DELETE" or "REPLACE" or "BEGIN" or "CALL";
         if (fmtOnly && dml) return;
         using var cmd = new MySqlCommand(sql, db, tx);
-        foreach (var p in ps)
-            cmd.Parameters.AddWithValue(p.Name, p.Value is Guid g ? g.ToString() : p.Value);
+        Bind(cmd, ps);
         if (w == null) { cmd.ExecuteNonQuery(); return; }
         using var rd = cmd.ExecuteReader();
         do
@@ -399,7 +405,7 @@ sealed class Session
         var rows = new List<object[]>();
         using (var c = new MySqlCommand(into[1], db, tx))
         {
-            foreach (var p in ps) c.Parameters.AddWithValue(p.Name, p.Value is Guid g ? g.ToString() : p.Value);
+            Bind(c, ps);
             using var rd = c.ExecuteReader();
             while (rd.Read()) { var v = new object[rd.FieldCount]; rd.GetValues(v); rows.Add(v); }
         }
@@ -495,7 +501,7 @@ sealed class Session
             {
                 using var c = new MySqlCommand(head + string.Join(", ", chunk.Select((row, k) => "(" + string.Join(", ", cols.Select((_, i) => row[i] is DBNull && !bulkKeepNulls ? "DEFAULT" : $"@b{k}_{i}")) + ")")), db, tx);
                 for (int k = 0; k < chunk.Length; k++)
-                    for (int i = 0; i < cols.Count; i++) c.Parameters.AddWithValue($"@b{k}_{i}", chunk[k][i] is Guid g ? g.ToString() : chunk[k][i]);
+                    for (int i = 0; i < cols.Count; i++) c.Parameters.AddWithValue($"@b{k}_{i}", DbValue(chunk[k][i]));
                 c.ExecuteNonQuery();
             }
             w.Done(0xFD, 0x10, 0, rows.Count);

@@ -1,3 +1,5 @@
+// SSO user-centre stand-in (stubs/SsoUserCenter): a plain ASMX service on the site itself (web/sso/UserCenterService.asmx)
+// answering the operations the user sync calls, from this installation's own users and nodes.
 using System;
 using System.Configuration;
 using System.Data;

@@ -106,15 +106,14 @@ namespace SolraDex.GBXXGL
         public static object ExecuteScalar(string sql)
         {
             object result = null;
-            if (ExecBatch(sql)) { DataTable t = TSql(sql, true); return t.Rows.Count > 0 && t.Columns.Count > 0 ? t.Rows[0][0] : null; }
+            if (ExecBatch(sql)) return FirstCell(TSql(sql, true));
             try
             {
                 result = MySqlHelper.ExecuteScalar(Braces(sql));
             }
             catch (MySqlException ex) when (IsTSql(ex))
             {
-                DataTable dt = TSql(sql, true);
-                result = dt.Rows.Count > 0 && dt.Columns.Count > 0 ? dt.Rows[0][0] : null;
+                result = FirstCell(TSql(sql, true));
             }
             catch (Exception ex)
             {
@@ -145,6 +144,11 @@ namespace SolraDex.GBXXGL
         private static bool IsTSql(MySqlException ex)
         {
             return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273;
+        }
+
+        private static object FirstCell(DataTable dt)
+        {
+            return dt.Rows.Count > 0 && dt.Columns.Count > 0 ? dt.Rows[0][0] : null;
         }
 
         private static DataTable TSql(string sql, bool query)
