@@ -156,7 +156,6 @@ CREATE TABLE IF NOT EXISTS ZB02_Hiber (DmCod CHAR(36) NOT NULL, DmParentCod CHAR
 CREATE TABLE IF NOT EXISTS A01 (A00 CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE A01 ADD COLUMN IF NOT EXISTS A0101 VARCHAR(100), ADD COLUMN IF NOT EXISTS A0104 VARCHAR(10),
   ADD COLUMN IF NOT EXISTS BJXA0119 CHAR(36), ADD COLUMN IF NOT EXISTS BJXA0198 VARCHAR(10), ADD COLUMN IF NOT EXISTS BJXA0109 VARCHAR(10);
-CREATE TABLE IF NOT EXISTS A01_Node_R (A00 CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, pk VARCHAR(10), PRIMARY KEY (A00, NodeID));
 -- pinyin initial of each character (GetPy)
 CREATE TABLE IF NOT EXISTS s_hz (hz VARCHAR(4) NOT NULL PRIMARY KEY, hzpy VARCHAR(20));
 
@@ -200,6 +199,55 @@ BEGIN
     '`, `Stat_RptCheckState', c, '`, `Stat_RptDataFile', c, '`, `Stat_RptFeedbackInfo', c,
     '`, `Stat_RptTemplatesExpData', c, '`, `Stat_RptUnitDMDfn', c, '`');
   PREPARE st FROM @s; EXECUTE st; DEALLOCATE PREPARE st;
+END//
+
+-- Undoes a failed template-package import (033 AcceptDb.Main's catch block): removes what the import wrote
+-- for the catalog (年度) p_cid: its periods, its groups' templates with their definitions and files, the
+-- groups, the catalog's own rows and its per-catalog tables.
+CREATE OR REPLACE PROCEDURE proc_AcceptDBInfoDel(IN p_cid VARCHAR(40))
+BEGIN
+  DECLARE c VARCHAR(40) DEFAULT REPLACE(REPLACE(p_cid, '{', ''), '}', '');
+  IF c <> '' THEN
+    DROP TEMPORARY TABLE IF EXISTS acceptdb_tids;
+    CREATE TEMPORARY TABLE acceptdb_tids AS
+      SELECT t.Tid FROM Stat_RptTemplates t JOIN Stat_RptGroupsCatalog_R r ON r.Gid = t.Gid WHERE r.Cid = c;
+    DELETE FROM Stat_RptPostil_Files WHERE FileId IN (SELECT StyleFile FROM Stat_RptCellPostil WHERE Tid IN (SELECT Tid FROM acceptdb_tids));
+    DELETE FROM Stat_RptTemplatesExp_Files WHERE FileId IN (SELECT StyleFile FROM Stat_RptTemplatesExpDfn WHERE Tid IN (SELECT Tid FROM acceptdb_tids));
+    DELETE FROM Stat_RptTemplate_Files WHERE FileId IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptTemplateDsc_Files WHERE FileId IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptTemplates_Extend WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptAreaDfn WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptAreaDfnEdit WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptAreaDfnDisplay WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_CellMerge WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCellState WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptRCDfn WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptComputeRCDfn WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCheckCdt WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCheckPoint WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCellSql WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCellCmpSQL WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptSQLView WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptCellPostil WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptTemplatesExpDfn WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DELETE FROM Stat_RptTemplates WHERE Tid IN (SELECT Tid FROM acceptdb_tids);
+    DROP TEMPORARY TABLE acceptdb_tids;
+    DELETE FROM Stat_RptGroups WHERE Gid IN (SELECT Gid FROM Stat_RptGroupsCatalog_R WHERE Cid = c);
+    DELETE FROM Stat_RptNodePeriods WHERE Pid IN (SELECT Pid FROM Stat_RptPeriodsCatalog_R WHERE Cid = c);
+    DELETE FROM Stat_RptPeriodsCatalog_R WHERE Cid = c;
+    DELETE FROM Stat_RptGroupsCatalog_R WHERE Cid = c;
+    DELETE FROM Stat_RptCatalogCfg WHERE Cid = c;
+    DELETE FROM Stat_RptCatalogTid WHERE Cid = c;
+    DELETE FROM Stat_RptDataDfn WHERE Cid = c;
+    DELETE FROM Stat_RptCoverDfn WHERE Cid = c;
+    DELETE FROM Stat_RptDscCoverDfn WHERE Cid = c;
+    DELETE FROM Stat_RptCoverPos WHERE Cid = c;
+    DELETE FROM Stat_RptKeyReviewPoints WHERE Cid = c;
+    DELETE FROM Stat_RptUnitRptRelate WHERE Cid = c;
+    DELETE FROM Stat_RptCatalog_Files WHERE FileId = c;
+    DELETE FROM Stat_RptCatalog WHERE Cid = c;
+    CALL Stat_Delete_RptUserDataTbl_CID(c);
+  END IF;
 END//
 
 -- A stored value as a number: Val with V_Type decimal places.

@@ -162,6 +162,109 @@ namespace Desktop.Tests
         }
     }
 
+    // 033 AcceptDb, the program itself under Xvfb as the README starts it: beside it BapPortal, the site's own
+    // folder (its DBConStr and stat settings), and the package StatTemplate.zip in its folder.
+    public class AcceptDbProgramTests
+    {
+        const string Db = "server=127.0.0.1;database=enterprise;uid=enterprise;pwd=enterprise";
+
+        static object Scalar(string sql, Guid id)
+        {
+            using (var cn = new SqlConnection(Db))
+            {
+                var cmd = new SqlCommand(sql, cn);
+                cmd.Parameters.AddWithValue("@p0", id);
+                cn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>A table's rows as the exporter writes them: all its columns, in its order, with their types.</summary>
+        static void Xml(ZipOutputStream zip, string table, params object[][] rows)
+        {
+            var t = new DataTable(table);
+            using (var a = new SqlDataAdapter("select * from " + table + " where 1=0", Db)) a.Fill(t);
+            foreach (DataColumn c in t.Columns) if (c.DataType == typeof(int)) c.DefaultValue = 0;  // the NOT NULL counters
+            foreach (object[] r in rows)
+            {
+                DataRow row = t.NewRow();
+                for (int i = 0; i < r.Length; i += 2) row[(string)r[i]] = r[i + 1];
+                t.Rows.Add(row);
+            }
+            var ds = new DataSet(); ds.Tables.Add(t);
+            var xml = new MemoryStream(); ds.WriteXml(xml, XmlWriteMode.WriteSchema);
+            zip.PutNextEntry(new ZipEntry(table + ".xml"));
+            xml.WriteTo(zip);
+        }
+
+        /// <summary>A package of one year (catalog) with a group of two templates; runs AcceptDb on it and
+        /// returns its log once it has closed, or once it shows its error message.</summary>
+        static string Accept(Guid cid, Guid gid, Guid[] tids, bool broken)
+        {
+            string root = Env.Folder(), dir = Path.Combine(root, "AcceptDb");
+            Directory.CreateDirectory(dir);
+            string web = Path.GetFullPath(Path.Combine(Env.Bin, "../../../../web"));
+            Process.Start("ln", "-s " + web + " " + Path.Combine(root, "BapPortal")).WaitForExit();
+            using (var z = new ZipOutputStream(File.Create(Path.Combine(dir, "StatTemplate.zip"))))
+            {
+                Xml(z, "Stat_RptCatalog", new object[] { "Cid", cid, "SystemId", 2015, "Name", "接收年" + cid.ToString().Substring(0, 4), "OrderId", 9,
+                    "StartTime", new DateTime(2030, 1, 1), "EndTime", new DateTime(2030, 12, 31), "Description", "年度" });
+                Xml(z, "Stat_RptGroups", new object[] { "Gid", gid, "Name", "接收组" });
+                Xml(z, "Stat_RptGroupsCatalog_R", new object[] { "ID", Guid.NewGuid(), "Cid", cid, "Gid", gid });
+                Xml(z, "Stat_RptTemplates", new object[] { "Tid", tids[0], "Gid", gid, "Name", "表一" }, new object[] { "Tid", tids[1], "Gid", gid, "Name", "表二" });
+                // a truncated postil-file table (the import takes it last): it fails once all the rest is in
+                if (broken)
+                {
+                    var ds = new DataSet(); ds.Tables.Add("Stat_RptPostil_Files").Columns.Add("FileId", typeof(Guid));
+                    ds.Tables[0].Rows.Add(Guid.NewGuid());
+                    z.PutNextEntry(new ZipEntry("Stat_RptPostil_Files.xml"));
+                    ds.WriteXml(z, XmlWriteMode.WriteSchema);
+                }
+            }
+            File.Delete(Path.Combine(Env.Bin, "AcceptDb.log"));
+            var p = Process.Start(new ProcessStartInfo("xvfb-run", "-a timeout 80 mono " + Path.Combine(Env.Bin, "AcceptDb.exe"))
+            { WorkingDirectory = dir, UseShellExecute = false });
+            string log = Path.Combine(Env.Bin, "AcceptDb.log");  // log4net's file, beside the program
+            for (int i = 0; i < 90 && !p.HasExited; i++)
+            {
+                if (File.Exists(log) && File.ReadAllText(log).Contains("proc_AcceptDBInfoDel")) break;
+                System.Threading.Thread.Sleep(1000);
+            }
+            if (!p.HasExited) { Process.Start("pkill", "-f " + Path.Combine(Env.Bin, "AcceptDb.exe")).WaitForExit(); p.WaitForExit(5000); }
+            string text = File.Exists(log) ? File.ReadAllText(log) : "";
+            Directory.Delete(root, true);
+            return text;
+        }
+
+        [Fact]
+        public void ImportsAPackageOfTwoTemplatesFromTheSitesSettings()
+        {
+            Guid cid = Guid.NewGuid(), gid = Guid.NewGuid();
+            Guid[] tids = { Guid.NewGuid(), Guid.NewGuid() };
+            try
+            {
+                string log = Accept(cid, gid, tids, false);
+                Assert.DoesNotContain("异常", log);
+                Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Stat_RptTemplates where Gid=@p0", gid)));
+                Assert.Equal("接收年" + cid.ToString().Substring(0, 4), Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Cid=@p0", cid));
+            }
+            finally { Scalar("exec proc_AcceptDBInfoDel @p0", cid); }
+        }
+
+        [Fact]
+        public void BrokenPackageIsRolledBackByTheProcedure()
+        {
+            Guid cid = Guid.NewGuid(), gid = Guid.NewGuid();
+            Guid[] tids = { Guid.NewGuid(), Guid.NewGuid() };
+            string log = Accept(cid, gid, tids, true);
+            Assert.Contains("删除导入的下发盘信息", log);
+            Assert.DoesNotContain("删除下发盘信息失败", log);
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from Stat_RptTemplates where Gid=@p0", gid)));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from Stat_RptCatalog where Cid=@p0", cid)));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from Stat_RptPeriodsCatalog_R where Cid=@p0", cid)));
+        }
+    }
+
     // 001 DataExchange: the upgrade scripts run in the order FileNameSort gives (Explorer's: 2 before 10).
     public class DataExchangeTests
     {
