@@ -17,21 +17,24 @@ CREATE TABLE IF NOT EXISTS Z_SendQueueTemplate LIKE Z_SendQueue;
 ALTER TABLE Z_ReceiveQueue MODIFY EventType VARCHAR(200) NOT NULL DEFAULT '';
 
 -- msgtype -> dealtype (2 web-service method, 3 plug-in "assembly,type"), read by OprMessage.ReadMsg
--- and MessageMapConfig; the rows map the message types of the plug-ins in the repo.
+-- and MessageMapConfig; the rows map the message types of the plug-ins in the repo, and 030's table
+-- changes (msgtype 2) to the update web service's DealData (stubs/DXAService on this site).
 CREATE TABLE IF NOT EXISTS Z_MsgUpdateMapInfo (
   MsgType VARCHAR(10) NOT NULL PRIMARY KEY, DealType INT NOT NULL DEFAULT 0,
   AssemblyInfo VARCHAR(500), MethodName VARCHAR(200));
 INSERT IGNORE INTO Z_MsgUpdateMapInfo (MsgType, DealType, AssemblyInfo, MethodName) VALUES
+  ('2', 2, NULL, 'DealData'),
   ('3', 3, 'SolraDex.DXA.Adapter.NodeManage,SolraDex.DXA.Adapter.NodeManage.NodeUpdate', NULL),
   ('4', 3, 'SolraDex.DXA.Adapter.StatDataManage,SolraDex.DXA.Adapter.StatDataManage.DataUpdate', NULL),
   ('6', 3, 'SolraDex.DXA.Adapter.RMJSDataManage,SolraDex.DXA.Adapter.RMJSDataManage.DataUpdate', NULL),
   ('7', 3, 'SolraDex.DXA.Adapter.GWYDataManage,SolraDex.DXA.Adapter.GWYDataManage.DataUpdate', NULL);
 
 -- this database's physical node (every queued message carries it) and its central-node (DXS)
--- address; the row says: one physical node, not registered with a central node
+-- address: registered with the central exchange stand-in on this site (stubs/DXAService)
 CREATE TABLE IF NOT EXISTS Z_LocalNode (NodeID CHAR(36) NOT NULL, ServerUrl VARCHAR(500), IsRegiste VARCHAR(10));
 INSERT INTO Z_LocalNode (NodeID, ServerUrl, IsRegiste)
-  SELECT '66666666-6666-6666-6666-666666666666', '', '0' FROM DUAL WHERE NOT EXISTS (SELECT * FROM Z_LocalNode);
+  SELECT '66666666-6666-6666-6666-666666666666', 'http://127.0.0.1:8080/dxa/DXAService.asmx', '1' FROM DUAL WHERE NOT EXISTS (SELECT * FROM Z_LocalNode);
+UPDATE Z_LocalNode SET ServerUrl = 'http://127.0.0.1:8080/dxa/DXAService.asmx', IsRegiste = '1' WHERE ServerUrl = '';
 
 -- ---- 030 send logs and party-sync switch ----
 CREATE TABLE IF NOT EXISTS Z_SendInfo (

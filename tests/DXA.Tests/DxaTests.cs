@@ -15,7 +15,7 @@ using HT = SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes;
 // dispatcher finds a plug-in by the type its message map names.
 // The process is set up as the site is (web/Web.config is the app's config, a request is current),
 // because the send reads AppSettings and the request's PhysicalApplicationPath.
-public class DxaTests : IDisposable
+public partial class DxaTests : IDisposable
 {
     const string Node = "6d7a0c2e-0000-4000-8000-00000000d0a1";
     static readonly string ConStr;

@@ -1,0 +1,61 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using SolraDex.DXA.Adapter.NodeManage;
+using Xunit;
+using HT = SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes;
+
+// SolraDex.DXA.Adapter.exe, the program itself from its folder: a queued message goes to the central exchange
+// (the stand-in on the started site), comes back as received and is applied by the handler of its type.
+public partial class DxaTests
+{
+    static void RunAdapter()
+    {
+        string dir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DxaTests).Assembly.Location), "../../../../DXAAdapter/bin/Debug"));
+        var p = Process.Start(new ProcessStartInfo("mono", "SolraDex.DXA.Adapter.exe") { WorkingDirectory = dir, UseShellExecute = false });
+        Assert.True(p.WaitForExit(120000), "the adapter did not end");
+        Assert.Equal(0, p.ExitCode);
+    }
+
+    [Fact]
+    public void AdapterSendsATableChangeRoundAndTheUpdateServiceAppliesIt()
+    {
+        Send(HT.Update);
+        string msg = Convert.ToString(Sql("select MsgID from Z_SendQueue where SourceNodeID='" + Node + "' and MsgState=1"));
+        Sql("update A05 set A0501B='stale' where RecordID='" + rec + "'");
+
+        RunAdapter();
+        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_SendQueue where MsgID='" + msg + "'")));
+        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID='" + msg + "'")));
+        Assert.Equal("x", Sql("select A0501B from A05 where RecordID='" + rec + "'"));
+        Sql("delete from Z_ReceiveQueue where MsgID='" + msg + "'");
+    }
+
+    [Fact]
+    public void NodeMessageToTheCentralNodeComesBackToTheNodeHandler()
+    {
+        string node = Guid.NewGuid().ToString(), odd = Guid.NewGuid().ToString(), error = "";
+        // a node message as 051 writes it: delete the node
+        var t = new DataTable("NodeManage");
+        foreach (string c in new[] { "tblName", "opperateType", "systemId", "dbType", "tableXML", "physicalnodeid" }) t.Columns.Add(c);
+        t.Rows.Add("z_nodetree", "delete", "1", "2", "delete from z_nodetree where nodeid='" + node + "'", "66666666-6666-6666-6666-666666666666");
+        var text = new StringWriter(); t.WriteXml(text, XmlWriteMode.WriteSchema);
+        try
+        {
+            Sql("insert into Z_NodeTree(NodeID,ParentID,FullName,Name) values('" + node + "','" + node + "','适配器节点','适配器节点')");
+            Assert.True(new NodeUpdate().SengMsgToDXS(text.ToString(), ConStr, "", ref error), error);
+            // a message of a type nothing handles is marked failed and does not stop the run
+            Sql("insert into Z_ReceiveQueue(MsgID,MsgType,SourceNodeID,PhysicalNodeID,NodeList,EventType,MsgText,ReceiveTime,MsgState,MsgVersion,MsgLevel) values('" + odd + "','99','" + odd + "','" + odd + "','*','','x',getdate(),1,'1',1)");
+
+            RunAdapter();
+            Assert.Equal(0, Convert.ToInt32(Sql("select count(*) from Z_NodeTree where NodeID='" + node + "'")));
+            Assert.Equal(3, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID='" + odd + "'")));
+        }
+        finally
+        {
+            Sql("delete from Z_NodeTree where NodeID='" + node + "'");
+            Sql("delete from Z_ReceiveQueue where MsgID='" + odd + "' or MsgText like '%" + node + "%'");
+        }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ WebService Class="DXAService.DXAService, DXAService" %>
