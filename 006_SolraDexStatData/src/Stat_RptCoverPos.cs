@@ -55,6 +55,10 @@ namespace SolraDex.Stat.Data
             set { pos = value; }
             get { return pos; }
         }
+        /// <summary>The cell the field is shown in (sheet, row, column), as the cover preview reads it.</summary>
+        public int? PosSheet { get; set; }
+        public int? PosRow { get; set; }
+        public int? PosCol { get; set; }
         #endregion Model
     }
     /// <summary>

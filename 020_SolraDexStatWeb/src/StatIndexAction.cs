@@ -5,7 +5,11 @@
 // SystemId (else the one in session, else 2015), takes the node's current period from Stat_RptNodeState
 // (the row SelectCurrentPeriodsAction writes), puts both into the session and shows the module index.
 using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
 using System.Web;
+using SolraDex.BAP.Util;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 
@@ -21,11 +25,12 @@ namespace SolraDex.Stat.Web
                 systemId = 2015;
             session["SYSTEM_ID"] = systemId.ToString();
             string nodeId = session["NODE_ID"] + "";
-            object pid = DataSource.ExecuteScalar("select Pid from Stat_RptNodeState where SystemID=" + systemId + " and NodeId='" + nodeId.Replace("'", "''") + "'");
+            string conn = ConfigurationManager.AppSettings["DBConStr"];
+            object pid = SqlHelper.ExecuteScalar(conn, CommandType.Text, "select Pid from Stat_RptNodeState where SystemID=@s and NodeId=@n", new SqlParameter("@s", systemId), new SqlParameter("@n", nodeId));
             session["CurrentPid"] = pid == null || pid == DBNull.Value ? "" : pid.ToString();
             form.Ctx.Put("SystemId", systemId);
             form.Ctx.Put("CurrentPid", session["CurrentPid"]);
-            form.Ctx.Put("Period", DataSource.ExecuteScalar("select Description from Stat_RptNodePeriods where Pid='" + session["CurrentPid"] + "'"));
+            form.Ctx.Put("Period", SqlHelper.ExecuteScalar(conn, CommandType.Text, "select Description from Stat_RptNodePeriods where Pid=@p", new SqlParameter("@p", session["CurrentPid"])));
             return mapping.FindForward("success");
         }
     }

@@ -18,6 +18,9 @@ namespace SolraDex.FormDesign.Web
 
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
 		{
+			string systemid = HttpContext.Current.Session["SYSTEM_ID"] + "";
+			if (systemid == "") systemid = "1011";
+			HttpContext.Current.Session["SYSTEM_ID"] = systemid; // entering the module enters its system; CommonDAO.Save/Delete read it
 			form.Ctx.Put("dataSource",new DataSource());
 			form.Ctx.Put("parser",new XFormParser());
 			form.Ctx.Put("now",DateTime.Now.ToString("yyyy-MM-dd"));

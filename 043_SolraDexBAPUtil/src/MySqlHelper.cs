@@ -347,6 +347,59 @@ namespace SolraDex.BAP.Util
             mycon.Close();
 
         }
+        // The callers' SQL (060, 067 DataSource) is partly T-SQL that GetSQLStr does not turn into
+        // MySQL (#temp tables, SELECT ... INTO, "expr, *", CAST AS int, DECLARE, CONVERT with a style,
+        // [guid-named] tables, BACKUP/RESTORE ...). MariaDB refuses such a batch at parse time (syntax /
+        // wrong function or argument count, or a T-SQL "alias = expr" read as a column, or a SQL Server
+        // collation); it then runs through SqlClient, i.e. the SQL Server stand-in, which rewrites
+        // T-SQL for the same database, as 065 and 045 run all theirs. GetSQLStr turns only
+        // "exec p @a=1" forms into CALL and drops the batch's other statements, so a batch that calls
+        // a procedure the T-SQL way goes to the stand-in first; so does one that joins strings with
+        // '+' (MariaDB would add them as numbers, without error). SQL Server reads '{guid}' as a
+        // uniqueidentifier; MariaDB's UUID columns refuse the braces, so mySql gets them dropped.
+        public static DataTable TSqlOr(string sql, bool query, Func<string, DataTable> mySql, string conStr = null)
+        {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                try
+                {
+                    return mySql(System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'"));
+                }
+                catch (MySqlException ex) when (IsTSql(ex)) { }
+                catch (Exception ex) { throw new ApplicationException(sql + ex); }
+            return TSql(sql, query, conStr);
+        }
+
+        public static bool IsTSql(MySqlException ex)
+        {
+            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273;
+        }
+
+        /// <summary>Runs sql through SqlClient on conStr (else "DBConStr"): its first table, or an empty one.</summary>
+        public static DataTable TSql(string sql, bool query, string conStr = null)
+        {
+            try
+            {
+                using (SqlConnection con = new SqlConnection(string.IsNullOrEmpty(conStr) ? System.Configuration.ConfigurationSettings.AppSettings["DBConStr"] : conStr))
+                {
+                    SqlCommand cmd = new SqlCommand(sql, con);
+                    cmd.CommandTimeout = 1000;
+                    DataSet ds = new DataSet();
+                    if (query) new SqlDataAdapter(cmd).Fill(ds);
+                    else { con.Open(); cmd.ExecuteNonQuery(); }
+                    return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new ApplicationException(sql + ex);
+            }
+        }
+
+        public static object FirstCell(DataTable dt)
+        {
+            return dt.Rows.Count > 0 && dt.Columns.Count > 0 ? dt.Rows[0][0] : null;
+        }
+
         /// <summary>
         /// Rewrites SQL Server syntax into MySQL with plain text replacement, so matches inside
         /// literals and identifiers change too. For example, "[x]" becomes "x", "isnull(a,0)"

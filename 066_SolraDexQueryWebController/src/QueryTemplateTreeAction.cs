@@ -33,7 +33,7 @@ namespace SolraDex.Query.Web.Controller
                 codeEnumXml = (DataSource.ExecuteScalar(string.Format("select codeEnumXml from BAP_QUERY_PARAMETER where paraid='{0}'", paraid.Replace("'", "''")))).ToString();
                 XmlDocument document = new XmlDocument();
                 document.XmlResolver = null;
-                document.LoadXml(codeEnumXml);
+                document.LoadXml(codeEnumXml == "" ? "<parameter/>" : codeEnumXml); // a parameter without items: an empty list
                 XmlNode root = document.SelectSingleNode("/parameter");
                 string tmp = "  'id' : '{0}', 'text' : '{1}', 'leaf' :  true, 'singleClickExpand' :  false, 'Type' : 'Param'";
                 foreach (XmlNode node in root.ChildNodes)

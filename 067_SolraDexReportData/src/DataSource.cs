@@ -58,22 +58,23 @@ namespace SolraDex.Report.Data
 		public static string ManualConnStr = ConfigurationSettings.AppSettings["DBConStr"];
 		public static void ExecuteNonQuery(string sql)
 		{
-			MySqlConnection conn = new MySqlConnection(ManualConnStr == "" ? ConfigurationSettings.AppSettings["DBConStr"] : ManualConnStr);
-			conn.Open();
-			try
+			string conStr = ManualConnStr == "" ? ConfigurationSettings.AppSettings["DBConStr"] : ManualConnStr;
+			MySqlHelper.TSqlOr(sql, false, s =>
 			{
-				MySqlCommand cmd = conn.CreateCommand();
-				cmd.CommandText = sql;
-				cmd.ExecuteNonQuery();
-			}
-			catch (Exception ex)
-			{
-				throw new ApplicationException(sql, ex);
-			}
-			finally
-			{
-				conn.Close();
-			}
+				MySqlConnection conn = new MySqlConnection(conStr);
+				conn.Open();
+				try
+				{
+					MySqlCommand cmd = conn.CreateCommand();
+					cmd.CommandText = s;
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					conn.Close();
+				}
+				return null;
+			}, conStr);
 		}
 
 		/*
@@ -100,19 +101,7 @@ namespace SolraDex.Report.Data
 			}
 			else
 			{
-				DataTable dt= null;
-				try
-				{
-					
-					dt = MySqlHelper.ExecuteDataset(sql).Tables[0];
-				}
-				catch (Exception ex)
-				{
-					throw new ApplicationException(sql + ex);
-				}
-				
-				
-				return dt;
+				return MySqlHelper.TSqlOr(sql, true, s => MySqlHelper.ExecuteDataset(s).Tables[0]);
 			}
 		}
 
@@ -121,7 +110,7 @@ namespace SolraDex.Report.Data
 			object obj = null;
 			try
 			{
-				 obj = MySqlHelper.ExecuteScalar(sql);
+				 obj = MySqlHelper.FirstCell(MySqlHelper.TSqlOr(sql, true, s => MySqlHelper.ExecuteDataset(s).Tables[0]));
 			}
 			catch (Exception ex)
 			{

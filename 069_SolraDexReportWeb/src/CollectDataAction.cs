@@ -203,7 +203,7 @@ namespace SolraDex.Report.Web
             Picture_Width = SolraDex.ezWeb.Constant.s_ConstantHashtable["PICTURE_WIDTH"] + "";
             Picture_Length = SolraDex.ezWeb.Constant.s_ConstantHashtable["PICTURE_HEIGHT"] + "";
             BACKUP_PATH = System.Configuration.ConfigurationManager.AppSettings["BACKUP_PATH"] == null ? "" : System.Configuration.ConfigurationManager.AppSettings["BACKUP_PATH"];
-            DATABASE_BACKUP = System.Configuration.ConfigurationManager.AppSettings["DBCONSTR"] == null ? string.Empty : System.Configuration.ConfigurationManager.AppSettings["DBCONSTR"];
+            DATABASE_BACKUP = System.Configuration.ConfigurationManager.AppSettings["DATABASE_BACKUP"] == null ? string.Empty : System.Configuration.ConfigurationManager.AppSettings["DATABASE_BACKUP"];
             RestoreDBConStr = System.Configuration.ConfigurationManager.AppSettings["RESTOREDBCONSTR"] == null ? string.Empty : System.Configuration.ConfigurationManager.AppSettings["RESTOREDBCONSTR"];
             EXCELREPORT_TEMPLATE_PATH = SolraDex.ezWeb.Constant.AppPath + "Resource\\OutputTemplate\\";
         }

@@ -96,9 +96,11 @@ CREATE OR REPLACE VIEW sysdatabases AS
   SELECT SCHEMA_NAME AS name, CAST(CRC32(LOWER(SCHEMA_NAME)) & 0x7FFFFFFF AS SIGNED) AS dbid, SCHEMA_COMMENT AS filename
   FROM information_schema.SCHEMATA;
 
+-- the sessions of the project's user (the SQL Server stand-in's), but the one asking: the code asks from master, which
+-- the stand-in's home database stands for, and SQL Server lists that session under master
 CREATE OR REPLACE VIEW sysprocesses AS
   SELECT ID AS spid, CAST(CRC32(LOWER(DB)) & 0x7FFFFFFF AS SIGNED) AS dbid, USER AS loginame
-  FROM information_schema.PROCESSLIST WHERE DB IS NOT NULL;
+  FROM information_schema.PROCESSLIST WHERE DB IS NOT NULL AND ID <> CONNECTION_ID() AND USER = SUBSTRING_INDEX(USER(), '@', 1);
 
 CREATE OR REPLACE VIEW sys_databases AS
   SELECT SCHEMA_NAME AS name, 0 AS database_id FROM information_schema.SCHEMATA;
@@ -109,6 +111,10 @@ BEGIN
   DECLARE s VARCHAR(300) DEFAULT REPLACE(REPLACE(n, '[', ''), ']', '');
   RETURN (SELECT id FROM sysobjects WHERE name = SUBSTRING_INDEX(s, '.', -1) LIMIT 1);
 END//
+
+-- db_id(name): the dbid sysdatabases and sysprocesses give the database
+CREATE OR REPLACE FUNCTION db_id(n VARCHAR(128)) RETURNS INT DETERMINISTIC
+  RETURN CAST(CRC32(LOWER(n)) & 0x7FFFFFFF AS SIGNED)//
 
 CREATE OR REPLACE FUNCTION OBJECTPROPERTY(oid INT, p VARCHAR(60)) RETURNS INT READS SQL DATA
 BEGIN

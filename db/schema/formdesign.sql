@@ -11,8 +11,10 @@ ALTER TABLE A01 ADD COLUMN IF NOT EXISTS A0101 VARCHAR(100), ADD COLUMN IF NOT E
 CREATE TABLE IF NOT EXISTS A02_Function (RecordID CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE A02_Function ADD COLUMN IF NOT EXISTS A00 CHAR(36), ADD COLUMN IF NOT EXISTS A0201B VARCHAR(50),
   ADD COLUMN IF NOT EXISTS A02_Order VARCHAR(50), ADD KEY IF NOT EXISTS A02_Function_A00 (A00);
--- person-to-node links (037 CommonDAO writes them; 030 NodeRule reads them when a photo changes)
-CREATE TABLE IF NOT EXISTS A01_Node_R (A00 CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, pk VARCHAR(10), PRIMARY KEY (A00, NodeID));
+-- person-to-node links (037 CommonDAO writes them; 030 NodeRule reads them when a photo changes); pk is SQL Server's
+-- bit (the node that created the member), read as "True"/"False"
+CREATE TABLE IF NOT EXISTS A01_Node_R (A00 CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, pk TINYINT(1), PRIMARY KEY (A00, NodeID));
+ALTER TABLE A01_Node_R MODIFY pk TINYINT(1);
 
 -- ---- daily-report customisation (014 models; 026 OutDingZhiInfo, inputDingZhiInfo, genAutoData) ----
 CREATE TABLE IF NOT EXISTS Daily_RptTemplates (

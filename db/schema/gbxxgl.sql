@@ -97,7 +97,7 @@ CREATE TABLE IF NOT EXISTS BAP_PersonListData_Standard (
   BJJA08_BJJA0806_BJJA0809 LONGTEXT, A0601B VARCHAR(200), A0144B VARCHAR(200), A0134 VARCHAR(200),
   A02_A0243_A0253 VARCHAR(200), RenXianZhiJiShiJian VARCHAR(200), UnitMemo LONGTEXT, jiguan VARCHAR(200),
   Zhengzhimianmao VARCHAR(200), ShuXiLingYu VARCHAR(500), PeiYangFangXiang VARCHAR(500), PeiYangCuoShi LONGTEXT,
-  MCType VARCHAR(10), BJJA2501 VARCHAR(200), SaveDate VARCHAR(50), A02_Order INT DEFAULT 0);
+  MCType VARCHAR(10), BJJA2501 VARCHAR(200), SaveDate VARCHAR(50));
 CREATE TABLE IF NOT EXISTS BAP_PersonListData_Standard_History LIKE BAP_PersonListData_Standard;
 CREATE TABLE IF NOT EXISTS BAP_PersonListName_Standard_History (
   RecordID CHAR(36), UserID VARCHAR(50), RecordName VARCHAR(200), ModifiedDate VARCHAR(50), MCType VARCHAR(10));
@@ -316,6 +316,7 @@ CREATE TABLE IF NOT EXISTS A17 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIM
 CREATE TABLE IF NOT EXISTS A29 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A2907 VARCHAR(500), A2911 VARCHAR(500), A2917 VARCHAR(500), A2927 VARCHAR(500), A2931 VARCHAR(500), A2934 VARCHAR(500), KEY (A00));
 CREATE TABLE IF NOT EXISTS A30 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A3001 VARCHAR(500), A3004 VARCHAR(500), A3007 VARCHAR(500), A3011 VARCHAR(500), KEY (A00));
 CREATE TABLE IF NOT EXISTS A36 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A3601 VARCHAR(500), A3604B VARCHAR(500), A3604C VARCHAR(500), A3607 VARCHAR(500), A3611 VARCHAR(500), A3617 VARCHAR(500), A3621 VARCHAR(500), A3624 VARCHAR(500), A3627 VARCHAR(500), A3637 VARCHAR(500), A3641 VARCHAR(500), A3647 VARCHAR(500), KEY (A00));
+ALTER TABLE A36 ADD COLUMN IF NOT EXISTS BJXA3605 VARCHAR(500);
 CREATE TABLE IF NOT EXISTS A38b (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A38B01 VARCHAR(500), KEY (A00));
 CREATE TABLE IF NOT EXISTS A47 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A4701 VARCHAR(500), KEY (A00));
 CREATE TABLE IF NOT EXISTS A49 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), ID INT DEFAULT 0, A4901 VARCHAR(500), A4911 VARCHAR(500), A4914 VARCHAR(500), KEY (A00));
@@ -439,7 +440,7 @@ DELIMITER //
 -- 'yyyy-mm-dd hh:mi' (update times), 'yyyy-mm-dd' (dates compared with a typed day); NULL stays NULL.
 CREATE OR REPLACE FUNCTION DateFmt1(d DATETIME) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y.%m') //
 CREATE OR REPLACE FUNCTION DateFmt2(d DATETIME) RETURNS VARCHAR(20) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d %H:%i') //
-CREATE OR REPLACE FUNCTION DateFmt4(d DATETIME) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d') //
+CREATE OR REPLACE FUNCTION DateFmt4(d VARCHAR(30)) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d') //
 DELIMITER ;
 -- user names at linked systems (XinXiGaiLanViewGbrmb.GetUserName)
 CREATE TABLE IF NOT EXISTS S_JKUser (JKUserID CHAR(36) NOT NULL PRIMARY KEY, JKID VARCHAR(50), UserName VARCHAR(100));
@@ -470,14 +471,14 @@ DELIMITER //
 -- a17_jianli: the résumé, one period a line (A17 rows in order, else A01.A1701);
 -- a15_rmb: annual assessments 'year result' joined with '；'; A3607_Years: a relative's age in years.
 CREATE OR REPLACE FUNCTION a01_a0144(pa00 VARCHAR(36)) RETURNS VARCHAR(10) READS SQL DATA
-  RETURN (SELECT DATE_FORMAT(A0144, '%Y.%m') FROM A01 WHERE A00 = pa00) //
+  RETURN (SELECT LEFT(REPLACE(A0144, '-', '.'), 7) FROM A01 WHERE A00 = pa00) //
 CREATE OR REPLACE FUNCTION A06_A0601(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
   RETURN (SELECT GROUP_CONCAT(A0601 SEPARATOR '，') FROM A06 WHERE A00 = pa00) //
 CREATE OR REPLACE FUNCTION a17_jianli(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
   RETURN IFNULL((SELECT GROUP_CONCAT(A1701 ORDER BY ID SEPARATOR '\r\n') FROM A17 WHERE A00 = pa00),
                 (SELECT A1701 FROM A01 WHERE A00 = pa00)) //
 CREATE OR REPLACE FUNCTION a15_rmb(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
-  RETURN (SELECT GROUP_CONCAT(CONCAT(IFNULL(A1521, ''), ' ', IFNULL(A1517, '')) ORDER BY A1521 SEPARATOR '；') FROM A15 WHERE A00 = pa00) //
+  RETURN (SELECT GROUP_CONCAT(CONCAT(IFNULL(A1502, ''), ' ', IFNULL(A1517, '')) ORDER BY A1502 SEPARATOR '；') FROM A15 WHERE A00 = pa00) //
 CREATE OR REPLACE FUNCTION A3607_Years(prid VARCHAR(36)) RETURNS INT READS SQL DATA
   RETURN (SELECT TIMESTAMPDIFF(YEAR, STR_TO_DATE(LEFT(REPLACE(A3607, '.', '-'), 10), '%Y-%m-%d'), NOW()) FROM A36 WHERE RecordID = prid) //
 DELIMITER ;
@@ -617,6 +618,9 @@ DELIMITER ;
 -- none; the list queries read UserID from the list name and A02_Order from A02_Function unqualified)
 ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS GroupID, DROP COLUMN IF EXISTS UserID,
   DROP COLUMN IF EXISTS SaveDate, DROP COLUMN IF EXISTS A02_Order;
+-- nor does a working roster row keep an order: the report's by-unit Word roster joins it with A02_Function and
+-- reads A02_Order unqualified (069 ExportStandardPersonListInWord)
+ALTER TABLE BAP_PersonListData_Standard DROP COLUMN IF EXISTS A02_Order;
 -- a roster's change log (MingCeLog, NQGBMingCeLog)
 CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
@@ -834,6 +838,21 @@ ALTER TABLE A05 ADD COLUMN IF NOT EXISTS A0504 DATETIME;
 ALTER TABLE A49 ADD COLUMN IF NOT EXISTS A4917 VARCHAR(50);
 -- trips abroad (GoAbroadPersonAction): approving body, purpose
 ALTER TABLE A12 ADD COLUMN IF NOT EXISTS A1217 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJXA1231 VARCHAR(500);
+-- GoAbroadAction, GoAbroadStatAction: sqlA00 is the caller's T-SQL query of trips (a00, a0101, a1201[, pdate, purpose]);
+-- the T-SQL that groups it is left in @__tsql, which the SQL Server stand-in runs after the call (README).
+-- GBXXGL_GoAbroadAction: tbltype 0, persons per country; else the trips, to the countries named like country when given.
+DELIMITER //
+CREATE OR REPLACE PROCEDURE GBXXGL_GoAbroadAction(IN sqlA00 LONGTEXT, IN tbltype INT, IN country VARCHAR(200))
+BEGIN
+  SET @country = IFNULL(country, '');
+  SET @__tsql = IF(IFNULL(tbltype, 0) = 0,
+    CONCAT('select a1201 as country, count(distinct a00) as persons from (', sqlA00, ') tbl group by a1201 order by a1201'),
+    CONCAT('select a00, a0101, a1201, pdate, purpose from (', sqlA00, ') tbl where @country = '''' or a1201 like ''%'' + @country + ''%'' order by a0101, pdate'));
+END//
+-- GBXXGL_GoAbroadPersonStat: per person, the number of countries visited
+CREATE OR REPLACE PROCEDURE GBXXGL_GoAbroadPersonStat(IN sqlA00 LONGTEXT)
+  SET @__tsql = CONCAT('select a00, a0101, count(distinct a1201) as countries from (', sqlA00, ') tbl group by a00, a0101 order by a0101')//
+DELIMITER ;
 -- the rank of the current post, caption and code (cadre-unit report, PDA filter a01f.a02_a0215_dpc_dmcod)
 ALTER TABLE A01_Function ADD COLUMN IF NOT EXISTS A02_A0215_DPC VARCHAR(200), ADD COLUMN IF NOT EXISTS A02_A0215_DPC_DmCod VARCHAR(50);
 DELIMITER //
@@ -926,3 +945,29 @@ ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF
 -- the last result of each statistic per user, node and group (StatAction: written after a run, shown with isLoad)
 CREATE TABLE IF NOT EXISTS StatValue (statname VARCHAR(200), `condition` LONGTEXT, results LONGTEXT, `rowcount` VARCHAR(20),
   sqlwhere LONGTEXT, `date` VARCHAR(50), UserID CHAR(36), XTDmcod VARCHAR(200), NodeID CHAR(36), KEY (statname, UserID));
+-- ---- issue 30 (pages reached from the person and overview pages) ----
+-- resume lines (BJJA16Action): the unit-kind, position-kind and level codes beside BJJA1615
+ALTER TABLE BJJA16 ADD COLUMN IF NOT EXISTS BJJA1610 VARCHAR(50), ADD COLUMN IF NOT EXISTS BJJA1611 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJJA1616 VARCHAR(50);
+-- the unit code table (report.sql) searched by name or hand code from batch maintenance (PLWHGetDWInfoFromGZW)
+CREATE TABLE IF NOT EXISTS G099 (DmCod VARCHAR(50) NOT NULL PRIMARY KEY, DmCpt VARCHAR(200), DmLevCod VARCHAR(100), InpFrq INT, DmOrder INT);
+ALTER TABLE G099 ADD COLUMN IF NOT EXISTS DmHnd VARCHAR(50);
+-- a saved roster row's professional title as the young-cadre roster writes it and both history rosters read it
+-- (GetHistoryStandardPersonListData, GetHistoryNQGBPersonListData, SaveNQGBPersonListData)
+ALTER TABLE BAP_PersonListData_Standard_History ADD COLUMN IF NOT EXISTS A06_A0601 VARCHAR(500);
+-- a unit's list and PAD template points per node (the unit-order grid GridAction, ResourceOption, the org tree DAO)
+CREATE TABLE IF NOT EXISTS S_SCHEME_POINT_B01_R (B00 CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, List_POINTID CHAR(36), PAD_POINTID CHAR(36),
+  PRIMARY KEY (B00, NodeID));
+-- a person's yearly assessment (CePingQingKuangAction, the team analysis report): the year, average score, rank,
+-- the number assessed and the share rated excellent, per unit
+CREATE TABLE IF NOT EXISTS Examine_A01 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), UnitID CHAR(36),
+  Niandu VARCHAR(10), Pingjunfen DECIMAL(10,2), Paiming INT, Renshu INT, Youxiulv DECIMAL(10,4), KEY (A00), KEY (UnitID));
+DELIMITER //
+-- A11_BJXA1111_RMB_Detail(person): the person's trainings (A11) for the appointment form, one line a training
+-- (start date, class), lines joined by '@' (PeiXunQingKuangAction splits them)
+CREATE OR REPLACE FUNCTION A11_BJXA1111_RMB_Detail(pa00 VARCHAR(36)) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT GROUP_CONCAT(CONCAT_WS(' ', A1107, A1131) ORDER BY A1107 SEPARATOR '@') FROM A11 WHERE A00 = pa00) //
+-- a01_a0111b_bjxa0111c_qx(person): the native place shown in the batch person list, its text BJXA0111C, else the
+-- caption of its code A0111B (ZB01)
+CREATE OR REPLACE FUNCTION a01_a0111b_bjxa0111c_qx(pa00 VARCHAR(36)) RETURNS VARCHAR(500) READS SQL DATA
+  RETURN (SELECT IFNULL(NULLIF(a.BJXA0111C, ''), (SELECT z.DmCpt FROM ZB01 z WHERE z.DmCod = a.A0111B LIMIT 1)) FROM A01 a WHERE a.A00 = pa00) //
+DELIMITER ;

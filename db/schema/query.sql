@@ -40,6 +40,8 @@ ALTER TABLE BAP_CT_QUERY_TEMPLATE_TYPE ADD COLUMN IF NOT EXISTS CodeName VARCHAR
   ADD COLUMN IF NOT EXISTS PIndex INT DEFAULT 0, ADD COLUMN IF NOT EXISTS ParentID CHAR(36),
   ADD COLUMN IF NOT EXISTS PUB_STATUS INT DEFAULT 0, ADD COLUMN IF NOT EXISTS SystemID INT;
 CREATE TABLE IF NOT EXISTS BAP_Query_Template_Group_R (QueryTemplateID CHAR(36), GroupID VARCHAR(50));
+-- its own key first: 066 SaveTemplateDesignQueryAction inserts (newid(), template, group) by position
+ALTER TABLE BAP_Query_Template_Group_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST;
 
 -- ---- display templates (job 1, 6, 10) ----
 CREATE TABLE IF NOT EXISTS BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID CHAR(36) NOT NULL PRIMARY KEY);
@@ -60,7 +62,11 @@ ALTER TABLE BAP_QUERY_DISPLAY_COLUMNS ADD COLUMN IF NOT EXISTS DisplayTemplateId
   ADD COLUMN IF NOT EXISTS PIndex INT DEFAULT 0, ADD COLUMN IF NOT EXISTS Link_Url VARCHAR(500),
   ADD COLUMN IF NOT EXISTS Link_Style VARCHAR(500), ADD COLUMN IF NOT EXISTS Link_Event VARCHAR(500),
   ADD COLUMN IF NOT EXISTS IsVisible TINYINT(1) DEFAULT 1, ADD COLUMN IF NOT EXISTS IsFilter TINYINT(1) DEFAULT 0;
+-- order direction and place of a column (066 SaveTemplateDesignViewAction copies them with the columns)
+ALTER TABLE BAP_QUERY_DISPLAY_COLUMNS ADD COLUMN IF NOT EXISTS OrderR VARCHAR(10), ADD COLUMN IF NOT EXISTS OrderNum INT DEFAULT 0;
 CREATE TABLE IF NOT EXISTS BAP_Query_Display_Template_Group_R (DisplayTemplateID CHAR(36), GroupID VARCHAR(50));
+-- its own key first: 066 SaveTemplateDesignViewAction inserts (newid(), display template, group) by position
+ALTER TABLE BAP_Query_Display_Template_Group_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST;
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TBLLINKINF_TEMP (SrcTblCod VARCHAR(50), SrcTblDsc VARCHAR(200), DesTblCod VARCHAR(50), DesTblDsc VARCHAR(200));
 
 -- ---- metadata: info sets, fields, links, operators (job 5, 6, 8) ----
@@ -303,3 +309,33 @@ ALTER TABLE S_SCHEME_NODE_R ADD COLUMN IF NOT EXISTS POINT_RESOURCENAME VARCHAR(
 
 -- ---- 009 DQuery: optional check points of a stat template (StatQueryResultAction1 runs sqlStr) ----
 CREATE TABLE IF NOT EXISTS Stat_RptOptionalCheck (Id CHAR(36) NOT NULL, Tid CHAR(36) NOT NULL, Name VARCHAR(200), sqlStr LONGTEXT, PRIMARY KEY (Id, Tid));
+
+-- Super query saved as a template (066 SQueryTemplateBusinessAction type=Add): the template row (its select,
+-- where and join, main table and field, the field list XML in Sql_Desc, marked advanced), its display
+-- template as default relation, its place under the template type, and the saving user's right on it. Return status (@__return): 0 saved,
+-- -100 when the TemplateID is already there.
+DELIMITER //
+CREATE OR REPLACE PROCEDURE procSaveSuperQueryTemplate(IN TempType VARCHAR(36), IN `Group` VARCHAR(50), IN TempName VARCHAR(200),
+  IN TempDesc VARCHAR(1000), IN DisTempID VARCHAR(38), IN SqlWhere LONGTEXT, IN `Sql` LONGTEXT, IN SqlJoin LONGTEXT,
+  IN MainTable VARCHAR(100), IN MainField VARCHAR(100), IN TempID VARCHAR(36), IN RelationID VARCHAR(36), IN FieldXml LONGTEXT,
+  IN UserID VARCHAR(36), IN NodeID VARCHAR(36))
+BEGIN
+  IF EXISTS (SELECT 1 FROM BAP_QUERY_TEMPLATE t WHERE t.TemplateID = TempID) THEN
+    SET @__return = -100;
+  ELSE
+    INSERT INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, WhereSQL, JoinSQL, Template_Desc, TemplateSQL,
+        TypeID, GroupId, IsAdvanced, PIndex, CUser, CDate, NodeID, Sql_Desc)
+      VALUES (TempID, TempName, MainTable, MainField, SqlWhere, SqlJoin, TempDesc, `Sql`, NULLIF(TempType, ''), `Group`, 1,
+        (SELECT IFNULL(MAX(p.PIndex), 0) + 1 FROM BAP_QUERY_TEMPLATE p), UserID, NOW(), NULLIF(NodeID, ''), FieldXml);
+    IF IFNULL(DisTempID, '') <> '' THEN
+      INSERT INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex)
+        VALUES (RelationID, TempID, TRIM(BOTH '{}' FROM DisTempID), 1, 1);
+    END IF;
+    IF IFNULL(TempType, '') <> '' THEN
+      INSERT INTO bap_query_template_group_r (QueryTemplateID, GroupID) VALUES (TempID, TempType);
+    END IF;
+    INSERT INTO BAP_User_Query_Template_R (Rid, UserID, QueryTemplateID, RightValue) VALUES (UUID(), UserID, TempID, 1);
+    SET @__return = 0;
+  END IF;
+END //
+DELIMITER ;

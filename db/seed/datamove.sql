@@ -34,3 +34,16 @@ INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) 
   ('5a0c0017-0000-4000-8000-000000000001', '党员数据交换', '/datamove/Index.do?SystemId=2000', 40),
   ('5a0c0017-0000-4000-8000-000000000002', '干部数据交换', '/gbdatamove/Index.do?SystemId=1011', 41),
   ('5a0c0017-0000-4000-8000-000000000003', '离线消息包', '/datamoveobbevik/Index.do?SystemId=2000', 42);
+-- the table XML import (信息表导入): trainings A11, and the procedure run for each person imported
+INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A11', '培训信息', 'A', 0);
+INSERT INTO s_ProduceList (ProduceID, TblName, PName) SELECT 'A11', 'A11', 'synA01' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM s_ProduceList WHERE ProduceID = 'A11');
+-- trips abroad (A12): the info set and the fields its import file carries, for the cadre systems
+INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A12', '出国（境）情况', 'A', 0);
+INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength, IsPrim) VALUES
+  ('d4a12000-0000-4000-8000-000000000001', 'A12', 'A1201', '国家（地区）', 'C', 200, 0),
+  ('d4a12000-0000-4000-8000-000000000002', 'A12', 'A1237', '出国（境）时间', 'C', 50, 0),
+  ('d4a12000-0000-4000-8000-000000000003', 'A12', 'A1217', '出国（境）事由', 'C', 200, 0),
+  ('d4a12000-0000-4000-8000-000000000004', 'A12', 'BJXA1212', '所去地区', 'C', 200, 0);
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
+  SELECT ID, s.SystemID FROM s_FieldsDefine, (SELECT 1011 SystemID UNION SELECT 1013) s WHERE ID LIKE 'd4a12000-0000-4000-8000-%';

@@ -54,9 +54,11 @@ INSERT IGNORE INTO s_LeadAttention_Group (GroupID, GroupName, SystemID, QueryGro
 
 INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, CodeValue, PIndex) VALUES
   ('d2c00000-0000-4000-8000-000000000001', '党内综合查询名单', 'dyxxgl_query_template_dyzhcx', 90);
+-- organisation types are the ZB62 codes the party module writes (611 党委, 621 党总支, 631/632 党支部)
+DELETE FROM BAP_QUERY_TEMPLATE WHERE TemplateID IN ('d2c00000-0000-4000-8000-0000000000a1', 'd2c00000-0000-4000-8000-0000000000a2');
 INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, JoinSQL, WhereSQL, TypeID, GroupId, PIndex) VALUES
-  ('d2c00000-0000-4000-8000-0000000000a1', '党委名单', 'D01', 'D00', '', 'D01.D0121 like ''12%''', 'd2c00000-0000-4000-8000-000000000001', 'D', 1),
-  ('d2c00000-0000-4000-8000-0000000000a2', '党支部名单', 'D01', 'D00', '', 'D01.D0121 like ''14%''', 'd2c00000-0000-4000-8000-000000000001', 'D', 2),
+  ('d2c00000-0000-4000-8000-0000000000a1', '党委名单', 'D01', 'D00', '', 'D01.D0121 like ''61%''', 'd2c00000-0000-4000-8000-000000000001', 'D', 1),
+  ('d2c00000-0000-4000-8000-0000000000a2', '党支部名单', 'D01', 'D00', '', 'D01.D0121 like ''63%''', 'd2c00000-0000-4000-8000-000000000001', 'D', 2),
   ('d2c00000-0000-4000-8000-0000000000a3', '党员名单', 'A01', 'A00', '', 'A01.BJXA0111 = ''P1''', 'd2c00000-0000-4000-8000-000000000001', 'A', 3),
   ('d2c00000-0000-4000-8000-0000000000a4', '女党员名单', 'A01', 'A00', '', 'A01.BJXA0111 = ''P1'' and A01.A0104 = ''2''', 'd2c00000-0000-4000-8000-000000000001', 'A', 4);
 INSERT IGNORE INTO BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, SqlSelect, SqlJoin, SqlWhere, SqlOrderBy, KeyCount, GroupId) VALUES
@@ -67,6 +69,30 @@ INSERT IGNORE INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayT
   ('d2c00000-0000-4000-8000-0000000000c2', 'd2c00000-0000-4000-8000-0000000000a2', 'd2c00000-0000-4000-8000-0000000000b1', 1),
   ('d2c00000-0000-4000-8000-0000000000c3', 'd2c00000-0000-4000-8000-0000000000a3', 'd2c00000-0000-4000-8000-0000000000b2', 1),
   ('d2c00000-0000-4000-8000-0000000000c4', 'd2c00000-0000-4000-8000-0000000000a4', 'd2c00000-0000-4000-8000-0000000000b2', 1);
+-- the search (检索, searchInfoAction): a member by name, an organisation by its name or short name, or by
+-- the pinyin initials of its short name; the term goes in as GetSqlStrAction's para (A0101=…, jianchengorpinyin=…)
+INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, CodeValue, PIndex) VALUES
+  ('d2c00000-0000-4000-8000-000000000002', '党内综合查询检索', 'dyzhcx_search', 91);
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, JoinSQL, WhereSQL, TypeID, GroupId, PIndex) VALUES
+  ('d2c00000-0000-4000-8000-0000000000a5', '按姓名检索党员', 'A01', 'A00', '', '|A01.A0101 like ''%${A0101}%''|', 'd2c00000-0000-4000-8000-000000000002', 'A', 1),
+  ('d2c00000-0000-4000-8000-0000000000a6', '按名称检索党组织', 'D01', 'D00', '', '|(D01.D0101 like ''%${jianchengorpinyin}%'' or D01.D0104 like ''%${jianchengorpinyin}%'')|', 'd2c00000-0000-4000-8000-000000000002', 'D', 2),
+  ('d2c00000-0000-4000-8000-0000000000a7', '按拼音检索党组织', 'D01', 'D00', '', '|dbo.GetPy(D01.D0104) like ''%${jianchengorpinyin}%''|', 'd2c00000-0000-4000-8000-000000000002', 'D', 3);
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault) VALUES
+  ('d2c00000-0000-4000-8000-0000000000c5', 'd2c00000-0000-4000-8000-0000000000a5', 'd2c00000-0000-4000-8000-0000000000b2', 1),
+  ('d2c00000-0000-4000-8000-0000000000c6', 'd2c00000-0000-4000-8000-0000000000a6', 'd2c00000-0000-4000-8000-0000000000b1', 1),
+  ('d2c00000-0000-4000-8000-0000000000c7', 'd2c00000-0000-4000-8000-0000000000a7', 'd2c00000-0000-4000-8000-0000000000b1', 1);
+-- the columns the template data list shows
+INSERT IGNORE INTO BAP_QUERY_DISPLAY_COLUMNS (ColumnId, DisplayTemplateId, ColumnName, DataType, TblCod, FldCod, ColumnSource, PIndex, IsVisible, IsFilter) VALUES
+  ('d2c00000-0000-4000-8000-0000000000d1', 'd2c00000-0000-4000-8000-0000000000b1', 'D00', 'C', 'D01', 'D00', 'D01.D00', 1, 0, 0),
+  ('d2c00000-0000-4000-8000-0000000000d2', 'd2c00000-0000-4000-8000-0000000000b1', '名称', 'C', 'D01', 'D0101', 'D01.D0101', 2, 1, 1),
+  ('d2c00000-0000-4000-8000-0000000000d3', 'd2c00000-0000-4000-8000-0000000000b2', 'A00', 'C', 'A01', 'A00', 'A01.A00', 1, 0, 0),
+  ('d2c00000-0000-4000-8000-0000000000d4', 'd2c00000-0000-4000-8000-0000000000b2', '姓名', 'C', 'A01', 'A0101', 'A01.A0101', 2, 1, 1);
+-- every role may list what these templates find (the template data list joins the role's limit)
+INSERT IGNORE INTO BAP_Role_QueryTemplate_Limit (TemplateID, `Limit`) VALUES
+  ('d2c00000-0000-4000-8000-0000000000a1', 'select D01.D00 from D01'), ('d2c00000-0000-4000-8000-0000000000a2', 'select D01.D00 from D01'),
+  ('d2c00000-0000-4000-8000-0000000000a3', 'select A01.A00 from A01'), ('d2c00000-0000-4000-8000-0000000000a4', 'select A01.A00 from A01'),
+  ('d2c00000-0000-4000-8000-0000000000a5', 'select A01.A00 from A01'), ('d2c00000-0000-4000-8000-0000000000a6', 'select D01.D00 from D01'),
+  ('d2c00000-0000-4000-8000-0000000000a7', 'select D01.D00 from D01');
 INSERT IGNORE INTO s_LeadAttention_Item (ItemKey, GroupID, Description, SaveToTable, PIndex) VALUES
   ('dzzsz_dw', 'c6e831c2-19aa-48a3-be4b-88cf34ee02e6', 'DZZ01党委', 'D01', 1),
   ('dzzsz_zb', 'c6e831c2-19aa-48a3-be4b-88cf34ee02e6', 'DZZ02党支部', 'D01', 2),

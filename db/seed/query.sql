@@ -94,6 +94,10 @@ INSERT IGNORE INTO BJJA23 (RecordID, A00, BJJA2301B, BJJA2303, BJJA2314, BJJA239
 INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
   ('0a0e0000-0000-4000-8000-000000000004', '业务信息审核', '审核用的校核模板', 'gbxxgl_YeWuXinXiShenHe', 3, '0a0e0000-0000-4000-8000-000000000001', 1, 1011),
   ('0a0e0000-0000-4000-8000-000000000005', '基本信息校核', '人员基本信息的校核', 'JiBenXinXiJiaoHe', 1, '0a0e0000-0000-4000-8000-000000000004', 1, 1011);
+-- fixed-query types: the targets TemplateChangeGroupAction offers when a template is moved
+INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
+  ('0a0e0000-0000-4000-8000-000000000006', '固定查询', '固定查询模板目录', 'GuDingChaXun', 4, '0a0e0000-0000-4000-8000-000000000006', 1, 1011),
+  ('0a0e0000-0000-4000-8000-000000000007', '常用人员查询', '常用的人员查询', 'GuDingChaXun_RenYuan', 1, '0a0e0000-0000-4000-8000-000000000006', 1, 1011);
 INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, Template_Desc, MainTable, MainField, WhereSQL, JoinSQL, TypeID, GroupId, IsAdvanced, PIndex) VALUES
   ('0a0e0001-0000-4000-8000-000000000002', '未填出生日期', '出生日期未填写', 'A01', 'A00', 'A01.A0107 is null', '', '0a0e0000-0000-4000-8000-000000000005', 'a', 0, 2),
   ('0a0e0001-0000-4000-8000-000000000003', '全部人员', '所有人员', 'A01', 'A00', '1=1', '', '0a0e0000-0000-4000-8000-000000000002', 'A', 0, 3);

@@ -765,11 +765,7 @@ namespace NVelocity
         {
             char q = s[p++];
             var sb = new StringBuilder();
-            while (p < s.Length && s[p] != q)
-            {
-                if (s[p] == '\\' && p + 1 < s.Length && s[p + 1] == q) { sb.Append(q); p += 2; }
-                else sb.Append(s[p++]);
-            }
+            while (p < s.Length && s[p] != q) sb.Append(s[p++]); // a backslash is no escape in VTL
             if (p >= s.Length) throw Error("unterminated string");
             p++;
             string v = sb.ToString();

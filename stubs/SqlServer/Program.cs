@@ -2,7 +2,7 @@
 // connection: pre-login, login, SQL batches, RPC (sp_executesql, sp_prepexec/sp_execute, stored
 // procedures with output parameters), transaction-manager requests, bulk load (SqlBulkCopy) and
 // attention. Each T-SQL batch is rewritten (Rewriter.cs) and run on MariaDB through MySqlConnector;
-// rows go back as typed TDS.
+// rows go back as typed TDS. BACKUP/RESTORE DATABASE, xp_cmdshell's del and KILL are done here.
 // It stands for Microsoft SQL Server as the project's SqlClient code talks to it.
 // Usage: dotnet SqlServer.dll [port] [MariaDB connection string]
 using System.Data;
@@ -98,7 +98,12 @@ sealed class Session
         }
         catch (Exception e) when (e is IOException or SocketException) { }
         catch (Exception e) { Console.Error.WriteLine(e); }
-        finally { db?.Dispose(); tcp.Close(); }
+        finally
+        {
+            Sessions.TryRemove(self, out _);
+            try { db?.Dispose(); } catch (Exception e) { Console.Error.WriteLine(e.Message); }  // a killed session's rollback fails on its dead connection
+            tcp.Close();
+        }
     }
 
     void Reset(bool rollback)
@@ -148,6 +153,7 @@ sealed class Session
             if (database != "" && !database.Equals("master", StringComparison.OrdinalIgnoreCase) && !database.Equals(db.Database, StringComparison.OrdinalIgnoreCase)) db.ChangeDatabase(database);
             Exec("SET SESSION sql_mode='NO_ENGINE_SUBSTITUTION,ERROR_FOR_DIVISION_BY_ZERO'");
             Exec("SET SESSION TRANSACTION ISOLATION LEVEL READ COMMITTED");
+            Sessions[self = db.ServerThread] = this;
         }
         catch (Exception e)
         {
@@ -353,9 +359,17 @@ sealed class Session
             if (opt.StartsWith("NO_BROWSETABLE")) browse = opt.EndsWith("ON");
             if (opt == "DDL") { Rewriter.ColumnTypes = null; if (tx != null) Exec("START TRANSACTION"); }   // DDL ended the client's transaction
             if (opt.StartsWith("INSERT")) InsertExec(opt.Split('\u0001'), ps, w, doneToken);
+            if (opt.StartsWith("BACKUP") || opt.StartsWith("RESTORE") || opt.StartsWith("CMDSHELL")) Disk(opt.Split('\u0001'), ps, w, doneToken);
             return;
         }
         string head = sql.TrimStart().Split(' ', '(')[0].ToUpperInvariant();
+        if (head == "KILL" && long.TryParse(sql.Trim()[4..].Trim(), out long spid))
+        {   // KILL n: the session n ends (its client's connection too); no session kills itself
+            if (spid == self) throw new InvalidOperationException("Cannot use KILL to kill your own process.");
+            using (var k = new MySqlCommand("KILL " + spid, db, tx)) k.ExecuteNonQuery();
+            if (Sessions.TryGetValue(spid, out var killed)) killed.tcp.Close();
+            return;
+        }
         bool dml = head is "INSERT" or "UPDATE" or "DELETE" or "REPLACE" or "BEGIN" or "CALL";
         if (fmtOnly && dml) return;
         using var cmd = new MySqlCommand(sql, db, tx);
@@ -461,15 +475,81 @@ sealed class Session
         {
             // the return status: what the procedure left in @__return (RETURN n of a T-SQL procedure; a MariaDB
             // procedure in db/schema sets it itself, e.g. SET @__return = 200), else 0
-            RunOne("SET " + string.Join(",", pre.Select(v => v + "=@__i" + v[4..]).Append("@__return=NULL")), ins.Where(x => x.Name.StartsWith("@__i")).ToList(), null, 0);
+            // a procedure that runs T-SQL (e.g. a query its caller passes as text) leaves that text in @__tsql: it runs
+            // after the CALL as a batch of its own, its rows going to the client as the procedure's
+            RunOne("SET " + string.Join(",", pre.Select(v => v + "=@__i" + v[4..]).Append("@__return=NULL, @__tsql=NULL")), ins.Where(x => x.Name.StartsWith("@__i")).ToList(), null, 0);
             RunOne("CALL `" + name + "`(" + string.Join(",", args) + ")", ins.Where(x => x.Name.StartsWith("@__a")).ToList(), w, 0xFF);
-            using var c = new MySqlCommand("SELECT " + string.Join(",", outs.Select(o => o.var).Prepend("CAST(IFNULL(@__return, 0) AS SIGNED)")), db, tx);
-            using var rd = c.ExecuteReader(); rd.Read();
-            status = Convert.ToInt32(rd.GetValue(0));
-            if (outs.Count > 0) outputs = outs.Select((o, i) => (ps.IndexOf(o.p), o.p, rd.GetValue(i + 1))).ToList();
+            object tsql;
+            using (var c = new MySqlCommand("SELECT " + string.Join(",", outs.Select(o => o.var).Prepend("CAST(IFNULL(@__return, 0) AS SIGNED), @__tsql")), db, tx))
+            using (var rd = c.ExecuteReader())
+            {
+                rd.Read();
+                status = Convert.ToInt32(rd.GetValue(0)); tsql = rd.GetValue(1);
+                if (outs.Count > 0) outputs = outs.Select((o, i) => (ps.IndexOf(o.p), o.p, rd.GetValue(i + 2))).ToList();
+            }
+            if (tsql is not DBNull) { Exec("SET @__tsql = NULL"); Run(tsql is byte[] b ? Encoding.UTF8.GetString(b) : tsql.ToString(), [], w, 0xFF); }
         }
         catch (Exception e) { w.M.SetLength(mark); Fail(w, 0xFF, (e as MySqlException)?.Number ?? 0, e.Message, name, "CALL " + name); }
     }
+
+    /// <summary>BACKUP/RESTORE DATABASE db TO|FROM DISK = file, and xp_cmdshell 'del "file"', done on this machine (a
+    /// Windows path's \ read as /): a backup is a mariadb-dump of the database's tables and rows (its views and routines
+    /// stay as db/schema makes them); a restore drops the database's tables and loads the file back; del deletes the file.</summary>
+    void Disk(string[] op, List<Param> ps, Wr w, int doneToken)
+    {
+        var v = new List<string>();
+        using (var c = new MySqlCommand("SELECT " + string.Join(", ", op.Skip(1)), db, tx))
+        {
+            Bind(c, ps);
+            using var rd = c.ExecuteReader(); rd.Read();
+            for (int i = 0; i < rd.FieldCount; i++) v.Add(rd.GetValue(i) is byte[] b ? Encoding.UTF8.GetString(b) : rd.GetValue(i).ToString());
+        }
+        static string OnDisk(string path) => path.Replace('\\', '/');
+        if (op[0] == "CMDSHELL")
+        {
+            var del = System.Text.RegularExpressions.Regex.Match(v[0], @"^\s*del\s+(?:/\w+\s+)*""?([^""]+?)""?\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!del.Success) throw new NotSupportedException("xp_cmdshell: of the commands only del \"file\" is stood in for");
+            bool found = File.Exists(OnDisk(del.Groups[1].Value));
+            if (found) File.Delete(OnDisk(del.Groups[1].Value));
+            RunOne(found ? "SELECT CAST(NULL AS CHAR(255)) AS output" : "SELECT CAST(@__f AS CHAR(255)) AS output UNION ALL SELECT NULL", [new Param { Name = "@__f", Value = "Could Not Find " + del.Groups[1].Value }], w, doneToken);
+            return;
+        }
+        string name = v[0], file = OnDisk(v[1]);
+        if (Rewriter.Tables(name, "%") == null) throw new InvalidOperationException($"Database '{name}' does not exist. Make sure that the name is entered correctly.");
+        var cs = new MySqlConnectionStringBuilder(Program.MariaDb);
+        var args = new List<string> { "--host=" + cs.Server, "--port=" + cs.Port, "--user=" + cs.UserID, "--default-character-set=utf8mb4" };
+        if (op[0] == "BACKUP")
+        {
+            if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(file)))) throw new IOException($"Cannot open backup device '{v[1]}'. Operating system error 3(The system cannot find the path specified.).");
+            Tool("mariadb-dump", [.. args, "--single-transaction", "--hex-blob", "--skip-triggers", "--result-file=" + file, .. Rewriter.Tables(name, "VIEW").Select(t => $"--ignore-table={name}.{t}"), name], null, cs.Password);
+            return;
+        }
+        if (tx != null) throw new InvalidOperationException("The RESTORE statement is not allowed within a multi-statement transaction.");
+        if (!File.Exists(file)) throw new IOException($"Cannot open backup device '{v[1]}'. Operating system error 2(The system cannot find the file specified.).");
+        var lines = File.ReadLines(file).Where(x => x.StartsWith("-- ")).ToList();
+        if (lines.Count == 0 || !lines[0].StartsWith("-- MariaDB dump") || !lines[^1].StartsWith("-- Dump completed"))
+            throw new InvalidOperationException($"The media family on device '{v[1]}' is incorrectly formed. SQL Server cannot process this media family.");
+        var tables = Rewriter.Tables(name, "BASE TABLE");
+        if (tables.Count > 0) RunOne("SET FOREIGN_KEY_CHECKS = 0; DROP TABLE IF EXISTS " + string.Join(", ", tables.Select(t => $"`{name}`.`{t}`")) + "; SET FOREIGN_KEY_CHECKS = 1", [], null, 0);
+        Tool("mariadb", [.. args, name], file, cs.Password);
+    }
+
+    /// <summary>Runs a MariaDB client program (stdin from a file when given); an error when it fails.</summary>
+    static void Tool(string program, List<string> args, string input, string password)
+    {
+        var si = new System.Diagnostics.ProcessStartInfo(program) { RedirectStandardError = true, RedirectStandardInput = input != null, UseShellExecute = false };
+        foreach (var a in args) si.ArgumentList.Add(a);
+        si.Environment["MYSQL_PWD"] = password;
+        using var p = System.Diagnostics.Process.Start(si);
+        var err = p.StandardError.ReadToEndAsync();
+        if (input != null) { using (var f = File.OpenRead(input)) f.CopyTo(p.StandardInput.BaseStream); p.StandardInput.Close(); }
+        p.WaitForExit();
+        if (p.ExitCode != 0) throw new IOException(program + ": " + err.Result.Trim());
+    }
+
+    /// <summary>The sessions by their MariaDB connection id (sysprocesses' spid), for KILL.</summary>
+    static readonly System.Collections.Concurrent.ConcurrentDictionary<long, Session> Sessions = new();
+    long self = -1;
 
     string bulkTable;
     bool bulkKeepNulls;   // else a NULL takes the column's default, as SQL Server loads it

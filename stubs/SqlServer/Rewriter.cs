@@ -6,7 +6,8 @@
 // BEGIN..END (a MariaDB compound statement), EXEC -> CALL, EXEC sp_executesql N'..' in a batch,
 // CREATE/ALTER PROCEDURE (a MariaDB procedure), cursors, INSERT .. EXEC, object_id('tempdb..#t'),
 // WITH (RECURSIVE when a query names itself), EXEC(@sql) (the batch then runs statement by statement; in a
-// procedure a prepared statement of the string as it stands), int / int as DIV.
+// procedure a prepared statement of the string as it stands), int / int as DIV, a procedure named as a batch's
+// first word, BACKUP/RESTORE DATABASE .. DISK and xp_cmdshell (which the session carries out).
 // What MariaDB takes as written passes through unchanged.
 using System.Text;
 using MySqlConnector;
@@ -54,6 +55,7 @@ static class Rewriter
 
     static List<string> Rewrite(List<N> toks, Ctx ctx)
     {
+        if (ProcFirst(toks, ctx)) toks = [W("EXEC"), .. toks];
         var stmts = Statements(toks);
         if (ctx.Stmt != null && ctx.Dyn == null && stmts.Any(Dynamic)) { ctx.Dyn = stmts; return ["\u0001DYN"]; }
         if (stmts.All(s => s.Kind == "s" && !IsCursor(s.Toks)))
@@ -61,6 +63,15 @@ static class Rewriter
         var sb = new StringBuilder("BEGIN NOT ATOMIC ");
         Compounds(stmts, ctx, sb);
         return [sb.Append("END").ToString()];
+    }
+
+    /// <summary>A batch whose first word names a procedure ([db.][owner.]p ..) runs it, as with EXEC.</summary>
+    static bool ProcFirst(List<N> t, Ctx ctx)
+    {
+        if (t.Count == 0 || t[0].K is not ('w' or 'q') || t[0].K == 'w' && (Starts.Contains(t[0].U) || t[0].T.StartsWith('@'))) return false;
+        int i = 0;
+        while (i + 2 < t.Count && t[i + 1].Op(".") && t[i + 2].K is 'w' or 'q') i += 2;
+        return ctx.Db != null && ProcParams(ctx.Db, t[i].T) != null;
     }
 
     // ---------------- EXEC(@sql): statement by statement ----------------
@@ -455,6 +466,9 @@ static class Rewriter
                 if (ctx.InProc && DynExec(l) is var (parts, rest) && string.IsNullOrEmpty(rest))
                     return ["PREPARE __dyn FROM CONCAT(" + string.Join(", ", parts.Select(x => Expr(x, ctx))) + ")", "EXECUTE __dyn", "DEALLOCATE PREPARE __dyn"];
                 return l.Count > 2 && l[1].T.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) ? ExecSql(l, ctx) : [Exec(l, ctx)];
+            case "BACKUP": case "RESTORE":
+                if (second == "DATABASE") return [Disk(l, ctx)];
+                break;
             case "DROP":
                 if (second == "TABLE" && l.Count > 2 && (l[2].T.StartsWith('#') || ctx.TableVars.Contains(l[2].T)))
                 {
@@ -570,6 +584,8 @@ static class Rewriter
         if (l[i].K == 'g' || l[i].T.StartsWith('@')) throw new NotSupportedException("dynamic EXEC");
         var name = l[i++].T;
         while (i + 1 < l.Count && l[i].Op(".")) { name = l[i + 1].T; i += 2; }
+        if (name.Equals("xp_cmdshell", StringComparison.OrdinalIgnoreCase) && i < l.Count)   // the session runs the command
+            return "\u0001CMDSHELL\u0001" + Expr(Split(l.Skip(i).ToList(), n => n.Op(","))[0], ctx);
         if (name.StartsWith("sp_tablecollations", StringComparison.OrdinalIgnoreCase) && i < l.Count)
         {   // SqlBulkCopy's look-up before insert bulk: a row per column, no collation named
             string t = Unquote(l[i]).Split('.')[^1].Trim('[', ']').Replace("'", "''");
@@ -595,6 +611,16 @@ static class Rewriter
         }
         else values.AddRange(named.Values);
         return pre + "CALL " + Text(new N('q', name)) + "(" + string.Join(", ", values) + ")" + post;
+    }
+
+    /// <summary>BACKUP DATABASE db TO DISK = path / RESTORE DATABASE db FROM DISK = path [WITH ..]: the session writes the
+    /// database's tables to the file or loads them back from it (the name and path as MariaDB expressions).</summary>
+    static string Disk(List<N> l, Ctx ctx)
+    {
+        int eq = l.FindIndex(n => n.Op("=")), with = l.FindIndex(n => n.Is("WITH"));
+        if (l.Count < 6 || eq < 1 || !l[eq - 1].Is("DISK")) throw new NotSupportedException(l[0].U + " DATABASE other than TO/FROM DISK = 'file'");
+        string db = l[2].T.StartsWith('@') ? l[2].T : "'" + l[2].T.Replace("'", "''") + "'";
+        return "\u0001" + l[0].U + "\u0001" + db + "\u0001" + Expr(l.GetRange(eq + 1, (with < 0 ? l.Count : with) - eq - 1), ctx);
     }
 
     static List<string> Ddl(List<N> l, Ctx ctx)
@@ -638,7 +664,9 @@ static class Rewriter
     /// the procedure's return status (a procedure written for MariaDB gives its status the same way).</summary>
     static string Procedure(List<N> l, Ctx ctx)
     {
-        int i = l.FindIndex(n => n.Is("AS"));
+        int i = l.FindIndex(n => n.U is "AS" or "BEGIN");
+        // no AS (e.g. MySQL's CREATE PROCEDURE p() BEGIN ..): SQL Server refuses the whole batch, nothing runs
+        if (i < 0 || !l[i].Is("AS")) throw new FormatException("Incorrect syntax near '" + (l.Count > 3 ? Text(l[3]) : Text(l[^1])) + "'. CREATE PROCEDURE takes its body after AS.");
         var head = l.GetRange(2, i - 2); Names(head, ctx);
         var ps = head.Skip(1).ToList();
         if (ps.Count == 1 && ps[0].K == 'g') ps = ps[0].Kids;
@@ -864,7 +892,11 @@ static class Rewriter
         if (f is "DATEADD" or "DATEDIFF" or "DATEPART" or "DATENAME")
         {
             string u = Unit(args);
-            foreach (var x in args.Skip(1)) Xf(x, ctx);
+            foreach (var x in args.Skip(1))
+            {
+                Xf(x, ctx);
+                if (x.Count == 1 && x[0].K == 's' && x[0].T == "''") x[0] = new N('s', "'1900-01-01'");   // SQL Server reads '' as that day
+            }
             if (f == "DATEADD") return u == "MILLISECOND" ? Call("TIMESTAMPADD", [Raw("MICROSECOND")], [Raw("1000*(" + Emit(args[1]) + ")")], args[2]) : Call("TIMESTAMPADD", [Raw(u == "DAYOFYEAR" || u == "WEEKDAY" ? "DAY" : u)], args[1], args[2]);
             if (f == "DATEDIFF")
             {
@@ -1307,16 +1339,24 @@ static class Rewriter
     static List<T> Meta<T>(string sql, Func<MySqlDataReader, T> row, params (string, object)[] ps)
     {
         lock (metaLock)
-        {
-            if (meta == null || meta.State != System.Data.ConnectionState.Open) { meta = new MySqlConnection(Program.MariaDb); meta.Open(); }
-            using var c = new MySqlCommand(sql, meta);
-            foreach (var (k, v) in ps) c.Parameters.AddWithValue(k, v);
-            using var r = c.ExecuteReader();
-            var l = new List<T>();
-            while (r.Read()) l.Add(row(r));
-            return l;
-        }
+            for (int attempt = 0; ; attempt++)
+                try
+                {
+                    if (meta == null || meta.State != System.Data.ConnectionState.Open) { meta = new MySqlConnection(Program.MariaDb); meta.Open(); }
+                    using var c = new MySqlCommand(sql, meta);
+                    foreach (var (k, v) in ps) c.Parameters.AddWithValue(k, v);
+                    using var r = c.ExecuteReader();
+                    var l = new List<T>();
+                    while (r.Read()) l.Add(row(r));
+                    return l;
+                }
+                catch (MySqlException) when (attempt == 0) { meta?.Dispose(); meta = null; }   // once more on a new connection (KILL ends any)
     }
+
+    /// <summary>The tables of a database of the given TABLE_TYPE (LIKE pattern), or null when there is no such database.</summary>
+    public static List<string> Tables(string schema, string type) =>
+        Meta("SELECT 1 FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = @d", r => 1, ("@d", schema)).Count == 0 ? null
+        : Meta("SELECT TABLE_NAME FROM information_schema.TABLES WHERE TABLE_SCHEMA = @d AND TABLE_TYPE LIKE @t", r => r.GetString(0), ("@d", schema), ("@t", type));
 
     /// <summary>A procedure's parameters in order (name without @, IN/OUT/INOUT), or null when there is no such procedure.</summary>
     public static List<(string Name, string Mode)> ProcParams(MySqlConnection db, string proc)

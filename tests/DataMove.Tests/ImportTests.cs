@@ -12,19 +12,19 @@ namespace DataMove.Tests
 
         static string Id() { return Guid.NewGuid().ToString(); }
 
-        static void Unit(string b00, string name)
+        internal static void Unit(string b00, string name)
         {
             Db.Exec("insert into B01 (B00, B0101, B0104) values (@p0, @p1, @p1); insert into ZB02 (DmCod, DmCpt, DmLevCod) values (@p0, @p1, '');"
                 + " insert into ZB02_Hiber (DmCod, DmParentCod, DmParentLev) values (@p0, @p2, 0)", b00, name, Top);
         }
 
-        static void Organ(string d00, string name)
+        internal static void Organ(string d00, string name)
         {
             Db.Exec("insert into PartyMana (DmCod, DmCpt, DmLevCod, CanMana) values (@p0, @p1, '', 1); insert into PartyMana_Hiber (DmCod, DmParentCod, DmParentLev) values (@p0, @p2, 0);"
                 + " insert into D01 (D00, D0101, D0121) values (@p0, @p1, '611'); insert into D01_Node_R (D00, NodeID) values (@p0, @p3)", d00, name, Top, Db.Root);
         }
 
-        static void Drop(string d00, string b00, params string[] a00s)
+        internal static void Drop(string d00, string b00, params string[] a00s)
         {
             Db.Exec("delete from PartyMana where DmCod = @p0; delete from PartyMana_Hiber where DmCod = @p0; delete from D01 where D00 = @p0; delete from D01_Node_R where D00 = @p0;"
                 + " delete from D01_B01_R where D00 = @p0 or B00 = @p1; delete from B01 where B00 = @p1; delete from ZB02 where DmCod = @p1; delete from ZB02_Hiber where DmCod = @p1;"
@@ -33,7 +33,7 @@ namespace DataMove.Tests
         }
 
         /// <summary>The hidden fields of the page's form posting to action, as a request body.</summary>
-        static string HiddenFields(string page, string action)
+        internal static string HiddenFields(string page, string action)
         {
             Match form = Regex.Match(page, "<form method=\"post\" action=\"" + Regex.Escape(action) + "\">(.*?)</form>", RegexOptions.Singleline);
             if (!form.Success) return null;
@@ -44,7 +44,7 @@ namespace DataMove.Tests
         }
 
         /// <summary>Follows the staged import's "continue" form until the last stage; the last page.</summary>
-        static string RunStages(Site site, string page, string showWindow)
+        internal static string RunStages(Site site, string page, string showWindow)
         {
             for (int i = 0; i < 10; i++)
             {
@@ -57,7 +57,7 @@ namespace DataMove.Tests
         }
 
         /// <summary>A party package of one organisation, its unit and the given members, uploaded back; its folder.</summary>
-        static string PartyPackageUploaded(Site site, string d00, string b00, params string[] a00s)
+        internal static string PartyPackageUploaded(Site site, string d00, string b00, params string[] a00s)
         {
             string page = site.Send("/datamove/ExportDown.do", "D01_ids=" + d00 + "&B01_ids=" + b00 + "&A01_ids=" + string.Join(",", a00s) + "&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false");
             byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
@@ -65,7 +65,7 @@ namespace DataMove.Tests
             return Regex.Match(site.Upload("/datamove/LoadFileAction.do", "partypkg.zip", zip), "foldername=([^\"]+)").Groups[1].Value;
         }
 
-        static string PartyMember(string d00, string name)
+        internal static string PartyMember(string d00, string name)
         {
             string a00 = Id();
             Db.Exec("insert into A01 (A00, A0101, BJXA0111, BJXA0112) values (@p0, @p1, 'P1', @p2)", a00, name, d00);

@@ -167,7 +167,7 @@ namespace GBXXGLWeb.Tests
             try
             {
                 Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, name);
-                Db.Exec("insert into A15 (A00, A1521, A1517) values (@p0, '2020', '称职'), (@p0, '2019', '优秀')", a00);
+                Db.Exec("insert into A15 (A00, A1502, A1517) values (@p0, '2020', '称职'), (@p0, '2019', '优秀')", a00);
                 Db.Exec("insert into A17 (A00, ID, A1701) values (@p0, 2, '2001.09-2005.07 某局科员'), (@p0, 1, '1997.09-2001.07 某大学学习')", a00);
                 string page = Site.Send("/gbxxgl/XinXiGaiLanAction.do?personid=" + a00, null, jar);
                 Assert.Contains(name, page);

@@ -155,5 +155,60 @@ namespace Party.Tests
                 Db.Drop(person);
             }
         }
+        [Fact]
+        public void OrganisationSettingCountsCommitteesAndBranchesByTheirPartyCodes()
+        {
+            string top = Db.Organ("设置党委", null, "611"), branch = Db.Organ("设置支部", top, "631"), joint = Db.Organ("联合支部", top, "632"), general = Db.Organ("设置总支", top, "621");
+            try
+            {
+                string page = Site.Get("/dyzhcx/Default2014/InfoBrowse/StatisticInfoAction.do?NodeID=" + Db.Root + "&OrganID=" + top
+                    + "&StatisticType=dzzsz&showType=table&computeFlag=true");
+                Assert.Contains("ItemKey=dzzsz_dw&number=1'>1</a>", page);
+                Assert.Contains("ItemKey=dzzsz_zb&number=2'>2</a>", page);
+            }
+            finally { Db.Drop(branch, joint, general, top); }
+        }
+
+        [Fact]
+        public void SearchLeadsToTheMembersOrOrganisationsWithTheTerm()
+        {
+            string top = Db.Organ("检索党委", null, "611"), branch = Db.Organ("检索支部", top, "631");
+            string a = Db.Person("检索甲", "1", branch), b = Db.Person("检索乙", "2", branch), other = Db.Person("别人", "1", branch);
+            try
+            {
+                Site.Get("/dyzhcx/IndexAction.do");
+                string form = Site.Get("/dyzhcx/Common/Query/searchInfoAction.do?searchinfo=" + Uri.EscapeDataString("检索") + "&searchClass=person");
+                Assert.Contains("name=\"para\" value=\"A0101=检索\"", form);
+                Assert.Contains("<option value=\"" + top + "\">", form);
+                string tempid = "d2c00000-0000-4000-8000-0000000000a5", shown = "d2c00000-0000-4000-8000-0000000000b2";
+                string list = Site.Post("/dyzhcx/Common/Query/GetSqlStrAction.do", "tempid", tempid, "displaytempid", shown, "para", "A0101=检索", "strD00", top);
+                Assert.Contains("检索甲", list);
+                Assert.Contains("检索乙", list);
+                Assert.DoesNotContain("别人", list);
+                Assert.Contains("共 0 条", Site.Post("/dyzhcx/Common/Query/GetSqlStrAction.do", "tempid", tempid, "displaytempid", shown, "para", "A0101=无此人", "strD00", top));
+
+                form = Site.Get("/dyzhcx/Common/Query/searchInfoAction.do?searchinfo=" + Uri.EscapeDataString("检索支") + "&searchClass=organ&fd_IsHanzi=1");
+                Assert.Contains("name=\"tempid\" value=\"d2c00000-0000-4000-8000-0000000000a6\"", form);
+                list = Site.Post("/dyzhcx/Common/Query/GetSqlStrAction.do", "tempid", "d2c00000-0000-4000-8000-0000000000a6",
+                    "displaytempid", "d2c00000-0000-4000-8000-0000000000b1", "para", "jianchengorpinyin=检索支", "strD00", top);
+                Assert.Contains("检索支部", list);
+                Assert.DoesNotContain("检索党委</td>", list);
+            }
+            finally { Db.Drop(a, b, other, branch, top); }
+        }
+
+        [Fact]
+        public void TemplateDataListShowsTheMembersTheTemplateFinds()
+        {
+            string branch = Db.Organ("列表支部", null, "631"), a = Db.Person("列表甲", "1", branch), b = Db.Person("列表乙", "1", branch);
+            Db.Exec("update A01 set BJXA0111 = 'P2' where A00 = @p0", b);
+            try
+            {
+                string page = Site.Get("/dyzhcx/Common/Query/InfoQueryDataListAction.do?tempid=d2c00000-0000-4000-8000-0000000000a3&displaytempid=d2c00000-0000-4000-8000-0000000000b2");
+                Assert.Contains("<td>列表甲</td>", page);
+                Assert.DoesNotContain("列表乙", page);
+            }
+            finally { Db.Drop(a, b, branch); }
+        }
     }
 }

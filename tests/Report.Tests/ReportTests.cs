@@ -22,14 +22,14 @@ namespace Report.Tests
             Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A01_Order, BJXA0116, A0184) VALUES (@p0, '报表甲', '1', 990001, @p2, '110101199001010011'), (@p1, '报表乙', '2', 990002, @p2, '')", P1, P2, Unit);
         }
 
-        static string Link(string page, string ext)
+        internal static string Link(string page, string ext)
         {
             Match m = Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+" + Regex.Escape(ext) + ")\"");
             Assert.True(m.Success, page);
             return m.Groups[1].Value;
         }
 
-        static string Cells(string path)
+        internal static string Cells(string path)
         {
             string file = Path.GetTempFileName();
             File.WriteAllBytes(file, Site.Bytes(path));
@@ -42,7 +42,7 @@ namespace Report.Tests
             return text;
         }
 
-        static string WordText(byte[] docx)
+        internal static string WordText(byte[] docx)
         {
             using (ZipArchive z = new ZipArchive(new MemoryStream(docx)))
             using (StreamReader r = new StreamReader(z.GetEntry("word/document.xml").Open()))
@@ -72,7 +72,7 @@ namespace Report.Tests
         {
             Db.Exec("DELETE FROM Rap_DBbackup WHERE fileName = 'rt-backup'");
             Db.Exec("INSERT INTO Rap_DBbackup (descript, backTime, Name, fileName, dbName) VALUES ('报表测试', '2024', 'admin', 'rt-backup', @p0)",
-                System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);
+                "enterprise");
             Assert.Contains("rt-backup", Site.Send("/report/ShowBackUpAction.do"));
             Assert.Equal("true", Site.Send("/report/BackUpFileNameAction.do?fileName=rt-backup"));
             Assert.Equal("false", Site.Send("/report/BackUpFileNameAction.do?fileName=rt-other"));

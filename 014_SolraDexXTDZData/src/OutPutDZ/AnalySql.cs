@@ -4,7 +4,7 @@ using System.Data;
 namespace SolraDex.XTDZ.Data.OutPutDZ
 {
     /// <summary>
-    /// Checks and splits SQL text; the split parts are not filled in yet.
+    /// Checks and splits SQL text into its select list, joins, where, order by, main table and field.
     /// </summary>
     public class AnalySql
     {
@@ -64,7 +64,8 @@ namespace SolraDex.XTDZ.Data.OutPutDZ
         /// </summary>
         public DataTable SqlStatAnaly(String sql, Boolean flag)
         {
-            // Always one row; the flag parameter is not read.
+            // One row; the split parts are filled only when the checks passed (flag), since a
+            // statement with a repeated keyword (a subquery) can't be split at the first keyword.
             DataTable dt = new DataTable("TblSql");
             //<1>建表结构
             DataColumn dc;
@@ -98,15 +99,16 @@ namespace SolraDex.XTDZ.Data.OutPutDZ
 
             //<2>填表数据
             DataRow dr = dt.NewRow();
-            // Every Get* helper below returns an empty string whatever the input, so all these
-            // columns hold "".
             dr["SqlID"] = "aaaa";
-            dr["SqlSec"] = GetSqlSec(sql);
-            dr["SqlJoin"] = GetSqlJoin(sql);
-            dr["SqlWhere"] = GetSqlWhere(sql);
-            dr["SqlOrder"] = GetSqlOrder(sql);
-            dr["MainTbl"] = GetMainTbl(sql);
-            dr["MainFld"] = GetMainFld(sql);
+            if (flag)
+            {
+                dr["SqlSec"] = GetSqlSec(sql);
+                dr["SqlJoin"] = GetSqlJoin(sql);
+                dr["SqlWhere"] = GetSqlWhere(sql);
+                dr["SqlOrder"] = GetSqlOrder(sql);
+                dr["MainTbl"] = GetMainTbl(sql);
+                dr["MainFld"] = GetMainFld(sql);
+            }
             dt.Rows.Add(dr);
 
 
@@ -115,37 +117,63 @@ namespace SolraDex.XTDZ.Data.OutPutDZ
 
         }
 
+        /// <summary>The text between keyword start (excluded) and the first of the end keywords after it.</summary>
+        private static string Part(string sql, string start, params string[] ends)
+        {
+            string low = sql.ToLower();
+            int pos = start == "" ? 0 : low.IndexOf(start);
+            if (pos < 0) return "";
+            pos += start.Length;
+            int end = sql.Length;
+            foreach (string e in ends)
+            {
+                int p = low.IndexOf(e, pos);
+                if (p >= 0 && p < end) end = p;
+            }
+            return sql.Substring(pos, end - pos).Trim();
+        }
+
+        /// <summary>The select list.</summary>
         public String GetSqlSec(String sql)
         {
-            string sSql = "";
-            return sSql;
+            return Part(sql, "select", " from ");
         }
+
+        /// <summary>The joins: the from clause after its main table.</summary>
         public String GetSqlJoin(String sql)
         {
-            string sSql = "";
-            return sSql;
+            string from = Part(sql, " from ", " where ", " order by ");
+            string main = GetMainTbl(sql);
+            return from.Length > main.Length ? from.Substring(main.Length).Trim() : "";
         }
+
+        /// <summary>The where condition.</summary>
         public String GetSqlWhere(String sql)
         {
-            string sSql = "";
-            return sSql;
+            return Part(sql, " where ", " order by ");
         }
+
+        /// <summary>The order by list.</summary>
         public String GetSqlOrder(String sql)
         {
-            string sSql = "";
-            return sSql;
+            return Part(sql, " order by ");
         }
 
+        /// <summary>The first table of the from clause.</summary>
         public String GetMainTbl(String sql)
         {
-            string sSql = "";
-            return sSql;
+            string from = Part(sql, " from ", " where ", " order by ");
+            string[] words = from.Split(new char[] { ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            return words.Length > 0 ? words[0] : "";
         }
 
+        /// <summary>The first field of the select list, without its table and alias.</summary>
         public String GetMainFld(String sql)
         {
-            string sSql = "";
-            return sSql;
+            string fld = GetSqlSec(sql).Split(',')[0].Trim();
+            int alias = fld.ToLower().IndexOf(" as ");
+            if (alias >= 0) fld = fld.Substring(0, alias).Trim();
+            return fld.Substring(fld.LastIndexOf('.') + 1).Trim();
         }
     }
 }

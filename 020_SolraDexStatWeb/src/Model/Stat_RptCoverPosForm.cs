@@ -29,6 +29,10 @@ namespace SolraDex.Stat.Web.Model
       if ((request["TblName"] ?? "") != "") data.TblName = request["TblName"];
       if ((request["FldName"] ?? "") != "") data.FldName = request["FldName"];
       if ((request["Pos"] ?? "") != "") data.Pos = request["Pos"];
+      int n;
+      if (int.TryParse(request["PosSheet"], out n)) data.PosSheet = n;
+      if (int.TryParse(request["PosRow"], out n)) data.PosRow = n;
+      if (int.TryParse(request["PosCol"], out n)) data.PosCol = n;
     }
   }
 }

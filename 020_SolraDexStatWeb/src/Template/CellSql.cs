@@ -11,9 +11,12 @@
 // Stat_RptUnitRel.RelB00.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
+using System.Data.SqlClient;
 using System.Text;
 using System.Text.RegularExpressions;
+using SolraDex.BAP.Util;
 using SolraDex.Stat.Data;
 
 namespace SolraDex.Stat.Web
@@ -26,13 +29,21 @@ namespace SolraDex.Stat.Web
             public List<string> Joins = new List<string>(), Conditions = new List<string>();
         }
 
-        private static string Q(string s) { return s.Replace("'", "''"); }
+        /// <summary>The values of a statement as @p0, @p1, …</summary>
+        private static SqlParameter[] P(params object[] values)
+        {
+            SqlParameter[] ps = new SqlParameter[values.Length];
+            for (int i = 0; i < values.Length; i++) ps[i] = new SqlParameter("@p" + i, values[i]);
+            return ps;
+        }
+
+        private static readonly string Conn = ConfigurationManager.AppSettings["DBConStr"];
 
         /// <summary>Default conditions of the whole report table: the CdtStr of its (RelRid 0, RowId 0, ColId 0) rows.</summary>
         public List<string> GetRptTableCondition(string tid)
         {
             List<string> list = new List<string>();
-            DataTable dt = DataSource.ExecuteQuery("select CdtStr from Stat_RptRCDfn where Tid='" + Q(tid) + "' and RelRid=0 and RowId=0 and ColId=0");
+            DataTable dt = SqlHelper.ExecuteDataset(Conn, CommandType.Text, "select CdtStr from Stat_RptRCDfn where Tid=@p0 and RelRid=0 and RowId=0 and ColId=0", P(tid)).Tables[0];
             foreach (DataRow dr in dt.Rows)
                 if (Convert.ToString(dr["CdtStr"]).Trim() != "")
                     list.Add(Params(Convert.ToString(dr["CdtStr"])));
@@ -41,7 +52,7 @@ namespace SolraDex.Stat.Web
 
         public void DeleteCellSQL(string tid)
         {
-            DataSource.ExecuteNonQuery("delete from Stat_RptCellSql where Tid='" + Q(tid) + "'");
+            SqlHelper.ExecuteNonQuery(Conn, CommandType.Text, "delete from Stat_RptCellSql where Tid=@p0", P(tid));
         }
 
         /// <summary>One Stat_RptCellSql row per defined cell: SQL columns, SQL1 joins, SQL2 key list, SQL3 conditions, SQL4 count.</summary>
@@ -49,19 +60,16 @@ namespace SolraDex.Stat.Web
         {
             string main, key;
             List<Cell> cells = Cells(tid, out main, out key);
-            StringBuilder sb = new StringBuilder();
             foreach (Cell c in cells)
             {
                 string from = " from " + main + " " + string.Join(" ", c.Joins.ToArray());
                 string where = " where uid=@UID" + (c.Conditions.Count > 0 ? " and (" + string.Join(") and (", c.Conditions.ToArray()) + ")" : "");
                 string sql2 = "select distinct " + main + "." + key + from + where;
                 string sql4 = "select count(distinct cast(" + main + "." + key + " as varchar(36)))" + from + where;
-                sb.AppendFormat("delete from Stat_RptCellSql where Tid='{0}' and RelRid={1} and RowId={2} and ColId={3}; ", Q(tid), c.RelRid, c.RowId, c.ColId);
-                sb.AppendFormat("insert into Stat_RptCellSql(ID,Tid,RelRid,RowId,ColId,SQL,SQL1,SQL2,SQL3,SQL4,SQL5) values(newid(),'{0}',{1},{2},{3},'{4}','{5}','{6}','{7}','{8}','');\r\n",
-                    Q(tid), c.RelRid, c.RowId, c.ColId, Q(main + "." + key), Q(string.Join(" ", c.Joins.ToArray())), Q(sql2), Q(string.Join(" and ", c.Conditions.ToArray())), Q(sql4));
+                SqlHelper.ExecuteNonQuery(Conn, CommandType.Text, "delete from Stat_RptCellSql where Tid=@p0 and RelRid=@p1 and RowId=@p2 and ColId=@p3; " +
+                    "insert into Stat_RptCellSql(ID,Tid,RelRid,RowId,ColId,SQL,SQL1,SQL2,SQL3,SQL4,SQL5) values(newid(),@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,'')",
+                    P(tid, c.RelRid, c.RowId, c.ColId, main + "." + key, string.Join(" ", c.Joins.ToArray()), sql2, string.Join(" and ", c.Conditions.ToArray()), sql4));
             }
-            if (sb.Length > 0)
-                DataSource.ExecuteNonQuery(sb.ToString());
         }
 
         /// <summary>The procedure Stat_AutoData&lt;tid&gt;, kept as the template's SqlView and created in the database.</summary>
@@ -93,7 +101,7 @@ namespace SolraDex.Stat.Web
             string text = sp.ToString();
             DataSource.ExecuteNonQuery("if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[" + t.SpName + "]') and OBJECTPROPERTY(id, N'IsProcedure') = 1) drop procedure [dbo].[" + t.SpName + "]");
             DataSource.ExecuteNonQuery(text);
-            DataSource.ExecuteNonQuery("update Stat_RptTemplates set SqlView='" + Q(text) + "' where Tid='" + Q(tid) + "'");
+            SqlHelper.ExecuteNonQuery(Conn, CommandType.Text, "update Stat_RptTemplates set SqlView=@p0 where Tid=@p1", P(text, tid));
         }
 
         /// <summary>SQL5 of each cell, cut from the procedure text as the reverse look-up reads it.</summary>
@@ -119,7 +127,7 @@ namespace SolraDex.Stat.Web
         /// <summary>The template's cells with their joins and conditions; main is the counted table (by sqlTyp: 2 B01, 3 D01, else A01).</summary>
         private List<Cell> Cells(string tid, out string main, out string key)
         {
-            DataTable rc = DataSource.ExecuteQuery("select * from Stat_RptRCDfn where Tid='" + Q(tid) + "'");
+            DataTable rc = SqlHelper.ExecuteDataset(Conn, CommandType.Text, "select * from Stat_RptRCDfn where Tid=@p0", P(tid)).Tables[0];
             DataRow[] typ = rc.Select("SqlTyp<>4 and SqlTyp<>100 and SqlTyp<>10");
             string sqlTyp = typ.Length > 0 ? Convert.ToString(typ[0]["SqlTyp"]) : "1";
             main = sqlTyp == "2" ? "B01" : sqlTyp == "3" ? "D01" : "A01";
@@ -127,9 +135,9 @@ namespace SolraDex.Stat.Web
             Stat_RptTemplates t = new Stat_RptTemplatesDAO().GetStat_RptTemplates(tid);
             List<string> tableJoins = BaseJoins(main);
             if (t.JoinId != 0)
-                AddJoins(Convert.ToString(DataSource.ExecuteScalar("SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID='" + t.JoinId + "'")), tableJoins);
+                AddJoins(Convert.ToString(SqlHelper.ExecuteScalar(Conn, CommandType.Text, "SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID=@p0", P(t.JoinId))), tableJoins);
             List<Cell> cells = new List<Cell>();
-            DataTable areas = DataSource.ExecuteQuery("select RelRid, RowNum, ColNum from Stat_RptAreaDfn where Tid='" + Q(tid) + "' and RelRid<100 order by RelRid");
+            DataTable areas = SqlHelper.ExecuteDataset(Conn, CommandType.Text, "select RelRid, RowNum, ColNum from Stat_RptAreaDfn where Tid=@p0 and RelRid<100 order by RelRid", P(tid)).Tables[0];
             foreach (DataRow area in areas.Rows)
             {
                 int relrid = Convert.ToInt32(area["RelRid"]);
@@ -146,7 +154,7 @@ namespace SolraDex.Stat.Web
                             if (Convert.ToString(d["SqlTyp"]) == "10") continue;
                             AddJoins(Convert.ToString(d["JoinStr"]), cell.Joins);
                             if (Convert.ToString(d["JoinID"]) != "" && Convert.ToString(d["JoinID"]) != "0")
-                                AddJoins(Convert.ToString(DataSource.ExecuteScalar("SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID='" + d["JoinID"] + "'")), cell.Joins);
+                                AddJoins(Convert.ToString(SqlHelper.ExecuteScalar(Conn, CommandType.Text, "SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID=@p0", P(d["JoinID"]))), cell.Joins);
                             string cdt = Convert.ToString(d["CdtStr"]).Trim();
                             if (cdt != "" && !cell.Conditions.Contains(Params(cdt))) cell.Conditions.Add(Params(cdt));
                         }

@@ -39,7 +39,7 @@ namespace SolraDex.XTDZ.Web.OutputDZ
                     System.Data.DataTable dtNew = dt.Clone();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        if (dt.Rows[i]["flag"].ToString() == "0")
+                        if (dt.Rows[i]["flagView"].ToString() == "0")
                         {
                             dtNew.ImportRow(dt.Rows[i]);
                         }
@@ -52,7 +52,7 @@ namespace SolraDex.XTDZ.Web.OutputDZ
                   System.Data.DataTable dtNew = dt.Clone();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        if (dt.Rows[i]["flag"].ToString()=="1")
+                        if (dt.Rows[i]["flagView"].ToString()=="1")
                         {
                             dtNew.ImportRow(dt.Rows[i]);
                         }

@@ -198,7 +198,7 @@ namespace SolraDex.DataMove.Web.ExportData
         {
             try
             {
-                string filePath = Constant.AppPath;
+                string filePath = Constant.AppPath + @"modules\datamove\ZipFolder\DataExport\";   // where ExportDown writes, paths logged relative to it
                 DataTable dt = new DataTable();
                 dt = DataSource.ExecuteQuery(@"SELECT  RecordId ,ExportDate ,ExportDesc ,ExportDataZipPath ,ExportErrZipPath  FROM ExportDataLog");
 

@@ -21,7 +21,7 @@ namespace SolraDex.DataMove.Web.ImportTable
             {
                 if (filenames[i].ToLower().EndsWith("xml"))
                 {
-                    int m = filenames[i].LastIndexOf("\\")+1, n=filenames[i].Length-4;
+                    int m = filenames[i].LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1, n=filenames[i].Length-4;
                     string filename = filenames[i];
                     filenames[i] = filenames[i].Substring(m, n - m);
                     try

@@ -125,6 +125,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strSql = "";//SQL结果
 
             SolraDex.GBXXGL.Data.ModelAttachmentFileSave sqlExcuteModel = default(SolraDex.GBXXGL.Data.ModelAttachmentFileSave);
+            List<MySql.Data.MySqlClient.MySqlParameter> parms = new List<MySql.Data.MySqlClient.MySqlParameter>();//SQL参数
 
             //附件存储目录
             strRelativePath = "Resource\\" + strAttPath.Trim('\\') + "\\" + strCatalogName + "\\" + strTicks + "\\";
@@ -193,9 +194,10 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                             strSql += sqlExcuteModel.GetSqlString_Insert();
                             strSql += sqlExcuteModel.GetSqlString_InsertX(strCatalogID, i);
+                            parms.AddRange(sqlExcuteModel.Parameters);
                         }
                     }
-                    DataSource.ExecuteNonQuery(strSql);
+                    DataSource.ExecuteQueryDs(strSql, parms.ToArray());
                     form.Ctx.Put("msg", "上传成功！");
 
                 }
@@ -270,7 +272,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 XID = strXID
             };
             string strSql = sqlExcuteModel.GetSqlString_Delete();
-            DataSource.ExecuteNonQuery(strSql);
+            DataSource.ExecuteQueryDs(strSql, sqlExcuteModel.Parameters.ToArray());
         }
 
         /// <summary>

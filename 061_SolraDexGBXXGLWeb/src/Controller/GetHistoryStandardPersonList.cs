@@ -155,6 +155,10 @@ INNER join (select  distinct a01.a00 as col1,a02.a0201b as a0201b from a01  left
                     //获取两个数据表的不同数据
                     StandardPersonTable = DataSource.ExecuteQuery(sql2);
                     StandardPersonTable.Columns.Add("DiffState");                    
+                    //名册表的字段名与显示列名（sql2）对应：比较时用字段名，显示前换回
+                    string[] shownCols = "姓名,现任职务,出生年月,籍贯,全日制学历,全日制毕业院校系及专业,专业技术职务,入党时间,参加工作时间".Split(',');
+                    string[] savedCols = "A0101,A0201B,A0107,A0111B,BJJA08_BJJA0812_BJJA0830,BJJA08_BJJA0806_BJJA0809,A0601B,A0144B,A0134".Split(',');
+                    for (int i = 0; i < shownCols.Length; i++) StandardPersonTable.Columns[shownCols[i]].ColumnName = savedCols[i];
                     foreach (DataRow dr in StandardPersonTable.Rows)
                     {
                         string A00 = dr["A00"].ToString();
@@ -226,6 +230,7 @@ INNER join (select  distinct a01.a00 as col1,a02.a0201b as a0201b from a01  left
                     {
                         DifferentTable.Rows.Add(row.ItemArray);
                     }
+                    for (int i = 0; i < shownCols.Length; i++) DifferentTable.Columns[savedCols[i]].ColumnName = shownCols[i];
                 }
                 #endregion
                

@@ -6,7 +6,6 @@ namespace SolraDex.GBXXGL.Web.Controller
     using System.Data;
     using SolraDex.ezWeb.Controller;
     using System.Data.SqlClient;
-    using SolraDex.DXA.Adapter.JalviRex;
 
     class ListTemplateAction : SolraDex.ezWeb.Controller.Action
     {

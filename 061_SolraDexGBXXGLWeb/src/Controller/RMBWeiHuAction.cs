@@ -460,11 +460,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                         person.zaizhi_biyeyuanxiao, person.xianrenzhiwu, person.jiangchengqingkuang, person.gblb_Hidden, person.SFZ, person.zhiwucengci_hidden, person.Jiangli_1, person.Jiangli_2, person.Jiangli_3, person.Jiangli_4, person.Jiangli_5, person.Jiangli_6, person.Jiangli_Else, person.Shuxilingyu, person.Qiaodeshenfen, person.A0193, person.A0193C, person.Shuxilingyu_beizhu, person.Niandukaohe);
 
                     //保存基层年数 基层月数
-                    person.Jiceng_nianshu = string.IsNullOrEmpty(person.Jiceng_nianshu.Trim()) ? "null" : "'" + person.Jiceng_nianshu + "'";
-                    person.Jiceng_yueshu = string.IsNullOrEmpty(person.Jiceng_yueshu.Trim()) ? "null" : "'" + person.Jiceng_yueshu + "'";
+                    string jiceng_nianshu = string.IsNullOrEmpty(person.Jiceng_nianshu.Trim()) ? "null" : "'" + person.Jiceng_nianshu + "'";
+                    string jiceng_yueshu = string.IsNullOrEmpty(person.Jiceng_yueshu.Trim()) ? "null" : "'" + person.Jiceng_yueshu + "'";
                     string sql = "";
                     sql = " DROP PROCEDURE IF EXISTS PROCEDURE_Temp;   \r\n                                    CREATE PROCEDURE PROCEDURE_Temp() BEGIN   \r\n\t                                    declare num int;\r\n\t                                    select count(*) into num from a39 where a00 = '{0}';\r\n\t                                    if(num=0)\r\n\t                                    Then\r\n\t\t                                    insert into  a39 (a00,A3909,A3911) values ('{0}',{1},{2}) ;\r\n\t                                    ELSE\r\n\t\t                                    update a39 set  A3909={1},A3911={2} where a00='{0}';\r\n\t                                    end if;\r\n                                    END  ;  \r\n                                    CALL PROCEDURE_Temp(); ";
-                    sql = string.Format(sql, person.PersonID, person.Jiceng_nianshu, person.Jiceng_yueshu);
+                    sql = string.Format(sql, person.PersonID, jiceng_nianshu, jiceng_yueshu);
                     arList.Add(sql);
                     //出生日期，参加工作时间, 这两个是hidden传出来的
                     if (person.chushengriqi.Length == 7)

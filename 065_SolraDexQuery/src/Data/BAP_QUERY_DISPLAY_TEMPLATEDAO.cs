@@ -140,6 +140,9 @@ namespace SolraDex.Query.Data
 
 			if (dt.Rows.Count>0)
 			{
+				table.DisplayTemplateID=id;
+				table.DisplayTemplateName=dt.Rows[0]["DisplayTemplateName"]+"";
+				table.DisplayTemplateDesc=dt.Rows[0]["DisplayTemplateDesc"]+"";
 				table.SqlSelect=dt.Rows[0]["SqlSelect"]+"";
 				table.SqlWhere=dt.Rows[0]["SqlWhere"]+"";
 				table.SqlOrderBy=dt.Rows[0]["SqlOrderBy"]+"";

@@ -40,7 +40,7 @@ namespace SolraDex.Report.Web.Controller
             string plType = request["plType"] != null ? request["plType"] : "";
             string recordID = request["RecordID"] != null ? request["RecordID"] : "";
             string userid = System.Web.HttpContext.Current.Session["User_ID"].ToString();
-            string systemID = System.Web.HttpContext.Current.Session["System_ID"].ToString();
+            string systemID = System.Web.HttpContext.Current.Session["System_ID"] + ""; // set only once the statistics module was opened
             string nodeID = System.Web.HttpContext.Current.Session["Node_ID"].ToString();
 
             string unitStr = request["unitRight"] != null ? request["unitRight"] : "";

@@ -76,7 +76,6 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
             if (displayid != string.Empty)
             {
                 DisplayTemplateSQLClause displaySQL = new DisplayTemplateSQLClause(displayid.ToString());
-                queryGroupId = displaySQL.GroupId;//--"DisplayGroup"
                 string tempWhere = displaySQL.WhereClause;
                 string tmpQueryGroup = string.Empty;
                 string rolelimit = "";
@@ -196,7 +195,6 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
             if (displayid != string.Empty)
             {
                 DisplayTemplateSQLClause displaySQL = new DisplayTemplateSQLClause(displayid.ToString());
-                queryGroupId = displaySQL.GroupId;//--"DisplayGroup"
                 string tempWhere = displaySQL.WhereClause;
                 string tmpQueryGroup = string.Empty;
                 string rolelimit = "";

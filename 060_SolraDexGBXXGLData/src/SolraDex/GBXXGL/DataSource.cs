@@ -69,106 +69,17 @@ namespace SolraDex.GBXXGL
 
 		public static void ExecuteNonQuery(string sql)
 		{
-			if (ExecBatch(sql)) { TSql(sql, false); return; }
-			try
-			{
-				MySqlHelper.ExecuteNonQuery(Braces(sql));
-            }
-			catch (MySqlException ex) when (IsTSql(ex))
-			{
-				TSql(sql, false);
-			}
-			catch(Exception ex)
-			{
-				throw new ApplicationException(sql+ex);
-			}
+			MySqlHelper.TSqlOr(sql, false, s => { MySqlHelper.ExecuteNonQuery(s); return null; });
 		}
 
 		public static DataTable ExecuteQuery(string sql)
 		{
-			DataTable dt = null;
-			if (ExecBatch(sql)) return TSql(sql, true);
-			try
-			{
-				dt = MySqlHelper.ExecuteDataset(Braces(sql)).Tables[0];
-			}
-			catch (MySqlException ex) when (IsTSql(ex))
-			{
-				dt = TSql(sql, true);
-			}
-			catch(Exception ex)
-			{
-				throw new ApplicationException(sql+ex);		
-			}
-			return dt;
+			return MySqlHelper.TSqlOr(sql, true, s => MySqlHelper.ExecuteDataset(s).Tables[0]);
 		}
 
         public static object ExecuteScalar(string sql)
         {
-            object result = null;
-            if (ExecBatch(sql)) return FirstCell(TSql(sql, true));
-            try
-            {
-                result = MySqlHelper.ExecuteScalar(Braces(sql));
-            }
-            catch (MySqlException ex) when (IsTSql(ex))
-            {
-                result = FirstCell(TSql(sql, true));
-            }
-            catch (Exception ex)
-            {
-                throw new ApplicationException(sql + ex);
-            }
-            return result;
-        }
-
-        // The callers' SQL is partly T-SQL that MySqlHelper.GetSQLStr does not turn into MySQL
-        // (#temp tables, SELECT ... INTO, "expr, *", CAST AS int, DECLARE ...). MariaDB refuses such
-        // a batch at parse time (syntax / wrong function or argument count, or a T-SQL "alias = expr" read as a
-        // column, or a SQL Server collation); it then runs through
-        // SqlClient, i.e. the SQL Server stand-in, which rewrites T-SQL for the same database.
-        // SQL Server reads '{guid}' as a uniqueidentifier; MariaDB's UUID columns refuse the braces.
-        private static string Braces(string sql)
-        {
-            return System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'");
-        }
-
-        // GetSQLStr turns only "exec p @a=1" forms into CALL and then drops the batch's other
-        // statements; a batch that calls a procedure the T-SQL way goes to the stand-in instead. So
-        // does one that joins strings with '+' (MariaDB would add them as numbers, without error).
-        private static bool ExecBatch(string sql)
-        {
-            return System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        }
-
-        private static bool IsTSql(MySqlException ex)
-        {
-            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273;
-        }
-
-        private static object FirstCell(DataTable dt)
-        {
-            return dt.Rows.Count > 0 && dt.Columns.Count > 0 ? dt.Rows[0][0] : null;
-        }
-
-        private static DataTable TSql(string sql, bool query)
-        {
-            try
-            {
-                using (SqlConnection con = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]))
-                {
-                    SqlCommand cmd = new SqlCommand(sql, con);
-                    cmd.CommandTimeout = 1000;
-                    DataSet ds = new DataSet();
-                    if (query) new SqlDataAdapter(cmd).Fill(ds);
-                    else { con.Open(); cmd.ExecuteNonQuery(); }
-                    return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
-                }
-            }
-            catch (Exception ex)
-            {
-                throw new ApplicationException(sql + ex);
-            }
+            return MySqlHelper.FirstCell(MySqlHelper.TSqlOr(sql, true, s => MySqlHelper.ExecuteDataset(s).Tables[0]));
         }
 
 		public static void SetPagerData(ActionForm form, int total, int pagesize,int pageno)
@@ -391,7 +302,7 @@ namespace SolraDex.GBXXGL
 					{
 						tx.Rollback();
 					}
-					if (ex is MySqlException && IsTSql((MySqlException)ex)) { TSql(string.Join(";\n", arrSQLst.ToArray()), false); return; }
+					if (ex is MySqlException && MySqlHelper.IsTSql((MySqlException)ex)) { MySqlHelper.TSql(string.Join(";\n", arrSQLst.ToArray()), false); return; }
 
 					throw ex;
 				}

@@ -1,0 +1,21 @@
+using System;
+using Xunit;
+
+// Issue 25, item 7: searching the help page opened from the commons page.
+namespace Commons.Tests
+{
+    public class Issue25CommonsTests
+    {
+        [Fact]
+        public void HelpSearchFindsTheWordInTheOpenedFile()
+        {
+            Assert.Contains("/commons/help.do?url=modules/commons/help/index.htm", Site.Get("/commons/BaseAction.do"));
+            string help = Site.Get("/commons/help.do?url=modules/commons/help/index.htm");
+            Assert.Contains("name=\"url\" value=\"modules/commons/help/index.htm\"", help);
+            string found = Site.Post("/commons/search.do", "url", "modules/commons/help/index.htm", "value", "日志");
+            Assert.Contains("id=spanMethod1>日志</a>", found);
+            Assert.DoesNotContain("没有这个帮助文件", found);
+            Assert.Contains("没有这个帮助文件", Site.Post("/commons/search.do", "url", "modules/commons/help/none.htm", "value", "日志"));
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace DataMove.Tests
+{
+    /// <summary>The export scope, the import helpers (package and local trees, parent check, info sets, member change), the
+    /// transfer-in import and the cadre "same person" step, each as its page reaches it.</summary>
+    public class MoveJobsTests
+    {
+        const string Top = "00000000-0000-0000-0000-000000000000";
+
+        static string Id() { return Guid.NewGuid().ToString(); }
+
+        [Fact]
+        public void ExportScope_CountsTheOrganisationsUnitsAndMembersAndOffersTheirExport()
+        {
+            string d00 = Id(), b00 = Id();
+            ImportTests.Organ(d00, "范围党委");
+            ImportTests.Unit(b00, "范围单位");
+            Db.Exec("update B01 set BJXB0198 = 1 where B00 = @p0; insert into D01_B01_R (RID, D00, B00) values (@p1, @p2, @p0)", b00, Id(), d00);
+            string a00 = ImportTests.PartyMember(d00, "范围党员");
+            Site site = new Site(2000);
+            Assert.Contains("/datamove/InfosWindowAction.do?grpcod=A", site.Send("/datamove/ExportDataNavigationData.do", null));
+            Assert.Contains("<td>A01</td>", site.Send("/datamove/InfosWindowAction.do?grpcod=A", null));
+
+            string scope = site.Send("/datamove/GetDanweiIdByOganIdAction.do", "idsThen=&ids=" + d00);
+            Assert.Contains("<th>组织</th><td>1</td>", scope);
+            Assert.Contains("name=\"B01_ids\" value=\"" + b00 + "\"", scope);
+            Assert.Contains("<th>人员</th><td>1（正式党员 1", scope);
+            Assert.Contains("检查通过", site.Send("/datamove/CanExportDataAction.do", "idsThen=&ids=" + d00));
+            Assert.Contains("不在本节点或不存在", site.Send("/datamove/GetDanweiIdByOganIdAction.do", "idsThen=&ids=" + Id()));
+            ImportTests.Drop(d00, b00, a00);
+        }
+
+        [Fact]
+        public void ImportHelpers_WalkThePackageTreeCheckAParentAndCountMembersLeftOut()
+        {
+            string parent = Id(), child = Id(), b00 = Id();
+            ImportTests.Organ(parent, "包上级党委");
+            ImportTests.Organ(child, "包下级支部");
+            Db.Exec("update PartyMana_Hiber set DmParentCod = @p1, DmParentLev = 1 where DmCod = @p0", child, parent);
+            ImportTests.Unit(b00, "包单位");
+            string a00 = ImportTests.PartyMember(parent, "包内党员");
+            Site site = new Site(2000);
+            string page = site.Send("/datamove/ExportDown.do", "D01_ids=" + parent + "," + child + "&B01_ids=" + b00 + "&A01_ids=" + a00 + "&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false");
+            byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "treepkg.zip", zip), "foldername=([^\"]+)").Groups[1].Value;
+
+            Assert.Contains("<td>" + child + "</td><td>包下级支部</td>", site.Send("/datamove/OrganTreeFromXML.do?foldername=" + folder + "&parentid=New_" + parent, null));
+            string nav = site.Send("/datamove/ImportDataNavigationAction.do?foldername=" + folder, null);
+            Assert.Contains("/datamove/CheckRelation.do", nav);
+            Assert.Contains("不可以", site.Send("/datamove/CheckRelation.do", "relationType=D&foldername=" + folder + "&LocalItem=New_" + parent + "&ParentItem=Local_" + child));
+            Assert.Contains("可以：", site.Send("/datamove/CheckRelation.do", "relationType=D&foldername=" + folder + "&LocalItem=New_" + child + "&ParentItem=Local_" + parent));
+            Assert.Contains("D01,", site.Send("/datamove/ShowInformationAction.do?grpcod=D&ids=D01&foldername=" + folder, null));
+
+            string stayed = ImportTests.PartyMember(parent, "包外党员");
+            Assert.Contains("人员：1 名", site.Send("/datamove/ImportDataCompareAction.do?filePath=" + folder, null));
+            ImportTests.Drop(parent, b00, a00, stayed);
+            ImportTests.Drop(child, null);
+        }
+
+        [Fact]
+        public void TransferIn_PlacesThePackagesOrganisationUnderTheChosenLocalOne()
+        {
+            string local = Id(), moved = Id(), b00 = Id();
+            ImportTests.Organ(local, "转入上级");
+            ImportTests.Organ(moved, "转入支部");
+            ImportTests.Unit(b00, "转入单位");
+            Site site = new Site(2000);
+            string folder = ImportTests.PartyPackageUploaded(site, moved, b00);
+            string nav = site.Send("/datamove/ImportDataZjzNavigationAction.do", "foldername=" + folder + "&toLocalOrgan=转入上级&MoveInDate=2026-12-01&toLocalOrgan_value=" + local);
+            Assert.Contains("New_" + moved + "&gt;Local_" + local, nav.Replace(">Local_", "&gt;Local_"));
+            string first = site.Send("/datamove/ImportDataAction.do", ImportTests.HiddenFields(nav, "/datamove/ImportDataAction.do")
+                + "&B01_ids_Rule=&D01_ids_Rule=" + Uri.EscapeDataString("New_" + moved + ">Local_" + local));
+            ImportTests.RunStages(site, first, "/datamove/ImportShowWindow.do");
+            Assert.Equal(1, Db.Count("select count(*) from PartyMana_Hiber where DmCod = @p0 and DmParentCod = @p1 and DmParentLev = 1", moved, local));
+            Assert.Contains("没有找到数据包", site.Send("/datamove/ImportDataZjzNavigationAction.do", "foldername=../../x&toLocalOrgan=&MoveInDate=&toLocalOrgan_value=" + local));
+            ImportTests.Drop(moved, b00);
+            ImportTests.Drop(local, null);
+        }
+
+        [Fact]
+        public void CadreSamePerson_RewritesThePackagesIdToTheLocalOne()
+        {
+            string a00 = Id(), b00 = Id(), local = Id();
+            ImportTests.Unit(b00, "同人单位");
+            Db.Exec("insert into A01 (A00, A0101, A0104) values (@p0, '包中干部', '1'), (@p1, '本地同一人', '1')", a00, local);
+            Site site = new Site(1011);
+            string page = site.Send("/gbdatamove/ExportDown.do", "A01_ids=" + a00 + "&B01_ids=" + b00 + "&A_ids=A01&B_ids=B01");
+            byte[] zip = site.Download("/modules/gbxxgl/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            ImportTests.Drop(null, null, a00);
+            string up = site.Upload("/gbdatamove/LoadFileAction.do", "gbpkg.zip", zip);
+            string folder = Regex.Match(up, "foldername=([^\"]+)").Groups[1].Value;
+            Assert.Contains("A01,", site.Send("/gbdatamove/GBShowInformationAction.do?grpcod=A&ids=A01&foldername=" + folder, null));
+            Assert.Contains("<td>B01</td>", site.Send("/gbdatamove/InfosWindowAction.do?grpcod=B", null));
+            Assert.Contains("/gbdatamove/UpdateA00.do", site.Send("/gbdatamove/PersonMatchingAction.do", null));
+
+            site.Send("/gbdatamove/UpdateA00.do", "importa00=" + a00 + "&importa00=&a00=" + local + "&a00=");
+            Assert.Matches(local + "</td>.*覆盖", site.Send("/gbdatamove/PersonMatchingAction.do", null));
+            Assert.DoesNotContain(a00, site.Send("/gbdatamove/PersonMatchingAction.do", null));
+            Assert.Equal(1, Db.Count("select count(*) from A01_ImportRelation where A00 = @p0 and ImportA00 = @p1", local, a00));
+            ImportTests.Drop(null, b00, local);
+        }
+    }
+}

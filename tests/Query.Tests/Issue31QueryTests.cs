@@ -1,0 +1,268 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Issue 31: query jobs reached from the pages that list their records (parameters, templates,
+// display templates, reviews, units) and the dquery list. Rows a test adds are removed again.
+namespace Query.Tests
+{
+    public class Issue31QueryTests
+    {
+        static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+        [Fact]
+        public void ParameterEnumItemsAreAddedEditedAndDeleted()
+        {
+            CookieContainer jar = Site.LogOn();
+            string p = Db.Key(), item = Name("项");
+            Db.Exec("insert into BAP_QUERY_PARAMETER (ParaID, TemplateID, PIndex, CName, ParaName, ParaType) values (@p0, @p1, 9, 'x', 'x', 'C')", p, Db.Template);
+            try
+            {
+                Assert.Contains("/query/QueryTemplateTreeAction.do?paraid=" + p, Site.Send("/query/ListBAP_QUERY_PARAMETERAction.do?pageno=0&sort=PIndex desc", null, jar) + Site.Send("/query/ListBAP_QUERY_PARAMETERAction.do", null, jar));
+                Assert.Contains("<p id=\"parameters\"></p>", Site.Send("/query/QueryTemplateTreeAction.do?paraid=" + p, null, jar));   // none yet: an empty list
+                Site.Send("/query/EditTemplateParasAction.do", "action=add&Ptype=C&PdmGrp=&Pvalue=1&Pid=" + p + "&Pname=" + Uri.EscapeDataString(item), jar);
+                string id = Regex.Match(Site.Send("/query/QueryTemplateTreeAction.do?paraid=" + p, null, jar), "'id' : '([^']+)', 'text' : '" + item + "'").Groups[1].Value;
+                Assert.Contains("value=\"" + item + "\"", Site.Send("/query/EditTemplateParasAction.do?action=show&Pid=" + p + "&Paraid=" + id, null, jar));
+                Site.Send("/query/EditTemplateParasAction.do", "action=edit&Ptype=C&PdmGrp=&Pvalue=2&Pid=" + p + "&Paraid=" + id + "&Pname=" + item + "乙", jar);
+                Assert.Contains(item + "乙", Site.Send("/query/QueryTemplateTreeAction.do?paraid=" + p, null, jar));
+                Site.Send("/query/EditTemplateParasAction.do", "action=delete&Pid=" + p + "&Paraid=" + id, jar);
+                Assert.DoesNotContain(item, Site.Send("/query/QueryTemplateTreeAction.do?paraid=" + p, null, jar));
+            }
+            finally { Db.Exec("delete from BAP_QUERY_PARAMETER where ParaID = @p0", p); }
+        }
+
+        [Fact]
+        public void TemplateIsBrowsedShownAndDeletedWithItsParameters()
+        {
+            CookieContainer jar = Site.LogOn();
+            string t = Db.Key(), p = Db.Key(), name = Name("模板");
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, WhereSQL, TemplateSQL, GroupId) values (@p0, @p1, 'A01', 'A00', 'A01.A0104 = ''1''', 'select A01.A00 from A01', 'A')", t, name);
+            Db.Exec("insert into BAP_QUERY_PARAMETER (ParaID, TemplateID, PIndex, CName, ParaName, ParaType) values (@p0, @p1, 1, 'x', 'x', 'C')", p, t);
+            Db.Exec("insert into BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex) values (@p0, @p1, @p2, 1, 1)", Db.Key(), t, Db.Display);
+            try
+            {
+                Assert.Contains("/query/DeleteTemplateAction.do?tempid=" + t, Site.Send("/query/ListBAP_QUERY_TEMPLATEAction.do?sort=TemplateName desc", null, jar) + Site.Send("/query/ListBAP_QUERY_TEMPLATEAction.do?sort=TemplateName", null, jar));
+                Assert.Contains("A01.A0104 = '1'", Site.Send("/query/ShowStandardAction.do?tempId=" + t, null, jar));
+                Assert.Contains("displaytempid=" + Db.Display, Site.Send("/query/QueryBrowseHomePageAction.do?tempid=" + t, null, jar));
+                Assert.Contains("出错", Site.Send("/query/QueryBrowseHomePageAction.do", null, jar));   // neither template nor display template
+                Assert.Contains("已删除", Site.Send("/query/DeleteTemplateAction.do?tempid=" + t, null, jar));
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_PARAMETER where TemplateID = @p0", t)));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", t);
+                Db.Exec("delete from BAP_QUERY_PARAMETER where TemplateID = @p0", t);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", t);
+            }
+        }
+
+        [Fact]
+        public void DisplayTemplateListsItsOrderAndFilterColumns()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Contains("/query/FilterListAction.do?displaytempid=" + Db.Display, Site.Send("/query/ListBAP_QUERY_DISPLAY_TEMPLATEAction.do", null, jar));
+            Assert.Contains("<td>出生日期</td><td>A01</td><td>A0107</td>", Site.Send("/query/OrderColumnsListAction.do?displaytempid=" + Db.Display, null, jar));
+            string filter = Site.Send("/query/FilterListAction.do?displaytempid=" + Db.Display, null, jar);
+            Assert.Contains("<td>姓名</td>", filter);
+            Assert.DoesNotContain("<td>出生日期</td>", filter);   // not a filter column
+        }
+
+        [Fact]
+        public void ReviewIsMadeThePersonCheckAndAPersonsReasonIsShown()
+        {
+            CookieContainer jar = Site.LogOn();
+            string w = Db.Key(), a = Db.Key(), name = Name("审");
+            Db.Person(a, name, "1970-01-01");
+            Db.Exec("insert into BAP_QUERY_TEMPLATE_WHERE (WhereID, WhereSql, WhereDsc) values (@p0, 'A01.A0104 = ''1''', @p1)", w, name + "男");
+            Db.Exec("insert into BAP_QUERY_TEMPLATE_WHERE_R (rid, templateid, whereid) values (@p0, @p1, @p2)", Db.Key(), Db.Template, w);
+            try
+            {
+                Assert.Contains("/query/SetPersonCheckAction.do?ischeck=1&amp;reviewid=" + Db.Review, Site.Send("/query/S_Review_Action.do?option=list", null, jar));
+                Site.Send("/query/SetPersonCheckAction.do?ischeck=1&reviewid=" + Db.Review, null, jar);
+                Assert.Equal("1", Db.Exec("select personCheck from s_review where Reviewid = @p0", Db.Review).ToString());
+                Site.Send("/query/SetPersonCheckAction.do?ischeck=0&reviewid=" + Db.Review, null, jar);   // unticked: no review checks persons
+                Assert.Equal("0", Db.Exec("select personCheck from s_review where Reviewid = @p0", Db.Review).ToString());
+                string reason = Site.Send("/query/getIncludeReasonAction.do?type=person&personA00=" + a + "&templateId=" + Db.Template, null, jar);
+                Assert.Contains("<td>" + name + "男</td><td>A01.A0104 = '1'</td><td>是</td>", reason);
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_TEMPLATE_WHERE_R where whereid = @p0", w);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE_WHERE where WhereID = @p0", w);
+                Db.DropPerson(a);
+            }
+        }
+
+        [Fact]
+        public void UnitsAreFoundByNameAndTheirStaffingIsShown()
+        {
+            CookieContainer jar = Site.LogOn();
+            string b = Db.Key(), c = Db.Key(), name = Name("单位");
+            Db.Exec("insert into B01 (B00, B0101, B0104, B0144B) values (@p0, @p1, @p1, @p2)", b, name, Db.RootUnit);
+            Db.Exec("insert into B01 (B00, B0101, B0104, B0144B) values (@p0, @p1, @p1, @p2)", c, name + "下", b);
+            try
+            {
+                Assert.Contains("/query/showDanWeiListAction.do", Site.Send("/query/ListDWAction.do?treetype=2", null, jar));
+                string found = Site.Send("/query/showDanWeiListAction.do?B0101=" + Uri.EscapeDataString(name), null, jar);
+                Assert.Contains("<span id=\"AllCount\">2</span>", found);
+                Assert.Contains("/query/BZJBQKTJBAction.do?dwid=" + b, found);
+                Assert.Contains("<span id=\"AllCount\">1</span>", Site.Send("/query/showDanWeiListAction.do?B00=" + b, null, jar));
+                Assert.Contains("<span id=\"AllCount\">0</span>", Site.Send("/query/showDanWeiListAction.do?B0101=" + Name("无"), null, jar));
+                Assert.Contains("<h1>" + name + " 编制基本情况</h1>", Site.Send("/query/BZJBQKTJBAction.do?dwid=" + b, null, jar));
+            }
+            finally { Db.Exec("delete from B01 where B00 in (@p0, @p1)", b, c); }
+        }
+
+        [Fact]
+        public void DQueryListsPersonsPageByPage()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Contains("/dquery/DyQueryResultAction.do?sqlFile=PersonList.sql", Site.Send("/query/Guide.do", null, jar));
+            string a = Db.Key(), name = Name("列");
+            Db.Person(a, name, "1970-01-01");
+            try
+            {
+                string page = Site.Send("/dquery/DyQueryResultAction.do?sqlFile=PersonList.sql&keyField=a00&pagesize=1000", null, jar);
+                Assert.Contains(name, page);
+                Assert.Contains("pageno=", Site.Send("/dquery/DyQueryResultAction.do?sqlFile=PersonList.sql&keyField=a00&pagesize=1", null, jar));
+            }
+            finally { Db.DropPerson(a); }
+        }
+
+        [Fact]
+        public void TemplateOfATypeIsAddedModifiedAndDeletedFromTheDesignList()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000002";
+            Assert.Contains("typeid=" + type, Site.Send("/query/DesignHeadAction.do", null, jar));
+            string list = "/query/ListTemplateDesignQueryAction.do?optiontype=1&typeid=" + type, name = Name("设计");
+            Assert.Contains("/query/editTemplateDesignQueryAction.do?type=Add", Site.Send(list, null, jar));
+            Assert.Contains("name=\"TemplateName\"", Site.Send("/query/editTemplateDesignQueryAction.do?type=Add&systemid=1011&nodeid=" + type, null, jar));
+            string id = null;
+            try
+            {
+                Assert.Contains("已保存", Site.Send("/query/SaveTemplateDesignQueryAction.do", "type=Add&TemplateID=&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateName=" + name, jar));
+                id = Db.Exec("select t.TemplateID from BAP_QUERY_TEMPLATE t join BAP_Query_Template_Group_R g on g.QueryTemplateID = t.TemplateID where t.TemplateName = @p0 and g.GroupID = @p1", name, type).ToString();
+                Assert.Contains("id=" + id, Site.Send(list, null, jar));
+                Assert.Contains("value=\"" + name + "\"", Site.Send("/query/editTemplateDesignQueryAction.do?type=Modify&systemid=1011&nodeid=" + type + "&id=" + id, null, jar));
+                Site.Send("/query/SaveTemplateDesignQueryAction.do", "type=Modify&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateID=" + id + "&TemplateName=" + name + "改", jar);
+                Assert.Equal(name + "改", Db.Exec("select TemplateName from BAP_QUERY_TEMPLATE where TemplateID = @p0", id));
+                Assert.Contains("出错", Site.Send("/query/SaveTemplateDesignQueryAction.do", "type=Modify&TemplateID=&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateName=x", jar));   // no template named
+                Assert.Contains("已删除", Site.Send("/query/editTemplateDesignQueryAction.do?type=Delete&nodeid=" + type + "&templist=" + id, null, jar));
+                Assert.Null(Db.Exec("select TemplateID from BAP_QUERY_TEMPLATE where TemplateID = @p0", id));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateName like @p0", name + "%");
+                Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID = @p0", id ?? "");
+                Db.Exec("delete from S_SCHEME_RESOURCE where Name like @p0", name + "%");
+            }
+        }
+
+        [Fact]
+        public void TemplateTypesAndDisplayTemplatesArePickedForTheSuperQuery()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Contains("/query/TypeTemplateTreeAction.do?CodeValue=ChaXunMuBan", Site.Send("/query/SuperQueryAction.do", null, jar));
+            Assert.Contains("<td>0a0e0000-0000-4000-8000-000000000002</td><td>人员查询</td>", Site.Send("/query/TypeTemplateTreeAction.do?CodeValue=ChaXunMuBan", null, jar));
+            Assert.DoesNotContain("<td>", Site.Send("/query/TypeTemplateTreeAction.do?CodeValue=NoSuchType", null, jar));
+            Assert.Contains("/query/TypeTemplateTreeAction.do?CodeValue=ChaXunMuBan", Site.Send("/query/TemplateTypeTreeListAction.do", null, jar));
+            Assert.Contains("/query/SuperQueryTemplateAction.do?group=A", Site.Send("/query/SuperQueryAction.do", null, jar));
+            Assert.Contains("<td>" + Db.Display + "</td><td>人员基本信息</td>", Site.Send("/query/SuperQueryTemplateAction.do?group=A", null, jar));
+            Assert.DoesNotContain(Db.Display, Site.Send("/query/SuperQueryTemplateAction.do?group=B", null, jar));
+            Assert.Contains("<td>" + Db.Display + "</td>", Site.Send("/query/ListQueryDisplayTemplateAction.do", null, jar));
+        }
+
+        [Fact]
+        public void TemplateTypesAreAddedEditedAndTemplatesMovedBetweenThem()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = Name("分类"), t = Db.Key(), id = null;
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, GroupId) values (@p0, @p1, 'A')", t, name);
+            Db.Exec("insert into BAP_Query_Template_Group_R (QueryTemplateID, GroupID) values (@p0, '0a0e0000-0000-4000-8000-000000000002')", t);
+            try
+            {
+                Assert.Contains("name=\"sType\" value=\"Add\"", Site.Send("/query/DesignHeadAction.do", null, jar));
+                Assert.Contains("/query/GudingQueryListAction.do", Site.Send("/query/Guide.do", null, jar));
+                Assert.Contains("常用人员查询", Site.Send("/query/GudingQueryListAction.do", null, jar));   // the seeded fixed-query types
+                Site.Send("/query/TemplateGroupManageAction.do", "sType=Add&systemid=1011&GDesc=d&pIndex=0&GName=" + name, jar);
+                id = Db.Exec("select CodeID from BAP_CT_QUERY_TEMPLATE_TYPE where CodeName = @p0", name).ToString();
+                Assert.Contains("value=\"" + name + "\"", Site.Send("/query/TemplateGroupManageAction.do?sType=GetCTInfo&gNode=" + id, null, jar));
+                Site.Send("/query/TemplateGroupManageAction.do", "sType=Modi&GDesc=d2&pIndex=1&gNode=" + id + "&GName=" + name + "改", jar);
+                Assert.Equal(name + "改", Db.Exec("select CodeName from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID = @p0", id));
+                string move = Site.Send("/query/TemplateChangeGroupAction.do?systemid=1011&templates=" + t, null, jar);
+                Assert.Contains("name=\"goupid\" value=\"" + t + "\"", move);
+                Assert.Contains("value=\"0a0e0000-0000-4000-8000-000000000007\"", move);   // the seeded fixed-query type
+                Site.Send("/query/TemplateGroupManageAction.do", "sType=ChangeGroup&goupid=" + t + "&gNode=" + id, jar);
+                Assert.Equal(id, Db.Exec("select GroupID from BAP_Query_Template_Group_R where QueryTemplateID = @p0", t));
+                Assert.Contains("不能删除", Site.Send("/query/TemplateGroupManageAction.do?sType=Del&gNode=" + id, null, jar));   // it holds a template
+                Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID = @p0", t);
+                Site.Send("/query/TemplateGroupManageAction.do?sType=Del&gNode=" + id, null, jar);
+                Assert.Null(Db.Exec("select CodeID from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID = @p0", id));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID = @p0", t);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", t);
+                Db.Exec("delete from BAP_CT_QUERY_TEMPLATE_TYPE where CodeName like @p0", name + "%");
+            }
+        }
+
+        [Fact]
+        public void TemplateGetsItsDisplayTemplatesFromTheDesignList()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000002";
+            string t = Db.Key();
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, GroupId) values (@p0, 'rel', 'A')", t);
+            Db.Exec("insert into BAP_Query_Template_Group_R (QueryTemplateID, GroupID) values (@p0, @p1)", t, type);
+            try
+            {
+                Assert.Contains("/query/ListViewTemplateAction.do?optiontype=1&amp;systemid=1011&amp;typeid=" + type + "&amp;nodeid=" + t, Site.Send("/query/ListTemplateDesignQueryAction.do?optiontype=1&typeid=" + type, null, jar));
+                string pick = Site.Send("/query/ListViewTemplateAction.do?optiontype=1&systemid=1011&nodeid=" + t, null, jar);
+                Assert.Contains("action=\"/query/SaveQueryTemplateRelationAction.do\"", pick);
+                Assert.Contains("name=\"viewlist\" value=\"" + Db.Display + "\" >", pick);   // offered, not yet used
+                Site.Send("/query/SaveQueryTemplateRelationAction.do", "optiontype=1&typeid=" + type + "&templateid=" + t + "&viewlist=" + Db.Display + ",7d4017bd-fdb9-4b5d-bdcb-87890fc4c552&defaultview=" + Db.Display, jar);
+                Assert.Equal(2L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", t)));
+                Assert.Equal(Db.Display, Db.Exec("select DisplayTemplateID from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0 and IsDefault = 1", t).ToString());
+                Site.Send("/query/SaveQueryTemplateRelationAction.do", "optiontype=1&typeid=" + type + "&templateid=" + t + "&viewlist=" + Db.Display + "&defaultview=", jar);   // no default named: none is default
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0 and IsDefault = 1", t)));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", t);
+                Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID = @p0", t);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", t);
+            }
+        }
+
+        [Fact]
+        public void DisplayTemplateOfATypeIsAddedModifiedAndCopiedWithItsColumns()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000003";
+            string list = Site.Send("/query/ListTemplateDesignViewAction.do?typeid=" + type, null, jar), name = Name("显示");
+            Assert.Contains("/query/EditDisplayQueryTemplateAction.do?type=Add&amp;nodeid=" + type, list);
+            Assert.Contains("TemplateId=" + Db.Display, list);
+            Assert.Contains("value=\"人员基本信息\"", Site.Send("/query/EditDisplayQueryTemplateAction.do?type=Modify&nodeid=" + type + "&TemplateId=" + Db.Display, null, jar));
+            try
+            {
+                Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Add&TemplateID=&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateName=" + name, jar);
+                string id = Db.Exec("select t.DisplayTemplateID from BAP_QUERY_DISPLAY_TEMPLATE t join BAP_Query_Display_Template_Group_R g on g.DisplayTemplateID = t.DisplayTemplateID where t.DisplayTemplateName = @p0 and g.GroupID = @p1", name, type).ToString();
+                Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Modify&TemplateDesc=d2&GroupID=A&nodeid=" + type + "&TemplateID=" + id + "&TemplateName=" + name + "改", jar);
+                Assert.Equal(name + "改", Db.Exec("select DisplayTemplateName from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = @p0", id));
+                Assert.Contains("出错", Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Modify&TemplateID=&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateName=x", jar));   // no template named
+                Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Save&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateID=" + Db.Display + "&TemplateName=" + name + "副本", jar);
+                Assert.Equal(4L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_DISPLAY_COLUMNS c join BAP_QUERY_DISPLAY_TEMPLATE t on t.DisplayTemplateID = c.DisplayTemplateId where t.DisplayTemplateName = @p0", name + "副本")));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_DISPLAY_COLUMNS where DisplayTemplateId in (select DisplayTemplateID from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0)", name + "%");
+                Db.Exec("delete from BAP_Query_Display_Template_Group_R where DisplayTemplateID in (select DisplayTemplateID from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0)", name + "%");
+                Db.Exec("delete from S_SCHEME_RESOURCE where Name like @p0", name + "%");
+                Db.Exec("delete from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0", name + "%");
+            }
+        }
+    }
+}

@@ -1,0 +1,267 @@
+using System;
+using System.Data;
+using Xunit;
+
+// Issue 24: the stat jobs reached through their pages' forms, on rows made here and removed again.
+namespace Stat.Tests
+{
+    public class Issue24Tests
+    {
+        static string Id() { return Guid.NewGuid().ToString(); }
+
+        [Fact]
+        public void TemplateAddedAndEditedThroughItsFormsStaysInItsGroup()
+        {
+            string form = Site.Get("/stat/AddStat_RptTemplatesAction.do?gid=" + Db.Gid);
+            Assert.DoesNotContain("name=\"Gid\"", form);
+            Assert.Equal("redirect:/stat/ListStat_RptTemplatesAction.do?gid=" + Db.Gid,
+                Site.Post("/stat/AddStat_RptTemplatesAction.do", "actionAdd", "1", "gid", Db.Gid, "Name", "组内表样", "Cmpodr", "8"));
+            string tid = Db.Scalar("select Tid from Stat_RptTemplates where Name = '组内表样'").ToString();
+            try
+            {
+                Assert.Contains("name=\"gid\" value=\"" + Db.Gid + "\"", Site.Get("/stat/UpdateStat_RptTemplatesAction.do?bap_sys_id=" + tid));
+                Site.Post("/stat/UpdateStat_RptTemplatesAction.do", "actionUpdate", "1", "bap_sys_id", tid, "gid", Db.Gid, "Tid", tid, "Name", "组内表样改", "Cmpodr", "8");
+                Assert.Equal(new object[] { Db.Gid, "组内表样改" }, Db.Query("select cast(Gid as char), Name from Stat_RptTemplates where Tid = @p0", tid).Rows[0].ItemArray);
+            }
+            finally { Db.Drop(tid); }
+        }
+
+        [Fact]
+        public void CoverPositionAddedThroughItsFormIsShownInTheCover()
+        {
+            Assert.Contains("name=\"PosRow\"", Site.Get("/stat/AddStat_RptCoverPosAction.do"));
+            string cid = Id();
+            Db.Exec("insert into Stat_RptCatalog (Cid, SystemId, Name, OrderId) values (@p0, 2015, '封面年度', 9)", cid);
+            try
+            {
+                Site.Post("/stat/AddStat_RptCoverPosAction.do", "actionAdd", "1", "Cid", cid, "Dsc", "年度", "TblName", "Stat_RptCatalog", "FldName", "Name", "PosSheet", "0", "PosRow", "5", "PosCol", "3");
+                Assert.Contains("<td>0</td><td>5</td><td>3</td><td>Stat_RptCatalog表Name字段</td><td>封面年度</td>", Site.Get("/stat/dlgCoverAction.do?cid=" + cid + "&gid=" + Db.Gid + "&uid="));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCoverPos where Cid = @p0", cid);
+                Db.Exec("delete from Stat_RptCatalog where Cid = @p0", cid);
+            }
+        }
+
+        [Fact]
+        public void ChecksSavedFromTheirPageAreShownThereAndAFormulaWithoutComparisonIsRefused()
+        {
+            string tid = Db.Template("审核页表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SaveCheckInfoAction.do\"", Site.Get("/stat/DefineCheckAction.do?curTid=" + tid));
+                Assert.Contains("没有比较符", Site.Post("/stat/VerifyCheckAction.do", "Check", "1+2#", "TextPageNum", "2"));
+                Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "1>=2#2=3#", "CheckDsc", "甲#乙#", "CheckType", "0#3#", "TextPageNum", "3");
+                string page = Site.Get("/stat/DefineCheckAction.do?curTid=" + tid);
+                Assert.Contains("<td>2</td><td>4</td><td>2=3</td><td>乙</td>", page);
+                Assert.Contains("value=\"0#3#\"", page);
+                Assert.DoesNotContain("System.Data.DataRow", page);
+            }
+            finally { Db.Drop(tid); }
+        }
+
+        [Fact]
+        public void ComputeFormulaSavedFromItsPageIsShownThereAndABadOneIsRefused()
+        {
+            string tid = Db.Template("计算页表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SaveComptAction.do\"", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,2]=[1,1]+[1,2]");
+                Assert.Contains(">[2,2]=[1,1]+[1,2]</textarea>", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                Assert.Contains("没有比较符", Site.Post("/stat/CheckComptAction.do", "CheckCompt", "[1,1]+[1,2]"));
+                Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,2]=[1,1]+[1,2]");
+                Assert.Equal(1, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptComputeRCDfn where Tid = @p0", tid)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptComputeRCDfn where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
+        public void CellIndicatorPageCarriesTheSaveFormForItsAreaAndRefusesACellOutsideAreas()
+        {
+            string tid = Db.Template("指标页表");
+            try
+            {
+                string keys = "/stat/CellReferAction.do?Tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&sheet=0";
+                string page = Site.Get(keys + "&row=4&col=3");
+                Assert.Contains("action=\"/stat/SaveCellReferAction.do\"", page);
+                Assert.Contains("name=\"rid\" value=\"1\"", page);
+                Assert.DoesNotContain("System.Data.DataRow", page);
+                Assert.Contains("<h1>出错</h1>", Site.Get(keys + "&row=9&col=9"));
+            }
+            finally { Db.Drop(tid); }
+        }
+
+        [Fact]
+        public void CellsOwnSqlIsSavedFromTheIndicatorPage()
+        {
+            string tid = Db.Template("取数语句表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SaveSjyyAction.do\"", Site.Get("/stat/CellReferAction.do?Tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&sheet=0&row=3&col=2"));
+                Assert.Contains("success", Site.Post("/stat/SaveSjyyAction.do", "Tid", tid, "relrid", "1", "rowid", "1", "colid", "2", "sql", "select count(*) from A01", "desc", "人数"));
+                Assert.Equal(new object[] { "select count(*) from A01", 10 }, Db.Query("select JoinStr, SqlTyp from Stat_RptRCDfn where Tid = @p0 and RowId = 1 and ColId = 2", tid).Rows[0].ItemArray);
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptRCDfn where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
+        public void AreaIndicatorIsSavedFromItsPageAndAReferenceOfAnotherSizeIsRefused()
+        {
+            string tid = Db.Template("区域指标表");
+            try
+            {
+                string keys = "Tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid;
+                Assert.Contains("action=\"/stat/SaveRangeReferAction.do\"", Site.Get("/stat/RangeReferAction.do?" + keys + "&sheet=0&row=3&col=2"));
+                string same = Db.Cid + "," + Db.Gid + "," + Db.Tid + ",1";
+                Assert.Equal("保存成功", Site.Post("/stat/SaveRangeReferAction.do", "tid", tid, "cid", Db.Cid, "gid", Db.Gid, "rid", "1", "content", "[1,1]*3", "Info", same));
+                Assert.Contains("value=\"" + same + "\"", Site.Get("/stat/RangeReferAction.do?" + keys + "&sheet=0&row=3&col=2"));
+                Db.Exec("insert into Stat_RptAreaDfn (Tid, RelRid, ShId, AbsRow, AbsCol, RowNum, ColNum, OrderId) values (@p0, 2, 0, 10, 2, 3, 1, 2)", tid);
+                Assert.Contains("大小与原来区域大小不符", Site.Post("/stat/SaveRangeReferAction.do", "tid", tid, "cid", Db.Cid, "gid", Db.Gid, "rid", "1", "content", "[1,1]", "Info", Db.Cid + "," + Db.Gid + "," + tid + ",2"));
+            }
+            finally { Db.Drop(tid); }
+        }
+
+        [Fact]
+        public void PostilsOfATemplateAreListedAndOneIsDeletedFromTheList()
+        {
+            string tid = Db.Template("批注列表表"), file = Id();
+            Db.Exec("insert into Stat_RptCellPostil (Tid, RelRid, RowId, ColId, StyleFile) values (@p0, 1, 2, 1, @p1)", tid, file);
+            Db.Exec("insert into Stat_RptPostil_Files (FileId, FileName, FileCellData) values (@p0, @p0, @p1)", file, new byte[] { 1 });
+            try
+            {
+                string page = Site.Get("/stat/ShowAllPostilAction.do?curTid=" + tid);
+                Assert.Contains("<td>单元格报表说明</td><td>1</td><td>2</td><td>1</td>", page);
+                Assert.Contains("/stat/DeletePostilTemplateAction.do?bap_sys_id=" + file, page);
+                Site.Get("/stat/DeletePostilTemplateAction.do?bap_sys_id=" + file + "&curTid=" + tid);
+                Assert.Equal(0, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptPostil_Files where FileId = @p0", file)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCellPostil where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
+        public void UnitOrderIsSavedFromTheUnitsPage()
+        {
+            string a = Db.Unit("顺序甲", Db.Top, Db.Tid), b = Db.Unit("顺序乙", Db.Top, Db.Tid);
+            try
+            {
+                Site.Post("/stat/ChangePartyOrder.do", "uids", b + "," + a);
+                Assert.Equal("1,0", Db.Scalar("select Uorder from Stat_RptUnits where Uid = @p0", a) + "," + Db.Scalar("select Uorder from Stat_RptUnits where Uid = @p0", b));
+            }
+            finally
+            {
+                foreach (string u in new[] { a, b })
+                    foreach (string t in new[] { "Stat_RptUnits", "Stat_RptUnits_Periods_R", "Stat_RptUnitRptRelate" })
+                        Db.Exec("delete from " + t + " where Uid = @p0", u);
+                Db.Exec("delete from Stat_RptUnits_Hiber where DmCod in (@p0, @p1)", a, b);
+            }
+        }
+
+        [Fact]
+        public void UnitsChosenReportsAreCheckedTogetherFromTheirPage()
+        {
+            string tid = Db.Template("批量校核表"), uid = Db.Unit("批量校核单位", Db.Top, tid);
+            try
+            {
+                Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "1>=2#", "CheckDsc", "一行不小于二行#", "CheckType", "0#", "TextPageNum", "2");
+                Site.PostXml("/stat/SaveAction.do?uid=" + uid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid,
+                    "<Workbook><Styles/><Worksheet><Table><Row Index=\"3\"><Cell Index=\"2\"><Data>1</Data></Cell></Row><Row Index=\"4\"><Cell Index=\"2\"><Data>5</Data></Cell></Row></Table></Worksheet></Workbook>");
+                Assert.Contains("name=\"tidlist\" size=\"80\" value=\"" + tid + "\"", Site.Get("/stat/SelectReportAction.do?Uid=" + uid));
+                Assert.Contains("<td>一行不小于二行</td><td>第1行第1列的值1 小于 第2行第1列的值5</td>", Site.Post("/stat/MutiCheckAction.do", "uidlist", uid, "tidlist", tid));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptUnitRptRelate where Uid = @p0", uid);
+                Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
+        public void TemplateIsMatchedCellByCellWithLastYearsFromTheTemplatesPage()
+        {
+            string tid = Db.Template("对照表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SetCompareCellAction.do\"", Site.Get("/stat/TemplatesTreeAction.do?gid=" + Db.Gid + "&cid=" + Db.Cid));
+                Assert.Contains("完成匹配区域(1)部分(4)个单元格", Site.Post("/stat/SetCompareCellAction.do", "type", "Template", "tid", tid, "lastTid", Db.Tid));
+                Assert.Equal(4, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptCompareTempCell where Tid = @p0", tid)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCompareTempCell where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
+        public void PeriodsPageListsThePeriodsWithTheirLinks()
+        {
+            string pid = Id();
+            Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '测试时期', 9)", pid, Db.Root);
+            try
+            {
+                string page = Site.Get("/stat/PeriodsTreeAction.do");
+                Assert.Contains("<td>测试时期</td><td>" + pid + "</td>", page);
+                Assert.Contains("/stat/SelectCurrentPeriodsAction.do?Pid=" + pid, page);
+            }
+            finally { Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid); }
+        }
+
+        [Fact]
+        public void ReportsChosenForAUnitOnItsPageAreSavedAndAMalformedListIsReported()
+        {
+            string tid = Db.Template("选择表"), uid = Db.Unit("选择单位", Db.Top, Db.Tid);
+            try
+            {
+                string cgt = Db.Cid + "," + Db.Gid + "," + tid;
+                string page = Site.Get("/stat/SelectReportAction.do?Uid=" + uid);
+                Assert.Contains("<td>" + cgt + "</td>", page);
+                Assert.Contains(">" + Db.Cid + "," + Db.Gid + "," + Db.Tid + "</textarea>", page);
+                Assert.Contains("保存成功", Site.Post("/stat/SelectReportSave.do", "Uid", uid, "CGTIDs", Db.Cid + "," + Db.Gid + "," + Db.Tid + ";" + cgt));
+                Assert.Equal(2, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptUnitRptRelate where Uid = @p0", uid)));
+                Assert.Contains("出现异常", Site.Post("/stat/SelectReportSave.do", "Uid", uid, "CGTIDs", cgt + ";" + Db.Cid));
+                Assert.Contains("/stat/ResetReportAction.do?uid=" + uid, Site.Get("/stat/SelectReportAction.do?Uid=" + uid));
+                Site.Get("/stat/ResetReportAction.do?uid=" + uid);
+                Assert.Equal(0, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptUnitRptRelate where Uid = @p0", uid)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptUnitRptRelate where Uid = @p0", uid);
+                Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
+        public void GeneratedCellSqlKeepsConditionsWithQuotesAsWritten()
+        {
+            string tid = Db.Template("引号表");
+            try
+            {
+                Db.Exec("insert into Stat_RptRCDfn (Tid, RelRid, RowId, ColId, CdtStr, SqlTyp) values (@p0, 1, 0, 1, @p1, 1)", tid, "A01.A0101='O''Neil'");
+                Assert.Contains("生成完毕", Site.Get("/stat/GenSpAction.do?Cid=" + Db.Cid + "&Tid=" + tid));
+                Assert.Equal("A01.A0101='O''Neil'", Db.Scalar("select SQL3 from Stat_RptCellSql where Tid = @p0 and RowId = 1 and ColId = 1", tid));
+                Assert.Contains("a01.A0101='O''Neil'", Db.Scalar("select SqlView from Stat_RptTemplates where Tid = @p0", tid).ToString());
+            }
+            finally
+            {
+                foreach (string t in new[] { "Stat_RptCellSql", "Stat_RptRCDfn" })
+                    Db.Exec("delete from " + t + " where Tid = @p0", tid);
+                Db.Drop(tid);
+                Db.Exec("drop procedure [Stat_AutoData" + tid + "]");
+            }
+        }
+    }
+}
