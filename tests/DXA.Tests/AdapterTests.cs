@@ -58,4 +58,31 @@ public partial class DxaTests
             Sql("delete from Z_ReceiveQueue where MsgID='" + odd + "' or MsgText like '%" + node + "%'");
         }
     }
+
+    [Fact]
+    public void StatReplyGoesRoundAndTheStatHandlerSetsTheSubmitState()
+    {
+        string node = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), cid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
+        try
+        {
+            Sql("insert into Stat_RptNodePeriods(Pid,SystemID,NodeId,Description,OrderID) values('" + pid + "',2015,'" + node + "','适配器',1)");
+            Sql("insert into Stat_RptPeriodsCatalog_R(Pid,Cid,CidDesc) values('" + pid + "','" + cid + "','适配器')");
+            Sql("insert into Stat_RptUnits_Periods_R(Uid,Pid,NodeID) values('" + uid + "','" + pid + "','" + node + "')");
+            Sql("insert into Stat_RptUnitSubmit(Uid,SubmitUid,SubmitLevel,Cid,State) values('" + uid + "','" + uid + "',1,'" + cid + "','1')");
+            // the upper node's answer to a submission (020 SubmitUtil sends the submission itself): queued by 052
+            var reply = new SolraDex.DXA.Adapter.StatDataManage.StatMsg { MsgType = "sendupsuccess", MsgState = "2", cid = cid };
+            Assert.Equal("success", SolraDex.DXA.Adapter.StatDataManage.MsgManage.CreateMessage(Node, node, ConStr, "2015", reply));
+
+            RunAdapter();
+            Assert.Equal("2", Sql("select State from Stat_RptUnitSubmit where Uid='" + uid + "'"));
+        }
+        finally
+        {
+            Sql("delete from Stat_RptUnitSubmit where Uid='" + uid + "'");
+            Sql("delete from Stat_RptUnits_Periods_R where Uid='" + uid + "'");
+            Sql("delete from Stat_RptPeriodsCatalog_R where Pid='" + pid + "'");
+            Sql("delete from Stat_RptNodePeriods where Pid='" + pid + "'");
+            Sql("delete from Z_ReceiveQueue where MsgText='" + cid + "'");
+        }
+    }
 }
