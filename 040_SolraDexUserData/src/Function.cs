@@ -178,9 +178,7 @@ namespace SolraDex.User.Data
 			// A role grant is hidden for any function the user has a row of their own for,
 			// whatever that row's RightValue is. So a user row with RightValue 0 withholds a
 			// function that a role would give.
-			// Only granted rows count (RightValue > 0), on the role side as on the user side: a role
-			// row left unticked (0) gives nothing.
-			strRoleOK = "select FunctionId,RightValue from BAP_Role_Function_R where RightValue > 0 and RoleID in (select Role_ID from Bap_User_Role where user_id = '" + EscapeSql(strUserID) + "') and " +
+			strRoleOK = "select FunctionId,RightValue from BAP_Role_Function_R where RoleID in (select Role_ID from Bap_User_Role where user_id = '" + EscapeSql(strUserID) + "') and " +
 				"FunctionId not in (select FunctionId from BAP_User_Function_R where UserID = '" + EscapeSql(strUserID) + "')";
 			strUserOK = "select FunctionId,RightValue from BAP_User_Function_R where UserID = '" + EscapeSql(strUserID) + "' and RightValue > 0";
 			strUnion = strRoleOK + " union " + strUserOK;

@@ -351,7 +351,8 @@ namespace SolraDex.BAP.Util
         // MySQL (#temp tables, SELECT ... INTO, "expr, *", CAST AS int, DECLARE, CONVERT with a style,
         // [guid-named] tables, BACKUP/RESTORE ...). MariaDB refuses such a batch at parse time (syntax /
         // wrong function or argument count, or a T-SQL "alias = expr" read as a column, or a SQL Server
-        // collation); it then runs through SqlClient, i.e. the SQL Server stand-in, which rewrites
+        // collation, or a name in OVER (..) that MariaDB takes for the select list's alias); it then
+        // runs through SqlClient, i.e. the SQL Server stand-in, which rewrites
         // T-SQL for the same database, as 065 and 045 run all theirs. GetSQLStr turns only
         // "exec p @a=1" forms into CALL and drops the batch's other statements, so a batch that calls
         // a procedure the T-SQL way goes to the stand-in first; so does one that joins strings with
@@ -371,7 +372,7 @@ namespace SolraDex.BAP.Util
 
         public static bool IsTSql(MySqlException ex)
         {
-            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273;
+            return ex.Number == 1064 || ex.Number == 1582 || ex.Number == 1305 || ex.Number == 1054 || ex.Number == 1273 || ex.Number == 4016;
         }
 
         /// <summary>Runs sql through SqlClient on conStr (else "DBConStr"): its first table, or an empty one.</summary>

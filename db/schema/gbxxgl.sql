@@ -951,9 +951,19 @@ ALTER TABLE BJJA16 ADD COLUMN IF NOT EXISTS BJJA1610 VARCHAR(50), ADD COLUMN IF 
 -- the unit code table (report.sql) searched by name or hand code from batch maintenance (PLWHGetDWInfoFromGZW)
 CREATE TABLE IF NOT EXISTS G099 (DmCod VARCHAR(50) NOT NULL PRIMARY KEY, DmCpt VARCHAR(200), DmLevCod VARCHAR(100), InpFrq INT, DmOrder INT);
 ALTER TABLE G099 ADD COLUMN IF NOT EXISTS DmHnd VARCHAR(50);
--- a saved roster row's professional title as the young-cadre roster writes it and both history rosters read it
--- (GetHistoryStandardPersonListData, GetHistoryNQGBPersonListData, SaveNQGBPersonListData)
-ALTER TABLE BAP_PersonListData_Standard_History ADD COLUMN IF NOT EXISTS A06_A0601 VARCHAR(500);
+-- a roster row is written under the row class's names (BAP_PersonListData_Standard add/addHis: A0101, A0201B,
+-- A0144B, A0601B) and read under the roster's (both history rosters, SaveNQGBPersonListData, 069 ExportStandardPersonListInWord:
+-- af_A0101, A02_A0215_All_MingCe, A01_A0144_2, A06_A0601): the names read give the values written
+ALTER TABLE BAP_PersonListData_Standard DROP COLUMN IF EXISTS af_A0101, DROP COLUMN IF EXISTS A02_A0215_All_MingCe,
+  DROP COLUMN IF EXISTS A01_A0144_2, DROP COLUMN IF EXISTS A06_A0601;
+ALTER TABLE BAP_PersonListData_Standard ADD COLUMN af_A0101 VARCHAR(100) AS (A0101) VIRTUAL,
+  ADD COLUMN A02_A0215_All_MingCe VARCHAR(500) AS (A0201B) VIRTUAL, ADD COLUMN A01_A0144_2 VARCHAR(200) AS (A0144B) VIRTUAL,
+  ADD COLUMN A06_A0601 VARCHAR(500) AS (A0601B) VIRTUAL;
+ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS af_A0101, DROP COLUMN IF EXISTS A02_A0215_All_MingCe,
+  DROP COLUMN IF EXISTS A01_A0144_2, DROP COLUMN IF EXISTS A06_A0601;
+ALTER TABLE BAP_PersonListData_Standard_History ADD COLUMN af_A0101 VARCHAR(100) AS (A0101) VIRTUAL,
+  ADD COLUMN A02_A0215_All_MingCe VARCHAR(500) AS (A0201B) VIRTUAL, ADD COLUMN A01_A0144_2 VARCHAR(200) AS (A0144B) VIRTUAL,
+  ADD COLUMN A06_A0601 VARCHAR(500) AS (A0601B) VIRTUAL;
 -- a unit's list and PAD template points per node (the unit-order grid GridAction, ResourceOption, the org tree DAO)
 CREATE TABLE IF NOT EXISTS S_SCHEME_POINT_B01_R (B00 CHAR(36) NOT NULL, NodeID CHAR(36) NOT NULL, List_POINTID CHAR(36), PAD_POINTID CHAR(36),
   PRIMARY KEY (B00, NodeID));

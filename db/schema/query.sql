@@ -287,7 +287,7 @@ BEGIN
     EXECUTE IMMEDIATE CONCAT('INSERT INTO ywsh_err (A00, TemplateID, IsRemind) SELECT DISTINCT A01.A00, ', QUOTE(tid), ', ', rem,
       ' FROM A01 ', IFNULL(ryfanwei, ''), ' ', IFNULL(Unitstr, ''),
       ' INNER JOIN (', IF(IFNULL(UserRight, '') = '', 'SELECT A00 FROM A01', UserRight), ') ur ON ur.a00 = A01.A00',
-      ' INNER JOIN (SELECT DISTINCT ', mt, '.', mf, ' AS chk FROM ', mt, ' ', js, IF(TRIM(ws) = '', '', CONCAT(' WHERE (', ws, ')')),
+      ' INNER JOIN (SELECT DISTINCT ', mt, '.', mf, ' AS chk FROM ', mt, ' ', js, IF(TRIM(ws) = '', '', IF(LOWER(LEFT(TRIM(ws), 5)) = 'where', CONCAT(' ', ws), CONCAT(' WHERE (', ws, ')'))),
       ') e ON e.chk = A01.A00');
   END LOOP;
   CLOSE cur;

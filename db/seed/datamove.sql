@@ -41,9 +41,11 @@ INSERT INTO s_ProduceList (ProduceID, TblName, PName) SELECT 'A11', 'A11', 'synA
 -- trips abroad (A12): the info set and the fields its import file carries, for the cadre systems
 INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A12', '出国（境）情况', 'A', 0);
 INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength, IsPrim) VALUES
+  ('d4a12000-0000-4000-8000-000000000000', 'A12', 'A00', '人员主键', 'C', 36, 1),
   ('d4a12000-0000-4000-8000-000000000001', 'A12', 'A1201', '国家（地区）', 'C', 200, 0),
   ('d4a12000-0000-4000-8000-000000000002', 'A12', 'A1237', '出国（境）时间', 'C', 50, 0),
   ('d4a12000-0000-4000-8000-000000000003', 'A12', 'A1217', '出国（境）事由', 'C', 200, 0),
-  ('d4a12000-0000-4000-8000-000000000004', 'A12', 'BJXA1212', '所去地区', 'C', 200, 0);
+  ('d4a12000-0000-4000-8000-000000000004', 'A12', 'BJXA1212', '所去地区', 'C', 200, 0),
+  ('d4a12000-0000-4000-8000-000000000005', 'A12', 'BJXA1201', '国家（地区）代码', 'C', 200, 0);
 INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
   SELECT ID, s.SystemID FROM s_FieldsDefine, (SELECT 1011 SystemID UNION SELECT 1013) s WHERE ID LIKE 'd4a12000-0000-4000-8000-%';

@@ -73,6 +73,11 @@ INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
 INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES ('A01', '人员基本信息', 'A', 1), ('B01', '单位基本信息', 'B', 1);
 INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField, IsDisplayField)
   SELECT f.ID, 1011, f.ID, 1, 1, 1 FROM s_FieldsDefine f WHERE f.TblCod = 'A01' AND f.FldCod IN ('A0101', 'A0104', 'A0107');
+-- the administrator's role may use those query fields (the field trees join UserRight.GetFieldsRight)
+INSERT INTO Bap_Role_FieldsDefine_R (RoleID, FieldID, RightValue)
+  SELECT '22222222-2222-2222-2222-222222222222', c.ID, 1 FROM S_FieldDefine_SysID c INNER JOIN s_FieldsDefine f ON f.ID = c.S_FieldDefineID
+  WHERE c.SystemID = 1011 AND c.IsQryField = 1 AND f.TblCod = 'A01' AND f.FldCod IN ('A0101', 'A0104', 'A0107')
+    AND NOT EXISTS (SELECT 1 FROM Bap_Role_FieldsDefine_R r WHERE r.RoleID = '22222222-2222-2222-2222-222222222222' AND r.FieldID = c.ID);
 
 -- sample units (root unit named by the RootB00 constant, one child) and persons with a reserve row,
 -- in the root org node, so the lists and trees have rows of their own
@@ -83,6 +88,13 @@ INSERT IGNORE INTO B01_Node_R (B00, NodeID, PK) VALUES
   ('0a0e0009-0000-4000-8000-000000000001', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', '1'),
   ('0a0e0009-0000-4000-8000-000000000002', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', '1');
 INSERT IGNORE INTO s_Constant (CName, CValue) VALUES ('RootB00', '0a0e0009-0000-4000-8000-000000000001');
+-- their unit codes and places (the unit list starts from the node's first top-level ZB02 unit)
+INSERT IGNORE INTO ZB02 (DmCod, DmCpt, DmAbr1, DmLevCod, InpFrq) VALUES
+  ('0a0e0009-0000-4000-8000-000000000001', '示例局', '示例局', '001', 1),
+  ('0a0e0009-0000-4000-8000-000000000002', '示例局办公室', '办公室', '001001', 1);
+INSERT IGNORE INTO ZB02_Hiber (DmCod, DmParentCod, DmParentLev) VALUES
+  ('0a0e0009-0000-4000-8000-000000000001', '00000000-0000-0000-0000-000000000000', 0),
+  ('0a0e0009-0000-4000-8000-000000000002', '0a0e0009-0000-4000-8000-000000000001', 1);
 INSERT IGNORE INTO A01 (A00, A0101, A0104, A0107, BJXA0109) VALUES
   ('0a0e000a-0000-4000-8000-000000000001', '王一', '1', '1975-03-01', '1'),
   ('0a0e000a-0000-4000-8000-000000000002', '王二', '2', '1985-06-01', '1');
@@ -98,9 +110,9 @@ INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, Co
 INSERT IGNORE INTO BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, Description, CodeValue, PIndex, ParentID, PUB_STATUS, SystemID) VALUES
   ('0a0e0000-0000-4000-8000-000000000006', '固定查询', '固定查询模板目录', 'GuDingChaXun', 4, '0a0e0000-0000-4000-8000-000000000006', 1, 1011),
   ('0a0e0000-0000-4000-8000-000000000007', '常用人员查询', '常用的人员查询', 'GuDingChaXun_RenYuan', 1, '0a0e0000-0000-4000-8000-000000000006', 1, 1011);
-INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, Template_Desc, MainTable, MainField, WhereSQL, JoinSQL, TypeID, GroupId, IsAdvanced, PIndex) VALUES
-  ('0a0e0001-0000-4000-8000-000000000002', '未填出生日期', '出生日期未填写', 'A01', 'A00', 'A01.A0107 is null', '', '0a0e0000-0000-4000-8000-000000000005', 'a', 0, 2),
-  ('0a0e0001-0000-4000-8000-000000000003', '全部人员', '所有人员', 'A01', 'A00', '1=1', '', '0a0e0000-0000-4000-8000-000000000002', 'A', 0, 3);
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE (TemplateID, TemplateName, Template_Desc, MainTable, MainField, TemplateSQL, WhereSQL, JoinSQL, TypeID, GroupId, IsAdvanced, PIndex) VALUES
+  ('0a0e0001-0000-4000-8000-000000000002', '未填出生日期', '出生日期未填写', 'A01', 'A00', 'select A01.A00 from A01', 'where A01.A0107 is null', '', '0a0e0000-0000-4000-8000-000000000005', 'a', 0, 2),
+  ('0a0e0001-0000-4000-8000-000000000003', '全部人员', '所有人员', 'A01', 'A00', NULL, '1=1', '', '0a0e0000-0000-4000-8000-000000000002', 'A', 0, 3);
 INSERT IGNORE INTO BAP_Query_Template_Group_R (QueryTemplateID, GroupID) VALUES
   ('0a0e0001-0000-4000-8000-000000000002', '0a0e0000-0000-4000-8000-000000000005'),
   ('0a0e0001-0000-4000-8000-000000000003', '0a0e0000-0000-4000-8000-000000000002');

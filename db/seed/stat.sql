@@ -35,5 +35,7 @@ CALL Stat_Create_RptUserDataTbl_CID('5ca70000-0000-4000-8000-0000000000c1');
 INSERT IGNORE INTO JB_SystemID (SystemID, SystemName) VALUES (2015, '统计报表');
 -- check scopes (CheckUtil: 1 rows, 2 columns, 3 rows and columns, 4 between tables)
 INSERT IGNORE INTO Stat_RptCheckScope (ScopeId, ScopeDesc) VALUES ('1', '行校核'), ('2', '列校核'), ('3', '行列校核'), ('4', '表间校核');
+-- confirmations of a cell's feedback (FeedBackConfirm reads DmType 1)
+INSERT IGNORE INTO Stat_RptFeedbackCmdInfo (DmCod, DmCpt, DmType) VALUES ('1', '数据无误', 1), ('2', '数据已修改', 1);
 INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES
   ('5ca70000-0000-4000-8000-0000000000f1', '统计报表', '/stat/statIndex.do?SystemId=2015', 50);

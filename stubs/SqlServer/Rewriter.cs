@@ -1263,6 +1263,17 @@ static class Rewriter
             }
             i = j + 1;
         }
+        // a name in OVER (..) is the FROM's column, as in T-SQL, not the select list's alias of that name (MariaDB's reading)
+        var aliases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        for (int k = 2; k < end; k++) if (l[k - 1].Is("AS") && l[k].K is 'w' or 'q') aliases.Add(l[k].T);
+        for (int k = 1; k + 1 < end; k++)
+            if (l[k].Is("OVER") && l[k + 1].K == 'g')
+            {
+                var o = l[k + 1].Kids;
+                for (int m = 0; m < o.Count; m++)
+                    if (o[m].K is 'w' or 'q' && aliases.Contains(o[m].T) && !(m > 0 && o[m - 1].Op(".")) && !(m + 1 < o.Count && o[m + 1].Op(".")))
+                        o[m] = Raw("COALESCE(" + Text(o[m]) + ")");
+            }
         // only assignments: SELECT x, .. INTO @v, .. [LIMIT 1], which gives no rows back, as in T-SQL; when a variable
         // takes in its own value (SELECT @s = @s + x FROM t runs over every row) the := select goes into a derived
         // table whose rows are counted INTO @__rows, so no rows come back either

@@ -87,8 +87,8 @@ namespace DataMove.Tests
         public void MessageBag_Export_PacksTheQueuedMessageAndUploadUnpacksIt()
         {
             string msgid = Guid.NewGuid().ToString();
-            Db.Exec("insert into Z_SendQueue (MsgID, MsgType, SourceNodeID, PhysicalNodeID, NodeList, EventType, MsgText, ReceiveTime, MsgState, MsgVersion, MsgLevel, SystemID)"
-                + " values (@p0, '2', @p1, @p1, '', 'webmsg_party', '<x/>', getdate(), 1, '1', 1, 2000)", msgid, Db.Root);
+            Db.Exec("insert into Z_SendQueue (MsgID, MsgType, SourceNodeID, PhysicalNodeID, NodeList, EventType, MsgText, ReceiveTime, MsgState, MsgVersion, PackageID, MsgLevel, SystemID)"
+                + " values (@p0, '2', @p1, @p1, '', 'webmsg_party', '<x/>', getdate(), 1, '1', @p2, 1, 2000)", msgid, Db.Root, Guid.NewGuid().ToString());
             Site site = new Site(2000);
             string page = site.Send("/datamoveobbevik/ExportAction.do", "operate=1&SystemType=WW&bagsize=5000");
             string href = Regex.Match(page, "href=\"(/modules/DataMoveObbevik/ExportBag/[^\"]+\\.rar)\"").Groups[1].Value;

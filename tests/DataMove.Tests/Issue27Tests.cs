@@ -126,6 +126,8 @@ namespace DataMove.Tests
             Db.Exec("update B01 set BJXB0198 = 1 where B00 = @p0; insert into D01_B01_R (RID, D00, B00) values (@p1, @p2, @p0)", b00, Id(), d00);
             Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1); insert into A01_Node_R (A00, NodeID) values (@p0, @p2)", a00, name, Db.Root);
             Site site = new Site(2000);
+            string tree = Regex.Match(site.Send("/datamove/ExportDataNavigationData.do", null), "href=\"(/datamove/OrganTreeAction.do[^\"]*)\"").Groups[1].Value;
+            Assert.Contains("<td>" + d00 + "</td>", site.Send(tree.Replace("&amp;", "&"), null));
             string units = site.Send("/datamove/DanweiListAction.do", "idsThen=&ids=" + d00);
             Assert.Contains("name=\"B01_ids\" value=\"" + b00 + "\"", units);
             Assert.DoesNotContain("System.Collections", units);

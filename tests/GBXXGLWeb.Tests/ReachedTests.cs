@@ -170,7 +170,7 @@ namespace GBXXGLWeb.Tests
             try
             {
                 Db.Exec("insert into BAP_PersonListName_Standard_History (RecordID, UserID, RecordName, ModifiedDate) values (@p0, '33333333-3333-3333-3333-333333333333', @p1, '2026-01-01')", list, name);
-                Db.Exec("insert into BAP_PersonListData_Standard_History (RecordID, B00, A00, A0107, af_A0101) values (@p0, @p1, @p2, '1980.01', @p3)", row, unit, a00, name);
+                Db.Exec("insert into BAP_PersonListData_Standard_History (RecordID, B00, A00, A0107, A0101) values (@p0, @p1, @p2, '1980.01', @p3)", row, unit, a00, name);
                 Db.Exec("insert into BAP_PersonList_Name_Data_Standard_History (RecordID, ListRecordID, PersonRecordID) values (@p0, @p1, @p2)", Db.Key(), list, row);
                 Db.Exec("insert into A02_Function (RecordID, A00, A0201B) values (@p0, @p1, @p2)", Db.Key(), a00, unit);
                 string page = Site.Get("/gbxxgl/GetHistoryStandardPersonListData.do?RecordID=" + list + "&B00=" + unit);

@@ -11,6 +11,16 @@ namespace Query.Tests
     {
         static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
 
+        /// <summary>Removes the scheme resources (and their point, node-type and node rows) a saved template published under the name.</summary>
+        static void DropResources(string name)
+        {
+            const string res = "(select ID from S_SCHEME_RESOURCE where Name like @p0)";
+            Db.Exec("delete from S_SCHEME_NODE_R where Point_Resource in (select RID from S_SCHEME_POINT_RESOURCE_R where ResourceID in " + res + ")", name + "%");
+            Db.Exec("delete from s_scheme_resource_nodetype_r where resourceid in " + res, name + "%");
+            Db.Exec("delete from S_SCHEME_POINT_RESOURCE_R where ResourceID in " + res, name + "%");
+            Db.Exec("delete from S_SCHEME_RESOURCE where Name like @p0", name + "%");
+        }
+
         [Fact]
         public void ParameterEnumItemsAreAddedEditedAndDeleted()
         {
@@ -44,7 +54,8 @@ namespace Query.Tests
             {
                 Assert.Contains("/query/DeleteTemplateAction.do?tempid=" + t, Site.Send("/query/ListBAP_QUERY_TEMPLATEAction.do?sort=TemplateName desc", null, jar) + Site.Send("/query/ListBAP_QUERY_TEMPLATEAction.do?sort=TemplateName", null, jar));
                 Assert.Contains("A01.A0104 = '1'", Site.Send("/query/ShowStandardAction.do?tempId=" + t, null, jar));
-                Assert.Contains("displaytempid=" + Db.Display, Site.Send("/query/QueryBrowseHomePageAction.do?tempid=" + t, null, jar));
+                Assert.Contains("/query/ReloadDisplayTemplateAction.do?tempid=" + t + "&amp;displaytempid=" + Db.Display, Site.Send("/query/QueryBrowseHomePageAction.do?tempid=" + t, null, jar));
+                Assert.Contains("/query/GetSqlstrAction.do?forward=success&amp;tempid=" + t + "&displaytempid=" + Db.Display, Site.Send("/query/ReloadDisplayTemplateAction.do?tempid=" + t + "&displaytempid=" + Db.Display, null, jar));
                 Assert.Contains("出错", Site.Send("/query/QueryBrowseHomePageAction.do", null, jar));   // neither template nor display template
                 Assert.Contains("已删除", Site.Send("/query/DeleteTemplateAction.do?tempid=" + t, null, jar));
                 Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_PARAMETER where TemplateID = @p0", t)));
@@ -103,7 +114,7 @@ namespace Query.Tests
             Db.Exec("insert into B01 (B00, B0101, B0104, B0144B) values (@p0, @p1, @p1, @p2)", c, name + "下", b);
             try
             {
-                Assert.Contains("/query/showDanWeiListAction.do", Site.Send("/query/ListDWAction.do?treetype=2", null, jar));
+                Assert.Contains("action=\"/query/showDanWeiListAction.do\"", Site.Send("/query/Guide.do", null, jar));
                 string found = Site.Send("/query/showDanWeiListAction.do?B0101=" + Uri.EscapeDataString(name), null, jar);
                 Assert.Contains("<span id=\"AllCount\">2</span>", found);
                 Assert.Contains("/query/BZJBQKTJBAction.do?dwid=" + b, found);
@@ -156,7 +167,7 @@ namespace Query.Tests
             {
                 Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateName like @p0", name + "%");
                 Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID = @p0", id ?? "");
-                Db.Exec("delete from S_SCHEME_RESOURCE where Name like @p0", name + "%");
+                DropResources(name);
             }
         }
 
@@ -260,9 +271,44 @@ namespace Query.Tests
             {
                 Db.Exec("delete from BAP_QUERY_DISPLAY_COLUMNS where DisplayTemplateId in (select DisplayTemplateID from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0)", name + "%");
                 Db.Exec("delete from BAP_Query_Display_Template_Group_R where DisplayTemplateID in (select DisplayTemplateID from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0)", name + "%");
-                Db.Exec("delete from S_SCHEME_RESOURCE where Name like @p0", name + "%");
+                DropResources(name);
                 Db.Exec("delete from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0", name + "%");
             }
+        }
+
+        [Fact]
+        public void ReviewIsAddedByPickingItsCheckTemplates()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Contains("/query/ReViewTemplate.do?option=add", Site.Send("/query/S_Review_Action.do?option=list", null, jar));
+            const string check = "0a0e0001-0000-4000-8000-000000000002";   // seeded check template 未填出生日期
+            Assert.Contains("name=\"xhtemplateid\" value=\"" + check + "\"", Site.Send("/query/ReViewTemplate.do?option=add", null, jar));
+            Assert.Contains("value=\"" + check + "\" checked", Site.Send("/query/ReViewTemplate.do?option=edit&reviewid=" + Db.Review, null, jar));
+            string name = Name("审");
+            try
+            {
+                string form = "option=add&reviewid=&templateid=0a0e0001-0000-4000-8000-000000000003&xhtemplateid=" + check + "&remindinfo=1&name=";
+                Site.Send("/query/S_Review_Action.do", form, jar);   // no name: nothing is saved
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from s_review where Name = ''")));
+                Site.Send("/query/S_Review_Action.do", form + name, jar);
+                Assert.Equal(1, Convert.ToInt32(Db.Exec("select t.IsRemind from s_review r join s_Review_Template_R t on t.Reviewid = r.Reviewid where r.Name = @p0 and t.TemplateId = @p1", name, check)));
+            }
+            finally
+            {
+                Db.Exec("delete from s_Review_Template_R where Reviewid in (select Reviewid from s_review where Name = @p0)", name);
+                Db.Exec("delete from s_review where Name = @p0", name);
+            }
+        }
+
+        [Fact]
+        public void DesignHomeLeadsThroughTheSystemsTypeTreeToTheDesignLists()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Contains("/query/TemplateDesignHome.do", Site.Send("/query/Guide.do", null, jar));
+            Assert.Contains("/query/TemplateDesignTreeDisplayAction.do?codevalue=ChaXunMuBan&amp;systemid=1011", Site.Send("/query/TemplateDesignHome.do", null, jar));
+            string tree = Site.Send("/query/TemplateDesignTreeDisplayAction.do?codevalue=ChaXunMuBan&systemid=1011", null, jar);
+            Assert.Contains("/query/ListTemplateDesignViewAction.do?typeid=0a0e0000-0000-4000-8000-000000000003", tree);
+            Assert.DoesNotContain("typeid=", Site.Send("/query/TemplateDesignTreeDisplayAction.do?codevalue=NoSuchType&systemid=1011", null, jar));
         }
     }
 }

@@ -124,8 +124,8 @@ namespace Report.Tests
             Db.Exec("INSERT INTO A02_Function (RecordID, A00, A0201B, A02_Order) VALUES (@p2, @p0, @p4, '2'), (@p3, @p1, @p4, '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
             // the rows 061 prepared for the user's group, ordered by the posts' order (A02_Function.A02_Order)
             Db.Exec("DELETE FROM BAP_PersonListData_Standard WHERE B00 = @p0", U1);
-            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, af_A0101) SELECT @p2, GroupID, @p0, @p1, '议题甲' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A1, Guid.NewGuid().ToString());
-            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, af_A0101) SELECT @p2, GroupID, @p0, @p1, '议题乙' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A2, Guid.NewGuid().ToString());
+            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '议题甲' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A1, Guid.NewGuid().ToString());
+            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '议题乙' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A2, Guid.NewGuid().ToString());
             string text = ReportTests.WordText(Site.Bytes(ReportTests.Link(Site.Send("/report/ExportStandardPersonListInWord.do", "plType=0&RecordID=&gkType=&isContent=0&B00s=" + U1), ".doc")));
             Assert.True(text.IndexOf("议题乙") >= 0 && text.IndexOf("议题乙") < text.IndexOf("议题甲"), text);
 

@@ -69,6 +69,14 @@ namespace SqlServer.Tests
         }
 
         [Fact]
+        public void OverOrdersByTheColumnNotTheSelectListsAliasOfThatName()
+        {
+            // DanweiPaixuByGuikouAction: row_number() over (order by inpfrq) .. as inpfrq numbers units by their stored order
+            var t = Q("select b00, row_number() over (order by inpfrq)-1 as inpfrq from (select 'a' as b00, 3 as inpfrq union all select 'b', 1) t order by inpfrq");
+            Assert.Equal(new object[] { "b", "a" }, Col(t));
+        }
+
+        [Fact]
         public void IsNullOfMaxPlusOneCountsUp()
         {
             // NianQingGanBuAction: the next ID of a person's rows; ISNULL takes its first argument's type

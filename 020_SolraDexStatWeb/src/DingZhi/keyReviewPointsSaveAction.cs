@@ -46,6 +46,13 @@ using SolraDex.ezWeb.Controller;
                         sql = string.Format(sql, sRecordID, sName, sIsMany);
                         DataSource.ExecuteNonQuery(sql);
                     }
+                // The page lists the review points (of the year when Cid is given) with their cells, for the forms on each.
+                string where = sCid == "" ? "" : " where p.Cid=@p0";
+                string conStr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
+                form.Ctx.Put("points", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conStr, System.Data.CommandType.Text,
+                    "select p.RecordId, p.Name, p.IsMany, p.Cid from Stat_RptKeyReviewPoints p" + where + " order by p.OrderId", new System.Data.SqlClient.SqlParameter("@p0", sCid)).Tables[0]);
+                form.Ctx.Put("cells", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conStr, System.Data.CommandType.Text,
+                    "select c.RecordId, c.RowId, c.ColId, c.[SQL], c.IsUName from Stat_RptKeyReviewPointsRCDfn c inner join Stat_RptKeyReviewPoints p on p.RecordId=c.RecordId" + where + " order by c.RowId, c.ColId", new System.Data.SqlClient.SqlParameter("@p0", sCid)).Tables[0]);
 				return mapping.FindForward("success");;
 			}
 			

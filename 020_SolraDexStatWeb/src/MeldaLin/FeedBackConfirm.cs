@@ -66,8 +66,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                             Dsc += strss[1];
                             Dsc += strss[2] + ":<br/>";
                             Dsc += strss[3] + "<br/>";
-                            strrow = strss[2].Substring(strss[2].IndexOf("行") + 1, strss[2].IndexOf("列") - strss[2].IndexOf("行"));
-                            strcol = strss[2].Substring(strss[2].IndexOf("列") + 1, strss[2].IndexOf("的") - strss[2].IndexOf("列"));
+                            strrow = strss[2].Substring(strss[2].IndexOf("行") + 1, strss[2].IndexOf("列") - strss[2].IndexOf("行") - 1);
+                            strcol = strss[2].Substring(strss[2].IndexOf("列") + 1, strss[2].IndexOf("的") - strss[2].IndexOf("列") - 1);
                         }
                         string value = name + "第" + strrow + "行第" + strcol + "列有以下审核信息:<br/>" + Dsc + "确认信息为:" + dr["Dmcpt"] + "<br/><br/>";
                         val += value;

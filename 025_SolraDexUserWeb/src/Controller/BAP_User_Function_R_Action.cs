@@ -55,9 +55,11 @@ namespace SolraDex.User.Web.Controller
 					{
 						for(int k=0;k<dt.Rows.Count;k++)
 						{
-							hidendata+=dt.Rows[k]["FunctionID"].ToString()+",";
+							// a role's row left unticked (RightValue 0) grants nothing
+							if(Convert.ToInt32(dt.Rows[k]["RightValue"])>0)
+								hidendata+=dt.Rows[k]["FunctionID"].ToString()+",";
 						}
-						hidendata=hidendata.Substring(0,hidendata.Length-1);
+						hidendata=hidendata.TrimEnd(',');
 						//for调用
 						form.Ctx.Put("HidenData",hidendata);
 					}
@@ -214,9 +216,10 @@ namespace SolraDex.User.Web.Controller
 						{
 							for(int k=0;k<dt1.Rows.Count;k++)
 							{
-								hidendata+=dt1.Rows[k]["FunctionID"].ToString()+",";
+								if(Convert.ToInt32(dt1.Rows[k]["RightValue"])>0)
+									hidendata+=dt1.Rows[k]["FunctionID"].ToString()+",";
 							}
-							hidendata=hidendata.Substring(0,hidendata.Length-1);
+							hidendata=hidendata.TrimEnd(',');
 						}
 
 

@@ -123,7 +123,7 @@ class AcceptDataMultiAction : SolraDex.ezWeb.Controller.Action
 
                     unzipArr[i] = strDestDirectory;
 
-                    string strSaveAsFile = Path.Combine(Constant.AppPath, "modules\\stat\\doc\\acceptData");
+                    string strSaveAsFile = Path.Combine(Constant.AppPath, "modules\\stat\\doc\\AcceptData");
                     strSaveAsFile = Path.Combine(strSaveAsFile, strZipFile);
 
                     upFile.SaveAs(strSaveAsFile);
@@ -161,7 +161,7 @@ class AcceptDataMultiAction : SolraDex.ezWeb.Controller.Action
             string saveAsFile = tempArr[pIndex].ToString();
 
             string unzipBaseDirectory = Constant.AppPath + "modules\\stat\\doc\\AcceptData";
-            string saveAsBaseDirectory = Path.Combine(Constant.AppPath, "modules\\stat\\doc\\acceptData");
+            string saveAsBaseDirectory = Path.Combine(Constant.AppPath, "modules\\stat\\doc\\AcceptData");
             if (!IsInsideFolder(PostfilesDestDirectory, unzipBaseDirectory) || !IsInsideFolder(saveAsFile, saveAsBaseDirectory))
             {
                 strError = "文件路径错误";
@@ -182,7 +182,7 @@ class AcceptDataMultiAction : SolraDex.ezWeb.Controller.Action
                 ArrayList Filereader = new ArrayList();
                 for (int i = 0; i < files.Length; i++)
                 {
-                    string[] Filename = files[i].Split('\\');
+                    string[] Filename = files[i].Split('\\', '/');
                     int len = Filename.Length - 1;
                     string Filename1 = Filename[len].ToLower().Replace(".xml", "");
                     if (Filename1 == "stat_rptunits")
@@ -227,7 +227,7 @@ class AcceptDataMultiAction : SolraDex.ezWeb.Controller.Action
                     for (int i = 0; i < Filereader.Count; i++)
                     {
 
-                        string[] Filename = Filereader[i].ToString().Split('\\');
+                        string[] Filename = Filereader[i].ToString().Split('\\', '/');
                         int len = Filename.Length - 1;
                         string Filename1 = Filename[len].ToLower().Replace(".xml", "");
                         if (Filename1 != "stat_rptunitsubmit" && Filename1 != "stat_rptunits_periods_r")

@@ -1,0 +1,30 @@
+using System;
+using Xunit;
+
+// Cadre web module (061/060): leftovers of issues 23 and 30 (unit order in a category, …).
+namespace GBXXGLWeb.Tests
+{
+    public class LeftoverTests
+    {
+        static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+        [Fact]
+        public void UnitOrderInACategory_ListsTheUnitsInTheirOrder_AndChecksAnOrder()
+        {
+            string u1 = Db.Key(), u2 = Db.Key(), gk = Name("K");
+            try
+            {
+                Db.Unit(u1, Name("甲"), null, null);
+                Db.Unit(u2, Name("乙"), null, null);
+                Db.Exec("update B01 set BJXB0121 = @p0, BJXB0123 = @p1 where B00 = @p2", gk, "2", u1);
+                Db.Exec("update B01 set BJXB0121 = @p0, BJXB0123 = @p1 where B00 = @p2", gk, "1", u2);
+                string page = Site.Get("/gbxxgl/DanweiPaixuByGuikouAction.do?doType=list&GKCode=JB04&GuiKou=" + gk);
+                Assert.Contains("name=\"arrb00\" size=\"60\" value=\"" + u2 + "," + u1 + "\"", page);
+                Assert.Contains("name=\"newfrq\" value=\",0,1\"", page);
+                Assert.StartsWith(";B00," + u2 + "|porder,1", Site.Post("/gbxxgl/GetGuikouInfoAction.do", "guikouid", gk, "GKCode", "JB04", "newfrq", ",0,1"));
+                Assert.StartsWith("false", Site.Post("/gbxxgl/GetGuikouInfoAction.do", "guikouid", gk, "GKCode", "JB04", "newfrq", ",1,2"));
+            }
+            finally { Db.DropUnit(u1); Db.DropUnit(u2); }
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Net;
+using Xunit;
+
+// Issue 31, second pass: the condition-field trees reached from 查询 and the unit list on the seed.
+namespace Query.Tests
+{
+    public class QueryReachedMoreTests
+    {
+        const string AdminRole = "22222222-2222-2222-2222-222222222222";
+
+        [Fact]
+        public void ConditionFieldTreeShowsOnlyTheFieldsTheRoleMayQuery()
+        {
+            CookieContainer jar = Site.LogOn();
+            string tbl = "ZQ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string[] ids = { Db.Key(), Db.Key(), Db.Key() };
+            Db.Exec("insert into s_infsetdefine (TblCod, TableDsc, GrpCod, IsSingleRecord, IsCanDel) values (@p0, @p1, 'A', 1, 1)", tbl, "条件集" + tbl);
+            try
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Db.Exec("insert into s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp) values (@p0, @p1, @p2, @p3, 'C')", ids[i], tbl, tbl + "0" + i, "字段" + i);
+                    Db.Exec("insert into S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField) values (@p0, 1011, @p0, 1, 1)", ids[i]);
+                    if (i < 2)   // the third field is not granted to the role
+                        Db.Exec("insert into Bap_Role_FieldsDefine_R (RoleID, FieldID, RightValue) values (@p0, @p1, 1)", AdminRole, ids[i]);
+                }
+                Assert.Contains("/query/ExtQueryTypeListAction.do?forward=tree&amp;QryOrRctj=1", Site.Send("/query/Guide.do", null, jar) + Site.Send("/query/ExtQueryTypeListAction.do?QryOrRctj=1", null, jar));
+                string tables = Site.Send("/query/ExtQueryTypeListAction.do?forward=tree&QryOrRctj=1", null, jar);
+                Assert.Contains("name=\"tblcod\" value=\"" + tbl + "\"", tables);
+                string fields = Site.Send("/query/ExtQueryTypeListAction.do?forward=tree&nodetype=Table&QryOrRctj=1&tblcod=" + tbl, null, jar);
+                Assert.Contains("字段0（" + tbl + "." + tbl + "00", fields);
+                Assert.DoesNotContain("字段2", fields);
+                // two sets at once; an order that is no field list is ignored (default: by field code)
+                string both = Site.Send("/query/ExtQueryTreeListAction.do", "forward=success&nodetype=Table&QryOrRctj=1&tblcod=" + tbl + "&tblcod=A01&orderfields=" + Uri.EscapeDataString("FldCod desc;x"), jar);
+                Assert.Contains("<td>出生日期</td>", both);
+                Assert.True(both.IndexOf("<td>字段0</td>") < both.IndexOf("<td>字段1</td>"));
+                Assert.DoesNotContain("字段2", both);
+            }
+            finally
+            {
+                foreach (string id in ids)
+                {
+                    Db.Exec("delete from Bap_Role_FieldsDefine_R where FieldID = @p0", id);
+                    Db.Exec("delete from S_FieldDefine_SysID where ID = @p0", id);
+                    Db.Exec("delete from s_FieldsDefine where ID = @p0", id);
+                }
+                Db.Exec("delete from s_infsetdefine where TblCod = @p0", tbl);
+            }
+        }
+
+        [Fact]
+        public void InfoSetsAreListedByTheirGroup()
+        {
+            CookieContainer jar = Site.LogOn();
+            string grp = "Q" + Guid.NewGuid().ToString("N").Substring(0, 5), t1 = grp + "T1", t2 = grp + "T2";
+            Db.Exec("insert into s_infsetdefine (TblCod, TableDsc, GrpCod, IsSingleRecord, IsCanDel) values (@p0, '集一', @p2, 1, 1), (@p1, '集二', @p2, 0, 1)", t1, t2, grp);
+            try
+            {
+                Assert.Contains("/query/ShowTableAction.do?grpCode=A", Site.Send("/query/Guide.do", null, jar));
+                string page = Site.Send("/query/ShowTableAction.do", "grpCode=" + grp, jar);
+                Assert.Contains("<td>" + t1 + "</td><td>集一</td><td>" + grp + "</td><td>1</td>", page);
+                Assert.Contains("<td>" + t2 + "</td><td>集二</td>", page);
+                Assert.DoesNotContain("<td>A01</td>", page);
+                Assert.DoesNotContain(t1, Site.Send("/query/ShowTableAction.do?grpCode=" + grp + "X", null, jar));   // no such group: an empty list
+            }
+            finally { Db.Exec("delete from s_infsetdefine where GrpCod = @p0", grp); }
+        }
+
+        [Fact]
+        public void QueryIsSavedAsACommonQueryAndRunFromTheCatalogue()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = "常用" + Guid.NewGuid().ToString("N").Substring(0, 6), a = Db.Key(), b = Db.Key();
+            Db.Person(a, name + "甲", null);
+            Db.Person(b, name + "乙", null);
+            try
+            {
+                string result = Site.Send("/query/GetSqlstrAction.do", "forward=success&tempid=" + Db.Template + "&displaytempid=" + Db.Display + "&para=" + Db.NameParam + "=" + Uri.EscapeDataString(name + "甲"), jar);
+                Assert.Contains("name=\"param\" value=\"para=" + Db.NameParam + "=" + name + "甲\"", result);
+                string save = "tempID=" + Db.Template + "&displaytempID=" + Db.Display + "&param=" + Uri.EscapeDataString("para=" + Db.NameParam + "=" + name + "甲") + "&queryName=" + Uri.EscapeDataString(name);
+                Assert.Contains("常用查询已保存", Site.Send("/query/SaveQueryTemplateAction.do", save, jar));
+                Assert.Contains("该模板已存在", Site.Send("/query/SaveQueryTemplateAction.do", save, jar));   // same name again
+                string tree = Site.Send("/query/TemplateTypeListAction.do?id=0a0e0000-0000-4000-8000-000000000001", null, jar);
+                string link = System.Text.RegularExpressions.Regex.Match(tree, "<a href=\"(/query/GetSqlstrAction.do\\?[^\"]+)\">" + name + "</a>").Groups[1].Value;
+                string run = Site.Send(WebUtility.HtmlDecode(link).Replace(name + "甲", Uri.EscapeDataString(name + "甲")), null, jar);
+                Assert.Contains(name + "甲", run);
+                Assert.DoesNotContain(name + "乙", run);
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_QUERYTEMPLATE where QueryName = @p0", name);
+                Db.DropPerson(a);
+                Db.DropPerson(b);
+            }
+        }
+
+        [Fact]
+        public void SelectedDisplayTemplatesOfATypeAreDeletedTogether()
+        {
+            CookieContainer jar = Site.LogOn();
+            string type = Db.Key(), name = "删显示" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                foreach (string n in new[] { "甲", "乙" })
+                    Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Add&TemplateID=&GroupID=A&TemplateDesc=x&nodeid=" + type + "&TemplateName=" + Uri.EscapeDataString(name + n), jar);
+                var ids = System.Text.RegularExpressions.Regex.Matches(Site.Send("/query/ListTemplateDesignViewAction.do?typeid=" + type, null, jar), "name=\"SelectedItems\" value=\"([^\"]+)\"");
+                Assert.Equal(2, ids.Count);
+                Assert.Contains("出错", Site.Send("/query/QueryDisplayTemplateBusinessAction.do", "type=Delete&nodeid=" + type, jar));   // none chosen
+                string page = Site.Send("/query/QueryDisplayTemplateBusinessAction.do", "type=Delete&nodeid=" + type + "&SelectedItems=" + ids[0].Groups[1].Value + "&SelectedItems=" + ids[1].Groups[1].Value, jar);
+                Assert.Contains("/query/ListTemplateDesignViewAction.do?typeid=" + type, page);
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0", name + "%")));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateName like @p0", name + "%");
+                Db.Exec("delete from BAP_Query_Display_Template_Group_R where GroupID = @p0", type);
+            }
+        }
+
+        [Fact]
+        public void PersonsChosenOnAResultAreCheckedByTheReviewTemplates()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = "校核" + Guid.NewGuid().ToString("N").Substring(0, 6), a = Db.Key(), b = Db.Key();
+            Db.Person(a, name + "无生日", null);
+            Db.Person(b, name + "有生日", "1980-05-05");
+            try
+            {
+                string result = Site.Send("/query/GetSqlstrAction.do", "forward=success&tempid=" + Db.Template + "&displaytempid=" + Db.Display + "&para=" + Db.NameParam + "=" + Uri.EscapeDataString(name), jar);
+                Assert.Contains("name=\"persons\" value=\"" + a + "\" form=\"checkPersons\"", result);
+                Assert.Contains("action=\"/query/CheckDataListAction.do\"", result);
+                string check = Site.Send("/query/CheckDataListAction.do", "persons=" + a + "&persons=" + b, jar);
+                Assert.Contains("<td>" + name + "无生日</td><td></td><td>出生日期未填写</td>", check);   // the seeded check 未填出生日期
+                Assert.DoesNotContain(name + "有生日", check);
+            }
+            finally
+            {
+                Db.DropPerson(a);
+                Db.DropPerson(b);
+            }
+        }
+
+        [Fact]
+        public void UnitListStartsFromTheSeededTopUnit()
+        {
+            CookieContainer jar = Site.LogOn();
+            string page = Site.Send("/query/ListDWAction.do?treetype=2", null, jar);
+            Assert.Contains("<table border=\"1\" id=\"objects\">", page);   // no crash on index 0: a top-level ZB02 unit of the node exists
+        }
+    }
+}
