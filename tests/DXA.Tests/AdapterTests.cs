@@ -10,6 +10,18 @@ using HT = SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes;
 // (the stand-in on the started site), comes back as received and is applied by the handler of its type.
 public partial class DxaTests
 {
+    static object Sql(string sql, params object[] values)
+    {
+        using (var cn = new System.Data.SqlClient.SqlConnection(ConStr))
+        {
+            var cmd = new System.Data.SqlClient.SqlCommand(sql, cn);
+            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+            cn.Open();
+            object v = cmd.ExecuteScalar();
+            return v == DBNull.Value ? null : v;
+        }
+    }
+
     static void RunAdapter()
     {
         string dir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(DxaTests).Assembly.Location), "../../../../DXAAdapter/bin/Debug"));
@@ -22,14 +34,14 @@ public partial class DxaTests
     public void AdapterSendsATableChangeRoundAndTheUpdateServiceAppliesIt()
     {
         Send(HT.Update);
-        string msg = Convert.ToString(Sql("select MsgID from Z_SendQueue where SourceNodeID='" + Node + "' and MsgState=1"));
-        Sql("update A05 set A0501B='stale' where RecordID='" + rec + "'");
+        string msg = Convert.ToString(Sql("select MsgID from Z_SendQueue where SourceNodeID=@p0 and MsgState=1", Node));
+        Sql("update A05 set A0501B='stale' where RecordID=@p0", rec);
 
         RunAdapter();
-        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_SendQueue where MsgID='" + msg + "'")));
-        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID='" + msg + "'")));
-        Assert.Equal("x", Sql("select A0501B from A05 where RecordID='" + rec + "'"));
-        Sql("delete from Z_ReceiveQueue where MsgID='" + msg + "'");
+        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_SendQueue where MsgID=@p0", msg)));
+        Assert.Equal(2, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID=@p0", msg)));
+        Assert.Equal("x", Sql("select A0501B from A05 where RecordID=@p0", rec));
+        Sql("delete from Z_ReceiveQueue where MsgID=@p0", msg);
     }
 
     [Fact]
@@ -43,19 +55,19 @@ public partial class DxaTests
         var text = new StringWriter(); t.WriteXml(text, XmlWriteMode.WriteSchema);
         try
         {
-            Sql("insert into Z_NodeTree(NodeID,ParentID,FullName,Name) values('" + node + "','" + node + "','适配器节点','适配器节点')");
+            Sql("insert into Z_NodeTree(NodeID,ParentID,FullName,Name) values(@p0,@p0,'适配器节点','适配器节点')", node);
             Assert.True(new NodeUpdate().SengMsgToDXS(text.ToString(), ConStr, "", ref error), error);
             // a message of a type nothing handles is marked failed and does not stop the run
-            Sql("insert into Z_ReceiveQueue(MsgID,MsgType,SourceNodeID,PhysicalNodeID,NodeList,EventType,MsgText,ReceiveTime,MsgState,MsgVersion,MsgLevel) values('" + odd + "','99','" + odd + "','" + odd + "','*','','x',getdate(),1,'1',1)");
+            Sql("insert into Z_ReceiveQueue(MsgID,MsgType,SourceNodeID,PhysicalNodeID,NodeList,EventType,MsgText,ReceiveTime,MsgState,MsgVersion,MsgLevel) values(@p0,'99',@p0,@p0,'*','','x',getdate(),1,'1',1)", odd);
 
             RunAdapter();
-            Assert.Equal(0, Convert.ToInt32(Sql("select count(*) from Z_NodeTree where NodeID='" + node + "'")));
-            Assert.Equal(3, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID='" + odd + "'")));
+            Assert.Equal(0, Convert.ToInt32(Sql("select count(*) from Z_NodeTree where NodeID=@p0", node)));
+            Assert.Equal(3, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID=@p0", odd)));
         }
         finally
         {
-            Sql("delete from Z_NodeTree where NodeID='" + node + "'");
-            Sql("delete from Z_ReceiveQueue where MsgID='" + odd + "' or MsgText like '%" + node + "%'");
+            Sql("delete from Z_NodeTree where NodeID=@p0", node);
+            Sql("delete from Z_ReceiveQueue where MsgID=@p0 or MsgText like @p1", odd, "%" + node + "%");
         }
     }
 
@@ -65,24 +77,24 @@ public partial class DxaTests
         string node = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), cid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
         try
         {
-            Sql("insert into Stat_RptNodePeriods(Pid,SystemID,NodeId,Description,OrderID) values('" + pid + "',2015,'" + node + "','适配器',1)");
-            Sql("insert into Stat_RptPeriodsCatalog_R(Pid,Cid,CidDesc) values('" + pid + "','" + cid + "','适配器')");
-            Sql("insert into Stat_RptUnits_Periods_R(Uid,Pid,NodeID) values('" + uid + "','" + pid + "','" + node + "')");
-            Sql("insert into Stat_RptUnitSubmit(Uid,SubmitUid,SubmitLevel,Cid,State) values('" + uid + "','" + uid + "',1,'" + cid + "','1')");
+            Sql("insert into Stat_RptNodePeriods(Pid,SystemID,NodeId,Description,OrderID) values(@p0,2015,@p1,'适配器',1)", pid, node);
+            Sql("insert into Stat_RptPeriodsCatalog_R(Pid,Cid,CidDesc) values(@p0,@p1,'适配器')", pid, cid);
+            Sql("insert into Stat_RptUnits_Periods_R(Uid,Pid,NodeID) values(@p0,@p1,@p2)", uid, pid, node);
+            Sql("insert into Stat_RptUnitSubmit(Uid,SubmitUid,SubmitLevel,Cid,State) values(@p0,@p0,1,@p1,'1')", uid, cid);
             // the upper node's answer to a submission (020 SubmitUtil sends the submission itself): queued by 052
             var reply = new SolraDex.DXA.Adapter.StatDataManage.StatMsg { MsgType = "sendupsuccess", MsgState = "2", cid = cid };
             Assert.Equal("success", SolraDex.DXA.Adapter.StatDataManage.MsgManage.CreateMessage(Node, node, ConStr, "2015", reply));
 
             RunAdapter();
-            Assert.Equal("2", Sql("select State from Stat_RptUnitSubmit where Uid='" + uid + "'"));
+            Assert.Equal("2", Sql("select State from Stat_RptUnitSubmit where Uid=@p0", uid));
         }
         finally
         {
-            Sql("delete from Stat_RptUnitSubmit where Uid='" + uid + "'");
-            Sql("delete from Stat_RptUnits_Periods_R where Uid='" + uid + "'");
-            Sql("delete from Stat_RptPeriodsCatalog_R where Pid='" + pid + "'");
-            Sql("delete from Stat_RptNodePeriods where Pid='" + pid + "'");
-            Sql("delete from Z_ReceiveQueue where MsgText='" + cid + "'");
+            Sql("delete from Stat_RptUnitSubmit where Uid=@p0", uid);
+            Sql("delete from Stat_RptUnits_Periods_R where Uid=@p0", uid);
+            Sql("delete from Stat_RptPeriodsCatalog_R where Pid=@p0", pid);
+            Sql("delete from Stat_RptNodePeriods where Pid=@p0", pid);
+            Sql("delete from Z_ReceiveQueue where MsgText=@p0", cid);
         }
     }
 }

@@ -142,6 +142,24 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void SuperQuerySaveOffersTheTemplateTypeTree()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a = Db.Key(), b = Db.Key(), code = "SQ" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Db.Exec("insert into BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, CodeValue, PIndex, ParentID, SystemID) values (@p0, '超查根', @p2, 1, @p0, 1011), (@p1, '超查子', 'x', 1, @p0, 1011)", a, b, code);
+            try
+            {
+                Assert.Contains("/query/SQTemplateTypeTreeAction.do?codevalue=ChaXunMuBan", Site.Send("/query/SuperQueryAction.do", null, jar));
+                string tree = Site.Send("/query/SQTemplateTypeTreeAction.do?codevalue=" + code, null, jar);
+                Assert.Contains("超查根</td><td>" + a + "</td>", tree);
+                Assert.DoesNotContain("超查子", tree);   // a type with no template the user may see is left out
+                Assert.Contains("&nbsp;&nbsp;&nbsp;&nbsp;人员查询</td><td>0a0e0000-0000-4000-8000-000000000002</td>", Site.Send("/query/SQTemplateTypeTreeAction.do?codevalue=ChaXunMuBan", null, jar));
+                Assert.DoesNotContain("<td>", Site.Send("/query/SQTemplateTypeTreeAction.do?codevalue=" + code + "X", null, jar));   // unknown type: nothing
+            }
+            finally { Db.Exec("delete from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (@p0, @p1)", a, b); }
+        }
+
+        [Fact]
         public void UnitListStartsFromTheSeededTopUnit()
         {
             CookieContainer jar = Site.LogOn();
