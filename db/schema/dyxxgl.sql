@@ -562,6 +562,11 @@ CREATE OR REPLACE PROCEDURE SYNC04(IN A00 VARCHAR(40))
 BEGIN
   UPDATE C04 c JOIN (SELECT MAX(x.C0407) m FROM C04 x WHERE x.A00 = A00) n SET c.C0499 = IF(c.C0407 = n.m, '1', '0') WHERE c.A00 = A00;
 END//
+-- After an organisation-life record (BJJD12, by D00) or an attendance record (BJJC07, by A00) was saved
+-- (022 partyOrganizeLifeAddAction: "EXEC SYN<table> '<key>'"): the owner's derived data, as synD01/synA01 make it
+-- (neither table has a current-record column or a summary column of its own).
+CREATE OR REPLACE PROCEDURE SYNBJJD12(IN D00 VARCHAR(40)) CALL synD01(D00)//
+CREATE OR REPLACE PROCEDURE SYNBJJC07(IN A00 VARCHAR(40)) CALL synA01(A00)//
 -- Whether a member's latest transfer was received (code 0 not yet, 1 received, 2 returned) and its caption.
 CREATE OR REPLACE FUNCTION Dygl_TransferPerson_State_Dmcod(p_a00 VARCHAR(40)) RETURNS VARCHAR(10) READS SQL DATA
   RETURN (SELECT ReceivedState FROM T_TransferPerson WHERE A00 = p_a00 ORDER BY ApplyTime DESC LIMIT 1)//

@@ -92,7 +92,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                 {
                                     SolraDex.BAP.Util.FileUtil.CreateDirectory(physicFloderPath);
                                 }
-                                string savePath = System.IO.Path.Combine(SolraDex.ezWeb.Constant.AppPath, "modules\\stat\\doc\\acceptData");
+                                string savePath = System.IO.Path.Combine(SolraDex.ezWeb.Constant.AppPath, "modules\\stat\\doc\\AcceptData");
                                 savePath = System.IO.Path.Combine(savePath, fileNameWithoutPath);
                                 files.SaveAs(savePath);
 
@@ -104,7 +104,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                 ArrayList myArrayList = new ArrayList();
                                 for (int i = 0; i < myFileNames.Length; i++)
                                 {
-                                    string[] tmpArray = myFileNames[i].Split('\\');
+                                    string[] tmpArray = myFileNames[i].Split('\\', '/');
                                     int leng = tmpArray.Length - 1;
                                     string name = tmpArray[leng].ToLower().Replace(".xml", "");
                                     if (name == "stat_rptunits")
@@ -144,7 +144,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 
                                         for (int fileIndex = 0; fileIndex < myArrayList.Count; fileIndex++)
                                         {
-                                            string[] tmpArray = myArrayList[fileIndex].ToString().Split('\\');
+                                            string[] tmpArray = myArrayList[fileIndex].ToString().Split('\\', '/');
                                             int leng = tmpArray.Length - 1;
                                             string name = tmpArray[leng].ToLower().Replace(".xml", "");
                                             if (name != "stat_rptunitsubmit" && name != "stat_rptunits_periods_r")

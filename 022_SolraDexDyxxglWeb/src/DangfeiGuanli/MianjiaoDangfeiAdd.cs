@@ -15,7 +15,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             {
                 try
                 {
-                    InfoDataCommon.SaveAddNewInformation(request["urlparms"].ToString(),"A01");
+                    InfoDataCommon.SaveEditInformation(request["urlparms"].ToString(),"A01");
                     return mapping.FindForward("success");
                 }
                 catch (Exception er)

@@ -1,0 +1,59 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Receiving one lower node's package from its page, and printing a template from the page that shows it.
+namespace Stat.Tests
+{
+    public class ReceiveAndPrintTests
+    {
+        [Fact]
+        public void LowerNodesSinglePackageIsReceivedFromItsPage()
+        {
+            string tid = Db.Template("单包表");
+            string[] lower = Db.LowerNode("单包节点", tid);
+            try
+            {
+                Assert.Contains("action=\"/stat/AcceptDataAction.do\"", Site.Get("/stat/AcceptDataAction.do"));
+                CookieContainer jar = Site.LogOn(lower[1]);
+                Site.PostXml("/stat/SaveAction.do?uid=" + lower[3] + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid,
+                    "<Workbook><Styles/><Worksheet><Table><Row Index=\"4\"><Cell Index=\"3\"><Data>8</Data></Cell></Row></Table></Worksheet></Workbook>");
+                string path = Regex.Match(Site.Get("/stat/DownloadSDAction.do?uid=" + lower[3] + "&cid=" + Db.Cid, jar), "(/modules/stat/doc/[^<]+?\\.zip)").Groups[1].Value;
+                byte[] zip;
+                using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + Uri.EscapeUriString(path));
+                Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", lower[3]);
+
+                Assert.Contains("请选择后缀名为zip的文件", Site.Upload("/stat/AcceptDataAction.do", "file", "单包.txt", zip, "Cid", Db.Cid, "isOld", "New"));
+                Assert.Contains("数据接收成功", Site.Upload("/stat/AcceptDataAction.do", "file", "单包" + lower[3].Substring(0, 8) + ".zip", zip, "Cid", Db.Cid, "isOld", "New"));
+                Assert.Equal("2,2=8/0", Db.Cells(lower[3], tid));
+            }
+            finally
+            {
+                Db.Exec("delete from [Stat_RptCheckState" + Db.Cid + "] where Uid = @p0", lower[3]);
+                Db.Drop(tid, lower[3]);
+                Db.DropNode(lower);
+            }
+        }
+
+        [Fact]
+        public void TemplateIsPrintedFromThePageThatShowsItWithTheUnitsCover()
+        {
+            string tid = Db.Template("打印表"), uid = Db.Unit("打印单位", Db.Top, tid), pos = Guid.NewGuid().ToString();
+            Db.Exec("insert into Stat_RptCoverPos (ID, Cid, Dsc, TblName, FldName, PosSheet, PosRow, PosCol) values (@p0, @p1, '单位', 'Stat_RptUnits', 'Name', 0, 5, 3)", pos, Db.Cid);
+            try
+            {
+                string link = Regex.Match(Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid), "href=\"(/stat/PrintOutGT.do[^\"]+)\"").Groups[1].Value;
+                string page = Site.Get(WebUtility.HtmlDecode(link));
+                Assert.DoesNotContain("Exception", page);
+                Assert.Contains("<pre>" + tid + "</pre>", page);
+                Assert.Contains("<td>0</td><td>5</td><td>3</td><td>Stat_RptUnits表Name字段</td><td>打印单位</td>", page);
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCoverPos where ID = @p0", pos);
+                Db.Drop(tid, uid);
+            }
+        }
+    }
+}
