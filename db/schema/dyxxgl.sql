@@ -536,6 +536,16 @@ CREATE OR REPLACE PROCEDURE SYNC03(IN A00 VARCHAR(40))
 BEGIN
   UPDATE C03 c JOIN (SELECT MAX(ID) m FROM C03 x WHERE x.A00 = A00) n SET c.C0399 = IF(c.ID = n.m, 1, 0) WHERE c.A00 = A00;
 END//
+-- A member's rewards and punishments (奖惩情况, A01.A1401, which A01_Function.a14_a14z2_a14z3 copies) for the transfer record BJJC03 (008 InsertBJJC03).
+CREATE OR REPLACE FUNCTION A14Z2AndA14Z3_GetJiangliAndChengjieDesc(p_a00 VARCHAR(40)) RETURNS TEXT READS SQL DATA
+  RETURN (SELECT A1401 FROM A01 WHERE A00 = p_a00)//
+-- A member's transfer-out records changed (008 ZuzhiGuanxiData move out/in/back, after SYNC03): the newest BJJC03 record is the current one.
+CREATE OR REPLACE PROCEDURE SYNBJJC03(IN A00 VARCHAR(40))
+BEGIN
+  UPDATE BJJC03 c JOIN (SELECT MAX(ID) m FROM BJJC03 x WHERE x.A00 = A00) n SET c.BJJC0399 = IF(c.ID = n.m, 1, 0) WHERE c.A00 = A00;
+END//
+-- After a member's party posts (BJJA16) were saved (022/061 UpdateBJJA16Action, which marks the current one itself): the member's derived data, as synA01 makes it.
+CREATE OR REPLACE PROCEDURE SYNA16(IN A00 VARCHAR(40)) CALL synA01(A00)//
 -- The copy of a member already made for a node, or '' (the caller then makes a new id).
 CREATE OR REPLACE FUNCTION GetPersonIDByCopy(p_a00 VARCHAR(40), p_from VARCHAR(40), p_to VARCHAR(40)) RETURNS VARCHAR(40) READS SQL DATA
   RETURN IFNULL((SELECT h.A00 FROM A01_Node_History h JOIN A01_Node_R r ON r.A00 = h.A00 AND r.NodeID = p_to

@@ -981,3 +981,39 @@ CREATE OR REPLACE FUNCTION A11_BJXA1111_RMB_Detail(pa00 VARCHAR(36)) RETURNS TEX
 CREATE OR REPLACE FUNCTION a01_a0111b_bjxa0111c_qx(pa00 VARCHAR(36)) RETURNS VARCHAR(500) READS SQL DATA
   RETURN (SELECT IFNULL(NULLIF(a.BJXA0111C, ''), (SELECT z.DmCpt FROM ZB01 z WHERE z.DmCod = a.A0111B LIMIT 1)) FROM A01 a WHERE a.A00 = pa00) //
 DELIMITER ;
+-- ==== young-cadre sync (063 MessageEntity.DealData, reached from NianQingGanBuAction 认定 with 认定类别 1000 and 来源 2) ====
+-- cadres reported to the supervising unit (GetSgA00/Check leave out those with a default-state BJJA23 row and a row here)
+CREATE TABLE IF NOT EXISTS HBGB_ZhuGuan_ChenBao_R (A00 CHAR(36) NOT NULL PRIMARY KEY);
+ALTER TABLE JB004 ADD COLUMN IF NOT EXISTS IsDefaut VARCHAR(5);
+DELIMITER //
+-- NQGB_Exclude(A00_SG, type): MessageEntity.IsExclude reads the scalar; '' (the person is on the exclusion list, as
+-- GetSgA00 names it: a default-state BJJA23 row reported in HBGB_ZhuGuan_ChenBao_R) keeps the person from being updated.
+CREATE OR REPLACE PROCEDURE NQGB_Exclude(IN A00_SG VARCHAR(36), IN type VARCHAR(10))
+  SELECT IF(EXISTS(SELECT a.A00 FROM BJJA23 a JOIN JB004 b ON a.BJJA2387 = b.Dmcod AND b.IsDefaut = '1'
+    JOIN HBGB_ZhuGuan_ChenBao_R c ON c.A00 = a.A00 WHERE a.A00 = A00_SG), '', A00_SG) AS A00 //
+-- NQGB_GETQYDATASET(tables, A00_QY, A00_SG): MessageEntity.DealData names the result sets by the comma-separated
+-- tables (Type1000/Type5000): one result set per table, the QY person's rows keyed by the SG person's A00.
+CREATE OR REPLACE PROCEDURE NQGB_GETQYDATASET(IN tbls TEXT, IN A00_QY VARCHAR(36), IN A00_SG VARCHAR(36))
+BEGIN
+  DECLARE rest TEXT DEFAULT tbls;
+  WHILE rest <> '' DO
+    DROP TEMPORARY TABLE IF EXISTS nqgb_qy;
+    SET @nqgb_sql = CONCAT('CREATE TEMPORARY TABLE nqgb_qy AS SELECT * FROM ', TRIM(SUBSTRING_INDEX(rest, ',', 1)), ' WHERE A00 = ?');
+    SET rest = IF(LOCATE(',', rest) > 0, SUBSTRING(rest, LOCATE(',', rest) + 1), '');
+    PREPARE st FROM @nqgb_sql; EXECUTE st USING A00_QY; DEALLOCATE PREPARE st;
+    UPDATE nqgb_qy SET A00 = A00_SG;
+    PREPARE st FROM 'SELECT * FROM nqgb_qy'; EXECUTE st; DEALLOCATE PREPARE st;
+  END WHILE;
+  DROP TEMPORARY TABLE IF EXISTS nqgb_qy;
+END //
+-- GBXXGL_A01_JB01_R(A00, NodeID): MessageEntity.UpdateData after copying a person to the node: the person's office
+-- (A01_JB01_R) rows are put on that node, as its A01_Node_R and A01_JB03_R rows are.
+CREATE OR REPLACE PROCEDURE GBXXGL_A01_JB01_R(IN A00 VARCHAR(36), IN NodeID VARCHAR(36))
+  UPDATE A01_JB01_R r SET r.NodeID = NodeID WHERE r.A00 = A00 //
+-- SYNA02_Function(A00): MessageEntity.UpdateData after copying a person's duties: the derived row, as synA01 makes it.
+CREATE OR REPLACE PROCEDURE SYNA02_Function(IN A00 VARCHAR(36)) CALL synA01(A00) //
+-- NQGB_UpdateA14Z3(A00): MessageEntity.UpdateData after copying a person: the rewards summary the rosters read
+-- (A01_Function.a14_a14z2_a14z3, which Person.cs takes from A01.A1401) from the copied A01 row.
+CREATE OR REPLACE PROCEDURE NQGB_UpdateA14Z3(IN A00 VARCHAR(36))
+  UPDATE A01_Function f JOIN A01 a ON a.A00 = f.A00 SET f.a14_a14z2_a14z3 = a.A1401 WHERE f.A00 = A00 //
+DELIMITER ;

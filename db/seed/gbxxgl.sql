@@ -86,3 +86,6 @@ INSERT IGNORE INTO s_Constant (CName, CValue, CDscp) VALUES ('PDAOUTPUTPATH', '/
 INSERT IGNORE INTO BAP_SelfDefining_ColumnSet (Dmcod, DmCpt, Source, joinSql, params, Corder) VALUES
   ('A0101', '姓名', 'A01.A0101', '', '', 1), ('A0104', '性别', 'A01.A0104', '', '', 2), ('A0107', '出生年月', 'A01.A0107', '', '', 3),
   ('A0117', '民族', 'A01.A0117', '', '', 4), ('A0201B', '工作单位及职务', 'A01.A0201B', '', '', 5);
+-- the young-cadre sync (063 MessageEntity.UpdateData) copies the fields s_FieldsDefine lists for each table, A01_FUNCTION among them
+INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength) VALUES
+  ('9b6a0001-0000-4000-8000-000000000001', 'A01_FUNCTION', 'A00', '人员标识', 'C', 36);
