@@ -71,7 +71,7 @@ namespace SolraDex.Stat.Web.DingZhi {
                 if (cd.Rows.Count > 0)
                     form.Ctx.Put("Information", cd.Rows[0]["comptEqualInfo"].ToString());
                 // The template's data comparisons, for saveSjbdAction's edit and delete forms.
-                form.Ctx.Put("compares", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(System.Configuration.ConfigurationManager.AppSettings["DBConStr"], CommandType.Text,
+                form.Ctx.Put("compares", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(DataSource.GetConnStr(), CommandType.Text,
                     "select ID, RelRid, RowId, ColId, CmpName, SqlDesc, [SQL] from Stat_RptCellCmpSQL where Tid=@p0 order by RelRid, RowId, ColId", new System.Data.SqlClient.SqlParameter("@p0", tid)).Tables[0]);
 
                 return mapping.FindForward("success");

@@ -189,7 +189,7 @@ namespace SolraDex.Stat.Web.DingZhi
      
   
       // The page lists the template's check points, each with the SaveLjjhAction forms for its SQL and description.
-      form.Ctx.Put("points", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(System.Configuration.ConfigurationManager.AppSettings["DBConStr"], System.Data.CommandType.Text,
+      form.Ctx.Put("points", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(DataSource.GetConnStr(), System.Data.CommandType.Text,
           "select Id, SqlName, SqlDesc, SqlStr from Stat_RptCheckPoint where Tid=@p0 order by OrderId", new System.Data.SqlClient.SqlParameter("@p0", i_Tid)).Tables[0]);
         return mapping.FindForward("success");
 }

@@ -48,7 +48,7 @@ using SolraDex.ezWeb.Controller;
                     }
                 // The page lists the review points (of the year when Cid is given) with their cells, for the forms on each.
                 string where = sCid == "" ? "" : " where p.Cid=@p0";
-                string conStr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
+                string conStr = DataSource.GetConnStr();
                 form.Ctx.Put("points", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conStr, System.Data.CommandType.Text,
                     "select p.RecordId, p.Name, p.IsMany, p.Cid from Stat_RptKeyReviewPoints p" + where + " order by p.OrderId", new System.Data.SqlClient.SqlParameter("@p0", sCid)).Tables[0]);
                 form.Ctx.Put("cells", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conStr, System.Data.CommandType.Text,

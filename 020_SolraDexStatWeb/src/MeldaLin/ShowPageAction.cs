@@ -37,7 +37,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             // The table's feedback on the unit's cells and the confirmation codes, for the FeedSave and FeedBackConfirm forms.
             if (cid != "")
             {
-                string conStr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
+                string conStr = DataSource.GetConnStr();
                 form.Ctx.Put("feedbacks", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(conStr, CommandType.Text,
                     "select Uid, Tid, RelRid, RowId, ColId, ShenHeDesc, ShenHeDescOne, ValCmd from [Stat_RptFeedbackInfo" + cid.Replace("]", "]]") + "] where Uid=@p0 and Tid=@p1 order by RelRid, RowId, ColId",
                     new System.Data.SqlClient.SqlParameter("@p0", dwuid), new System.Data.SqlClient.SqlParameter("@p1", request["tid"] ?? "")).Tables[0]);
