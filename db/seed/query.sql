@@ -60,6 +60,15 @@ INSERT IGNORE INTO QueryOperator (Id, UseTyp, Operator, Name, Element, Type, For
   (3, '1', '>', '大于', 1, 'compare', 'N,D'), (4, '1', '<', '小于', 1, 'compare', 'N,D'),
   (5, '1', '>=', '大于等于', 1, 'compare', 'N,D'), (6, '1', '<=', '小于等于', 1, 'compare', 'N,D'),
   (7, '1', ' like ', '包含', 1, 'compare', 'C'), (8, '1', ' between ', '介于', 2, 'compare', 'N,D');
+-- the operators the super query page and the condition builder's list offer (usetyp '查询', type '逻辑'):
+-- the numbers SQueryTemplateBusinessAction reads (101 =, 102 >, 103 >=, 104 <, 105 <=, 106 <>, 107 like,
+-- 108 not like, 109 between), for the field types each applies to
+INSERT IGNORE INTO QueryOperator (Id, UseTyp, Operator, Name, Element, Type, ForType) VALUES
+  (101, '查询', '=', '等于', 1, '逻辑', 'C,M,G,T,B,I,L,D,R'), (102, '查询', '>', '大于', 1, '逻辑', 'T,I,L,D,R'),
+  (103, '查询', '>=', '大于等于', 1, '逻辑', 'T,I,L,D,R'), (104, '查询', '<', '小于', 1, '逻辑', 'T,I,L,D,R'),
+  (105, '查询', '<=', '小于等于', 1, '逻辑', 'T,I,L,D,R'), (106, '查询', '<>', '不等于', 1, '逻辑', 'C,M,G,T,B,I,L,D,R'),
+  (107, '查询', 'like', '包含', 1, '逻辑', 'C,M'), (108, '查询', 'not like', '不包含', 1, '逻辑', 'C,M'),
+  (109, '查询', 'between', '介于', 2, '逻辑', 'T,I,L,D,R');
 -- fields of A01 offered to the condition builder of system 1011 (QueryTypeListAction, DropDownListAction)
 INSERT INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, fdid)
   SELECT '0a0e0008-0000-4000-8000-000000000001', 'A01', 'A0101', '姓名', 'C', 1 FROM DUAL
