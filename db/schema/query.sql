@@ -339,3 +339,19 @@ BEGIN
   END IF;
 END //
 DELIMITER ;
+
+-- The party system's copy of a query template's display-template relations (066 SQueryTemplateBusinessAction
+-- keeps it in step when a super query is saved in system 2000/7000, so the default display template is
+-- the same there): zennorel_SetBAP_QUERY_TEMPLATE_RELATION_Dygl replaces the template's rows in the copy
+-- with its rows of BAP_QUERY_TEMPLATE_RELATION.
+CREATE TABLE IF NOT EXISTS BAP_QUERY_TEMPLATE_RELATION_DYGL (RelationID CHAR(36) NOT NULL PRIMARY KEY, TemplateID CHAR(36),
+  DisplayTemplateID CHAR(36), IsDefault TINYINT(1) DEFAULT 0, PIndex INT DEFAULT 0, KEY (TemplateID));
+DELIMITER //
+CREATE OR REPLACE PROCEDURE zennorel_SetBAP_QUERY_TEMPLATE_RELATION_Dygl(IN Templateid VARCHAR(36))
+BEGIN
+  DELETE FROM BAP_QUERY_TEMPLATE_RELATION_DYGL WHERE BAP_QUERY_TEMPLATE_RELATION_DYGL.TemplateID = Templateid;
+  INSERT INTO BAP_QUERY_TEMPLATE_RELATION_DYGL (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex)
+    SELECT r.RelationID, r.TemplateID, r.DisplayTemplateID, r.IsDefault, r.PIndex FROM BAP_QUERY_TEMPLATE_RELATION r
+    WHERE r.TemplateID = Templateid;
+END //
+DELIMITER ;
