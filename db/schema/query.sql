@@ -240,12 +240,18 @@ CREATE TABLE IF NOT EXISTS A02_Function (RecordID CHAR(36) NOT NULL DEFAULT (UUI
 DELIMITER //
 -- Adds (option 'add') or rewrites (option 'edit') a review: its name and person-range template, and one
 -- s_Review_Template_R row per check template in xhtemplateid (comma list, comma-ended), each marked
--- "remind" when remindinfo (same order) has '1' in its place.
+-- "remind" when remindinfo (same order) has '1' in its place. Return status (@__return): 0 saved, -1 when
+-- another review of the node already has that name (nothing is saved).
 CREATE OR REPLACE PROCEDURE procAddReview(IN reviewid VARCHAR(36), IN nodeid VARCHAR(36), IN name VARCHAR(200),
   IN templateid VARCHAR(36), IN xhtemplateid LONGTEXT, IN option VARCHAR(10), IN remindinfo LONGTEXT)
-BEGIN
+proc: BEGIN
   DECLARE i INT DEFAULT 1;
   DECLARE tid VARCHAR(36);
+  SET @__return = 0;
+  IF EXISTS (SELECT 1 FROM s_review r WHERE r.NodeID = nodeid AND r.Name = name AND r.Reviewid <> reviewid) THEN
+    SET @__return = -1;
+    LEAVE proc;
+  END IF;
   IF option = 'add' THEN
     INSERT INTO s_review (Reviewid, NodeID, Name, TemplateId, Pindex, personCheck)
       VALUES (reviewid, nodeid, name, templateid, (SELECT IFNULL(MAX(r.Pindex), 0) + 1 FROM s_review r WHERE r.NodeID = nodeid), 0);
@@ -264,43 +270,50 @@ END //
 -- Runs the check templates of a review over the persons the user may see (UserRight: a query of a00),
 -- limited by the person-range join ryfanwei and the unit join Unitstr (both join clauses on A01, or
 -- empty). One row per person and broken check template: the person (A00, 姓名, 单位名称, orderby),
--- epcount (how many templates that person breaks), the template (TemplateID, maintable, templatedesc,
--- errdsc, isremind), the input template that mends it (inputtemplateid, name, url) and the suggestion
--- recorded for it. showType 'showremind' keeps only the "remind" templates. Jb01 and NodeID are not
--- needed by the checks themselves.
+-- epcount (how many rows that person has), the template (TemplateID, maintable, templatedesc, errdsc:
+-- its description followed by a comma, as the caller cuts it at the last comma; empty when it has none),
+-- isremind, the input template that mends it (inputtemplateid, name, url) and the suggestion recorded
+-- for it. showType 'showremind' keeps only the "remind" templates. Jb01 and NodeID are not needed by the
+-- checks themselves. The range, the rights query and the templates' join and where are T-SQL, so the
+-- query is left in @__tsql for the SQL Server stand-in to run after the call (README); the review's
+-- check templates wait for it in the session's table ywsh_check, numbered k.
 CREATE OR REPLACE PROCEDURE proc_YWShenHe(IN ReviewID VARCHAR(36), IN UserRight LONGTEXT, IN ryfanwei LONGTEXT,
   IN Unitstr LONGTEXT, IN Jb01 VARCHAR(50), IN NodeID VARCHAR(36), IN showType VARCHAR(20))
 BEGIN
   DECLARE done INT DEFAULT 0;
-  DECLARE tid, mt, mf VARCHAR(100);
+  DECLARE k INT;
+  DECLARE mt, mf VARCHAR(100);
   DECLARE js, ws LONGTEXT;
-  DECLARE rem INT;
-  DECLARE cur CURSOR FOR SELECT t.TemplateID, t.MainTable, t.MainField, IFNULL(t.JoinSQL, ''), IFNULL(t.WhereSQL, ''), IFNULL(r.IsRemind, 0)
-    FROM s_Review_Template_R r INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = r.TemplateId
-    WHERE r.Reviewid = ReviewID AND (showType <> 'showremind' OR r.IsRemind = 1);
+  DECLARE q LONGTEXT DEFAULT 'select A01.A00 as A00, c.TemplateID as TemplateID, c.IsRemind as IsRemind from A01 inner join ywsh_check c on c.k = 0';
+  DECLARE n INT DEFAULT 0;
+  DECLARE cur CURSOR FOR SELECT c.k, t.MainTable, t.MainField, IFNULL(t.JoinSQL, ''), IFNULL(t.WhereSQL, '')
+    FROM ywsh_check c INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = c.TemplateID ORDER BY c.k;
   DECLARE CONTINUE HANDLER FOR NOT FOUND SET done = 1;
-  CREATE OR REPLACE TEMPORARY TABLE ywsh_err (A00 CHAR(36), TemplateID CHAR(36), IsRemind INT);
+  CREATE OR REPLACE TEMPORARY TABLE ywsh_check (k INT NOT NULL AUTO_INCREMENT PRIMARY KEY, TemplateID CHAR(36), IsRemind INT);
+  INSERT INTO ywsh_check (TemplateID, IsRemind) SELECT r.TemplateId, IFNULL(r.IsRemind, 0)
+    FROM s_Review_Template_R r INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = r.TemplateId
+    WHERE r.Reviewid = ReviewID AND (showType <> 'showremind' OR r.IsRemind = 1) ORDER BY r.Porder;
   OPEN cur;
   check_loop: LOOP
-    FETCH cur INTO tid, mt, mf, js, ws, rem;
+    FETCH cur INTO k, mt, mf, js, ws;
     IF done THEN LEAVE check_loop; END IF;
-    EXECUTE IMMEDIATE CONCAT('INSERT INTO ywsh_err (A00, TemplateID, IsRemind) SELECT DISTINCT A01.A00, ', QUOTE(tid), ', ', rem,
-      ' FROM A01 ', IFNULL(ryfanwei, ''), ' ', IFNULL(Unitstr, ''),
-      ' INNER JOIN (', IF(IFNULL(UserRight, '') = '', 'SELECT A00 FROM A01', UserRight), ') ur ON ur.a00 = A01.A00',
-      ' INNER JOIN (SELECT DISTINCT ', mt, '.', mf, ' AS chk FROM ', mt, ' ', js, IF(TRIM(ws) = '', '', IF(LOWER(LEFT(TRIM(ws), 5)) = 'where', CONCAT(' ', ws), CONCAT(' WHERE (', ws, ')'))),
-      ') e ON e.chk = A01.A00');
+    SET q = CONCAT(IF(n = 0, '', CONCAT(q, ' union all ')),
+      'select distinct A01.A00 as A00, c.TemplateID as TemplateID, c.IsRemind as IsRemind from A01 ', IFNULL(ryfanwei, ''), ' ', IFNULL(Unitstr, ''),
+      ' inner join (', IF(IFNULL(UserRight, '') = '', 'select A00 from A01', UserRight), ') ur on ur.a00 = A01.A00',
+      ' inner join (select distinct ', mt, '.', mf, ' as chk from ', mt, ' ', js, IF(TRIM(ws) = '', '', IF(LOWER(LEFT(TRIM(ws), 5)) = 'where', CONCAT(' ', ws), CONCAT(' where (', ws, ')'))),
+      ') e on e.chk = A01.A00 inner join ywsh_check c on c.k = ', k);
+    SET n = n + 1;
   END LOOP;
   CLOSE cur;
-  SELECT e.A00, A01.A0101 AS `姓名`, (SELECT B01.B0101 FROM A02_Function f INNER JOIN B01 ON B01.B00 = f.A0201B WHERE f.A00 = e.A00 LIMIT 1) AS `单位名称`,
-         A01.A0101 AS orderby, '' AS dmcpt, (SELECT COUNT(*) FROM ywsh_err x WHERE x.A00 = e.A00) AS epcount,
-         e.TemplateID, t.MainTable AS maintable, t.TemplateName AS templatedesc, IFNULL(t.Template_Desc, '') AS errdsc,
-         IF(e.IsRemind = 1, 'true', 'false') AS isremind, IFNULL(xr.inputTemplateID, '') AS inputtemplateid,
-         IFNULL(it.TemplateName, '') AS name, IFNULL(it.URL, '') AS url, IFNULL(dc.suggestion, '') AS suggestion
-  FROM ywsh_err e INNER JOIN A01 ON A01.A00 = e.A00 INNER JOIN BAP_QUERY_TEMPLATE t ON t.TemplateID = e.TemplateID
-  LEFT JOIN s_Input_Template_xh_R xr ON xr.xhtemplateid = e.TemplateID LEFT JOIN s_Input_Template it ON it.InputTemplateID = xr.inputTemplateID
-  LEFT JOIN BAP_DATACHECK_REMIND dc ON dc.a00 = e.A00 AND dc.templateid = e.TemplateID
-  ORDER BY A01.A0101, e.A00, inputtemplateid;
-  DROP TEMPORARY TABLE ywsh_err;
+  SET @__tsql = CONCAT('select e.A00, A01.A0101 as [姓名], (select top 1 B01.B0101 from A02_Function f inner join B01 on B01.B00 = f.A0201B where f.A00 = e.A00) as [单位名称], ',
+    'A01.A0101 as orderby, '''' as dmcpt, count(*) over (partition by e.A00) as epcount, e.TemplateID, t.MainTable as maintable, t.TemplateName as templatedesc, ',
+    'case when isnull(t.Template_Desc, '''') = '''' then '''' else t.Template_Desc + '','' end as errdsc, ',
+    'case when e.IsRemind = 1 then ''true'' else ''false'' end as isremind, isnull(xr.inputTemplateID, '''') as inputtemplateid, ',
+    'isnull(it.TemplateName, '''') as name, isnull(it.URL, '''') as url, isnull(dc.suggestion, '''') as suggestion ',
+    'from (', q, ') e inner join A01 on A01.A00 = e.A00 inner join BAP_QUERY_TEMPLATE t on t.TemplateID = e.TemplateID ',
+    'left join s_Input_Template_xh_R xr on xr.xhtemplateid = e.TemplateID left join s_Input_Template it on it.InputTemplateID = xr.inputTemplateID ',
+    'left join BAP_DATACHECK_REMIND dc on dc.a00 = e.A00 and dc.templateid = e.TemplateID ',
+    'order by A01.A0101, e.A00, inputtemplateid');
 END //
 DELIMITER ;
 -- result-page menus (job 15): resources offered at a scheme point, ordered per node
