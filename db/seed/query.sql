@@ -137,3 +137,8 @@ INSERT IGNORE INTO s_Input_Template_xh_R (RID, codeid, xhtemplateid, inputTempla
 INSERT IGNORE INTO s_TableLinkInf (SrcTbl, DesTbl, CmpExpr, YesSgl, LinkDsc, IsDefault) VALUES
   ('A01', 'A02', 'A01.A00=A02.A00', 0, '人员-职务', 1),
   ('A01', 'BJJA23', 'A01.A00=BJJA23.A00', 0, '人员-后备', 1);
+-- the info-set groups the code names (A persons, B units, C party members, D party organisations), which
+-- the role's info-set rights page lists, and its tab for system 1011, so a role's query fields can be set
+INSERT IGNORE INTO s_GroupDefine (GrpCod, GroupDsc, TableCod, FieldCod, GroupProp, IsCanDel) VALUES
+  ('A', '人员', 'A01', 'A00', 1, 0), ('B', '单位', 'B01', 'B00', 2, 0), ('C', '党员', 'A01', 'A00', 3, 0), ('D', '组织', 'D01', 'D00', 4, 0);
+INSERT IGNORE INTO JB_SystemID_Purview_Role (SystemID, PurviewID, Flag, Porder) VALUES (1011, 5, 1, 5);
