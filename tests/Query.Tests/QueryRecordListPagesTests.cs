@@ -3,11 +3,11 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 31: query jobs reached from the pages that list their records (parameters, templates,
-// display templates, reviews, units) and the dquery list. Rows a test adds are removed again.
+// Query jobs reached from the pages that list their records (parameters, templates, display templates,
+// reviews and their run, units) and the dquery list. Rows a test adds are removed again.
 namespace Query.Tests
 {
-    public class Issue31QueryTests
+    public class QueryRecordListPagesTests
     {
         static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
 
@@ -309,6 +309,44 @@ namespace Query.Tests
             string tree = Site.Send("/query/TemplateDesignTreeDisplayAction.do?codevalue=ChaXunMuBan&systemid=1011", null, jar);
             Assert.Contains("/query/ListTemplateDesignViewAction.do?typeid=0a0e0000-0000-4000-8000-000000000003", tree);
             Assert.DoesNotContain("typeid=", Site.Send("/query/TemplateDesignTreeDisplayAction.do?codevalue=NoSuchType&systemid=1011", null, jar));
+        }
+
+        [Fact]
+        public void ReviewOverASavedSuperQueryListsThePersonsInRangeWithTheirErrors()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string check = "0a0e0001-0000-4000-8000-000000000002";   // seeded check template 未填出生日期 (出生日期未填写)
+            string p = Name("审"), other = Name("外"), a = Db.Key(), b = Db.Key(), c = Db.Key(), range = null;
+            try
+            {
+                Db.Person(a, p + "无生日", null);
+                Db.Person(b, p + "有生日", "1980-05-05");
+                Db.Person(c, other, null);   // outside the range
+                // the range: a super query saved as a template, its condition in T-SQL (isnull)
+                range = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&GroupID=A&TemplateName=" + p + "&TemplateType=0a0e0000-0000-4000-8000-000000000002&DisplayTemplateID=" + Db.Display
+                    + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
+                string review = "option=add&templateid=" + range + "&xhtemplateid=" + check + "&remindinfo=0&name=" + Uri.EscapeDataString(p);
+                Assert.Contains("审核类型成功", Site.Send("/query/S_Review_Action.do", review, jar));
+                Assert.Contains("存在名称相同的审核类型", Site.Send("/query/S_Review_Action.do", review, jar));   // the same name again: not saved
+                Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from s_review where Name = @p0", p)));
+                Match run = Regex.Match(Site.Send("/query/S_Review_Action.do?option=list", null, jar),
+                    "<td>" + p + "</td>.*?name=\"reviewid\" value=\"([^\"]+)\".*?name=\"tsql\" value=\"([^\"]*)\"", RegexOptions.Singleline);
+                Assert.Contains("isnull(", run.Groups[2].Value);
+                string page = Site.Send("/query/CheckAllTemplateAction.do", "showType=show&reviewid=" + run.Groups[1].Value + "&tsql=" + Uri.EscapeDataString(WebUtility.HtmlDecode(run.Groups[2].Value)), jar);
+                Assert.Contains("<td>" + p + "无生日</td><td></td><td>·出生日期未填写</td>", page);
+                Assert.Contains("错误数 <span id=\"errorcount\">1</span>", page);
+                Assert.DoesNotContain(p + "有生日", page);
+                Assert.DoesNotContain(other, page);
+            }
+            finally
+            {
+                Db.Exec("delete from s_Review_Template_R where Reviewid in (select Reviewid from s_review where Name = @p0)", p);
+                Db.Exec("delete from s_review where Name = @p0", p);
+                ResultExportAndSuperQueryTests.DropTemplate(range);
+                Db.DropPerson(a);
+                Db.DropPerson(b);
+                Db.DropPerson(c);
+            }
         }
     }
 }

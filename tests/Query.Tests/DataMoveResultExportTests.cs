@@ -4,7 +4,7 @@ using Xunit;
 // The data-move result export (ExportShowResultAction) runs a template through its fixed display template.
 namespace Query.Tests
 {
-    public class CrawlFixTests
+    public class DataMoveResultExportTests
     {
         [Fact]
         public void ExportOfATemplateResultShowsItsFixedDisplayTemplate()

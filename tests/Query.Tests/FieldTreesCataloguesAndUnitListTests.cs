@@ -2,10 +2,12 @@ using System;
 using System.Net;
 using Xunit;
 
-// Issue 31, second pass: the condition-field trees reached from 查询 and the unit list on the seed.
+// The condition-field trees and the role field rights they follow, info sets by group, common queries
+// run from the catalogue, display templates deleted together, chosen persons checked, the super
+// query's type tree and the unit list on the seed.
 namespace Query.Tests
 {
-    public class QueryReachedMoreTests
+    public class FieldTreesCataloguesAndUnitListTests
     {
         const string AdminRole = "22222222-2222-2222-2222-222222222222";
 
@@ -165,6 +167,39 @@ namespace Query.Tests
             CookieContainer jar = Site.LogOn();
             string page = Site.Send("/query/ListDWAction.do?treetype=2", null, jar);
             Assert.Contains("<table border=\"1\" id=\"objects\">", page);   // no crash on index 0: a top-level ZB02 unit of the node exists
+        }
+
+        [Fact]
+        public void RoleFieldRightsAreSetOnTheRolePagesAndTheConditionTreeFollowsThem()
+        {
+            CookieContainer jar = Site.LogOn();
+            string tbl = "ZR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), id = Db.Key();
+            string tree = "/query/ExtQueryTypeListAction.do?forward=tree&nodetype=Table&QryOrRctj=1&tblcod=" + tbl, save = "id=" + AdminRole + "&systemid=1011";
+            try
+            {
+                Db.Exec("insert into s_infsetdefine (TblCod, TableDsc, GrpCod, IsSingleRecord, IsCanDel) values (@p0, @p1, 'A', 1, 1)", tbl, "权限集" + tbl);
+                Db.Exec("insert into s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp) values (@p0, @p1, @p2, '权限字段', 'C')", id, tbl, tbl + "01");
+                Db.Exec("insert into S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField) values (@p0, 1011, @p0, 1, 1)", id);
+                Assert.Contains("/user/rolemanage.do?id=" + AdminRole, Site.Send("/user/ListBAP_ROLE.do", null, jar));
+                string sets = "/user/s_InfsetDefine_Manage_Action.do?id=" + AdminRole + "&systemid=1011";
+                Assert.Contains(sets, Site.Send("/user/rolemanage.do?id=" + AdminRole, null, jar));   // the cadre system's 信息集 tab
+                string fieldsPage = "/user/s_InfsetDefineTree_Action.do?id=" + AdminRole + "&systemid=1011&parentid=" + tbl;
+                Assert.Contains(fieldsPage.Replace("&", "&amp;"), Site.Send(sets, null, jar));   // the set, in group A 人员
+                Assert.Contains("name=\"function_true\" value=\"" + id + "\"", Site.Send(fieldsPage, null, jar));
+                Assert.DoesNotContain("权限字段", Site.Send(tree, null, jar));   // not granted yet
+                Assert.DoesNotContain("id=\"flag\"", Site.Send("/user/s_InfsetDefine_Manage_Action.do", save, jar));   // nothing ticked: nothing saved
+                Assert.Contains("保存成功", Site.Send("/user/s_InfsetDefine_Manage_Action.do", save + "&function_true=" + id, jar));
+                Assert.Contains("权限字段（" + tbl + "." + tbl + "01", Site.Send(tree, null, jar));
+                Assert.Contains("保存成功", Site.Send("/user/s_InfsetDefine_Manage_Action.do", save + "&function_false=" + id, jar));
+                Assert.DoesNotContain("权限字段", Site.Send(tree, null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from Bap_Role_FieldsDefine_R where FieldID = @p0", id);
+                Db.Exec("delete from S_FieldDefine_SysID where ID = @p0", id);
+                Db.Exec("delete from s_FieldsDefine where ID = @p0", id);
+                Db.Exec("delete from s_infsetdefine where TblCod = @p0", tbl);
+            }
         }
     }
 }
