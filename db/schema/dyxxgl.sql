@@ -548,6 +548,15 @@ BEGIN
 END//
 -- After a member's party posts (BJJA16) were saved (022/061 UpdateBJJA16Action, which marks the current one itself): the member's derived data, as synA01 makes it.
 CREATE OR REPLACE PROCEDURE SYNA16(IN A00 VARCHAR(40)) CALL synA01(A00)//
+-- After an inflow member (P4: saved with inflow data BJJA98, 022 PartyPerson UpdateA01Action) was added: the member's derived data, as synA01 makes it.
+CREATE OR REPLACE PROCEDURE Dyxxgl_Update_MovePartyData(IN A00 VARCHAR(40)) CALL synA01(A00)//
+-- After an inflow member was deleted (022 DeleteA01ByIDAction, DeletePersonBySelectedIdAction, which name no one):
+-- the derived row and the inflow data of members no longer in A01 are dropped.
+CREATE OR REPLACE PROCEDURE Dyxxgl_Update_Data()
+BEGIN
+  DELETE FROM A01_Function WHERE NOT EXISTS (SELECT 1 FROM A01 a WHERE a.A00 = A01_Function.A00);
+  DELETE FROM BJJA98 WHERE NOT EXISTS (SELECT 1 FROM A01 a WHERE a.A00 = BJJA98.A00);
+END//
 -- The copy of a member already made for a node, or '' (the caller then makes a new id).
 CREATE OR REPLACE FUNCTION GetPersonIDByCopy(p_a00 VARCHAR(40), p_from VARCHAR(40), p_to VARCHAR(40)) RETURNS VARCHAR(40) READS SQL DATA
   RETURN IFNULL((SELECT h.A00 FROM A01_Node_History h JOIN A01_Node_R r ON r.A00 = h.A00 AND r.NodeID = p_to
