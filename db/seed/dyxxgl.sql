@@ -51,7 +51,7 @@ INSERT IGNORE INTO s_FieldDefine_SysID (S_FieldDefineID, SystemID) SELECT ID, 20
 UPDATE s_FieldDefine_SysID SET IsBatchEdit = 1 WHERE SystemID = 2000 AND S_FieldDefineID IN (SELECT ID FROM s_FieldsDefine WHERE TblCod = 'A01' AND FldCod = 'A0104');
 -- batch entry (ListForConvene/insertValue): dues records (C04) may be added for several members at once; their saves run SYNC04
 INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength) VALUES
-  ('d7000000-0000-4000-8000-000000000041', 'C04', 'C0401', '缴纳金额', 'C', 100), ('d7000000-0000-4000-8000-000000000042', 'C04', 'C0407', '缴纳月份', 'D', 100);
+  ('d7000000-0000-4000-8000-000000000041', 'C04', 'C0401', '应缴金额', 'C', 100), ('d7000000-0000-4000-8000-000000000042', 'C04', 'C0407', '缴纳月份', 'D', 100);
 INSERT IGNORE INTO s_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsBatchAdd) VALUES
   ('d7000000-0000-4000-8000-000000000041', 2000, 'd7000000-0000-4000-8000-000000000141', 1), ('d7000000-0000-4000-8000-000000000042', 2000, 'd7000000-0000-4000-8000-000000000142', 1);
 -- and the administrator's role may see and edit them (GetFieldsRight)
