@@ -457,8 +457,9 @@ CREATE OR REPLACE FUNCTION GetOrgTypeOfJB006(p_d00 VARCHAR(40)) RETURNS VARCHAR(
   RETURN IFNULL((SELECT OrgTypeOfjB006 FROM D01_Function WHERE D00 = p_d00), (SELECT D0121 FROM D01 WHERE D00 = p_d00))//
 -- Full name of an organisation: its ancestors' names and its own, from the top down.
 CREATE OR REPLACE FUNCTION D01_D0101_FullName(p_d00 VARCHAR(40)) RETURNS VARCHAR(2000) READS SQL DATA
-  RETURN (SELECT GROUP_CONCAT(p.DmCpt ORDER BY h.DmParentLev DESC SEPARATOR '')
-          FROM PartyMana_Hiber h JOIN PartyMana p ON p.DmCod = h.DmParentCod WHERE h.DmCod = p_d00 AND h.DmParentLev > 0)//
+  RETURN CONCAT(IFNULL((SELECT GROUP_CONCAT(p.DmCpt ORDER BY h.DmParentLev DESC SEPARATOR '')
+          FROM PartyMana_Hiber h JOIN PartyMana p ON p.DmCod = h.DmParentCod WHERE h.DmCod = p_d00 AND h.DmParentLev > 0), ''),
+          (SELECT DmCpt FROM PartyMana WHERE DmCod = p_d00))//
 -- Derived organisation data (type and level) after a D01 save; also the D01 entry of s_ProduceList.
 -- (Parameter names are the ones the callers pass by name; columns are qualified so they don't read as the parameter.)
 CREATE OR REPLACE PROCEDURE synD01(IN D00 VARCHAR(40))
