@@ -73,3 +73,7 @@ INSERT IGNORE INTO s_Input_Template (InputTemplateID, TemplateName, TblCod, URL)
   ('d7000000-0000-4000-8000-000000000051', '党员基本信息', 'A01', '/dyxxgl/Manage/PartyPerson/ShowA01.do');
 INSERT IGNORE INTO s_Input_Template_xh_R (RID, codeid, xhtemplateid, inputTemplateID) VALUES
   ('d7000000-0000-4000-8000-000000000061', 'd7000000-0000-4000-8000-000000000002', 'd7000000-0000-4000-8000-000000000012', 'd7000000-0000-4000-8000-000000000051');
+-- party post codes (ZB09), as the code names them for C05/BJJA16 posts: a member's party posts (BJJA16Action) list the
+-- posts whose code BJJA1604 is here
+INSERT IGNORE INTO ZB09 (DmCod, DmCpt) VALUES ('001A', '书记'), ('001B', '副书记'), ('002K', '常务委员'), ('002A', '委员'), ('002P', '候补委员'),
+  ('T71A', '纪委书记'), ('T71B', '纪委副书记'), ('T71C', '纪委委员');

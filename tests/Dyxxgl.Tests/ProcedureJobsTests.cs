@@ -42,9 +42,14 @@ namespace Dyxxgl.Tests
             {
                 Assert.Contains("PartyPerson/BJJA16.do?personid=" + a, Site.Get(M + "PartyPerson/EditPersonInfo.do?personid=" + a + "&pclass=P1"));
                 Assert.Contains("UpdateBJJA16.do", Site.Get(M + "PartyPerson/BJJA16.do?personid=" + a));
-                // numbers only: the site's injection check refuses the quotes a text value needs on this path
-                Site.Post(M + "PartyPerson/UpdateBJJA16.do", "personId", a, "change", "1", "values", "20200101,null,1,null,null|,20230101,null,2,null,null");
-                Assert.Equal("1", Db.Scalar("select BJJA1699 from BJJA16 where A00 = @p0 and BJJA1603 = '2'", a));
+                // values written as the form's label says: text and dates quoted, a party post code or '' for none, null
+                string page = Site.Post(M + "PartyPerson/UpdateBJJA16.do", "personId", a, "change", "1", "values",
+                    "'2020-01-01',null,'支部书记','001A',null|,'2023-01-01',null,'组织委员','','兼'");
+                Assert.Contains("<td>支部书记</td><td>书记</td>", page);
+                Assert.Contains("<td>组织委员</td><td></td><td>兼</td>", page);
+                Assert.Equal("1", Db.Scalar("select BJJA1699 from BJJA16 where A00 = @p0 and BJJA1603 = '组织委员'", a));
+                // a text typed without quotes is refused and the saved posts stay
+                Assert.Contains("FormatException", Site.Post(M + "PartyPerson/UpdateBJJA16.do", "personId", a, "change", "1", "values", "'2024-01-01',null,宣传委员,null,null"));
                 Assert.Equal(2L, Convert.ToInt64(Db.Scalar("select count(*) from BJJA16 where A00 = @p0", a)));
             }
             finally { Db.Exec("delete from BJJA16 where A00 = @p0", a); Db.DropPerson(a); Db.DropOrgan(branch); }
