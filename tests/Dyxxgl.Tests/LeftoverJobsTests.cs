@@ -14,6 +14,7 @@ namespace Dyxxgl.Tests
             string branch = Db.Organ("生活支部", "631", "961"), a = Db.Person("生活甲", branch);
             try
             {
+                Assert.Contains("EducationManage/partyOrganizeLife.do?organId=" + branch, Site.Get(M + "PartyPerson/EditPersonInfo.do?personid=" + a + "&pclass=P1"));
                 Assert.Contains("a00=" + a, Site.Get(M + "EducationManage/partyOrganizeLife.do?organId=" + branch));
                 Assert.Contains("错误", Site.Post(M + "EducationManage/partyOrganizeLifeAdd.do", "urlorg", "d00=" + branch + ",bjjd1203=漏填人员"));
                 Assert.Contains("已保存", Site.Post(M + "EducationManage/partyOrganizeLifeAdd.do",
