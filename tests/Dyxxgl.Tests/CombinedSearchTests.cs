@@ -1,8 +1,9 @@
 using System;
 using Xunit;
 
-// The combined party query's search (党内综合查询 → 检索): by default an organisation is found by the pinyin
-// initials of its short name (GetPy over the s_hz seed), with 汉字 ticked by the name itself.
+// The combined party query (党内综合查询): its search (检索) finds an organisation by default by the pinyin
+// initials of its short name (GetPy over the s_hz seed), with 汉字 ticked by the name itself, through the
+// search templates the page reads; its template query lists the node's organisations and each type's templates.
 namespace Dyxxgl.Tests
 {
     public class CombinedSearchTests
@@ -35,6 +36,22 @@ namespace Dyxxgl.Tests
                 Assert.Contains("<td>拼音检索支部</td>", Search("拼音检索", "&fd_IsHanzi=1", committee));
             }
             finally { Db.DropOrgan(branch); Db.DropOrgan(committee); }
+        }
+
+        [Fact]
+        public void TemplateQueryListsTheNodesOrganisationsAndEachTypesTemplates()
+        {
+            string branch = Db.Organ("模板查询支部", "631", "974");
+            try
+            {
+                string page = Site.Get(Q + "InfoQueryAction.do?strD00=" + branch);
+                Assert.Contains("<option value=\"" + branch + "\">模板查询支部 " + branch + "</option>", page);
+                int type = page.IndexOf("<h2>党内综合查询名单</h2>"), next = page.IndexOf("<h2>", type + 1);
+                string list = next < 0 ? page.Substring(type) : page.Substring(type, next - type);
+                Assert.Contains("tempid=d2c00000-0000-4000-8000-0000000000a2&displaytempid=d2c00000-0000-4000-8000-0000000000b1&strD00=" + branch + "\">党支部名单</a>", list);
+                Assert.DoesNotContain("按拼音检索党组织", list);
+            }
+            finally { Db.DropOrgan(branch); }
         }
     }
 }

@@ -16,6 +16,13 @@ namespace SolraDex.Dyxxgl.Web.Organ
             {
                 HttpContext.Current.Session["ds"] = new DataSource();
             }
+            // the organisation's party groups (D01_PartyGroup_R), for its page
+            string organid = request["organid"] ?? "";
+            if (organid != "")
+            {
+                form.Ctx.Put("partyGroups", DataSource.ExecuteQuery("select DGroupID, DGroupName from D01_PartyGroup_R where D00 = @D00 order by DGroupName",
+                    System.Data.CommandType.Text, new[] { new SqlParameter("@D00", organid) }));
+            }
             return mapping.FindForward("success");
         }
     }
