@@ -18,7 +18,7 @@ namespace Dyxxgl.Tests
             try
             {
                 Assert.Contains("人员ID,应交金额,实交金额,", Site.Get(M + "DangfeiGuanli/JiaonaDangfei.do?selectedid=" + a));
-                Site.Post(M + "DangfeiGuanli/JiaonaDfAdd.do", "Infomation", a + ",10,8,,2024-03-05,张:", "YearAndMonth", "");
+                Assert.Contains("未保存", Site.Post(M + "DangfeiGuanli/JiaonaDfAdd.do", "Infomation", a + ",10,8,,2024-03-05,张:", "YearAndMonth", ""));
                 Assert.Null(Db.Scalar("select C0401 from C04 where A00 = @p0", a));
                 Site.Post(M + "DangfeiGuanli/JiaonaDfAdd.do", "Infomation", a + ",10,8,,2024-03-05,张:" + b + ",12,12,,2024-03-05,张:", "YearAndMonth", "2024:3");
 

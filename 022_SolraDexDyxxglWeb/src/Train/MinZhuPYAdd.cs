@@ -14,8 +14,7 @@ namespace SolraDex.Dyxxgl.Web.Train
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            // Every path, including a missing payload or a thrown exception, forwards to
-            // "success", so the caller cannot tell whether the save happened.
+            // Every path forwards to "success"; a thrown exception leaves its message as errInfo.
             if (request["urlparms"] != null)
             {
                 try
@@ -23,8 +22,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlparms"].ToString(), "c06");
                     return mapping.FindForward("success");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("success");
                 }
             }

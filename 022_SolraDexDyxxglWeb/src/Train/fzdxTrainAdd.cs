@@ -17,8 +17,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     SolraDex.Dyxxgl.Data.InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlparms"].ToString(), "BJJA11");
                     return mapping.FindForward("success");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("success");
                 }
             }
