@@ -3,7 +3,7 @@ using Xunit;
 // Organisation move (OrganMove.do and its procedure Dyxxgl_Org_InfoChange) against the started site.
 namespace Dyxxgl.Tests
 {
-    public class CrawlFixTests
+    public class OrganisationMoveTests
     {
         [Fact]
         public void MovedOrganisationAndItsChildGoUnderTheNewParent()

@@ -1,10 +1,11 @@
 using Xunit;
 
-// Two jobs joined to their pages that still failed on good input (issue 22): the organisation-life save runs
-// "EXEC SYN<table>" for BJJD12 and BJJC07; the dues exemption saves fields of an existing member's A01 row.
+// The organisation-life save, reached from the member and organisation pages: the record (BJJD12) with its
+// attendances (BJJC07), each save running "EXEC SYN<table>"; the dues exemption saves fields of an existing
+// member's A01 row.
 namespace Dyxxgl.Tests
 {
-    public class LeftoverJobsTests
+    public class OrganisationLifeAndDuesExemptionTests
     {
         const string M = "/dyxxgl/Manage/";
 

@@ -2,11 +2,11 @@ using System;
 using System.Data;
 using Xunit;
 
-// Jobs reached from the member and organisation pages (issue 22): each goes the way a user clicks, on two
-// members of its own, with one harmless mistake the code checks.
+// Jobs reached from the member and organisation pages: each goes the way a user clicks, on two members of
+// its own, with one harmless mistake the code checks.
 namespace Dyxxgl.Tests
 {
-    public class ReachedJobsTests
+    public class MemberAndOrganisationPageJobsTests
     {
         const string M = "/dyxxgl/Manage/";
 

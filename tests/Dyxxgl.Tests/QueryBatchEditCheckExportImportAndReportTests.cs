@@ -8,10 +8,10 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Party-member management, groups 13 on: template query, batch edit, checks, export, import, report upward.
+// Party-member management: template query, batch edit, checks, export, import, report upward.
 namespace Dyxxgl.Tests
 {
-    public class GroupsThirteenOnTests
+    public class QueryBatchEditCheckExportImportAndReportTests
     {
         const string M = "/dyxxgl/Manage/";
 
