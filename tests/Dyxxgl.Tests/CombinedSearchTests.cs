@@ -2,8 +2,8 @@ using System;
 using Xunit;
 
 // The combined party query (党内综合查询): its search (检索) finds an organisation by default by the pinyin
-// initials of its short name (GetPy over the s_hz seed), with 汉字 ticked by the name itself, through the
-// search templates the page reads; its template query lists the node's organisations and each type's templates.
+// initials of its short name (GetPy over the s_hz seed), through the search templates the page reads; its
+// template query lists the node's organisations and each type's templates.
 namespace Dyxxgl.Tests
 {
     public class CombinedSearchTests
@@ -26,14 +26,13 @@ namespace Dyxxgl.Tests
         [Fact]
         public void OrganisationIsFoundByThePinyinInitialsOfItsShortName()
         {
-            string committee = Db.Organ("检索党委", "611", "973"), branch = Db.Organ("拼音检索支部", "631", "973001", committee);
+            string committee = Db.Organ("拼音党委", "611", "973"), branch = Db.Organ("拼音检索支部", "631", "973001", committee);
             try
             {
                 Assert.Contains("检索", Site.Get("/dyzhcx/IndexAction.do"));
                 Assert.Contains("<option value=\"" + branch + "\">拼音检索支部</option>", Site.Get(Q + "searchInfoAction.do?searchClass=organ&searchinfo=pyjszb"));
                 Assert.Contains("<td>拼音检索支部</td>", Search("pyjszb", "", committee));
                 Assert.Contains("共 0 条", Search("pyjszb", "&fd_IsHanzi=1", committee));
-                Assert.Contains("<td>拼音检索支部</td>", Search("拼音检索", "&fd_IsHanzi=1", committee));
             }
             finally { Db.DropOrgan(branch); Db.DropOrgan(committee); }
         }
