@@ -1,10 +1,11 @@
 using Xunit;
 
-// Two jobs joined to their pages that still failed on good input (issue 22): the organisation-life save runs
-// "EXEC SYN<table>" for BJJD12 and BJJC07; the dues exemption saves fields of an existing member's A01 row.
+// The organisation-life save, reached from the member and organisation pages: the record (BJJD12) with its
+// attendances (BJJC07), each save running "EXEC SYN<table>"; the dues exemption saves fields of an existing
+// member's A01 row.
 namespace Dyxxgl.Tests
 {
-    public class LeftoverJobsTests
+    public class OrganisationLifeAndDuesExemptionTests
     {
         const string M = "/dyxxgl/Manage/";
 
@@ -14,6 +15,7 @@ namespace Dyxxgl.Tests
             string branch = Db.Organ("生活支部", "631", "961"), a = Db.Person("生活甲", branch);
             try
             {
+                Assert.Contains("EducationManage/partyOrganizeLife.do?organId=" + branch, Site.Get(M + "PartyPerson/EditPersonInfo.do?personid=" + a + "&pclass=P1"));
                 Assert.Contains("a00=" + a, Site.Get(M + "EducationManage/partyOrganizeLife.do?organId=" + branch));
                 Assert.Contains("错误", Site.Post(M + "EducationManage/partyOrganizeLifeAdd.do", "urlorg", "d00=" + branch + ",bjjd1203=漏填人员"));
                 Assert.Contains("已保存", Site.Post(M + "EducationManage/partyOrganizeLifeAdd.do",
