@@ -181,13 +181,12 @@ CREATE OR REPLACE VIEW GWY_Zenverex_B01 AS SELECT B00 AS B0100, B0101, B0104 FRO
 CREATE OR REPLACE VIEW GWY_Zenverex_B01_tbl AS SELECT B00 AS B0100, B0101, B0104 FROM B01;
 
 -- ---- by-unit Word roster (ExportStandardPersonListInWord): a prepared or saved roster row is read with the
--- roster's column names (name, sex, posts, nation, party, dates, grade) beside those 061 writes ----
-ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS af_A0101 VARCHAR(100), ADD COLUMN IF NOT EXISTS A0104 VARCHAR(10),
-  ADD COLUMN IF NOT EXISTS A02_A0215_All_MingCe VARCHAR(500), ADD COLUMN IF NOT EXISTS A0117 VARCHAR(50),
-  ADD COLUMN IF NOT EXISTS A0141 VARCHAR(200), ADD COLUMN IF NOT EXISTS A01_A0144_2 VARCHAR(50), ADD COLUMN IF NOT EXISTS A0501B VARCHAR(50);
-ALTER TABLE BAP_PersonListData_Standard_History ADD COLUMN IF NOT EXISTS af_A0101 VARCHAR(100), ADD COLUMN IF NOT EXISTS A0104 VARCHAR(10),
-  ADD COLUMN IF NOT EXISTS A02_A0215_All_MingCe VARCHAR(500), ADD COLUMN IF NOT EXISTS A0117 VARCHAR(50),
-  ADD COLUMN IF NOT EXISTS A0141 VARCHAR(200), ADD COLUMN IF NOT EXISTS A01_A0144_2 VARCHAR(50), ADD COLUMN IF NOT EXISTS A0501B VARCHAR(50);
+-- roster's column names (sex, nation, party, grade here; name, posts and dates are gbxxgl.sql's virtual columns)
+-- beside those 061 writes ----
+ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS A0104 VARCHAR(10), ADD COLUMN IF NOT EXISTS A0117 VARCHAR(50),
+  ADD COLUMN IF NOT EXISTS A0141 VARCHAR(200), ADD COLUMN IF NOT EXISTS A0501B VARCHAR(50);
+ALTER TABLE BAP_PersonListData_Standard_History ADD COLUMN IF NOT EXISTS A0104 VARCHAR(10), ADD COLUMN IF NOT EXISTS A0117 VARCHAR(50),
+  ADD COLUMN IF NOT EXISTS A0141 VARCHAR(200), ADD COLUMN IF NOT EXISTS A0501B VARCHAR(50);
 
 -- ---- team analysis table (TeamAnalysisTableAction, template zaldetor/TeamAnalysis.doc): a unit's team figures
 -- (BJJB64_Unit: the columns ending 02 are the current text, tableTitle the date line) and its members in order
