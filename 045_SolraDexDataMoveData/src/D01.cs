@@ -367,6 +367,25 @@ namespace SolraDex.DataMove.Data
             SolraDex.BAP.Util.SqlHelper.ExecuteNonQuery(System.Configuration.ConfigurationManager.AppSettings["DBConStr"], CommandType.Text, sql, ps.ToArray());
         }
 
+        /// <summary>
+        /// Fills DataImport_D01_Temp with the organisations an import takes in: each id of the
+        /// comma-separated list, a new one given as "id>parent" by its id. The import log
+        /// (ImportDataLogAction) counts their members and records them.
+        /// </summary>
+        public static void SetImportIDs(string ids)
+        {
+            string conn = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
+            SolraDex.BAP.Util.SqlHelper.ExecuteNonQuery(conn, CommandType.Text, "delete from DataImport_D01_Temp");
+            ArrayList added = new ArrayList();
+            foreach (string id in (ids ?? "").Split(','))
+            {
+                string d00 = id.Split('>')[0].Trim();
+                if (d00 == "" || added.Contains(d00.ToUpper())) continue;
+                added.Add(d00.ToUpper());
+                SolraDex.BAP.Util.SqlHelper.ExecuteNonQuery(conn, CommandType.Text, "insert into DataImport_D01_Temp (D00) values (@d00)", new System.Data.SqlClient.SqlParameter("@d00", d00));
+            }
+        }
+
         /// <summary>"@p0,@p1,…" for the comma-separated ids (added to ps), or "''" when there are none.</summary>
         internal static string ParamList(string prefix, string ids, System.Collections.Generic.List<System.Data.SqlClient.SqlParameter> ps)
         {

@@ -79,5 +79,41 @@ namespace DataMove.Tests
             Assert.Contains("导入失败", site.Send("/datamove/GetImportHistoryAction.do", null));
             ImportTests.Drop(d00, b00);
         }
+
+        /// <summary>A plain-form export logs the members and organisations it exported (not those the scope page
+        /// reckoned last), and the import of that package logs those it took in and records the organisation.</summary>
+        [Fact]
+        public void ExportAndImportRecords_CountTheMembersAndOrganisationsMoved()
+        {
+            string d00 = Id(), b00 = Id(), other = Id();
+            ImportTests.Organ(d00, "计数党委");
+            ImportTests.Unit(b00, "计数单位");
+            ImportTests.Organ(other, "计数另一党委");
+            string[] members = { ImportTests.PartyMember(d00, "计数甲"), ImportTests.PartyMember(d00, "计数乙"), ImportTests.PartyMember(d00, "计数丙") };
+            string otherMember = ImportTests.PartyMember(other, "计数丁");
+            Db.Exec("update A01 set BJXA0111 = 'P2' where A00 = @p0", members[2]);
+            Site site = new Site(2000);
+            site.Send("/datamove/GetDanweiIdByOganIdAction.do", "idsThen=&ids=" + other);
+            string page = site.Send("/datamove/ExportDown.do", "D01_ids=" + d00 + "&D01_idsThenBelow=&B01_ids=" + b00 + "&A01_ids=" + string.Join(",", members)
+                + "&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false");
+            Frame(site, page, "/datamove/ExportDownLogAction.do");
+            Assert.Equal("导出人数3名，其中党员2名、申请入党1名、减员与调出人员0名、流动党员0名,党组织1个",
+                Db.Scalar("select ExportDesc from ExportDataLog where ExportDataZipPath = @p0", Site.Value(page, "path")));
+
+            byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            ImportTests.Drop(d00, b00, members);
+            string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "countpkg.zip", zip), "foldername=([^\"]+)").Groups[1].Value;
+            string nav = site.Send("/datamove/ImportDataNavigationAction.do?foldername=" + folder, null);
+            string last = ImportTests.RunStages(site, site.Send("/datamove/ImportDataAction.do", ImportTests.HiddenFields(nav, "/datamove/ImportDataAction.do")
+                + "&A01_ids=&A01_ids_Rule=&B01_ids=&D01_ids=&bjxa0112Str=&B01_ids_Rule=" + b00 + "%3E00000000-0000-0000-0000-000000000000&D01_ids_Rule=" + d00 + "%3E00000000-0000-0000-0000-000000000000"),
+                "/datamove/ImportShowWindow.do");
+            Frame(site, last, "/datamove/ImportDataLogAction.do");
+            string rec = Db.Scalar("select RecordId from ImportDataLog order by ImportDate desc limit 1").ToString();
+            Assert.Equal("导入人数3名，其中党员2名、申请入党1名、减员与调出人员0名、流动党员0名。党组织1个",
+                Db.Scalar("select ImportDesc from ImportDataLog where RecordId = @p0", rec));
+            Assert.Equal(1, Db.Count("select count(*) from ImportOrganID where ImportRecordId = @p0 and OrganID = @p1", rec, d00));
+            ImportTests.Drop(d00, b00, members);
+            ImportTests.Drop(other, null, otherMember);
+        }
     }
 }

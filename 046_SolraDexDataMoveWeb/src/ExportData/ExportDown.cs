@@ -243,6 +243,7 @@ namespace SolraDex.DataMove.Web.ExportData
                         showpic = true;
                     else
                         showpic = false;
+                    DataMove.Data.D01.GetAllIDsUnder(D01_id, D01_idsThen);//导出的组织，导出记录按其统计
                     D01_id = DataMove.Data.D01.ExDoOrganID(D01_id, D01_idsThen);
                     log.WriteLoge("组合之后的组织字串:" + D01_id);
                     string fullpath = "";

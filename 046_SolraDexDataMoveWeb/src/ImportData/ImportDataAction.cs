@@ -231,6 +231,7 @@ namespace SolraDex.DataMove.Web.ImportData
 
             try
             {
+                D01.SetImportIDs(D01_ids + "," + D01StrXml + "," + D01_ids_Rule);//导入的组织，导入记录按其统计
                 if (InputDataSystem == "2000" && PersonSingle != "1")
                 {
                     Update_B01XML(B01ParnetIDs, Forlder);
