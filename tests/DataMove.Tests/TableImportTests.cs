@@ -45,5 +45,17 @@ namespace DataMove.Tests
             Assert.Equal(0, Db.Count("select count(*) from A11 where RecordID = @p0", unknown));
             Db.Exec("delete from A11 where A00 = @p0; delete from A01 where A00 = @p0", a00);
         }
+
+        /// <summary>The menu's link opens the upload form; a post that carries no file is not taken as an upload.</summary>
+        [Fact]
+        public void TableImportMenu_OpensTheUploadFormAndAPostWithoutFileUploadsNothing()
+        {
+            Site site = new Site(2000);
+            Assert.Contains("href=\"/datamove/FileUpload.do\"", site.Send("/datamove/Index.do?SystemId=2000", null));
+            string form = site.Send("/datamove/FileUpload.do", null);
+            Assert.Contains("<input type=\"file\" name=\"file\">", form);
+            Assert.DoesNotContain("/datamove/GetFileName.do", form);
+            Assert.DoesNotContain("/datamove/GetFileName.do", site.Upload("/datamove/FileUpload.do", "", new byte[0], "moshi", ""));
+        }
     }
 }

@@ -32,6 +32,7 @@ namespace SolraDex.DataMove.Web.ImportTable
 
         public string UploadFileSave(HttpRequest request, string path)
         {
+            string saved = "";
             try
             {
                 HttpFileCollection uploadfiles = request.Files;
@@ -53,6 +54,7 @@ namespace SolraDex.DataMove.Web.ImportTable
                             System.IO.File.Delete(path);
                         }
                         oneUploadedPicFile.SaveAs(path);
+                        saved = path;
                     }
                 }
             }
@@ -60,7 +62,7 @@ namespace SolraDex.DataMove.Web.ImportTable
             {
                 return "";
             }
-            return path;
+            return saved;
         }
 
         public void UnZipFile(string ZipFile, string UnZipFilePath)
