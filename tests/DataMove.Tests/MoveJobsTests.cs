@@ -1,11 +1,14 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace DataMove.Tests
 {
-    /// <summary>The export scope, the import helpers (package and local trees, parent check, info sets, member change), the
-    /// transfer-in import and the cadre "same person" step, each as its page reaches it.</summary>
+    /// <summary>The export scope, the import helpers (package and local trees, parent check, info sets, member change,
+    /// structure check), the transfer-in import and the cadre "same person" step, each as its page reaches it.</summary>
     public class MoveJobsTests
     {
         const string Top = "00000000-0000-0000-0000-000000000000";
@@ -58,6 +61,39 @@ namespace DataMove.Tests
             Assert.Contains("人员：1 名", site.Send("/datamove/ImportDataCompareAction.do?filePath=" + folder, null));
             ImportTests.Drop(parent, b00, a00, stayed);
             ImportTests.Drop(child, null);
+        }
+
+        /// <summary>A package whose field list differs from here: the structure check lists each field that differs
+        /// (a shorter one, one not here, one not in the package); a folder outside the import folder lists none.</summary>
+        [Fact]
+        public void StructureCheck_ListsTheFieldsThatDifferFromHere()
+        {
+            string d00 = Id();
+            ImportTests.Organ(d00, "结构党委");
+            Site site = new Site(2000);
+            string page = site.Send("/datamove/ExportDown.do", "D01_ids=" + d00 + "&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false");
+            byte[] exported = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            MemoryStream zip = new MemoryStream();
+            zip.Write(exported, 0, exported.Length);
+            using (ZipArchive a = new ZipArchive(zip, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry e = a.GetEntry("infoStruct.xml");
+                string xml;
+                using (StreamReader r = new StreamReader(e.Open())) xml = r.ReadToEnd();
+                xml = Regex.Replace(xml, "(<FldCod>A0101</FldCod>.*?<FieldLength>)100<", "${1}50<", RegexOptions.Singleline).Replace("<FldCod>A0187A</FldCod>", "<FldCod>A0199</FldCod>");
+                e.Delete();
+                using (StreamWriter w = new StreamWriter(a.CreateEntry("infoStruct.xml").Open(), new UTF8Encoding(false))) w.Write(xml);
+            }
+            string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "structpkg.zip", zip.ToArray()), "foldername=([^\"]+)").Groups[1].Value;
+            string check = Regex.Match(site.Send("/datamove/ImportDataNavigationAction.do?foldername=" + folder, null), "href=\"(/datamove/CheckDataAction.do[^\"]*)\"").Groups[1].Value;
+
+            string rows = site.Send(check.Replace("&amp;", "&"), null);
+            Assert.Contains("<tr><td>A0101</td><td>A01</td><td>C</td><td>C</td><td>50</td><td>100</td><td>2</td></tr>", rows);
+            Assert.Contains("<tr><td>A0199</td><td>A01</td>", rows);
+            Assert.Matches("<tr><td>A0187A</td><td>A01</td><td>C</td>.*<td>4</td></tr>", rows);
+            Assert.DoesNotContain("System.String", rows);
+            Assert.DoesNotContain("<tr><td>A", site.Send("/datamove/CheckDataAction.do?foldername=../../../bin&A_ids=A01&B_ids=B01&D_ids=D01", null));
+            ImportTests.Drop(d00, null);
         }
 
         [Fact]
