@@ -132,7 +132,13 @@ namespace DataMove.Tests
             Assert.Contains("<td>B01</td>", site.Send("/gbdatamove/InfosWindowAction.do?grpcod=B", null));
             Assert.Contains("/gbdatamove/UpdateA00.do", site.Send("/gbdatamove/PersonMatchingAction.do", null));
 
-            site.Send("/gbdatamove/UpdateA00.do", "importa00=" + a00 + "&importa00=&a00=" + local + "&a00=");
+            string form = Regex.Match(site.Send("/gbdatamove/PersonMatchingAction.do", null), "<form method=\"post\" action=\"/gbdatamove/UpdateA00.do\">.*?</form>").Value;
+            string empty = "";
+            foreach (Match m in Regex.Matches(form, "name=\"([^\"]+)\"( value=\"([^\"]*)\")?"))
+                empty += (empty == "" ? "" : "&") + m.Groups[1].Value + "=" + m.Groups[3].Value;
+            Assert.Contains("未作改动", site.Send("/gbdatamove/UpdateA00.do", empty));   // the form left empty
+            Assert.Equal(0, Db.Count("select count(*) from A01_ImportRelation where A00 = '' or ImportA00 = ''"));
+            site.Send("/gbdatamove/UpdateA00.do", "importa00=" + a00 + ",&a00=" + local + ",");
             Assert.Matches(local + "</td>.*覆盖", site.Send("/gbdatamove/PersonMatchingAction.do", null));
             Assert.DoesNotContain(a00, site.Send("/gbdatamove/PersonMatchingAction.do", null));
             Assert.Equal(1, Db.Count("select count(*) from A01_ImportRelation where A00 = @p0 and ImportA00 = @p1", local, a00));
