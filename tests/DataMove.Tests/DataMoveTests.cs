@@ -100,5 +100,20 @@ namespace DataMove.Tests
             string up = site.Upload("/datamoveobbevik/LoadFileAction.do", "bag.rar", bag, "systemtype", "WW");
             Assert.Contains("name=\"foldername\" value=\"party/", up);
         }
+
+        /// <summary>The cadre data-exchange page, reached from the main page, links no unit-switch backup or restore, and no
+        /// link on it leaves the database without the root unit constant RootB00.</summary>
+        [Fact]
+        public void CadreExchangePage_NoLinkLeavesTheDatabaseWithoutTheRootUnit()
+        {
+            Site site = new Site(1011);
+            string menu = site.Send("/user/GetUserUrlAction.do", null);
+            string page = site.Send(Regex.Match(menu, "href=\"(/gbdatamove/Index.do[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"), null);
+            Assert.Contains("/gbdatamove/ExportGBDataNavigationData.do", page);
+            Assert.DoesNotContain("DWQH", page);
+            foreach (Match m in Regex.Matches(page, "href=\"([^\"]+)\""))
+                site.Send(m.Groups[1].Value.Replace("&amp;", "&"), null);
+            Assert.Equal(1, Db.Count("select count(*) from s_Constant where CName = 'RootB00'"));
+        }
     }
 }
