@@ -5,13 +5,13 @@ using Xunit;
 
 namespace Report.Tests
 {
-    /// <summary>Issue 26: report jobs that failed on good input (backups, T-SQL through 067, missing tables, files and settings).</summary>
-    public class Issue26Tests
+    /// <summary>The report module's backups, stat error exports, rosters, forms and Word documents, each through its page.</summary>
+    public class BackupsRostersFormsAndDocumentsTests
     {
         const string A1 = "eeeeeeee-0000-4000-8000-000000002601", A2 = "eeeeeeee-0000-4000-8000-000000002602";
         const string U1 = "eeeeeeee-0000-4000-8000-0000000026b1", U2 = "eeeeeeee-0000-4000-8000-0000000026b2";
 
-        public Issue26Tests()
+        public BackupsRostersFormsAndDocumentsTests()
         {
             Db.Exec("DELETE FROM A01 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A0184, P0121) VALUES (@p0, '议题甲', '1', '110101199202020026', @p2), (@p1, '议题乙', '2', '110101199303030037', @p2)", A1, A2, U1);
