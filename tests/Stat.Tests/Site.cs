@@ -9,8 +9,8 @@ public static partial class Site
 {
     static partial void Enter(CookieContainer jar) { Send("/stat/statIndex.do?SystemId=2015", null, jar); }
 
-    /// <summary>A POST whose body is the given XML (the data-entry client's workbook).</summary>
-    public static string PostXml(string path, string xml) { return Text(Open(path, Encoding.UTF8.GetBytes(xml), "text/xml", Admin)); }
+    /// <summary>A POST whose body is the given XML (the data-entry client's workbook), of the given type.</summary>
+    public static string PostXml(string path, string xml, string type = "text/xml") { return Text(Open(path, Encoding.UTF8.GetBytes(xml), type, Admin)); }
 }
 
 /// <summary>The seeded statistics rows (db/seed/stat.sql) and test rows.</summary>

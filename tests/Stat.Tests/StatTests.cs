@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The statistics module (006/020) against the started site and database: one test per joined job
@@ -96,6 +98,24 @@ namespace Stat.Tests
                 Assert.Contains("success", page);
                 // cells outside the area and zeros are not stored; decimals keep their places in V_Type
                 Assert.Equal("1,1=12/0 1,2=225/2 2,1=-3/0", Db.Cells(uid, tid));
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
+        public void ReportPagesEntryFormPostsAWorkbookThatIsSaved()
+        {
+            string tid = Db.Template("页面填报表");
+            string uid = Db.Unit("页面填报单位", Db.Top, tid);
+            try
+            {
+                string page = Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid);
+                Match form = Regex.Match(page, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline);
+                // a text/plain form sends name=value; a text that is no number is not stored
+                string cells = new Regex("<Data>0</Data>").Replace(form.Groups[2].Value, "<Data>7</Data>", 1).Replace("<Data>0</Data>", "<Data>七</Data>");
+                string body = WebUtility.HtmlDecode(form.Groups[1].Value) + "=" + WebUtility.HtmlDecode(cells);
+                Assert.Contains("<pre>success</pre>", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
+                Assert.Equal("1,1=7/0", Db.Cells(uid, tid));
             }
             finally { Db.Drop(tid, uid); }
         }
