@@ -174,6 +174,23 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void FormulasTypedOnePerLineAreEachComputedAndShownOnePerLine()
+        {
+            string tid = Db.Template("多式计算表");
+            string uid = Db.Unit("多式计算单位", Db.Top, tid);
+            try
+            {
+                // the third formula writes its constant without brackets, which the computation reports
+                Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,1]=[1,1]+[1,2]\r\n[2,2]=[1,1]*[2]\r\n[1,1]=[1,2]*2");
+                Assert.Contains(">[2,1]=[1,1]+[1,2]&#10;[2,2]=[1,1]*[2]&#10;[1,1]=[1,2]*2</textarea>", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), Book(3, 2, "6", 3, 3, "1.5"));
+                Assert.Contains("<li>计算式[1,1]=[1,2]*2中计算阶段出现错误", Site.Get("/stat/ComputeAction.do?type=T&" + Keys(uid, tid)));
+                Assert.Equal("1,1=6/0 1,2=15/1 2,1=75/1 2,2=12/0", Db.Cells(uid, tid));
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
         public void CollectSumsTheLowerUnitsIntoTheUpperOne()
         {
             string tid = Db.Template("汇总表");

@@ -62,7 +62,7 @@ namespace SolraDex.Stat.Web.Util
                             if (Regex.IsMatch(Shrink(getcompt), "\\r\\n")) {
                                 getcompt = Regex.Replace(Shrink(getcompt), "\\r\\n", "\n");
                             }
-                            exps = Regex.Split(ShrinkN(getcompt), "\\n");
+                            exps = Regex.Split(ShrinkN(getcompt), "\\n|@");
 
                             foreach (string cS in exps) {
                                 //执行计算式
@@ -113,7 +113,7 @@ namespace SolraDex.Stat.Web.Util
                         if (Regex.IsMatch(Shrink(getcompt), "\\r\\n")) {
                             getcompt = Regex.Replace(Shrink(getcompt), "\\r\\n", "\n");
                         }
-                        exps1 = Regex.Split(ShrinkN(getcompt), "\\n");
+                        exps1 = Regex.Split(ShrinkN(getcompt), "\\n|@");
 
                         foreach (string cS1 in exps1) {
                             ArrayList tmp = new ArrayList();
@@ -185,7 +185,7 @@ namespace SolraDex.Stat.Web.Util
                             if (Regex.IsMatch(Shrink(getcompt), "\\r\\n")) {
                                 getcompt = Regex.Replace(Shrink(getcompt), "\\r\\n", "\n");
                             }
-                            exps = Regex.Split(ShrinkN(getcompt), "\\n");
+                            exps = Regex.Split(ShrinkN(getcompt), "\\n|@");
 
                             foreach (string cS in exps) {
                                 //执行计算式
@@ -236,7 +236,7 @@ namespace SolraDex.Stat.Web.Util
                         if (Regex.IsMatch(Shrink(getcompt), "\\r\\n")) {
                             getcompt = Regex.Replace(Shrink(getcompt), "\\r\\n", "\n");
                         }
-                        exps1 = Regex.Split(ShrinkN(getcompt), "\\n");
+                        exps1 = Regex.Split(ShrinkN(getcompt), "\\n|@");
 
                         foreach (string cS1 in exps1) {
                             ArrayList tmp = new ArrayList();
@@ -420,7 +420,7 @@ namespace SolraDex.Stat.Web.Util
                     if (Regex.IsMatch(Shrink(getcompt), "\\r\\n")) {
                         getcompt = Regex.Replace(Shrink(getcompt), "\\r\\n", "\n");
                     }
-                    exps1 = Regex.Split(ShrinkN(getcompt), "\\n");
+                    exps1 = Regex.Split(ShrinkN(getcompt), "\\n|@");
 
                     foreach (string cS1 in exps1) {
                         ArrayList tmp = new ArrayList();
