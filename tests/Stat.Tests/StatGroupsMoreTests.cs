@@ -387,6 +387,31 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void UnitIsEditedFromTheUnitListAndFromTheUnitTree()
+        {
+            string tid = Db.Template("修改单位表"), uid = Db.Unit("修改单位", Db.Top, tid);
+            try
+            {
+                Assert.Contains("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid, Site.Get("/stat/ListStat_RptUnitsAction.do?ParentUid=" + Db.Top));
+                string page = Site.Get("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid + "&ParentUid=" + Db.Top);
+                var fields = new System.Collections.Generic.List<string>();
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "name=\"([^\"]+)\" value=\"([^\"]*)\""))
+                    fields.AddRange(new[] { m.Groups[1].Value, m.Groups[1].Value == "Tel" ? "6601" : WebUtility.HtmlDecode(m.Groups[2].Value) });
+                Site.Post("/stat/UpdateStat_RptUnitsAction.do", fields.ToArray());
+                Assert.Equal(new object[] { 9, "修改单位", "修改单位", "6601", 1 }, Db.Query("select Uorder, Name, RptName, Tel, UnitType from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
+
+                Assert.Contains("/stat/UnitEditAction.do?txtUid=" + uid, Site.Get("/stat/UnitsTreeAction.do?parentid=" + Db.Top));
+                long units = Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptUnits"));
+                // a form without a name saves nothing
+                Site.Post("/stat/UnitEditAction.do", "txtUid", uid, "Name", "", "Rptname", "无名");
+                Site.Post("/stat/UnitEditAction.do", "txtUid", uid, "Name", "树上改名", "Rptname", "树上报名");
+                Assert.Equal(units, Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptUnits")));
+                Assert.Equal(new object[] { "树上改名", "树上报名" }, Db.Query("select Name, RptName from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
         public void InformationCheckListsThePeopleOfTheUnitAndClass()
         {
             string a00 = Id(), unit = Id();
