@@ -153,6 +153,28 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void PostilDefinitionIsSavedFromItsPageOnceForACellOfAnArea()
+        {
+            string tid = Db.Template("批注定义表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SavePostilAction.do\"", Site.Get("/stat/DefinePostilAction.do?curTid=" + tid + "&sheet=0"));
+                // the second save of the same cell and a cell outside every area add nothing
+                foreach (string cell in new[] { "4,3", "4,3", "9,9" })
+                    Site.Upload("/stat/SavePostilAction.do", "file", "说明.cll", new byte[] { 7 }, "tid", tid, "type", "3", "sheet", "0", "row", cell.Split(',')[0], "col", cell.Split(',')[1]);
+                DataTable rows = Db.Query("select RelRid, RowId, ColId, (select count(*) from Stat_RptPostil_Files f where f.FileId = p.StyleFile) from Stat_RptCellPostil p where Tid = @p0", tid);
+                Assert.Equal(1, rows.Rows.Count);
+                Assert.Equal(new object[] { 1, 1, 1, 1L }, new[] { rows.Rows[0][0], rows.Rows[0][1], rows.Rows[0][2], Convert.ToInt64(rows.Rows[0][3]) });
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptPostil_Files where FileId in (select StyleFile from Stat_RptCellPostil where Tid = @p0)", tid);
+                Db.Exec("delete from Stat_RptCellPostil where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
         public void UnitOrderIsSavedFromTheUnitsPage()
         {
             string a = Db.Unit("顺序甲", Db.Top, Db.Tid), b = Db.Unit("顺序乙", Db.Top, Db.Tid);

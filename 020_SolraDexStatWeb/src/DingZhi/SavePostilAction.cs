@@ -96,7 +96,7 @@ namespace SolraDex.Stat.Web.DingZhi
 				Guid guid = System.Guid.NewGuid();
 				string gids= guid.ToString();
 				//存数据到数据库。
-				string strsql = "insert into Stat_RptCellPostil values('"+safeTid+"',";
+				string strsql = "insert into Stat_RptCellPostil (Tid, RelRid, RowId, ColId, StyleFile) values('"+safeTid+"',";
 				strsql +=relrid+",";
 				strsql +=row+",";
 				strsql +=col+",";
