@@ -15,7 +15,10 @@ namespace Stat.Tests
             string[] lower = Db.LowerNode("单包节点", tid);
             try
             {
-                Assert.Contains("action=\"/stat/AcceptDataAction.do\"", Site.Get("/stat/AcceptDataAction.do"));
+                string form = Site.Get("/stat/AcceptDataAction.do");
+                Assert.Contains("action=\"/stat/AcceptDataAction.do\"", form);
+                // the format the form offers first is the one this system's packages are in
+                string format = Regex.Match(form, "<select name=\"isOld\"><option value=\"([^\"]*)\"").Groups[1].Value;
                 CookieContainer jar = Site.LogOn(lower[1]);
                 Site.PostXml("/stat/SaveAction.do?uid=" + lower[3] + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid,
                     "<Workbook><Styles/><Worksheet><Table><Row Index=\"4\"><Cell Index=\"3\"><Data>8</Data></Cell></Row></Table></Worksheet></Workbook>");
@@ -24,8 +27,8 @@ namespace Stat.Tests
                 using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + Uri.EscapeUriString(path));
                 Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", lower[3]);
 
-                Assert.Contains("请选择后缀名为zip的文件", Site.Upload("/stat/AcceptDataAction.do", "file", "单包.txt", zip, "Cid", Db.Cid, "isOld", "New"));
-                Assert.Contains("数据接收成功", Site.Upload("/stat/AcceptDataAction.do", "file", "单包" + lower[3].Substring(0, 8) + ".zip", zip, "Cid", Db.Cid, "isOld", "New"));
+                Assert.Contains("请选择后缀名为zip的文件", Site.Upload("/stat/AcceptDataAction.do", "file", "单包.txt", zip, "Cid", Db.Cid, "isOld", format));
+                Assert.Contains("数据接收成功", Site.Upload("/stat/AcceptDataAction.do", "file", "单包" + lower[3].Substring(0, 8) + ".zip", zip, "Cid", Db.Cid, "isOld", format));
                 Assert.Equal("2,2=8/0", Db.Cells(lower[3], tid));
             }
             finally
