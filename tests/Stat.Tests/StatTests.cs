@@ -250,6 +250,30 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void YearsOfAPeriodAreCheckedOnTheirPageAndReplacedWhenSaved()
+        {
+            string pid = Guid.NewGuid().ToString();
+            Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '年度测试期', 9)", pid, Db.Root);
+            try
+            {
+                Assert.Contains("/stat/CatalogToPeriodsAction.do?Pid=" + Db.Pid, Site.Get("/stat/statIndex.do?SystemId=2015"));
+                string box = "name=\"CheckedStr\" value=\"" + Db.Cid + "\"";
+                Assert.Contains(box + "> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
+                // an empty entry in the list is passed over
+                Assert.Equal("success", Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid, "CheckedStr", Db.Cid + ","));
+                Assert.Equal("2026年度统计", Db.Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Pid = @p0", pid));
+                Assert.Contains(box + " checked> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
+                Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid);
+                Assert.Equal(0L, Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptPeriodsCatalog_R where Pid = @p0", pid)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptPeriodsCatalog_R where Pid = @p0", pid);
+                Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
+            }
+        }
+
+        [Fact]
         public void SavedDataLoadsBackAsTheEntryWorkbook()
         {
             string tid = Db.Template("回显表");
