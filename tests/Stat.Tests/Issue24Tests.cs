@@ -82,6 +82,26 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void ComputedCellsAreMarkedByAreaRowAndColumnAndARepeatedFormulaOnce()
+        {
+            string tid = Db.Template("标记计算表");
+            try
+            {
+                Assert.Contains("action=\"/stat/SetColorAction.do\"", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,1]=[1,1]+[1,2]\r\n[2,2]=[1,2]-[2,1]\r\n[2,1]=[1,1]+[1,2]");
+                DataTable rows = Db.Query("select RelRid, RowId, ColId, ComputeStr from Stat_RptComputeRCDfn where Tid = @p0 order by ColId", tid);
+                Assert.Equal(2, rows.Rows.Count);
+                Assert.Equal(new object[] { 1, 2, 1, "[1,1,1]+[1,1,2]" }, rows.Rows[0].ItemArray);
+                Assert.Equal(new object[] { 1, 2, 2, "[1,1,2]-[1,2,1]" }, rows.Rows[1].ItemArray);
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptComputeRCDfn where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
         public void CellIndicatorPageCarriesTheSaveFormForItsAreaAndRefusesACellOutsideAreas()
         {
             string tid = Db.Template("指标页表");
