@@ -277,9 +277,9 @@ namespace SolraDex.Stat.Data
         public IList GetPage(string NodeId, string SystemID)
         {
             // int.Parse throws for SystemID that is null, empty or not numeric, which also keeps
-            // the value numeric in the SQL. The subquery must yield a single pid. The period
-            // currently held in Stat_RptNodeState is excluded.
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptNodePeriods where NodeId='" + Quote(NodeId) + "' and SystemID = " + int.Parse(SystemID.Trim()) + " and pid<>(select pid from Stat_RptNodeState)");
+            // the value numeric in the SQL. The node's current period for the system (its row in
+            // Stat_RptNodeState) is excluded.
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptNodePeriods where NodeId='" + Quote(NodeId) + "' and SystemID = " + int.Parse(SystemID.Trim()) + " and pid<>(select pid from Stat_RptNodeState where NodeId='" + Quote(NodeId) + "' and SystemID = " + int.Parse(SystemID.Trim()) + ")");
             int total = dt.Rows.Count;
 
             // Not paged: every matching row is returned as a DataRow.

@@ -25,7 +25,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             string pid = System.Web.HttpContext.Current.Session["CurrentPid"] + "";
 
             Stat_RptNodePeriodsDAO page1 = new Stat_RptNodePeriodsDAO();
-            string sql = "select pid from Stat_RptNodeState";
+            string sql = "select pid from Stat_RptNodeState where NodeId='" + nodeid.Replace("'", "''") + "' and SystemID=" + int.Parse(sysid);
             DataTable dt2 = DataSource.ExecuteQuery(sql);
             if(dt2.Rows.Count>0){
                 form.Ctx.Put("curpid", dt2.Rows[0][0].ToString());
