@@ -5,7 +5,6 @@
 // SystemId (else the one in session, else 2015), takes the node's current period from Stat_RptNodeState
 // (the row SelectCurrentPeriodsAction writes), puts both into the session and shows the module index.
 using System;
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
@@ -25,7 +24,7 @@ namespace SolraDex.Stat.Web
                 systemId = 2015;
             session["SYSTEM_ID"] = systemId.ToString();
             string nodeId = session["NODE_ID"] + "";
-            string conn = ConfigurationManager.AppSettings["DBConStr"];
+            string conn = DataSource.GetConnStr();
             object pid = SqlHelper.ExecuteScalar(conn, CommandType.Text, "select Pid from Stat_RptNodeState where SystemID=@s and NodeId=@n", new SqlParameter("@s", systemId), new SqlParameter("@n", nodeId));
             session["CurrentPid"] = pid == null || pid == DBNull.Value ? "" : pid.ToString();
             form.Ctx.Put("SystemId", systemId);

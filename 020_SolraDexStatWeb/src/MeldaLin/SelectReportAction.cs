@@ -24,7 +24,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             string uid = request["Uid"] ?? "";
             form.Ctx.Put("Uid", uid);
             form.Ctx.Put("templates", DataSource.ExecuteQuery("select R.Cid, R.Gid, T.Tid, C.Name as CName, G.Name as GName, T.Name from Stat_RptGroupsCatalog_R R inner join Stat_RptCatalog C on C.Cid=R.Cid inner join Stat_RptGroups G on G.Gid=R.Gid inner join Stat_RptTemplates T on T.Gid=R.Gid order by C.OrderId, G.Cmpodr, T.Cmpodr"));
-            form.Ctx.Put("selected", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(System.Configuration.ConfigurationManager.AppSettings["DBConStr"], System.Data.CommandType.Text,
+            form.Ctx.Put("selected", SolraDex.BAP.Util.SqlHelper.ExecuteDataset(DataSource.GetConnStr(), System.Data.CommandType.Text,
                 "select Cid, Gid, Tid from Stat_RptUnitRptRelate where Uid=@p0 order by OrderId", new System.Data.SqlClient.SqlParameter("@p0", uid)).Tables[0]);
             return mapping.FindForward("success");     
         }

@@ -11,7 +11,6 @@
 // Stat_RptUnitRel.RelB00.
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
@@ -37,7 +36,7 @@ namespace SolraDex.Stat.Web
             return ps;
         }
 
-        private static readonly string Conn = ConfigurationManager.AppSettings["DBConStr"];
+        private static readonly string Conn = DataSource.GetConnStr();
 
         /// <summary>Default conditions of the whole report table: the CdtStr of its (RelRid 0, RowId 0, ColId 0) rows.</summary>
         public List<string> GetRptTableCondition(string tid)
