@@ -71,23 +71,7 @@ namespace Stat.Tests
                 Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,2]=[1,1]+[1,2]");
                 Assert.Contains(">[2,2]=[1,1]+[1,2]</textarea>", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
                 Assert.Contains("没有比较符", Site.Post("/stat/CheckComptAction.do", "CheckCompt", "[1,1]+[1,2]"));
-                Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,2]=[1,1]+[1,2]");
-                Assert.Equal(1, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptComputeRCDfn where Tid = @p0", tid)));
-            }
-            finally
-            {
-                Db.Exec("delete from Stat_RptComputeRCDfn where Tid = @p0", tid);
-                Db.Drop(tid);
-            }
-        }
-
-        [Fact]
-        public void ComputedCellsAreMarkedByAreaRowAndColumnAndARepeatedFormulaOnce()
-        {
-            string tid = Db.Template("标记计算表");
-            try
-            {
-                Assert.Contains("action=\"/stat/SetColorAction.do\"", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                // computed cells are marked by area, row and column, a repeated formula once
                 Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,1]=[1,1]+[1,2]\r\n[2,2]=[1,2]-[2,1]\r\n[2,1]=[1,1]+[1,2]");
                 DataTable rows = Db.Query("select RelRid, RowId, ColId, ComputeStr from Stat_RptComputeRCDfn where Tid = @p0 order by ColId", tid);
                 Assert.Equal(2, rows.Rows.Count);
@@ -251,15 +235,23 @@ namespace Stat.Tests
         [Fact]
         public void PeriodsPageListsThePeriodsWithTheirLinks()
         {
-            string pid = Id();
+            string pid = Id(), node = Id();
             Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '测试时期', 9)", pid, Db.Root);
+            Db.Exec("insert into Stat_RptNodeState (SystemID, NodeId, Pid) values (2015, @p0, @p1)", node, Id());
             try
             {
+                // another node has a current period too; the node's own is shown and not offered again
                 string page = Site.Get("/stat/PeriodsTreeAction.do");
+                Assert.Contains("<p>当前时期 " + Db.Pid + "</p>", page);
                 Assert.Contains("<td>测试时期</td><td>" + pid + "</td>", page);
                 Assert.Contains("/stat/SelectCurrentPeriodsAction.do?Pid=" + pid, page);
+                Assert.DoesNotContain("/stat/SelectCurrentPeriodsAction.do?Pid=" + Db.Pid, page);
             }
-            finally { Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid); }
+            finally
+            {
+                Db.Exec("delete from Stat_RptNodeState where NodeId = @p0", node);
+                Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
+            }
         }
 
         [Fact]

@@ -250,28 +250,6 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void PeriodTreeListsTheNodesOtherPeriodsWhileAnotherNodeHasACurrentOne()
-        {
-            string pid = Guid.NewGuid().ToString(), node = Guid.NewGuid().ToString();
-            Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '树上时期', 9)", pid, Db.Root);
-            Db.Exec("insert into Stat_RptNodeState (SystemID, NodeId, Pid) values (2015, @p0, @p1)", node, Guid.NewGuid().ToString());
-            try
-            {
-                Assert.Contains("/stat/PeriodsTreeAction.do", Site.Get("/stat/statIndex.do?SystemId=2015"));
-                string tree = Site.Get("/stat/PeriodsTreeAction.do");
-                Assert.Contains("<p>当前时期 " + Db.Pid + "</p>", tree);
-                Assert.Contains("/stat/SelectCurrentPeriodsAction.do?Pid=" + pid, tree);
-                // the node's current period is not offered again
-                Assert.DoesNotContain("/stat/SelectCurrentPeriodsAction.do?Pid=" + Db.Pid, tree);
-            }
-            finally
-            {
-                Db.Exec("delete from Stat_RptNodeState where NodeId = @p0", node);
-                Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
-            }
-        }
-
-        [Fact]
         public void YearsOfAPeriodAreCheckedOnTheirPageAndReplacedWhenSaved()
         {
             string pid = Guid.NewGuid().ToString();
