@@ -3,7 +3,8 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Receiving one lower node's package from its page, and printing a template from the page that shows it.
+// Receiving a lower node's package from the receive page, one at a time or several at once, and printing:
+// a template from the page that shows it, and the reports and descriptions of several units.
 namespace Stat.Tests
 {
     public class ReceiveAndPrintTests
@@ -56,6 +57,64 @@ namespace Stat.Tests
             {
                 Db.Exec("delete from Stat_RptCoverPos where ID = @p0", pos);
                 Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
+        public void ReportsAndDescriptionsOfSeveralUnitsAreListedForPrinting()
+        {
+            string tid = Db.Template("打印表"), uid = Db.Unit("打印单位", Db.Top, tid);
+            try
+            {
+                Assert.Contains("action=\"/stat/PrintMany.do\"", Site.Get("/stat/RptTreeAction.do?type=G&uid=" + uid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&level=2"));
+                string page = Site.Post("/stat/PrintMany.do", "Uids", Db.Top + "|" + uid, "Tids", Db.Tid + "|" + tid);
+                Assert.Contains("<td>" + uid + "</td><td>" + Db.Cid + "</td><td>" + tid + "</td>", page);
+                Assert.Contains("<td>" + Db.Top + "</td><td>" + Db.Cid + "</td><td>" + Db.Tid + "</td>", page);
+                Assert.Contains("没有所选的报表", Site.Post("/stat/PrintMany.do", "Uids", uid, "Tids", Db.Tid));
+
+                Db.Exec("insert into Stat_RptTemplatesExpDfn (Tid, OrderId, Name, StyleFile, StartRow, TotalRowId, TotalColId, CountCol, Flag) values (@p0, 1, '说明甲', 'a.cll', 2, 0, 0, 3, 0), (@p0, 2, '说明乙', 'b.cll', 2, 0, 0, 3, 0)", tid);
+                Assert.Contains("action=\"/stat/PrintPostil.do\"", Site.Get("/stat/ExportPositil.do?Cid=" + Db.Cid + "&Tid=" + tid + "&Uid=" + uid));
+                Assert.Contains("<td>说明乙</td><td>b.cll</td>", Site.Post("/stat/PrintPostil.do", "Uids", uid, "Fileids", "a.cll|b.cll"));
+
+                Assert.Contains("UnitPrintOut.do?", Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid));
+                Db.Exec("insert into Stat_RptData_Files (Uid, Tid, FileCellData) values (@p0, @p1, 'CELL')", uid, tid);
+                string file = Regex.Match(Site.Get("/stat/UnitPrintOut.do?uid=" + uid + "&cid=" + Db.Cid + "&gid=&tid=" + tid), "href=\"(/modules/stat/file/[^\"]+)\"").Groups[1].Value;
+                using (WebClient web = new WebClient()) Assert.Equal("CELL", web.DownloadString(Site.Url + file));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptTemplatesExpDfn where Tid = @p0", tid);
+                Db.Exec("delete from Stat_RptData_Files where Tid = @p0", tid);
+                Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
+        public void LowerNodesPackageIsReceivedThroughTheMultiplePackageForm()
+        {
+            string tid = Db.Template("多包表");
+            string[] lower = Db.LowerNode("多包节点", tid);
+            try
+            {
+                Assert.Contains("action=\"/stat/AcceptDataMultiAction.do\"", Site.Get("/stat/AcceptDataAction.do"));
+                CookieContainer jar = Site.LogOn(lower[1]);
+                Site.PostXml("/stat/SaveAction.do?uid=" + lower[3] + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid,
+                    "<Workbook><Styles/><Worksheet><Table><Row Index=\"3\"><Cell Index=\"2\"><Data>6</Data></Cell></Row></Table></Worksheet></Workbook>");
+                string path = Regex.Match(Site.Get("/stat/DownloadSDAction.do?uid=" + lower[3] + "&cid=" + Db.Cid, jar), "(/modules/stat/doc/[^<]+?\\.zip)").Groups[1].Value;
+                byte[] zip;
+                using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + Uri.EscapeUriString(path));
+                Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", lower[3]);
+
+                Assert.Contains("请选择后缀名为zip的文件", Site.Upload("/stat/AcceptDataMultiAction.do", "file", "多包.txt", zip, "Cid", Db.Cid, "Index", "0", "Total", "1"));
+                Assert.Contains("数据接收成功", Site.Upload("/stat/AcceptDataMultiAction.do", "file", "多包" + lower[3].Substring(0, 8) + ".zip", zip, "Cid", Db.Cid, "Index", "0", "Total", "1"));
+                Assert.Equal("1,1=6/0", Db.Cells(lower[3], tid));
+                Assert.Equal(Db.Top, Db.Scalar("select cast(DmParentCod as char) from Stat_RptUnits_Hiber where DmCod = @p0 and DmParentLev = 1", lower[3]));
+            }
+            finally
+            {
+                Db.Exec("delete from [Stat_RptCheckState" + Db.Cid + "] where Uid = @p0", lower[3]);
+                Db.Drop(tid, lower[3]);
+                Db.DropNode(lower);
             }
         }
     }

@@ -1,11 +1,14 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 24: the stat jobs reached through their pages' forms, on rows made here and removed again.
+// Designing a template from its pages: the template and its cover position, checks, compute formulas and
+// computed cells, cell and area indicators, a cell's own SQL, data comparisons, postils, check points and
+// review points, matching with last year's template and the generated cell SQL; on rows made here and removed again.
 namespace Stat.Tests
 {
-    public class Issue24Tests
+    public class TemplateDesignTests
     {
         static string Id() { return Guid.NewGuid().ToString(); }
 
@@ -136,6 +139,29 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void DataComparisonsAreSavedFromTheCellPageAndAnotherNodesOneIsNotChanged()
+        {
+            string tid = Db.Template("比对表");
+            try
+            {
+                Assert.Contains("action=\"/stat/saveSjbdAction.do\"", Site.Get("/stat/CellReferAction.do?Tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&sheet=0&row=3&col=2"));
+                Site.Post("/stat/saveSjbdAction.do", "optype", "dingzhi", "tid", tid, "relrid", "1", "rowid", "1", "colid", "1", "BDName", "语句比对", "sql", "select 1");
+                Site.Post("/stat/saveSjbdAction.do", "optype", "dingzhi", "tid", tid, "relrid", "1", "rowid", "1", "colid", "2", "BDName", "单元格比对",
+                    "cid", Db.Cid, "gid", Db.Gid, "Ccid", Db.Cid, "Cgid", Db.Gid, "Ctid", tid, "hidevalue", "1:2:2");
+                Assert.Contains("区域1行1列2 和", Db.Scalar("select SqlDesc from Stat_RptCellCmpSQL where Tid = @p0 and CmpName = '单元格比对'", tid).ToString());
+                string id = Db.Scalar("select ID from Stat_RptCellCmpSQL where Tid = @p0 and CmpName = '语句比对'", tid).ToString();
+                Assert.Contains("无修改权限", Site.Post("/stat/saveSjbdAction.do", "ID", id, "tid", tid, "relrid", "1", "rowid", "1", "colid", "1", "BDName", "改", "sql", "select 2"));
+                Site.Post("/stat/saveSjbdAction.do", "optype", "dingzhi", "ID", id, "isdelete", "1");
+                Assert.Equal("单元格比对", Db.Scalar("select CmpName from Stat_RptCellCmpSQL where Tid = @p0", tid));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCellCmpSQL where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
         public void PostilsOfATemplateAreListedAndOneIsDeletedFromTheList()
         {
             string tid = Db.Template("批注列表表"), file = Id();
@@ -179,39 +205,46 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void UnitOrderIsSavedFromTheUnitsPage()
+        public void CheckPointsAreAddedAndDescribedFromTheTemplatesCheckPage()
         {
-            string a = Db.Unit("顺序甲", Db.Top, Db.Tid), b = Db.Unit("顺序乙", Db.Top, Db.Tid);
+            string tid = Db.Template("检查点表");
             try
             {
-                Site.Post("/stat/ChangePartyOrder.do", "uids", b + "," + a);
-                Assert.Equal("1,0", Db.Scalar("select Uorder from Stat_RptUnits where Uid = @p0", a) + "," + Db.Scalar("select Uorder from Stat_RptUnits where Uid = @p0", b));
+                Assert.Contains("action=\"/stat/SaveLjjhAction.do\"", Site.Get("/stat/createPostilLjjhAction.do?Tid=" + tid));
+                Assert.Contains("结果：success", Site.Post("/stat/SaveLjjhAction.do", "Tid", tid, "QTid", "1", "Type", "sql", "sql", "select 1"));
+                Site.Post("/stat/SaveLjjhAction.do", "Tid", tid, "QTid", "2", "Type", "sql", "sql", "select 2");
+                Site.Post("/stat/SaveLjjhAction.do", "Tid", tid, "QTid", "1", "Type", "desc", "description", "人数核对");
+                Assert.Contains("<tr><td>1</td><td>人数核对</td><td><pre>select 1</pre>", Site.Get("/stat/createPostilLjjhAction.do?Tid=" + tid));
+                Assert.Equal(2L, Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptCheckPoint where Tid = @p0", tid)));
             }
             finally
             {
-                foreach (string u in new[] { a, b })
-                    foreach (string t in new[] { "Stat_RptUnits", "Stat_RptUnits_Periods_R", "Stat_RptUnitRptRelate" })
-                        Db.Exec("delete from " + t + " where Uid = @p0", u);
-                Db.Exec("delete from Stat_RptUnits_Hiber where DmCod in (@p0, @p1)", a, b);
+                Db.Exec("delete from Stat_RptCheckPoint where Tid = @p0", tid);
+                Db.Drop(tid);
             }
         }
 
         [Fact]
-        public void UnitsChosenReportsAreCheckedTogetherFromTheirPage()
+        public void ReviewPointCellsAreSavedFromItsPageAndFilledForAUnit()
         {
-            string tid = Db.Template("批量校核表"), uid = Db.Unit("批量校核单位", Db.Top, tid);
+            Site.Post("/stat/keyReviewPointsSaveAction.do", "optype", "add", "Cid", Db.Cid, "Name", "要点甲", "IsMany", "0");
+            string rid = Db.Scalar("select RecordId from Stat_RptKeyReviewPoints where Name = '要点甲'").ToString();
             try
             {
-                Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "1>=2#", "CheckDsc", "一行不小于二行#", "CheckType", "0#", "TextPageNum", "2");
-                Site.PostXml("/stat/SaveAction.do?uid=" + uid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid,
-                    "<Workbook><Styles/><Worksheet><Table><Row Index=\"3\"><Cell Index=\"2\"><Data>1</Data></Cell></Row><Row Index=\"4\"><Cell Index=\"2\"><Data>5</Data></Cell></Row></Table></Worksheet></Workbook>");
-                Assert.Contains("name=\"tidlist\" size=\"80\" value=\"" + tid + "\"", Site.Get("/stat/SelectReportAction.do?Uid=" + uid));
-                Assert.Contains("<td>一行不小于二行</td><td>第1行第1列的值1 小于 第2行第1列的值5</td>", Site.Post("/stat/MutiCheckAction.do", "uidlist", uid, "tidlist", tid));
+                string page = Site.Get("/stat/keyReviewPointsSaveAction.do?Cid=" + Db.Cid);
+                Assert.Contains("action=\"/stat/ReviewPointsSrcSaveAction.do\"><input type=\"hidden\" name=\"RecordID\" value=\"" + rid, page);
+                Assert.Contains("action=\"/stat/GetCellData.do\"><input type=\"hidden\" name=\"RecordID\" value=\"" + rid, page);
+                Assert.Contains("未生成", Site.Post("/stat/dealToReviewPointsSQLAction.do", "RecordID", rid, "Ccid", "", "Ctid", "", "hidevalue", "", "opra", "", "zuhe", ""));
+                string sql = Regex.Match(Site.Post("/stat/dealToReviewPointsSQLAction.do", "RecordID", rid, "Ccid", Db.Cid, "Ctid", Db.Tid, "hidevalue", "1:1:1", "opra", "", "zuhe", ""), "<textarea name=\"SQL\"[^>]*>([^<]*)<").Groups[1].Value;
+                Assert.Contains("d.uid=@UID", sql);
+                Site.Post("/stat/ReviewPointsSrcSaveAction.do", "RecordID", rid, "RowID", "1", "ColID", "1", "SQL", "", "IsUname", "1");
+                Assert.Contains("结果：success", Site.Post("/stat/ReviewPointsSrcSaveAction.do", "RecordID", rid, "RowID", "1", "ColID", "2", "SQL", "select 7 from Stat_RptUnits where Uid = @UID", "IsUname", "0"));
+                Assert.Contains("(1,1,本级单位)|(1,2,7)", Site.Post("/stat/GetCellData.do", "RecordID", rid, "Cid", Db.Cid, "Uid", Db.Top));
             }
             finally
             {
-                Db.Exec("delete from Stat_RptUnitRptRelate where Uid = @p0", uid);
-                Db.Drop(tid, uid);
+                Db.Exec("delete from Stat_RptKeyReviewPointsRCDfn where RecordId = @p0", rid);
+                Db.Exec("delete from Stat_RptKeyReviewPoints where RecordId = @p0", rid);
             }
         }
 
@@ -229,52 +262,6 @@ namespace Stat.Tests
             {
                 Db.Exec("delete from Stat_RptCompareTempCell where Tid = @p0", tid);
                 Db.Drop(tid);
-            }
-        }
-
-        [Fact]
-        public void PeriodsPageListsThePeriodsWithTheirLinks()
-        {
-            string pid = Id(), node = Id();
-            Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '测试时期', 9)", pid, Db.Root);
-            Db.Exec("insert into Stat_RptNodeState (SystemID, NodeId, Pid) values (2015, @p0, @p1)", node, Id());
-            try
-            {
-                // another node has a current period too; the node's own is shown and not offered again
-                string page = Site.Get("/stat/PeriodsTreeAction.do");
-                Assert.Contains("<p>当前时期 " + Db.Pid + "</p>", page);
-                Assert.Contains("<td>测试时期</td><td>" + pid + "</td>", page);
-                Assert.Contains("/stat/SelectCurrentPeriodsAction.do?Pid=" + pid, page);
-                Assert.DoesNotContain("/stat/SelectCurrentPeriodsAction.do?Pid=" + Db.Pid, page);
-            }
-            finally
-            {
-                Db.Exec("delete from Stat_RptNodeState where NodeId = @p0", node);
-                Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
-            }
-        }
-
-        [Fact]
-        public void ReportsChosenForAUnitOnItsPageAreSavedAndAMalformedListIsReported()
-        {
-            string tid = Db.Template("选择表"), uid = Db.Unit("选择单位", Db.Top, Db.Tid);
-            try
-            {
-                string cgt = Db.Cid + "," + Db.Gid + "," + tid;
-                string page = Site.Get("/stat/SelectReportAction.do?Uid=" + uid);
-                Assert.Contains("<td>" + cgt + "</td>", page);
-                Assert.Contains(">" + Db.Cid + "," + Db.Gid + "," + Db.Tid + "</textarea>", page);
-                Assert.Contains("保存成功", Site.Post("/stat/SelectReportSave.do", "Uid", uid, "CGTIDs", Db.Cid + "," + Db.Gid + "," + Db.Tid + ";" + cgt));
-                Assert.Equal(2, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptUnitRptRelate where Uid = @p0", uid)));
-                Assert.Contains("出现异常", Site.Post("/stat/SelectReportSave.do", "Uid", uid, "CGTIDs", cgt + ";" + Db.Cid));
-                Assert.Contains("/stat/ResetReportAction.do?uid=" + uid, Site.Get("/stat/SelectReportAction.do?Uid=" + uid));
-                Site.Get("/stat/ResetReportAction.do?uid=" + uid);
-                Assert.Equal(0, Convert.ToInt32(Db.Scalar("select count(*) from Stat_RptUnitRptRelate where Uid = @p0", uid)));
-            }
-            finally
-            {
-                Db.Exec("delete from Stat_RptUnitRptRelate where Uid = @p0", uid);
-                Db.Drop(tid, uid);
             }
         }
 
