@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The statistics module (006/020) against the started site and database: one test per joined job
@@ -101,6 +103,24 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void ReportPagesEntryFormPostsAWorkbookThatIsSaved()
+        {
+            string tid = Db.Template("页面填报表");
+            string uid = Db.Unit("页面填报单位", Db.Top, tid);
+            try
+            {
+                string page = Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid);
+                Match form = Regex.Match(page, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline);
+                // a text/plain form sends name=value; a text that is no number is not stored
+                string cells = new Regex("<Data>0</Data>").Replace(form.Groups[2].Value, "<Data>7</Data>", 1).Replace("<Data>0</Data>", "<Data>七</Data>");
+                string body = WebUtility.HtmlDecode(form.Groups[1].Value) + "=" + WebUtility.HtmlDecode(cells);
+                Assert.Contains("<pre>success</pre>", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
+                Assert.Equal("1,1=7/0", Db.Cells(uid, tid));
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
         public void CheckFormulaIsVerifiedAndSaved()
         {
             string tid = Db.Template("审核表");
@@ -149,6 +169,23 @@ namespace Stat.Tests
                 Db.Exec("update [Stat_RptData" + Db.Cid + "] set Val = 6 where Uid = @p0 and Tid = @p1 and RowId = 2 and ColId = 1", uid, tid);
                 Assert.Contains("success", Site.Get("/stat/ComputeAction.do?type=T&" + Keys(uid, tid)));
                 Assert.Equal("1,1=10/0 1,2=25/1 2,1=6/0 2,2=65/1", Db.Cells(uid, tid));
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
+        public void FormulasTypedOnePerLineAreEachComputedAndShownOnePerLine()
+        {
+            string tid = Db.Template("多式计算表");
+            string uid = Db.Unit("多式计算单位", Db.Top, tid);
+            try
+            {
+                // the third formula writes its constant without brackets, which the computation reports
+                Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,1]=[1,1]+[1,2]\r\n[2,2]=[1,1]*[2]\r\n[1,1]=[1,2]*2");
+                Assert.Contains(">[2,1]=[1,1]+[1,2]&#10;[2,2]=[1,1]*[2]&#10;[1,1]=[1,2]*2</textarea>", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), Book(3, 2, "6", 3, 3, "1.5"));
+                Assert.Contains("<li>计算式[1,1]=[1,2]*2中计算阶段出现错误", Site.Get("/stat/ComputeAction.do?type=T&" + Keys(uid, tid)));
+                Assert.Equal("1,1=6/0 1,2=15/1 2,1=75/1 2,2=12/0", Db.Cells(uid, tid));
             }
             finally { Db.Drop(tid, uid); }
         }
@@ -210,6 +247,30 @@ namespace Stat.Tests
         {
             Assert.Equal("redirect:/stat/statIndex.do", Site.Get("/stat/SelectCurrentPeriodsAction.do?Pid=" + Db.Pid));
             Assert.Equal(Guid.Parse(Db.Pid), Db.Query("select Pid from Stat_RptNodeState where SystemID = 2015 and NodeId = @p0", Db.Root).Rows[0][0]);
+        }
+
+        [Fact]
+        public void YearsOfAPeriodAreCheckedOnTheirPageAndReplacedWhenSaved()
+        {
+            string pid = Guid.NewGuid().ToString();
+            Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '年度测试期', 9)", pid, Db.Root);
+            try
+            {
+                Assert.Contains("/stat/CatalogToPeriodsAction.do?Pid=" + Db.Pid, Site.Get("/stat/statIndex.do?SystemId=2015"));
+                string box = "name=\"CheckedStr\" value=\"" + Db.Cid + "\"";
+                Assert.Contains(box + "> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
+                // an empty entry in the list is passed over
+                Assert.Equal("success", Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid, "CheckedStr", Db.Cid + ","));
+                Assert.Equal("2026年度统计", Db.Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Pid = @p0", pid));
+                Assert.Contains(box + " checked> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
+                Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid);
+                Assert.Equal(0L, Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptPeriodsCatalog_R where Pid = @p0", pid)));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptPeriodsCatalog_R where Pid = @p0", pid);
+                Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
+            }
         }
 
         [Fact]
