@@ -157,8 +157,8 @@ BEGIN
   INSERT INTO Bap_Role_B01_R SELECT UUID(), NewRoleID, B00, RightValue FROM Bap_Role_B01_R WHERE Bap_Role_B01_R.RoleID = RoleID;
 END//
 -- org nodes (Z_NodeTreeSSODAO_EXT, local mode). S_SaveNodeInfo stores a node (sign 1 new, 0 existing)
--- with FullName = parent's FullName.Name, and its administrator as a BAP_USER of the node, then
--- returns the node's row; the DAO counts the rows.
+-- with FullName = parent's FullName.Name, and updates the node's administrator (its BAP_USER row, when it
+-- has one); it creates no user: users are added only past the licence check. Returns the node's row; the DAO counts the rows.
 CREATE OR REPLACE PROCEDURE S_SaveNodeInfo(IN pNodeID VARCHAR(40), IN pParentID VARCHAR(40), IN pName VARCHAR(100),
   IN pPassword VARCHAR(100), IN pIsReg VARCHAR(5), IN pLogonName VARCHAR(50), IN pAdminName VARCHAR(50),
   IN pContactPhone VARCHAR(50), IN pDescription VARCHAR(500), IN pPhysicalNodeID VARCHAR(40), IN pComputerID VARCHAR(500),
@@ -181,13 +181,6 @@ BEGIN
   SELECT User_ID INTO uid FROM Z_NodeTree WHERE NodeID = pNodeID;
   IF uid IS NOT NULL AND EXISTS (SELECT 1 FROM BAP_USER WHERE User_ID = uid) THEN
     UPDATE BAP_USER SET LOGON_NAME = pLogonName, PASSWORD = pPassword, NAME = pAdminName, TelePhone = pContactPhone WHERE User_ID = uid;
-  ELSEIF pLogonName <> '' THEN
-    SET uid = UUID();
-    INSERT INTO BAP_USER (User_ID, NodeID, GroupID, NAME, Url, PASSWORD, LOGON_NAME, UserKey, TelePhone, RelationPerson, Sex,
-      IsCanDel, LocationID, PasswordUpdateTime, department)
-    VALUES (uid, pNodeID, '00000000-0000-0000-0000-000000000000', pAdminName, '', pPassword, pLogonName, '', pContactPhone, pAdminName,
-      '男', 1, '00000000-0000-0000-0000-000000000000', NOW(3), '');
-    UPDATE Z_NodeTree SET User_ID = uid WHERE NodeID = pNodeID;
   END IF;
   SELECT NodeID FROM Z_NodeTree WHERE NodeID = pNodeID;
 END//

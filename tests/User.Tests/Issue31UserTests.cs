@@ -8,23 +8,31 @@ namespace User.Tests
     public class Issue31UserTests
     {
         [Fact]
-        public void UnitNodeIsAddedWithItsAdministratorAndASecondOfTheNameIsRefused()
+        public void UnitNodeAndItsEditSaveTheNodeWithoutCreatingAUserAndASecondOfTheNameIsRefused()
         {
             CookieContainer jar = Site.LogOn();
             Assert.Contains("/user/AddZ_UnitNodeTreeAction.do", Site.Send("/user/ListZ_NodeTreeAction.do", null, jar));
             Assert.Contains("action=\"/user/AddZ_UnitNodeTreeAction.do\"", Site.Send("/user/AddZ_UnitNodeTreeAction.do", null, jar));
             string name = "单位" + Guid.NewGuid().ToString("N").Substring(0, 6), logon = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string form = "actionAdd=1&AdminName=a&user_pass=p1&NodeType=1&NAME=" + Uri.EscapeDataString(name) + "&Logon_Name=";
+            string form = "actionAdd=1&AdminName=a&user_pass=p1&NodeType=1&ContactPhone=12&NAME=" + Uri.EscapeDataString(name) + "&Logon_Name=";
+            object users = Db.Scalar("select count(*) from BAP_USER");
             try
             {
                 Assert.Equal("redirect:/user/ListZ_Node_DIVAction.do", Site.Send("/user/AddZ_UnitNodeTreeAction.do", form + logon, jar));
-                Assert.Equal(logon, Db.Scalar("select u.LOGON_NAME from BAP_USER u join Z_NodeTree n on n.NodeID = u.NodeID where n.Name = @p0", name));
+                string node = Convert.ToString(Db.Scalar("select NodeID from Z_NodeTree where Name = @p0", name));
+                Assert.Equal("12", Db.Scalar("select ContactPhone from Z_NodeTree where NodeID = @p0", node));
+                Assert.Equal(users, Db.Scalar("select count(*) from BAP_USER"));   // the licence allows no user: the node has none
                 Assert.Contains("已存在名为" + name + "的申请单位", Site.Send("/user/AddZ_UnitNodeTreeAction.do", form + logon + "b", jar));
+
+                // the node's edit, reached from its list, saves its fields and still creates no administrator
+                Assert.Contains("/user/UpdateZ_NodeTreeAction.do?id=" + node, Site.Send("/user/ListZ_Node_DIVAction.do?Z_NodeID=" + node, null, jar));
+                Assert.StartsWith("redirect:", Site.Send("/user/UpdateZ_NodeTreeAction.do?id=" + node, "actionUpdate=1&Node_ID=" + node + "&NAME=" + Uri.EscapeDataString(name)
+                    + "&AdminName=b&user_pass=p2&NodeType=1&ContactPhone=34&Logon_Name=" + logon, jar));
+                Assert.Equal("34", Db.Scalar("select ContactPhone from Z_NodeTree where NodeID = @p0", node));
+                Assert.Equal(users, Db.Scalar("select count(*) from BAP_USER"));
             }
             finally
             {
-                Db.Exec("delete from BAP_USER_ROLE where User_ID in (select User_ID from BAP_USER where NodeID in (select NodeID from Z_NodeTree where Name = @p0))", name);
-                Db.Exec("delete from BAP_USER where NodeID in (select NodeID from Z_NodeTree where Name = @p0)", name);
                 Db.Exec("delete from Z_NodeTree where Name = @p0", name);
             }
         }
