@@ -1,9 +1,9 @@
-// SolraDex.DXA.Adapter.exe: the start of the DXA adapter program whose library is 049 (the start was missing;
-// written from the library's members and states). One run reads the settings (InitCommon: this folder's
-// SolraDex.DXA.Adapter.exe.config, the handler dlls beside it), passes every queued outgoing message
-// (z_sendqueue, state 1) to the DXA web service, then hands every received message (z_receivequeue, state 1) to
-// the updater of its type: a plug-in of the message map (dealtype 3) or the update web service's method
-// (dealtype 2). A handled message gets state 2, one that failed 3; a send the service doesn't answer stays queued.
+// SolraDex.DXA.Adapter.exe: the start of the DXA adapter program whose library is 049. One run reads the
+// settings (InitCommon: this folder's SolraDex.DXA.Adapter.exe.config, the handler dlls beside it), passes every
+// queued outgoing message (z_sendqueue, state 1) to the DXA web service, then hands every received message
+// (z_receivequeue, state 1) to the updater of its type: a plug-in of the message map (dealtype 3) or the update
+// web service's method (dealtype 2). A handled message gets state 2, one that failed 3; a send the service
+// doesn't answer stays queued.
 using System;
 using System.Collections.Specialized;
 using System.Data;

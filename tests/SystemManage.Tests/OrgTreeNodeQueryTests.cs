@@ -1,9 +1,9 @@
 using Xunit;
 
-// Issue 31: the org tree page asks for the node query of its level and of a unit's children.
+// The org tree page asks for the node query of its level and of a unit's children.
 namespace SystemManage.Tests
 {
-    public class Issue31OrgTreeTests
+    public class OrgTreeNodeQueryTests
     {
         const string RootUnit = "0a0e0009-0000-4000-8000-000000000001";
 

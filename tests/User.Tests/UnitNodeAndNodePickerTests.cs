@@ -2,10 +2,10 @@ using System;
 using System.Net;
 using Xunit;
 
-// Issue 31: unit nodes added from the node page, and the pickers the node and guikou pages call.
+// Unit nodes added from the node page (新增申请单位) and their edit, and the pickers the node and guikou pages call.
 namespace User.Tests
 {
-    public class Issue31UserTests
+    public class UnitNodeAndNodePickerTests
     {
         [Fact]
         public void UnitNodeAndItsEditSaveTheNodeWithoutCreatingAUserAndASecondOfTheNameIsRefused()

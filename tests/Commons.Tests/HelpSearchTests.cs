@@ -1,10 +1,10 @@
 using System;
 using Xunit;
 
-// Issue 25, item 7: searching the help page opened from the commons page.
+// Searching the help page opened from the commons page.
 namespace Commons.Tests
 {
-    public class Issue25CommonsTests
+    public class HelpSearchTests
     {
         [Fact]
         public void HelpSearchFindsTheWordInTheOpenedFile()

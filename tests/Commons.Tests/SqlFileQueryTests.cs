@@ -1,10 +1,10 @@
 using System;
 using Xunit;
 
-// Issue 31: the SQL-file queries QueryBase and QueryExt, reached from the query result page.
+// The SQL-file queries QueryBase and QueryExt, reached from the query result page.
 namespace Commons.Tests
 {
-    public class Issue31CommonsTests
+    public class SqlFileQueryTests
     {
         [Fact]
         public void SqlFileQueryRunsThroughQueryBaseAndQueryExt()
@@ -12,8 +12,8 @@ namespace Commons.Tests
             string page = Site.Get("/commons/QueryBase4User.do?sqlFile=modules/commons/sql/OpLog.vm&start=0&limit=1&sort=LOG_DATE&dir=desc");
             Assert.Contains("action=\"/commons/QueryBase.do\"", page);
             Assert.Contains("action=\"/commons/QueryExt.do\"", page);
-            string user = "q31" + Guid.NewGuid().ToString("N").Substring(0, 6), id = Guid.NewGuid().ToString();
-            Site.Exec("insert into BAP_OP_LOG (LOG_ID, LOG_DATE, OP_NAME, OP_USER_NAME) values (@p0, '2999-01-01', 'q31', @p1)", id, user);
+            string user = "qry" + Guid.NewGuid().ToString("N").Substring(0, 6), id = Guid.NewGuid().ToString();
+            Site.Exec("insert into BAP_OP_LOG (LOG_ID, LOG_DATE, OP_NAME, OP_USER_NAME) values (@p0, '2999-01-01', 'qry', @p1)", id, user);
             try
             {
                 foreach (string a in new[] { "QueryBase", "QueryExt" })

@@ -2,10 +2,10 @@ using System;
 using System.Net;
 using Xunit;
 
-// Issue 25, item 6: a user's rights page ticks only the functions the user has.
+// A user's function rights page (BAP_User_Function_R.do) ticks only the functions the user's roles grant.
 namespace User.Tests
 {
-    public class Issue25UserTests
+    public class UserFunctionRightsTests
     {
         const string Fn1 = "5a0c0003-0000-4000-8000-000000000001", Fn2 = "5a0c0003-0000-4000-8000-000000000002";
 
@@ -13,8 +13,8 @@ namespace User.Tests
         public void RightsPageTicksOnlyGrantedRoleFunctionsAndSavingItGrantsNoMore()
         {
             string user = Guid.NewGuid().ToString(), role = Guid.NewGuid().ToString();
-            Db.Exec("insert into BAP_USER (User_ID, NodeID, NAME, LOGON_NAME) values (@p0, @p1, 'r25', @p2)", user, Db.Root, "r25" + user.Substring(0, 8));
-            Db.Exec("insert into BAP_ROLE (ROLE_ID, NodeID, NAME, ROLE_DESC) values (@p0, @p1, 'r25', '')", role, Db.Root);
+            Db.Exec("insert into BAP_USER (User_ID, NodeID, NAME, LOGON_NAME) values (@p0, @p1, 'rt', @p2)", user, Db.Root, "rt" + user.Substring(0, 8));
+            Db.Exec("insert into BAP_ROLE (ROLE_ID, NodeID, NAME, ROLE_DESC) values (@p0, @p1, 'rt', '')", role, Db.Root);
             Db.Exec("insert into BAP_USER_ROLE (USER_ROLE_ID, User_ID, Role_ID) values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), user, role);
             Db.Exec("insert into BAP_Role_Function_R (RID, RoleID, FunctionID, RightValue) values (@p0, @p1, @p2, 1), (@p3, @p1, @p4, 0)",
                 Guid.NewGuid().ToString(), role, Fn1, Guid.NewGuid().ToString(), Fn2);

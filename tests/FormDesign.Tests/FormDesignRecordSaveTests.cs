@@ -1,0 +1,29 @@
+using System;
+using System.Net;
+using Xunit;
+
+// Saving and deleting a record right after entering form design.
+namespace FormDesign.Tests
+{
+    public class FormDesignRecordSaveTests
+    {
+        [Fact]
+        public void RecordIsSavedAndDeletedStraightAfterEnteringFormDesign()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Send("/formdesign/BaseAction.do", null, jar);
+            string name = "FD" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string page = Site.Send("/formdesign/Save.do", "Table=A01&PK=&PKValue=&FormName=f&A0104=1&A0101=" + Uri.EscapeDataString(name), jar);
+            string a00 = Convert.ToString(Site.Exec("SELECT A00 FROM A01 WHERE A0101=@p0", name));
+            try
+            {
+                Assert.Contains("已保存：" + a00, page);
+                Site.Send("/formdesign/Delete.do", "Table=A01&PK=A00&FormName=f&PKValue=" + a00, jar);
+                Assert.Equal(0L, Site.Exec("SELECT COUNT(*) FROM A01 WHERE A0101=@p0", name));
+                // a delete without its key names nothing and leaves the rows alone
+                Assert.DoesNotContain("Exception", Site.Send("/formdesign/Delete.do", "Table=A01&FormName=f", jar));
+            }
+            finally { Site.Exec("DELETE FROM A01 WHERE A0101=@p0", name); }
+        }
+    }
+}
