@@ -77,13 +77,8 @@ namespace SolraDex.DataMoveObbevik.Web
                         {
                             if (retryCount > 3)
                             {
-                                using (System.Data.SqlClient.SqlConnection conn = DataSource.Connection())
-                                {
-                                    System.Data.SqlClient.SqlCommand cmd = conn.CreateCommand();
-                                    cmd.Parameters.AddWithValue("@state", Message_index_State.Abandon.GetHashCode());
-                                    cmd.Parameters.AddWithValue("@msgid", msgid);
-                                    DataSource.ExecuteNonQuery(" update Message_index_r set state = @state where msgid = @msgid", cmd);
-                                }
+                                string sql = " update Message_index_r set state = " + Message_index_State.Abandon.GetHashCode() + " where msgid='" + msgid.Replace("'", "''") + "'";
+                                DataSource.ExecuteNonQuery(sql);
                                 msg = "上条数据未处理，重试第" + System.Convert.ToString(retryCount + 1) +"次,还有"+ (int.Parse(dt.Rows[0]["cn"].ToString())-1).ToString() + "条未处理";
                                 msg = "上条数据未处理，开始执行下条数据,还有" + (int.Parse(dt.Rows[0]["cn"].ToString()) - 1).ToString() + "条未处理";
                                 retryCount = 0;
