@@ -358,6 +358,9 @@ namespace SolraDex.BAP.Util
         // a procedure the T-SQL way goes to the stand-in first; so does one that joins strings with
         // '+' (MariaDB would add them as numbers, without error). SQL Server reads '{guid}' as a
         // uniqueidentifier; MariaDB's UUID columns refuse the braces, so mySql gets them dropped.
+        // MariaDB runs a batch statement by statement, and an unknown column or function (1054, 1305)
+        // in a later one comes after the earlier ones ran: a batch of several statements refused so
+        // is not sent on (its statements would run twice).
         public static DataTable TSqlOr(string sql, bool query, Func<string, DataTable> mySql, string conStr = null)
         {
             if (!System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
@@ -365,7 +368,7 @@ namespace SolraDex.BAP.Util
                 {
                     return mySql(System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'"));
                 }
-                catch (MySqlException ex) when (IsTSql(ex)) { }
+                catch (MySqlException ex) when (IsTSql(ex) && !((ex.Number == 1054 || ex.Number == 1305) && System.Text.RegularExpressions.Regex.IsMatch(sql, @"^(?:'(?:[^']|'')*'|[^';])*;\s*\S"))) { }
                 catch (Exception ex) { throw new ApplicationException(sql + ex); }
             return TSql(sql, query, conStr);
         }
