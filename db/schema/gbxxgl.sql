@@ -618,9 +618,9 @@ DELIMITER ;
 -- none; the list queries read UserID from the list name and A02_Order from A02_Function unqualified)
 ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS GroupID, DROP COLUMN IF EXISTS UserID,
   DROP COLUMN IF EXISTS SaveDate, DROP COLUMN IF EXISTS A02_Order;
--- nor does a working roster row keep an order: the report's by-unit Word roster joins it with A02_Function and
--- reads A02_Order unqualified (069 ExportStandardPersonListInWord)
-ALTER TABLE BAP_PersonListData_Standard DROP COLUMN IF EXISTS A02_Order;
+-- a working roster row has the orders the roster's second save and the young-cadre roster read (060
+-- BAP_PersonListData_Standard GetLastSaveData: A01_Order, A02_Order)
+ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS A01_Order VARCHAR(50), ADD COLUMN IF NOT EXISTS A02_Order VARCHAR(50);
 -- a roster's change log (MingCeLog, NQGBMingCeLog)
 CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
@@ -1010,8 +1010,26 @@ END //
 -- (A01_JB01_R) rows are put on that node, as its A01_Node_R and A01_JB03_R rows are.
 CREATE OR REPLACE PROCEDURE GBXXGL_A01_JB01_R(IN A00 VARCHAR(36), IN NodeID VARCHAR(36))
   UPDATE A01_JB01_R r SET r.NodeID = NodeID WHERE r.A00 = A00 //
--- SYNA02_Function(A00): MessageEntity.UpdateData after copying a person's duties: the derived row, as synA01 makes it.
-CREATE OR REPLACE PROCEDURE SYNA02_Function(IN A00 VARCHAR(36)) CALL synA01(A00) //
+-- SYNA02_Function(A00): after a person's posts (A02) change (the post saves of editXianRenZhiWuAction, the overview
+-- when the person has none, MessageEntity.UpdateData after copying them) the person's A02_Function rows are rebuilt:
+-- one per A02 row (same RecordID), its unit A0201B and unit name (a02_a0201, B0101), its order among the unit's
+-- people in A01_ORDER's form ('0000000000-0000000000-' B01_Order '-' A0225, ten digits each), the post
+-- (A0201C and A0217, else A0215A or its ZB08 caption) and whether it is held now (A02_ZaiRenZhiWu '1': A0255 '1').
+-- Rows of posts no longer in A02 go; a row's UnitMemo (written by the sort pages) stays.
+CREATE OR REPLACE PROCEDURE SYNA02_Function(IN A00 VARCHAR(36))
+BEGIN
+  DELETE f FROM A02_Function f WHERE f.A00 = A00
+    AND NOT EXISTS (SELECT 1 FROM A02 a WHERE a.RecordID = f.RecordID AND a.A00 = f.A00);
+  INSERT INTO A02_Function (RecordID, A00, A0201B, a02_a0201, A02_Order, a02_a0215_bjxa0202, A02_ZaiRenZhiWu)
+  SELECT a.RecordID, a.A00, a.A0201B, b.B0101,
+         CONCAT('0000000000-0000000000-', LPAD(IFNULL(b.B01_Order, 0), 10, '0'), '-', LPAD(IFNULL(a.A0225, 0), 10, '0')),
+         CONCAT(IFNULL(a.A0201C, ''), COALESCE(NULLIF(a.A0217, ''), NULLIF(a.A0215A, ''), z.DmCpt, '')),
+         IF(a.A0255 = '1', '1', '0')
+  FROM A02 a LEFT JOIN B01 b ON b.B00 = a.A0201B LEFT JOIN ZB08 z ON z.DmCod = a.A0215B
+  WHERE a.A00 = A00
+  ON DUPLICATE KEY UPDATE A0201B = VALUES(A0201B), a02_a0201 = VALUES(a02_a0201), A02_Order = VALUES(A02_Order),
+    a02_a0215_bjxa0202 = VALUES(a02_a0215_bjxa0202), A02_ZaiRenZhiWu = VALUES(A02_ZaiRenZhiWu);
+END //
 -- NQGB_UpdateA14Z3(A00): MessageEntity.UpdateData after copying a person: the rewards summary the rosters read
 -- (A01_Function.a14_a14z2_a14z3, which Person.cs takes from A01.A1401) from the copied A01 row.
 CREATE OR REPLACE PROCEDURE NQGB_UpdateA14Z3(IN A00 VARCHAR(36))

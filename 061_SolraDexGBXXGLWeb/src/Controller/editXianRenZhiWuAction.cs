@@ -146,6 +146,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DanWeiSortAction action = new DanWeiSortAction();
                     action.UpdateA01OrderByB00(B00List);
                 }
+                SynA02Function(strA00);
 
                 form.Ctx.Put("A00", strA00);
                 return mapping.FindForward("show");
@@ -156,6 +157,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                 string strSql = "delete from A02 where RecordID='" + EscapeSql(strRecordID) + "';";
                 DataSource.ExecuteNonQuery(strSql);
+                SynA02Function(strA00);
                 form.Ctx.Put("A00", strA00);
                 return mapping.FindForward("show");
             }
@@ -214,6 +216,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DanWeiSortAction action = new DanWeiSortAction();
                     action.UpdateA01OrderByB00(B00List);
                 }
+                SynA02Function(strA00);
             }
             else if (strType == "new")
             {
@@ -257,6 +260,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DanWeiSortAction action = new DanWeiSortAction();
                     action.UpdateA01OrderByB00(orgChangeList);
                 }
+                SynA02Function(strA00);
             }
             else if (strType == "dataaudit")
             {
@@ -289,6 +293,14 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
 
             return mapping.FindForward("success");
+        }
+
+        /// <summary>
+        /// Rebuilds the person's A02_Function rows from A02 after a post save.
+        /// </summary>
+        private static void SynA02Function(string a00)
+        {
+            DataSource.ExecuteNonQuery("SYNA02_Function", new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@A00", a00) });
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace SolraDex.Report.Web.Controller
                     {
                         #region
                         MingceSql = " SELECT DISTINCT BAP_PersonListData_Standard_History.*," +
-                                     " A02_Order  as [排序]" +
+                                     " A02_Function.A02_Order  as [排序]" +
                                      " FROM dbo.BAP_PersonListData_Standard_History " +
                                      " LEFT JOIN dbo.BAP_PersonList_Name_Data_Standard_History ON PersonRecordID = BAP_PersonListData_Standard_History.RecordID " +
                                      " INNER JOIN dbo.A02_Function ON dbo.A02_Function.A00 = dbo.BAP_PersonListData_Standard_History.A00 " +
@@ -183,7 +183,7 @@ namespace SolraDex.Report.Web.Controller
                         // The first attempt reads the prepared list data for the current user's
                         // group, limited to this unit.
                         MingceSql = " SELECT DISTINCT a.*," +
-                                     " A02_Order as [排序]" +
+                                     " A02_Function.A02_Order as [排序]" +
                                      " FROM bap_personlistData_Standard a" +
                                      " INNER JOIN (SELECT GroupID FROM dbo.BAP_USER WHERE User_ID = '" + EscapeSqlValue(userid) + "') b ON b.GroupID = a.GroupID  " +
                                      " INNER JOIN a02_function ON a.a00 = a02_function.A00" +
