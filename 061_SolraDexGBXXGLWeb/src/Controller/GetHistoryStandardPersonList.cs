@@ -96,7 +96,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string sql = @"SELECT DISTINCT a.B00,a.A00,a.A0101,a.A0201B,a.A0107,a.A0111B,
                                 a.BJJA08_BJJA0812_BJJA0830,a.BJJA08_BJJA0806_BJJA0809,a.A0601B,
                                 a.A0144B,a.A0134,
-                                SaveDate,A01_order 
+                                SaveDate,A01.A01_order 
                                 FROM bap_personlistData_Standard a 
                                 LEFT join A01 on A01.A0157B = a.B00 
                                 WHERE a.B00 = '{0}' AND ifnull(a.mctype,'')=''  ";
