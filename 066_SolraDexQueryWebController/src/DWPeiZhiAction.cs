@@ -29,8 +29,8 @@ namespace SolraDex.Query.Web.Controller
                 err = (isfancha == "0") ? "" : (zhiwu == "") ? "职务不能为空" : "";
                 path = (err == "") ? "success" : "failure";
                 string sql = "select distinct b00,b0901b,zb08.dmcpt AS b0901bDmcpt,ZB42.DmCpt AS zb42Dmcpt,ZB09.DmCpt AS zb09Dmcpt,BJ001.dmcpt AS BJ001CDmcpt,isnull(b0911,0) as b0911,zb08.inpfrq from b09 inner join zb08 on zb08.dmcod=b09.b0901b left join ZB42 on b09.B0904 = ZB42.dmcod left join ZB09 on b09.B0907 = ZB09.dmcod left join BJ001 on b09.BJXB0904 = BJ001.dmcod where b00=@dw order by zb08.inpfrq";
-                string sql1 = "select distinct a01.a00,a01.a0101,zb08.dmcpt,dmcod  from a02 inner join zb08 on zb08.dmcod=a02.a0215b inner join a01 on a01.a00=a02.a00 inner join (select distinct b00,b0901b,b0911 from b09) t on t.b00=a02.a0201b and t.b0901b=a02.A0215B where a0201b=@dw and isnull(a0255,'0')<>'0' and isnull(BJXA0201C,'')='' and a01.bjxa0109=1 order by dmcod";
-                string sql2 = "select distinct a01.a00 as col1 from a01 inner join a02 on a01.a00=a02.a00 inner join (select distinct b00,b0901b,b0911 from b09) t on t.b00=a02.a0201b and t.b0901b=a02.A0215B where a0201b='" + (dw ?? "").Replace("'", "''") + "' and isnull(a0255,'0')<>'0' and isnull(BJXA0201C,'')='' and a01.bjxa0109=1 " + zhiwuWhere;
+                string sql1 = "select distinct a01.a00,a01.a0101,zb08.dmcpt,dmcod  from a02 inner join zb08 on zb08.dmcod=a02.a0215b inner join a01 on a01.a00=a02.a00 inner join (select distinct b00,b0901b,b0911 from b09) t on t.b00=a02.a0201b and t.b0901b=a02.A0215B where a02.a0201b=@dw and isnull(a0255,'0')<>'0' and isnull(BJXA0201C,'')='' and a01.bjxa0109=1 order by dmcod";
+                string sql2 = "select distinct a01.a00 as col1 from a01 inner join a02 on a01.a00=a02.a00 inner join (select distinct b00,b0901b,b0911 from b09) t on t.b00=a02.a0201b and t.b0901b=a02.A0215B where a02.a0201b='" + (dw ?? "").Replace("'", "''") + "' and isnull(a0255,'0')<>'0' and isnull(BJXA0201C,'')='' and a01.bjxa0109=1 " + zhiwuWhere;
                 if (isfancha == "0")
                 {
                     DataTable tempdt = new DataTable();

@@ -24,7 +24,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql = @"SELECT DISTINCT b01.b00 as [b01.b00],  b01.B0124 as [b01.B0124], B01.B0131 AS [B01.B0131],B01.B0127 AS [B01.B0127] ,
                         B01.BJXB0107 AS [B01.BJXB0107],[hasA0104] = case when B00_a0104.a0201b is null then '0' else '1' end
                         FROM b01
-                        LEFT OUTER JOIN (select distinct a0201b from a02_function inner join a01 on a01.a00 = a02_function.a00 and a01.A0141 <>'01' 
+                        LEFT OUTER JOIN (select distinct a02_function.a0201b from a02_function inner join a01 on a01.a00 = a02_function.a00 and a01.A0141 <>'01' 
                         and a01.bjxa0109 = '1' where dbo.a02_a0201b_bjxa0204(a01.a00,a02_function.a0201b)='0') B00_a0104 ON B00_a0104.a0201b=B01.B00  where 1=1";
             // One row per qualifying official, placed in the unit given by a01.bjxa0118. The join
             // to GB3304 selects nothing, but it can multiply rows, and DISTINCT then removes the

@@ -20,7 +20,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql_singleMember = @"SELECT DISTINCT b01.b00, b01.b0101, B01.B0131 AS [B01.B0131],B01.B0127 AS [B01.B0127] ,B01.BJXB0107 AS [B01.BJXB0107] ,B01.BJXB0118 as [B01.BJXB0118],B01.BJXB0119 AS [B01.BJXB0119],
                      b01.B0124 as [b01.B0124],[hasA0117] = case when B00_a0104.a0201b is null then '0' else '1' end
                      FROM b01
-                     LEFT OUTER JOIN (select distinct a0201b,A01.a00 from a02_function inner join a01 on a01.a00 = a02_function.a00 and a01.a0117 <>'01' 
+                     LEFT OUTER JOIN (select distinct a02_function.a0201b,A01.a00 from a02_function inner join a01 on a01.a00 = a02_function.a00 and a01.a0117 <>'01' 
                      and a01.bjxa0109 = '1' where dbo.a02_a0201b_bjxa0204(a01.a00,a02_function.a0201b)='0') B00_a0104 ON B00_a0104.a0201b=B01.B00 
                        where 1=1 ";
             string sql1 = @"select distinct a01.a00, dbo.A02_A0201B_A0219(a01.a00, b01.b00) as [dbo.A02_A0201B_A0219(a01.a00, b01.b00)], a01.a0117 as a0117 ,

@@ -60,7 +60,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             if (sqlother.Length > 1)
                 condition = condition + " and (" + sqlother + ")";
             
-            string sql = " select distinct a01.a00,a01.a0101,a01_function.a02_a0215_all,dbo.DateFmt4(a12.a1237) as pdate,a12.a1201 as pcountry,a1217,bjxa1231 as purpose,a01_order from a01  inner join a01_function on a01.a00=a01_function.a00   inner join a12 on a12.a00=a01.a00  inner join a01_jb03_r on a01.a00=a01_jb03_r.a00 and a01_jb03_r.dmcod='01'  inner join ({0})tblabroad on tblabroad.a00=a01.a00  where isnull(A1201,'')<>'' and a01.BJXA0109='1' {1} order by a01_function.a01_order ";
+            string sql = " select distinct a01.a00,a01.a0101,a01_function.a02_a0215_all,dbo.DateFmt4(a12.a1237) as pdate,a12.a1201 as pcountry,a1217,bjxa1231 as purpose,a01_function.a01_order from a01  inner join a01_function on a01.a00=a01_function.a00   inner join a12 on a12.a00=a01.a00  inner join a01_jb03_r on a01.a00=a01_jb03_r.a00 and a01_jb03_r.dmcod='01'  inner join ({0})tblabroad on tblabroad.a00=a01.a00  where isnull(A1201,'')<>'' and a01.BJXA0109='1' {1} order by a01_function.a01_order ";
 
 
          
