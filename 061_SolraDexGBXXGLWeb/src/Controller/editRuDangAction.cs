@@ -79,14 +79,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 sql_edit += "    where a00='" + MySqlHelper.EscapeString(Oid) + "';";
                 DataSource.ExecuteNonQuery(sql_edit);
-                sql_edit = "delete from  A39  where a00='" + MySqlHelper.EscapeString(Oid) + "';";
-
-                DataSource.ExecuteNonQuery(sql_edit);
-
-                sql_edit = "insert into  A39(a00,A3921,A3905)   values('{0}','{1}','{2}');;";
-
-                sql_edit = string.Format(sql_edit, MySqlHelper.EscapeString(Oid), MySqlHelper.EscapeString(A3921), MySqlHelper.EscapeString(A3905));
-                DataSource.ExecuteNonQuery(sql_edit);
+                // the person's A39 row keeps its other columns (基层年数/月数, A3909/A3911): updated, or inserted when there is none
+                SolraDex.BAP.Util.MySqlHelper.ExecuteDataset("UPDATE A39 SET A3921 = @A3921, A3905 = @A3905 WHERE A00 = @A00; "
+                    + "INSERT INTO A39 (A00, A3921, A3905) SELECT @A00, @A3921, @A3905 FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM A39 WHERE A00 = @A00)",
+                    new MySqlParameter("@A00", Oid), new MySqlParameter("@A3921", A3921), new MySqlParameter("@A3905", A3905));
                 string forward = updateA01(A0141,A0141_dmcpt,A0144,A3921,A3921_dmcpt,A3905,A3905_dmcpt,Oid);
                 form.Ctx.Put("forward", forward);
                 return mapping.FindForward("edit");
