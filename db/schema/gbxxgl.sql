@@ -938,6 +938,11 @@ BEGIN
   END WHILE;
   RETURN r;
 END //
+-- f_GetParentB00(b00, kind): the unit's parent unit (B01.B0144B); kind 'P' gives its name (B0101), which the
+-- recomputed 工作单位及职务 (editXianRenZhiWuAction.updateA0201B) puts before an internal department's (B0131 'S') own
+-- name; any other kind gives the parent's key
+CREATE OR REPLACE FUNCTION f_GetParentB00(pb00 VARCHAR(36), kind VARCHAR(10)) RETURNS VARCHAR(500) READS SQL DATA
+  RETURN (SELECT IF(kind = 'P', p.B0101, p.B00) FROM B01 b JOIN B01 p ON p.B00 = b.B0144B WHERE b.B00 = pb00 LIMIT 1) //
 DELIMITER ;
 -- concurrent posts (BJJA60): the unit/post codes and free texts the statistics and the post ordering read
 ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF NOT EXISTS bjja6001C VARCHAR(200),

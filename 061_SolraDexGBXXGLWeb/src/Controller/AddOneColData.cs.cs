@@ -26,7 +26,6 @@ namespace SolraDex.GBXXGL.Web.Controller
             //按单位获取人员时的参数，"A00":null,"B00":""code,
             string strA00 = request["A00"] == null ? "" : request["A00"];
             strA00 = strA00.TrimEnd(',');
-            strA00 = strA00.Replace(",", "','");
 
             // ！！！ 临时加急功能
             string strParams = request["params"] == null ? "" : request["params"];
