@@ -101,3 +101,28 @@ INSERT IGNORE INTO GB3304 (DmCod, DmCpt) VALUES
   ('43', '乌孜别克族'), ('44', '俄罗斯族'), ('45', '鄂温克族'), ('46', '德昂族'), ('47', '保安族'), ('48', '裕固族'), ('49', '京族'),
   ('50', '塔塔尔族'), ('51', '独龙族'), ('52', '鄂伦春族'), ('53', '赫哲族'), ('54', '门巴族'), ('55', '珞巴族'), ('56', '基诺族'),
   ('97', '其他'), ('98', '外国血统中国籍人士');
+-- cadre identities the code filters by (A01_JB03_R.Dmcod): '01' (市管干部: the trips-abroad lists and counts, the post
+-- staffing counts), '02' (中管干部, counted apart in the post staffing texts), '57' (counted with '01' wherever the code
+-- counts; the code gives it no caption of its own)
+INSERT IGNORE INTO JB03 (Dmcod, NodeID, DmGrp, DmCpt, DmLevCod, DmAbr1, InpAbr, InpFrq, YesPrv, Attribute, IsCanUse) VALUES
+  ('01', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '市管干部', '01', '市管', '市管', 4, 1, 7, 1),
+  ('02', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '中管干部', '02', '中管', '中管', 5, 1, 7, 1),
+  ('57', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '其他市管干部', '57', '其他市管', '其他市管', 6, 1, 7, 1);
+-- places (ZB01): countries and regions a trip abroad (A12.A1201) names, matched by caption or abbreviation (the
+-- trip import's check, else 没有对应代码), codes after ISO 3166-1 numeric; and the four municipalities whose
+-- codes the native-place texts name ('110', '120', '310', '500': their DmAbr2 stands alone)
+INSERT IGNORE INTO ZB01 (DmCod, DmCpt, DmAbr1, DmAbr2, InpAbr) VALUES
+  ('840', '美利坚合众国', '美国', '美国', 'MG'), ('392', '日本国', '日本', '日本', 'RB'), ('410', '大韩民国', '韩国', '韩国', 'HG'),
+  ('826', '大不列颠及北爱尔兰联合王国', '英国', '英国', 'YG'), ('250', '法兰西共和国', '法国', '法国', 'FG'),
+  ('276', '德意志联邦共和国', '德国', '德国', 'DG'), ('643', '俄罗斯联邦', '俄罗斯', '俄罗斯', 'ELS'),
+  ('124', '加拿大', '加拿大', '加拿大', 'JND'), ('036', '澳大利亚联邦', '澳大利亚', '澳大利亚', 'ADLY'),
+  ('554', '新西兰', '新西兰', '新西兰', 'XXL'), ('702', '新加坡共和国', '新加坡', '新加坡', 'XJP'),
+  ('458', '马来西亚', '马来西亚', '马来西亚', 'MLXY'), ('764', '泰王国', '泰国', '泰国', 'TG'),
+  ('704', '越南社会主义共和国', '越南', '越南', 'YN'), ('356', '印度共和国', '印度', '印度', 'YD'),
+  ('380', '意大利共和国', '意大利', '意大利', 'YDL'), ('724', '西班牙王国', '西班牙', '西班牙', 'XBY'),
+  ('528', '荷兰王国', '荷兰', '荷兰', 'HL'), ('756', '瑞士联邦', '瑞士', '瑞士', 'RS'), ('752', '瑞典王国', '瑞典', '瑞典', 'RD'),
+  ('076', '巴西联邦共和国', '巴西', '巴西', 'BX'), ('710', '南非共和国', '南非', '南非', 'NF'),
+  ('818', '阿拉伯埃及共和国', '埃及', '埃及', 'AJ'),
+  ('344', '中国香港特别行政区', '香港', '香港', 'XG'), ('446', '中国澳门特别行政区', '澳门', '澳门', 'AM'), ('158', '中国台湾', '台湾', '台湾', 'TW'),
+  ('110000', '北京市', '北京市', '北京', 'BJ'), ('120000', '天津市', '天津市', '天津', 'TJ'),
+  ('310000', '上海市', '上海市', '上海', 'SH'), ('500000', '重庆市', '重庆市', '重庆', 'CQ');
