@@ -55,6 +55,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                     Update(strFID, strBeizhu);
                     break;
             }
+            // the person's files, through the records of the catalogue sets they hang on (A47, A15, A38b: RecordID is the XID)
+            form.Ctx.Put("files", DataSource.ExecuteQueryDs("SELECT f.FID, x.XID, f.FileName, f.beizhu, f.ContentLength, f.CreateDate, f.CID"
+                + " FROM s_attachment_file f JOIN S_Attachment_File_XID x ON x.FID = f.FID"
+                + " WHERE x.XID IN (SELECT RecordID FROM A47 WHERE A00 = @a00 UNION SELECT RecordID FROM A15 WHERE A00 = @a00"
+                + " UNION SELECT RecordID FROM A38b WHERE A00 = @a00) ORDER BY f.CID, f.Porder",
+                new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@a00", strA00) }).Tables[0]);
 
             return mapping.FindForward("success");
         }
