@@ -950,7 +950,7 @@ ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF
 -- the last result of each statistic per user, node and group (StatAction: written after a run, shown with isLoad)
 CREATE TABLE IF NOT EXISTS StatValue (statname VARCHAR(200), `condition` LONGTEXT, results LONGTEXT, `rowcount` VARCHAR(20),
   sqlwhere LONGTEXT, `date` VARCHAR(50), UserID CHAR(36), XTDmcod VARCHAR(200), NodeID CHAR(36), KEY (statname, UserID));
--- ---- issue 30 (pages reached from the person and overview pages) ----
+-- ---- pages reached from the person and overview pages ----
 -- resume lines (BJJA16Action): the unit-kind, position-kind and level codes beside BJJA1615
 ALTER TABLE BJJA16 ADD COLUMN IF NOT EXISTS BJJA1610 VARCHAR(50), ADD COLUMN IF NOT EXISTS BJJA1611 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJJA1616 VARCHAR(50);
 -- the unit code table (report.sql) searched by name or hand code from batch maintenance (PLWHGetDWInfoFromGZW)
@@ -986,6 +986,8 @@ CREATE OR REPLACE FUNCTION A11_BJXA1111_RMB_Detail(pa00 VARCHAR(36)) RETURNS TEX
 CREATE OR REPLACE FUNCTION a01_a0111b_bjxa0111c_qx(pa00 VARCHAR(36)) RETURNS VARCHAR(500) READS SQL DATA
   RETURN (SELECT IFNULL(NULLIF(a.BJXA0111C, ''), (SELECT z.DmCpt FROM ZB01 z WHERE z.DmCod = a.A0111B LIMIT 1)) FROM A01 a WHERE a.A00 = pa00) //
 DELIMITER ;
+-- duty levels: the full data report (GBDataReportAction) records their names, comma-joined, as the type of the people reported
+CREATE TABLE IF NOT EXISTS Z_DutyLevel (ID INT NOT NULL PRIMARY KEY, name VARCHAR(100));
 -- ==== young-cadre sync (063 MessageEntity.DealData, reached from NianQingGanBuAction 认定 with 认定类别 1000 and 来源 2) ====
 -- cadres reported to the supervising unit (GetSgA00/Check leave out those with a default-state BJJA23 row and a row here)
 CREATE TABLE IF NOT EXISTS HBGB_ZhuGuan_ChenBao_R (A00 CHAR(36) NOT NULL PRIMARY KEY);
@@ -1011,10 +1013,13 @@ BEGIN
   END WHILE;
   DROP TEMPORARY TABLE IF EXISTS nqgb_qy;
 END //
--- GBXXGL_A01_JB01_R(A00, NodeID): MessageEntity.UpdateData after copying a person to the node: the person's office
--- (A01_JB01_R) rows are put on that node, as its A01_Node_R and A01_JB03_R rows are.
+-- GBXXGL_A01_JB01_R(A00, NodeID): MessageEntity.UpdateData after copying a person to the node: each of the person's
+-- offices (A01_JB01_R) gets a row on that node, inserted as its A01_Node_R and A01_JB03_R rows are; the rows on
+-- other nodes stay.
 CREATE OR REPLACE PROCEDURE GBXXGL_A01_JB01_R(IN A00 VARCHAR(36), IN NodeID VARCHAR(36))
-  UPDATE A01_JB01_R r SET r.NodeID = NodeID WHERE r.A00 = A00 //
+  INSERT INTO A01_JB01_R (RID, A00, Dmcod, NodeID)
+  SELECT UUID(), r.A00, r.Dmcod, NodeID FROM (SELECT DISTINCT x.A00, x.Dmcod FROM A01_JB01_R x WHERE x.A00 = A00) r
+  WHERE NOT EXISTS (SELECT 1 FROM A01_JB01_R n WHERE n.A00 = A00 AND n.NodeID = NodeID AND n.Dmcod = r.Dmcod) //
 -- SYNA02_Function(A00): after a person's posts (A02) change (the post saves of editXianRenZhiWuAction, the overview
 -- when the person has none, MessageEntity.UpdateData after copying them) the person's A02_Function rows are rebuilt:
 -- one per A02 row (same RecordID), its unit A0201B and unit name (a02_a0201, B0101), its order among the unit's

@@ -37,10 +37,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                 if (DataReportPerson(strSelectedA00s))
                 {
                     logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 成功上报人员：" + strSelectedA00s);
+                    form.Ctx.Put("result", "成功上报人员：" + strSelectedA00s);
                 }
                 else
                 {
                     logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报人员失败：" + strSelectedA00s);
+                    form.Ctx.Put("error", "上报人员失败：" + strSelectedA00s);
                 }
                 logwrite.WriteLoge("------------------------------------------------------");
                 return mapping.FindForward("success");        
@@ -52,10 +54,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                 if (DataReportDW(strSelectedB00s))
                 {
                     logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 成功上报单位："+ strSelectedB00s);
+                    form.Ctx.Put("result", "成功上报单位：" + strSelectedB00s);
                 }
                 else
                 {
                     logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报单位失败：" + strSelectedB00s);
+                    form.Ctx.Put("error", "上报单位失败：" + strSelectedB00s);
                 }
                 logwrite.WriteLoge("------------------------------------------------------");
                 return mapping.FindForward("success");
@@ -84,6 +88,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strJBCod = "";
             string sttblname = "";
             string safesystemid = (systemid ?? "").Replace("'", "''");
+            string errors = "";
             try
             {
                 //do 代码表
@@ -112,6 +117,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             catch (Exception err)
             {
                 logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报代码表:" + sttblname + "时发生错误," + err.Message);
+                errors += "上报代码表:" + sttblname + "时发生错误," + err.Message + "；";
             }
             try
             {
@@ -175,6 +181,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             catch (Exception err)
             {
                 logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报人员表:"+ sttblname + "时发生错误," + err.Message);
+                errors += "上报人员表:" + sttblname + "时发生错误," + err.Message + "；";
             }
 
             try
@@ -237,6 +244,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             catch (Exception err)
             {
                 logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报单位表:" + sttblname + "时发生错误," + err.Message);
+                errors += "上报单位表:" + sttblname + "时发生错误," + err.Message + "；";
             }
             
             try
@@ -246,8 +254,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             catch (Exception err)
             {
                 logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 上报单位表:" + sttblname + "时发生错误," + err.Message);
+                errors += "上报单位表:" + sttblname + "时发生错误," + err.Message + "；";
             }
             logwrite.WriteLoge("[" + System.DateTime.Now.ToString() + "] 数据上报产生消息完成！");
+            form.Ctx.Put("result", "数据上报产生消息完成！人员 " + s_reportpersons_number + " 人，单位 " + s_reportpersons_todonenum + " 个");
+            if (errors != "") form.Ctx.Put("error", errors);
             logwrite.WriteLoge("------------------------------------------------------");
             return mapping.FindForward("success");
         }
