@@ -161,6 +161,15 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void Bags_TheDataReportShowsWhatItReported()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key();
+            Assert.Contains("<p id=\"result\">成功上报人员：" + a00 + "</p>", Site.Send("/gbxxgl/GBDataReportAction.do", "systemid=1011&flaglog=true&stra00s=" + a00 + "&strb00s=&nodetag=1", jar));
+            Assert.Matches("<p id=\"result\">数据上报产生消息完成！人员 [0-9]+ 人，单位 [0-9]+ 个</p>", Site.Send("/gbxxgl/GBDataReportAction.do", "systemid=1011&flaglog=true&stra00s=&strb00s=&nodetag=1", jar));
+        }
+
+        [Fact]
         public void Documents_AFolderIsMadeOnceUnderAUnit()
         {
             CookieContainer jar = Site.LogOn();

@@ -2,11 +2,11 @@ using System;
 using System.Net;
 using Xunit;
 
-// Cadre web module (061), issue 30: jobs that only their own view named, now reached by a link or form
-// from the pages that list or show their records (main page, statistics, person overview, node lists).
+// Cadre web module (061): jobs reached by a link or form from the pages that list or show their records
+// (main page, statistics, person overview, node lists).
 namespace GBXXGLWeb.Tests
 {
-    public class ReachedTests
+    public class JobsLinkedFromRecordPagesTests
     {
         static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
 
@@ -145,13 +145,16 @@ namespace GBXXGLWeb.Tests
         [Fact]
         public void SelfDefinedRoster_ReadsAColumn_SavesRenamesAndDeletes_AndRefusesBadData()
         {
-            string a00 = Db.Key(), name = Name("自");
+            string a00 = Db.Key(), name = Name("自"), other = Db.Key(), otherName = Name("自");
             try
             {
                 AddPerson(a00, name);
+                AddPerson(other, otherName);
                 Assert.Contains("/gbxxgl/CreateColumn.do", Site.Get("/gbxxgl/SelfDefiningPersonListAction.do"));
                 Assert.Contains("name=\"Col\" value=\"A0101\"", Site.Get("/gbxxgl/CreateColumn.do"));
-                Assert.Contains("<td>" + name + "</td>", Site.Post("/gbxxgl/AddOneColData.do", "Col", "A0101", "A00", a00 + ",", "params", ""));
+                string column = Site.Post("/gbxxgl/AddOneColData.do", "Col", "A0101", "A00", a00 + "," + other + ",", "params", "");
+                Assert.Contains("<td>" + name + "</td>", column);
+                Assert.Contains("<td>" + otherName + "</td>", column);
                 Assert.Contains("failed", Site.Post("/gbxxgl/SavePersonListData.do", "ExistColumns", "A0101,", "listData", "not json"));
                 Site.Post("/gbxxgl/SavePersonListData.do", "ExistColumns", "A0101,", "listData", "[{\"A00\":\"" + a00 + "\",\"A0101\":\"" + name + "\"}]");
                 string saved = Db.Exec("select SaveDate from BAP_PersonListData_SelfDefining where A00 = @p0 and Value = @p1", a00, name) + "";
@@ -160,7 +163,7 @@ namespace GBXXGLWeb.Tests
                 Site.Post("/gbxxgl/EditHistorySelfDefiningPersonList.do", "type", "delete", "UserID", "33333333-3333-3333-3333-333333333333", "SaveDate", saved);
                 Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_PersonListData_SelfDefining where A00 = @p0", a00)));
             }
-            finally { Db.Exec("delete from BAP_PersonListData_SelfDefining where A00 = @p0", a00); DropPerson(a00); }
+            finally { Db.Exec("delete from BAP_PersonListData_SelfDefining where A00 = @p0", a00); DropPerson(a00); DropPerson(other); }
         }
 
         [Fact]

@@ -1,10 +1,10 @@
 using System;
 using Xunit;
 
-// Cadre web module (061/060): leftovers of issues 23 and 30 (unit order in a category, …).
+// Cadre web module (061/060): the order of the units in a category (归口): listed in their order, an order checked.
 namespace GBXXGLWeb.Tests
 {
-    public class LeftoverTests
+    public class UnitOrderInCategoryTests
     {
         static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
 
