@@ -618,9 +618,9 @@ DELIMITER ;
 -- none; the list queries read UserID from the list name and A02_Order from A02_Function unqualified)
 ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS GroupID, DROP COLUMN IF EXISTS UserID,
   DROP COLUMN IF EXISTS SaveDate, DROP COLUMN IF EXISTS A02_Order;
--- nor does a working roster row keep an order: the report's by-unit Word roster joins it with A02_Function and
--- reads A02_Order unqualified (069 ExportStandardPersonListInWord)
-ALTER TABLE BAP_PersonListData_Standard DROP COLUMN IF EXISTS A02_Order;
+-- a working roster row has the orders the roster's second save and the young-cadre roster read (060
+-- BAP_PersonListData_Standard GetLastSaveData: A01_Order, A02_Order)
+ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS A01_Order VARCHAR(50), ADD COLUMN IF NOT EXISTS A02_Order VARCHAR(50);
 -- a roster's change log (MingCeLog, NQGBMingCeLog)
 CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
@@ -938,6 +938,11 @@ BEGIN
   END WHILE;
   RETURN r;
 END //
+-- f_GetParentB00(b00, kind): the unit's parent unit (B01.B0144B); kind 'P' gives its name (B0101), which the
+-- recomputed 工作单位及职务 (editXianRenZhiWuAction.updateA0201B) puts before an internal department's (B0131 'S') own
+-- name; any other kind gives the parent's key
+CREATE OR REPLACE FUNCTION f_GetParentB00(pb00 VARCHAR(36), kind VARCHAR(10)) RETURNS VARCHAR(500) READS SQL DATA
+  RETURN (SELECT IF(kind = 'P', p.B0101, p.B00) FROM B01 b JOIN B01 p ON p.B00 = b.B0144B WHERE b.B00 = pb00 LIMIT 1) //
 DELIMITER ;
 -- concurrent posts (BJJA60): the unit/post codes and free texts the statistics and the post ordering read
 ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF NOT EXISTS bjja6001C VARCHAR(200),
@@ -945,7 +950,7 @@ ALTER TABLE BJJA60 ADD COLUMN IF NOT EXISTS bjja6001B VARCHAR(50), ADD COLUMN IF
 -- the last result of each statistic per user, node and group (StatAction: written after a run, shown with isLoad)
 CREATE TABLE IF NOT EXISTS StatValue (statname VARCHAR(200), `condition` LONGTEXT, results LONGTEXT, `rowcount` VARCHAR(20),
   sqlwhere LONGTEXT, `date` VARCHAR(50), UserID CHAR(36), XTDmcod VARCHAR(200), NodeID CHAR(36), KEY (statname, UserID));
--- ---- issue 30 (pages reached from the person and overview pages) ----
+-- ---- pages reached from the person and overview pages ----
 -- resume lines (BJJA16Action): the unit-kind, position-kind and level codes beside BJJA1615
 ALTER TABLE BJJA16 ADD COLUMN IF NOT EXISTS BJJA1610 VARCHAR(50), ADD COLUMN IF NOT EXISTS BJJA1611 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJJA1616 VARCHAR(50);
 -- the unit code table (report.sql) searched by name or hand code from batch maintenance (PLWHGetDWInfoFromGZW)
@@ -981,6 +986,8 @@ CREATE OR REPLACE FUNCTION A11_BJXA1111_RMB_Detail(pa00 VARCHAR(36)) RETURNS TEX
 CREATE OR REPLACE FUNCTION a01_a0111b_bjxa0111c_qx(pa00 VARCHAR(36)) RETURNS VARCHAR(500) READS SQL DATA
   RETURN (SELECT IFNULL(NULLIF(a.BJXA0111C, ''), (SELECT z.DmCpt FROM ZB01 z WHERE z.DmCod = a.A0111B LIMIT 1)) FROM A01 a WHERE a.A00 = pa00) //
 DELIMITER ;
+-- duty levels: the full data report (GBDataReportAction) records their names, comma-joined, as the type of the people reported
+CREATE TABLE IF NOT EXISTS Z_DutyLevel (ID INT NOT NULL PRIMARY KEY, name VARCHAR(100));
 -- ==== young-cadre sync (063 MessageEntity.DealData, reached from NianQingGanBuAction 认定 with 认定类别 1000 and 来源 2) ====
 -- cadres reported to the supervising unit (GetSgA00/Check leave out those with a default-state BJJA23 row and a row here)
 CREATE TABLE IF NOT EXISTS HBGB_ZhuGuan_ChenBao_R (A00 CHAR(36) NOT NULL PRIMARY KEY);
@@ -1006,12 +1013,33 @@ BEGIN
   END WHILE;
   DROP TEMPORARY TABLE IF EXISTS nqgb_qy;
 END //
--- GBXXGL_A01_JB01_R(A00, NodeID): MessageEntity.UpdateData after copying a person to the node: the person's office
--- (A01_JB01_R) rows are put on that node, as its A01_Node_R and A01_JB03_R rows are.
+-- GBXXGL_A01_JB01_R(A00, NodeID): MessageEntity.UpdateData after copying a person to the node: each of the person's
+-- offices (A01_JB01_R) gets a row on that node, inserted as its A01_Node_R and A01_JB03_R rows are; the rows on
+-- other nodes stay.
 CREATE OR REPLACE PROCEDURE GBXXGL_A01_JB01_R(IN A00 VARCHAR(36), IN NodeID VARCHAR(36))
-  UPDATE A01_JB01_R r SET r.NodeID = NodeID WHERE r.A00 = A00 //
--- SYNA02_Function(A00): MessageEntity.UpdateData after copying a person's duties: the derived row, as synA01 makes it.
-CREATE OR REPLACE PROCEDURE SYNA02_Function(IN A00 VARCHAR(36)) CALL synA01(A00) //
+  INSERT INTO A01_JB01_R (RID, A00, Dmcod, NodeID)
+  SELECT UUID(), r.A00, r.Dmcod, NodeID FROM (SELECT DISTINCT x.A00, x.Dmcod FROM A01_JB01_R x WHERE x.A00 = A00) r
+  WHERE NOT EXISTS (SELECT 1 FROM A01_JB01_R n WHERE n.A00 = A00 AND n.NodeID = NodeID AND n.Dmcod = r.Dmcod) //
+-- SYNA02_Function(A00): after a person's posts (A02) change (the post saves of editXianRenZhiWuAction, the overview
+-- when the person has none, MessageEntity.UpdateData after copying them) the person's A02_Function rows are rebuilt:
+-- one per A02 row (same RecordID), its unit A0201B and unit name (a02_a0201, B0101), its order among the unit's
+-- people in A01_ORDER's form ('0000000000-0000000000-' B01_Order '-' A0225, ten digits each), the post
+-- (A0201C and A0217, else A0215A or its ZB08 caption) and whether it is held now (A02_ZaiRenZhiWu '1': A0255 '1').
+-- Rows of posts no longer in A02 go; a row's UnitMemo (written by the sort pages) stays.
+CREATE OR REPLACE PROCEDURE SYNA02_Function(IN A00 VARCHAR(36))
+BEGIN
+  DELETE f FROM A02_Function f WHERE f.A00 = A00
+    AND NOT EXISTS (SELECT 1 FROM A02 a WHERE a.RecordID = f.RecordID AND a.A00 = f.A00);
+  INSERT INTO A02_Function (RecordID, A00, A0201B, a02_a0201, A02_Order, a02_a0215_bjxa0202, A02_ZaiRenZhiWu)
+  SELECT a.RecordID, a.A00, a.A0201B, b.B0101,
+         CONCAT('0000000000-0000000000-', LPAD(IFNULL(b.B01_Order, 0), 10, '0'), '-', LPAD(IFNULL(a.A0225, 0), 10, '0')),
+         CONCAT(IFNULL(a.A0201C, ''), COALESCE(NULLIF(a.A0217, ''), NULLIF(a.A0215A, ''), z.DmCpt, '')),
+         IF(a.A0255 = '1', '1', '0')
+  FROM A02 a LEFT JOIN B01 b ON b.B00 = a.A0201B LEFT JOIN ZB08 z ON z.DmCod = a.A0215B
+  WHERE a.A00 = A00
+  ON DUPLICATE KEY UPDATE A0201B = VALUES(A0201B), a02_a0201 = VALUES(a02_a0201), A02_Order = VALUES(A02_Order),
+    a02_a0215_bjxa0202 = VALUES(a02_a0215_bjxa0202), A02_ZaiRenZhiWu = VALUES(A02_ZaiRenZhiWu);
+END //
 -- NQGB_UpdateA14Z3(A00): MessageEntity.UpdateData after copying a person: the rewards summary the rosters read
 -- (A01_Function.a14_a14z2_a14z3, which Person.cs takes from A01.A1401) from the copied A01 row.
 CREATE OR REPLACE PROCEDURE NQGB_UpdateA14Z3(IN A00 VARCHAR(36))

@@ -89,3 +89,40 @@ INSERT IGNORE INTO BAP_SelfDefining_ColumnSet (Dmcod, DmCpt, Source, joinSql, pa
 -- the young-cadre sync (063 MessageEntity.UpdateData) copies the fields s_FieldsDefine lists for each table, A01_FUNCTION among them
 INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength) VALUES
   ('9b6a0001-0000-4000-8000-000000000001', 'A01_FUNCTION', 'A00', '人员标识', 'C', 36);
+-- nationalities (GB3304): the overview form's 民族 and the rosters' and reports' captions; '01' 汉族 is the code the
+-- minority reports leave out (A0117 <> '01')
+INSERT IGNORE INTO GB3304 (DmCod, DmCpt) VALUES
+  ('01', '汉族'), ('02', '蒙古族'), ('03', '回族'), ('04', '藏族'), ('05', '维吾尔族'), ('06', '苗族'), ('07', '彝族'),
+  ('08', '壮族'), ('09', '布依族'), ('10', '朝鲜族'), ('11', '满族'), ('12', '侗族'), ('13', '瑶族'), ('14', '白族'),
+  ('15', '土家族'), ('16', '哈尼族'), ('17', '哈萨克族'), ('18', '傣族'), ('19', '黎族'), ('20', '傈僳族'), ('21', '佤族'),
+  ('22', '畲族'), ('23', '高山族'), ('24', '拉祜族'), ('25', '水族'), ('26', '东乡族'), ('27', '纳西族'), ('28', '景颇族'),
+  ('29', '柯尔克孜族'), ('30', '土族'), ('31', '达斡尔族'), ('32', '仫佬族'), ('33', '羌族'), ('34', '布朗族'), ('35', '撒拉族'),
+  ('36', '毛南族'), ('37', '仡佬族'), ('38', '锡伯族'), ('39', '阿昌族'), ('40', '普米族'), ('41', '塔吉克族'), ('42', '怒族'),
+  ('43', '乌孜别克族'), ('44', '俄罗斯族'), ('45', '鄂温克族'), ('46', '德昂族'), ('47', '保安族'), ('48', '裕固族'), ('49', '京族'),
+  ('50', '塔塔尔族'), ('51', '独龙族'), ('52', '鄂伦春族'), ('53', '赫哲族'), ('54', '门巴族'), ('55', '珞巴族'), ('56', '基诺族'),
+  ('97', '其他'), ('98', '外国血统中国籍人士');
+-- cadre identities the code filters by (A01_JB03_R.Dmcod): '01' (市管干部: the trips-abroad lists and counts, the post
+-- staffing counts), '02' (中管干部, counted apart in the post staffing texts), '57' (counted with '01' wherever the code
+-- counts; the code gives it no caption of its own)
+INSERT IGNORE INTO JB03 (Dmcod, NodeID, DmGrp, DmCpt, DmLevCod, DmAbr1, InpAbr, InpFrq, YesPrv, Attribute, IsCanUse) VALUES
+  ('01', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '市管干部', '01', '市管', '市管', 4, 1, 7, 1),
+  ('02', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '中管干部', '02', '中管', '中管', 5, 1, 7, 1),
+  ('57', '5d877897-fd3e-44ac-9096-d3fa9a948ca7', 'JB03', '其他市管干部', '57', '其他市管', '其他市管', 6, 1, 7, 1);
+-- places (ZB01): countries and regions a trip abroad (A12.A1201) names, matched by caption or abbreviation (the
+-- trip import's check, else 没有对应代码), codes after ISO 3166-1 numeric; and the four municipalities whose
+-- codes the native-place texts name ('110', '120', '310', '500': their DmAbr2 stands alone)
+INSERT IGNORE INTO ZB01 (DmCod, DmCpt, DmAbr1, DmAbr2, InpAbr) VALUES
+  ('840', '美利坚合众国', '美国', '美国', 'MG'), ('392', '日本国', '日本', '日本', 'RB'), ('410', '大韩民国', '韩国', '韩国', 'HG'),
+  ('826', '大不列颠及北爱尔兰联合王国', '英国', '英国', 'YG'), ('250', '法兰西共和国', '法国', '法国', 'FG'),
+  ('276', '德意志联邦共和国', '德国', '德国', 'DG'), ('643', '俄罗斯联邦', '俄罗斯', '俄罗斯', 'ELS'),
+  ('124', '加拿大', '加拿大', '加拿大', 'JND'), ('036', '澳大利亚联邦', '澳大利亚', '澳大利亚', 'ADLY'),
+  ('554', '新西兰', '新西兰', '新西兰', 'XXL'), ('702', '新加坡共和国', '新加坡', '新加坡', 'XJP'),
+  ('458', '马来西亚', '马来西亚', '马来西亚', 'MLXY'), ('764', '泰王国', '泰国', '泰国', 'TG'),
+  ('704', '越南社会主义共和国', '越南', '越南', 'YN'), ('356', '印度共和国', '印度', '印度', 'YD'),
+  ('380', '意大利共和国', '意大利', '意大利', 'YDL'), ('724', '西班牙王国', '西班牙', '西班牙', 'XBY'),
+  ('528', '荷兰王国', '荷兰', '荷兰', 'HL'), ('756', '瑞士联邦', '瑞士', '瑞士', 'RS'), ('752', '瑞典王国', '瑞典', '瑞典', 'RD'),
+  ('076', '巴西联邦共和国', '巴西', '巴西', 'BX'), ('710', '南非共和国', '南非', '南非', 'NF'),
+  ('818', '阿拉伯埃及共和国', '埃及', '埃及', 'AJ'),
+  ('344', '中国香港特别行政区', '香港', '香港', 'XG'), ('446', '中国澳门特别行政区', '澳门', '澳门', 'AM'), ('158', '中国台湾', '台湾', '台湾', 'TW'),
+  ('110000', '北京市', '北京市', '北京', 'BJ'), ('120000', '天津市', '天津市', '天津', 'TJ'),
+  ('310000', '上海市', '上海市', '上海', 'SH'), ('500000', '重庆市', '重庆市', '重庆', 'CQ');
