@@ -81,8 +81,9 @@ namespace SolraDex.Dyxxgl.Web.AllayPerson
 					return mapping.FindForward("error");
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				form.Ctx.Put("errInfo", e.Message);
 				return mapping.FindForward("error");
 			}
 		}

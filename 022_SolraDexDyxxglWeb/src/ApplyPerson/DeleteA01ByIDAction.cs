@@ -79,7 +79,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
             return mapping.FindForward("success");
             }
             catch (Exception e)
-            { return mapping.FindForward("error"); }
+            { form.Ctx.Put("errInfo", e.Message); return mapping.FindForward("error"); }
             
         }
     }

@@ -88,6 +88,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
 
                 catch (Exception e)
                 {
+                    context.Put("errInfo", e.Message);
 
                     return (mapping.FindForward("error"));
                 }

@@ -126,6 +126,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         form.Ctx.Put("personid", personid);
                         form.Ctx.Put("organid", organid);
                         form.Ctx.Put("organname", organname);
+                        form.Ctx.Put("pclass", ETypeInSystem);
                         form.Ctx.Put("noheader", noheader);
 
                         trans.Commit();

@@ -55,6 +55,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             }
             catch (Exception e)
             {
+                form.Ctx.Put("errInfo", e.Message);
                 return mapping.FindForward("error");
             }
             return mapping.FindForward("success");
