@@ -46,6 +46,7 @@ namespace SolraDex.Dyxxgl.Web.EducationManage
                 catch (Exception ex)
                 {
                     log.Error(ex.StackTrace);
+                    form.Ctx.Put("errInfo", ex.Message);
                     return mapping.FindForward("false");
                 }
             }

@@ -20,8 +20,9 @@ namespace SolraDex.Dyxxgl.Web.EducationManage
                     result = InfoDataCommon.SaveAddNewInformation(request["urlorg"].ToString(), "BJJD12");
                     if (!result) return mapping.FindForward("false");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
 
@@ -30,8 +31,9 @@ namespace SolraDex.Dyxxgl.Web.EducationManage
                     InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(), "BJJC07");
                     return mapping.FindForward("success");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
             }

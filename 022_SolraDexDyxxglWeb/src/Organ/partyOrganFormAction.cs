@@ -99,6 +99,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                 }
                 catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("success");
                 }
 

@@ -29,8 +29,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     // group.
                     if (!result) return mapping.FindForward("false");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
                 //**人员列表添加保存
@@ -41,8 +42,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(), "BJJC07");
                     return mapping.FindForward("success");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
             }

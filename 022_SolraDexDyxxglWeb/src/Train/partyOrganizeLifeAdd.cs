@@ -27,8 +27,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     // A failed group save returns before any member rows are written.
                     if (!result) return mapping.FindForward("false");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
                 //**人员列表添加保存
@@ -37,8 +38,9 @@ namespace SolraDex.Dyxxgl.Web.Train
                     InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(),"BJJC07");
                     return mapping.FindForward("success");
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    form.Ctx.Put("errInfo", e.Message);
                     return mapping.FindForward("false");
                 }
             }
