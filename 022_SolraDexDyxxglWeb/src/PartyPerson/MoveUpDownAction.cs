@@ -57,7 +57,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             }
             catch (Exception ex)
             {
-                //nothing needs to do;
+                form.Ctx.Put("errInfo", ex.Message);
 
                 return mapping.FindForward("success");
             }

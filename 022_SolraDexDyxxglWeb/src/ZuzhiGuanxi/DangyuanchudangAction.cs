@@ -127,6 +127,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             catch (Exception ex)
                             {
                                 string strs = ex.Message;
+                                form.Ctx.Put("errInfo", strs);
                             }
                             myA0000 = "";
                             #region 消息分发

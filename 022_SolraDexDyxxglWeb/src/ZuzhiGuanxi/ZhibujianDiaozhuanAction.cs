@@ -24,6 +24,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             if (Infomation !="")
             {
                 string  str = converPara(Infomation);
+                form.Ctx.Put("errInfo", str);
             }
             
             return mapping.FindForward("success");
@@ -93,7 +94,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 Person.Person.strLogOldzbdz = "";
 
             }
-                return "";
+                return strRetrunAll;
         }
 
     }
