@@ -52,8 +52,10 @@ namespace SolraDex.Dyzhcx.Web.DataManage
             dataHash["s_LeadAttention_Input_A01_P2"] = sql_p2;
             dataHash["s_LeadAttention_Input_A01_P1"] = sql_p1;
             string zipname=getName(nodename);
-            BakNewData(dataHash ,zipname);
+            string errInfo;
+            BakNewData(dataHash ,zipname, out errInfo);
             form.Ctx.Put("zip_name", zipname);
+            form.Ctx.Put("errInfo", errInfo);
             return mapping.FindForward("success");
         }
 
@@ -102,7 +104,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 
 
 
-        public static string BakNewData(Hashtable sqlHash, string zipname)
+        public static string BakNewData(Hashtable sqlHash, string zipname, out string errInfo)
         {
             ILog logger = LogManager.GetLogger("SolraDex.Dyzhcx.Web");
 
@@ -147,6 +149,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
             // empty.
             logger.Error(fileNames);
             logger.Error(ppp);
+            errInfo = fileNames + ppp;
             return zip_path;
         }
     }
