@@ -1,4 +1,5 @@
-using System;
+﻿using System;
+using System.Data;
 using System.IO;
 using System.Net;
 using System.Web;
@@ -57,27 +58,27 @@ namespace User.Tests
         [Fact]
         public void ExpiredPasswordMustBeChangedBeforeLogOn()
         {
-            string node = Guid.NewGuid().ToString(), user = Guid.NewGuid().ToString(), name = NewName("exp");
-            Db.Exec("insert into Z_NodeTree (NodeID, ParentID, FullName, Name, IsRegisted, NodeType, islocal) values (@p0, @p1, @p2, @p2, 1, 1, 1)", node, Db.Root, name);
-            Db.Exec("insert into BAP_USER (User_ID, NodeID, GroupID, NAME, PASSWORD, LOGON_NAME, UserKey, PasswordUpdateTime) select @p0, @p1, GroupID, @p2, PASSWORD, @p2, '', @p3 from BAP_USER where User_ID = @p4",
-                user, node, name, DateTime.Now.AddDays(-40), Db.Admin);
+            // the administrator's password, 40 days old, expires under a 30-day limit set for his node;
+            // what the change page writes on his row (password, time, contact fields) is put back after
+            DataRow was = Db.Query("select PASSWORD, PasswordUpdateTime, RelationPerson, department, TelePhone from BAP_USER where User_ID = @p0", Db.Admin).Rows[0];
+            Db.Exec("update BAP_USER set PasswordUpdateTime = @p0 where User_ID = @p1", DateTime.Now.AddDays(-40), Db.Admin);
             Db.Exec("delete from s_Constant where CName = 'passwordValidNode'");
-            Db.Exec("insert into s_Constant (CName, CValue) values ('passwordValidNode', @p0)", node);
+            Db.Exec("insert into s_Constant (CName, CValue) values ('passwordValidNode', @p0)", Db.Root);
             Db.Exec("update s_Constant set CValue = '30' where CName = 'passwordValidTime'");
             try
             {
                 CookieContainer jar = new CookieContainer();
-                Assert.Contains("UpdateBAP_USERPassWord_passwordExpired.do", Site.Send("/logon.do", "actionLogon=1&UserName=" + name + "&Password=admin123", jar));
+                Assert.Contains("UpdateBAP_USERPassWord_passwordExpired.do", Site.Send("/logon.do", "actionLogon=1&UserName=admin&Password=admin123", jar));
                 Assert.Equal("redirect:/logon.do", Site.Send("/user/UpdateBAP_USERPassWord_passwordExpired.do",
-                    "LOGON_NAME=" + name + "&name=n&department=d&telephone=t&user_pass_old=admin123&user_pass=newpass1", jar));
-                Assert.Equal("redirect:/user/GetUserUrlAction.do", Site.Send("/logon.do", "actionLogon=1&UserName=" + name + "&Password=newpass1", jar));
+                    "LOGON_NAME=admin&name=n&department=d&telephone=t&user_pass_old=admin123&user_pass=newpass1", jar));
+                Assert.Equal("redirect:/user/GetUserUrlAction.do", Site.Send("/logon.do", "actionLogon=1&UserName=admin&Password=newpass1", jar));
             }
             finally
             {
                 Db.Exec("update s_Constant set CValue = '0' where CName = 'passwordValidTime'");
                 Db.Exec("delete from s_Constant where CName = 'passwordValidNode'");
-                Db.Exec("delete from BAP_USER where User_ID = @p0", user);
-                Db.Exec("delete from Z_NodeTree where NodeID = @p0", node);
+                Db.Exec("update BAP_USER set PASSWORD = @p0, PasswordUpdateTime = @p1, RelationPerson = @p2, department = @p3, TelePhone = @p4 where User_ID = @p5",
+                    was[0], was[1], was[2], was[3], was[4], Db.Admin);
             }
         }
 
