@@ -2,7 +2,8 @@ using System;
 using System.Net;
 using Xunit;
 
-// A user's function rights page (BAP_User_Function_R.do) ticks only the functions the user's roles grant.
+// A user's function rights page (BAP_User_Function_R.do) ticks only the functions the user's roles grant:
+// the seeded administrator is given one more role for the test, granting one function and leaving one unticked.
 namespace User.Tests
 {
     public class UserFunctionRightsTests
@@ -12,8 +13,7 @@ namespace User.Tests
         [Fact]
         public void RightsPageTicksOnlyGrantedRoleFunctionsAndSavingItGrantsNoMore()
         {
-            string user = Guid.NewGuid().ToString(), role = Guid.NewGuid().ToString();
-            Db.Exec("insert into BAP_USER (User_ID, NodeID, NAME, LOGON_NAME) values (@p0, @p1, 'rt', @p2)", user, Db.Root, "rt" + user.Substring(0, 8));
+            string user = Db.Admin, role = Guid.NewGuid().ToString();
             Db.Exec("insert into BAP_ROLE (ROLE_ID, NodeID, NAME, ROLE_DESC) values (@p0, @p1, 'rt', '')", role, Db.Root);
             Db.Exec("insert into BAP_USER_ROLE (USER_ROLE_ID, User_ID, Role_ID) values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), user, role);
             Db.Exec("insert into BAP_Role_Function_R (RID, RoleID, FunctionID, RightValue) values (@p0, @p1, @p2, 1), (@p3, @p1, @p4, 0)",
@@ -31,11 +31,10 @@ namespace User.Tests
             }
             finally
             {
-                Db.Exec("delete from BAP_User_Function_R where UserID = @p0", user);
+                Db.Exec("delete from BAP_User_Function_R where UserID = @p0 and FunctionID in (@p1, @p2)", user, Fn1, Fn2);
                 Db.Exec("delete from BAP_Role_Function_R where RoleID = @p0", role);
                 Db.Exec("delete from BAP_USER_ROLE where Role_ID = @p0", role);
                 Db.Exec("delete from BAP_ROLE where ROLE_ID = @p0", role);
-                Db.Exec("delete from BAP_USER where User_ID = @p0", user);
             }
         }
     }
