@@ -203,14 +203,15 @@ namespace Commons.Tests
         [Fact]
         public void FriendLogonHandsCredentialsToLogon()
         {
-            string uid = Guid.NewGuid().ToString();
-            Exec("insert into BAP_USER(User_ID,LOGON_NAME,PASSWORD,UserKey) values(@p0,@p1,'x','333')", uid, "sso" + uid.Substring(0, 8));
+            // the page goes on only while some user is bound (UserKey 333): the seeded administrator, his key put back after
+            object key = Scalar("select UserKey from BAP_USER where LOGON_NAME='admin'");
+            Exec("update BAP_USER set UserKey='333' where LOGON_NAME='admin'");
             try
             {
                 Assert.Equal("redirect:/logon.do", Get("/Default.aspx?friend=1&user=alice&password=pw"));
                 Assert.Contains("user=alice", LastHeaders["Set-Cookie"]);
             }
-            finally { Exec("delete from BAP_USER where User_ID=@p0", uid); }
+            finally { Exec("update BAP_USER set UserKey=@p0 where LOGON_NAME='admin'", key); }
             Assert.StartsWith("redirect:/logon.do?error=", Get("/Default.aspx?friend=1&user=alice&password=pw"));
         }
     }
