@@ -11,6 +11,9 @@ public static partial class Site
 
     /// <summary>A POST whose body is the given XML (the data-entry client's workbook), of the given type.</summary>
     public static string PostXml(string path, string xml, string type = "text/xml") { return Text(Open(path, Encoding.UTF8.GetBytes(xml), type, Admin)); }
+
+    /// <summary>Logs the project's shared administrator session on now, if it is not yet, so it holds his own node.</summary>
+    public static void OpenShared() { GC.KeepAlive(Admin); }
 }
 
 /// <summary>The seeded statistics rows (db/seed/stat.sql) and test rows.</summary>
@@ -40,14 +43,16 @@ public static partial class Db
         return uid;
     }
 
-    /// <summary>A statistics node under the root with a user (password admin123), the seeded catalog as its
-    /// current period and a top unit there that reports the template; returns the node, user, period and unit.</summary>
+    /// <summary>A statistics node under the root, the seeded catalog as its current period and a top unit there
+    /// that reports the template, with the seeded administrator moved to it (the licence allows no other user; the
+    /// project's shared session stays his at his own node); returns the node, his log-on name, the period, the unit
+    /// and his own node, which DropNode puts back.</summary>
     public static string[] LowerNode(string name, string tid)
     {
-        string node = Guid.NewGuid().ToString(), user = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
+        string node = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
+        Site.OpenShared();
         Exec("insert into Z_NodeTree (NodeID, ParentID, FullName, Name, IsRegisted, NodeType, islocal) values (@p0, @p1, @p2, @p2, 1, 1, 1)", node, Root, name);
         Exec("insert into Z_Node_PartyStat_R (NodeID, ParentID) values (@p0, @p1)", node, Root);
-        Exec("insert into BAP_USER (User_ID, NodeID, GroupID, NAME, PASSWORD, LOGON_NAME, UserKey) select @p0, @p1, GroupID, @p2, PASSWORD, @p2, '' from BAP_USER where LOGON_NAME = 'admin'", user, node, "u" + user.Substring(0, 8));
         Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '2026年', 1)", pid, node);
         Exec("insert into Stat_RptPeriodsCatalog_R (Pid, Cid, CidDesc) values (@p0, @p1, '2026')", pid, Cid);
         Exec("insert into Stat_RptNodeState (SystemID, NodeId, Pid) values (2015, @p0, @p1)", node, pid);
@@ -55,16 +60,18 @@ public static partial class Db
         Exec("insert into Stat_RptUnits_Hiber (DmCod, DmParentCod, DmParentLev) values (@p0, @p1, 0)", uid, Guid.Empty.ToString());
         Exec("insert into Stat_RptUnits_Periods_R (Uid, Pid, NodeID) values (@p0, @p1, @p2)", uid, pid, node);
         Exec("insert into Stat_RptUnitRptRelate (Uid, Cid, Gid, Tid, OrderId) values (@p0, @p1, @p2, @p3, 1)", uid, Cid, Gid, tid);
-        return new[] { node, "u" + user.Substring(0, 8), pid, uid, user };
+        string own = Query("select NodeID from BAP_USER where LOGON_NAME = 'admin'").Rows[0][0].ToString();
+        Exec("update BAP_USER set NodeID = @p0 where LOGON_NAME = 'admin'", node);
+        return new[] { node, "admin", pid, uid, own };
     }
 
     public static void DropNode(string[] n)
     {
+        Exec("update BAP_USER set NodeID = @p0 where LOGON_NAME = 'admin'", n[4]);
         Exec("delete from Stat_RptUnitSubmit where Uid = @p0", n[3]);
         Exec("delete from Stat_RptNodeState where NodeId = @p0", n[0]);
         Exec("delete from Stat_RptPeriodsCatalog_R where Pid = @p0", n[2]);
         Exec("delete from Stat_RptNodePeriods where Pid = @p0", n[2]);
-        Exec("delete from BAP_USER where User_ID = @p0", n[4]);
         Exec("delete from Z_Node_PartyStat_R where NodeID = @p0", n[0]);
         Exec("delete from Z_NodeTree where NodeID = @p0", n[0]);
     }
