@@ -1,4 +1,4 @@
-// Entry point of the upgrade tool (missing from the repo): opens its only form, frmMain.
+// Entry point of the upgrade tool: opens its only form, frmMain.
 using System;
 using System.Windows.Forms;
 

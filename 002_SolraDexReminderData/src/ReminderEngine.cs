@@ -6,12 +6,11 @@ using System.Data.SqlClient;
 using SolraDex.BAP.Util;
 
 // The reminder engine the reminder pages call (021 ReminderDispatchAction, ReminderGetContextAction)
-// and 002's own ReminderNotify/ReminderNotifyItem name; it was missing from the code and is written
-// from those callers. A reminder (Rmd_Reminder) selects its records through a query template
-// (Rmd_Reminder_Query_r -> BAP_QUERY_TEMPLATE) and may show them through a display template
-// (rmd_reminder_display -> BAP_QUERY_DISPLAY_TEMPLATE / BAP_QUERY_DISPLAY_COLUMNS). It is switched on
-// per node (rmd_reminder_setting) and given to users (bap_user_reminder_r); running it writes one
-// notice per user and reminder (Rmd_Notify) while it finds records.
+// and 002's own ReminderNotify/ReminderNotifyItem name. A reminder (Rmd_Reminder) selects its records
+// through a query template (Rmd_Reminder_Query_r -> BAP_QUERY_TEMPLATE) and may show them through a
+// display template (rmd_reminder_display -> BAP_QUERY_DISPLAY_TEMPLATE / BAP_QUERY_DISPLAY_COLUMNS). It
+// is switched on per node (rmd_reminder_setting) and given to users (bap_user_reminder_r); running it
+// writes one notice per user and reminder (Rmd_Notify) while it finds records.
 namespace SolraDex.Reminder.Data
 {
     /// <summary>How a user is told of notices.</summary>

@@ -14,8 +14,8 @@ namespace AttachDb
         /// authentication, against master so the target database can be detached and attached from
         /// outside it.
         /// </summary>
-        // The code named server=.\SQLEXPRESS (Windows login); the server now comes from connection
-        // string "master" in app.config, on this machine the stand-in at 127.0.0.1.
+        // The server is connection string "master" in app.config (here the SQL Server stand-in at
+        // 127.0.0.1).
         static readonly string strConnection = System.Configuration.ConfigurationManager.ConnectionStrings["master"].ConnectionString;
         public Form_AttchDb(string path)
         {

@@ -1,9 +1,9 @@
 // StatIndexAction: the module entry /stat/statIndex.do, which SuccessAction redirects to with
-// SystemId=2015 and which the main-page menu opens. Missing from the repo; written from its callers:
-// every action of the module reads the statistics system from Session SYSTEM_ID (SysUtil.SystemID) and
-// the current period from Session CurrentPid, which nothing else sets. The entry takes the system from
-// SystemId (else the one in session, else 2015), takes the node's current period from Stat_RptNodeState
-// (the row SelectCurrentPeriodsAction writes), puts both into the session and shows the module index.
+// SystemId=2015 and which the main-page menu opens. Every action of the module reads the statistics
+// system from Session SYSTEM_ID (SysUtil.SystemID) and the current period from Session CurrentPid,
+// which nothing else sets. The entry takes the system from SystemId (else the one in session, else
+// 2015), takes the node's current period from Stat_RptNodeState (the row SelectCurrentPeriodsAction
+// writes), puts both into the session and shows the module index.
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -1,6 +1,5 @@
 // ImageFld: one image-column value queued among the SQL of DataSource.ExecuteNonQueryLst (030, 050),
-// missing from the repo; written from those callers, which write Content into TblCod.FldCod
-// where KeyCod = KeyValue.
+// which write Content into TblCod.FldCod where KeyCod = KeyValue.
 namespace SolraDex.DXA.Adapter.JalviRex
 {
     public class ImageFld

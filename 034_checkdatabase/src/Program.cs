@@ -9,8 +9,8 @@ namespace checkdatabase
     public class Program
     {
         public string dbname = "";
-        // The code named server=.\SQLEXPRESS (Windows login); the server now comes from connection
-        // string "master" in app.config, on this machine the stand-in at 127.0.0.1.
+        // The server is connection string "master" in app.config (here the SQL Server stand-in at
+        // 127.0.0.1).
         static readonly string strConnection = System.Configuration.ConfigurationManager.ConnectionStrings["master"].ConnectionString;
 
         /// <summary>

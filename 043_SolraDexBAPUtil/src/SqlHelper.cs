@@ -1,9 +1,8 @@
-// SqlHelper: the static SQL Server helper the code calls as SolraDex.BAP.Util.SqlHelper (in the
-// manner of Microsoft's Data Access Application Block v2), missing from the repo and written here
-// from its callers: ExecuteDataset / ExecuteScalar / ExecuteNonQuery on a connection string, a
-// SqlConnection (opened and closed here when it comes closed) or a SqlTransaction, with a
-// CommandType, the command text and optional SqlParameters; and (connection string, procedure
-// name, parameter values), which runs "EXEC proc …" with the values in order (a named
+// SqlHelper: the static SQL Server helper the code calls as SolraDex.BAP.Util.SqlHelper (in the manner
+// of Microsoft's Data Access Application Block v2): ExecuteDataset / ExecuteScalar / ExecuteNonQuery on
+// a connection string, a SqlConnection (opened and closed here when it comes closed) or a
+// SqlTransaction, with a CommandType, the command text and optional SqlParameters; and (connection
+// string, procedure name, parameter values), which runs "EXEC proc …" with the values in order (a named
 // SqlParameter is passed by its name). Runs on System.Data.SqlClient.
 using System;
 using System.Data;

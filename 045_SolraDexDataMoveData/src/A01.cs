@@ -10,8 +10,8 @@ namespace SolraDex.DataMove.Data
 
         /// <summary>
         /// SQL giving six (name, count) rows for the people whose organisation (BJXA0112) is in
-        /// organSql: personCount, then one per category BJXA0111 P1..P5. Written from its callers in
-        /// 046, which put each row into the view context by name.
+        /// organSql: personCount, then one per category BJXA0111 P1..P5. Its callers in 046 put each
+        /// row into the view context by name.
         /// </summary>
         public static string getPersonCount(string organSql)
         {

@@ -363,8 +363,8 @@ namespace SolraDex.DataMove.Data
         /// <returns></returns>
         /// <summary>
         /// Fills DataExport_B01_temp with the units of the organisations in DataExport_D01_temp
-        /// (d01_b01_r) and returns them (one column). Written from its callers in 046, which run
-        /// D01.GetAllIDsUnder first.
+        /// (d01_b01_r) and returns them (one column). Its callers in 046 run D01.GetAllIDsUnder
+        /// first.
         /// </summary>
         public static System.Data.DataTable GetB01IdsByOrgan()
         {

@@ -838,7 +838,7 @@ namespace SolraDex.DataMove.Data
             return true;
         }
         /// <summary>
-        /// 生产a01_agent基础数据 (written from its callers: one row per A01 person with the Aa01
+        /// 生产a01_agent基础数据 (one row per A01 person with the Aa01
         /// headers, a display column taking its caption from the previous row's dictionary, then
         /// the Aa02 headers from the person's first A02.XML row when the package has one).
         /// </summary>

@@ -31,7 +31,7 @@ namespace SolraDex.DataMove.Data
             /// </summary>
             LiuchuBag = 4,
             // Names 046 (another version) writes, joined to the values this version reads back
-            // from ConfigFile.xml; WZZ (whole-organisation transfer) and ComeFromTop are new.
+            // from ConfigFile.xml; WZZ (whole-organisation transfer) and ComeFromTop have values of their own.
             ZhengTiSource = NomalBag,
             DaoChuSource = SinglePersonBag,
             DangYuanSource = PinKunBag,

@@ -354,8 +354,8 @@ namespace SolraDex.DataMove.Data
         #endregion
         /// <summary>
         /// Fills DataExport_D01_temp with the organisations in ids, and for idsThen each one with
-        /// every organisation below it (partymana_hiber). Written from its callers in 046 (export
-        /// scope counts, which then read the table).
+        /// every organisation below it (partymana_hiber). Its callers in 046 (export scope counts)
+        /// then read the table.
         /// </summary>
         public static void GetAllIDsUnder(string ids, string idsThen)
         {

@@ -895,8 +895,8 @@ namespace SolraDex.DataMove.Data
         /// <param name="sql">sql语句</param>
         /// <returns></returns>
         /// <summary>
-        /// Query with a command type and parameters on DBConStr (written from its caller, 046
-        /// CanExportDataAction: a stored procedure with SqlParameters); first table or null.
+        /// Query with a command type and parameters on DBConStr (its caller, 046
+        /// CanExportDataAction, runs a stored procedure with SqlParameters); first table or null.
         /// </summary>
         public static DataTable ExecuteQuery(string sql, CommandType type, SqlParameter[] parms)
         {

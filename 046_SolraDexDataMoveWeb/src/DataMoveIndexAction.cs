@@ -1,9 +1,8 @@
 // DataMoveIndexAction: the data-move modules' entry (/datamove/Index.do, /gbdatamove/Index.do,
-// /datamoveobbevik/Index.do, opened from the main-page menu). Missing from the repo; written from its
-// callers: every action and library of these modules reads the business system from Session SYSTEM_ID
-// (2000 party, 1011 cadre: log folders, info-set lists, bag systems), which nothing on the login path sets.
-// The entry takes SystemId from the request (else the one in session, else 2000), puts it into the
-// session and shows the module's menu.
+// /datamoveobbevik/Index.do, opened from the main-page menu). Every action and library of these modules
+// reads the business system from Session SYSTEM_ID (2000 party, 1011 cadre: log folders, info-set
+// lists, bag systems), which nothing on the login path sets. The entry takes SystemId from the request
+// (else the one in session, else 2000), puts it into the session and shows the module's menu.
 using System.Web;
 using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;

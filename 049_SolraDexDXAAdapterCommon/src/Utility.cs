@@ -1,8 +1,7 @@
-// Utility.AppTools / Utility.DataSource: the adapter's own helpers, missing from the repo and
-// written from their callers in this folder (InitCommon, OprMessage.ReadMsg, MessageMapConfig).
-// GetConnectString reads appSettings DBConStr of the named config file (relative to the current
-// directory, as InitCommon scans it); DataSource runs SQL on ConfigInfo.strConn through the
-// static SqlHelper (043).
+// Utility.AppTools / Utility.DataSource: the adapter's own helpers, called in this folder by
+// InitCommon, OprMessage.ReadMsg and MessageMapConfig. GetConnectString reads appSettings DBConStr of
+// the named config file (relative to the current directory, as InitCommon scans it); DataSource runs
+// SQL on ConfigInfo.strConn through the static SqlHelper (043).
 using System.Configuration;
 using System.Data;
 using SolraDex.BAP.Util;

@@ -1,7 +1,7 @@
-// DXSWebService.DXSService: the SOAP client proxy (a web reference) for the central node's DXS
-// service, missing from the repo and written from its caller SengMsgToDXS: Url is set from
-// z_localnode.serverurl, DealNodeMsg(msgText, ref error) is a SOAP call through the framework's
-// SoapHttpClientProtocol. The service itself runs outside this program.
+// DXSWebService.DXSService: the SOAP client proxy (a web reference) for the central node's DXS service,
+// as its caller SengMsgToDXS uses it: Url is set from z_localnode.serverurl, DealNodeMsg(msgText, ref
+// error) is a SOAP call through the framework's SoapHttpClientProtocol. The service itself runs outside
+// this program.
 using System.Web.Services;
 using System.Web.Services.Protocols;
 

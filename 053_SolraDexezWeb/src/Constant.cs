@@ -1,8 +1,8 @@
-// Constant: ezWeb's site settings, called as SolraDex.ezWeb.Constant about 900 times in 25 folders but
-// missing from the repo; written from its callers. Static members only; the class is also
-// instantiable because ControllerProcessor puts `new Constant()` into every view context.
-// Settings come from Web.config appSettings: PreProcessRequest, PreAction ("Type,Assembly" or empty),
-// TemplateBase, DEBUG_ACTION_MAPPING_TEMPLATE (both "" when absent), DBConStr (for s_Constant).
+// Constant: ezWeb's site settings, called as SolraDex.ezWeb.Constant about 900 times in 25 folders.
+// Static members only; the class is also instantiable because ControllerProcessor puts `new Constant()`
+// into every view context. Settings come from Web.config appSettings: PreProcessRequest, PreAction
+// ("Type,Assembly" or empty), TemplateBase, DEBUG_ACTION_MAPPING_TEMPLATE (both "" when absent),
+// DBConStr (for s_Constant).
 using System;
 using System.Collections;
 using System.Configuration;

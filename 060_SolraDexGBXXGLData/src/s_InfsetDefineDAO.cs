@@ -1,6 +1,6 @@
-// Missing from this folder: s_FieldsDefine.Gets_InfsetDefine() news this DAO and reads one
-// information set by code. Written from that caller; it reads the row the way s_FieldsDefineDao
-// reads s_FieldsDefine rows (s_InfsetDefine is not an NHibernate entity in this assembly).
+// s_InfsetDefineDAO: s_FieldsDefine.Gets_InfsetDefine() news this DAO and reads one information set by
+// code. It reads the row the way s_FieldsDefineDao reads s_FieldsDefine rows (s_InfsetDefine is not an
+// NHibernate entity in this assembly).
 using System.Collections;
 using System.Data;
 using MySql.Data.MySqlClient;

@@ -1,11 +1,11 @@
-// Missing from the code: the unit-tree queries ZB02Dao, ListG099Action, AutoComplete, the roster
-// unit lists (061) and the query trees (066) call as `Unit`, and the options object they pass along.
-// Written from those callers. A tree groups units by one of three "归口" schemes (gktype):
-// gk1 = JB02 codes, linked per node through B01_JB02_R; gk2 = JB04 codes (B01.BJXB0121, parents in
-// JB04_Hiber); gk3 = JB05 codes (B01.BJXB0131, parents in JB05_Hiber); "no 归口" = the node's units
-// (B01_Node_R). Under a group a unit sits below its nearest ancestor (ZB02_Hiber) of the same group.
-// Rows carry the columns the callers read: dmcod, dmcpt, titlevalue, dmlevcod, InpAbr, inpFrq,
-// haschild, nodetype/dwtype, canEdit. Only units the user may see (UserRight.GetUnitRight) are listed.
+// Unit: the unit-tree queries ZB02Dao, ListG099Action, AutoComplete, the roster unit lists (061) and
+// the query trees (066) call as `Unit`, and the options object they pass along. A tree groups units by
+// one of three "归口" schemes (gktype): gk1 = JB02 codes, linked per node through B01_JB02_R; gk2 = JB04
+// codes (B01.BJXB0121, parents in JB04_Hiber); gk3 = JB05 codes (B01.BJXB0131, parents in JB05_Hiber);
+// "no 归口" = the node's units (B01_Node_R). Under a group a unit sits below its nearest ancestor
+// (ZB02_Hiber) of the same group. Rows carry the columns the callers read: dmcod, dmcpt, titlevalue,
+// dmlevcod, InpAbr, inpFrq, haschild, nodetype/dwtype, canEdit. Only units the user may see
+// (UserRight.GetUnitRight) are listed.
 using System.Collections;
 using System.Data;
 using MySql.Data.MySqlClient;

@@ -1,7 +1,7 @@
-// CheckGWYTemplateAction: missing from the repo; CheckGWYdanweiTemplateAction calls only its
-// GetPageResult(pagesize, curpage, isshowall, sql, orderby, pkey). Written from that caller on
-// QueryBase: counts the rows of sql and builds the SQL of page curpage (pagesize rows, ordered by
-// orderby), or of all rows when isshowall is "1"; the caller reads Total, PageCount and SqlUse.
+// CheckGWYTemplateAction: CheckGWYdanweiTemplateAction calls only its GetPageResult(pagesize, curpage,
+// isshowall, sql, orderby, pkey), on QueryBase: counts the rows of sql and builds the SQL of page
+// curpage (pagesize rows, ordered by orderby), or of all rows when isshowall is "1"; the caller reads
+// Total, PageCount and SqlUse.
 namespace SolraDex.Query.Web.Controller
 {
     public class CheckGWYTemplateAction : QueryBase

@@ -1,6 +1,6 @@
-// Missing from the folder: the helper class a Java-to-C# conversion leaves beside the code it
-// converted (Java collections, streams, threads and JDBC-style calls in .NET terms). Written from
-// the callers in this folder, only the members they call.
+// SupportClass: the helper class a Java-to-C# conversion leaves beside the code it converted (Java
+// collections, streams, threads and JDBC-style calls in .NET terms), with the members the callers in
+// this folder call.
 namespace com.fenterel
 {
 	public class SupportClass

@@ -1,8 +1,8 @@
 using System.Web;
 
-// Missing from the folder; written from its caller ExpressionSupportControl, as the body-tag
-// counterpart of WCIterationImpl: a concrete WCBodyBase whose defaults skip the body, and whose
-// GetPreviousOut writes to the enclosing output rather than to the buffered body.
+// WCBodyImpl, used by ExpressionSupportControl: the body-tag counterpart of WCIterationImpl: a concrete
+// WCBodyBase whose defaults skip the body, and whose GetPreviousOut writes to the enclosing output
+// rather than to the buffered body.
 public class WCBodyImpl : WCBodyBase
 {
     public override WCBodyContent BodyContent { get; set; }

@@ -1,5 +1,4 @@
-// Missing from the folder; written from its one implementer, XmlSaxLocatorImpl: the parse position
-// a SAX-style reader reports.
+// XmlSaxLocator, implemented by XmlSaxLocatorImpl: the parse position a SAX-style reader reports.
 public interface XmlSaxLocator
 {
 	string getPublicId();

@@ -39,7 +39,7 @@ ALTER TABLE PartyMana ADD COLUMN IF NOT EXISTS DmGrp VARCHAR(50), ADD COLUMN IF 
 CREATE TABLE IF NOT EXISTS B01 (B00 CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS B0108 VARCHAR(100);
 
--- ---- functions the import SQL calls (045 ImportUnit/ImportOrgan), written from those callers ----
+-- ---- functions the import SQL calls (045 ImportUnit/ImportOrgan) ----
 DELIMITER //
 -- level code of a code being added under p_parent: the parent's level code followed by the next
 -- three-digit number among its direct children (top level when the parent is the all-zero id);

@@ -1,6 +1,5 @@
 -- Data sharing (007/013): merging two duplicate person or unit records. The procedures the merge
--- actions call (written from them: in @FirstX00/@SecondX00 and their systems, out the kept and the
--- removed key). The first record stays and takes the second's systems and node links; the second
+-- actions call (in @FirstX00/@SecondX00 and their systems, out the kept and the removed key). The first record stays and takes the second's systems and node links; the second
 -- is removed (a unit's direct subunits move under the kept unit). The person, unit and hierarchy
 -- tables belong to other parts; db/seed/datashare.sql creates them only if missing.
 DELIMITER //

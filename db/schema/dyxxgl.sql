@@ -1,8 +1,8 @@
 -- Party-member information management (008 SolraDex.Dyxxgl.Data, 022 SolraDex.Dyxxgl.Web, module dyxxgl).
 -- Shared tables are created if missing and then given the columns this module uses; info-set
 -- tables (A01 persons, B01 units, D01 organisations and their sets) carry the columns the code
--- names (dates as text: the code writes '' and 'yyyy-MM-dd' strings). Procedures and functions are
--- written from their callers.
+-- names (dates as text: the code writes '' and 'yyyy-MM-dd' strings). Procedures and functions do
+-- what their callers expect of them.
 
 -- ---- organisations: PartyMana is the code table of organisations, D01 their records ----
 CREATE TABLE IF NOT EXISTS PartyMana (DmCod CHAR(36) NOT NULL PRIMARY KEY);

@@ -508,7 +508,7 @@ CREATE TABLE IF NOT EXISTS BJQE06 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) P
   BJQE0602 VARCHAR(500), BJQE0603 VARCHAR(500), BJQE0603A VARCHAR(500), BJQE0604 VARCHAR(500), KEY (A00));
 DELIMITER //
 -- Personnel exits (JYCZ: 退休 TuiXiu, 开除 KaiChu, 辞职 CiZhi, 辞退 CiTui, 解聘 JiePin, 去世 QuShi).
--- Written from their callers, which pass one person at a time and read one value back: '1' when
+-- Their callers pass one person at a time and read one value back: '1' when
 -- done, else the person's id (not an active person of the node). Done means: the person leaves
 -- post (A01.BJXA0109 '2', current posts A02.A0255 '0'), the exit is recorded in the exit set A30
 -- (A3001 the kind as 1-6 in the order above, A3004 the date, A3007 the approval document, A3011
@@ -542,7 +542,7 @@ CREATE OR REPLACE PROCEDURE GBXXGL_JYCZ_QuShi(IN personid VARCHAR(36), IN qushit
   CALL GBXXGL_JYCZ_Exit(personid, '6', qushitime, NULL, qushiyuanyin, op_user_id, userip, nodeid) //
 DELIMITER ;
 ALTER TABLE A30 ADD COLUMN IF NOT EXISTS A3011 VARCHAR(500);
--- ==== 9 moves between nodes (调出 / 调入 / 处室调动) ====
+-- ==== Moves between nodes (调出 / 调入 / 处室调动) ====
 -- A01_Node_Move: one row per move of a person from node Node_Src to Node_Des; State 1 sent and
 -- waiting, 2 received, 3 sent back by the receiving node, 4 withdrawn by the sender (the states
 -- the move pages filter on). Outside the system (视外) the target is the empty guid.
@@ -614,7 +614,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- 11 rosters: a saved roster row has no user, group, date or order of its own (the history row class writes
+-- Rosters: a saved roster row has no user, group, date or order of its own (the history row class writes
 -- none; the list queries read UserID from the list name and A02_Order from A02_Function unqualified)
 ALTER TABLE BAP_PersonListData_Standard_History DROP COLUMN IF EXISTS GroupID, DROP COLUMN IF EXISTS UserID,
   DROP COLUMN IF EXISTS SaveDate, DROP COLUMN IF EXISTS A02_Order;
@@ -626,7 +626,7 @@ CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
   MingCeID CHAR(36), B00 CHAR(36), A00 CHAR(36), OP_type VARCHAR(20), OP_value LONGTEXT, USERIP VARCHAR(50), KEY (B00));
 -- end 11
--- ==== 16 comparison with the standard database (比对) ====
+-- ==== Comparison with the standard database (比对) ====
 -- the standard copies of people (Bap_Compare_A01, matched to the formal record by A00) and their
 -- posts (Bap_Compare_A02); the comparison batches (the open one has IsCanUse 1, a saved one its
 -- BatchDate) and per person the differences found (Error: not in the standard copy; A01Error:
@@ -707,7 +707,7 @@ CREATE OR REPLACE FUNCTION ComparePersonDWZW(pa00 VARCHAR(36)) RETURNS TEXT READ
           LEFT JOIN ZB08 z8 ON z8.DmCod = q.A0215B WHERE q.A00 = pa00 AND IFNULL(q.A0255, '1') = '1') //
 DELIMITER ;
 
--- 12 young cadres (NianQingGanBuAction): a recognition (BJJA25 row) is mirrored in NQGB_LinXuan;
+-- Young cadres (NianQingGanBuAction): a recognition (BJJA25 row) is mirrored in NQGB_LinXuan;
 -- exit (出库) fills BJJA2510/2511; its code tables are read for the change log.
 ALTER TABLE BJJA25 ADD COLUMN IF NOT EXISTS BJJA2507 VARCHAR(500), ADD COLUMN IF NOT EXISTS BJJA2510 VARCHAR(50),
   ADD COLUMN IF NOT EXISTS BJJA2511C VARCHAR(500);
@@ -732,7 +732,7 @@ BEGIN
 END //
 DELIMITER ;
 -- end 12
--- ==== 17 imports (任免表 .lrm files) ====
+-- ==== Imports (任免表 .lrm files) ====
 DELIMITER //
 -- GBRM_RMDataInput(NodeID, ganburenzhi, guanlichushi, ganbushenfen, flag, strInfo): one person of
 -- an uploaded appointment-form file (LoadPersonAction: the file's lines joined with '~', quoted
@@ -767,7 +767,7 @@ BEGIN
 END //
 DELIMITER ;
 
--- 15 data checks (DataAudit, DataAudit_NQGB): proc_PersonDataAudit_BTG(from-where) clears the earlier findings of
+-- Data checks (DataAudit, DataAudit_NQGB): proc_PersonDataAudit_BTG(from-where) clears the earlier findings of
 -- the people that "SELECT A01.A00 <from-where>" names (the page then records the photo findings);
 -- GetDataAudit_BTG(a00) names a person's findings.
 DELIMITER //
@@ -790,7 +790,7 @@ ALTER TABLE BAP_DataCheck_List_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST, MO
   MODIFY IsPass INT DEFAULT 0 AFTER CheckDate, ADD COLUMN IF NOT EXISTS NodeID CHAR(36) AFTER IsPass,
   ADD COLUMN IF NOT EXISTS temWH VARCHAR(200), MODIFY temWH VARCHAR(200) AFTER NodeID, MODIFY TemplateID CHAR(36) INVISIBLE;
 -- end 15
--- ==== 19 person and unit documents (个人/单位资料: folders and files under a person A00 or unit B00) ====
+-- ==== Person and unit documents (个人/单位资料: folders and files under a person A00 or unit B00) ====
 ALTER TABLE DeptAndPersonFile ADD COLUMN IF NOT EXISTS FID VARCHAR(50), ADD COLUMN IF NOT EXISTS FName VARCHAR(500), ADD COLUMN IF NOT EXISTS NameExt VARCHAR(50),
   ADD COLUMN IF NOT EXISTS FilePath VARCHAR(1000), ADD COLUMN IF NOT EXISTS UploadUserID VARCHAR(36), ADD COLUMN IF NOT EXISTS UploadUserName VARCHAR(100),
   ADD COLUMN IF NOT EXISTS IsFolder INT DEFAULT 0, ADD COLUMN IF NOT EXISTS UploadTime DATETIME, ADD COLUMN IF NOT EXISTS UpdateTime DATETIME,
@@ -801,7 +801,7 @@ ALTER TABLE DeptAndPersonFile_Relation ADD COLUMN IF NOT EXISTS RecordID CHAR(36
 CREATE TABLE IF NOT EXISTS IPAD_Material (ID CHAR(36) NOT NULL PRIMARY KEY, ParentID CHAR(36), Title VARCHAR(500), Content LONGTEXT,
   Attachment VARCHAR(500), AttachmentPath VARCHAR(1000), InpFrq INT DEFAULT 0, KEY (ParentID));
 
--- 13 unit basic situation (基本情况): the whole node's (QS_*), an office's (CS_*, JB01) texts: AValue the
+-- Unit basic situation (基本情况): the whole node's (QS_*), an office's (CS_*, JB01) texts: AValue the
 -- situation, CValue the remarks one edits (changes logged in BAP_OP_LOG); a unit's texts in BJJB60 / B02;
 -- units' yearly assessment (Examine_B01). (BJJB60's and Bap_Groups' columns: seed, their tables come later)
 CREATE TABLE IF NOT EXISTS S_BaseStatInfo (
@@ -821,10 +821,10 @@ CREATE TABLE IF NOT EXISTS B09_PeiZhi (
 -- a post's kind (BJ120: 10 concurrent, 11 from the army) in the post configurations' person texts
 ALTER TABLE A02 ADD COLUMN IF NOT EXISTS BJXA0230 VARCHAR(50);
 -- end 13
--- ==== 21 units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
+-- ==== Units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
 
--- 14 statistics and analysis reports (GBFXReport_*): part-time posts (BJJA94, kinds BJ545), grass-roots
+-- Statistics and analysis reports (GBFXReport_*): part-time posts (BJJA94, kinds BJ545), grass-roots
 -- experience (BJJA16.BJJA1615), a post's unit affiliation (A02.A0205); a report's description by its procedure name (StatBaoBiaoAction)
 CREATE TABLE IF NOT EXISTS s_StatInfo (StatName VARCHAR(200) NOT NULL PRIMARY KEY, StatDesc LONGTEXT, StatInfo LONGTEXT);
 CREATE TABLE IF NOT EXISTS BJJA94 (
@@ -882,7 +882,7 @@ CREATE TABLE IF NOT EXISTS Stat_CollectTPData (TemplateID CHAR(36) NOT NULL, Nod
 CREATE TABLE IF NOT EXISTS Stat_CollectTPContentDefine (TemplateID CHAR(36) NOT NULL, RelID INT NOT NULL, RowID INT DEFAULT 0, Con LONGTEXT,
   SqlWhere LONGTEXT, PRIMARY KEY (TemplateID, RelID));
 -- end 14
--- ==== 22 the rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
+-- ==== The rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
 -- the sync of derived person rows (UpdateSYNAction) ====
 ALTER TABLE BJQEMeet ADD COLUMN IF NOT EXISTS MBeginTime DATETIME(3);
 ALTER TABLE BJQEDutyFlow ADD COLUMN IF NOT EXISTS BatchID CHAR(36), ADD COLUMN IF NOT EXISTS FlID VARCHAR(10), ADD COLUMN IF NOT EXISTS IsEnd INT DEFAULT 0,

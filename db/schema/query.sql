@@ -3,7 +3,7 @@
 -- columns TINYINT(1). Tables other modules also create (BAP_QUERY_TEMPLATE, A01, B01, ...) are
 -- created only if missing and then get the columns this module reads, so the file runs in any order.
 
--- ---- query templates (job 1, 5, 10) ----
+-- ---- query templates ----
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TEMPLATE (TemplateID CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE BAP_QUERY_TEMPLATE ADD COLUMN IF NOT EXISTS TemplateName VARCHAR(200),
   ADD COLUMN IF NOT EXISTS Template_Desc VARCHAR(1000), ADD COLUMN IF NOT EXISTS TemplateSQL LONGTEXT,
@@ -43,7 +43,7 @@ CREATE TABLE IF NOT EXISTS BAP_Query_Template_Group_R (QueryTemplateID CHAR(36),
 -- its own key first: 066 SaveTemplateDesignQueryAction inserts (newid(), template, group) by position
 ALTER TABLE BAP_Query_Template_Group_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST;
 
--- ---- display templates (job 1, 6, 10) ----
+-- ---- display templates ----
 CREATE TABLE IF NOT EXISTS BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE BAP_QUERY_DISPLAY_TEMPLATE ADD COLUMN IF NOT EXISTS DisplayTemplateName VARCHAR(200),
   ADD COLUMN IF NOT EXISTS DisplayTemplateDesc VARCHAR(1000), ADD COLUMN IF NOT EXISTS SqlSelect LONGTEXT,
@@ -69,7 +69,7 @@ CREATE TABLE IF NOT EXISTS BAP_Query_Display_Template_Group_R (DisplayTemplateID
 ALTER TABLE BAP_Query_Display_Template_Group_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST;
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TBLLINKINF_TEMP (SrcTblCod VARCHAR(50), SrcTblDsc VARCHAR(200), DesTblCod VARCHAR(50), DesTblDsc VARCHAR(200));
 
--- ---- metadata: info sets, fields, links, operators (job 5, 6, 8) ----
+-- ---- metadata: info sets, fields, links, operators ----
 CREATE TABLE IF NOT EXISTS s_TableLinkInf (
   LinkId INT NOT NULL AUTO_INCREMENT PRIMARY KEY, SrcTbl VARCHAR(100), DesTbl VARCHAR(100), CmpExpr VARCHAR(500),
   DesAggr VARCHAR(100), YesSgl INT DEFAULT 0, LinkDsc VARCHAR(200), IsDefault INT DEFAULT 0, UNIQUE KEY (SrcTbl, DesTbl));
@@ -84,7 +84,7 @@ CREATE TABLE IF NOT EXISTS BAP_S_FieldsDefine (
   FldCpt VARCHAR(200), DefaultValue VARCHAR(200), DefaultCode VARCHAR(50), TypeId CHAR(36), POrder INT DEFAULT 0);
 ALTER TABLE BAP_QUERY_PARAMETER ADD COLUMN IF NOT EXISTS CodeTableDealType VARCHAR(10);
 
--- ---- reserve cadres (job 2): BJJA23 rows (unit BJJA2301B, grade BJJA2303, state BJJA2314 in ZB43,
+-- ---- reserve cadres: BJJA23 rows (unit BJJA2301B, grade BJJA2303, state BJJA2314 in ZB43,
 -- batch BJJA2387 in JB004, current row BJJA2399) ----
 CREATE TABLE IF NOT EXISTS BJJA23 (RecordID CHAR(36) NOT NULL DEFAULT (UUID()) PRIMARY KEY, A00 CHAR(36), KEY (A00));
 ALTER TABLE BJJA23 ADD COLUMN IF NOT EXISTS BJJA2301B CHAR(36), ADD COLUMN IF NOT EXISTS BJJA2303 VARCHAR(50),
@@ -127,11 +127,11 @@ BEGIN
 END //
 DELIMITER ;
 
--- ---- why a person matches a template (job 5: getIncludeReasonAction, InitWhere, QueryInclude) ----
+-- ---- why a person matches a template (getIncludeReasonAction, InitWhere, QueryInclude) ----
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TEMPLATE_WHERE (WhereID CHAR(36) NOT NULL PRIMARY KEY, WhereSql LONGTEXT, WhereDsc VARCHAR(500));
 CREATE TABLE IF NOT EXISTS BAP_QUERY_TEMPLATE_WHERE_R (rid CHAR(36) NOT NULL PRIMARY KEY, templateid CHAR(36), whereid CHAR(36), KEY (templateid));
 
--- ---- fields and functions the condition builder offers (job 5, 8) ----
+-- ---- fields and functions the condition builder offers ----
 CREATE TABLE IF NOT EXISTS s_FieldsDefine (ID CHAR(36) NOT NULL PRIMARY KEY, TblCod VARCHAR(50), FldCod VARCHAR(50), FldCpt VARCHAR(100));
 ALTER TABLE s_FieldsDefine ADD COLUMN IF NOT EXISTS fdid INT DEFAULT 0, ADD COLUMN IF NOT EXISTS DmGrp VARCHAR(50),
   ADD COLUMN IF NOT EXISTS FldTyp VARCHAR(5), ADD COLUMN IF NOT EXISTS FieldDsc VARCHAR(500);
@@ -156,7 +156,7 @@ CREATE TABLE IF NOT EXISTS BAP_FieldGroup (ItemID INT NOT NULL, FieldID CHAR(36)
 -- node types a scheme resource (a saved query) is offered to (EditQueryInfo, SQueryTemplateBusinessAction)
 CREATE TABLE IF NOT EXISTS S_SCHEME_RESOURCE_NODETYPE_R (rid CHAR(36) NOT NULL PRIMARY KEY, nodetypeid INT, resourceid CHAR(36), porder INT DEFAULT 0);
 
--- ---- reserve-cadre groups (job 11: NewOrgTreeActionHBGB, NewHBGroupTreeDAO): group units per node,
+-- ---- reserve-cadre groups (NewOrgTreeActionHBGB, NewHBGroupTreeDAO): group units per node,
 -- BTYPE '0' a root group, '1' a child group (ParentID), granted to roles through HBGBUNIT_role ----
 CREATE TABLE IF NOT EXISTS HBGBUNIT (B00 CHAR(36) NOT NULL PRIMARY KEY, BName VARCHAR(200), BType VARCHAR(10), POrder INT DEFAULT 0,
   NodeID CHAR(36), ParentID CHAR(36));
@@ -179,7 +179,7 @@ CREATE OR REPLACE FUNCTION GetPersonBaseInf(a00 VARCHAR(36)) RETURNS VARCHAR(100
           FROM A01 WHERE A01.A00 = a00) //
 DELIMITER ;
 
--- ---- units and their tree (job 11-13) ----
+-- ---- units and their tree ----
 CREATE TABLE IF NOT EXISTS B01 (B00 CHAR(36) NOT NULL PRIMARY KEY);
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS B0101 VARCHAR(200), ADD COLUMN IF NOT EXISTS B0104 VARCHAR(200),
   ADD COLUMN IF NOT EXISTS B0144B VARCHAR(200), ADD COLUMN IF NOT EXISTS BJXB0199 VARCHAR(10), ADD COLUMN IF NOT EXISTS B01_Order INT DEFAULT 0;
@@ -215,7 +215,7 @@ CREATE OR REPLACE FUNCTION a02_a0201b_a0219(a00 VARCHAR(36), b00 VARCHAR(36)) RE
           WHERE A02.A00 = a00 AND IFNULL(A02.A0255, '0') <> '0' AND (IFNULL(b00, '') = '' OR A02.A0201B = b00)) //
 DELIMITER ;
 
--- ---- business-data review (job 14): a review (s_review) names a person-range template and its check
+-- ---- business-data review: a review (s_review) names a person-range template and its check
 -- templates (s_Review_Template_R); each check template lists the persons whose data break a rule ----
 CREATE TABLE IF NOT EXISTS s_review (Reviewid CHAR(36) NOT NULL PRIMARY KEY, NodeID CHAR(36), Name VARCHAR(200),
   TemplateId CHAR(36), Pindex INT DEFAULT 0, personCheck TINYINT DEFAULT 0);
@@ -316,7 +316,7 @@ BEGIN
     'order by A01.A0101, e.A00, inputtemplateid');
 END //
 DELIMITER ;
--- result-page menus (job 15): resources offered at a scheme point, ordered per node
+-- result-page menus: resources offered at a scheme point, ordered per node
 CREATE TABLE IF NOT EXISTS S_SCHEME_NODE_R (ID UUID NOT NULL DEFAULT UUID() PRIMARY KEY, NodeID UUID, Point_Resource UUID);
 ALTER TABLE S_SCHEME_NODE_R ADD COLUMN IF NOT EXISTS POINT_RESOURCENAME VARCHAR(200), ADD COLUMN IF NOT EXISTS PORDER INT DEFAULT 0;
 

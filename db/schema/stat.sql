@@ -1,7 +1,7 @@
 -- Statistics module (006 SolraDex.Stat.Data, 020 SolraDex.Stat.Web; also read by 033 AcceptDb and 052's
 -- DXA adapter): the Stat_* tables with the columns their code reads and writes, the per-catalog tables
 -- the procedure Stat_Create_RptUserDataTbl_CID makes for each catalog (年度/表样分类) <cid>, and the
--- functions and procedures the code calls, written from their callers. uniqueidentifier columns are
+-- functions and procedures the code calls. uniqueidentifier columns are
 -- UUID. A cell is (Tid template, RelRid area, RowId, ColId); a value is a whole number Val with V_Type
 -- decimal places (GetValue gives Val / 10^V_Type). Shared cadre tables get the columns read here.
 

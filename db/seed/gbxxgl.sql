@@ -48,7 +48,7 @@ INSERT IGNORE INTO Bap_Role_FieldsDefine_R (Rid, RoleID, FieldID, RightValue) VA
   ('5d0c0061-0000-4000-8000-0000000002f2', '22222222-2222-2222-2222-222222222222', '5d0c0061-0000-4000-8000-0000000001f2', 1),
   ('5d0c0061-0000-4000-8000-0000000002f3', '22222222-2222-2222-2222-222222222222', '5d0c0061-0000-4000-8000-0000000001f3', 1);
 
--- 9 moves: the login node in the node list the move pages name nodes from; the fields of the exit
+-- Moves: the login node in the node list the move pages name nodes from; the fields of the exit
 -- (A30) and entry (A29) sets that the move forms save (personMoveOutAction/PersonMoveInAction.DoSave)
 INSERT IGNORE INTO Z_Node_ZENVEREX_R (NodeID, ParentID, FullName, Name, IsRegisted, NodeType)
   VALUES ('5d877897-fd3e-44ac-9096-d3fa9a948ca7', '00000000-0000-0000-0000-000000000000', '根节点', '根节点', 1, 0);
@@ -64,11 +64,11 @@ INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLeng
   ('5d0c0061-0000-4000-8000-000000000294', 'A29', 'A2911', '进入方式', 'C', 500, 0),
   ('5d0c0061-0000-4000-8000-000000000295', 'A29', 'A2917', '进入原因', 'C', 500, 0);
 
--- 15 data checks: the finding the check page records itself (a photo file that is missing); it doesn't hold a person back from submission
+-- Data checks: the finding the check page records itself (a photo file that is missing); it doesn't hold a person back from submission
 INSERT IGNORE INTO DataAudit_Type (RID, type, Name) VALUES ('a5577e4d-44d8-41f6-9aed-f91b89904ee6', '0', '照片文件缺失');
 -- end 15
 
--- 13 unit basic situation: a unit's texts (BJJB60, made by query.sql) and an office group's JB01 code (Bap_Groups, user.sql)
+-- Unit basic situation: a unit's texts (BJJB60, made by query.sql) and an office group's JB01 code (Bap_Groups, user.sql)
 -- (BJJB6026C: the unit's person-list SQL fragments as JSON [{type, sql}], JiBenQingKuangshowPersonFcAction)
 ALTER TABLE BJJB60 ADD COLUMN IF NOT EXISTS BJJB6010 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6011 LONGTEXT,
   ADD COLUMN IF NOT EXISTS BJJB6012 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6013 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6014 LONGTEXT,
@@ -80,7 +80,7 @@ ALTER TABLE BJJB60 ADD COLUMN IF NOT EXISTS BJJB6010 LONGTEXT, ADD COLUMN IF NOT
 ALTER TABLE Bap_Groups ADD COLUMN IF NOT EXISTS JB01_Dmcod VARCHAR(50);
 -- end 13
 
--- 20 PDA package: the folder the static pages are written to before they are zipped (PDAFileDownloadAction)
+-- PDA package: the folder the static pages are written to before they are zipped (PDAFileDownloadAction)
 INSERT IGNORE INTO s_Constant (CName, CValue, CDscp) VALUES ('PDAOUTPUTPATH', '/tmp/enterprise-pda/', 'PDA 数据包生成目录');
 -- the self-defined roster's columns (CreateColumn, AddOneColData): code, caption, the A01 expression that gives it
 INSERT IGNORE INTO BAP_SelfDefining_ColumnSet (Dmcod, DmCpt, Source, joinSql, params, Corder) VALUES

@@ -1,5 +1,5 @@
 -- Query module seed: the main-page row, the catalogue roots, one query template (persons by name,
--- parameter "姓名") with its display template and columns, so that job 1 has something to run,
+-- parameter "姓名") with its display template and columns, so that a query can be run,
 -- the A01/B01 link rows the condition builder joins with, and the comparison operators.
 INSERT IGNORE INTO S_Portal_Page_Define (PageID, PageName, Description, Porder) VALUES
   ('5d0c0065-0000-4000-8000-000000000001', '查询', '/query/Guide.do', 35);

@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Cells library, written from this project's callers only; Cells, Cell,
+// Stand-in for the paid Aspose.Cells library, covering only what this project's callers use; Cells, Cell,
 // Row, Column and Range are views on an NPOI sheet (rows and columns zero-based). Formulas are kept
 // as written when cells are copied or moved (NPOI does not rewrite their references).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Cells library, written from this project's callers only: the
+// Stand-in for the paid Aspose.Cells library, covering only what this project's callers use: the
 // template filler ("smart markers") as the callers use it, on NPOI sheets. A cell holding exactly
 // "&=$Name" gets the value set under Name (a list or array fills downwards); cells "&=Table.Field"
 // in a row are filled from the rows of the data source Table: the row is repeated once per data

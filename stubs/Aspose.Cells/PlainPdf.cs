@@ -1,4 +1,4 @@
-// Part of the stand-ins for the paid Aspose libraries (written from this project's callers): NPOI
+// Part of the stand-ins for the paid Aspose libraries (covering what this project's callers use): NPOI
 // cannot write PDF, so "save as PDF" writes this plainest working PDF: the document's text, line by
 // line, on A4 pages in the reader's built-in Chinese font STSong-Light (no layout, no pictures).
 using System.Collections.Generic;

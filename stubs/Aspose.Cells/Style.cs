@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Cells library, written from this project's callers only; NPOI keeps
+// Stand-in for the paid Aspose.Cells library, covering only what this project's callers use; NPOI keeps
 // the real cell styles. A Style starts from an NPOI cell style (or the workbook default) and records
 // the properties the caller changes; it becomes an NPOI style (cached, so equal styles are shared)
 // when it is put on a cell, row or column. Styles read from a cell, row or column write each change

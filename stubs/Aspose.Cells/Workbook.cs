@@ -1,8 +1,8 @@
-// Stand-in for the paid Aspose.Cells library, written from this project's callers only (never from
-// the vendor's code); NPOI (NuGet NPOI 2.7.2) does the reading and writing of the real files.
-// Formats: .xls (HSSF) and .xlsx (XSSF) are read and written; a new Workbook is an .xls workbook
-// and Save converts it when the file name ends in .xlsx (and back). NPOI cannot write PDF: Save
-// with SaveFormat.Pdf writes a plain text PDF (each sheet's cell texts, row by row, see PlainPdf).
+// Stand-in for the paid Aspose.Cells library, covering only what this project's callers use; NPOI
+// (NuGet NPOI 2.7.2) does the reading and writing of the real files. Formats: .xls (HSSF) and .xlsx
+// (XSSF) are read and written; a new Workbook is an .xls workbook and Save converts it when the file
+// name ends in .xlsx (and back). NPOI cannot write PDF: Save with SaveFormat.Pdf writes a plain text
+// PDF (each sheet's cell texts, row by row, see PlainPdf).
 using System;
 using System.Collections;
 using System.Collections.Generic;

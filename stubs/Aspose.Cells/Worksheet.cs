@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Cells library, written from this project's callers only; each
+// Stand-in for the paid Aspose.Cells library, covering only what this project's callers use; each
 // Worksheet wraps one NPOI sheet. Auto-fit has no font renderer behind it: column widths and row
 // heights are estimated from the text length (CJK characters count double) and the font size.
 using System;

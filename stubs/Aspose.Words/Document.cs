@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Words library, written from this project's callers only; the .docx
+// Stand-in for the paid Aspose.Words library, covering only what this project's callers use; the .docx
 // container is read and written with NPOI (OpenXml4Net package, XWPF for a new blank document).
 // Formats: .docx is read and written. NPOI has no reader or writer for Word 97-2003 .doc: a file
 // given as .doc is read when its content is .docx (templates must be saved as .docx), otherwise

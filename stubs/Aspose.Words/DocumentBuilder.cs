@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Words library, written from this project's callers only: a cursor
+// Stand-in for the paid Aspose.Words library, covering only what this project's callers use: a cursor
 // (a paragraph and the node it stands before) that writes text, breaks, tables, bookmarks, a table
 // of contents field (Word fills it in when the document is opened) and pictures at its place.
 using System;

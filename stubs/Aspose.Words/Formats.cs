@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Words library, written from this project's callers only. Each format
+// Stand-in for the paid Aspose.Words library, covering only what this project's callers use. Each format
 // object reads and writes one properties element of the document XML (w:rPr, w:pPr, w:tcPr, w:trPr,
 // w:sectPr); sizes are in points as the callers pass them (the XML holds twips, half-points, eighths).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Words library, written from this project's callers only: mail merge
+// Stand-in for the paid Aspose.Words library, covering only what this project's callers use: mail merge
 // over the document's MERGEFIELD fields. A field "Name" gets the value's text (formatted as the
 // field's result was); "Image:Name" gets a picture (bytes or a file name as the value, or the stream
 // the callback gives); fields TableStart:T ... TableEnd:T mark a region repeated once per row of table T (whole

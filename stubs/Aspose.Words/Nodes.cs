@@ -1,5 +1,5 @@
 // Stand-in for the paid Aspose.Words library (compiled a second time as the older Aspose.Word, see
-// ../Aspose.Word/Aspose.Word.csproj), written from this project's callers only. The document is the
+// ../Aspose.Word/Aspose.Word.csproj), covering only what this project's callers use. The document is the
 // WordprocessingML (.docx) XML itself: every Node wraps one element of it (w:p, w:r, w:tbl, w:tr,
 // w:tc ...), so whatever the callers do not touch is kept as it was in the template. NPOI's
 // OpenXml4Net package reads and writes the .docx container (see Document.cs).

@@ -1,4 +1,4 @@
-// Part of the stand-in for the paid Aspose.Words library (written from this project's callers).
+// Part of the stand-in for the paid Aspose.Words library (covering what this project's callers use).
 // There is no page layout engine: pages are cut only at page breaks and new-page section breaks,
 // and PDF, HTML and JPEG output is the plainest working form of the document: its text (tables as
 // rows of cells), without fonts, pictures or layout.

@@ -1,4 +1,4 @@
-// Stand-in for the paid Aspose.Words library, written from this project's callers only: tables
+// Stand-in for the paid Aspose.Words library, covering only what this project's callers use: tables
 // (w:tbl / w:tr / w:tc of the document XML) and pictures (w:drawing and VML w:pict runs).
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Part of the stand-in for the paid Aspose.Words library (written from this project's callers):
+// Part of the stand-in for the paid Aspose.Words library (covering what this project's callers use):
 // helpers for the WordprocessingML XML the document model lives in.
 using System;
 using System.Collections.Generic;

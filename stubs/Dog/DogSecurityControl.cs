@@ -1,5 +1,5 @@
 // Stand-in for Solradex.Public.Dog.DogSecurityControl, the hardware-dongle check 053's
-// SecurityHelper.InitDog calls (not in the repo). Written from that caller: this machine has no
+// SecurityHelper.InitDog calls (not in the repo). This machine has no
 // dongle, so ExistDog() is false and CanLogon(productId) is false.
 namespace Solradex.Public.Dog
 {

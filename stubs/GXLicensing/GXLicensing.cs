@@ -1,5 +1,5 @@
 // Stand-in for Security.GXLicensing, the licence library 053's SecurityHelper calls (not in the repo).
-// Written from that caller only. It ALWAYS refuses: License is false, IsCanUseOfDateNow() is false,
+// It ALWAYS refuses: License is false, IsCanUseOfDateNow() is false,
 // LE is an empty entity (no expiry date, no user limit). It reads no licence file and makes no key.
 // GetMachineCode() names this machine, for the message SecurityHelper shows.
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for JsonExSerializer.Serializer (the JsonExSerializer library is not served). Written from
-// its one caller, 014 S_GetOutPutSQLInfo.JsonSerlizeMethon: a serializer bound to a type that turns
+// Stand-in for JsonExSerializer.Serializer (the JsonExSerializer library is not served). Its
+// one caller is 014 S_GetOutPutSQLInfo.JsonSerlizeMethon: a serializer bound to a type that turns
 // JSON text into an object of that type. Newtonsoft.Json does the parsing (public fields included).
 using System;
 using Newtonsoft.Json;

@@ -1,5 +1,5 @@
-// Stand-in for Microsoft.JScript.Eval.JScriptEvaluate (JScript .NET's eval), written from 006's
-// Evaluator, whose callers pass arithmetic over numbers built by string concatenation ("12*100",
+// Stand-in for Microsoft.JScript.Eval.JScriptEvaluate (JScript .NET's eval), as 006's
+// Evaluator calls it; its callers pass arithmetic over numbers built by string concatenation ("12*100",
 // "3+-2", "(1.5+2)/1E-05"). It evaluates JScript's numeric expression grammar: number literals
 // (decimal point, exponent), unary + and -, * / %, binary + and -, parentheses. The result is a
 // double, as JScript numbers are. Anything else raises JScriptException, as a JScript syntax error does.

@@ -1,5 +1,5 @@
-// Stand-in for NVelocity (the template engine, not served on NuGet), written from the project's callers:
-// only the context members and entry points the code calls. The VTL interpreter is in Vtl.cs.
+// Stand-in for NVelocity (the template engine, not served on NuGet), covering what the project's callers
+// use: only the context members and entry points the code calls. The VTL interpreter is in Vtl.cs.
 using System.Collections;
 using System.IO;
 

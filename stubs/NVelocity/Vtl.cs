@@ -1,5 +1,5 @@
-// Stand-in for NVelocity's template language (VTL), written from the project's callers and what its views
-// need: a hand-written recursive-descent parser for template strings and a tree-walking renderer that reaches
+// Stand-in for NVelocity's template language (VTL), covering what the project's callers and its views
+// use: a hand-written recursive-descent parser for template strings and a tree-walking renderer that reaches
 // .NET objects by reflection. Nothing is shared between evaluations, so Evaluate is re-entrant.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for WinRAR.exe, written from its only caller (015 CompressData): the two command lines it runs,
+// Stand-in for WinRAR.exe as its only caller (015 CompressData) runs it: the two command lines it runs,
 //   a <switches> "<archive>" "<folder>\*.xml"   add the matching files, without their folder (-ep/-ep1)
 //   x <switches> "<archive>" "<folder>"         extract every entry into the folder, overwriting (-o+)
 // Switches (-inul -IBCK -y -o+ -ep -ep1) are accepted and ignored. Exit codes are the ones the caller maps

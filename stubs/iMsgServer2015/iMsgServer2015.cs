@@ -1,5 +1,5 @@
 // Stand-in for iMsgServer2015, the server-side message object of an online Word-editing plug-in
-// (third party, not on NuGet/Debian). Written from the calls in 069 iWebOffice/OfficeServer2015 only.
+// (third party, not on NuGet/Debian). Only what 069 iWebOffice/OfficeServer2015 calls.
 // Its own plain exchange: the request's form fields are the message fields (OPTION, USERNAME,
 // RECORDID, FILENAME, ...), the request's first posted file is the file body; Send answers with the
 // loaded file's bytes, or with the outgoing text fields as a JSON object (send type "JSON").

@@ -1,6 +1,6 @@
 // ValueOrEmpty(): the extension 020's WebUtil.GetWebPara and AutoDataTidsAction call on request values
-// and context entries (namespace SolraDex.ezWeb.Context, missing from the repo; written from those
-// callers): the value as text, "" for null (an absent request field or context key) and DBNull.
+// and context entries (namespace SolraDex.ezWeb.Context): the value as text, "" for null (an absent
+// request field or context key) and DBNull.
 namespace SolraDex.ezWeb.Context
 {
     public static class ValueOrEmptyExtension

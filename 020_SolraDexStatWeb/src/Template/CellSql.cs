@@ -1,14 +1,13 @@
-// CellSql: the generator of a report template's auto-fill SQL (自动提数), missing from the repo and
-// written from its callers (GenSpAction, TemplateView, GetSQL5BySynProc) and from what the code reads
-// back: AutoData runs the procedure Stat_AutoData<tid> (@nodeid, @uid, @startdate, @enddate) and
-// GenCommonCellData1 each cell's SQL4; OpProce/GetSQL5BySynProc parse the procedure text kept in
-// Stat_RptTemplates.SqlView (first statement "select … into [#stat_templatetemptable<tid>] … where
-// uid=@uid and a01_node_r.nodeid=@nodeid", then per cell "delete … relrid='r' and rowid='i' and
-// colid='j'", "select @val=count(distinct cast(a00 …)) … where (…)", "if …"); the postil run reads
-// SQL2 (the cell's key list). A cell's tables, joins and conditions are gathered as
-// AnalysisPensonSQL gathers them: the template's join (STAT_RPTJOINTBL), and the Stat_RptRCDfn rows
-// of the template, the area, the row, the column and the cell; people reach a unit through
-// Stat_RptUnitRel.RelB00.
+// CellSql: the generator of a report template's auto-fill SQL (自动提数), as its callers (GenSpAction,
+// TemplateView, GetSQL5BySynProc) use it and the code reads it back: AutoData runs the procedure
+// Stat_AutoData<tid> (@nodeid, @uid, @startdate, @enddate) and GenCommonCellData1 each cell's SQL4;
+// OpProce/GetSQL5BySynProc parse the procedure text kept in Stat_RptTemplates.SqlView (first statement
+// "select … into [#stat_templatetemptable<tid>] … where uid=@uid and a01_node_r.nodeid=@nodeid", then
+// per cell "delete … relrid='r' and rowid='i' and colid='j'", "select @val=count(distinct cast(a00 …))
+// … where (…)", "if …"); the postil run reads SQL2 (the cell's key list). A cell's tables, joins and
+// conditions are gathered as AnalysisPensonSQL gathers them: the template's join (STAT_RPTJOINTBL), and
+// the Stat_RptRCDfn rows of the template, the area, the row, the column and the cell; people reach a
+// unit through Stat_RptUnitRel.RelB00.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,6 @@
 // Parts of the generated UserService proxy (wsdl.exe, SOAP rpc/encoded) that the file lacks: the
-// data types its operations return (their fields are not in the code; only getAuthorityByUsernameAndPw,
-// which returns a string, is called) and the completion delegates and event data.
+// data types its operations return (without fields: only getAuthorityByUsernameAndPw, which returns a
+// string, is called) and the completion delegates and event data.
 namespace SolraDex.User.Web.BJCAUserService {
     [System.Xml.Serialization.SoapTypeAttribute(Namespace="http://192.168.1.176:7001/uumsinterface/services/User")]
     public partial class Collection { }

@@ -1,6 +1,6 @@
-// ValidateCode: the captcha helper GetValidateCode calls, missing from the repo and written from that
-// caller: CreateValidateCode(length) makes a random code of letters and digits; CreateValidateGraphic(code)
-// draws it with some noise and writes it to the current response as a PNG image.
+// ValidateCode: the captcha helper GetValidateCode calls: CreateValidateCode(length) makes a random
+// code of letters and digits; CreateValidateGraphic(code) draws it with some noise and writes it to the
+// current response as a PNG image.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -1,6 +1,6 @@
-// DyExceptionalReceiveXml: receive side of a party-system (SystemID 2000) user-defined message,
-// missing from the repo; written from its caller ExceptionalReceiveXml after its GBGL twin:
-// InvokeMethod calls the static method of this class named by UserDefinedFunction.
+// DyExceptionalReceiveXml: receive side of a party-system (SystemID 2000) user-defined message, the
+// party counterpart of the GBGL one: its caller ExceptionalReceiveXml's InvokeMethod calls the static
+// method of this class named by UserDefinedFunction.
 using System.Collections;
 using System.Data;
 using System.Data.SqlClient;

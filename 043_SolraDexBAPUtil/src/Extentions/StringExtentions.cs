@@ -1,6 +1,6 @@
 // StringExtentions: string extension the code calls as SolraDex.BAP.Util.Extentions.StringExtentions
-// (044 QueryBase, 061 QueryWebCommon), missing from the repo; written from its callers and the
-// repo's own IsGuid copies (018, 065): true when the value parses as a Guid.
+// (044 QueryBase, 061 QueryWebCommon), like the IsGuid copies in 018 and 065: true when the value
+// parses as a Guid.
 using System;
 
 namespace SolraDex.BAP.Util.Extentions

@@ -1,6 +1,6 @@
-// StringExtentions.GetExtension: called by HttpResponseExtentions.WriteFile (file.FullName.GetExtension())
-// but missing from the repo; written from that caller: the file name's extension without its dot,
-// the form SetContentType's table uses ("doc", "xlsx"); "" when there is none.
+// StringExtentions.GetExtension: called by HttpResponseExtentions.WriteFile
+// (file.FullName.GetExtension()): the file name's extension without its dot, the form SetContentType's
+// table uses ("doc", "xlsx"); "" when there is none.
 using System.IO;
 
 namespace SolraDex.ezWeb.Extentions

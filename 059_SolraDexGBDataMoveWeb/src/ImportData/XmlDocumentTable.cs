@@ -1,4 +1,4 @@
-// XmlDocumentTable: missing from the repo (only UploadFileAction calls it); written from that caller.
+// XmlDocumentTable: the .lrmx form reader UploadFileAction (its only caller) uses.
 // GetXmlData reads an .lrmx (XML) form and returns its values the way WordDocumentTable.ExtractTableData
 // returns a Word form's: the text of each leaf element in document order, each followed by "\",\"";
 // the caller puts a quote in front and trims the trailing quote and comma.

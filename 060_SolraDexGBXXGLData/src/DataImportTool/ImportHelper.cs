@@ -1,10 +1,9 @@
-// Missing from this folder: 061's ExcelImportCS hands each uploaded cadre form (.xls/.xlsx) to
+// ImportHelper: 061's ExcelImportCS hands each uploaded cadre form (.xls/.xlsx) to
 // ImportHelper.ImportExcelFile(path), shows the returned text, then lists the people logged under
 // OP_NAME 'excelImport' in BAP_OP_LOG (OP_PK_VALUE = A00) and reads ImportHelper.A00, the last one
-// imported; photos are matched to A01 by A0101 and A0184. Written from those callers: the first
-// sheet is read as a form, each label below taking the first filled cell to its right; the unit
-// under 工作单位 must be a B01 name (ExceptionNoneB00 otherwise). The person goes to A01, the post
-// to A02, and the import to BAP_OP_LOG.
+// imported; photos are matched to A01 by A0101 and A0184. The first sheet is read as a form, each label
+// below taking the first filled cell to its right; the unit under 工作单位 must be a B01 name
+// (ExceptionNoneB00 otherwise). The person goes to A01, the post to A02, and the import to BAP_OP_LOG.
 using System;
 using System.Configuration;
 using System.Data;

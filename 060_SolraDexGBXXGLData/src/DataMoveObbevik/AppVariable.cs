@@ -1,6 +1,6 @@
-// Missing from this folder: the DataMoveObbevik files here are copies of 015's, whose AppVariable
-// holds these two enums; MessageSendIndex, MessageReceiveIndex, CompressData and 061's
-// DataMoveObbevik actions reach them through this namespace. Values as in 015's AppVariable.
+// AppVariable: the DataMoveObbevik files here are copies of 015's, whose AppVariable holds these two
+// enums; MessageSendIndex, MessageReceiveIndex, CompressData and 061's DataMoveObbevik actions reach
+// them through this namespace. Values as in 015's AppVariable.
 namespace SolraDex.GBXXGL.Data.DataMoveObbevik
 {
     public class AppVariable

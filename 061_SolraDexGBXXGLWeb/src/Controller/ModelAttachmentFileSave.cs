@@ -1,8 +1,8 @@
-// Missing from the code: the attachment record AttachmentFileAction2 fills and turns into SQL.
-// Written from that caller. The caller joins the texts of several files into one batch, so each
-// record names its values as parameters of its own (Parameters), which the caller runs with the
-// batch. InsertX ties the file to its record: a row of the catalogue's set
-// (A47 / A15 / A38b, whose RecordID is the XID, as GetMaxPoder reads them) and the XID link row.
+// ModelAttachmentFileSave: the attachment record AttachmentFileAction2 fills and turns into SQL. The
+// caller joins the texts of several files into one batch, so each record names its values as parameters
+// of its own (Parameters), which the caller runs with the batch. InsertX ties the file to its record: a
+// row of the catalogue's set (A47 / A15 / A38b, whose RecordID is the XID, as GetMaxPoder reads them)
+// and the XID link row.
 using System.Collections.Generic;
 using MySql.Data.MySqlClient;
 

@@ -1,9 +1,9 @@
-// Missing from the code: the self-defined roster writer SavePersonListData calls. Written from that
-// caller and from the readers in 060 BAP_PersonListName_SelfDefining (GetHistoryPersonData,
-// GetHistoryColumnSet): listData is the grid's JSON array of person objects keyed by column code
-// (as 069 ExportSelfDefiningPersonList reads it); each person's selected columns become rows of
-// BAP_PersonListData_SelfDefining under the current user and one save time. The caller runs the
-// list in one transaction (DataSource.ExecuteNonQueryLst takes SQL texts), so values are escaped.
+// SelfDefiningPersonList: the self-defined roster writer SavePersonListData calls, writing what the
+// readers in 060 BAP_PersonListName_SelfDefining (GetHistoryPersonData, GetHistoryColumnSet) read:
+// listData is the grid's JSON array of person objects keyed by column code (as 069
+// ExportSelfDefiningPersonList reads it); each person's selected columns become rows of
+// BAP_PersonListData_SelfDefining under the current user and one save time. The caller runs the list in
+// one transaction (DataSource.ExecuteNonQueryLst takes SQL texts), so values are escaped.
 using System;
 using System.Collections;
 using Newtonsoft.Json.Linq;

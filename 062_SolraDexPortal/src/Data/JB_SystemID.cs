@@ -1,6 +1,6 @@
 // The portal's system list entries (table jb_systemid) that s_Function_GroupDAO builds for the
-// main page, missing from the repo: written from the DAO (040 and 012 have other JB_SystemID classes
-// without SystemFullName). Jb_SystemExt adds what the SSO branch knows of each system's location.
+// main page, with the fields the DAO sets (040 and 012 have other JB_SystemID classes without
+// SystemFullName). Jb_SystemExt adds what the SSO branch knows of each system's location.
 namespace SolraDex.Portal.Data
 {
     public class JB_SystemID

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Text;
 
-// The leader-attention statistics 005 reads, written from its callers. A statistic group
+// The leader-attention statistics 005 reads. A statistic group
 // (s_LeadAttention_Group: its system "2014"/"2031"/"2032", title, the date it was last computed, its
 // query-template type) has items (s_LeadAttention_Item: ItemKey, Description with a 5-character code in
 // front of the name, the table its values are saved to); each item counts the rows of its query

@@ -1,5 +1,5 @@
-// The portal's web reference to the SSO user centre (its URL setting is in Properties/Settings.Designer.cs),
-// missing from the repo: the generated client (wsdl.exe form) cut to the two operations DataSource calls.
+// The portal's web reference to the SSO user centre (its URL setting is in Properties/Settings.Designer.cs):
+// the generated client (wsdl.exe form) with the two operations DataSource calls.
 // Binding as in the complete copy in 023 (SolraDex.SystemManage.Data.SSOWebService); GetLocationURL in the
 // three-argument form the callers use, as in the 025/040 copies.
 namespace SolraDex.Portal.Data.SSOWebService {

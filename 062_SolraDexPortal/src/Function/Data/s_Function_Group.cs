@@ -1,6 +1,6 @@
 // The portal's function-group and function rows (tables s_function_group, s_function) that
-// s_Function_GroupDAO fills, missing from this folder: written from the DAO and the menu that walks
-// them. An older copy of both classes, without ICON_PATH, stands in 065 (SolraDex.Query.Data).
+// s_Function_GroupDAO fills, with the fields the DAO and the menu that walks them read. An older copy
+// of both classes, without ICON_PATH, stands in 065 (SolraDex.Query.Data).
 using System;
 using System.Collections;
 

@@ -1,5 +1,5 @@
-// Missing from the folder; written from its caller GraphProperty.getFont: one chart font as the
-// graph property string stores it (family,autoResize,size,bold,color,vertical,angle).
+// GraphFont, read by GraphProperty.getFont: one chart font as the graph property string stores it
+// (family,autoResize,size,bold,color,vertical,angle).
 namespace com.fenterel.bases.graph
 {
 	public class GraphFont

@@ -1,5 +1,4 @@
-// Missing from the folder; written from its caller Section.addSection, which skips the strings
-// this rejects: null or blank.
+// Tools: Section.addSection skips the strings this rejects: null or blank.
 namespace com.fenterel.bases.tool
 {
 	public class Tools

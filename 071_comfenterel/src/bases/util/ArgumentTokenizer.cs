@@ -1,8 +1,7 @@
-// Missing from the folder; written from its callers. Splits a string at a delimiter that stands
-// outside quotes ("..." or '...'), outside brackets ((), [], {}) and not after the escape '\',
-// so values written by Escape.addEscAndQuote come back whole. Tokens keep their quotes and escapes
-// (callers pass them to Escape.removeEscAndQuote) and are not trimmed; empty tokens count.
-// null or "" gives no token.
+// ArgumentTokenizer: splits a string at a delimiter that stands outside quotes ("..." or '...'),
+// outside brackets ((), [], {}) and not after the escape '\', so values written by
+// Escape.addEscAndQuote come back whole. Tokens keep their quotes and escapes (callers pass them to
+// Escape.removeEscAndQuote) and are not trimmed; empty tokens count. null or "" gives no token.
 namespace com.fenterel.bases.util
 {
 	public class ArgumentTokenizer

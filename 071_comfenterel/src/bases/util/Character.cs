@@ -1,6 +1,6 @@
-// Missing from the folder (callers name com.fenterel.bases.util.Character); written from its
-// callers: Java's Character.isJavaIdentifierPart, which accepts letters, digits, currency symbols,
-// connecting punctuation (_), combining marks and the ignorable control characters.
+// Character (callers name com.fenterel.bases.util.Character): Java's Character.isJavaIdentifierPart,
+// which accepts letters, digits, currency symbols, connecting punctuation (_), combining marks and the
+// ignorable control characters.
 namespace com.fenterel.bases.util
 {
 	public class Character

@@ -1,7 +1,7 @@
-// Missing from the folder; written from its callers. addEscAndQuote puts the escape character
-// before itself, before '"' and before each given special character, then (when asked) wraps the
-// text in double quotes; removeEscAndQuote undoes it: strips one pair of enclosing quotes
-// ("..." or '...') and drops each escape character, keeping the character after it.
+// Escape: addEscAndQuote puts the escape character before itself, before '"' and before each given
+// special character, then (when asked) wraps the text in double quotes; removeEscAndQuote undoes it:
+// strips one pair of enclosing quotes ("..." or '...') and drops each escape character, keeping the
+// character after it.
 namespace com.fenterel.bases.util
 {
 	public class Escape

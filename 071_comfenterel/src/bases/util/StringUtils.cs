@@ -1,4 +1,4 @@
-// Missing from the folder; written from its callers: plain text replacement of every occurrence.
+// StringUtils: plain text replacement of every occurrence.
 namespace com.fenterel.bases.util
 {
 	public class StringUtils

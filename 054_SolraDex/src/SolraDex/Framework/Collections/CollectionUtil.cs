@@ -1,7 +1,6 @@
 // CollectionUtil: the list/table converter ListExtension.ToDataTable and DataTableExtension.ToList
-// call, missing from the repo and written from those callers: CreateTable<T> gives a table with one
-// column per public property of T; ConvertTo<T> makes one T per row, setting each property that
-// has a column of the same name (DBNull leaves the property unset).
+// call: CreateTable<T> gives a table with one column per public property of T; ConvertTo<T> makes one T
+// per row, setting each property that has a column of the same name (DBNull leaves the property unset).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

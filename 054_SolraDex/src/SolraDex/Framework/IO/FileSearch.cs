@@ -1,7 +1,7 @@
 // FileSearch: the folder walker FileBase calls (InitFileInfoList before each query, then
-// GetFilesByDictionary / GetDirectoriesByDictionary / GetFileInfoAtCurrentDirectory), missing from
-// the repo and written from those callers. The queries fill one shared list that InitFileInfoList
-// empties. Sub-folders are listed deepest first, so FileBase.DeleteDirectory can remove them in order.
+// GetFilesByDictionary / GetDirectoriesByDictionary / GetFileInfoAtCurrentDirectory). The queries fill
+// one shared list that InitFileInfoList empties. Sub-folders are listed deepest first, so
+// FileBase.DeleteDirectory can remove them in order.
 using System.Collections.Generic;
 using System.IO;
 

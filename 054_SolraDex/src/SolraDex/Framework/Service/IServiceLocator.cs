@@ -1,5 +1,5 @@
-// IServiceLocator: the locator interface ServiceLocator and ServiceLocatorBase are written against,
-// missing from the repo; its two members are the ones ServiceLocatorBase implements.
+// IServiceLocator: the locator interface ServiceLocator and ServiceLocatorBase implement; its two
+// members are the ones ServiceLocatorBase implements.
 namespace SolraDex.Framework.Service
 {
     public interface IServiceLocator
