@@ -2,8 +2,9 @@ using System;
 using System.Net;
 using Xunit;
 
-// Cadre web module (061) on the started site: one test per joined job group, then the rules the
-// unit trees rest on. Rows a test adds get fresh keys and are removed again.
+// Cadre web module (061) on the started site: the main page, code tables, unit trees, virtual units,
+// ordering, the person record, overview, export, batch edit and exits, then the rules the unit trees
+// rest on. Rows a test adds get fresh keys and are removed again.
 namespace GBXXGLWeb.Tests
 {
     public class GBXXGLWebTests

@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Report.Tests
 {
-    /// <summary>Report jobs whose database routines, codes or template were missing.</summary>
-    public class FormFixTests
+    /// <summary>The half-year income roster (半年收入申报名册表) listing the declarations, and a person's resume as a text file.</summary>
+    public class HalfYearIncomeRosterAndResumeTextTests
     {
         const string P = "eeeeeeee-0000-4000-8000-000000000011";
 

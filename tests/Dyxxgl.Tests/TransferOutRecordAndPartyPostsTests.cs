@@ -2,10 +2,11 @@ using System;
 using System.Data;
 using Xunit;
 
-// Jobs that end in a sync procedure written in db/schema/dyxxgl.sql (SYNBJJC03, SYNA16).
+// A member's transfer out, whose record stays the current one (sync procedure SYNBJJC03), and the party posts
+// saved from the member page (sync procedure SYNA16).
 namespace Dyxxgl.Tests
 {
-    public class ProcedureJobsTests
+    public class TransferOutRecordAndPartyPostsTests
     {
         const string M = "/dyxxgl/Manage/";
 

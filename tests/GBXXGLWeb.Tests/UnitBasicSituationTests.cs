@@ -1,0 +1,36 @@
+using System;
+using System.Net;
+using Xunit;
+
+// Cadre web module (061): the basic situation (基本情况) of the node: its remark saved and the change logged.
+// Rows a test adds get fresh keys and are removed again.
+namespace GBXXGLWeb.Tests
+{
+    public class UnitBasicSituationTests
+    {
+        static string Enc(string s) { return Uri.EscapeDataString(s); }
+
+        static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+        [Fact]
+        public void BasicSituation_TheNodesRemarkIsSavedAndItsChangeLogged()
+        {
+            // the change log's time is written as DateTime.Now.ToString(): the site runs in zh-CN (Web.config globalization)
+            CookieContainer jar = Site.LogOn();
+            string key = Db.Key(), text = Name("基本情况");
+            try
+            {
+                Db.Exec("insert into S_BaseStatInfo (RecordID, sType, JB01, NodeID, AValue, CValue) values (@p0, 'QS_BaseInfo', '', @p1, @p2, 'old')", key, Db.Root, text);
+                Assert.Contains(text, Site.Send("/gbxxgl/JiBenQingKuang.do?OpType=QuanShi", null, jar));
+                Assert.Contains("新说明", Site.Send("/gbxxgl/JiBenQingKuang.do", "OpType=QuanShi&type=Save&fldcodvalue=" + Enc("新说明"), jar));
+                Assert.Equal("新说明", Db.Exec("select CValue from S_BaseStatInfo where RecordID = @p0", key));
+                Assert.Contains("新说明", Site.Send("/gbxxgl/ShowUpdateLog4S_BaseStatInfoAction.do?tblCod=S_BaseStatInfo&optype=QuanShi", null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from S_BaseStatInfo where RecordID = @p0", key);
+                Db.Exec("delete from BAP_OP_LOG where OP_PK_VALUE = @p0", key);
+            }
+        }
+    }
+}

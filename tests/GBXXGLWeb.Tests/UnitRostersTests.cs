@@ -1,0 +1,99 @@
+using System;
+using System.Net;
+using Xunit;
+
+// Cadre web module (061): a unit's rosters: the standard roster saved, renamed and deleted, a changed field
+// logged with its old and new value, and the person list with the people of the units below. Rows a test
+// adds get fresh keys and are removed again.
+namespace GBXXGLWeb.Tests
+{
+    public class UnitRostersTests
+    {
+        static string Enc(string s) { return Uri.EscapeDataString(s); }
+
+        static string Name(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+        static void DropPerson(string a00)
+        {
+            foreach (string t in new[] { "A01", "A01_Node_R", "A01_Function", "A01_JB03_R", "A01_JB01_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+        }
+
+        [Fact]
+        public void Rosters_AUnitsRosterIsSavedRenamedAndDeleted()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key(), name = Name("名册人"), unit = Name("名册单位");
+            try
+            {
+                Db.Unit(b00, unit, null, null);
+                Db.Exec("insert into A01 (A00, A0101, A0104, BJXA0198, BJXA0109, A0107, A01_Order) values (@p0, @p1, '1', '1', 1, '1980-05-01', '1')", a00, name);
+                Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255, A0243) values (@p0, @p1, @p2, '1', '2015-01-01')", Db.Key(), a00, b00);
+                string roster = Site.Send("/gbxxgl/GetStandardPersonListData.do?Unit=" + b00, null, jar);
+                Assert.Contains(name, roster);
+                Assert.Contains("1980.05", roster);
+                string row = "[{\"A00\":\"" + a00 + "\",\"B00\":\"" + b00 + "\",\"A0101\":\"" + name + "\",\"A0201B\":\"科员\",\"A0107\":\"1980.05\",\"A0111B\":\"\",\"BJJA08_BJJA0812_BJJA0830\":\"\",\"BJJA08_BJJA0806_BJJA0809\":\"\",\"A0601B\":\"\",\"A0144B\":\"\",\"A0134\":\"\",\"A02_A0243_A0253\":\"\",\"RenXianZhiJiShiJian\":\"\",\"UnitMemo\":\"\"}]";
+                Assert.Contains(unit + "名册", Site.Send("/gbxxgl/SaveStandardPersonListData.do", "SaveType=SaveAndNew&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc(row), jar));
+                string list = Db.Exec("select RecordID from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "名册%").ToString();
+                Assert.Equal(name, Db.Exec("select h.A0101 from BAP_PersonListData_Standard_History h join BAP_PersonList_Name_Data_Standard_History n on n.PersonRecordID = h.RecordID where n.ListRecordID = @p0", list));
+                Assert.Contains("新名", Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=rename&RecordID=" + list + "&FileName=" + Enc(unit + "新名") + "&B00=" + b00, jar));
+                Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=delete&RecordID=" + list + "&B00=" + b00, jar);
+                Assert.Null(Db.Exec("select RecordID from BAP_PersonListName_Standard_History where RecordID = @p0", list));
+            }
+            finally
+            {
+                DropPerson(a00);
+                Db.Exec("delete from A02 where A00 = @p0", a00);
+                Db.Exec("delete from BAP_PersonListData_Standard where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListData_Standard_History where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "%");
+                Db.DropUnit(b00);
+            }
+        }
+
+        [Fact]
+        public void Rosters_AChangedFieldIsLoggedWithItsOldAndNewValue()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key(), name = Name("名册改");
+            try
+            {
+                object group = Db.Exec("select GroupID from BAP_USER where User_ID = '33333333-3333-3333-3333-333333333333'");
+                Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, name);
+                Db.Exec("insert into BAP_PersonListData_Standard (RecordID, GroupID, UserID, B00, A00, A0101, A0107) values (@p0, @p1, '33333333-3333-3333-3333-333333333333', @p2, @p3, @p4, '1980.05')", Db.Key(), group.ToString(), b00, a00, name);
+                Site.Send("/gbxxgl/MingCeLog.do", "type=save&OpType=modified&B00=" + b00 + "&PersonDatas=" + Enc("id≒" + a00 + "‡A0107≒1981.01"), jar);
+                string log = Site.Send("/gbxxgl/MingCeLog.do?B00=" + b00, null, jar);
+                Assert.Contains(name, log);
+                Assert.Contains("\"出生年月\"", log);
+                Assert.Contains("\"pk_old\":\"1980.05\",\"pk_new\":\"1981.01\"", log);
+            }
+            finally
+            {
+                Db.Exec("delete from A01 where A00 = @p0", a00);
+                Db.Exec("delete from BAP_PersonListData_Standard where B00 = @p0", b00);
+                Db.Exec("delete from BAP_MingCe_Log where B00 = @p0", b00);
+            }
+        }
+
+        [Fact]
+        public void Roster_WithSubUnitsListsAPersonOfAUnitBelow()
+        {
+            CookieContainer jar = Site.LogOn();
+            string top = Db.Key(), sub = Db.Key(), a00 = Db.Key(), name = Name("下级");
+            try
+            {
+                Db.Exec("insert into B01 (B00, B0101) values (@p0, '上级单位')", top);
+                Db.Exec("insert into B01 (B00, B0101, B0144B) values (@p0, '下级单位', @p1)", sub, top);
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109) values (@p0, @p1, '1')", a00, name);
+                Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255) values (@p0, @p1, @p2, '1')", Db.Key(), a00, sub);
+                Assert.DoesNotContain(name, Site.Send("/gbxxgl/ZZBLDGB/showPersonList.do?B00=" + top, null, jar));
+                Assert.Contains("<td>" + name + "</td>", Site.Send("/gbxxgl/ZZBLDGB/showPersonList.do?B00=" + top + "&showXiaJi=1", null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from A02 where A00 = @p0", a00);
+                Db.Exec("delete from A01 where A00 = @p0", a00);
+                Db.Exec("delete from B01 where B00 in (@p0, @p1)", top, sub);
+            }
+        }
+    }
+}
