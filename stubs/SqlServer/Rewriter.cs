@@ -472,8 +472,8 @@ static class Rewriter
             case "DROP":
                 if (second == "TABLE" && l.Count > 2 && (l[2].T.StartsWith('#') || ctx.TableVars.Contains(l[2].T)))
                 {
+                    // the names stay in Temps: a DROP under an IF may not run, and a reset drops them all IF EXISTS
                     var names = l.Skip(2).Where(n => !n.Op(",")).Select(n => n.T).ToList();
-                    foreach (var t in names) ctx.Temps.Remove(t);
                     return ["DROP TEMPORARY TABLE IF EXISTS " + string.Join(", ", names.Select(t => Text(new N('q', t))))];
                 }
                 Xf(l, ctx); return [Emit(l), "\u0001DDL"];

@@ -72,15 +72,16 @@ namespace GBXXGLWeb.Tests
         public void PostStaffing_CountsThePeopleInEachApprovedPost_AndAsksForAPost()
         {
             CookieContainer jar = Site.LogOn();
-            string a00 = Db.Key(), b00 = Db.Key(), post = "T" + a00.Substring(0, 6);
+            string a00 = Db.Key(), b00 = Db.Key(), top = Db.Key(), post = "T" + a00.Substring(0, 6);
             try
             {
-                Db.Unit(b00, Name("配备单位"), null, null);
+                Db.Unit(top, Name("配备上级"), null, null);
+                Db.Unit(b00, Name("配备单位"), top, null);
                 Db.Exec("insert into ZB08 (DmCod, DmCpt) values (@p0, @p1)", post, Name("职务"));
                 Db.Exec("insert into B09 (B00, B0901B, B0911) values (@p0, @p1, 2)", b00, post);
                 Db.Exec("insert into A01 (A00, A0101, BJXA0109) values (@p0, @p1, '1')", a00, Name("配备"));
                 Db.Exec("insert into A02 (RecordID, A00, A0201B, A0215B, A0255) values (@p0, @p1, @p2, @p3, '1')", Db.Key(), a00, b00, post);
-                Assert.Contains("/query/DWPeiZhiAction.do?dw=", Site.Send("/query/ListDWAction.do?treetype=2", null, jar));
+                Assert.Contains("/query/DWPeiZhiAction.do?dw=" + b00, Site.Send("/query/ListDWAction.do?treetype=2&nodetype=DW&dwid=" + top, null, jar));
                 string page = Site.Send("/query/DWPeiZhiAction.do?dw=" + b00, null, jar);
                 Assert.Contains("<td>2</td><td>1</td>", page);
                 Assert.Contains("/query/DWPeiZhiAction.do?dw=" + b00 + "&amp;isfancha=1&amp;zhiwu=" + post, page);
@@ -95,6 +96,7 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from B09 where B00 = @p0", b00);
                 Db.Exec("delete from ZB08 where DmCod = @p0", post);
                 Db.DropUnit(b00);
+                Db.DropUnit(top);
             }
         }
     }
