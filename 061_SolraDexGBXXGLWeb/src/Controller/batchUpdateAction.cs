@@ -104,8 +104,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                         BatchEditor.BatchUpdater(strAllPersonId, strConvene, column, String.Join(":", tempColumns), strUpdateRecordId, strNodeId);
                     }
                 }
-                catch
-                { }
+                catch (Exception e)
+                { form.Ctx.Put("error", e.Message); }
             }
 
 
