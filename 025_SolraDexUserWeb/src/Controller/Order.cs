@@ -115,10 +115,11 @@ namespace SolraDex.User.Web.Controller
                             userCenterService.ExecuteSql(sql);
                         }
 
-                        DataSource.ExecuteSQLCommand(sql);
+                        form.Ctx.Put("flag", DataSource.ExecuteSQLCommand(sql));
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        form.Ctx.Put("error", e.Message);
                         return mapping.FindForward("failure");
                     }
                 }

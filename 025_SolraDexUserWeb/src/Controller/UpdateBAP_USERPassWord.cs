@@ -85,7 +85,7 @@ namespace SolraDex.User.Web.Controller
                 DataSource.ExecuteNonQuery(sql);
             }
             catch (Exception e)
-            { }
+            { form.Ctx.Put("error", e.Message); }
 			
 			response.Write("<script>alert('保存成功')</script>");
 			return mapping.FindForward("first");
