@@ -108,7 +108,10 @@ namespace SolraDex.Query.Web.Controller
 			if(res=="")
 			return mapping.FindForward("success");
 			else
+			{
+			form.Ctx.Put("ErrInfo", res);
 			return mapping.FindForward("failure");
+			}
 		}
 	}
 }
