@@ -45,6 +45,7 @@ namespace SolraDex.FormDesign.Web
 				catch(Exception e)
 				{
 					string s=e.Message;
+					form.Ctx.Put("error", s);
 				}
 
 				//限制大小  单位K
