@@ -63,6 +63,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
 
                     string s = ex.Message;
+                    form.Ctx.Put("error", s);
                     StringBuilder sb = new StringBuilder();
                     sb.Append(DateTime.Now);
                     sb.Append("\t");
