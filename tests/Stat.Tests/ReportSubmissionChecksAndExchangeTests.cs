@@ -14,9 +14,16 @@ namespace Stat.Tests
     {
         static string Id() { return Guid.NewGuid().ToString(); }
 
-        static string Shown(string page, string key)
+        /// <summary>The text of the page's element with the given id (the value the action put there).</summary>
+        static string Shown(string page, string id)
         {
-            return System.Text.RegularExpressions.Regex.Match(page, "<h3>" + key + "</h3>\\s*<pre>(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
+            return WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
+        }
+
+        /// <summary>Where the page's link with the given id leads (a file the action wrote).</summary>
+        static string Link(string page, string id)
+        {
+            return WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\" href=\"([^\"]*)\"").Groups[1].Value);
         }
 
         /// <summary>Posts the file as the form's one upload (multipart) in the given session.</summary>
@@ -180,7 +187,7 @@ namespace Stat.Tests
             try
             {
                 Db.Exec("insert into Stat_RptTemplateDsc_Files (FileId, FileName, FileDocData) values (@p0, 'desc', @p1)", tid, Encoding.ASCII.GetBytes("DOC1"));
-                string url = Shown(Site.Get("/stat/OutPutDescAction.do?Tid=" + tid), "repath");
+                string url = Link(Site.Get("/stat/OutPutDescAction.do?Tid=" + tid), "repath");
                 Assert.EndsWith("/desc.doc", url);
                 using (WebClient web = new WebClient()) Assert.Equal("DOC1", web.DownloadString(Site.Url + url));
             }

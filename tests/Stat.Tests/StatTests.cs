@@ -327,7 +327,7 @@ namespace Stat.Tests
                 Site.PostXml("/stat/SaveAction.do?" + Keys(a, tid), Book(3, 3, "7.5"));
                 Site.PostXml("/stat/SaveAction.do?" + Keys(b, tid), Book(3, 3, "2"));
                 string page = Site.Post("/stat/dealToSQLAction.do", "Ccid=" + Db.Cid + "&Cgid=" + Db.Gid + "&Ctid=" + tid + "&hidevalue=1:1:2&desc=x&zuhe=&opra=" + Uri.EscapeDataString(">5"));
-                string sql = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<h3>result</h3>\\s*<pre>(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
+                string sql = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<pre id=\"result\">(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
                 DataTable found = Db.Query(sql);
                 Assert.Equal(1, found.Rows.Count);
                 Assert.Equal("大值单位", found.Rows[0][1]);

@@ -14,9 +14,10 @@ namespace Stat.Tests
     {
         static string Id() { return Guid.NewGuid().ToString(); }
 
-        static string Shown(string page, string key)
+        /// <summary>The text of the page's element with the given id (the value the action put there).</summary>
+        static string Shown(string page, string id)
         {
-            return System.Text.RegularExpressions.Regex.Match(page, "<h3>" + key + "</h3>\\s*<pre>(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
+            return System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
         }
 
         /// <summary>A package or backup the site wrote under its zip folder (/modules/stat/doc/zip/).</summary>
@@ -233,7 +234,7 @@ namespace Stat.Tests
                 string newTid = copied.Rows[0][0].ToString();
                 Assert.Equal("[" + newTid + ",1,1]>=0", Db.Query("select CheckCdt from Stat_RptCheckCdt where Tid = @p0", newTid).Rows[0][0]);
                 // a year that already has groups is not copied into again
-                Assert.Equal("", Shown(Site.Get("/stat/CopyCatalogAction.do?sourceCid=" + src + "&desCid=" + des), "result"));
+                Assert.Contains("已有套表，未复制", Shown(Site.Get("/stat/CopyCatalogAction.do?sourceCid=" + src + "&desCid=" + des), "notCopied"));
                 Assert.Equal(1, Db.Query("select count(*) from Stat_RptGroupsCatalog_R where Cid = @p0", des).Rows[0][0]);
             }
             finally
