@@ -50,7 +50,7 @@ namespace Stat.Tests
                 string link = Regex.Match(Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid), "href=\"(/stat/PrintOutGT.do[^\"]+)\"").Groups[1].Value;
                 string page = Site.Get(WebUtility.HtmlDecode(link));
                 Assert.DoesNotContain("Exception", page);
-                Assert.Contains("<pre>" + tid + "</pre>", page);
+                Assert.Contains("id=\"pathsStr\">" + tid + "<", page);
                 Assert.Contains("<td>0</td><td>5</td><td>3</td><td>Stat_RptUnits表Name字段</td><td>打印单位</td>", page);
             }
             finally

@@ -114,7 +114,7 @@ namespace Stat.Tests
                 // a text/plain form sends name=value; a text that is no number is not stored
                 string cells = new Regex("<Data>0</Data>").Replace(form.Groups[2].Value, "<Data>7</Data>", 1).Replace("<Data>0</Data>", "<Data>七</Data>");
                 string body = WebUtility.HtmlDecode(form.Groups[1].Value) + "=" + WebUtility.HtmlDecode(cells);
-                Assert.Contains("<pre>success</pre>", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
+                Assert.Contains("id=\"result\">success<", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
                 Assert.Equal("1,1=7/0", Db.Cells(uid, tid));
             }
             finally { Db.Drop(tid, uid); }
