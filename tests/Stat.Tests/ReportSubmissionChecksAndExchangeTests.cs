@@ -14,12 +14,6 @@ namespace Stat.Tests
     {
         static string Id() { return Guid.NewGuid().ToString(); }
 
-        /// <summary>The text of the page's element with the given id (the value the action put there).</summary>
-        static string Shown(string page, string id)
-        {
-            return WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
-        }
-
         /// <summary>Where the page's link with the given id leads (a file the action wrote).</summary>
         static string Link(string page, string id)
         {
@@ -164,8 +158,8 @@ namespace Stat.Tests
             {
                 Db.Exec("insert into Stat_RptUnits_DmCod_R (UID, DmCod, Pid) values (@p0, @p1, @p2)", uid, code, Db.Pid);
                 Db.Exec("insert into [Stat_RptData" + Db.Cid + "] (Uid, Tid, RelRid, RowId, ColId, Val, V_Type) values (@p0, @p1, 1, 2, 1, 77, 0)", uid, tid);
-                string path = Shown(Site.Get("/stat/SubmitToZENVEREXAction.do?type=S&Uid=" + uid + "&Cid=" + Db.Cid), "filePath");
-                string name = path.Substring(path.LastIndexOf('\\') + 1);
+                string path = Link(Site.Get("/stat/SubmitToZENVEREXAction.do?type=S&Uid=" + uid + "&Cid=" + Db.Cid), "filePath");
+                string name = path.Substring(path.LastIndexOf('/') + 1);
                 byte[] zip;
                 using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + "/modules/stat/doc/" + Uri.EscapeDataString(name));
                 Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", uid);
