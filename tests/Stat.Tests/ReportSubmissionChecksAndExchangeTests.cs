@@ -14,9 +14,10 @@ namespace Stat.Tests
     {
         static string Id() { return Guid.NewGuid().ToString(); }
 
-        static string Shown(string page, string key)
+        /// <summary>Where the page's link with the given id leads (a file the action wrote).</summary>
+        static string Link(string page, string id)
         {
-            return System.Text.RegularExpressions.Regex.Match(page, "<h3>" + key + "</h3>\\s*<pre>(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
+            return WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\" href=\"([^\"]*)\"").Groups[1].Value);
         }
 
         /// <summary>Posts the file as the form's one upload (multipart) in the given session.</summary>
@@ -157,8 +158,8 @@ namespace Stat.Tests
             {
                 Db.Exec("insert into Stat_RptUnits_DmCod_R (UID, DmCod, Pid) values (@p0, @p1, @p2)", uid, code, Db.Pid);
                 Db.Exec("insert into [Stat_RptData" + Db.Cid + "] (Uid, Tid, RelRid, RowId, ColId, Val, V_Type) values (@p0, @p1, 1, 2, 1, 77, 0)", uid, tid);
-                string path = Shown(Site.Get("/stat/SubmitToZENVEREXAction.do?type=S&Uid=" + uid + "&Cid=" + Db.Cid), "filePath");
-                string name = path.Substring(path.LastIndexOf('\\') + 1);
+                string path = Link(Site.Get("/stat/SubmitToZENVEREXAction.do?type=S&Uid=" + uid + "&Cid=" + Db.Cid), "filePath");
+                string name = path.Substring(path.LastIndexOf('/') + 1);
                 byte[] zip;
                 using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + "/modules/stat/doc/" + Uri.EscapeDataString(name));
                 Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", uid);
@@ -180,7 +181,7 @@ namespace Stat.Tests
             try
             {
                 Db.Exec("insert into Stat_RptTemplateDsc_Files (FileId, FileName, FileDocData) values (@p0, 'desc', @p1)", tid, Encoding.ASCII.GetBytes("DOC1"));
-                string url = Shown(Site.Get("/stat/OutPutDescAction.do?Tid=" + tid), "repath");
+                string url = Link(Site.Get("/stat/OutPutDescAction.do?Tid=" + tid), "repath");
                 Assert.EndsWith("/desc.doc", url);
                 using (WebClient web = new WebClient()) Assert.Equal("DOC1", web.DownloadString(Site.Url + url));
             }

@@ -114,7 +114,7 @@ namespace Stat.Tests
                 // a text/plain form sends name=value; a text that is no number is not stored
                 string cells = new Regex("<Data>0</Data>").Replace(form.Groups[2].Value, "<Data>7</Data>", 1).Replace("<Data>0</Data>", "<Data>七</Data>");
                 string body = WebUtility.HtmlDecode(form.Groups[1].Value) + "=" + WebUtility.HtmlDecode(cells);
-                Assert.Contains("<pre>success</pre>", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
+                Assert.Contains("id=\"result\">success<", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
                 Assert.Equal("1,1=7/0", Db.Cells(uid, tid));
             }
             finally { Db.Drop(tid, uid); }
@@ -327,7 +327,7 @@ namespace Stat.Tests
                 Site.PostXml("/stat/SaveAction.do?" + Keys(a, tid), Book(3, 3, "7.5"));
                 Site.PostXml("/stat/SaveAction.do?" + Keys(b, tid), Book(3, 3, "2"));
                 string page = Site.Post("/stat/dealToSQLAction.do", "Ccid=" + Db.Cid + "&Cgid=" + Db.Gid + "&Ctid=" + tid + "&hidevalue=1:1:2&desc=x&zuhe=&opra=" + Uri.EscapeDataString(">5"));
-                string sql = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<h3>result</h3>\\s*<pre>(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
+                string sql = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "<pre id=\"result\">(.*?)</pre>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value);
                 DataTable found = Db.Query(sql);
                 Assert.Equal(1, found.Rows.Count);
                 Assert.Equal("大值单位", found.Rows[0][1]);
