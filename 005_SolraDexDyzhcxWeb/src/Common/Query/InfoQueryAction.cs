@@ -65,11 +65,17 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
            
             form.Ctx.Put("all", indexLst);
             // the node's organisations to query in, and the templates with their display templates (listed under their type)
-            form.Ctx.Put("organs", DataSource.ExecuteQuery("select p.DmCod, p.DmAbr1 from PartyMana p inner join D01_Node_R r on r.D00 = p.DmCod where p.CanMana = 1 and r.NodeID = @NodeID order by p.DmLevCod",
-                CommandType.Text, new[] { new System.Data.SqlClient.SqlParameter("@NodeID", HttpContext.Current.Session["node_id"] + "") }));
+            form.Ctx.Put("organs", NodeOrgans());
             form.Ctx.Put("templates", DataSource.ExecuteQuery("select t.TypeID, t.TemplateID, t.TemplateName, r.DisplayTemplateID from BAP_QUERY_TEMPLATE t inner join BAP_QUERY_TEMPLATE_RELATION r on r.TemplateID = t.TemplateID order by t.PIndex",
                 CommandType.Text, new System.Data.SqlClient.SqlParameter[0]));
             return mapping.FindForward("success");
+        }
+
+        /// <summary>The organisations the login node manages (PartyMana.CanMana), in tree order: DmCod, DmAbr1.</summary>
+        internal static DataTable NodeOrgans()
+        {
+            return DataSource.ExecuteQuery("select p.DmCod, p.DmAbr1 from PartyMana p inner join D01_Node_R r on r.D00 = p.DmCod where p.CanMana = 1 and r.NodeID = @NodeID order by p.DmLevCod",
+                CommandType.Text, new[] { new System.Data.SqlClient.SqlParameter("@NodeID", HttpContext.Current.Session["node_id"] + "") });
         }
 
     }

@@ -26,8 +26,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             form.Ctx.Put("fd_IsHanzi", is_hanzi);
             form.Ctx.Put("searchClass", searchclass);
             // the node's organisations to search in, and the search templates (type dyzhcx_search) with their display templates
-            form.Ctx.Put("organs", SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select p.DmCod, p.DmAbr1 from PartyMana p inner join D01_Node_R r on r.D00 = p.DmCod where p.CanMana = 1 and r.NodeID = @NodeID order by p.DmLevCod",
-                System.Data.CommandType.Text, new[] { new System.Data.SqlClient.SqlParameter("@NodeID", System.Web.HttpContext.Current.Session["node_id"] + "") }));
+            form.Ctx.Put("organs", InfoQueryAction.NodeOrgans());
             form.Ctx.Put("templates", SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select t.TemplateID, t.TemplateName, t.GroupId, t.WhereSQL, r.DisplayTemplateID from BAP_QUERY_TEMPLATE t inner join BAP_CT_QUERY_TEMPLATE_TYPE c on c.CodeID = t.TypeID inner join BAP_QUERY_TEMPLATE_RELATION r on r.TemplateID = t.TemplateID and r.IsDefault = 1 where c.CodeValue = @CodeValue order by t.PIndex",
                 System.Data.CommandType.Text, new[] { new System.Data.SqlClient.SqlParameter("@CodeValue", "dyzhcx_search") }));
             return mapping.FindForward("success");
