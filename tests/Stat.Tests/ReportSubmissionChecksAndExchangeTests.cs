@@ -20,21 +20,6 @@ namespace Stat.Tests
             return WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "id=\"" + id + "\" href=\"([^\"]*)\"").Groups[1].Value);
         }
 
-        /// <summary>Posts the file as the form's one upload (multipart) in the given session.</summary>
-        static string Upload(string path, string fileName, byte[] bytes, CookieContainer jar)
-        {
-            string boundary = "----" + Guid.NewGuid().ToString("N");
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Site.Url + path);
-            req.Method = "POST";
-            req.CookieContainer = jar;
-            req.ContentType = "multipart/form-data; boundary=" + boundary;
-            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + fileName + "\"\r\nContent-Type: application/zip\r\n\r\n");
-            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
-            using (Stream s = req.GetRequestStream()) { s.Write(head, 0, head.Length); s.Write(bytes, 0, bytes.Length); s.Write(tail, 0, tail.Length); }
-            using (WebResponse res = req.GetResponse())
-            using (StreamReader r = new StreamReader(res.GetResponseStream())) return r.ReadToEnd();
-        }
-
         [Fact]
         public void PostilCheckPointFlagsAUnitUntilItsPostilIsFilled()
         {
@@ -164,7 +149,7 @@ namespace Stat.Tests
                 using (WebClient web = new WebClient()) zip = web.DownloadData(Site.Url + "/modules/stat/doc/" + Uri.EscapeDataString(name));
                 Db.Exec("delete from [Stat_RptData" + Db.Cid + "] where Uid = @p0", uid);
 
-                Assert.Contains("数据接收成功", Upload("/stat/AcceptDataFromZENVEREXAction.do?Cid=" + Db.Cid, name, zip, Site.LogOn("admin")));
+                Assert.Contains("数据接收成功", Site.Upload("/stat/AcceptDataFromZENVEREXAction.do?Cid=" + Db.Cid, "file", name, zip, Site.LogOn("admin")));
                 Assert.Equal("2,1=77/0", Db.Cells(uid, tid));
             }
             finally

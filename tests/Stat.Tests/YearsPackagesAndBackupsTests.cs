@@ -26,21 +26,6 @@ namespace Stat.Tests
             using (WebClient web = new WebClient()) return web.DownloadData(Site.Url + "/modules/stat/doc/zip/" + Uri.EscapeDataString(zipName));
         }
 
-        /// <summary>Posts the file as the form's one upload (multipart) in the given session.</summary>
-        static string Upload(string path, string fileName, byte[] bytes, CookieContainer jar)
-        {
-            string boundary = "----" + Guid.NewGuid().ToString("N");
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Site.Url + path);
-            req.Method = "POST";
-            req.CookieContainer = jar;
-            req.ContentType = "multipart/form-data; boundary=" + boundary;
-            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + fileName + "\"\r\nContent-Type: application/zip\r\n\r\n");
-            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
-            using (Stream s = req.GetRequestStream()) { s.Write(head, 0, head.Length); s.Write(bytes, 0, bytes.Length); s.Write(tail, 0, tail.Length); }
-            using (WebResponse res = req.GetResponse())
-            using (StreamReader r = new StreamReader(res.GetResponseStream())) return r.ReadToEnd();
-        }
-
         /// <summary>The text of one entry of a zip the site wrote (each local header holds its size, or a zip64 field does).</summary>
         static string ZipEntry(byte[] zip, string name)
         {
@@ -77,7 +62,7 @@ namespace Stat.Tests
                 foreach (string t in new[] { "Stat_RptTemplates", "Stat_RptAreaDfn", "Stat_RptCheckCdt" })
                     Db.Exec("delete from " + t + " where Tid = @p0", tid);
 
-                Assert.Equal("接收成功", Shown(Upload("/stat/fromZIPtoDatabaseAction.do", name + ".zip", zip, Site.LogOn("admin")), "result"));
+                Assert.Equal("接收成功", Shown(Site.Upload("/stat/fromZIPtoDatabaseAction.do", "file", name + ".zip", zip, Site.LogOn("admin")), "result"));
                 Assert.Equal(name, Db.Query("select Name from Stat_RptCatalog where Cid = @p0", cid).Rows[0][0]);
                 Assert.Equal("包表", Db.Query("select Name from Stat_RptTemplates where Tid = @p0", tid).Rows[0][0]);
                 // tables keyed on several columns come back too
@@ -113,7 +98,7 @@ namespace Stat.Tests
                 byte[] zip = Download(Shown(page, "zipName"));
                 Db.Exec("delete from " + data + " where Uid = @p0", uid);
 
-                Assert.Equal("1", Shown(Upload("/stat/DataBackByYear.do", Shown(page, "zipName"), zip, Site.LogOn("admin")), "result"));
+                Assert.Equal("1", Shown(Site.Upload("/stat/DataBackByYear.do", "file", Shown(page, "zipName"), zip, Site.LogOn("admin")), "result"));
                 Assert.Equal(42L, Db.Query("select Val from " + data + " where Uid = @p0 and Tid = @p1", uid, tid).Rows[0][0]);
             }
             finally { Db.Drop(tid, uid); }
