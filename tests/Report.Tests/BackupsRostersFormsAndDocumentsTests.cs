@@ -8,17 +8,17 @@ namespace Report.Tests
     /// <summary>The report module's backups, stat error exports, rosters, forms and Word documents, each through its page.</summary>
     public class BackupsRostersFormsAndDocumentsTests
     {
-        const string A1 = "eeeeeeee-0000-4000-8000-000000002601", A2 = "eeeeeeee-0000-4000-8000-000000002602";
-        const string U1 = "eeeeeeee-0000-4000-8000-0000000026b1", U2 = "eeeeeeee-0000-4000-8000-0000000026b2";
+        const string A1 = "eeeeeeee-0000-4000-8000-00000000a0a1", A2 = "eeeeeeee-0000-4000-8000-00000000a0a2";
+        const string U1 = "eeeeeeee-0000-4000-8000-00000000a0b1", U2 = "eeeeeeee-0000-4000-8000-00000000a0b2";
 
         public BackupsRostersFormsAndDocumentsTests()
         {
             Db.Exec("DELETE FROM A01 WHERE A00 IN (@p0, @p1)", A1, A2);
-            Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A0184, P0121) VALUES (@p0, '议题甲', '1', '110101199202020026', @p2), (@p1, '议题乙', '2', '110101199303030037', @p2)", A1, A2, U1);
+            Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A0184, P0121) VALUES (@p0, '报表人甲', '1', '110101199202020026', @p2), (@p1, '报表人乙', '2', '110101199303030037', @p2)", A1, A2, U1);
             Db.Exec("DELETE FROM B01 WHERE B00 IN (@p0, @p1)", U1, U2);
-            Db.Exec("INSERT INTO B01 (B00, B0101, B0104, B01_Order, BJJXB0101) VALUES (@p0, '议题单位', '议题单位', 1, 'rt26-gk'), (@p1, '议题政府', '议题政府', 2, '')", U1, U2);
+            Db.Exec("INSERT INTO B01 (B00, B0101, B0104, B01_Order, BJJXB0101) VALUES (@p0, '报表单位', '报表单位', 1, 'rpt-gk'), (@p1, '报表政府', '报表政府', 2, '')", U1, U2);
             Db.Exec("DELETE FROM ZB02 WHERE DmCod = @p0", U1);
-            Db.Exec("INSERT INTO ZB02 (DmCod, DmCpt, DmAbr1, InpFrq) VALUES (@p0, '议题单位', '议题单位', 1)", U1);
+            Db.Exec("INSERT INTO ZB02 (DmCod, DmCpt, DmAbr1, InpFrq) VALUES (@p0, '报表单位', '报表单位', 1)", U1);
         }
 
         static string Bak(string name) { return "/tmp/enterprise_" + name + ".bak"; }
@@ -26,29 +26,29 @@ namespace Report.Tests
         // RestoreAction is left out: its KillProcesses ends every session on the database (the site's and other
         // programs'), and the stand-in then drops and reloads all tables.
         [Fact]
-        public void BackupAndDeleteGoThroughTheStandIn()
+        public void BackupIsWrittenAndDeleted()
         {
-            Db.Exec("DELETE FROM Rap_DBbackup WHERE fileName = 'rt26a'");
-            Site.Send("/report/BackUpAddAction.do", "Descript=rt26&BackTime=2026&Name=admin&fileName=rt26a");
-            string a = Db.Scalar("SELECT MAX(Backid) FROM Rap_DBbackup WHERE fileName = 'rt26a'") + "";
+            Db.Exec("DELETE FROM Rap_DBbackup WHERE fileName = 'rptbackup'");
+            Site.Send("/report/BackUpAddAction.do", "Descript=rptbackup&BackTime=2026&Name=admin&fileName=rptbackup");
+            string a = Db.Scalar("SELECT MAX(Backid) FROM Rap_DBbackup WHERE fileName = 'rptbackup'") + "";
             try
             {
-                Assert.True(File.Exists(Bak("rt26a")));
+                Assert.True(File.Exists(Bak("rptbackup")));
                 Assert.Equal("enterprise", Db.Scalar("SELECT dbName FROM Rap_DBbackup WHERE Backid = @p0", a) + "");
                 Site.Send("/report/BackUpDeleteAction.do", "DelList=x," + a);   // a number-less id is skipped
-                Assert.False(File.Exists(Bak("rt26a")));
+                Assert.False(File.Exists(Bak("rptbackup")));
                 Assert.Equal(0, Db.Query("SELECT 1 FROM Rap_DBbackup WHERE Backid = @p0", a).Rows.Count);
             }
             finally
             {
-                File.Delete(Bak("rt26a"));
+                File.Delete(Bak("rptbackup"));
             }
         }
 
         [Fact]
         public void StatErrorExportsReadTheGuidNamedTables()
         {
-            const string C = "eeeeeeee-0000-4000-8000-00000000c026", T = "eeeeeeee-0000-4000-8000-00000000c0f1", G = "eeeeeeee-0000-4000-8000-00000000c0e1";
+            const string C = "eeeeeeee-0000-4000-8000-00000000c0c1", T = "eeeeeeee-0000-4000-8000-00000000c0f1", G = "eeeeeeee-0000-4000-8000-00000000c0e1";
             Db.Exec("exec Stat_Create_RptUserDataTbl_CID @p0", C);
             Db.Exec("DELETE FROM [Stat_RptCheckInfo" + C + "]");
             Db.Exec("DELETE FROM [Stat_RptPostil" + C + "]");
@@ -82,12 +82,12 @@ namespace Report.Tests
             Db.Exec("DELETE FROM A54 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO A54 (RecordID, A00, A5401, A5407, State, BJJXA5410) VALUES (@p2, @p0, '2093-03-05', '婚姻变化', '1', 2093), (@p3, @p1, '2093-04-06', '出国', '0', 2093)",
                 A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
-            string cells = ReportTests.Cells(ReportTests.Link(Site.Send("/report/GRSXmcAction.do?year=2093&state=1&roleid=&guikou=rt26-gk"), ".xls"));
-            Assert.Contains("议题甲", cells);
+            string cells = ReportTests.Cells(ReportTests.Link(Site.Send("/report/GRSXmcAction.do?year=2093&state=1&roleid=&guikou=rpt-gk"), ".xls"));
+            Assert.Contains("报表人甲", cells);
             Assert.Contains("2093-03-05", cells);
             Assert.Contains("婚姻变化", cells);
-            Assert.DoesNotContain("议题乙", cells);   // state 0
-            Assert.DoesNotContain("议题甲", ReportTests.Cells(ReportTests.Link(Site.Send("/report/GRSXmcAction.do?year=abc&state=1&roleid=&guikou=rt26-gk"), ".xls")));
+            Assert.DoesNotContain("报表人乙", cells);   // state 0
+            Assert.DoesNotContain("报表人甲", ReportTests.Cells(ReportTests.Link(Site.Send("/report/GRSXmcAction.do?year=abc&state=1&roleid=&guikou=rpt-gk"), ".xls")));
         }
 
         [Fact]
@@ -98,7 +98,7 @@ namespace Report.Tests
             string page = Site.Send("/report/showGZKPAction.do?promType=1&id=" + A1);
             Match m = Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+\\.doc)\"");
             Assert.True(m.Success, page);
-            Assert.Contains("议题甲", ReportTests.WordText(Site.Bytes(m.Groups[1].Value)));
+            Assert.Contains("报表人甲", ReportTests.WordText(Site.Bytes(m.Groups[1].Value)));
             Assert.Contains("无人员信息", Site.Send("/report/showGZKPAction.do?promType=&id=" + A1));
         }
 
@@ -112,7 +112,7 @@ namespace Report.Tests
                 {
                     string xml = r.ReadToEnd();
                     Assert.Contains("B0100=\"" + U1 + "\"", xml);
-                    Assert.Contains("B0101=\"议题政府\"", xml);
+                    Assert.Contains("B0101=\"报表政府\"", xml);
                 }
             }
         }
@@ -124,10 +124,10 @@ namespace Report.Tests
             Db.Exec("INSERT INTO A02_Function (RecordID, A00, A0201B, A02_Order) VALUES (@p2, @p0, @p4, '2'), (@p3, @p1, @p4, '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
             // the rows 061 prepared for the user's group, ordered by the posts' order (A02_Function.A02_Order)
             Db.Exec("DELETE FROM BAP_PersonListData_Standard WHERE B00 = @p0", U1);
-            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '议题甲' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A1, Guid.NewGuid().ToString());
-            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '议题乙' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A2, Guid.NewGuid().ToString());
+            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '报表人甲' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A1, Guid.NewGuid().ToString());
+            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '报表人乙' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A2, Guid.NewGuid().ToString());
             string text = ReportTests.WordText(Site.Bytes(ReportTests.Link(Site.Send("/report/ExportStandardPersonListInWord.do", "plType=0&RecordID=&gkType=&isContent=0&B00s=" + U1), ".doc")));
-            Assert.True(text.IndexOf("议题乙") >= 0 && text.IndexOf("议题乙") < text.IndexOf("议题甲"), text);
+            Assert.True(text.IndexOf("报表人乙") >= 0 && text.IndexOf("报表人乙") < text.IndexOf("报表人甲"), text);
 
             Db.Exec("DELETE FROM A02 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0243) VALUES (@p2, @p0, @p4, '1', '2020.01'), (@p3, @p1, @p4, '1', '2021.01')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
@@ -135,10 +135,10 @@ namespace Report.Tests
             Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501) VALUES (@p2, @p0, '2093'), (@p3, @p1, '2094')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
             // no statistics page opened first (Session System_ID unset); the year picks one of the two
             string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=2093&userRight=" + Site.Enc("select A00 from A01") + "&B00s=" + U1);
-            Assert.Contains("议题单位优秀年轻干部标准名册", page);
+            Assert.Contains("报表单位优秀年轻干部标准名册", page);
             text = ReportTests.WordText(Site.Bytes(ReportTests.Link(page, ".doc")));
-            Assert.Contains("议题甲", text);
-            Assert.DoesNotContain("议题乙", text);
+            Assert.Contains("报表人甲", text);
+            Assert.DoesNotContain("报表人乙", text);
         }
 
         [Fact]
@@ -164,7 +164,7 @@ namespace Report.Tests
             Db.Exec("UPDATE A01 SET BJXA0106 = NULL WHERE A00 = @p0", A1);
             string page = Site.Send("/report/ZALDETORViewWordReportAction.do?template=PersonInfo&isMulti=false&multiField=id&Ismerged=1&hasPhoto=1&id=" + A1);
             Assert.DoesNotContain("错误", page);
-            Assert.Contains("议题甲", ReportTests.WordText(Site.Bytes(Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+\\.doc)\"").Groups[1].Value)));
+            Assert.Contains("报表人甲", ReportTests.WordText(Site.Bytes(Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+\\.doc)\"").Groups[1].Value)));
         }
 
         [Fact]
@@ -173,7 +173,7 @@ namespace Report.Tests
             string page = Site.Send("/report/GBRMFWAction.do?template=PersonInfo&batchid=&isMulti=&mainkey=&id=" + A1);
             Match m = Regex.Match(page, "href=\"(/modules/report/doc/temp/[^\"]+\\.doc)\"");
             Assert.True(m.Success, page);
-            Assert.Contains("议题甲", ReportTests.WordText(Site.Bytes(m.Groups[1].Value)));
+            Assert.Contains("报表人甲", ReportTests.WordText(Site.Bytes(m.Groups[1].Value)));
             Assert.Contains("NoSuchTemplate.doc", Site.Send("/report/GBRMFWAction.do?template=NoSuchTemplate&batchid=&isMulti=&mainkey=&id=" + A1));
         }
 
@@ -181,7 +181,7 @@ namespace Report.Tests
         public void DutySortMovesARecordUp()
         {
             const string P = "60EE6CF1-47F7-8EC3-F038-81BE4052D021";   // the person GBdutySortAction sorts
-            const string R1 = "eeeeeeee-0000-4000-8000-0000000026d1", R2 = "eeeeeeee-0000-4000-8000-0000000026d2";
+            const string R1 = "eeeeeeee-0000-4000-8000-00000000a0d1", R2 = "eeeeeeee-0000-4000-8000-00000000a0d2";
             Db.Exec("DELETE FROM A02 WHERE A00 = @p0", P);
             Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0223) VALUES (@p1, @p0, @p3, 1, 5), (@p2, @p0, @p4, 1, 7)", P, R1, R2, U1, U2);
             try
@@ -205,14 +205,14 @@ namespace Report.Tests
         [Fact]
         public void CellDataFormSavesTheSheetValues()
         {
-            Db.Exec("DELETE FROM RptDataY05 WHERE Uid = 'rt26-unit'");
-            string page = Site.Send("/report/ShowCellDocAction.do?unitType=2&gid=1&tid=7&uid=rt26-unit&yidType=Y");
+            Db.Exec("DELETE FROM RptDataY05 WHERE Uid = 'rpt-unit'");
+            string page = Site.Send("/report/ShowCellDocAction.do?unitType=2&gid=1&tid=7&uid=rpt-unit&yidType=Y");
             string action = Regex.Match(page, "action=\"(/report/DealCellAction.do[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
             // what the page's text/plain form sends: the control's XML; a row outside the input area is left out
             string xml = "<Workbook v=\"1\"><Worksheet Name=\"统计表\"><Table><Row Index=\"6\"><Cell Index=\"4\"><Data>12</Data></Cell><Cell Index=\"5\"><Data>3.5</Data></Cell></Row>"
                 + "<Row Index=\"99\"><Cell Index=\"4\"><Data>8</Data></Cell></Row></Table></Worksheet></Workbook>\r\n";
             Assert.Contains("已处理", Site.Text(Site.Open(action, System.Text.Encoding.UTF8.GetBytes(xml), "text/plain", Site.LogOn())));
-            var rows = Db.Query("SELECT RowId, ColId, Val, v_Type FROM RptDataY05 WHERE Uid = 'rt26-unit' ORDER BY ColId");
+            var rows = Db.Query("SELECT RowId, ColId, Val, v_Type FROM RptDataY05 WHERE Uid = 'rpt-unit' ORDER BY ColId");
             Assert.Equal(2, rows.Rows.Count);
             Assert.Equal("6|4|12|0", string.Join("|", rows.Rows[0].ItemArray));
             Assert.Equal("6|5|35|1", string.Join("|", rows.Rows[1].ItemArray));
