@@ -126,11 +126,13 @@ namespace SolraDex.Query.Web.Controller
                         int to = ijk + ec;
                         ijk = to - 1;
                         string tempInputTemplateid = "";
+                        string templateIds = "";
                         #region ErrorXml
                         for (int i = from; i < to; i++)
                         {
                             DataRow dr = dt2.Rows[i];
                             string tempTemplateID = "" + dr["TemplateID"];
+                            if (!templateIds.Contains(tempTemplateID)) templateIds += (templateIds == "" ? "" : ",") + tempTemplateID;
                             string tempMaintable = "" + dr["maintable"];
                             string tempIsRemind = "" + dr["isremind"];
                             string tempInputTemplateid2 = "" + dr["inputtemplateid"];
@@ -222,7 +224,7 @@ namespace SolraDex.Query.Web.Controller
                         xd.AppendChild(xe);
                         tmpErrorXml = xd.InnerXml.Replace("<", "&lt;").Replace(">", "&gt;");
                         DataRow dr1 = dt.NewRow();
-                        dr1.ItemArray = new object[] { PersonID, "", "", "", name, dept, result, tmpErrorXml, orderby, csDmcpt};
+                        dr1.ItemArray = new object[] { PersonID, templateIds, "", "", name, dept, result, tmpErrorXml, orderby, csDmcpt};
                         dt.Rows.Add(dr1);
 
                     }

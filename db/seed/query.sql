@@ -133,6 +133,11 @@ INSERT IGNORE INTO s_Input_Template (InputTemplateID, TemplateName, URL) VALUES
   ('0a0e000e-0000-4000-8000-000000000001', '人员基本信息', '/formdesign/XFormAction.do?XFormName=A01');
 INSERT IGNORE INTO s_Input_Template_xh_R (RID, codeid, xhtemplateid, inputTemplateID, isremind) VALUES
   ('0a0e000f-0000-4000-8000-000000000001', '0a0e0000-0000-4000-8000-000000000005', '0a0e0001-0000-4000-8000-000000000002', '0a0e000e-0000-4000-8000-000000000001', 0);
+-- the check template's condition, which a review result's 原因 page tests on the person
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE_WHERE (WhereID, WhereSql, WhereDsc) VALUES
+  ('0a0e0010-0000-4000-8000-000000000001', 'A01.A0107 is null', '出生日期未填写');
+INSERT IGNORE INTO BAP_QUERY_TEMPLATE_WHERE_R (rid, templateid, whereid) VALUES
+  ('0a0e0011-0000-4000-8000-000000000001', '0a0e0001-0000-4000-8000-000000000002', '0a0e0010-0000-4000-8000-000000000001');
 -- how the condition builder joins A01 to the sets its sample templates touch (s_TableLinkInf)
 INSERT IGNORE INTO s_TableLinkInf (SrcTbl, DesTbl, CmpExpr, YesSgl, LinkDsc, IsDefault) VALUES
   ('A01', 'A02', 'A01.A00=A02.A00', 0, '人员-职务', 1),
