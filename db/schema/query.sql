@@ -269,7 +269,8 @@ END //
 
 -- Runs the check templates of a review over the persons the user may see (UserRight: a query of a00),
 -- limited by the person-range join ryfanwei and the unit join Unitstr (both join clauses on A01, or
--- empty). One row per person and broken check template: the person (A00, 姓名, 单位名称, orderby),
+-- empty). One row per person and broken check template linked to an input template (s_Input_Template_xh_R,
+-- the checks the template picker offers): the person (A00, 姓名, 单位名称, orderby),
 -- epcount (how many rows that person has), the template (TemplateID, maintable, templatedesc, errdsc:
 -- its description followed by a comma, as the caller cuts it at the last comma; empty when it has none),
 -- isremind, the input template that mends it (inputtemplateid, name, url) and the suggestion recorded
@@ -311,7 +312,7 @@ BEGIN
     'case when e.IsRemind = 1 then ''true'' else ''false'' end as isremind, isnull(xr.inputTemplateID, '''') as inputtemplateid, ',
     'isnull(it.TemplateName, '''') as name, isnull(it.URL, '''') as url, isnull(dc.suggestion, '''') as suggestion ',
     'from (', q, ') e inner join A01 on A01.A00 = e.A00 inner join BAP_QUERY_TEMPLATE t on t.TemplateID = e.TemplateID ',
-    'left join s_Input_Template_xh_R xr on xr.xhtemplateid = e.TemplateID left join s_Input_Template it on it.InputTemplateID = xr.inputTemplateID ',
+    'inner join s_Input_Template_xh_R xr on xr.xhtemplateid = e.TemplateID left join s_Input_Template it on it.InputTemplateID = xr.inputTemplateID ',
     'left join BAP_DATACHECK_REMIND dc on dc.a00 = e.A00 and dc.templateid = e.TemplateID ',
     'order by A01.A0101, e.A00, inputtemplateid');
 END //
