@@ -312,11 +312,12 @@ namespace Query.Tests
         }
 
         [Fact]
-        public void ReviewOverASavedSuperQueryListsThePersonsInRangeWithTheirErrors()
+        public void ReviewOverASavedSuperQueryListsThePersonsInRangeWithTheirReasonsAndSavesTheirCount()
         {
             CookieContainer jar = Site.LogOn();
             const string check = "0a0e0001-0000-4000-8000-000000000002";   // seeded check template 未填出生日期 (出生日期未填写)
-            string p = Name("审"), other = Name("外"), a = Db.Key(), b = Db.Key(), c = Db.Key(), range = null;
+            const string unlinked = "0a0e0001-0000-4000-8000-000000000003";   // 全部人员: no input template mends it, so the review skips it
+            string p = Name("审"), other = Name("外"), a = Db.Key(), b = Db.Key(), c = Db.Key(), range = null, reviewid = null;
             try
             {
                 Db.Person(a, p + "无生日", null);
@@ -325,21 +326,34 @@ namespace Query.Tests
                 // the range: a super query saved as a template, its condition in T-SQL (isnull)
                 range = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&GroupID=A&TemplateName=" + p + "&TemplateType=0a0e0000-0000-4000-8000-000000000002&DisplayTemplateID=" + Db.Display
                     + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
-                string review = "option=add&templateid=" + range + "&xhtemplateid=" + check + "&remindinfo=0&name=" + Uri.EscapeDataString(p);
+                string review = "option=add&templateid=" + range + "&xhtemplateid=" + check + "," + unlinked + "&remindinfo=0,0&name=" + Uri.EscapeDataString(p);
                 Assert.Contains("审核类型成功", Site.Send("/query/S_Review_Action.do", review, jar));
                 Assert.Contains("存在名称相同的审核类型", Site.Send("/query/S_Review_Action.do", review, jar));   // the same name again: not saved
                 Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from s_review where Name = @p0", p)));
                 Match run = Regex.Match(Site.Send("/query/S_Review_Action.do?option=list", null, jar),
                     "<td>" + p + "</td>.*?name=\"reviewid\" value=\"([^\"]+)\".*?name=\"tsql\" value=\"([^\"]*)\"", RegexOptions.Singleline);
                 Assert.Contains("isnull(", run.Groups[2].Value);
-                string page = Site.Send("/query/CheckAllTemplateAction.do", "showType=show&reviewid=" + run.Groups[1].Value + "&tsql=" + Uri.EscapeDataString(WebUtility.HtmlDecode(run.Groups[2].Value)), jar);
+                reviewid = run.Groups[1].Value;
+                string fields = "reviewid=" + reviewid + "&tsql=" + Uri.EscapeDataString(WebUtility.HtmlDecode(run.Groups[2].Value));
+                string page = Site.Send("/query/CheckAllTemplateAction.do", "showType=show&" + fields, jar);
                 Assert.Contains("<td>" + p + "无生日</td><td></td><td>·出生日期未填写</td>", page);
                 Assert.Contains("错误数 <span id=\"errorcount\">1</span>", page);
                 Assert.DoesNotContain(p + "有生日", page);
                 Assert.DoesNotContain(other, page);
+                // the row's 原因 link shows the check's condition tested on the person
+                string reason = WebUtility.HtmlDecode(Regex.Match(page, "href=\"(/query/getIncludeReasonAction.do[^\"]+)\"").Groups[1].Value);
+                Assert.Contains("<td>出生日期未填写</td><td>A01.A0107 is null</td><td>是</td>", Site.Send(reason, null, jar));
+                // 保存统计 posts the same range: one person, one error; once a day
+                Assert.Contains("<form method=\"post\" action=\"/query/ReviewSaveAction.do\"><input type=\"hidden\" name=\"reviewid\" value=\"" + reviewid + "\"><input type=\"hidden\" name=\"tsql\" value=\"" + run.Groups[2].Value + "\">",
+                    Site.Send("/query/S_Review_Action.do?option=list", null, jar));
+                Assert.Contains("保存成功", Site.Send("/query/ReviewSaveAction.do", fields, jar));
+                Assert.Equal("1/1", Db.Exec("select concat(s.PersonNo, '/', s.ErrNo) from bap_datacheck_YWStat s join bap_datacheck_YWStat_R r on r.ID = s.R_reviewID where r.ReviewID = @p0 and s.Dmcod = 'all'", reviewid));
+                Assert.Contains("保存信息已经存在", Site.Send("/query/ReviewSaveAction.do", fields, jar));
             }
             finally
             {
+                Db.Exec("delete from bap_datacheck_YWStat where R_reviewID in (select ID from bap_datacheck_YWStat_R where ReviewID = @p0)", reviewid ?? "");
+                Db.Exec("delete from bap_datacheck_YWStat_R where ReviewID = @p0", reviewid ?? "");
                 Db.Exec("delete from s_Review_Template_R where Reviewid in (select Reviewid from s_review where Name = @p0)", p);
                 Db.Exec("delete from s_review where Name = @p0", p);
                 ResultExportAndSuperQueryTests.DropTemplate(range);
