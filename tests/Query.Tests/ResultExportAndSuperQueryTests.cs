@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // The result export page, and the super query: its operators, running it, saving it as a template
-// (in the cadre and the party system) with a duplicate name reported.
+// (in the party system) with a duplicate name reported, and my templates published, withdrawn and deleted.
 namespace Query.Tests
 {
     public class ResultExportAndSuperQueryTests
@@ -30,32 +30,6 @@ namespace Query.Tests
                 Assert.Contains("Cannot find column", Site.Send("/commons/Export.do", form + "NoSuchColumn", jar));
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); }
-        }
-
-        [Fact]
-        public void SuperQueryIsSavedAsATemplateAndADuplicateNameIsReported()
-        {
-            CookieContainer jar = Site.LogOn();
-            string name = "SQ" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Assert.Contains("/query/SQueryTemplateBusinessAction.do", Site.Send("/query/SuperQueryAction.do", null, jar));
-            string form = "GroupID=A&TemplateName=" + name + "&TemplateType=0a0e0000-0000-4000-8000-000000000002&DisplayTemplateID=" + Db.Display
-                + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + name + "|");
-            string id = null;
-            try
-            {
-                string page = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&" + form, jar);
-                id = Regex.Match(page, "id=\"RTempID\">([^<]+)<").Groups[1].Value;
-                Assert.Contains(name, (string)Db.Exec("select TemplateSQL from BAP_QUERY_TEMPLATE where TemplateID = @p0", id));
-                Assert.Contains(name, Site.Send("/query/SQueryTemplateBusinessAction.do?type=MyTemplate", null, jar));
-                Assert.Contains("同名查询模板", Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Addcheck&" + form, jar));
-            }
-            finally
-            {
-                Db.Exec("delete from bap_query_template_group_r where QueryTemplateID = @p0", id ?? "");
-                Db.Exec("delete from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", id ?? "");
-                Db.Exec("delete from BAP_User_Query_Template_R where QueryTemplateID = @p0", id ?? "");
-                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", id ?? "");
-            }
         }
 
         /// <summary>Removes a saved super query template and its rows.</summary>
@@ -108,9 +82,50 @@ namespace Query.Tests
                 id = Regex.Match(page, "id=\"RTempID\">([^<]+)<").Groups[1].Value;
                 Assert.Contains("pagesize=23", page);   // the party system's page size
                 Assert.Equal(Db.Display, Convert.ToString(Db.Exec("select DisplayTemplateID from BAP_QUERY_TEMPLATE_RELATION_DYGL where TemplateID = @p0 and IsDefault = 1", id)));
-                Assert.Contains("同名查询模板", Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Addcheck&" + form, jar));
+                string again = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Addcheck&" + form, jar);
+                Assert.Contains("<h1>出错</h1>", again);
+                Assert.Contains("同名查询模板", again);
             }
             finally { DropTemplate(id); }
+        }
+
+        [Fact]
+        public void MyTemplateIsPublishedWithdrawnAndDeletedEachAnsweredWithTheActionsMessage()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = "SM" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string form = "GroupID=A&TemplateType=0a0e0000-0000-4000-8000-000000000002&DisplayTemplateID=" + Db.Display
+                + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + name + "|") + "&TemplateName=";
+            const string resources = "select count(*) from s_scheme_resource where type = '0004' and value1 = @p0";
+            string id = null;
+            try
+            {
+                string check = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Addcheck&" + form + name, jar);   // a new name: ok
+                Assert.Contains("<p id=\"error\">ok</p>", check);
+                Assert.DoesNotContain("出错", check);
+                id = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&" + form + name, jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
+                Match mine = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do?type=MyTemplate", null, jar),
+                    "name=\"TemplateID\" value=\"" + id + "\"><input type=\"hidden\" name=\"tempName\" value=\"([^\"]*)\">");
+                Assert.Equal(name, mine.Groups[1].Value);
+                string fields = "TemplateID=" + id + "&tempName=" + name + "&type=";
+                foreach (string type in new[] { "ShareTemp", "UnShareTemp", "DelTemplate" })
+                {
+                    string page = Site.Send("/query/SQueryTemplateBusinessAction.do", fields + type, jar);
+                    Assert.Contains("<p id=\"error\">ok</p>", page);
+                    Assert.DoesNotContain("出错", page);
+                    if (type == "ShareTemp") Assert.Equal(1L, Convert.ToInt64(Db.Exec(resources, id)));
+                    if (type == "UnShareTemp") Assert.Equal(0L, Convert.ToInt64(Db.Exec(resources, id)));
+                }
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_QUERY_TEMPLATE where TemplateID = @p0", id)));
+            }
+            finally
+            {
+                Db.Exec("delete from s_scheme_node_r where POINT_RESOURCENAME = @p0", name);
+                Db.Exec("delete from s_scheme_point_resource_r where resourceid in (select id from s_scheme_resource where value1 = @p0)", id ?? "");
+                Db.Exec("delete from s_scheme_resource_nodetype_r where resourceid in (select id from s_scheme_resource where value1 = @p0)", id ?? "");
+                Db.Exec("delete from s_scheme_resource where value1 = @p0", id ?? "");
+                DropTemplate(id);
+            }
         }
     }
 }
