@@ -18,13 +18,15 @@ INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLeng
   ('d4d00000-0000-4000-8000-000000000002', 'D01', 'D0101', '组织名称', 'C', 200, 0),
   ('d4d00000-0000-4000-8000-000000000003', 'D01', 'D0104', '组织简称', 'C', 200, 0),
   ('d4d00000-0000-4000-8000-000000000004', 'D01', 'D0121', '组织类别', 'C', 20, 0);
-INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
-  SELECT ID, 2000 FROM s_FieldsDefine WHERE ID LIKE 'd4_00000-0000-4000-8000-%';
-INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
-  SELECT ID, 1011 FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
+-- each field's row in a system has its own ID, the one field rights name: the field's id with the system number
+-- as its third group
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID)
+  SELECT ID, 2000, INSERT(ID, 15, 4, 2000) FROM s_FieldsDefine WHERE ID LIKE 'd4_00000-0000-4000-8000-%';
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID)
+  SELECT ID, 1011, INSERT(ID, 15, 4, 1011) FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
 -- (the party module's cadre-version export lists the info sets of system 1013)
-INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
-  SELECT ID, 1013 FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID)
+  SELECT ID, 1013, INSERT(ID, 15, 4, 1013) FROM s_FieldsDefine WHERE ID LIKE 'd4a00000-0000-4000-8000-%' OR ID LIKE 'd4b00000-0000-4000-8000-%';
 -- the columns the cadre submission package (059 ZENVEREXExportDown, Tables\<TBLCOD>.xml) carries
 INSERT IGNORE INTO S_INPUT_OUTPUT_XML (TBLCOD, FLDCOD, porder) VALUES
   ('A01', 'A00', 1), ('A01', 'A0101', 2), ('A01', 'A0104', 3), ('A01', 'BJXA0109', 4), ('B01', 'B00', 1), ('B01', 'B0101', 2);
@@ -47,5 +49,5 @@ INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLeng
   ('d4a12000-0000-4000-8000-000000000003', 'A12', 'A1217', '出国（境）事由', 'C', 200, 0),
   ('d4a12000-0000-4000-8000-000000000004', 'A12', 'BJXA1212', '所去地区', 'C', 200, 0),
   ('d4a12000-0000-4000-8000-000000000005', 'A12', 'BJXA1201', '国家（地区）代码', 'C', 200, 0);
-INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID)
-  SELECT ID, s.SystemID FROM s_FieldsDefine, (SELECT 1011 SystemID UNION SELECT 1013) s WHERE ID LIKE 'd4a12000-0000-4000-8000-%';
+INSERT IGNORE INTO S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID)
+  SELECT ID, s.SystemID, INSERT(ID, 15, 4, s.SystemID) FROM s_FieldsDefine, (SELECT 1011 SystemID UNION SELECT 1013) s WHERE ID LIKE 'd4a12000-0000-4000-8000-%';

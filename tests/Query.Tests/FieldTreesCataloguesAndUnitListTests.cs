@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using Xunit;
 
-// The condition-field trees and the role field rights they follow, info sets by group, common queries
+// The condition-field trees and the role field rights they follow (a seeded info set granted whole), info sets by group, common queries
 // run from the catalogue, display templates deleted together, chosen persons checked, the super
 // query's type tree and the unit list on the seed.
 namespace Query.Tests
@@ -199,6 +199,28 @@ namespace Query.Tests
                 Db.Exec("delete from S_FieldDefine_SysID where ID = @p0", id);
                 Db.Exec("delete from s_FieldsDefine where ID = @p0", id);
                 Db.Exec("delete from s_infsetdefine where TblCod = @p0", tbl);
+            }
+        }
+
+        [Fact]
+        public void SeededInfoSetGrantedWholeGivesTheRoleEachOfItsFields()
+        {
+            CookieContainer jar = Site.LogOn();
+            string sets = "/user/s_InfsetDefine_Manage_Action.do?id=" + AdminRole + "&systemid=2000";
+            string before = Convert.ToString(Db.Exec("select group_concat(Rid) from Bap_Role_FieldsDefine_R where RoleID = @p0", AdminRole));
+            const string fields = " from S_FieldDefine_SysID s join s_FieldsDefine f on f.ID = s.S_FieldDefineID where f.TblCod = 'A01' and s.SystemID = 2000";
+            try
+            {
+                Assert.Contains("人员基本信息（A01）部分字段未授予", Site.Send(sets, null, jar));   // the party system's person fields
+                string saved = Site.Send("/user/s_InfsetDefine_Manage_Action.do", "id=" + AdminRole + "&systemid=2000&group_true=A01", jar);
+                Assert.Contains("人员基本信息（A01）字段全部授予", saved);
+                Assert.Equal(Convert.ToInt64(Db.Exec("select count(*)" + fields)),
+                    Convert.ToInt64(Db.Exec("select count(*) from Bap_Role_FieldsDefine_R r where r.RoleID = @p0 and r.RightValue = 1 and r.FieldID in (select s.ID" + fields + ")", AdminRole)));
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from Bap_Role_FieldsDefine_R where RoleID = @p0 and FieldID is null", AdminRole)));
+            }
+            finally
+            {
+                Db.Exec("delete from Bap_Role_FieldsDefine_R where RoleID = @p0 and find_in_set(Rid, @p1) = 0", AdminRole, before);
             }
         }
     }
