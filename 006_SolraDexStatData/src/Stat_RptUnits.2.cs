@@ -59,10 +59,10 @@ namespace SolraDex.Stat.Data
             }
             return list;
         }
-        public IList GetPagebyParentUid(int pageno, int pagesize, string ParentUid, ref int total)
+        public IList GetPagebyParentUid(int pageno, int pagesize, string ParentUid, ref int total, string nodeid, string systemid)
         {
             DataTable table;
-            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='" + Escape(ParentUid) + "' and dmparentlev='1' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select pid from Stat_RptNodeState)) order by uorder"; 
+            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='" + Escape(ParentUid) + "' and dmparentlev='1' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select pid from Stat_RptNodeState where nodeid='" + Escape(nodeid) + "' and systemid='" + Escape(systemid) + "')) order by uorder"; 
              table = DataSource.ExecuteQuery(strsql);
             total = table.Rows.Count;
             IList list = new ArrayList(pagesize);
@@ -275,9 +275,9 @@ namespace SolraDex.Stat.Data
         /// 取一级战区或一级地区或一级院系
         /// </summary>
         /// <returns></returns>
-        public DataTable GetTopUnit(string SystemID)
+        public DataTable GetTopUnit(string SystemID, string NodeId)
         {
-            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='{00000000-0000-0000-0000-000000000000}' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select Pid from Stat_RptNodeState where SystemId='" + Escape(SystemID) + "')) order by uorder";
+            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='{00000000-0000-0000-0000-000000000000}' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select Pid from Stat_RptNodeState where SystemId='" + Escape(SystemID) + "' and NodeId='" + Escape(NodeId) + "')) order by uorder";
 
 
 
@@ -300,10 +300,10 @@ namespace SolraDex.Stat.Data
 
         //取得子节点
 
-        public DataTable GetChilds(string parentid)
+        public DataTable GetChilds(string parentid, string nodeid, string systemid)
         {
 
-            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='"+Escape(parentid) +"' and dmparentlev='1' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select pid from Stat_RptNodeState)) order by uorder";
+            string strsql = "SELECT * FROM Stat_RptUnits left join Stat_RptUnits_Hiber on Stat_RptUnits.Uid=Stat_RptUnits_Hiber.DmCod where Stat_RptUnits_Hiber.DmParentCod='"+Escape(parentid) +"' and dmparentlev='1' and Stat_RptUnits.uid in (select uid from Stat_RptUnits_Periods_R where pid =(select pid from Stat_RptNodeState where nodeid='"+Escape(nodeid) +"' and systemid='"+Escape(systemid)+"')) order by uorder";
             
             return DataSource.ExecuteQuery(strsql);
         }

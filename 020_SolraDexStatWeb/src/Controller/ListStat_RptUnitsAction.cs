@@ -24,6 +24,7 @@ namespace SolraDex.Stat.Web.Controller
 			Stat_RptUnitsDAO dao = new Stat_RptUnitsDAO( );
 			// 封装变量定义
             string systemid = HttpContext.Current.Session["SYSTEM_ID"] + "";
+            string nodeid = HttpContext.Current.Session["NODE_ID"] + "";
 			string ParentUid="";
 			if(request["Uid"]!=null)
 			{
@@ -31,7 +32,7 @@ namespace SolraDex.Stat.Web.Controller
 			}
 			if(ParentUid=="")
 			{
-				DataTable dt=dao.GetTopUnit(systemid);
+				DataTable dt=dao.GetTopUnit(systemid, nodeid);
 				ParentUid = dt.Rows[0]["uid"].ToString();
 			}
             form.Ctx.Put("ParentUid", ParentUid);   
@@ -55,7 +56,7 @@ namespace SolraDex.Stat.Web.Controller
 			    if(ParentUid=="")
 				    list = dao.GetPage( pageno, pagesize, ref totalrow );
                 else
-				    list = dao.GetPagebyParentUid(pageno, pagesize, ParentUid, ref totalrow );
+				    list = dao.GetPagebyParentUid(pageno, pagesize, ParentUid, ref totalrow, nodeid, systemid);
 				form.Ctx.Put("sort", "desc");
 			}
 			else {

@@ -75,7 +75,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 {
                     //获取指定节点的子节点
                     IList ls = new ArrayList();
-                    DataTable temp = dao.GetChilds(ParentUid);
+                    DataTable temp = dao.GetChilds(ParentUid, NodeId, SystemID);
                     if (temp.Rows.Count > 0)
                     {
                         foreach (DataRow dr in temp.Rows)

@@ -31,7 +31,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             }
             else
             {
-                form.Ctx.Put("nodes", dao.GetChilds(ParentUid));
+                form.Ctx.Put("nodes", dao.GetChilds(ParentUid, NodeId, SystemID));
             }
 
             form.Ctx.Put("dao", dao);
