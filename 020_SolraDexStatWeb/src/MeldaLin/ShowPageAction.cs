@@ -42,6 +42,9 @@ namespace SolraDex.Stat.Web.MeldaLin
                     "select Uid, Tid, RelRid, RowId, ColId, ShenHeDesc, ShenHeDescOne, ValCmd from [Stat_RptFeedbackInfo" + cid.Replace("]", "]]") + "] where Uid=@p0 and Tid=@p1 order by RelRid, RowId, ColId",
                     new System.Data.SqlClient.SqlParameter("@p0", dwuid), new System.Data.SqlClient.SqlParameter("@p1", request["tid"] ?? "")).Tables[0]);
                 form.Ctx.Put("feedbackCmds", DataSource.ExecuteQuery("select DmCod, DmCpt from Stat_RptFeedbackCmdInfo where DmType=1 order by DmCod"));
+                // The unit's stored workbook of the template (xmlDoc), as the print action's xmldata answer gives it, for the entry form.
+                new Print.PrintOutNew().Execute(new HttpRequest("", request.Url.ToString(), "forward=xmldata&theKong=noKong&theCover=noCover&theZhiBiao=noZhiBiao&TidsHasZhiBiao=&theType=T&flag=0&theUid="
+                    + HttpUtility.UrlEncode(dwuid) + "&theCid=" + HttpUtility.UrlEncode(cid) + "&theGid=" + HttpUtility.UrlEncode(request["gid"] ?? "") + "&theTid=" + HttpUtility.UrlEncode(request["tid"] ?? "")), response, form, mapping);
             }
             return mapping.FindForward("success");
         }
