@@ -29,9 +29,6 @@ namespace SolraDex.Stat.Web.DingZhi
             scrCompt = scrCompt.Replace("\r\n", "@");
             rglPrTem.Compt = scrCompt;
             rglrPrTemDAO.Update(rglPrTem, tid);
-            
-            response.Write(responseString);
-            response.End();
 
             return mapping.FindForward("success");
         }

@@ -81,8 +81,6 @@ namespace SolraDex.Stat.Web.MeldaLin
 						}
 					}
 				}
-				response.Write("success");
-				response.End();
 				return mapping.FindForward("sencond");
 			}
 		}
