@@ -1,9 +1,11 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Receiving a lower node's package from the receive page, one at a time or several at once, and printing:
+// A unit's own package from its report page; receiving a lower node's package from the receive page, one at a time
+// or several at once; and printing:
 // a template from the page that shows it, and the reports and descriptions of several units.
 namespace Stat.Tests
 {
@@ -38,6 +40,27 @@ namespace Stat.Tests
                 Db.Drop(tid, lower[3]);
                 Db.DropNode(lower);
             }
+        }
+
+        [Fact]
+        public void ReportPagesUnitDownloadPacksThatUnitAlone()
+        {
+            string tid = Db.Template("本单位包表"), uid = Db.Unit("本单位包单位", Db.Top, tid), lower = Db.Unit("本单位包下级", uid, tid);
+            try
+            {
+                string link = Regex.Match(Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid), "href=\"(/stat/DownloadSDAction.do[^\"]+)\">下载本单位数据<").Groups[1].Value;
+                string path = Regex.Match(Site.Get(WebUtility.HtmlDecode(link)), "(/modules/stat/doc/[^<]+?\\.zip)").Groups[1].Value;
+                using (WebClient web = new WebClient())
+                using (var zip = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(web.DownloadData(Site.Url + Uri.EscapeUriString(path)))))
+                    foreach (string table in new[] { "Stat_RptUnits.xml", "Stat_RptUnits_Hiber.xml" })
+                    {
+                        string xml = new System.IO.StreamReader(zip.Entries.First(e => e.FullName.EndsWith("/" + table)).Open()).ReadToEnd();
+                        Assert.Contains(uid, xml);
+                        Assert.DoesNotContain(lower, xml);
+                        Assert.DoesNotContain(Db.Top + "</DmCod>", xml);
+                    }
+            }
+            finally { Db.Drop(tid, uid, lower); }
         }
 
         [Fact]

@@ -78,7 +78,12 @@ namespace Stat.Tests
             string tid = Db.Template("指标表");
             try
             {
-                Site.Post("/stat/SaveCellReferAction.do", "tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&rid=1&row=3&col=3&content=[1,1]*2&Info=两倍");
+                string keys = "tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&rid=1&row=3&col=3&Info=两倍";
+                string blank = Site.Post("/stat/SaveCellReferAction.do", keys + "&content=");
+                Assert.Contains("没有填写公式", blank);
+                Assert.DoesNotContain("已保存", blank);
+                // the result page says what was stored
+                Assert.Contains("已保存区域 1 行 3 列 3 的指标：[1,1]*2", Site.Post("/stat/SaveCellReferAction.do", keys + "&content=" + Uri.EscapeDataString("[1,1]*2")));
                 Assert.Equal("[1,1]*2", Db.Query("select ComptEqual from Stat_RptDataDfn where Tid = @p0 and RowId = 3 and ColId = 3", tid).Rows[0][0]);
                 // the cell is named by its place on the sheet, inside area 1
                 string page = Site.Get("/stat/CellReferAction.do?Tid=" + tid + "&cid=" + Db.Cid + "&gid=" + Db.Gid + "&sheet=0&row=3&col=3");
@@ -103,35 +108,23 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void ReportPagesEntryFormPostsAWorkbookThatIsSaved()
+        public void ReportPagesEntryFormStartsFromTheStoredWorkbookSoAnEditedRowKeepsTheOthers()
         {
             string tid = Db.Template("页面填报表");
             string uid = Db.Unit("页面填报单位", Db.Top, tid);
             try
             {
+                Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), Book(3, 2, "12", 4, 3, "2.25"));
                 string page = Site.Get("/stat/ShowPageAction.do?UID=" + uid + "&CID=" + Db.Cid + "&gid=" + Db.Gid + "&tid=" + tid);
                 Match form = Regex.Match(page, "<textarea name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline);
-                // a text/plain form sends name=value; a text that is no number is not stored
-                string cells = new Regex("<Data>0</Data>").Replace(form.Groups[2].Value, "<Data>7</Data>", 1).Replace("<Data>0</Data>", "<Data>七</Data>");
+                Assert.Contains("<Row Index='3'><Cell Index='2'><Data Type='Number'>12</Data></Cell></Row>", form.Groups[2].Value);
+                // row 4 edited, with a text that is no number (not stored) added; a text/plain form sends name=value
+                string cells = form.Groups[2].Value.Replace(">2.25</Data></Cell>", ">5</Data></Cell><Cell Index='2'><Data>七</Data></Cell>");
                 string body = WebUtility.HtmlDecode(form.Groups[1].Value) + "=" + WebUtility.HtmlDecode(cells);
                 Assert.Contains("id=\"result\">success<", Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), body, "text/plain"));
-                Assert.Equal("1,1=7/0", Db.Cells(uid, tid));
+                Assert.Equal("1,1=12/0 2,2=5/0", Db.Cells(uid, tid));
             }
             finally { Db.Drop(tid, uid); }
-        }
-
-        [Fact]
-        public void CheckFormulaIsVerifiedAndSaved()
-        {
-            string tid = Db.Template("审核表");
-            try
-            {
-                Assert.Contains("没有比较符", Site.Post("/stat/VerifyCheckAction.do", "TextPageNum=1&Check=1%2B2"));
-                Site.Post("/stat/SaveCheckInfoAction.do", "curTid=" + tid + "&TextPageNum=2&Check=1%3E%3D2%23&CheckDsc=第一行不小于第二行%23&CheckType=0%23");
-                DataRow row = Db.Query("select CheckScope, CheckType, CheckCdt from Stat_RptCheckCdt where Tid = @p0", tid).Rows[0];
-                Assert.Equal(new object[] { "1", "1", "1>=2" }, row.ItemArray);
-            }
-            finally { Db.Drop(tid); }
         }
 
         [Fact]
@@ -260,7 +253,7 @@ namespace Stat.Tests
                 string box = "name=\"CheckedStr\" value=\"" + Db.Cid + "\"";
                 Assert.Contains(box + "> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
                 // an empty entry in the list is passed over
-                Assert.Equal("success", Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid, "CheckedStr", Db.Cid + ","));
+                Assert.Equal("redirect:/stat/CatalogToPeriodsAction.do?Pid=" + pid, Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid, "CheckedStr", Db.Cid + ","));
                 Assert.Equal("2026年度统计", Db.Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Pid = @p0", pid));
                 Assert.Contains(box + " checked> 2026</label>", Site.Get("/stat/CatalogToPeriodsAction.do?Pid=" + pid));
                 Site.Post("/stat/CatalogToPeriodsAction.do", "action", "save", "Pid", pid);
@@ -271,21 +264,6 @@ namespace Stat.Tests
                 Db.Exec("delete from Stat_RptPeriodsCatalog_R where Pid = @p0", pid);
                 Db.Exec("delete from Stat_RptNodePeriods where Pid = @p0", pid);
             }
-        }
-
-        [Fact]
-        public void SavedDataLoadsBackAsTheEntryWorkbook()
-        {
-            string tid = Db.Template("回显表");
-            string uid = Db.Unit("回显单位", Db.Top, tid);
-            try
-            {
-                Site.PostXml("/stat/SaveAction.do?" + Keys(uid, tid), Book(3, 2, "12", 4, 3, "2.25"));
-                string xml = Site.Get("/stat/PrintOutNew.do?forward=xmldata&theKong=noKong&theCover=noCover&theZhiBiao=noZhiBiao&theType=T&flag=0&theUid=" + uid + "&theCid=" + Db.Cid + "&theGid=" + Db.Gid + "&theTid=" + tid);
-                Assert.Contains("<Row Index='3'><Cell Index='2'><Data Type='Number'>12</Data></Cell></Row>", xml);
-                Assert.Contains("<Row Index='4'><Cell Index='3'><Data Type='Number'>2.25</Data></Cell></Row>", xml);
-            }
-            finally { Db.Drop(tid, uid); }
         }
 
         [Fact]

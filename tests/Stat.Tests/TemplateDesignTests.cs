@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -55,11 +56,16 @@ namespace Stat.Tests
             {
                 Assert.Contains("action=\"/stat/SaveCheckInfoAction.do\"", Site.Get("/stat/DefineCheckAction.do?curTid=" + tid));
                 Assert.Contains("没有比较符", Site.Post("/stat/VerifyCheckAction.do", "Check", "1+2#", "TextPageNum", "2"));
-                Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "1>=2#2=3#", "CheckDsc", "甲#乙#", "CheckType", "0#3#", "TextPageNum", "3");
+                // the result page says what was stored; an empty form stores none and the old ones are gone
+                Assert.Contains("已保存本表的审核公式：1>=2#2=3#", Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "1>=2#2=3#", "CheckDsc", "甲#乙#", "CheckType", "0#3#", "TextPageNum", "3"));
                 string page = Site.Get("/stat/DefineCheckAction.do?curTid=" + tid);
                 Assert.Contains("<td>2</td><td>4</td><td>2=3</td><td>乙</td>", page);
                 Assert.Contains("value=\"0#3#\"", page);
                 Assert.DoesNotContain("System.Data.DataRow", page);
+                string empty = Site.Post("/stat/SaveCheckInfoAction.do", "curTid", tid, "Check", "", "CheckDsc", "", "CheckType", "", "TextPageNum", "1");
+                Assert.Contains("没有存入审核公式", empty);
+                Assert.DoesNotContain("已保存", empty);
+                Assert.Null(Db.Scalar("select CheckCdt from Stat_RptCheckCdt where Tid = @p0", tid));
             }
             finally { Db.Drop(tid); }
         }
@@ -71,8 +77,12 @@ namespace Stat.Tests
             try
             {
                 Assert.Contains("action=\"/stat/SaveComptAction.do\"", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
-                Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,2]=[1,1]+[1,2]");
-                Assert.Contains(">[2,2]=[1,1]+[1,2]</textarea>", Site.Get("/stat/DefineComptAction.do?curTid=" + tid));
+                // the save leads back to the page, which reads the stored formulas
+                Assert.Equal("redirect:/stat/DefineComptAction.do?curTid=" + tid, Site.Post("/stat/SaveComptAction.do", "curTid", tid, "UserContent", "[2,2]=[1,1]+[1,2]\r\n[2,1]=[1,1]-[1,2]"));
+                string page = Site.Get("/stat/DefineComptAction.do?curTid=" + tid);
+                Assert.Contains(">[2,2]=[1,1]+[1,2]&#10;[2,1]=[1,1]-[1,2]</textarea>", page);
+                // the check form sends the formulas as the check reads them, which passes two good ones
+                Assert.Equal("", Site.Post("/stat/CheckComptAction.do", "CheckCompt", WebUtility.HtmlDecode(Regex.Match(page, "name=\"CheckCompt\"[^>]* value=\"([^\"]*)\"").Groups[1].Value)));
                 Assert.Contains("没有比较符", Site.Post("/stat/CheckComptAction.do", "CheckCompt", "[1,1]+[1,2]"));
                 // computed cells are marked by area, row and column, a repeated formula once
                 Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,1]=[1,1]+[1,2]\r\n[2,2]=[1,2]-[2,1]\r\n[2,1]=[1,1]+[1,2]");

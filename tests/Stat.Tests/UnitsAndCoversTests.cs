@@ -6,7 +6,7 @@ using System.Text;
 using Xunit;
 
 // Units and covers from their pages: organisations made units, new units placed and renamed, units edited from
-// the list and the tree, and covers saved and filled; on rows made here and removed again.
+// the list and the tree with their stored fields, and covers saved and filled; on rows made here and removed again.
 namespace Stat.Tests
 {
     public class UnitsAndCoversTests
@@ -81,26 +81,23 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void UnitIsEditedFromTheUnitListAndFromTheUnitTree()
+        public void UnitInformationFromTheUnitTreeShowsTheStoredFieldsAndASaveKeepsTheOnesNotChanged()
         {
             string tid = Db.Template("修改单位表"), uid = Db.Unit("修改单位", Db.Top, tid);
             try
             {
-                Assert.Contains("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid, Site.Get("/stat/ListStat_RptUnitsAction.do?ParentUid=" + Db.Top));
-                string page = Site.Get("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid + "&ParentUid=" + Db.Top);
+                Db.Exec("update Stat_RptUnits set Tel = '6601', UnitCode = '1100-01' where Uid = @p0", uid);
+                Assert.Contains("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid, Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=" + Db.Top));
+                string link = System.Text.RegularExpressions.Regex.Match(Site.Get("/stat/UnitsTreeAction.do?parentid=" + Db.Top), "href=\"([^\"]*bap_sys_id=" + uid + "[^\"]*)\">单位信息<").Groups[1].Value;
+                string page = Site.Get(WebUtility.HtmlDecode(link));
+                Assert.Contains("name=\"Tel\" value=\"6601\"", page);
                 var fields = new System.Collections.Generic.List<string>();
                 foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "name=\"([^\"]+)\" value=\"([^\"]*)\""))
-                    fields.AddRange(new[] { m.Groups[1].Value, m.Groups[1].Value == "Tel" ? "6601" : WebUtility.HtmlDecode(m.Groups[2].Value) });
-                Site.Post("/stat/UpdateStat_RptUnitsAction.do", fields.ToArray());
-                Assert.Equal(new object[] { 9, "修改单位", "修改单位", "6601", 1 }, Db.Query("select Uorder, Name, RptName, Tel, UnitType from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
-
-                Assert.Contains("/stat/UnitEditAction.do?txtUid=" + uid, Site.Get("/stat/UnitsTreeAction.do?parentid=" + Db.Top));
-                long units = Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptUnits"));
-                // a form without a name saves nothing
-                Site.Post("/stat/UnitEditAction.do", "txtUid", uid, "Name", "", "Rptname", "无名");
-                Site.Post("/stat/UnitEditAction.do", "txtUid", uid, "Name", "树上改名", "Rptname", "树上报名");
-                Assert.Equal(units, Convert.ToInt64(Db.Scalar("select count(*) from Stat_RptUnits")));
-                Assert.Equal(new object[] { "树上改名", "树上报名" }, Db.Query("select Name, RptName from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
+                    fields.AddRange(new[] { m.Groups[1].Value, m.Groups[1].Value == "Name" ? "树上改名" : WebUtility.HtmlDecode(m.Groups[2].Value) });
+                // the save leads back to the list of the unit's upper unit
+                Assert.Equal("redirect:/stat/ListStat_RptUnitsAction.do?Uid=" + Db.Top, Site.Post("/stat/UpdateStat_RptUnitsAction.do", fields.ToArray()));
+                Assert.Equal(new object[] { 9, "树上改名", "修改单位", "6601", "1100-01", 1 }, Db.Query("select Uorder, Name, RptName, Tel, UnitCode, UnitType from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
+                Assert.Contains("<h1>出错</h1>", Site.Get("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id="));
             }
             finally { Db.Drop(tid, uid); }
         }

@@ -3,7 +3,8 @@ using System.Data;
 using Xunit;
 
 // Units and periods from their pages: the units' order, organisations, chosen reports and their joint check,
-// the unit information check, and the period tree; on rows made here and removed again.
+// the unit information check, the unit lists and tree while other nodes have periods, and the period tree; on rows
+// made here and removed again.
 namespace Stat.Tests
 {
     public class UnitsAndPeriodsTests
@@ -93,10 +94,53 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void UnitInformationCheckIsReachedFromTheMainPage()
+        public void UnitInformationCheckPageCarriesTheUnitTypeIntoTheNewUnitForm()
         {
             Assert.Contains("/stat/ToEditUnitInfoAction.do?type=gb", Site.Get("/stat/statIndex.do"));
             Assert.Contains("name=\"utype\" value=\"2\"", Site.Get("/stat/ToEditUnitInfoAction.do?type=gb&utype=2"));
+        }
+
+        [Fact]
+        public void UnitListsAndTheUnitTreeAnswerWhileAnotherNodeHasACurrentPeriod()
+        {
+            string tid = Db.Template("两节点表"), a = Db.Unit("两节点上级", Db.Top, tid), b = Db.Unit("两节点下级", a, tid), node = Id();
+            Db.Exec("insert into Stat_RptNodeState (SystemID, NodeId, Pid) values (2015, @p0, @p1)", node, Id());
+            try
+            {
+                Assert.Contains("<td>两节点下级</td>", Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=" + a));
+                Assert.Contains("<li>两节点下级", Site.Get("/stat/UnitsTreeAction.do?parentid=" + a));
+                Assert.Contains("<td>两节点上级</td>", Site.Get("/stat/ListStat_RptUnitsAction.do"));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptNodeState where NodeId = @p0", node);
+                Db.Drop(tid, a, b);
+            }
+        }
+
+        [Fact]
+        public void UnitListLeadsToEachUnitsLowerUnitsAndPagesThroughThem()
+        {
+            string tid = Db.Template("分页表"), top = Db.Unit("分页上级", Db.Top, tid);
+            var units = new System.Collections.Generic.List<string> { top };
+            try
+            {
+                for (int i = 1; i <= 21; i++)
+                {
+                    units.Add(Db.Unit("分页下级" + i, top, tid));
+                    Db.Exec("update Stat_RptUnits set Uorder = @p1 where Uid = @p0", units[i], i);
+                }
+                units.Add(Db.Unit("分页再下级", units[1], tid));
+                string page = Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=" + top);
+                Assert.Contains("<td>分页下级20</td>", page);
+                Assert.DoesNotContain("<td>分页下级21</td>", page);
+                string next = System.Text.RegularExpressions.Regex.Match(page, "href=\"([^\"]*)\">下一页<").Groups[1].Value;
+                Assert.Contains("<td>分页下级21</td>", Site.Get("/stat/ListStat_RptUnitsAction.do" + System.Net.WebUtility.HtmlDecode(next)));
+                Assert.Contains("<td>分页再下级</td>", Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=" + units[1]));
+                Assert.Contains("href=\"/stat/ListStat_RptUnitsAction.do?Uid=" + units[1] + "\">下级单位<", page);
+                Assert.Contains("href=\"/stat/ListStat_RptUnitsAction.do?Uid=" + top + "\">返回列表<", Site.Get("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + units[1] + "&ParentUid=" + top));
+            }
+            finally { Db.Drop(tid, units.ToArray()); }
         }
 
         [Fact]
