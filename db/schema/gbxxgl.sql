@@ -625,7 +625,6 @@ ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS A01_Order VARCH
 CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
   MingCeID CHAR(36), B00 CHAR(36), A00 CHAR(36), OP_type VARCHAR(20), OP_value LONGTEXT, USERIP VARCHAR(50), KEY (B00));
--- end 11
 -- ==== Comparison with the standard database (比对) ====
 -- the standard copies of people (Bap_Compare_A01, matched to the formal record by A00) and their
 -- posts (Bap_Compare_A02); the comparison batches (the open one has IsCanUse 1, a saved one its
@@ -731,7 +730,6 @@ BEGIN
     WHERE b.A00 = A00;
 END //
 DELIMITER ;
--- end 12
 -- ==== Imports (任免表 .lrm files) ====
 DELIMITER //
 -- GBRM_RMDataInput(NodeID, ganburenzhi, guanlichushi, ganbushenfen, flag, strInfo): one person of
@@ -789,7 +787,6 @@ ALTER TABLE BJQEDutyFlow ADD COLUMN IF NOT EXISTS GroupID VARCHAR(50), ADD COLUM
 ALTER TABLE BAP_DataCheck_List_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST, MODIFY CheckDate DATETIME(3) AFTER ErrRecordID,
   MODIFY IsPass INT DEFAULT 0 AFTER CheckDate, ADD COLUMN IF NOT EXISTS NodeID CHAR(36) AFTER IsPass,
   ADD COLUMN IF NOT EXISTS temWH VARCHAR(200), MODIFY temWH VARCHAR(200) AFTER NodeID, MODIFY TemplateID CHAR(36) INVISIBLE;
--- end 15
 -- ==== Person and unit documents (个人/单位资料: folders and files under a person A00 or unit B00) ====
 ALTER TABLE DeptAndPersonFile ADD COLUMN IF NOT EXISTS FID VARCHAR(50), ADD COLUMN IF NOT EXISTS FName VARCHAR(500), ADD COLUMN IF NOT EXISTS NameExt VARCHAR(50),
   ADD COLUMN IF NOT EXISTS FilePath VARCHAR(1000), ADD COLUMN IF NOT EXISTS UploadUserID VARCHAR(36), ADD COLUMN IF NOT EXISTS UploadUserName VARCHAR(100),
@@ -820,7 +817,6 @@ CREATE TABLE IF NOT EXISTS B09_PeiZhi (
   CombinebB00 VARCHAR(300), KEY (B00));
 -- a post's kind (BJ120: 10 concurrent, 11 from the army) in the post configurations' person texts
 ALTER TABLE A02 ADD COLUMN IF NOT EXISTS BJXA0230 VARCHAR(50);
--- end 13
 -- ==== Units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
 
@@ -881,7 +877,6 @@ CREATE TABLE IF NOT EXISTS Stat_CollectTPData (TemplateID CHAR(36) NOT NULL, Nod
   RptData INT DEFAULT 0, PRIMARY KEY (TemplateID, NodeID, RelID));
 CREATE TABLE IF NOT EXISTS Stat_CollectTPContentDefine (TemplateID CHAR(36) NOT NULL, RelID INT NOT NULL, RowID INT DEFAULT 0, Con LONGTEXT,
   SqlWhere LONGTEXT, PRIMARY KEY (TemplateID, RelID));
--- end 14
 -- ==== The rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
 -- the sync of derived person rows (UpdateSYNAction) ====
 ALTER TABLE BJQEMeet ADD COLUMN IF NOT EXISTS MBeginTime DATETIME(3);

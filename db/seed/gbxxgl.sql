@@ -66,7 +66,6 @@ INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLeng
 
 -- Data checks: the finding the check page records itself (a photo file that is missing); it doesn't hold a person back from submission
 INSERT IGNORE INTO DataAudit_Type (RID, type, Name) VALUES ('a5577e4d-44d8-41f6-9aed-f91b89904ee6', '0', '照片文件缺失');
--- end 15
 
 -- Unit basic situation: a unit's texts (BJJB60, made by query.sql) and an office group's JB01 code (Bap_Groups, user.sql)
 -- (BJJB6026C: the unit's person-list SQL fragments as JSON [{type, sql}], JiBenQingKuangshowPersonFcAction)
@@ -78,7 +77,6 @@ ALTER TABLE BJJB60 ADD COLUMN IF NOT EXISTS BJJB6010 LONGTEXT, ADD COLUMN IF NOT
   ADD COLUMN IF NOT EXISTS BJJB6027 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6028 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6029 LONGTEXT,
   ADD COLUMN IF NOT EXISTS BJJB6030 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6048 LONGTEXT, ADD COLUMN IF NOT EXISTS BJJB6049 LONGTEXT;
 ALTER TABLE Bap_Groups ADD COLUMN IF NOT EXISTS JB01_Dmcod VARCHAR(50);
--- end 13
 
 -- PDA package: the folder the static pages are written to before they are zipped (PDAFileDownloadAction)
 INSERT IGNORE INTO s_Constant (CName, CValue, CDscp) VALUES ('PDAOUTPUTPATH', '/tmp/enterprise-pda/', 'PDA 数据包生成目录');

@@ -3,8 +3,7 @@ using System.Net;
 using Xunit;
 
 // Cadre web module (061) on the started site: the statistics reports' person functions, the data checks'
-// recheck, the appointment-form import's answer and the young cadres' record numbers. Rows a test adds get
-// fresh keys and are removed again.
+// recheck and the appointment-form import's answer. Rows a test adds get fresh keys and are removed again.
 namespace GBXXGLWeb.Tests
 {
     public class CadreReportsAndChecksTests
@@ -114,24 +113,6 @@ namespace GBXXGLWeb.Tests
             {
                 object a00 = Db.Exec("select A00 from A01 where A0101 = @p0", name);
                 if (a00 != null) foreach (string t in new[] { "A01", "A01_Node_R", "A01_Function", "BAP_OP_LOG" }) Db.Exec("delete from " + t + " where " + (t == "BAP_OP_LOG" ? "OP_PK_VALUE" : "A00") + " = @p0", a00.ToString());
-            }
-        }
-
-        [Fact]
-        public void YoungCadres_EachRecognitionTakesTheNextRecordNumber()
-        {
-            CookieContainer jar = Site.LogOn();
-            string a00 = Db.Key();
-            try
-            {
-                Db.Exec("insert into A01 (A00, A0101, BJXA0109, BJXA0198) values (@p0, @p1, '1', '1')", a00, Name("年轻"));
-                Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=rending&A00s=" + a00 + "&LaiYuans=1&RenDingLeiBies=100&RenDingShiJian=2018.01", jar);
-                Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=rending&A00s=" + a00 + "&LaiYuans=1&RenDingLeiBies=200&RenDingShiJian=2021.01", jar);
-                Assert.Equal("2", Db.Exec("select ID from BJJA25 where A00 = @p0 and BJJA2501 = '200'", a00).ToString());
-            }
-            finally
-            {
-                foreach (string t in new[] { "A01", "BJJA25", "NQGB_LinXuan", "A01_JB03_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
-        public void YoungCadres_TheLatestRecognitionIsTheCurrentOneThatExitTouches()
+        public void YoungCadres_TheLatestRecognitionTakesTheNextNumberAndIsTheCurrentOneThatExitTouches()
         {
             CookieContainer jar = Site.LogOn();
             string a00 = Db.Key();
@@ -49,6 +49,7 @@ namespace GBXXGLWeb.Tests
                 Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=rending&A00s=" + a00 + "&LaiYuans=1&RenDingLeiBies=200&RenDingShiJian=2021.01", jar);
                 Assert.Equal("200", Db.Exec("select BJJA2501 from BJJA25 where A00 = @p0 and BJJA2599 = '1'", a00));
                 Assert.Equal("100", Db.Exec("select BJJA2501 from BJJA25 where A00 = @p0 and BJJA2599 = '0'", a00));
+                Assert.Equal("2", Db.Exec("select ID from BJJA25 where A00 = @p0 and BJJA2501 = '200'", a00).ToString());
                 Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=chuku&A00s=" + a00 + "&ChuKuShiJian=2024.01&ChuKuYuanYin=1", jar);
                 Assert.Equal("200", Db.Exec("select BJJA2501 from BJJA25 where A00 = @p0 and BJJA2511 = '1'", a00));
                 Assert.Equal("1", Db.Exec("select count(*) from BJJA25 where A00 = @p0 and BJJA2511 = '1'", a00).ToString());
