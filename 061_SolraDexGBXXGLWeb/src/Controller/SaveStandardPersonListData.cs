@@ -436,10 +436,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                                     FROM    dbo.BAP_PersonList_Name_Data_Standard_History
                                             LEFT JOIN dbo.BAP_PersonListName_Standard_History ON ListRecordID = dbo.BAP_PersonListName_Standard_History.RecordID
                                     WHERE   RecordName LIKE '%{0}%'
-                                    AND UserID = '{1}'  and isnull(BAP_PersonListData_Standard_History.mctype,'')=''
+                                    AND UserID = '{1}'  and isnull(mctype,'')=''
                             );
                             DELETE FROM BAP_PersonListName_Standard_History 
-                            WHERE RecordName LIKE '%{0}%' AND UserID = '{1}'  and isnull(BAP_PersonListData_Standard_History.mctype,'')=''
+                            WHERE RecordName LIKE '%{0}%' AND UserID = '{1}'  and isnull(mctype,'')=''
 ";
             SQL = string.Format(SQL,EscapeSql(timeStr),EscapeSql(UserID));
 
