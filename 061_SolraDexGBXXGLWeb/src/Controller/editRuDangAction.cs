@@ -18,7 +18,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 string sql_get = @"	SELECT
                           A0144B,
-                          A0141, DATE_FORMAT(A0144,'%Y.%m')  AS A0144,GB4762_1.DmCpt as A0141_dmcpt,
+                          A0141, DateFmt1(A0144)  AS A0144,GB4762_1.DmCpt as A0141_dmcpt,
                           A3921,GB4762_2.DmCpt as A3921_dmcpt,
                           A3905,GB4762_3.DmCpt as A3905_dmcpt
                           FROM  a01
