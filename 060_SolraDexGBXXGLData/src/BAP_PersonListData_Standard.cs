@@ -839,8 +839,6 @@ namespace SolraDex.GBXXGL.Data
             string[] Fileds = "A0101,A0201B,A0107,A0111B,BJJA08_BJJA0812_BJJA0830,BJJA08_BJJA0806_BJJA0809,A0601B,A0144B,A0134,A02_A0243_A0253,RenXianZhiJiShiJian,UnitMemo,jiguan,zhengzhimianmao,ShuXiLingYu,PeiYangFangXiang,PeiYangCuoShi,MCType".Split(new char[] { ',' });
             DataTable dt = new DataTable();
             unitIDs = unitIDs.TrimEnd(new char[] { ',' });
-            string userid = HttpContext.Current.Session["User_ID"].ToString();
-            string nodeid = HttpContext.Current.Session["Node_ID"].ToString();
             string[] str = unitIDs.Split(new char[] { ',' });
             for (int i = 0; i < str.Length; i++)
             {
@@ -849,7 +847,7 @@ namespace SolraDex.GBXXGL.Data
                 dt = DataSource.ExecuteQuery(command);
                 if (dt.Rows.Count <= 0)
                 {
-                    string sql = string.Format(sqlComArr, userid, nodeid, PersonListSqlText.Escape(b00));
+                    string sql = string.Format(sqlComArr, PersonListSqlText.Escape(b00));
                     dt = DataSource.ExecuteQuery(sql);
                 }
             }

@@ -290,7 +290,7 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
                                         FROM    dbo.BAP_PersonList_Name_Data_Standard_History
                                                 LEFT JOIN dbo.BAP_PersonListData_Standard_History ON PersonRecordID = dbo.BAP_PersonListData_Standard_History.RecordID
                                         WHERE   ListRecordID = '{0}'
-                                                AND B00 = '{1}' and BAP_PersonListName_Standard_History.mctype='01')";
+                                                AND B00 = '{1}' and BAP_PersonListData_Standard_History.mctype='01')";
             selectDel = string.Format(selectDel, EscapeSql(ListRecordID), EscapeSql(unit));
             DataSource.ExecuteNonQuery(selectDel);
 
