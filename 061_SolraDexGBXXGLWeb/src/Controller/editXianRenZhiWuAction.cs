@@ -30,32 +30,14 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strType = request["type"] ?? "";
             if (strType == "show")
             {
-                string strSql = @"SELECT 
-                                a02.a0201b,b01.B0101,A0201C,A0217,A0255,ZB14.DmCpt as A0255_cpt,
-                                A0219,ZB42.DmCpt as A0219_cpt,DATE_FORMAT(A0243,'%Y.%m') as A0243 ,ID,RECORDID,
-                                A0273,ZB161.DmCpt as A0273_cpt,A0245
-                                FROM A02
-                                left join b01 on a02.a0201b=b01.b00
-                                left join ZB14 on a02.a0255=ZB14.dmcod
-                                left join ZB42 on a02.A0219=ZB42.dmcod   
-                                left join ZB161 on a02.A0273=ZB161.dmcod  	
-                                WHERE a00 ='{0}'
-                                ORDER BY   A0223;";
-                strSql = string.Format(strSql, EscapeSql(strA00));
-                DataTable dt = DataSource.ExecuteQuery(strSql);
-                form.Ctx.Put("data", dt);
-
-                string strA0201B = DataSource.ExecuteScalar("SELECT isnull(A0201B,'') from A01 where a00 = '" + EscapeSql(strA00) + "';") + "";
-                form.Ctx.Put("A0201B", strA0201B);
-
-                form.Ctx.Put("A00", strA00);
+                ShowPosts(strA00, form);
             }
             else if (strType == "click")
             {
                 string strRecordID = request["RecordID"] ?? "";
                 string strSql = @"SELECT 
                                a02.a0201b,b01.B0101,A0201C,A0217,A0255,ZB14.DmCpt as A0255_cpt,
-                                A0219,ZB42.DmCpt as A0219_cpt,DATE_FORMAT(A0243,'%Y.%m') as A0243 ,ID,RECORDID,
+                                A0219,ZB42.DmCpt as A0219_cpt,DateFmt1(A0243) as A0243 ,ID,RECORDID,
                                 A0273,ZB161.DmCpt as A0273_cpt,A0245
                                 FROM A02
                                 left join b01 on a02.a0201b=b01.b00
@@ -148,7 +130,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 SynA02Function(strA00);
 
-                form.Ctx.Put("A00", strA00);
+                ShowPosts(strA00, form);
                 return mapping.FindForward("show");
             }
             else if (strType == "delete")
@@ -158,7 +140,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string strSql = "delete from A02 where RecordID='" + EscapeSql(strRecordID) + "';";
                 DataSource.ExecuteNonQuery(strSql);
                 SynA02Function(strA00);
-                form.Ctx.Put("A00", strA00);
+                ShowPosts(strA00, form);
                 return mapping.FindForward("show");
             }
             else if (strType == "update")
@@ -217,6 +199,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     action.UpdateA01OrderByB00(B00List);
                 }
                 SynA02Function(strA00);
+                ShowPosts(strA00, form);
             }
             else if (strType == "new")
             {
@@ -293,6 +276,32 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
 
             return mapping.FindForward("success");
+        }
+
+        /// <summary>
+        /// Puts the person's posts (data), the person's 工作单位及职务 (A0201B) and the person (A00) in the page context.
+        /// </summary>
+        private static void ShowPosts(string strA00, ActionForm form)
+        {
+            string strSql = @"SELECT 
+                                a02.a0201b,b01.B0101,A0201C,A0217,A0255,ZB14.DmCpt as A0255_cpt,
+                                A0219,ZB42.DmCpt as A0219_cpt,DateFmt1(A0243) as A0243 ,ID,RECORDID,
+                                A0273,ZB161.DmCpt as A0273_cpt,A0245
+                                FROM A02
+                                left join b01 on a02.a0201b=b01.b00
+                                left join ZB14 on a02.a0255=ZB14.dmcod
+                                left join ZB42 on a02.A0219=ZB42.dmcod   
+                                left join ZB161 on a02.A0273=ZB161.dmcod  	
+                                WHERE a00 ='{0}'
+                                ORDER BY   A0223;";
+            strSql = string.Format(strSql, EscapeSql(strA00));
+            DataTable dt = DataSource.ExecuteQuery(strSql);
+            form.Ctx.Put("data", dt);
+
+            string strA0201B = DataSource.ExecuteScalar("SELECT isnull(A0201B,'') from A01 where a00 = '" + EscapeSql(strA00) + "';") + "";
+            form.Ctx.Put("A0201B", strA0201B);
+
+            form.Ctx.Put("A00", strA00);
         }
 
         /// <summary>
