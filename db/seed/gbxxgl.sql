@@ -99,6 +99,11 @@ INSERT IGNORE INTO GB3304 (DmCod, DmCpt) VALUES
   ('43', '乌孜别克族'), ('44', '俄罗斯族'), ('45', '鄂温克族'), ('46', '德昂族'), ('47', '保安族'), ('48', '裕固族'), ('49', '京族'),
   ('50', '塔塔尔族'), ('51', '独龙族'), ('52', '鄂伦春族'), ('53', '赫哲族'), ('54', '门巴族'), ('55', '珞巴族'), ('56', '基诺族'),
   ('97', '其他'), ('98', '外国血统中国籍人士');
+-- political status (GB/T 4762, A01.A0141, A39.A3921/A3905): the overview's, rosters' and reports' 政治面貌 captions
+INSERT IGNORE INTO GB4762 (DmCod, DmCpt) VALUES
+  ('01', '中国共产党党员'), ('02', '中国共产党预备党员'), ('03', '中国共产主义青年团团员'), ('04', '中国国民党革命委员会会员'),
+  ('05', '中国民主同盟盟员'), ('06', '中国民主建国会会员'), ('07', '中国民主促进会会员'), ('08', '中国农工民主党党员'),
+  ('09', '中国致公党党员'), ('10', '九三学社社员'), ('11', '台湾民主自治同盟盟员'), ('12', '无党派民主人士'), ('13', '群众');
 -- cadre identities the code filters by (A01_JB03_R.Dmcod): '01' (市管干部: the trips-abroad lists and counts, the post
 -- staffing counts), '02' (中管干部, counted apart in the post staffing texts), '57' (counted with '01' wherever the code
 -- counts; the code gives it no caption of its own)
