@@ -4,7 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Cadre web module (061): the person record's jobs (posts, party joining, annual assessment, overview,
+// Cadre web module (061): the person record's jobs (the record page, posts, party joining, annual assessment, overview,
 // zip export, attachments, 工作单位及职务 recomputed) and the rosters (standard, young-cadre, self-defined),
 // each run from the page that carries it. Rows a test adds get fresh keys and are removed again.
 namespace GBXXGLWeb.Tests
@@ -25,6 +25,21 @@ namespace GBXXGLWeb.Tests
         static string Field(string page, string name)
         {
             return WebUtility.HtmlDecode(Regex.Match(page, "name=\"" + name + "\" value=(\"[^\"]*\"|'[^']*')").Groups[1].Value.Trim('"', '\''));
+        }
+
+        /// <summary>The fields of the page's first form to the action that holds the text, URL-encoded as shown (a list its first option).</summary>
+        static string Shown(string page, string action, string holding)
+        {
+            foreach (Match form in Regex.Matches(page, "<form method=\"post\" action=\"/gbxxgl/" + action + "\">(.*?)</form>", RegexOptions.Singleline))
+            {
+                if (!form.Value.Contains(holding)) continue;
+                StringBuilder b = new StringBuilder();
+                foreach (Match f in Regex.Matches(form.Groups[1].Value, "<input (?:type=\"hidden\" )?name=\"([^\"]+)\"(?: value=(?:\"([^\"]*)\"|'([^']*)'))?|<(?:textarea|select) name=\"([^\"]+)\"[^>]*>(?:<option value=\"([^\"]*)\"|(.*?)</textarea>)", RegexOptions.Singleline))
+                    b.Append(b.Length == 0 ? "" : "&").Append(Enc(f.Groups[1].Value + f.Groups[4].Value)).Append('=')
+                        .Append(Enc(WebUtility.HtmlDecode(f.Groups[2].Value + f.Groups[3].Value + f.Groups[5].Value + f.Groups[6].Value)));
+                return b.ToString();
+            }
+            return null;
         }
 
         static string PersonPage(string a00, CookieContainer jar)
@@ -64,6 +79,32 @@ namespace GBXXGLWeb.Tests
                 Assert.Equal(Db.Exec("select B0101 from B01 where B00 = @p0", b00), rows[0]["a02_a0201"]);
                 Site.Send("/gbxxgl/editXianRenZhiWuAction.do", "type=delete&A00=" + a00 + "&RecordID=" + rows[1]["RecordID"], jar);
                 Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from A02_Function where A00 = @p0", a00)));
+            }
+            finally { Drop(a00); Db.DropUnit(b00); }
+        }
+
+        [Fact]
+        public void Post_EachSaveListsThePostsWithTheirEditAndDelete()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, Name("职务"));
+                Db.Unit(b00, Name("职务单位"), null, null);
+                string page = Site.Send(Link(PersonPage(a00, jar), "editXianRenZhiWuAction"), null, jar);
+                page = Site.Send("/gbxxgl/editXianRenZhiWuAction.do", Shown(page, "editXianRenZhiWuAction.do", "\"add\"").Replace("A0217=", "A0217=" + Enc("科长"))
+                    .Replace("A0201B_hidden=", "A0201B_hidden=" + b00).Replace("A0245=", "A0245=" + Enc("任字1号")), jar);
+                Assert.Contains("<td>科长</td>", page);
+                string edit = Site.Send(Link(page, "editXianRenZhiWuAction.do\\?type=click"), null, jar);
+                Assert.Equal("任字1号", Field(edit, "A0245"));
+                page = Site.Send("/gbxxgl/editXianRenZhiWuAction.do", Shown(edit, "editXianRenZhiWuAction.do", "\"update\"").Replace(Enc("科长"), Enc("处长")), jar);
+                Assert.Contains("<td>处长</td>", page);
+                Assert.Equal(a00, Field(page.Substring(page.IndexOf("\"add\"")), "A00"));
+                Assert.Equal("任字1号|" + b00, Db.Exec("select concat(A0245, '|', A0201B) from A02 where A00 = @p0", a00));
+                page = Site.Send("/gbxxgl/editXianRenZhiWuAction.do", Shown(page, "editXianRenZhiWuAction.do", "\"delete\""), jar);
+                Assert.DoesNotContain("<td>处长</td>", page);
+                Assert.Null(Db.Exec("select A0217 from A02 where A00 = @p0", a00));
             }
             finally { Drop(a00); Db.DropUnit(b00); }
         }
@@ -111,13 +152,13 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
-        public void Overview_TheFormSavedAsShownKeepsPartyJoiningAndNationality()
+        public void Overview_TheFormSavedAsShownKeepsItsDatesPartyJoiningAndNationality()
         {
             CookieContainer jar = Site.LogOn();
             string a00 = Db.Key(), name = Name("概览");
             try
             {
-                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144) values (@p0, @p1, '1', '03', '2005.07')", a00, name);
+                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107) values (@p0, @p1, '1', '03', '2005.07', '1980.02')", a00, name);
                 string page = Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar);
                 Assert.Equal("03", Field(page, "A0117"));
                 Assert.Equal("2005.07", Field(page, "A0144"));
@@ -128,8 +169,44 @@ namespace GBXXGLWeb.Tests
                 Assert.Equal(name + "改", row["A0101"]);
                 Assert.Equal("03", row["A0117"]);
                 Assert.Equal("2005.07", row["A0144"]);
+                // the dates as saved (yyyy.mm, and an empty start of work) are read by the overview again
+                Assert.Equal("1980.02", Field(Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar), "A0107"));
             }
             finally { Drop(a00); }
+        }
+
+        [Fact]
+        public void Overview_ShowsThePoliticalStatusCaption()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, A0141) values (@p0, @p1, '03')", a00, Name("团员"));
+                Assert.Contains("<td>中国共产主义青年团团员</td>", Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar));
+            }
+            finally { Drop(a00); }
+        }
+
+        [Fact]
+        public void Record_ThePersonAndPartyPagesSavedAsShownKeepWhatIsStored()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, A0104, A0107, A0134, A0187A, A0141, A0144) values (@p0, @p1, '1', '1980-02-03', '2001-07-01', '财会', '01', '2005.07')", a00, Name("原样"));
+                Db.Exec("insert into A39 (A00, A3909, A3911) values (@p0, '5', '3')", a00);
+                Db.Exec("insert into BJJA16 (A00, ID, BJJA1601, BJJA1602, BJJA1603) values (@p0, 1, '1998.09', '2002.07', '某大学学习')", a00);
+                Assert.Contains("保存成功", Site.Send("/gbxxgl/xinxiweihuLiuLan/renmianbiaoweihu.do", Shown(PersonPage(a00, jar), "xinxiweihuLiuLan/renmianbiaoweihu.do", "updatePerson"), jar));
+                Assert.Equal("1980-02-03|2001-07-01|财会", Db.Exec("select concat(A0107, '|', A0134, '|', A0187A) from A01 where A00 = @p0", a00));
+                Assert.Equal("5|3", Db.Exec("select concat(A3909, '|', A3911) from A39 where A00 = @p0", a00));
+                Assert.Equal("某大学学习", Db.Exec("select BJJA1603 from BJJA16 where A00 = @p0 and BJJA1601 = '1998.09'", a00));
+                string party = Site.Send(Link(PersonPage(a00, jar), "editRuDangAction"), null, jar);
+                Site.Send("/gbxxgl/editRuDangAction.do", Shown(party, "editRuDangAction.do", "A0144"), jar);
+                Assert.Equal("2005.07", Db.Exec("select A0144 from A01 where A00 = @p0", a00));
+            }
+            finally { Drop(a00); Db.Exec("delete from BJJA16 where A00 = @p0", a00); }
         }
 
         [Fact]
@@ -239,8 +316,9 @@ namespace GBXXGLWeb.Tests
                 Site.Send("/gbxxgl/SaveStandardPersonListData.do", "SaveType=SaveAndNew&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc(Field(page, "listData")), jar);
                 Assert.NotEqual(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_PersonList_Name_Data_Standard_History d join BAP_PersonListName_Standard_History n on n.RecordID = d.ListRecordID join BAP_PersonListData_Standard_History h on h.RecordID = d.PersonRecordID where n.RecordName like @p0 and h.A00 = @p1", unit + "名册%", a00)));
                 // the young-cadre roster: saved, then saved as a history list, which holds the saved person
-                Site.Send("/gbxxgl/SaveNQGBPersonListData.do", "SaveType=Save&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc("[{\"A00\":\"" + a00 + "\",\"B00\":\"" + b00 + "\",\"A0101\":\"" + name + "\",\"A0201B\":\"\"}]"), jar);
-                Site.Send("/gbxxgl/SaveNQGBPersonListData.do", "SaveType=SaveAndNew&B00=" + b00 + "&B00s=" + b00 + "&listData=%5B%5D", jar);
+                string young = "&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc("[{\"A00\":\"" + a00 + "\",\"B00\":\"" + b00 + "\",\"A0101\":\"" + name + "\",\"A0201B\":\"\"}]");
+                Site.Send("/gbxxgl/SaveNQGBPersonListData.do", "SaveType=Save" + young, jar);
+                Site.Send("/gbxxgl/SaveNQGBPersonListData.do", "SaveType=SaveAndNew" + young, jar);
                 Assert.NotEqual(0L, Convert.ToInt64(Db.Exec("select count(*) from BAP_PersonList_Name_Data_Standard_History d join BAP_PersonListName_Standard_History n on n.RecordID = d.ListRecordID join BAP_PersonListData_Standard_History h on h.RecordID = d.PersonRecordID where n.MCType = '01' and h.A00 = @p0", a00)));
             }
             finally
@@ -250,6 +328,61 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from BAP_PersonList_Name_Data_Standard_History where PersonRecordID in (select RecordID from BAP_PersonListData_Standard_History where A00 = @p0)", a00);
                 Db.Exec("delete from BAP_PersonListData_Standard where B00 = @p0", b00);
                 Db.Exec("delete from BAP_PersonListData_Standard_History where B00 = @p0", b00);
+                Db.DropUnit(b00);
+            }
+        }
+
+        [Fact]
+        public void Roster_SavedAgainInTheSameMinuteTheUnitsListHoldsTheNewSave()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key(), name = Name("同分"), unit = Name("同分单位");
+            try
+            {
+                Db.Unit(b00, unit, null, null);
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109, A01_Order) values (@p0, @p1, 1, '1')", a00, name);
+                Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255) values (@p0, @p1, @p2, '1')", Db.Key(), a00, b00);
+                string form = Shown(Site.Send("/gbxxgl/GetStandardPersonListData.do?Unit=" + b00, null, jar), "SaveStandardPersonListData.do", "listData");
+                Site.Send("/gbxxgl/SaveStandardPersonListData.do", form, jar);
+                Site.Send("/gbxxgl/SaveStandardPersonListData.do", form.Replace(Enc(name), Enc(name + "改")), jar);
+                Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from BAP_PersonList_Name_Data_Standard_History d join BAP_PersonListName_Standard_History n on n.RecordID = d.ListRecordID join BAP_PersonListData_Standard_History h on h.RecordID = d.PersonRecordID where n.RecordName like @p0 and h.A0101 = @p1", unit + "名册%", name + "改")));
+            }
+            finally
+            {
+                Drop(a00);
+                Db.Exec("delete from BAP_PersonListData_Standard where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListData_Standard_History where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "%");
+                Db.DropUnit(b00);
+            }
+        }
+
+        [Fact]
+        public void Roster_AYoungCadreRosterGeneratedFromItsPageIsSavedAndItsHistoryListsThePerson()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key(), name = Name("年轻"), unit = Name("年轻单位");
+            try
+            {
+                Db.Unit(b00, unit, null, null);
+                Db.Exec("update ZB02 set InpAbr = @p1 where DmCod = @p0", b00, unit);
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109, BJXA0198, A01_Order) values (@p0, @p1, '1', '1', '1')", a00, name);
+                Db.Exec("insert into A01_Node_R (A00, NodeID) values (@p0, @p1)", a00, Db.Root);
+                Site.Send("/gbxxgl/editXianRenZhiWuAction.do", "type=add&A00=" + a00 + "&A0201B_hidden=" + b00 + "&A0217=" + Enc("科员") + "&A0243=2019.01&A0255=1", jar);
+                Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=rending&A00s=" + a00 + "&LaiYuans=1&RenDingLeiBies=300&RenDingShiJian=2020.05", jar);
+                string roster = Site.Send("/gbxxgl/GetNQGBPersonListData.do?templateName=" + Field(Site.Send("/gbxxgl/NQGBMCAction.do", null, jar), "templateName") + "&Unit=" + b00 + "&BJJA2501=300", null, jar);
+                Assert.Contains("<td>" + name + "</td>", roster);
+                string saved = Site.Send("/gbxxgl/SaveNQGBPersonListData.do", Shown(roster, "SaveNQGBPersonListData.do", "listData"), jar);
+                Assert.Contains(name, Site.Send("/gbxxgl/GetHistoryNQGBPersonListData.do?RecordID=" + Field(saved, "RecordID") + "&B00=" + Field(saved, "B00") + "&BJJA2501=" + Field(saved, "BJJA2501"), null, jar));
+            }
+            finally
+            {
+                Drop(a00);
+                foreach (string t in new[] { "A01_Node_R", "BJJA25", "NQGB_LinXuan", "A01_JB03_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+                Db.Exec("delete from BAP_PersonList_Name_Data_Standard_History where PersonRecordID in (select RecordID from BAP_PersonListData_Standard_History where B00 = @p0)", b00);
+                Db.Exec("delete from BAP_PersonListData_Standard where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListData_Standard_History where B00 = @p0", b00);
+                Db.Exec("delete from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "%");
                 Db.DropUnit(b00);
             }
         }
