@@ -438,7 +438,9 @@ ALTER TABLE A01_JLMARK_R ADD COLUMN IF NOT EXISTS beizhu VARCHAR(1000);
 DELIMITER //
 -- DateFmt1/2/4(date): the date as the pages print it: 'yyyy.mm' (birthdays, start dates),
 -- 'yyyy-mm-dd hh:mi' (update times), 'yyyy-mm-dd' (dates compared with a typed day); NULL stays NULL.
-CREATE OR REPLACE FUNCTION DateFmt1(d DATETIME) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y.%m') //
+-- DateFmt1 reads the text A01's date columns hold ('yyyy.mm[.dd]', 'yyyy-mm-dd…'); '' stays ''.
+CREATE OR REPLACE FUNCTION DateFmt1(d VARCHAR(30)) RETURNS VARCHAR(10) DETERMINISTIC
+  RETURN IF(CHAR_LENGTH(TRIM(d)) < 6, TRIM(d), CONCAT(LEFT(TRIM(d), 4), '.', LPAD(SUBSTRING_INDEX(SUBSTRING(REPLACE(TRIM(d), '-', '.'), 6), '.', 1), 2, '0'))) //
 CREATE OR REPLACE FUNCTION DateFmt2(d DATETIME) RETURNS VARCHAR(20) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d %H:%i') //
 CREATE OR REPLACE FUNCTION DateFmt4(d VARCHAR(30)) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d') //
 DELIMITER ;
@@ -625,7 +627,6 @@ ALTER TABLE BAP_PersonListData_Standard ADD COLUMN IF NOT EXISTS A01_Order VARCH
 CREATE TABLE IF NOT EXISTS BAP_MingCe_Log (
   LOG_ID CHAR(36) NOT NULL PRIMARY KEY, LOG_DATE DATETIME, OP_USER_ID VARCHAR(50), OP_USER_NAME VARCHAR(100), NODEID CHAR(36),
   MingCeID CHAR(36), B00 CHAR(36), A00 CHAR(36), OP_type VARCHAR(20), OP_value LONGTEXT, USERIP VARCHAR(50), KEY (B00));
--- end 11
 -- ==== Comparison with the standard database (比对) ====
 -- the standard copies of people (Bap_Compare_A01, matched to the formal record by A00) and their
 -- posts (Bap_Compare_A02); the comparison batches (the open one has IsCanUse 1, a saved one its
@@ -727,11 +728,10 @@ DELIMITER //
 -- (BJJA2599 = '1'), which exit and delete then address.
 CREATE OR REPLACE PROCEDURE synbjja25(IN A00 VARCHAR(36))
 BEGIN
-  UPDATE BJJA25 b SET b.BJJA2599 = IF(b.ID = (SELECT MAX(m.ID) FROM (SELECT ID, A00 FROM BJJA25) m WHERE m.A00 = A00), '1', '0')
+  UPDATE BJJA25 b SET b.BJJA2599 = IF(b.ID = (SELECT MAX(m.ID) FROM (SELECT t.ID, t.A00 FROM BJJA25 t) m WHERE m.A00 = A00), '1', '0')
     WHERE b.A00 = A00;
 END //
 DELIMITER ;
--- end 12
 -- ==== Imports (任免表 .lrm files) ====
 DELIMITER //
 -- GBRM_RMDataInput(NodeID, ganburenzhi, guanlichushi, ganbushenfen, flag, strInfo): one person of
@@ -789,7 +789,6 @@ ALTER TABLE BJQEDutyFlow ADD COLUMN IF NOT EXISTS GroupID VARCHAR(50), ADD COLUM
 ALTER TABLE BAP_DataCheck_List_R ADD COLUMN IF NOT EXISTS RID CHAR(36) FIRST, MODIFY CheckDate DATETIME(3) AFTER ErrRecordID,
   MODIFY IsPass INT DEFAULT 0 AFTER CheckDate, ADD COLUMN IF NOT EXISTS NodeID CHAR(36) AFTER IsPass,
   ADD COLUMN IF NOT EXISTS temWH VARCHAR(200), MODIFY temWH VARCHAR(200) AFTER NodeID, MODIFY TemplateID CHAR(36) INVISIBLE;
--- end 15
 -- ==== Person and unit documents (个人/单位资料: folders and files under a person A00 or unit B00) ====
 ALTER TABLE DeptAndPersonFile ADD COLUMN IF NOT EXISTS FID VARCHAR(50), ADD COLUMN IF NOT EXISTS FName VARCHAR(500), ADD COLUMN IF NOT EXISTS NameExt VARCHAR(50),
   ADD COLUMN IF NOT EXISTS FilePath VARCHAR(1000), ADD COLUMN IF NOT EXISTS UploadUserID VARCHAR(36), ADD COLUMN IF NOT EXISTS UploadUserName VARCHAR(100),
@@ -820,7 +819,6 @@ CREATE TABLE IF NOT EXISTS B09_PeiZhi (
   CombinebB00 VARCHAR(300), KEY (B00));
 -- a post's kind (BJ120: 10 concurrent, 11 from the army) in the post configurations' person texts
 ALTER TABLE A02 ADD COLUMN IF NOT EXISTS BJXA0230 VARCHAR(50);
--- end 13
 -- ==== Units in the ZZBLDGB variant: the unit's place in the hierarchy as a path code ('-001-002', NewAddDepartmentInfoAction) ====
 ALTER TABLE B01 ADD COLUMN IF NOT EXISTS BJXB0116 VARCHAR(200);
 
@@ -881,7 +879,6 @@ CREATE TABLE IF NOT EXISTS Stat_CollectTPData (TemplateID CHAR(36) NOT NULL, Nod
   RptData INT DEFAULT 0, PRIMARY KEY (TemplateID, NodeID, RelID));
 CREATE TABLE IF NOT EXISTS Stat_CollectTPContentDefine (TemplateID CHAR(36) NOT NULL, RelID INT NOT NULL, RowID INT DEFAULT 0, Con LONGTEXT,
   SqlWhere LONGTEXT, PRIMARY KEY (TemplateID, RelID));
--- end 14
 -- ==== The rest: appointment-meeting reports (CXmeetnameAction, DWbiandongAction, RYbiandongAction),
 -- the sync of derived person rows (UpdateSYNAction) ====
 ALTER TABLE BJQEMeet ADD COLUMN IF NOT EXISTS MBeginTime DATETIME(3);
