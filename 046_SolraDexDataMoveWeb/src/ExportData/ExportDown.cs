@@ -28,6 +28,9 @@ namespace SolraDex.DataMove.Web.ExportData
                 DataTable dt = DataMove.Data.Organ.GetTopOrgan(nodeid);
                 if (dt.Rows.Count > 0)
                 {
+                    string tops = "";
+                    foreach (DataRow top in dt.Rows) tops += top["Dmcod"] + ",";
+                    DataMove.Data.D01.GetAllIDsUnder("", tops);//导出的组织（顶级组织及其下级），导出记录按其统计
                     DataMove.Data.ExportFile exportfile = new DataMove.Data.ExportFile("2000", dt.Rows[0]["Dmcpt"].ToString(), "flag");
                     exportfile.BagSource = SolraDex.DataMove.Data.CommonsMethod.BagSource.ZhengTiSource;
                     exportfile.Path = path;
