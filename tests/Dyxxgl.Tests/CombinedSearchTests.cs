@@ -3,7 +3,7 @@ using Xunit;
 
 // The combined party query (党内综合查询): its search (检索) finds an organisation by default by the pinyin
 // initials of its short name (GetPy over the s_hz seed), through the search templates the page reads; its
-// template query lists the node's organisations and each type's templates.
+// template query and its statistic groups' pages list the node's organisations and each type's templates.
 namespace Dyxxgl.Tests
 {
     public class CombinedSearchTests
@@ -49,6 +49,11 @@ namespace Dyxxgl.Tests
                 string list = next < 0 ? page.Substring(type) : page.Substring(type, next - type);
                 Assert.Contains("tempid=d2c00000-0000-4000-8000-0000000000a2&displaytempid=d2c00000-0000-4000-8000-0000000000b1&strD00=" + branch + "\">党支部名单</a>", list);
                 Assert.DoesNotContain("按拼音检索党组织", list);
+                // its statistic group's page lists the organisations and that group's templates too
+                Assert.Contains("InfoQueryListAction.do?QueryGroupID=d2c00000-0000-4000-8000-000000000001&amp;strD00=" + branch, page);
+                string group = Site.Get(Q + "InfoQueryListAction.do?QueryGroupID=d2c00000-0000-4000-8000-000000000001&strD00=" + branch);
+                Assert.Contains("<option value=\"" + branch + "\">模板查询支部 " + branch + "</option>", group);
+                Assert.Contains("tempid=d2c00000-0000-4000-8000-0000000000a2&displaytempid=d2c00000-0000-4000-8000-0000000000b1&strD00=" + branch + "\">党支部名单</a>", group);
             }
             finally { Db.DropOrgan(branch); }
         }

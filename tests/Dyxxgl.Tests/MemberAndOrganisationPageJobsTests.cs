@@ -95,6 +95,7 @@ namespace Dyxxgl.Tests
                 string form = Site.Post(M + "ZuzhiGuanxi/MemberMoveOutList.do", "selectedid", a + ":" + b, "mustFlag", "1");
                 Assert.Contains("a=" + a + ",b=,c=,d=", form);
                 Assert.Contains("a=" + b + ",b=,c=,d=", form);
+                Assert.Contains("转入页支部 " + to + ";", form);
                 Site.Post(M + "ZuzhiGuanxi/MemberMoveOutAdd.do", "urlparms", "a=" + a + ",b=" + to + ",c=2024-06-01,d=调动:a=" + b + ",b=" + to + ",c=2024-06-01,d=调动");
                 Assert.Equal(to, Db.Scalar("select BJXA0112 from A01 where A00 = @p0", b));
                 Db.Exec("update A01 set BJXA0111 = 'P3' where A00 = @p0", a);

@@ -16,6 +16,8 @@ namespace Party.Tests
             string woman = Db.Person("统计甲", "2", branch), man = Db.Person("统计乙", "1", branch), outside = Db.Person("统计丙", "2", other);
             try
             {
+                foreach (string browse in new[] { "Default2014", "Department_One", "Department_Two" })
+                    Assert.Contains("<option value=\"" + top + "\">统计党委</option>", Site.Get("/dyzhcx/" + browse + "/InfoBrowse/InfoBrowseAction.do"));
                 string page = Site.Get("/dyzhcx/Default2014/InfoBrowse/StatisticInfoAction.do?NodeID=" + Db.Root + "&OrganID=" + top
                     + "&StatisticType=dyjbqk&showType=table&computeFlag=true");
                 Assert.Contains("统计党委 党员基本情况", page);

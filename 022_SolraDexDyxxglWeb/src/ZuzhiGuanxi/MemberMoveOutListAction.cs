@@ -17,6 +17,9 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
         string[] communications = new string[] { "A0104", "A0107", "A0117", "BJJA0801", "BJJA0830", "c0411" };
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
+            // the organisations a member can be moved to (those managed, PartyMana.CanMana)
+            form.Ctx.Put("organs", DataSource.ExecuteQuery("select p.DmCod, p.DmAbr1 from PartyMana p inner join D01_Node_R r on r.D00 = p.DmCod where p.CanMana = 1 order by p.DmLevCod",
+                CommandType.Text, new SqlParameter[0]));
             if ((request.Params["mustFlag"] ?? "") == "")
             {
                 s_FieldsDefineDao transfer1 = new s_FieldsDefineDao();

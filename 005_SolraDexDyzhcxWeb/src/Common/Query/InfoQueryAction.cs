@@ -64,11 +64,21 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             }
            
             form.Ctx.Put("all", indexLst);
-            // the node's organisations to query in, and the templates with their display templates (listed under their type)
+            PutLists(form);
+            return mapping.FindForward("success");
+        }
+
+        /// <summary>
+        /// The lists the template query page (InfoQuery.htm) shows: the node's organisations to query in, the
+        /// templates with their display templates (listed under their type) and the statistic groups.
+        /// </summary>
+        internal static void PutLists(ActionForm form)
+        {
             form.Ctx.Put("organs", NodeOrgans());
             form.Ctx.Put("templates", DataSource.ExecuteQuery("select t.TypeID, t.TemplateID, t.TemplateName, r.DisplayTemplateID from BAP_QUERY_TEMPLATE t inner join BAP_QUERY_TEMPLATE_RELATION r on r.TemplateID = t.TemplateID order by t.PIndex",
                 CommandType.Text, new System.Data.SqlClient.SqlParameter[0]));
-            return mapping.FindForward("success");
+            form.Ctx.Put("groups", DataSource.ExecuteQuery("select GroupName, QueryGroupID from s_LeadAttention_Group where QueryGroupID <> '' order by GroupName",
+                CommandType.Text, new System.Data.SqlClient.SqlParameter[0]));
         }
 
         /// <summary>The organisations the login node manages (PartyMana.CanMana), in tree order: DmCod, DmAbr1.</summary>

@@ -62,6 +62,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
 				form.Ctx.Put("all", list);
 			}
 			
+			InfoQueryAction.PutLists(form);
 			return mapping.FindForward("success");
 		}
 	}

@@ -77,6 +77,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
 			}
 			// GroupID is echoed back to the page, empty when none was given.
 			form.Ctx.Put("GroupID", groupid);
+			InfoQueryAction.PutLists(form);
 			return mapping.FindForward("success");
 		}
 	}

@@ -63,6 +63,7 @@ namespace SolraDex.Dyzhcx.Web.Default2014.InfoBrowse
 			((AbstractContext)form.Ctx).Put("flagLX", functionIdeologyBuild);
 			((AbstractContext)form.Ctx).Put("imgUrl", "/modules/dyzhcx/images/tab-"+finalCount+".gif");
 			((AbstractContext)form.Ctx).Put("dataSource", new SolraDex.Dyzhcx.Data.DataSource());
+			((AbstractContext)form.Ctx).Put("organs", SolraDex.Dyzhcx.Web.Common.Query.InfoQueryAction.NodeOrgans());
 
 			return mapping.FindForward("success");
 		}

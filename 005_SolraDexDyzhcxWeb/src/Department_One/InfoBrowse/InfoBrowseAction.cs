@@ -54,6 +54,7 @@ namespace SolraDex.Dyzhcx.Web.Department_One.InfoBrowse
             form.Ctx.Put("imgUrl", "/modules/dyzhcx/images/tab-" + functionNum + ".gif");
             
              form.Ctx.Put("dataSource", new SolraDex.Dyzhcx.Data.DataSource());
+             form.Ctx.Put("organs", SolraDex.Dyzhcx.Web.Common.Query.InfoQueryAction.NodeOrgans());
 
              return mapping.FindForward("success");
                        

@@ -66,6 +66,7 @@ namespace SolraDex.Dyzhcx.Web.Department_Two.InfoBrowse
             form.Ctx.Put("imgUrl", "/modules/dyzhcx/images/tab-" + func_num.ToString() + ".gif");
 
             form.Ctx.Put("dataSource", new DataSource());
+            form.Ctx.Put("organs", SolraDex.Dyzhcx.Web.Common.Query.InfoQueryAction.NodeOrgans());
             return mapping.FindForward("success");
         }
     }
