@@ -18,6 +18,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             string nodeid = string.Concat(System.Web.HttpContext.Current.Session["node_id"]);
             int rowCount = strGuid.Length / 36;
             bool isInserted = true;
+            int deleted = 0;
             string strPersonRemind = "";
             string strSinglePersonRemind = "";
             //开启事务
@@ -39,7 +40,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         strPersonRemind = GetPerson_Remind(strID);
                         context.Put("PersonRemind", strPersonRemind);
                         context.Put("haveNotInCurNodeData", true);
-                        context.Put("bsuccess", true);
+                        context.Put("deleted", deleted);
                         return (mapping.FindForward("success"));
                     }
 
@@ -49,7 +50,10 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                     if (dt.Rows.Count > 0)
                     {
                         if (dt.Rows[0].ItemArray[0].ToString() == nodeid)
+                        {
                             DeletePersonByID(strID, cmd);
+                            deleted++;
+                        }
                         else
                         {
                             strSinglePersonRemind = GetPersonRemind(strID);
@@ -70,6 +74,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 cnn.Close();
                 context.Put("PersonRemind", strPersonRemind);
                 context.Put("bsuccess", true);
+                context.Put("deleted", deleted);
                 return (mapping.FindForward("success"));
             }
             catch (Exception e)
