@@ -2,7 +2,8 @@ using System;
 using Xunit;
 
 // Inflow members (流入党员, P4) from the tree's 其他人员: saved with their inflow data, which runs
-// Dyxxgl_Update_MovePartyData; deleted from their page, which runs Dyxxgl_Update_Data.
+// Dyxxgl_Update_MovePartyData, the saved page linking them as P4; deleted from their page, which runs
+// Dyxxgl_Update_Data.
 namespace Dyxxgl.Tests
 {
     public class InflowMemberTests
@@ -15,6 +16,7 @@ namespace Dyxxgl.Tests
                 "&organname=&stra01values=A0101￡" + name + "ЖA0104￡1ЖA0107￡1980-01-02&stra37values=&stra39values=&strc02values=&strbjja99values=" +
                 "&strsuperxuelivalues=&strsuperxueweivalues=&strsuperzhichengvalues=&strBJJC09Values=&strbjja98values=BJJA9801￡2024-05-01");
             int i = page.IndexOf("personid=") + 9;
+            Assert.Contains("personid=" + page.Substring(i, 36) + "&amp;pclass=P4", page);
             return page.Substring(i, 36);
         }
 

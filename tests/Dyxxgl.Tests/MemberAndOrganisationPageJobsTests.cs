@@ -17,7 +17,7 @@ namespace Dyxxgl.Tests
             try
             {
                 Assert.Contains("PartyPerson/DeleteA01ByID.do?personid=" + a, Site.Get(M + "PartyPerson/EditPersonInfo.do?personid=" + a + "&pclass=P1"));
-                Assert.Contains("已删除", Site.Get(M + "PartyPerson/DeleteA01ByID.do?personid=" + a));
+                Assert.Contains("已删除：" + a, Site.Get(M + "PartyPerson/DeleteA01ByID.do?personid=" + a));
                 Assert.Null(Db.Scalar("select A00 from A01 where A00 = @p0", a));
                 Db.Exec("update A01 set BJXA0198 = '1' where A00 = @p0", b);
                 Assert.Contains("不能删除共享人员", Site.Get(M + "PartyPerson/DeleteA01ByID.do?personid=" + b));
@@ -42,7 +42,7 @@ namespace Dyxxgl.Tests
                 Assert.Single(Db.Query("select C0401 from C04 where A00 = @p0", b).Rows);
 
                 Assert.Contains(a + ",,:", Site.Get(M + "DangfeiGuanli/ShezhiDangfeiJishu.do?selectedid=" + a));
-                Site.Post(M + "DangfeiGuanli/DangfeijsAdd.do", "Infomation", a + ",3000,15:" + b + ",2000,10:");
+                Assert.Contains("已保存。", Site.Post(M + "DangfeiGuanli/DangfeijsAdd.do", "Infomation", a + ",3000,15:" + b + ",2000,10:"));
                 Assert.Equal(10m, Convert.ToDecimal(Db.Scalar("select BJJA9914 from BJJA99 where A00 = @p0", b)));
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
