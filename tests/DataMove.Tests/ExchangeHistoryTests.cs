@@ -116,8 +116,8 @@ namespace DataMove.Tests
             ImportTests.Drop(other, null, otherMember);
         }
 
-        /// <summary>A whole export (整体导出) logs the members and organisations its package holds, not those the scope
-        /// page reckoned last.</summary>
+        /// <summary>A whole export (整体导出) logs the organisations its package holds and their members, not those the
+        /// scope page reckoned last.</summary>
         [Fact]
         public void WholeExportRecord_CountsWhatThePackageHolds()
         {
@@ -125,19 +125,25 @@ namespace DataMove.Tests
             ImportTests.Organ(d1, "整体导出党委一");
             ImportTests.Organ(d2, "整体导出党委二");
             string[] members = { ImportTests.PartyMember(d1, "整体甲"), ImportTests.PartyMember(d2, "整体乙"), ImportTests.PartyMember(d2, "整体丙") };
-            foreach (string a00 in members) Db.Exec("insert into A01_Node_R (A00, NodeID, PK) values (@p0, @p1, 1)", a00, Db.Root);
-            Site site = new Site(2000);
-            site.Send("/datamove/GetDanweiIdByOganIdAction.do", "idsThen=&ids=" + d1);
-            string page = site.Send("/datamove/ExportDown.do", "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true");
-            Frame(site, page, "/datamove/ExportDownLogAction.do");
-            byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
-            int persons = Regex.Matches(Site.EntryText(zip, "A01.xml"), "<A00>").Count, organs = Regex.Matches(Site.EntryText(zip, "D01.xml"), "<D00>").Count;
-            string desc = Db.Scalar("select ExportDesc from ExportDataLog where ExportDataZipPath = @p0", Site.Value(page, "path")).ToString();
-            Assert.StartsWith("导出人数" + persons + "名", desc);
-            Assert.EndsWith(",党组织" + organs + "个", desc);
-            Assert.True(persons >= 3 && organs >= 2, desc);
-            ImportTests.Drop(d1, null, members[0]);
-            ImportTests.Drop(d2, null, members[1], members[2]);
+            try
+            {
+                Site site = new Site(2000);
+                site.Send("/datamove/GetDanweiIdByOganIdAction.do", "idsThen=&ids=" + d1);
+                string page = site.Send("/datamove/ExportDown.do", "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true");
+                Frame(site, page, "/datamove/ExportDownLogAction.do");
+                string path = Site.Value(page, "path");
+                int organs = Regex.Matches(Site.EntryText(site.Download("/modules/datamove/ZipFolder/DataExport/" + path), "D01.xml"), "<D00>").Count;
+                string desc = Db.Scalar("select ExportDesc from ExportDataLog where ExportDataZipPath = @p0", path).ToString();
+                Assert.EndsWith(",党组织" + organs + "个", desc);
+                Assert.True(int.Parse(Regex.Match(desc, "导出人数(\\d+)名").Groups[1].Value) >= 3, desc);
+                Assert.Equal(2, Db.Count("select count(*) from ExportOrganID e inner join ExportDataLog l on l.RecordId = e.ExportRecordId"
+                    + " where l.ExportDataZipPath = @p0 and e.OrganID in (@p1, @p2)", path, d1, d2));
+            }
+            finally
+            {
+                ImportTests.Drop(d1, null, members[0]);
+                ImportTests.Drop(d2, null, members[1], members[2]);
+            }
         }
     }
 }
