@@ -132,7 +132,7 @@ namespace Report.Tests
             Db.Exec("DELETE FROM A02 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0243) VALUES (@p2, @p0, @p4, '1', '2020.01'), (@p3, @p1, @p4, '1', '2021.01')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
             Db.Exec("DELETE FROM BJJA25 WHERE A00 IN (@p0, @p1)", A1, A2);
-            Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501) VALUES (@p2, @p0, '2093'), (@p3, @p1, '2094')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
+            Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501, BJJA2599) VALUES (@p2, @p0, '2093', '1'), (@p3, @p1, '2094', '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
             // no statistics page opened first (Session System_ID unset); the year picks one of the two
             string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=2093&userRight=" + Site.Enc("select A00 from A01") + "&B00s=" + U1);
             Assert.Contains("报表单位优秀年轻干部标准名册", page);
