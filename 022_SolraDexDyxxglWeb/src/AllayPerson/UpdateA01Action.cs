@@ -145,7 +145,7 @@ namespace SolraDex.Dyxxgl.Web.AllayPerson
 						tran.Commit();
 						conn.Close();
 						// whether the person's A01 row is stored (an add with no A01 value given writes none)
-						form.Ctx.Put("stored", SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select A00 from A01 where A00 = @A00", CommandType.Text, new[] { new SqlParameter("@A00", personid) }).Rows.Count > 0);
+						form.Ctx.Put("stored", SolraDex.Dyxxgl.Data.Person.Person.IsExistData("A01", personid));
 						try
 						{
 							if (isAdd)

@@ -180,7 +180,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
                         Tran.Commit();
                         conn.Close();
                         // whether the person's A01 row is stored (an add with no A01 value given writes none)
-                        form.Ctx.Put("stored", DataSource.ExecuteQuery("select A00 from A01 where A00 = @A00", CommandType.Text, new[] { new SqlParameter("@A00", personid) }).Rows.Count > 0);
+                        form.Ctx.Put("stored", Person.IsExistData("A01", personid));
 
                         #region 为三民同步数据 Fssm
 

@@ -132,7 +132,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         trans.Commit();
                         conn.Close();
                         // whether the member's A01 row is stored (an add with no A01 value given writes none)
-                        form.Ctx.Put("stored", DataSource.ExecuteQuery("select A00 from A01 where A00 = @A00", CommandType.Text, new[] { new SqlParameter("@A00", personid) }).Rows.Count > 0);
+                        form.Ctx.Put("stored", Person.IsExistData("A01", personid));
 
                         //判断有无体育会系统前修改体育会单表的信息
                         if (DataSource.ExecuteQuery("select * from master.dbo.sysdatabases where name='fssm'").Rows.Count == 1)
