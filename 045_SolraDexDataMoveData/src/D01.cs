@@ -196,7 +196,7 @@ namespace SolraDex.DataMove.Data
             }
             else
             {
-                strda = SqlInList(Orga);
+                strda = Orga;
             }
 
             string huo =

@@ -113,6 +113,35 @@ namespace DataMove.Tests
             Drop(null, null, here);
         }
 
+        /// <summary>A whole export (整体导出) of the node's organisations and members, uploaded back: the organisation
+        /// matching lists each of its organisations and the import brings them and their members back.</summary>
+        [Fact]
+        public void WholePackage_ExportThenImport_ListsAndRestoresItsOrganisations()
+        {
+            string d1 = Id(), d2 = Id();
+            Organ(d1, "整体导入党委甲");
+            Organ(d2, "整体导入党委乙");
+            string a1 = PartyMember(d1, "整体导入甲"), a2 = PartyMember(d2, "整体导入乙");
+            Db.Exec("insert into A01_Node_R (A00, NodeID, pk) values (@p0, @p2, '1'), (@p1, @p2, '1')", a1, a2, Db.Root);
+            Site site = new Site(2000);
+            string page = site.Send("/datamove/ExportDown.do", "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true");
+            byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            Drop(d1, null, a1);
+            Drop(d2, null, a2);
+            string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "wholepkg.zip", zip), "foldername=([^\"]+)").Groups[1].Value;
+
+            string match = site.Send("/datamove/OrganMatchingAction.do?foldername=" + folder, null);
+            Assert.Matches(d1 + "</td><td>整体导入党委甲</td>.*增加", match);
+            Assert.Matches(d2 + "</td><td>整体导入党委乙</td>.*增加", match);
+            string nav = site.Send("/datamove/ImportDataNavigationAction.do?foldername=" + folder, null);
+            RunStages(site, site.Send("/datamove/ImportDataAction.do", HiddenFields(nav, "/datamove/ImportDataAction.do")
+                + "&A01_ids=&A01_ids_Rule=&B01_ids=&B01_ids_Rule=&D01_ids=&bjxa0112Str=&D01_ids_Rule=" + d1 + "%3E" + Top + "," + d2 + "%3E" + Top), "/datamove/ImportShowWindow.do");
+            Assert.Equal(2, Db.Count("select count(*) from D01 d join PartyMana p on p.DmCod = d.D00 join D01_Node_R r on r.D00 = d.D00 where d.D00 in (@p0, @p1)", d1, d2));
+            Assert.Equal(2, Db.Count("select count(*) from A01 where (A00 = @p0 and BJXA0112 = @p2) or (A00 = @p1 and BJXA0112 = @p3)", a1, a2, d1, d2));
+            Drop(d1, null, a1);
+            Drop(d2, null, a2);
+        }
+
         [Fact]
         public void PartyOrganMatching_RefusesAnOrganisationHeldByAnotherNode()
         {
