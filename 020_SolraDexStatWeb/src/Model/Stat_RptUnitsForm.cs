@@ -32,7 +32,7 @@ namespace SolraDex.Stat.Web.Model
       if ((request["RptTime"] ?? "") != "") data.RptTime = request["RptTime"].ToString();
       if ((request["StatTime"] ?? "") != "") data.StatTime = request["StatTime"].ToString();
       if ((request["updateRptTime"] ?? "") != "") data.updateRptTime = request["updateRptTime"].ToString();
-      if ((request["ErrNum"] ?? "") != "") data.ErrDsc = request["ErrDsc"];
+      if ((request["ErrDsc"] ?? "") != "") data.ErrDsc = request["ErrDsc"];
       if ((request["Grade"] ?? "") != "") data.Grade = request["Grade"];
       if ((request["Assess"] ?? "") != "") data.Assess = request["Assess"];
       if ((request["UnitCode"] ?? "") != "") data.UnitCode = request["UnitCode"];
@@ -49,6 +49,7 @@ namespace SolraDex.Stat.Web.Model
       if ((request["UnitType"] ?? "") != "") data.UnitType = int.Parse(request["UnitType"]);
       if ((request["MobileTel"] ?? "") != "") data.MobileTel = request["MobileTel"];
       if ((request["Email"] ?? "") != "") data.Email = request["Email"];
+      if ((request["RelLeader"] ?? "") != "") data.RelLeader = request["RelLeader"];
     }
   }
 }
