@@ -133,6 +133,11 @@ INSERT IGNORE INTO s_Input_Template (InputTemplateID, TemplateName, URL) VALUES
   ('0a0e000e-0000-4000-8000-000000000001', '人员基本信息', '/formdesign/XFormAction.do?XFormName=A01');
 INSERT IGNORE INTO s_Input_Template_xh_R (RID, codeid, xhtemplateid, inputTemplateID, isremind) VALUES
   ('0a0e000f-0000-4000-8000-000000000001', '0a0e0000-0000-4000-8000-000000000005', '0a0e0001-0000-4000-8000-000000000002', '0a0e000e-0000-4000-8000-000000000001', 0);
+-- the cadre system's (1011) input template group holding it: the input templates a check template can be linked to
+INSERT IGNORE INTO s_Input_Template_Group (GroupID, GroupName, ParentID, SystemID) VALUES
+  ('0a0e0012-0000-4000-8000-000000000001', '干部信息录入', '0a0e0012-0000-4000-8000-000000000001', 1011);
+INSERT IGNORE INTO s_Input_Template_Group_R (RID, GroupID, InputTemplateID) VALUES
+  ('0a0e0013-0000-4000-8000-000000000001', '0a0e0012-0000-4000-8000-000000000001', '0a0e000e-0000-4000-8000-000000000001');
 -- the check template's condition, which a review result's 原因 page tests on the person
 INSERT IGNORE INTO BAP_QUERY_TEMPLATE_WHERE (WhereID, WhereSql, WhereDsc) VALUES
   ('0a0e0010-0000-4000-8000-000000000001', 'A01.A0107 is null', '出生日期未填写');

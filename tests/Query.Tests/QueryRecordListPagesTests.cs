@@ -3,7 +3,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Query jobs reached from the pages that list their records (parameters, templates, display templates,
+// Query jobs reached from the pages that list their records (parameters, templates, display templates, a check template's input templates,
 // reviews and their run, units) and the dquery list. Rows a test adds are removed again.
 namespace Query.Tests
 {
@@ -301,6 +301,32 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void CheckTemplateIsLinkedToInputTemplatesFromItsTypesListAndThenOfferedForAReview()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000005", input = "0a0e000e-0000-4000-8000-000000000001";   // seeded check type 基本信息校核, input template 人员基本信息
+            string p = Name("核"), check = null;
+            try
+            {
+                check = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&GroupID=A&TemplateName=" + p + "&TemplateType=" + type + "&DisplayTemplateID=" + Db.Display
+                    + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
+                Assert.DoesNotContain("value=\"" + check + "\"", Site.Send("/query/ReViewTemplate.do?option=add", null, jar));
+                Assert.Contains("/query/ListTemplateDesignQueryAction.do?optiontype=2&amp;typeid=" + type + "\"", Site.Send("/query/DesignHeadAction.do", null, jar));
+                string link = WebUtility.HtmlDecode(Regex.Match(Site.Send("/query/ListTemplateDesignQueryAction.do?optiontype=2&typeid=" + type, null, jar),
+                    "href=\"(/query/ListViewTemplateAction.do\\?optiontype=2[^\"]*nodeid=" + check + ")\">录入模板<").Groups[1].Value);
+                Assert.Contains("name=\"viewlist\" value=\"" + input + "\" >", Site.Send(link, null, jar));
+                Assert.Contains("的录入模板：" + input, Site.Send("/query/SaveQueryTemplateRelationAction.do", "optiontype=2&templateid=" + check + "&typeid=" + type + "&viewlist=" + input, jar));
+                Assert.Contains("name=\"viewlist\" value=\"" + input + "\" checked", Site.Send(link, null, jar));
+                Assert.Contains("name=\"xhtemplateid\" value=\"" + check + "\"", Site.Send("/query/ReViewTemplate.do?option=add", null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from s_Input_Template_xh_R where xhtemplateid = @p0", check ?? "");
+                ResultExportAndSuperQueryTests.DropTemplate(check);
+            }
+        }
+
+        [Fact]
         public void DesignHomeLeadsThroughTheSystemsTypeTreeToTheDesignLists()
         {
             CookieContainer jar = Site.LogOn();
@@ -317,15 +343,15 @@ namespace Query.Tests
             CookieContainer jar = Site.LogOn();
             const string check = "0a0e0001-0000-4000-8000-000000000002";   // seeded check template 未填出生日期 (出生日期未填写)
             const string unlinked = "0a0e0001-0000-4000-8000-000000000003";   // 全部人员: no input template mends it, so the review skips it
-            string p = Name("审"), other = Name("外"), a = Db.Key(), b = Db.Key(), c = Db.Key(), range = null, reviewid = null;
+            string p = Name("审"), q = p + "\"", other = Name("外"), a = Db.Key(), b = Db.Key(), c = Db.Key(), range = null, reviewid = null;
             try
             {
-                Db.Person(a, p + "无生日", null);
-                Db.Person(b, p + "有生日", "1980-05-05");
+                Db.Person(a, q + "无生日", null);
+                Db.Person(b, q + "有生日", "1980-05-05");
                 Db.Person(c, other, null);   // outside the range
-                // the range: a super query saved as a template, its condition in T-SQL (isnull)
+                // the range: a super query saved as a template, its condition in T-SQL (isnull), with a double quote
                 range = Regex.Match(Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Add&GroupID=A&TemplateName=" + p + "&TemplateType=0a0e0000-0000-4000-8000-000000000002&DisplayTemplateID=" + Db.Display
-                    + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
+                    + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + q + "|"), jar), "id=\"RTempID\">([^<]+)<").Groups[1].Value;
                 string review = "option=add&templateid=" + range + "&xhtemplateid=" + check + "," + unlinked + "&remindinfo=0,0&name=" + Uri.EscapeDataString(p);
                 Assert.Contains("审核类型成功", Site.Send("/query/S_Review_Action.do", review, jar));
                 Assert.Contains("存在名称相同的审核类型", Site.Send("/query/S_Review_Action.do", review, jar));   // the same name again: not saved
@@ -336,9 +362,9 @@ namespace Query.Tests
                 reviewid = run.Groups[1].Value;
                 string fields = "reviewid=" + reviewid + "&tsql=" + Uri.EscapeDataString(WebUtility.HtmlDecode(run.Groups[2].Value));
                 string page = Site.Send("/query/CheckAllTemplateAction.do", "showType=show&" + fields, jar);
-                Assert.Contains("<td>" + p + "无生日</td><td></td><td>·出生日期未填写</td>", page);
+                Assert.Contains("<td>" + q + "无生日</td><td></td><td>·出生日期未填写</td>", page);
                 Assert.Contains("错误数 <span id=\"errorcount\">1</span>", page);
-                Assert.DoesNotContain(p + "有生日", page);
+                Assert.DoesNotContain(q + "有生日", page);
                 Assert.DoesNotContain(other, page);
                 // the row's 原因 link shows the check's condition tested on the person
                 string reason = WebUtility.HtmlDecode(Regex.Match(page, "href=\"(/query/getIncludeReasonAction.do[^\"]+)\"").Groups[1].Value);

@@ -124,6 +124,26 @@ namespace User.Tests
         }
 
         [Fact]
+        public void UserAndDepartmentPagesOfferTheNodesDepartments()
+        {
+            CookieContainer jar = Site.LogOn();
+            string upper = NewName("部门"), lower = NewName("部门");
+            try
+            {
+                foreach (string name in new[] { upper, lower })
+                    Site.Send("/user/AddBAP_GROUPSAction.do", "actionAdd=1&GroupName=" + Enc(name) + "&Description=d&ParentID=00000000-0000-0000-0000-000000000000&locationid=", jar);
+                string up = Db.Scalar("select GroupID from BAP_GROUPS where GroupName = @p0", upper).ToString(), low = Db.Scalar("select GroupID from BAP_GROUPS where GroupName = @p0", lower).ToString();
+                Site.Send("/user/UpdateBAP_GROUPSAction.do", "actionUpdate=1&ID=" + low + "&GroupName=" + Enc(lower) + "&Description=d&ParentID=" + up + "&locationid=", jar);
+                string edit = Site.Send("/user/UpdateBAP_GROUPSAction.do?id=" + low + "&locationid=", null, jar);
+                Assert.Contains("<option value=\"" + up + "\" selected>" + upper + "</option>", edit);
+                Assert.DoesNotContain("<option value=\"" + low + "\"", edit);
+                Assert.Contains("<option value=\"" + low + "\">" + lower + "</option>", Site.Send("/user/ListBAP_USERAction.do", null, jar));
+                Assert.Contains("<option value=\"" + low + "\" >" + lower + "</option>", Site.Send("/user/UpdateBAP_USERAction.do?id=" + Db.Admin, null, jar));
+            }
+            finally { Db.Exec("delete from BAP_GROUPS where GroupName in (@p0, @p1)", upper, lower); }
+        }
+
+        [Fact]
         public void RolesAreAddedGivenUsersAndDeleted()
         {
             CookieContainer jar = Site.LogOn();

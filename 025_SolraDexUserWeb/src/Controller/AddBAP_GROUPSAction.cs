@@ -74,6 +74,7 @@ namespace SolraDex.User.Web.Controller
                 form.Ctx.Put("object", group_add);
                 form.Ctx.Put("action", "actionAdd");
                 form.Ctx.Put("datasource", new DataSource());
+                form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(group_add.NodeID));
                 if (request.Params["actionAdd"] == null)
                     return mapping.FindForward("first");
                 else

@@ -50,6 +50,7 @@ namespace SolraDex.User.Web.Controller
                     form.Ctx.Put("object", bap_user);
                     form.Ctx.Put("action", "actionAdd");
                     form.Ctx.Put("datasource", new SolraDex.User.DataSource());
+                    form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(bap_user.NodeID));
                     form.Ctx.Put("ssoFlag", "true");
                     if (request.Params["actionAdd"] == null)
                     {
@@ -151,6 +152,7 @@ namespace SolraDex.User.Web.Controller
                 form.Ctx.Put("object", o);
                 form.Ctx.Put("action", "actionAdd");
                 form.Ctx.Put("datasource", new SolraDex.User.DataSource());
+                form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(o.NodeID));
                 IList list = new BAP_ROLEDAO().GetBAP_ROLE();
                 form.Ctx.Put("roles", list);
                 form.Ctx.Put("ssoFlag", "false");

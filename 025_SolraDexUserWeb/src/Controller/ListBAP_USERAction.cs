@@ -63,7 +63,17 @@ namespace SolraDex.User.Web.Controller
 				if (string.Concat(HttpContext.Current.Session["LOCATION_ID"]) != "")
 					form.Ctx.Put("LocationID", string.Concat(HttpContext.Current.Session["LOCATION_ID"]));
 			}
+			form.Ctx.Put("groups", NodeGroups(HttpContext.Current.Session["NODE_ID"]));
 			return mapping.FindForward("success");
+		}
+
+		/// <summary>
+		/// The node's departments (GroupID, GroupName) in their order, for the department selects of the user and department pages
+		/// </summary>
+		public static DataTable NodeGroups(object nodeid)
+		{
+			return SolraDex.BAP.Util.DB.DataSource.ExecuteQuery("select GroupID, GroupName from BAP_GROUPS where NodeID = @NodeID order by sequence",
+				CommandType.Text, new[] { new System.Data.SqlClient.SqlParameter("@NodeID", nodeid + "") });
 		}
 	}
 }

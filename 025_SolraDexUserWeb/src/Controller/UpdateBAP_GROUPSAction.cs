@@ -40,6 +40,7 @@ namespace SolraDex.User.Web.Controller
                     HttpContext.Current.Session["OPP_NODE"] = gp.NodeID.ToString();
                     HttpContext.Current.Session["OPP_LOCATIONID"] = gp.LocationID.ToString();
                     ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", gp);
+                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("groups", ListBAP_USERAction.NodeGroups(gp.NodeID));
                     ((NVelocity.Context.AbstractContext)form.Ctx).Put("locationid", request["locationid"].ToString());
                     return mapping.FindForward("first");
                 }
@@ -95,7 +96,9 @@ namespace SolraDex.User.Web.Controller
                 {
                     if ((request.QueryString["id"] ?? "") == "")
                         return mapping.FindForward("error");
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", bap_groupsdao.GetBAP_GROUPS(request.QueryString["id"]));
+                    BAP_GROUPS gp = bap_groupsdao.GetBAP_GROUPS(request.QueryString["id"]);
+                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", gp);
+                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("groups", ListBAP_USERAction.NodeGroups(gp?.NodeID));
                     return mapping.FindForward("first");
                 }
 

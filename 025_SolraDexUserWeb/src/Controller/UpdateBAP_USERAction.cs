@@ -216,6 +216,7 @@ namespace SolraDex.User.Web.Controller
                         {
                             userURL = bap_userdao.GetUserUrl(bap_user.User_ID.ToString());
                             form.Ctx.Put("userURL", userURL);
+                            form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(bap_user.NodeID));
                             return mapping.FindForward("first");
                         }
                     }
