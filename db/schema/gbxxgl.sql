@@ -438,9 +438,9 @@ ALTER TABLE A01_JLMARK_R ADD COLUMN IF NOT EXISTS beizhu VARCHAR(1000);
 DELIMITER //
 -- DateFmt1/2/4(date): the date as the pages print it: 'yyyy.mm' (birthdays, start dates),
 -- 'yyyy-mm-dd hh:mi' (update times), 'yyyy-mm-dd' (dates compared with a typed day); NULL stays NULL.
--- DateFmt1 reads the text A01's date columns hold ('yyyy.mm[.dd]', 'yyyy-mm-dd…'); '' stays ''.
+-- DateFmt1 reads the text A01's date columns hold ('yyyy.mm[.dd]', 'yyyy-mm-dd…', 'yyyymm[dd]'); '' stays ''.
 CREATE OR REPLACE FUNCTION DateFmt1(d VARCHAR(30)) RETURNS VARCHAR(10) DETERMINISTIC
-  RETURN IF(CHAR_LENGTH(TRIM(d)) < 6, TRIM(d), CONCAT(LEFT(TRIM(d), 4), '.', LPAD(SUBSTRING_INDEX(SUBSTRING(REPLACE(TRIM(d), '-', '.'), 6), '.', 1), 2, '0'))) //
+  RETURN IF(CHAR_LENGTH(TRIM(d)) < 6, TRIM(d), CONCAT(LEFT(TRIM(d), 4), '.', LPAD(SUBSTRING_INDEX(SUBSTRING(REPLACE(TRIM(d), '-', '.'), IF(TRIM(d) REGEXP '^[0-9]{6}', 5, 6)), '.', 1), 2, '0'))) //
 CREATE OR REPLACE FUNCTION DateFmt2(d DATETIME) RETURNS VARCHAR(20) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d %H:%i') //
 CREATE OR REPLACE FUNCTION DateFmt4(d VARCHAR(30)) RETURNS VARCHAR(10) DETERMINISTIC RETURN DATE_FORMAT(d, '%Y-%m-%d') //
 DELIMITER ;

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Cadre web module (061): jobs reached by a link or form from the pages that list or show their records
@@ -167,7 +168,7 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
-        public void HistoryRoster_ShowsItsPeopleAndSavesACopy()
+        public void HistoryRoster_TheGuidesListOpensItsPeopleByItsUnitAndSavesACopy()
         {
             string list = Db.Key(), row = Db.Key(), a00 = Db.Key(), unit = Db.Key(), name = Name("史");
             try
@@ -176,7 +177,8 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("insert into BAP_PersonListData_Standard_History (RecordID, B00, A00, A0107, A0101) values (@p0, @p1, @p2, '1980.01', @p3)", row, unit, a00, name);
                 Db.Exec("insert into BAP_PersonList_Name_Data_Standard_History (RecordID, ListRecordID, PersonRecordID) values (@p0, @p1, @p2)", Db.Key(), list, row);
                 Db.Exec("insert into A02_Function (RecordID, A00, A0201B) values (@p0, @p1, @p2)", Db.Key(), a00, unit);
-                string page = Site.Get("/gbxxgl/GetHistoryStandardPersonListData.do?RecordID=" + list + "&B00=" + unit);
+                string lists = Site.Get("/gbxxgl/GetHistoryStandardPersonList.do");
+                string page = Site.Get(WebUtility.HtmlDecode(Regex.Match(lists, "href=\"(/gbxxgl/GetHistoryStandardPersonListData.do\\?RecordID=" + list + "[^\"]*)\"").Groups[1].Value));
                 Assert.Contains("<td>" + name + "</td>", page);
                 Assert.Contains("/gbxxgl/SaveHisStandardPersonListData.do", page);
                 Assert.Contains("/gbxxgl/MingCeLog.do?MingceID=" + list, page);

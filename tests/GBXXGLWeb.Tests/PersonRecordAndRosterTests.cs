@@ -158,8 +158,9 @@ namespace GBXXGLWeb.Tests
             string a00 = Db.Key(), name = Name("概览");
             try
             {
-                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107) values (@p0, @p1, '1', '03', '2005.07', '1980.02')", a00, name);
+                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107, A0141) values (@p0, @p1, '1', '03', '2005.07', '198012', '03')", a00, name);
                 string page = Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar);
+                Assert.Contains("<td>中国共产主义青年团团员</td>", page);
                 Assert.Equal("03", Field(page, "A0117"));
                 Assert.Equal("2005.07", Field(page, "A0144"));
                 string form = "A00=" + a00;
@@ -169,23 +170,27 @@ namespace GBXXGLWeb.Tests
                 Assert.Equal(name + "改", row["A0101"]);
                 Assert.Equal("03", row["A0117"]);
                 Assert.Equal("2005.07", row["A0144"]);
-                // the dates as saved (yyyy.mm, and an empty start of work) are read by the overview again
-                Assert.Equal("1980.02", Field(Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar), "A0107"));
+                // the dates as saved (yyyy.mm, the birth read from its stored yyyymm, and an empty start of work) are read by the overview again
+                Assert.Equal("1980.12", Field(Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar), "A0107"));
             }
             finally { Drop(a00); }
         }
 
         [Fact]
-        public void Overview_ShowsThePoliticalStatusCaption()
+        public void Resume_ThePageSavedAsShownKeepsThePeriods()
         {
             CookieContainer jar = Site.LogOn();
             string a00 = Db.Key();
             try
             {
-                Db.Exec("insert into A01 (A00, A0101, A0141) values (@p0, @p1, '03')", a00, Name("团员"));
-                Assert.Contains("<td>中国共产主义青年团团员</td>", Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar));
+                Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, Name("简历"));
+                Db.Exec("insert into BJJA16 (A00, ID, BJJA1601, BJJA1602, BJJA1603) values (@p0, 1, '1998.09', '2002.07', '某大学学习'), (@p0, 2, '2002.07', '2010.12', '某局科员')", a00);
+                string page = Site.Send(Link(Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar), "BJJA16Action"), null, jar);
+                Site.Send("/gbxxgl/UpdateBJJA16Action.do", Shown(page, "UpdateBJJA16Action.do", "values"), jar);
+                Assert.Equal(2L, Convert.ToInt64(Db.Exec("select count(*) from BJJA16 where A00 = @p0", a00)));
+                Assert.Contains("2002.07--2010.12  某局科员", Db.Exec("select A1701 from A01 where A00 = @p0", a00).ToString());
             }
-            finally { Drop(a00); }
+            finally { Drop(a00); Db.Exec("delete from BJJA16 where A00 = @p0", a00); }
         }
 
         [Fact]

@@ -57,6 +57,10 @@ namespace SolraDex.GBXXGL.Web.Controller
 
             form.Ctx.Put("dt", dt);
 
+            //各名册所含单位：名册的人员按单位打开
+            string sqlUnits = @"SELECT DISTINCT ListRecordID,B00,zb02.Dmcpt,zb02.InpFrq FROM dbo.BAP_PersonListData_Standard_History LEFT JOIN dbo.BAP_PersonList_Name_Data_Standard_History ON dbo.BAP_PersonListData_Standard_History.RecordID = dbo.BAP_PersonList_Name_Data_Standard_History.PersonRecordID LEFT JOIN dbo.ZB02 ON B00 = DmCod WHERE isnull(BAP_PersonListData_Standard_History.mctype,'')='' ORDER BY zb02.InpFrq";
+            form.Ctx.Put("units", DataSource.ExecuteQuery(sqlUnits));
+
             return mapping.FindForward("success");
         }
     }
