@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Cadre web module (061): a unit's rosters: the standard roster saved, renamed and deleted, a changed field
@@ -35,7 +36,9 @@ namespace GBXXGLWeb.Tests
                 Assert.Contains(unit + "名册", Site.Send("/gbxxgl/SaveStandardPersonListData.do", "SaveType=SaveAndNew&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc(row), jar));
                 string list = Db.Exec("select RecordID from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "名册%").ToString();
                 Assert.Equal(name, Db.Exec("select h.A0101 from BAP_PersonListData_Standard_History h join BAP_PersonList_Name_Data_Standard_History n on n.PersonRecordID = h.RecordID where n.ListRecordID = @p0", list));
-                Assert.Contains("新名", Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=rename&RecordID=" + list + "&FileName=" + Enc(unit + "新名") + "&B00=" + b00, jar));
+                string guide = Site.Send("/gbxxgl/GetHistoryStandardPersonList.do", null, jar);
+                string listUnit = Regex.Match(guide, list + "\"><input type=\"hidden\" name=\"type\" value=\"rename\"><input type=\"hidden\" name=\"B00\" value=\"([^\"]*)\"").Groups[1].Value;
+                Assert.Contains("新名", Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=rename&RecordID=" + list + "&FileName=" + Enc(unit + "新名") + "&B00=" + listUnit, jar));
                 Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=delete&RecordID=" + list + "&B00=" + b00, jar);
                 Assert.Null(Db.Exec("select RecordID from BAP_PersonListName_Standard_History where RecordID = @p0", list));
             }
