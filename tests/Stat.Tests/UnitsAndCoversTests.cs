@@ -63,7 +63,9 @@ namespace Stat.Tests
             string name = "维护单位" + Id().Substring(0, 6);
             try
             {
-                Site.Post("/stat/UnitEditAction.do", "ParentUid=5ca70000-0000-4000-8000-0000000000e2&Name=" + Uri.EscapeDataString(name) + "&Rptname=r");
+                // the form of the 新增 link on the list of the upper unit
+                string page = Site.Get(WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=5ca70000-0000-4000-8000-0000000000e2"), "href=\"([^\"]*)\">新增<").Groups[1].Value));
+                Site.Post(System.Text.RegularExpressions.Regex.Match(page, "<form method=\"post\" action=\"([^\"]*)\"").Groups[1].Value, "ParentUid", System.Text.RegularExpressions.Regex.Match(page, "name=\"ParentUid\"[^>]*value=\"([^\"]*)\"").Groups[1].Value, "Name", name, "Rptname", "r");
                 DataTable rows = Db.Query("select h.DmParentCod, h.DmParentLev, u.Uid from Stat_RptUnits u join Stat_RptUnits_Hiber h on h.DmCod = u.Uid where u.Name = @p0 order by h.DmParentLev", name);
                 Assert.Equal(new object[] { Guid.Parse("5ca70000-0000-4000-8000-0000000000e2"), 1, Guid.Parse(Db.Top), 2 }, new[] { rows.Rows[0][0], rows.Rows[0][1], rows.Rows[1][0], rows.Rows[1][1] });
                 Site.Post("/stat/UnitEditAction.do", "txtUid=" + rows.Rows[0][2] + "&Name=" + Uri.EscapeDataString(name + "改"));
@@ -81,31 +83,12 @@ namespace Stat.Tests
         }
 
         [Fact]
-        public void NewUnitFromTheUnitListsAddIsListedUnderTheListsUpperUnit()
-        {
-            string name = "新增单位" + Id().Substring(0, 6), list = "/stat/ListStat_RptUnitsAction.do?Uid=5ca70000-0000-4000-8000-0000000000e2";
-            try
-            {
-                string link = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(Site.Get(list), "href=\"([^\"]*)\">新增<").Groups[1].Value);
-                string page = Site.Get(link), parent = System.Text.RegularExpressions.Regex.Match(page, "name=\"ParentUid\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
-                Site.Post(System.Text.RegularExpressions.Regex.Match(page, "<form method=\"post\" action=\"([^\"]*)\"").Groups[1].Value, "ParentUid", parent, "Name", name, "Rptname", "r");
-                Assert.Contains("<td>" + name + "</td>", Site.Get(list));
-            }
-            finally
-            {
-                Db.Exec("delete from Stat_RptUnits_Hiber where DmCod in (select Uid from Stat_RptUnits where Name = @p0)", name);
-                Db.Exec("delete from Stat_RptUnits_Periods_R where Uid in (select Uid from Stat_RptUnits where Name = @p0)", name);
-                Db.Exec("delete from Stat_RptUnits where Name = @p0", name);
-            }
-        }
-
-        [Fact]
         public void UnitInformationFromTheUnitTreeShowsTheStoredFieldsAndASaveKeepsTheOnesNotChanged()
         {
             string tid = Db.Template("修改单位表"), uid = Db.Unit("修改单位", Db.Top, tid);
             try
             {
-                Db.Exec("update Stat_RptUnits set Tel = '6601', UnitCode = '1100-01', ErrDsc = '数据无误', RelLeader = '主管甲' where Uid = @p0", uid);
+                Db.Exec("update Stat_RptUnits set Tel = '6601', UnitCode = '1100-01', ErrDsc = '数据与\"其他\"表一致', RelLeader = '主管甲' where Uid = @p0", uid);
                 Assert.Contains("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id=" + uid, Site.Get("/stat/ListStat_RptUnitsAction.do?Uid=" + Db.Top));
                 string link = System.Text.RegularExpressions.Regex.Match(Site.Get("/stat/UnitsTreeAction.do?parentid=" + Db.Top), "href=\"([^\"]*bap_sys_id=" + uid + "[^\"]*)\">单位信息<").Groups[1].Value;
                 string page = Site.Get(WebUtility.HtmlDecode(link));
@@ -115,7 +98,7 @@ namespace Stat.Tests
                     fields.AddRange(new[] { m.Groups[1].Value, m.Groups[1].Value == "Name" ? "树上改名" : WebUtility.HtmlDecode(m.Groups[2].Value) });
                 // the save leads back to the list of the unit's upper unit
                 Assert.Equal("redirect:/stat/ListStat_RptUnitsAction.do?Uid=" + Db.Top, Site.Post("/stat/UpdateStat_RptUnitsAction.do", fields.ToArray()));
-                Assert.Equal(new object[] { 9, "树上改名", "修改单位", "6601", "1100-01", 1, "数据无误", "主管甲" }, Db.Query("select Uorder, Name, RptName, Tel, UnitCode, UnitType, ErrDsc, RelLeader from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
+                Assert.Equal(new object[] { 9, "树上改名", "修改单位", "6601", "1100-01", 1, "数据与\"其他\"表一致", "主管甲" }, Db.Query("select Uorder, Name, RptName, Tel, UnitCode, UnitType, ErrDsc, RelLeader from Stat_RptUnits where Uid = @p0", uid).Rows[0].ItemArray);
                 Assert.Contains("<h1>出错</h1>", Site.Get("/stat/UpdateStat_RptUnitsAction.do?bap_sys_id="));
             }
             finally { Db.Drop(tid, uid); }
