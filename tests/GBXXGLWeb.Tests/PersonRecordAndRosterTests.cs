@@ -158,19 +158,21 @@ namespace GBXXGLWeb.Tests
             string a00 = Db.Key(), name = Name("概览");
             try
             {
-                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107, A0141) values (@p0, @p1, '1', '03', '2005.07', '198012', '03')", a00, name);
+                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107, A0141, A0134) values (@p0, @p1, '1', '03', '2005.07', '198012', '03', '200907')", a00, name);
                 string page = Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar);
                 Assert.Contains("<td>中国共产主义青年团团员</td>", page);
                 Assert.Equal("03", Field(page, "A0117"));
                 Assert.Equal("2005.07", Field(page, "A0144"));
+                Assert.Equal("2009-07", Field(page, "A0134"));
                 string form = "A00=" + a00;
                 foreach (string f in new[] { "A0101", "A0104", "A0107", "A0117", "A0144", "A0134", "A0111B", "A0114B" }) form += "&" + f + "=" + Enc(f == "A0101" ? name + "改" : Field(page, f));
                 Site.Send("/gbxxgl/SaveGaiLanXinXiAction.do", form, jar);
-                var row = global::Db.Query("select A0101, A0117, A0144 from A01 where A00 = @p0", a00).Rows[0];
+                var row = global::Db.Query("select A0101, A0117, A0144, A0134 from A01 where A00 = @p0", a00).Rows[0];
                 Assert.Equal(name + "改", row["A0101"]);
                 Assert.Equal("03", row["A0117"]);
                 Assert.Equal("2005.07", row["A0144"]);
-                // the dates as saved (yyyy.mm, the birth read from its stored yyyymm, and an empty start of work) are read by the overview again
+                Assert.Equal("2009-07", row["A0134"]);
+                // the dates as saved (yyyy.mm, the birth and the start of work read from their stored yyyymm) are read by the overview again
                 Assert.Equal("1980.12", Field(Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar), "A0107"));
             }
             finally { Drop(a00); }

@@ -20,22 +20,24 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
-        public void Rosters_AUnitsRosterIsSavedRenamedAndDeleted()
+        public void Rosters_AUnitsRosterIsSavedWithItsLongPostsRenamedAndDeleted()
         {
             CookieContainer jar = Site.LogOn();
             string a00 = Db.Key(), b00 = Db.Key(), name = Name("名册人"), unit = Name("名册单位");
+            string posts = "某某市某某局党组书记、局长，某某市某某委员会副主任（兼），某某市某某工作领导小组办公室主任（兼）、机关党委书记";
             try
             {
                 Db.Unit(b00, unit, null, null);
-                Db.Exec("insert into A01 (A00, A0101, A0104, BJXA0198, BJXA0109, A0107, A01_Order) values (@p0, @p1, '1', '1', 1, '1980-05-01', '1')", a00, name);
+                Db.Exec("insert into A01 (A00, A0101, A0104, BJXA0198, BJXA0109, A0107, A01_Order, A0201B) values (@p0, @p1, '1', '1', 1, '1980-05-01', '1', @p2)", a00, name, posts);
                 Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255, A0243) values (@p0, @p1, @p2, '1', '2015-01-01')", Db.Key(), a00, b00);
                 string roster = Site.Send("/gbxxgl/GetStandardPersonListData.do?Unit=" + b00, null, jar);
                 Assert.Contains(name, roster);
                 Assert.Contains("1980.05", roster);
-                string row = "[{\"A00\":\"" + a00 + "\",\"B00\":\"" + b00 + "\",\"A0101\":\"" + name + "\",\"A0201B\":\"科员\",\"A0107\":\"1980.05\",\"A0111B\":\"\",\"BJJA08_BJJA0812_BJJA0830\":\"\",\"BJJA08_BJJA0806_BJJA0809\":\"\",\"A0601B\":\"\",\"A0144B\":\"\",\"A0134\":\"\",\"A02_A0243_A0253\":\"\",\"RenXianZhiJiShiJian\":\"\",\"UnitMemo\":\"\"}]";
+                // the page's save form carries the roster as shown, the person's long posts with it
+                string row = WebUtility.HtmlDecode(Regex.Match(roster, "name=\"listData\" value='([^']*)'").Groups[1].Value);
                 Assert.Contains(unit + "名册", Site.Send("/gbxxgl/SaveStandardPersonListData.do", "SaveType=SaveAndNew&B00=" + b00 + "&B00s=" + b00 + "&listData=" + Enc(row), jar));
                 string list = Db.Exec("select RecordID from BAP_PersonListName_Standard_History where RecordName like @p0", unit + "名册%").ToString();
-                Assert.Equal(name, Db.Exec("select h.A0101 from BAP_PersonListData_Standard_History h join BAP_PersonList_Name_Data_Standard_History n on n.PersonRecordID = h.RecordID where n.ListRecordID = @p0", list));
+                Assert.Equal(name + posts, Db.Exec("select concat(h.A0101, h.A0201B) from BAP_PersonListData_Standard_History h join BAP_PersonList_Name_Data_Standard_History n on n.PersonRecordID = h.RecordID where n.ListRecordID = @p0", list));
                 string guide = Site.Send("/gbxxgl/GetHistoryStandardPersonList.do", null, jar);
                 string listUnit = Regex.Match(guide, list + "\"><input type=\"hidden\" name=\"type\" value=\"rename\"><input type=\"hidden\" name=\"B00\" value=\"([^\"]*)\"").Groups[1].Value;
                 Assert.Contains("新名", Site.Send("/gbxxgl/EditHistoryStandardPersonList.do", "type=rename&RecordID=" + list + "&FileName=" + Enc(unit + "新名") + "&B00=" + listUnit, jar));
