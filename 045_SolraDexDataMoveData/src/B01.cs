@@ -245,8 +245,8 @@ namespace SolraDex.DataMove.Data
             }
             else
             {
-                // Each item is trimmed and quoted. For example, "a, 'b''c'" becomes "'a','b''c'".
-                sql = SqlTextList(danwei);
+                // The ids stand as the callers give them: a quoted list or a subquery.
+                sql = danwei;
             }
             // The union gives each listed unit exactly one dmparentcod. If the unit's parent is
             // not in the list, the first branch replaces the parent with a fixed ID shared by all
@@ -315,7 +315,7 @@ namespace SolraDex.DataMove.Data
             }
             else
             {
-                sql = SqlTextList(danwei);
+                sql = danwei;
             }
             // The session node ID is put into the join conditions without escaping. The B01_JB01_R
             // and B01_JB02_R codes are taken only from rows claimed by that node.

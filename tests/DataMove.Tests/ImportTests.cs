@@ -113,33 +113,42 @@ namespace DataMove.Tests
             Drop(null, null, here);
         }
 
-        /// <summary>A whole export (整体导出) of the node's organisations and members, uploaded back: the organisation
-        /// matching lists each of its organisations and the import brings them and their members back.</summary>
+        /// <summary>A whole export (整体导出) of the node's units, organisations and members, uploaded back: the unit and
+        /// organisation matchings list each of them and the import brings them and the members back.</summary>
         [Fact]
-        public void WholePackage_ExportThenImport_ListsAndRestoresItsOrganisations()
+        public void WholePackage_ExportThenImport_ListsAndRestoresItsUnitsAndOrganisations()
         {
-            string d1 = Id(), d2 = Id();
+            string d1 = Id(), d2 = Id(), b1 = Id(), b2 = Id();
             Organ(d1, "整体导入党委甲");
             Organ(d2, "整体导入党委乙");
+            Unit(b1, "整体导入单位甲");
+            Unit(b2, "整体导入单位乙");
+            Db.Exec("update ZB02_Hiber set DmParentCod = @p0, DmParentLev = 1 where DmCod = @p1; update B01 set BJXB0198 = 1 where B00 in (@p0, @p1);"
+                + " insert into B01_Node_R (B00, NodeID, PK) values (@p0, @p2, 1), (@p1, @p2, 1)", b1, b2, Db.Root);
             string a1 = PartyMember(d1, "整体导入甲"), a2 = PartyMember(d2, "整体导入乙");
             Db.Exec("insert into A01_Node_R (A00, NodeID, pk) values (@p0, @p2, '1'), (@p1, @p2, '1')", a1, a2, Db.Root);
             Site site = new Site(2000);
             string page = site.Send("/datamove/ExportDown.do", "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true");
             byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
-            Drop(d1, null, a1);
-            Drop(d2, null, a2);
+            Drop(d1, b1, a1);
+            Drop(d2, b2, a2);
             string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "wholepkg.zip", zip), "foldername=([^\"]+)").Groups[1].Value;
 
-            string match = site.Send("/datamove/OrganMatchingAction.do?foldername=" + folder, null);
+            string units = site.Send("/datamove/DanweiMatchingAction.do?foldername=" + folder, null);
+            Assert.Matches(b1 + "</td><td>整体导入单位甲</td>.*增加", units);
+            Assert.Contains(b2 + "</td><td>整体导入单位乙</td>", site.Send("/datamove/UnitTreeFromXML.do?foldername=" + folder + "&parentid=New_" + b1, null));
+            string match = site.Send("/datamove/OrganMatchingAction.do", HiddenFields(units, "/datamove/OrganMatchingAction.do"));
             Assert.Matches(d1 + "</td><td>整体导入党委甲</td>.*增加", match);
             Assert.Matches(d2 + "</td><td>整体导入党委乙</td>.*增加", match);
             string nav = site.Send("/datamove/ImportDataNavigationAction.do?foldername=" + folder, null);
             RunStages(site, site.Send("/datamove/ImportDataAction.do", HiddenFields(nav, "/datamove/ImportDataAction.do")
-                + "&A01_ids=&A01_ids_Rule=&B01_ids=&B01_ids_Rule=&D01_ids=&bjxa0112Str=&D01_ids_Rule=" + d1 + "%3E" + Top + "," + d2 + "%3E" + Top), "/datamove/ImportShowWindow.do");
+                + "&A01_ids=&A01_ids_Rule=&B01_ids=&B01_ids_Rule=" + b1 + "%3E" + Top + "," + b2 + "%3E" + b1 + "&D01_ids=&bjxa0112Str=&D01_ids_Rule=" + d1 + "%3E" + Top + "," + d2 + "%3E" + Top), "/datamove/ImportShowWindow.do");
+            Assert.Equal(2, Db.Count("select count(*) from B01 b join ZB02_Hiber h on h.DmCod = b.B00 join B01_Node_R r on r.B00 = b.B00"
+                + " where (b.B00 = @p0 and h.DmParentCod = @p2) or (b.B00 = @p1 and h.DmParentCod = @p0)", b1, b2, Top));
             Assert.Equal(2, Db.Count("select count(*) from D01 d join PartyMana p on p.DmCod = d.D00 join D01_Node_R r on r.D00 = d.D00 where d.D00 in (@p0, @p1)", d1, d2));
             Assert.Equal(2, Db.Count("select count(*) from A01 where (A00 = @p0 and BJXA0112 = @p2) or (A00 = @p1 and BJXA0112 = @p3)", a1, a2, d1, d2));
-            Drop(d1, null, a1);
-            Drop(d2, null, a2);
+            Drop(d1, b1, a1);
+            Drop(d2, b2, a2);
         }
 
         [Fact]
