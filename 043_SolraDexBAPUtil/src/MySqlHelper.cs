@@ -363,7 +363,7 @@ namespace SolraDex.BAP.Util
         // is not sent on (its statements would run twice).
         public static DataTable TSqlOr(string sql, bool query, Func<string, DataTable> mySql, string conStr = null)
         {
-            if (!System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(sql, @"(^|[;\s])exec\s|'\)?\s*\+|\+\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 try
                 {
                     return mySql(System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'"));

@@ -152,15 +152,17 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
-        public void Overview_TheFormSavedAsShownKeepsItsDatesPartyJoiningAndNationality()
+        public void Overview_ShowsThePlacesAndTheFormSavedAsShownKeepsItsDatesPartyJoiningAndNationality()
         {
             CookieContainer jar = Site.LogOn();
             string a00 = Db.Key(), name = Name("概览");
             try
             {
-                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107, A0141) values (@p0, @p1, '1', '03', '2005.07', '198012', '03')", a00, name);
+                Db.Exec("insert into A01 (A00, A0101, A0104, A0117, A0144, A0107, A0141, A0111B, BJXA0111C, A0114B) values (@p0, @p1, '1', '03', '2005.07', '198012', '03', '110000', '海淀区', '310000')", a00, name);
                 string page = Site.Send(Link(PersonPage(a00, jar), "XinXiGaiLanAction"), null, jar);
                 Assert.Contains("<td>中国共产主义青年团团员</td>", page);
+                // 籍贯 and 出生地: the code's name joined with the typed text
+                Assert.Contains("<td>北京市海淀区</td><td>上海市</td>", page);
                 Assert.Equal("03", Field(page, "A0117"));
                 Assert.Equal("2005.07", Field(page, "A0144"));
                 string form = "A00=" + a00;
