@@ -368,10 +368,7 @@ namespace SolraDex.BAP.Util
                 {
                     return mySql(System.Text.RegularExpressions.Regex.Replace(sql, @"'\{([0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12})\}'", "'$1'"));
                 }
-                catch (MySqlException ex) when (IsTSql(ex)
-                    && !((ex.Number == 1054 || ex.Number == 1305) && System.Text.RegularExpressions.Regex.IsMatch(sql, @"^(?>'(?:[^']|'')*'|[^';])*;\s*\S")))
-                {
-                }
+                catch (MySqlException ex) when (IsTSql(ex) && !((ex.Number == 1054 || ex.Number == 1305) && System.Text.RegularExpressions.Regex.IsMatch(sql, @"^(?>'(?:[^']|'')*'|[^';])*;\s*\S"))) { }
                 catch (Exception ex) { throw new ApplicationException(sql + ex); }
             return TSql(sql, query, conStr);
         }
