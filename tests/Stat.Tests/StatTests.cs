@@ -211,6 +211,25 @@ namespace Stat.Tests
             }
             finally { Db.Drop(tid, uid); }
         }
+
+        [Fact]
+        public void GroupTypeIsSavedAsItsTypeAndTheGroupShowsInItsUnitTypesReportTree()
+        {
+            string tid = Db.Template("类型表"), uid = Db.Unit("类型单位", Db.Top, tid);
+            Site.Post("/stat/AddStat_RptGroupsAction.do", "actionAdd", "1", "cid", Db.Cid, "Name", "类型组", "Description", "V说明", "GrpType", "1", "Cmpodr", "9");
+            string gid = Db.Scalar("select Gid from Stat_RptGroups where Name = '类型组'").ToString();
+            try
+            {
+                Assert.Equal(new object[] { "V说明", "1" }, Db.Query("select Description, GrpType from Stat_RptGroups where Gid = @p0", gid).Rows[0].ItemArray);
+                Assert.Contains("<td>类型组</td><td>1</td>", Site.Get("/stat/ReportTreeAction.do?cid=" + Db.Cid + "&uid=" + uid));
+                string form = "";
+                foreach (Match m in Regex.Matches(Site.Get("/stat/UpdateStat_RptGroupsAction.do?bap_sys_id=" + gid + "&cid=" + Db.Cid), "name=\"([^\"]+)\" value=\"([^\"]*)\""))
+                    form += m.Groups[1].Value + "=" + Uri.EscapeDataString(m.Groups[2].Value) + "&";
+                Site.Post("/stat/UpdateStat_RptGroupsAction.do", form);
+                Assert.Equal(new object[] { "V说明", "1" }, Db.Query("select Description, GrpType from Stat_RptGroups where Gid = @p0", gid).Rows[0].ItemArray);
+            }
+            finally { Site.Get("/stat/DeleteStat_RptGroupsAction.do?bap_sys_id=" + gid + "&cid=" + Db.Cid); Db.Drop(tid, uid); }
+        }
     
         [Fact]
         public void LowerNodeSubmitsUpAndTheUpperNodeApprovesAndCollectsIt()

@@ -26,7 +26,7 @@ namespace SolraDex.Stat.Web.Model
       if ((request["Gid"] ?? "") != "") { try { if ((request["Gid"]??"") != "") data.Gid = new System.Guid(request["Gid"]); } catch {} }
       if ((request["Name"] ?? "") != "") data.Name = request["Name"];
       if ((request["Description"] ?? "") != "") data.Description = request["Description"];
-      if ((request["GrpType"] ?? "") != "") data.Description = request["GrpType"];
+      if ((request["GrpType"] ?? "") != "") data.GrpType = request["GrpType"];
       if ((request["Cmpodr"] ?? "") != "") data.Cmpodr = request["Cmpodr"];
     }
   }
