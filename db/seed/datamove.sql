@@ -2,7 +2,8 @@
 -- organisations D01) for the party (2000) and cadre (1011) systems (the export/import pages list info sets
 -- through S_FieldDefine_SysID, the import rules compare s_FieldsDefine with the package's infoStruct.xml),
 -- a few code rows the package agent sheets caption, and the main-page entries of the three modules.
--- (A01's key A00 and name A0101 are in gbxxgl.sql's seed.)
+-- (A01's key A00 and name A0101 are in gbxxgl.sql's seed. B01's BJXB0198 and BJXB0199 are the party and cadre unit
+-- marks: the unit import writes them for the system importing, so the unit trees of that system list the unit.)
 INSERT IGNORE INTO s_InfsetDefine (TblCod, TableDsc, GrpCod, IsSingleRecord) VALUES
   ('A01', '人员基本信息', 'A', 1), ('B01', '单位基本信息', 'B', 1), ('D01', '组织基本信息', 'D', 1);
 INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLength, IsPrim) VALUES
@@ -14,6 +15,8 @@ INSERT IGNORE INTO s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp, FieldLeng
   ('d4b00000-0000-4000-8000-000000000001', 'B01', 'B00', '单位编码', 'C', 36, 1),
   ('d4b00000-0000-4000-8000-000000000002', 'B01', 'B0101', '单位名称', 'C', 200, 0),
   ('d4b00000-0000-4000-8000-000000000003', 'B01', 'B0104', '单位简称', 'C', 200, 0),
+  ('d4b00000-0000-4000-8000-000000000004', 'B01', 'BJXB0198', '党管单位标示', 'C', 10, 0),
+  ('d4b00000-0000-4000-8000-000000000005', 'B01', 'BJXB0199', '干部单位标示', 'C', 10, 0),
   ('d4d00000-0000-4000-8000-000000000001', 'D01', 'D00', '组织编码', 'C', 36, 1),
   ('d4d00000-0000-4000-8000-000000000002', 'D01', 'D0101', '组织名称', 'C', 200, 0),
   ('d4d00000-0000-4000-8000-000000000003', 'D01', 'D0104', '组织简称', 'C', 200, 0),

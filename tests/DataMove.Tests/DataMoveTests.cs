@@ -48,6 +48,7 @@ namespace DataMove.Tests
             Assert.Contains("单位导入完成", done);
             Assert.Equal(1, Db.Count("select count(*) from B01 where B00 = @p0", b00));
             Assert.Equal(1, Db.Count("select count(*) from ZB02_Hiber where DmCod = @p0", b00));
+            Assert.Contains("dwid=" + b00, site.Send("/gbxxgl/NewOrgTreeAction.do?forward=tree&nodeid=&nodetype=Root", null));
         }
 
         [Fact]

@@ -114,7 +114,8 @@ namespace DataMove.Tests
         }
 
         /// <summary>A whole export (整体导出) of the node's units, organisations and members, uploaded back: the unit and
-        /// organisation matchings list each of them and the import brings them and the members back.</summary>
+        /// organisation matchings list each of them and the import brings them and the members back, the units on the
+        /// party unit tree and form and in the next whole export.</summary>
         [Fact]
         public void WholePackage_ExportThenImport_ListsAndRestoresItsUnitsAndOrganisations()
         {
@@ -128,7 +129,7 @@ namespace DataMove.Tests
             string a1 = PartyMember(d1, "整体导入甲"), a2 = PartyMember(d2, "整体导入乙");
             Db.Exec("insert into A01_Node_R (A00, NodeID, pk) values (@p0, @p2, '1'), (@p1, @p2, '1')", a1, a2, Db.Root);
             Site site = new Site(2000);
-            string page = site.Send("/datamove/ExportDown.do", "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true");
+            string whole = "D01_ids=&D01_idsThenBelow=&B01_ids=&A01_ids=&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false&FlagAll=true", page = site.Send("/datamove/ExportDown.do", whole);
             byte[] zip = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
             Drop(d1, b1, a1);
             Drop(d2, b2, a2);
@@ -147,6 +148,10 @@ namespace DataMove.Tests
                 + " where (b.B00 = @p0 and h.DmParentCod = @p2) or (b.B00 = @p1 and h.DmParentCod = @p0)", b1, b2, Top));
             Assert.Equal(2, Db.Count("select count(*) from D01 d join PartyMana p on p.DmCod = d.D00 join D01_Node_R r on r.D00 = d.D00 where d.D00 in (@p0, @p1)", d1, d2));
             Assert.Equal(2, Db.Count("select count(*) from A01 where (A00 = @p0 and BJXA0112 = @p2) or (A00 = @p1 and BJXA0112 = @p3)", a1, a2, d1, d2));
+            Assert.Contains("整体导入单位乙", site.Send("/dyxxgl/Manage/Unit/UnitTree.do?NodeID=" + Db.Root + "&parentid=" + b1, null));
+            Assert.Contains("value=\"整体导入单位甲\"", site.Send("/dyxxgl/Manage/Unit/EditUnitInfo.do?nodeid=" + Db.Root + "&unitid=" + b1, null));
+            page = site.Send("/datamove/ExportDown.do", whole);
+            Assert.Contains(b1, Site.EntryText(site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path")), "B01.xml"));
             Drop(d1, b1, a1);
             Drop(d2, b2, a2);
         }
