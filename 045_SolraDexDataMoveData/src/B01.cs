@@ -149,24 +149,6 @@ namespace SolraDex.DataMove.Data
         }
 
         /// <summary>
-        /// 将逗号分隔的单位ID列表整理为逐项加单引号并转义的SQL值列表
-        /// </summary>
-        private static string SqlTextList(string list)
-        {
-            string[] items = list.Split(',');
-            for (int i = 0; i < items.Length; i++)
-            {
-                string item = items[i].Trim();
-                if (item.Length >= 2 && item.StartsWith("'") && item.EndsWith("'"))
-                {
-                    item = item.Substring(1, item.Length - 2).Replace("''", "'");
-                }
-                items[i] = "'" + SqlText(item) + "'";
-            }
-            return string.Join(",", items);
-        }
-
-        /// <summary>
         /// 当前单位所在归属认领单位ID
         /// </summary>
         /// <returns>若实有单位和匹配单位是一个结点(NODE_ID是同一个)则返回一个GUID。否则，

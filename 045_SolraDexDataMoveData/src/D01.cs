@@ -69,26 +69,6 @@ namespace SolraDex.DataMove.Data
         }
 
         /// <summary>
-        /// 将逗号分隔的ID串生成带引号的SQL列表
-        /// </summary>
-        /// <param name="values"></param>
-        /// <returns></returns>
-        private static string SqlInList(string values)
-        {
-            string result = "";
-            foreach (string item in values.Split(','))
-            {
-                string v = item.Trim();
-                if (v.Length >= 2 && v.StartsWith("'") && v.EndsWith("'"))
-                {
-                    v = v.Substring(1, v.Length - 2).Replace("''", "'");
-                }
-                result += "'" + SqlEscape(v) + "',";
-            }
-            return result.TrimEnd(',');
-        }
-
-        /// <summary>
         /// 取得单位信息，通过ID串
         /// </summary>
         /// <returns></returns>
