@@ -155,13 +155,14 @@ namespace DataExchange
             path = path.Substring(0, path.LastIndexOf("bin") - 1);
             string urlPath = path + "\\renvitoFile\\file\\BAPPortal";
             string sqlPath = path + "\\renvitoFile\\sql";
-            // If the install folder was not found the text box is empty, and the target becomes
-            // the relative path "\BAPPortal".
+            // If the install folder was not found the text box is empty, and the upgrade stops.
+            if (string.IsNullOrEmpty(txtbxV2DataSource.Text))
+            {
+                MessageBox.Show("程序升级失败，请联系开发人员！");
+                btnImport.Enabled = true;
+                return;
+            }
             string dist_Path = txtbxV2DataSource.Text.TrimEnd('\\') + "\\BAPPortal";
-            // The web service process is killed first so the portal files it holds open can be
-            // overwritten.
-            StopProcess("SolraDexWebService");
-            CopyDirectory(urlPath, dist_Path);
 
             DirectoryInfo TheFolder = new DirectoryInfo(sqlPath);
             FileInfo[] sqlFiles = TheFolder.GetFiles();
@@ -172,7 +173,7 @@ namespace DataExchange
             try
             {
                 // The open and close only test the connection string; the upgrade stops here,
-                // after the files are already copied.
+                // before any files are copied.
                 conn.Open();
                 conn.Close();
             }
@@ -182,16 +183,30 @@ namespace DataExchange
                 btnImport.Enabled = true;
                 return;
             }
-            //遍历文件夹
-            foreach (FileInfo fileName in sqlFiles)
+            // The web service process is killed first so the portal files it holds open can be
+            // overwritten.
+            StopProcess("SolraDexWebService");
+            try
             {
-                // Each script is sent whole as one command on a fresh open of the connection; a
-                // failing script throws, and the scripts after it are not run.
-                string sqlStr = System.IO.File.ReadAllText(fileName.FullName);
-                MySqlCommand cmd = new MySqlCommand(sqlStr, conn);
-                conn.Open();
-                int result = cmd.ExecuteNonQuery();
+                CopyDirectory(urlPath, dist_Path);
+                //遍历文件夹
+                foreach (FileInfo fileName in sqlFiles)
+                {
+                    // Each script is sent whole as one command on a fresh open of the connection; a
+                    // failing script throws, and the scripts after it are not run.
+                    string sqlStr = System.IO.File.ReadAllText(fileName.FullName);
+                    MySqlCommand cmd = new MySqlCommand(sqlStr, conn);
+                    conn.Open();
+                    int result = cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            catch (Exception)
+            {
                 conn.Close();
+                MessageBox.Show("程序升级失败，请联系开发人员！");
+                btnImport.Enabled = true;
+                return;
             }
 
             label2.Text = AppConfig.Instance().SuccessStr;
@@ -233,13 +248,14 @@ namespace DataExchange
                 String[] sourceDirs = Directory.GetDirectories(sourceDirPath);
                 foreach (String sourceDir in sourceDirs)
                 {
-                    // Subfolders are copied recursively; any exception anywhere is swallowed, so a
-                    // partial copy goes unreported.
+                    // Subfolders are copied recursively; any exception anywhere is passed on to the
+                    // caller.
                     CopyDirectory(sourceDir, saveDirPath + "\\" + Path.GetFileName(sourceDir));
                 }
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public static void StopProcess(string processName)
