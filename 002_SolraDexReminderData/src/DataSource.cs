@@ -124,14 +124,15 @@ namespace SolraDex.Reminder.Data
 		/// <returns>执行的结果</returns>
 		public static void ExecuteNonQuery(string sql)
 		{					
-			// There is no using or try here. If the command throws, the connection is not closed
-			// here and is left for garbage collection.
-			SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStr"]);
+			// The using block closes the connection even if the command throws.
+			using(SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStr"]))
+			{
 			connection.Open();
 			SqlCommand cmd = connection.CreateCommand();
 			cmd.CommandText = sql;
 			cmd.ExecuteNonQuery();
 			connection.Close();
+			}
 		}
 
 		/// <summary>
