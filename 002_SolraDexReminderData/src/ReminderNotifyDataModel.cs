@@ -136,8 +136,8 @@ namespace SolraDex.Reminder.Data
         {
             string sql = "select configvalue from bap_userconfig where UserID='" + DataSource.EscapeSql(UserID) + "' and ConfigKey='Notify'";
 
-            // If the user has no 'Notify' row, ExecuteScalar returns null and ToString throws.
-            String str = DataSource.ExecuteScalar(sql).ToString();
+            // If the user has no 'Notify' row, ExecuteScalar returns null and an empty string is returned.
+            String str = Convert.ToString(DataSource.ExecuteScalar(sql));
             return str;
         }
         /// <summary>
