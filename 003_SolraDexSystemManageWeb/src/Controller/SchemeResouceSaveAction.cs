@@ -19,16 +19,16 @@ namespace SolraDex.SystemManage.Web.Controller
 		public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
 		{
 
-			string checkorder = request["list"].ToString();
-			string nodeid = request["nodeid"].ToString();
-			string pointid = request["pointid"].ToString();
+			string checkorder = request["list"];
+			string nodeid = request["nodeid"];
+			string pointid = request["pointid"];
 
 
-			if( checkorder != null || nodeid != null && pointid != null || checkorder !="" )
+			if( nodeid != null && nodeid != "" && pointid != null && pointid != "" )
 			{
 				SchemePointData ss = new SchemePointData();
 				ss.DeleteRes(nodeid ,pointid);
-				if(checkorder != null || checkorder +"" != "")
+				if(checkorder != null && checkorder != "")
 				{
 				    ss.AddNodeRes(nodeid,pointid ,checkorder);
 				}
