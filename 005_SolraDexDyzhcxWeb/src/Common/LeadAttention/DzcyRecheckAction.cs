@@ -44,6 +44,11 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             MainField = strFromTable + "." + strOutFieldName;
             string sql = "select WhereSQL from BAP_QUERY_TEMPLATE "+"where TemplateID = '"+strTemplateID+"'";
             DataTable dt = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(sql);
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                ((AbstractContext)form.Ctx).Put("classFlag", classFlag);
+                return mapping.FindForward("success");
+            }
             string TemplateWhereSQL = dt.Rows[0][0].ToString();
 			if(classFlag=="1")
 			{
