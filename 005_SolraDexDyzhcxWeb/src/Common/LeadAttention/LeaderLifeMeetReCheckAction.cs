@@ -47,7 +47,7 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             string Gouji02 = "";
             // With no template, Gouji01 and Gouji02 stay empty and sql_select becomes "select
             // distinct . as col1 from ".
-            if (tempId != string.Empty)
+            if (tempId != string.Empty && tempId != Guid.Empty.ToString())
             {
                 TemplateSQLClause SqlClause = new TemplateSQLClause(tempId);
                 Gouji01 = SqlClause.SelectClause;
@@ -61,8 +61,16 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
 
             string sql = "select WhereSQL from BAP_QUERY_TEMPLATE where TemplateID = '" + (tempId + "").Replace("'", "''") + "'";
             DataTable dt = DataSource.ExecuteQuery(sql);
-            // Throws if the template row is missing; no check on the row count.
-            string whereSql = dt.Rows[0][0].ToString();
+            // A missing template row gives an empty list, except for member details, which need no condition.
+            if ((dt == null || dt.Rows.Count == 0) && classFlag != "6")
+            {
+                form.Ctx.Put("objects", new ArrayList());
+                form.Ctx.Put("classFlag", classFlag);
+                form.Ctx.Put("D00", D00);
+                form.Ctx.Put("ItemKey", ItemKey);
+                return mapping.FindForward("success");
+            }
+            string whereSql = (dt != null && dt.Rows.Count > 0) ? dt.Rows[0][0].ToString() : "";
 
             string whereSql2 = " ";
             // classFlag selects the list: 1 meetings, 2 to 4 participants (all, without feedback,
