@@ -89,7 +89,7 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
                 + " inner join zb01 on zb01.dmcod = BJJA98.BJJA9840 "
                 + "where  a01.BJXA0111='p4' and (a01.BJXA0112 ='" + organID
                 + "' or a01.BJXA0112 in (select dmcod from partymana_hiber "
-                + " where dmParentcod ='" + organID + "'))) group by zb01.dmcpt";
+                + " where dmParentcod ='" + organID + "')) group by zb01.dmcpt order by zb01.dmcpt) group by zb01.dmcpt order by zb01.dmcpt";
             }else
             {
                 tempSql = "select zb01.dmcpt as Place,count(*) as NumOfParty from BJJA98 "
