@@ -33,7 +33,7 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             strTemplateID = s_LeadAttention_Item_Query_Template_R.GetTemplateIDByItemKey(strItemKey);
             strOutFieldName = "";
             strFromTable = "";
-            if (strTemplateID != string.Empty)
+            if (strTemplateID != string.Empty && strTemplateID != "00000000-0000-0000-0000-000000000000")
             {
                 TemplateSQLClause tsc = new TemplateSQLClause(strTemplateID);
                 strOutFieldName = tsc.SelectClause;
@@ -44,6 +44,8 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             MainField = strFromTable + "." + strOutFieldName;
             string sql = "select WhereSQL from BAP_QUERY_TEMPLATE " + "where TemplateID = '" + strTemplateID + "'";
             DataTable dt = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(sql);
+            if (dt.Rows.Count == 0)
+                return mapping.FindForward("success");
             string TemplateWhereSQL = dt.Rows[0][0].ToString();
             if (classFlag == "1")
             {
