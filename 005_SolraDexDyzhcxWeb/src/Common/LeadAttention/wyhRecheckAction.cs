@@ -43,6 +43,11 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             //根据模板id  得到模板查询条件
             string str_strWhere = "select WhereSQL from BAP_QUERY_TEMPLATE where TemplateID = '" + TemplateID + "'";
             DataTable dt_strWhere = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str_strWhere);
+            if (dt_strWhere.Rows.Count == 0)
+            {
+                form.Ctx.Put("classFlag", classFlag);
+                return mapping.FindForward("success");
+            }
             string strWhere = dt_strWhere.Rows[0][0].ToString();
             IList result_sql;
 
