@@ -31,12 +31,12 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 strD00 = request["d00"] + "";
                 if (strD00 != "")
                 {
-                    strD00Name = DataSource.ExecuteScalar("select d0104 from d01 where d00='" + strD00.Replace("'", "''") + "'").ToString();
+                    strD00Name = DataSource.ExecuteScalar("select d0104 from d01 where d00='" + strD00.Replace("'", "''") + "'") + "";
                 }
             }
             else
             {
-                strD00Name = DataSource.ExecuteScalar("select d0104 from d01 where d00='" + strD00.Replace("'", "''") + "'").ToString();
+                strD00Name = DataSource.ExecuteScalar("select d0104 from d01 where d00='" + strD00.Replace("'", "''") + "'") + "";
             }
             string setPageSize = Common.GetContextValue(form, request, "pagesize");
             string setCurPage = Common.GetContextValue(form, request, "curpage");
@@ -683,7 +683,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                         if (n > 0)
                         {
                             string codetablname = GetCodeTableName(para_value[0]);
-                            string strReplace = para_value[1];
+                            string strReplace = para_value[1].Replace("'", "''");
                             if (codetablname != "")
                             {
                                 strReplace = QueryCommon.GetValue_Dmcod(para_value[1], codetablname, '|');
