@@ -148,7 +148,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
 
 
 							        //在符合sql语句结果中将A00列和姓名列找出
-							        string sqlfa00 = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + pk_col_cn + "] from (" + resultstring.Replace(querydisplaytemp.SqlOrderBy, " ") + ") as srctable )";
+							        string sqlfa00 = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + pk_col_cn + "] from (" + (string.Concat(querydisplaytemp.SqlOrderBy, "") == "" ? resultstring : resultstring.Replace(querydisplaytemp.SqlOrderBy, " ")) + ") as srctable )";
 							        DataTable dtfa00 = new DataTable();
 							        dtfa00 = DataSource.ExecuteQuery(sqlfa00);
 							        DataTable dtresult_a00 = sortA00(dtresult, dtfa00, pk_col_cn);
