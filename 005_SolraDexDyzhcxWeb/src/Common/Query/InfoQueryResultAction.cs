@@ -144,9 +144,13 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
 
                 if (string.Concat(tempWhere,"") != "")
                 {
-                    if (tempWhere.TrimStart(' ').ToLower().IndexOf("where") < 0)
+                    if (tempWhere.TrimStart(' ').ToLower().IndexOf("where") != 0)
                     {
                         queryGroupId = " where (" + tempWhere + ")";
+                    }
+                    else
+                    {
+                        queryGroupId = " " + tempWhere;
                     }
                     if (tmpQueryGroup != "")
                     {
@@ -236,9 +240,13 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
 
                 if (string.Concat(tempWhere,"") != "")
                 {
-                    if (tempWhere.TrimStart(' ').ToLower().IndexOf("where") < 0)
+                    if (tempWhere.TrimStart(' ').ToLower().IndexOf("where") != 0)
                     {
                         queryGroupId = " where (" + tempWhere + ")";
+                    }
+                    else
+                    {
+                        queryGroupId = " " + tempWhere;
                     }
                     if (tmpQueryGroup != "")
                     {
@@ -334,7 +342,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                     {
                         if (tempWhere.TrimStart(' ').ToLower().IndexOf("where") == 0)
                         {
-                            strFiltSQL = tempWhere.ToString().Replace("where", " and");
+                            strFiltSQL = " and" + tempWhere.TrimStart(' ').Substring(5);
                         }
                         else
                         {
@@ -466,9 +474,9 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                     joinclause = tempsql.JoinClause;
                 }
 
-                if (tempsql.WhereClause.Trim().ToLower().IndexOf("where") != 0 || tempsql.WhereClause != "")
+                if (tempsql.WhereClause != "")
                 {
-                    whereclause = " where ( " + tempsql.WhereClause + " ) ";
+                    whereclause = tempsql.WhereClause.Trim().ToLower().IndexOf("where") == 0 ? tempsql.WhereClause : " where ( " + tempsql.WhereClause + " ) ";
                 }
                 //临时表重命名
                 System.Guid gid = System.Guid.NewGuid();
@@ -513,9 +521,9 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                     joinclause = tempsql.JoinClause;
                 }
 
-                if (tempsql.WhereClause.Trim().ToLower().IndexOf("where") != 0 || tempsql.WhereClause != "")
+                if (tempsql.WhereClause != "")
                 {
-                    whereclause = " where ( " + tempsql.WhereClause + " ) ";
+                    whereclause = tempsql.WhereClause.Trim().ToLower().IndexOf("where") == 0 ? tempsql.WhereClause : " where ( " + tempsql.WhereClause + " ) ";
                 }
                 if (whereclause != "")
                 {
@@ -750,6 +758,10 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                         if (Convert.ToString(dr[1]) != string.Empty)
                         {
                             value = QueryCommon.GetValue_Dmcod(value, Convert.ToString(dr[1]));
+                        }
+                        else
+                        {
+                            value = EscapeSqlValue(value);
                         }
                     }
                     if (value != "")
