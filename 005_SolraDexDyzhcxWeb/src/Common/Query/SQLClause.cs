@@ -244,9 +244,17 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                                 //人员与职务关系表	
                                 ArrGrpJoin = join + " A02 on " + ArrGrpFront + "." + ArrGrpEnd + "=A02." + ArrGrpEnd + IsSingleA02A0226 + " ";
                             }
-                            // Appended even when the A02 join was skipped, so A02 must already be
-                            // in the statement for this B01 join to resolve.
-                            ArrGrpJoin = ArrGrpJoin + " " + join + " B01  on A02.A0201B=B01.B00 ";
+                            // When A02 was already joined in SortJoin, the B01 join follows it there
+                            // so that A02 is bound before B01 refers to it.
+                            if (ArrGrpJoin == "" && subJoin.ToUpper().IndexOf(" A02 ") < 0 && SortJoin.ToUpper().IndexOf(" A02 ") >= 0)
+                            {
+                                SortJoin = SortJoin + " " + join + " B01  on A02.A0201B=B01.B00 ";
+                                ArrGrpJoin = " ";
+                            }
+                            else
+                            {
+                                ArrGrpJoin = ArrGrpJoin + " " + join + " B01  on A02.A0201B=B01.B00 ";
+                            }
                         }
                         else if (ArrGrp == "B" && subGrp == "A")//--登记表是职务组，正在登记的表属于人员组
                         {
