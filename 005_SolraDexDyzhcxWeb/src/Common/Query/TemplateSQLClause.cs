@@ -53,13 +53,9 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                     if ((i == 0 || Joins.ToLower().IndexOf(" " + d.TblCod.ToLower() + " ") == -1) && d.TblCod.ToLower() != qt.MainTable.ToLower())
                     {
                         string cmpperss = "" + DataSource.ExecuteScalar("select cmpExpr from s_TableLinkInf where srctbl='" + EscapeSql(qt.MainTable) + "' and destbl='" + EscapeSql(d.TblCod) + "'");
-                        if (cmpperss != "")
-                        {
-                            // Only tables with a link row are recorded in Joins, so a table with
-                            // no link row is not deduplicated and can appear in JoinItem more than
-                            // once.
-                            Joins = Joins + "  " + d.TblCod;
-                        }
+                        // Every joined table is recorded in Joins, with or without a link row,
+                        // so it appears in JoinItem only once.
+                        Joins = Joins + " " + d.TblCod + " ";
                         JoinItem.Add(d.TblCod);
                     }
                     // Every description row becomes a where item, whether or not its table was
