@@ -84,17 +84,17 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 
 			HttpPostedFile objFile=request.Files[0];
 			string fn = objFile.FileName;
-			string[] fns=fn.Split(System.IO.Path.DirectorySeparatorChar.ToString().ToCharArray());
+			string[] fns=fn.Split(new char[]{'\\','/',':'});
 			string filename=fns[fns.Length-1];
             string savePath = SolraDex.ezWeb.Constant.AppPath + "\\modules\\dyzhcx\\dataZIP\\receive";
 			string fullname=System.IO.Path.Combine(savePath,filename);
-			request.Files[0].SaveAs(fullname);
 
 			if(!fullname.EndsWith(".zip"))
 			{
 				((NVelocity.Context.AbstractContext)form.Ctx).Put("fileWrong", "上传数据包解压失败！请检查文件是否正确！");
 				return false;
 			}
+			request.Files[0].SaveAs(fullname);
 			string Unzipsavepath=fullname.Replace(".zip","");
 			Hashtable hash=UnZipFile(fullname,Unzipsavepath);
 			string localNodeID=request["nodeID"];
