@@ -47,7 +47,7 @@ namespace SolraDex.Dyzhcx.Web.Util
             {
 
                 return String.Format("select * from ( select top {3} * from ({0}) tb1  order by {1} {2}) tb2  order by {1} {4}",
-					sql,orderField, direct,pagesize,asc);
+					sql,orderField, direct,total - pageno * pagesize,asc);
             }
 
 			int currend = (pageno+1) * pagesize; //当前页的结尾记录
