@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data.Sql;																				
 using System.Web;
 using System.Web.Security;
+using System.Text.RegularExpressions;
 using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Criterion;
@@ -48,7 +49,14 @@ namespace SolraDex.Stat.Data {
 			session = factory.OpenSession();
 			IList rList;
 			if((orderby??"")!="")
+			{
+			    if(!Regex.IsMatch(orderby, @"^\s*(\w+\s+)?order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+			    {
+			        session.Close();
+			        throw new ArgumentException("Invalid order clause.", "orderby");
+			    }
 			    rList = session.Find("from Stat_RptAreaDfnEdit "+orderby);
+			}
 			else
 			    rList = session.Find("from Stat_RptAreaDfnEdit");
 			session.Close();
