@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.Sql;																				
 using System.Web;
+using System.Text.RegularExpressions;
 using System.Web.Security;
 using NHibernate;
 using NHibernate.Cfg;
@@ -34,6 +35,8 @@ namespace SolraDex.Stat.Data {
 			return list;		
 		}//--end GetPage().....	
 		public IList GetPageStat_RptNodePeriodsSort(int pageno, int pagesize,ref int total,string orderby) {
+			if(!Regex.IsMatch(orderby??"", @"^\s*\[?\w+\]?(\s+(asc|desc))?(\s*,\s*\[?\w+\]?(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
 			DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptNodePeriods order by "+orderby);
 			total = dt.Rows.Count;			
 			IList list = new ArrayList(pagesize);			
@@ -94,7 +97,7 @@ namespace SolraDex.Stat.Data {
 			try {
 				session = factory.OpenSession();
 				t = session.BeginTransaction();		
-				session.Delete("from Stat_RptNodePeriods where Pid in (" + idArray+")");
+				session.Delete("from Stat_RptNodePeriods where Pid in (" + QuoteGuidList(idArray)+")");
 				t.Commit();
 				session.Close();
 			} catch (Exception e) {				
@@ -103,8 +106,17 @@ namespace SolraDex.Stat.Data {
 				if(session!=null&&session.IsOpen) session.Close();
 			}
 		}
+		private static string QuoteGuidList(string idArray)
+		{
+			string[] parts = (idArray??"").Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+			return string.Join(",", parts);
+		}
 		public IList GetStat_RptNodePeriodsSort(string orderby)
 		{
+			if((orderby??"")!="" && !Regex.IsMatch(orderby, @"^\s*order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
 			session = factory.OpenSession();
 			IList rList;
 			if((orderby??"")!="")
