@@ -30,7 +30,7 @@ namespace SolraDex.Stat.Data
 		public static long EvalToInteger(string statement)
 		{
 			string   o   =   EvalToString(statement);
-			return   long.Parse(o.ToString());
+			return   (long)Double.Parse(o.ToString());
 		}
 
 		/// <summary>
@@ -103,6 +103,8 @@ namespace SolraDex.Stat.Data
 		static VsaEngine v = VsaEngine.CreateEngine(); 
 		
 		static BaseVsaSite site = new BaseVsaSite(); 
+
+		private static readonly object evalLock = new object();
 		
 		static MyEval()
 		{ 
@@ -110,7 +112,10 @@ namespace SolraDex.Stat.Data
 		} 
 		public static object Eval(string s)
 		{
-			return Microsoft.JScript.Eval.JScriptEvaluate(s, v);
+			lock (evalLock)
+			{
+				return Microsoft.JScript.Eval.JScriptEvaluate(s, v);
+			}
 		} 
 
 	}
