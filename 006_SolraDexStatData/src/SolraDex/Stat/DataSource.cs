@@ -70,14 +70,18 @@ namespace SolraDex.Stat
 		{
 			SqlConnection conn=new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStr"]) ;
 			conn.Open() ;
-
-			SqlCommand cmd=conn.CreateCommand() ;
-			cmd.CommandText=sql ;
-			cmd.CommandTimeout =0 ;
-			int ret=cmd.ExecuteNonQuery() ;
-
-			conn.Close() ;
-			return ret ;
+			try
+			{
+				SqlCommand cmd=conn.CreateCommand() ;
+				cmd.CommandText=sql ;
+				cmd.CommandTimeout =0 ;
+				int ret=cmd.ExecuteNonQuery() ;
+				return ret ;
+			}
+			finally
+			{
+				conn.Close() ;
+			}
 		}
 
 		public static DataSet ExecuteDataset(string sql)
@@ -245,9 +249,15 @@ namespace SolraDex.Stat
 		{
 			ISessionFactory factory=DataSource.GetSessionFactory () ;
 			ISession session=factory.OpenSession();
-			IList list=session.Find (hql);
-			session.Close ();
-			return list;
+			try
+			{
+				IList list=session.Find (hql);
+				return list;
+			}
+			finally
+			{
+				session.Close ();
+			}
 		}
 
 		public void Save(object o)
