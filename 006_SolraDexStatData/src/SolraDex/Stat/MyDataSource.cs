@@ -25,13 +25,18 @@ namespace SolraDex.Stat
 		{
 			SqlConnection conn=new SqlConnection(sqlConnection) ;
 			conn.Open() ;
-
-			SqlCommand cmd=conn.CreateCommand() ;
-			cmd.CommandText=sql ;
-			cmd.CommandTimeout =0 ;
-			int ret=cmd.ExecuteNonQuery() ;
-
-			conn.Close() ;
+			int ret ;
+			try
+			{
+				SqlCommand cmd=conn.CreateCommand() ;
+				cmd.CommandText=sql ;
+				cmd.CommandTimeout =0 ;
+				ret=cmd.ExecuteNonQuery() ;
+			}
+			finally
+			{
+				conn.Close() ;
+			}
 			return ret ;
 		}
 		public DataTable ExecuteQuery(string sql)
