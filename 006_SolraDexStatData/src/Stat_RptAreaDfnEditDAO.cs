@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data.Sql;																				
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
 using NHibernate;
@@ -45,6 +46,8 @@ namespace SolraDex.Stat.Data {
 
 		public IList GetStat_RptAreaDfnEditSort(string orderby)
 		{
+			if((orderby??"")!="" && !Regex.IsMatch(orderby, @"^\s*((as\s+)?\w+\s+)?order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+			    throw new ArgumentException("Invalid sort expression.", "orderby");
 			session = factory.OpenSession();
 			IList rList;
 			if((orderby??"")!="")
