@@ -4,6 +4,7 @@ using System.Collections;
 using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Transform;
+using System.Text.RegularExpressions;
 
 namespace SolraDex.Stat.Data
 {
@@ -26,6 +27,14 @@ namespace SolraDex.Stat.Data
         private static string Escape(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] parts = (idArray ?? "").Split(',');
+            for (int i = 0; i < parts.Length; i++)
+                parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+            return string.Join(",", parts);
         }
 
         /// <summary>
@@ -76,6 +85,8 @@ namespace SolraDex.Stat.Data
         /// <returns> Stat_RptCatalog集合</returns>
         public IList GetPageStat_RptCatalogSort(int pageno, int pagesize, ref int total, string orderby)
         {
+            if (!Regex.IsMatch(orderby ?? "", @"^\s*[\w.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
             DataTable DT = DataSource.ExecuteQuery("SELECT * FROM Stat_RptCatalog order by " + orderby);
             total = DT.Rows.Count;
             IList list = new ArrayList(pagesize);
@@ -193,7 +204,7 @@ namespace SolraDex.Stat.Data
                 session = factory.OpenSession();
                 trans = session.BeginTransaction();
 
-                session.Delete("from Stat_RptCatalog where Cid in (" + idArray + ")");
+                session.Delete("from Stat_RptCatalog where Cid in (" + QuoteIdList(idArray) + ")");
                 trans.Commit();
                 session.Close();
             }
@@ -214,6 +225,8 @@ namespace SolraDex.Stat.Data
         /// <returns>Stat_RptCatalog集合</returns>
         public IList GetStat_RptCatalogSort(string orderby)
         {
+            if ((orderby ?? "") != "" && !Regex.IsMatch(orderby, @"^\s*((as\s+)?\w+\s+)?order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
             session = factory.OpenSession();
             IList result;
             if ((orderby ?? "") != "")
