@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using NHibernate;
 using NHibernate.Cfg ;
+using System.Text.RegularExpressions;
 
 
 namespace SolraDex.Stat.Data
@@ -215,6 +216,11 @@ namespace SolraDex.Stat.Data
 			session=factory.OpenSession();
 			IList list;
 
+			if ((orderby??"")!="" && !Regex.IsMatch(orderby, @"^\s*(\w+\s+)?order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+			{
+				session.Close();
+				throw new ArgumentException("Invalid sort expression", "orderby");
+			}
 			if ((orderby??"")!="") list=session.Find("from Stat_RptCatalog_Files "+orderby);
 			else list=session.Find("from Stat_RptCatalog_Files") ;
 
