@@ -38,7 +38,7 @@ namespace SolraDex.Stat.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Stat_RptTemplate_Files where FileId ='" + SafeSql(id) + "'");
+                session.Delete("from Stat_RptCellSql where ID ='" + SafeSql(id) + "'");
                 transaction.Commit();
                 session.Close();
             }
