@@ -111,7 +111,7 @@ namespace SolraDex.Stat.Data
         /// </summary>
         public IList GetPageStat_RptCoverPosSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptCoverPos order by " + SortClause(orderby));
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptCoverPos" + ((orderby ?? "").Trim() != "" ? " order by " + SortClause(orderby) : ""));
             total = dt.Rows.Count;
 
             IList list = new System.Collections.ArrayList(pagesize);
