@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 using NHibernate;
 using NHibernate.Cfg ;
 
@@ -170,7 +171,7 @@ namespace SolraDex.Stat.Data
 			session=factory.OpenSession();
 			IList list;
 
-			if ((orderby??"")!="") list=session.Find("from Stat_RptDscCoverDfn "+orderby);
+			if ((orderby??"")!="" && Regex.IsMatch(orderby, @"^\s*(\w+\s+)?order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase)) list=session.Find("from Stat_RptDscCoverDfn "+orderby);
 			else list=session.Find("from Stat_RptDscCoverDfn") ;
 
 			session.Close();
