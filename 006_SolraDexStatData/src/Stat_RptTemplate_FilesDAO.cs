@@ -91,7 +91,7 @@ namespace SolraDex.Stat.Data
 
         public IList GetPageStat_RptTemplate_FilesSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptTemplate_Files order by " + CheckSort(orderby));
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptTemplate_Files order by " + Regex.Replace(CheckSort(orderby), @"^\s*order\s+by\s+", "", RegexOptions.IgnoreCase));
             total = dt.Rows.Count;			//总记录数
 
             IList list = new ArrayList(pagesize);		//数据列
