@@ -323,7 +323,7 @@ namespace SolraDex.Stat.Data
                                                         ON ct.Cid = r.Cid
                                                             AND ct.Tid = r.Tid
                                         WHERE  Uid = '{0}'
-                                                AND Cid = '{1}') )
+                                                AND r.Cid = '{1}') )
             ORDER  BY t.cmpodr ", SafeSql(uidStr), SafeSql(cidStr));
 
             DataTable dt = DataSource.ExecuteQuery(str_Sql);
@@ -586,11 +586,11 @@ namespace SolraDex.Stat.Data
             // Rows sort by the integer before the first '-' in cmpodr, then by the full text. For
             // example "3-2" gives 3 and "12" gives 12, so "3-2" comes before "12". A prefix that
             // is not numeric makes the convert fail.
-            string str_Sql = "select distinct R.Gid as [GID],R.Tid as [TID],R.Uid as [UID],R.Cid as [CID],T.name as [name],isnull(T.description,'') as [description],isnull(T.cmpodr,999) as [cmpodr] "
+            string str_Sql = "select * from (select distinct R.Gid as [GID],R.Tid as [TID],R.Uid as [UID],R.Cid as [CID],T.name as [name],isnull(T.description,'') as [description],isnull(T.cmpodr,999) as [cmpodr] "
                             + "from stat_rpttemplates as T "
                             + "inner join stat_rptunitrptrelate as R on R.Tid=T.Tid  where R.Gid='"
                             + SafeSql(curGid) + "' and R.Uid='" + SafeSql(curUid) + "' and R.Cid='" + SafeSql(curCid) + "' "
-                            + "order by convert(int,(case charindex('-',cmpodr) when  0 then cmpodr else left(cmpodr,charindex('-',cmpodr)-1) end)),cmpodr";
+                            + ") as X order by convert(int,(case charindex('-',cmpodr) when  0 then cmpodr else left(cmpodr,charindex('-',cmpodr)-1) end)),cmpodr";
             return DataSource.ExecuteQuery(str_Sql);
         }
         #endregion
