@@ -29,6 +29,33 @@ namespace SolraDex.Stat.Data
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string CheckSort(string sort)
+        {
+            string body = (sort ?? "").Trim();
+            if (body.StartsWith("order by ", StringComparison.OrdinalIgnoreCase))
+                body = body.Substring(9);
+            foreach (string term in body.Split(','))
+            {
+                string[] words = term.Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                bool ok = words.Length == 1 || (words.Length == 2 && (string.Equals(words[1], "asc", StringComparison.OrdinalIgnoreCase) || string.Equals(words[1], "desc", StringComparison.OrdinalIgnoreCase)));
+                if (ok)
+                    foreach (char c in words[0])
+                        if (!char.IsLetterOrDigit(c) && c != '_' && c != '.' && c != '[' && c != ']')
+                            ok = false;
+                if (!ok)
+                    throw new ArgumentException("orderby");
+            }
+            return sort;
+        }
+
+        private static string QuoteIds(string ids)
+        {
+            string[] parts = ids.Split(',');
+            for (int i = 0; i < parts.Length; i++)
+                parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'')).ToString() + "'";
+            return string.Join(",", parts);
+        }
+
         #region  IDAO成员
         
         public  IList GetStat_RptUnits()
@@ -76,7 +103,7 @@ namespace SolraDex.Stat.Data
         public IList GetPageStat_RptUnitsSort(int pageno, int pagesize, ref int total, string orderby)
         {
             DataTable table;
-            table = DataSource.ExecuteQuery("SELECT * FROM Stat_RptUnits order by " + orderby);
+            table = DataSource.ExecuteQuery("SELECT * FROM Stat_RptUnits order by " + CheckSort(orderby));
             total = table.Rows.Count;
             IList list = new ArrayList(pagesize);
             for (int i = pageno * pagesize; ((i < ((pageno * pagesize) + pagesize)) && (i < total)); i++)
@@ -89,7 +116,7 @@ namespace SolraDex.Stat.Data
         public IList GetPageStat_RptUnitsSortByParentUid(int pageno, int pagesize, ref int total, string ParentUid, string orderby)
         {
             DataTable table;
-            table = DataSource.ExecuteQuery("SELECT * FROM Stat_RptUnits where uid in (select dmcod from Stat_RptUnits_Hiber where dmparentcod='"+ Escape(ParentUid) + "' and dmParentLev=1 ) order by " + orderby);
+            table = DataSource.ExecuteQuery("SELECT * FROM Stat_RptUnits where uid in (select dmcod from Stat_RptUnits_Hiber where dmparentcod='"+ Escape(ParentUid) + "' and dmParentLev=1 ) order by " + CheckSort(orderby));
             total = table.Rows.Count;
             IList list = new ArrayList(pagesize);
             for (int i = pageno * pagesize; ((i < ((pageno * pagesize) + pagesize)) && (i < total)); i++)
@@ -205,7 +232,7 @@ namespace SolraDex.Stat.Data
 				session = factory.OpenSession();
                  
 				tx = session.BeginTransaction();
-				session.Delete("from Stat_RptUnits where Uid in (" + idArray + ")");
+				session.Delete("from Stat_RptUnits where Uid in (" + QuoteIds(idArray) + ")");
 				
 				tx.Commit();
                 
@@ -232,7 +259,7 @@ namespace SolraDex.Stat.Data
             session = factory.OpenSession();
             IList result;
             if ((orderby ?? "") != "")
-                result = session.Find("from Stat_RptUnits " + orderby);
+                result = session.Find("from Stat_RptUnits " + CheckSort(orderby));
             else
                 result = session.Find("from Stat_RptUnits");
             session.Close();
@@ -353,7 +380,7 @@ namespace SolraDex.Stat.Data
 		{
 			session = factory.OpenSession();
 
-            IList result = session.Find("from Stat_RptUnits where Uid in(" + ids + ")");
+            IList result = session.Find("from Stat_RptUnits where Uid in(" + QuoteIds(ids) + ")");
 			session.Close();
 			return result;
 		}
@@ -368,6 +395,8 @@ namespace SolraDex.Stat.Data
 				ids += "'" + dr[0] + "',";
 			}
 			ids = ids.TrimEnd(char.Parse(","));
+			if (ids == "")
+				return new ArrayList();
 			Stat_RptUnitsDAO dao = new Stat_RptUnitsDAO();
 			return (dao.Get(ids));
 		}
