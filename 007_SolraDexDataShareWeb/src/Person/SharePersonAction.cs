@@ -45,7 +45,7 @@ namespace SolraDex.DataShare.Web.Person
             // Each input is read from the request first and from the form context only when the
             // request value is empty. If both are empty, flag is cleared and no merge is
             // attempted.
-            string firstPerson = request["firstid"].ToString();
+            string firstPerson = request["firstid"] + "";
             if (firstPerson == "")
             {
                 firstPerson = (((AbstractContext)form.Ctx).Get("firstid") + "");
@@ -53,7 +53,7 @@ namespace SolraDex.DataShare.Web.Person
                     flag = false;
             }
 
-            string secondPerson = request["secondid"].ToString();
+            string secondPerson = request["secondid"] + "";
             if (secondPerson == "")
             {
                 secondPerson = (((AbstractContext)form.Ctx).Get("secondid") + "");
@@ -61,7 +61,7 @@ namespace SolraDex.DataShare.Web.Person
                     flag = false;
             }
 
-            string firstType = request["firsttype"].ToString();
+            string firstType = request["firsttype"] + "";
             if (firstType == "")
             {
                 firstType = (((AbstractContext)form.Ctx).Get("firsttype") + "");
@@ -69,7 +69,7 @@ namespace SolraDex.DataShare.Web.Person
                     flag = false;
             }
 
-            string secondType = request["secondtype"].ToString();
+            string secondType = request["secondtype"] + "";
             if (secondType == "")
             {
                 secondType = (((AbstractContext)form.Ctx).Get("secondtype") + "");
@@ -170,10 +170,9 @@ namespace SolraDex.DataShare.Web.Person
 
                     type = SqlHelper.ExecuteScalar(CommandType.Text, "select BJXA0198 from A01 where a00='" + new_a00 + "'").ToString();
 
-                    // A string comparison. Guid.ToString yields lowercase digits, so a firstid
-                    // sent in uppercase never matches and the else branch is taken even when the
-                    // first record was kept.
-                    if (prmNew_A00.Value.ToString() == firstPerson)
+                    // Compared as Guids, so the case or format in which firstid was sent does
+                    // not affect which branch is taken.
+                    if (new_a00 == new Guid(firstPerson))
                     {
                         // type takes the kept record's system type and systemid the removed
                         // record's. IsinGB is judged on the removed record.
@@ -233,6 +232,7 @@ namespace SolraDex.DataShare.Web.Person
                     // Chosen by the removed record's type. "3" forwards the deletion under both
                     // 1011 and 2000, and "1" only under 1011 and only when the filter found the
                     // record.
+                    lock (typeof(DataSource))
                     switch (systemid)
                     {
                         case "1":
@@ -240,15 +240,20 @@ namespace SolraDex.DataShare.Web.Person
                             // DataSource.systemid is switched to 1011 for this call and set back
                             // to 2000 afterwards. The branches below rely on it being 2000 again.
                             DataSource.systemid = "1011";
-                            if (IsinGB)//如果是国家局，则公正锁定
+                            try
                             {
-                                if (IsObbevikSysUserCheckRule)
+                                if (IsinGB)//如果是国家局，则公正锁定
                                 {
-                                    DataSource.obbevikOperation("a01", a00Array[0], EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
+                                    if (IsObbevikSysUserCheckRule)
+                                    {
+                                        DataSource.obbevikOperation("a01", a00Array[0], EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
+                                    }
                                 }
                             }
-
-                            DataSource.systemid = "2000";
+                            finally
+                            {
+                                DataSource.systemid = "2000";
+                            }
 
                             break;
 
@@ -260,14 +265,20 @@ namespace SolraDex.DataShare.Web.Person
                             break;
                         case "3":
                             DataSource.systemid = "1011";
-                            if (IsinGB)//如果是国家局，则公正锁定
+                            try
                             {
-                                if (IsObbevikSysUserCheckRule)
+                                if (IsinGB)//如果是国家局，则公正锁定
                                 {
-                                    DataSource.obbevikOperation("a01", a00Array[0], EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
+                                    if (IsObbevikSysUserCheckRule)
+                                    {
+                                        DataSource.obbevikOperation("a01", a00Array[0], EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
+                                    }
                                 }
                             }
-                            DataSource.systemid = "2000";
+                            finally
+                            {
+                                DataSource.systemid = "2000";
+                            }
                             if (IsObbevikSysUserCheckRule)
                             {
                                 DataSource.obbevikOperation("a01", a00Array[0], EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
