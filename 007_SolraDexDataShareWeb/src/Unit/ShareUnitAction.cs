@@ -35,7 +35,7 @@ namespace SolraDex.DataShare.Web.Unit
 
             WriteLog logErr = new WriteLog(HttpContext.Current.Request.PhysicalApplicationPath + "MessageLog\\DY\\", "错误日志合并人员" + Guid.NewGuid().ToString() + ".txt");
 
-            string firstPerson = request["firstid"].ToString();
+            string firstPerson = request["firstid"] + "";
             if (firstPerson == "")
             {
                 firstPerson = (((AbstractContext)form.Ctx).Get("firstid") + "");
@@ -43,7 +43,7 @@ namespace SolraDex.DataShare.Web.Unit
                     flag = false;
             }
 
-            string secondPerson = request["secondid"].ToString();
+            string secondPerson = request["secondid"] + "";
             if (secondPerson == "")
             {
                 secondPerson = (((AbstractContext)form.Ctx).Get("secondid") + "");
@@ -51,7 +51,7 @@ namespace SolraDex.DataShare.Web.Unit
                     flag = false;
             }
 
-            string firstType = request["firsttype"].ToString();
+            string firstType = request["firsttype"] + "";
             if (firstType == "")
             {
                 firstType = (((AbstractContext)form.Ctx).Get("firsttype") + "");
@@ -59,7 +59,7 @@ namespace SolraDex.DataShare.Web.Unit
                     flag = false;
             }
 
-            string secondType = request["secondtype"].ToString();
+            string secondType = request["secondtype"] + "";
             if (secondType == "")
             {
                 secondType = (((AbstractContext)form.Ctx).Get("secondtype") + "");
@@ -227,6 +227,10 @@ namespace SolraDex.DataShare.Web.Unit
 
                     // Forwards the deletion of the removed unit, following the same per-type rules
                     // and DataSource.systemid switching as the person merge.
+                    lock (typeof(DataSource))
+                    {
+                    try
+                    {
                     switch (systemid)
                     {
                         case "1":
@@ -263,6 +267,15 @@ namespace SolraDex.DataShare.Web.Unit
                                 DataSource.obbevikOperation("B01", delete_b00.ToString(), EnumCommon.HandleTypes.Delete, HttpContext.Current.Session["node_id"] + "", "", false);
                             }
                             break;
+                    }
+                    }
+                    finally
+                    {
+                        if (systemid == "1" || systemid == "3")
+                        {
+                            DataSource.systemid = "2000";
+                        }
+                    }
                     }
                     // Holds the target system codes: "1011" or "2000" for one system, or both
                     // joined as "10112000".
