@@ -21,7 +21,7 @@ namespace SolraDex.DataShare.Web.Unit
             // When a subordinate exists, "result" becomes "*" followed by the unit's own dmcpt
             // from zb02. Otherwise it is an empty string. The leading "*" marks a blocking
             // message, as in ShareUnitAction.
-            string checkid = request["checkid"].ToString();
+            string checkid = request["checkid"] + "";
             if (checkid == "")
             {
                 checkid = (((AbstractContext)form.Ctx).Get("checkid") + "");
