@@ -107,13 +107,14 @@ namespace SolraDex.Dyxxgl.Data
         }
         /// <summary>
         /// Name is a substring match within one branch. top 1 without order by returns any one
-        /// match. No match makes ExecuteScalar return null, and ToString then throws.
+        /// match. No match makes ExecuteScalar return null, and the method then returns null.
         /// </summary>
         public String getPersonIdByNameandOrgion(String name, String orgionid)
         {
             
             string sqlstr = "select top 1 A00  from a01 where BJXA0112='" + SqlText.Escape(orgionid) + "' and A0101 like '%"+SqlText.Escape(name)+"%'";
-            String Dt = DataSource.ExecuteScalar(sqlstr).ToString();
+            object result = DataSource.ExecuteScalar(sqlstr);
+            String Dt = result == null ? null : result.ToString();
             return Dt;
         }
 
