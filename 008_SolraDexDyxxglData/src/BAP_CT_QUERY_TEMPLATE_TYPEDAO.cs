@@ -38,7 +38,7 @@ public class BAP_CT_QUERY_TEMPLATE_TYPEDAO
 		public DataTable GetTemplateRoot()
 		   {
            // A root is a row with no parent, or a row that is its own parent.
-           return DataSource.ExecuteQuery("SELECT * from BAP_CT_QUERY_TEMPLATE_TYPE where PARENT_ID is null or ParentID=CodeID order by pindex");   
+           return DataSource.ExecuteQuery("SELECT * from BAP_CT_QUERY_TEMPLATE_TYPE where ParentID is null or ParentID=CodeID order by pindex");   
 		}
     #region 定时任务编辑页面树型机构
     /// <summary>
