@@ -213,6 +213,7 @@ namespace SolraDex.Dyxxgl.Data
         {
             session = factory.OpenSession();
             IList li = session.Find("from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID in(" + GuidList(idArray) + ")");
+            session.Close();
             return li;
         }
 		/// <summary>/// 
