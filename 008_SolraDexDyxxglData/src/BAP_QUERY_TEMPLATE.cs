@@ -193,8 +193,8 @@ namespace SolraDex.Dyxxgl.Data
 
                     }
 
-                    String v1 = var.Value1_Value;
-                    String v2 = var.Value2_Value;
+                    String v1 = (var.Value1_Value ?? "").Replace("'", "''");
+                    String v2 = (var.Value2_Value ?? "").Replace("'", "''");
                     if ((var.Value1_IsParameter ?? "").ToLower() == Boolean.TrueString.ToLower())
                     {
                         v1 = "${" + v1 + "}";
