@@ -2,6 +2,7 @@ using System;
 using NHibernate;
 using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 using SolraDex.Dyxxgl.Data;
 namespace SolraDex.Dyxxgl.Data
 {
@@ -30,6 +31,22 @@ namespace SolraDex.Dyxxgl.Data
 		private static string EscapeSql(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
+		}
+
+		//校验排序表达式只含列名、空格、逗号
+		private static string CheckOrderBy(string orderby)
+		{
+			if (orderby != null && !Regex.IsMatch(orderby, @"^[\w\s,.\[\]]*$")) throw new ArgumentException("orderby");
+			return orderby;
+		}
+
+		//将ID列表重建为带引号的GUID列表
+		private static string BuildIdList(string idArray)
+		{
+			string[] parts = (idArray ?? "").Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+			return string.Join(",", parts);
 		}
 
 
@@ -65,7 +82,7 @@ namespace SolraDex.Dyxxgl.Data
 
 		public IList GetPageBAP_QUERY_TEMPLATESort(int pageno,int pagesize,ref int total,string orderby) 
 		{
-			DataTable rt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATE order by "+orderby) ;
+			DataTable rt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATE order by "+CheckOrderBy(orderby)) ;
             total = rt.Rows.Count;
 			IList list = new ArrayList(pagesize);
 			for(int i =pageno * pagesize ;i< pageno * pagesize + pagesize && i <total;i++){
@@ -239,7 +256,7 @@ namespace SolraDex.Dyxxgl.Data
 			{
 				session = factory.OpenSession();
 				ts = session.BeginTransaction();
-				session.Delete("from BAP_QUERY_TEMPLATE where TemplateID in ("+idArray+")");
+				session.Delete("from BAP_QUERY_TEMPLATE where TemplateID in ("+BuildIdList(idArray)+")");
 				ts.Commit();
 				session.Close();
 			}
@@ -255,7 +272,7 @@ namespace SolraDex.Dyxxgl.Data
 		{
 			session = factory.OpenSession();
 			IList list;
-			if ((orderby ?? "") != "") list = session.Find("from BAP_QUERY_TEMPLATE " + orderby);
+			if ((orderby ?? "") != "") list = session.Find("from BAP_QUERY_TEMPLATE " + CheckOrderBy(orderby));
 			else list = session.Find("from BAP_QUERY_TEMPLATE");
 			session.Close();
 			return list;
