@@ -117,7 +117,7 @@ namespace SolraDex.Dyxxgl.Data
 			set{isNot = value;}
 			get
 			{
-				if(isNot.ToLower()==false.ToString().ToLower() || isNot=="0")
+				if(isNot==null || isNot.ToLower()==false.ToString().ToLower() || isNot=="0")
 					return "0";
 				else
 					return "1";
@@ -358,7 +358,7 @@ namespace SolraDex.Dyxxgl.Data
 			string v1=Value1_Value;
 			string v2=Value2_Value;
 			string not="";
-			if(isNot=="1")
+			if(isNot=="1" || (isNot??"").ToLower()==true.ToString().ToLower())
 			{
 				not=" not ";
 			}
@@ -447,7 +447,7 @@ namespace SolraDex.Dyxxgl.Data
 					}
 					else
 					{
-						if(Operator_Value.ToLower().IndexOf("not ")>0)
+						if(Operator_Value.ToLower().IndexOf("not ")>=0)
 						{
 							qryCdn=" "+not+Bracket_Left+LeftTerm_Value+" <> "+vars+" "+Bracket_Right+" "+And_Or;
 						}
@@ -474,7 +474,7 @@ namespace SolraDex.Dyxxgl.Data
 			string v2=Value2_Value;
 			string not="";
 			string SplitStr="";
-			if(isNot=="1")
+			if(isNot=="1" || (isNot??"").ToLower()==true.ToString().ToLower())
 			{
 				not=" not ";
 			}
@@ -565,7 +565,7 @@ namespace SolraDex.Dyxxgl.Data
 					}
 					else
 					{
-						if(Operator_Value.ToLower().IndexOf("not ")>0)
+						if(Operator_Value.ToLower().IndexOf("not ")>=0)
 						{
 							qryCdn=" "+SplitStr+not+Bracket_Left+LeftTerm_Value+" <> "+vars+" "+Bracket_Right+SplitStr+" "+And_Or;
 						}
