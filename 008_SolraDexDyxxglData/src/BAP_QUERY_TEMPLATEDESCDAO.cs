@@ -80,7 +80,7 @@ namespace SolraDex.Dyxxgl.Data
 		/// <returns>数据表行的列表</returns>
 		public IList GetPageBAP_QUERY_TEMPLATEDESCSort(int pageno,int pagesize,ref int total,string orderby)
 		{
-			DataTable dt=DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATEDESC order by "+orderby);
+			DataTable dt=DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATEDESC order by "+CheckOrderBy(orderby));
 			total=dt.Rows.Count;
 			IList il = new ArrayList(pagesize);
 			for (int i = pageno * pagesize; i < (pageno * pagesize + pagesize)&&i<total; i++)
@@ -88,6 +88,12 @@ namespace SolraDex.Dyxxgl.Data
 				il.Add(dt.Rows[i]);
 			}
 			return il;	
+		}
+		private static string CheckOrderBy(string orderby)
+		{
+			if(orderby!=null && !System.Text.RegularExpressions.Regex.IsMatch(orderby,@"^[\w\s.,]*$"))
+				throw new ArgumentException("orderby");
+			return orderby;
 		}
 		/// <summary>
 		/// 根据唯一标识获取数据表行
@@ -259,7 +265,7 @@ namespace SolraDex.Dyxxgl.Data
 			this.session=factory.OpenSession();
 			IList list;
 			if ( (orderby??"") != "" )
-				list = session.Find("from BAP_QUERY_TEMPLATEDESC "+orderby);
+				list = session.Find("from BAP_QUERY_TEMPLATEDESC "+CheckOrderBy(orderby));
 			else
 				list = session.Find("from BAP_QUERY_TEMPLATEDESC");
 			session.Close();
