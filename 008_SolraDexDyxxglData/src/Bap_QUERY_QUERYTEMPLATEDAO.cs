@@ -23,6 +23,28 @@ namespace SolraDex.Dyxxgl.Data
 			return value == null ? null : value.Replace("'", "''");
 		}
 
+		//排序子句只允许字段名、逗号、点和空格
+		private static string SafeOrderBy(string orderby)
+		{
+			if (orderby == null || orderby.Trim() == "") return "PIndex ";
+			foreach (char c in orderby)
+			{
+				if (!(char.IsLetterOrDigit(c) || c == '_' || c == ',' || c == '.' || c == ' ')) return "PIndex ";
+			}
+			return orderby;
+		}
+
+		//将ID列表重建为带引号的GUID列表
+		private static string GuidList(string idArray)
+		{
+			string[] parts = idArray.Split(',');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'')).ToString() + "'";
+			}
+			return string.Join(",", parts);
+		}
+
 		public IList GetBAP_QUERY_QUERYTEMPLATE()
 		{
 			session = factory.OpenSession();
@@ -57,7 +79,7 @@ namespace SolraDex.Dyxxgl.Data
 
 		public IList GetPageBAP_QUERY_QUERYTEMPLATESort(int pageno,int pagesize,ref int total,string orderby) 
 		{
-			DataTable rt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_QUERYTEMPLATE order by "+orderby) ;
+			DataTable rt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_QUERYTEMPLATE order by "+SafeOrderBy(orderby)) ;
             total = rt.Rows.Count;
 			IList list = new ArrayList(pagesize);
 			for(int i =pageno * pagesize ;i< pageno * pagesize + pagesize && i <total;i++){
@@ -133,7 +155,7 @@ namespace SolraDex.Dyxxgl.Data
 			{
 				session = factory.OpenSession();
 				ts = session.BeginTransaction();
-				session.Delete("from BAP_QUERY_QUERYTEMPLATE where QueryID in ("+idArray+")");
+				session.Delete("from BAP_QUERY_QUERYTEMPLATE where QueryID in ("+GuidList(idArray)+")");
 				ts.Commit();
 				session.Close();
 			}
