@@ -256,7 +256,7 @@ namespace SolraDex.Dyxxgl.Data
                             {
                                 DateTime dtNewInTime = DateTime.Parse(strInTime);
                                 DateTime dtNewOutTime = DateTime.Parse(strC0517);
-                                if (dtNewInTime.Year < dtNewOutTime.Year)
+                                if (dtNewInTime.Year > dtNewOutTime.Year)
                                 {
                                     if (strIsAge == "" || strIsAge == "1")
                                     {
