@@ -65,7 +65,7 @@ namespace SolraDex.Dyxxgl.Data.Common
 
 
             }
-            SqlConnection conn = ObbevikCommon.conn;
+            SqlConnection conn = new ObbevikCommon().GetConn();
             conn.Open();
             SqlDataAdapter SqlDa_Tree = new SqlDataAdapter(strSQL, conn);
             if (CNtype == 1)
@@ -73,8 +73,14 @@ namespace SolraDex.Dyxxgl.Data.Common
                 SqlDa_Tree.SelectCommand.Parameters.AddWithValue("@columValue", columValue ?? "");
             }
             DataSet sqlDs_Tree = new DataSet();
-            SqlDa_Tree.Fill(sqlDs_Tree);
-            conn.Close();
+            try
+            {
+                SqlDa_Tree.Fill(sqlDs_Tree);
+            }
+            finally
+            {
+                conn.Close();
+            }
             for (int i = 0; i < sqlDs_Tree.Tables[0].Rows.Count; i++)
             {
 
@@ -183,7 +189,7 @@ namespace SolraDex.Dyxxgl.Data.Common
             }
             catch (Exception ex)
             {
-
+                throw;
             }
 
         }
@@ -260,6 +266,13 @@ namespace SolraDex.Dyxxgl.Data.Common
                             sendBag.Addtable(new tableSendObj(strsKey[i].ToString(), strTbls.Split(',')[i].ToString(),
                                  HandleTypes[i])); 
                         }
+                        if (proc != null)
+                        {
+                            for (int i = 0; i < proc.Length; i++)
+                            {
+                                sendBag.AddProcedure(proc[i]);
+                            }
+                        }
                         sendBag.SendSingleBag();
                     }
                     else
@@ -283,6 +296,7 @@ namespace SolraDex.Dyxxgl.Data.Common
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #region obbevik
@@ -326,7 +340,7 @@ namespace SolraDex.Dyxxgl.Data.Common
                         {
                             strKey = "";
                             strKeys = keys[i].ToString().Split(',');
-                            for (int j = start; j <= end; j++)
+                            for (int j = start; j <= end && j < strKeys.Length; j++)
                             {
                                 strKey = strKey == "" ? strKeys[j].ToString() : strKey + "," + strKeys[j].ToString();
                             }
@@ -348,6 +362,7 @@ namespace SolraDex.Dyxxgl.Data.Common
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #endregion
