@@ -47,6 +47,8 @@ namespace  SolraDex.Dyxxgl.Data
 		public static void ExecProcedure(string paraName,string para,string ProcedureName)
 		{
 			SqlConnection conn =Connection();
+			try
+			{
 			SqlCommand cmd=new SqlCommand(ProcedureName,conn);
 			cmd.CommandType=CommandType.StoredProcedure;
             cmd.CommandTimeout = 1000;
@@ -55,6 +57,11 @@ namespace  SolraDex.Dyxxgl.Data
 			SqlParameter slp=cmd.Parameters.Add(paraName,SqlDbType.UniqueIdentifier,32);
 			slp.Value=new Guid(para);
 			cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				conn.Close();
+			}
 		}
 		public static  DataTable  ExecuteQuery(string sql,System.Data.CommandType type,SqlParameter[] parms)
 		{
@@ -559,7 +566,7 @@ namespace  SolraDex.Dyxxgl.Data
             SolraDex.DXA.Adapter.JalviRex.SendParaObj messageid= new SolraDex.DXA.Adapter.JalviRex.SendParaObj(fromid, "", int.Parse("2000"));
 
 			//主表处理
-			messageid.Addtable(new SolraDex.DXA.Adapter.JalviRex.tableSendObj(rationTables, mainid, eOperationType));
+			messageid.Addtable(new SolraDex.DXA.Adapter.JalviRex.tableSendObj(mainid, rationTables, eOperationType));
 
             messageid.SendSingleBag();
             return true;
