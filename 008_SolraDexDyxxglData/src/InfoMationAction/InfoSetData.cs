@@ -224,7 +224,7 @@ namespace SolraDex.Dyxxgl.Data.InfoMationAction
                 for (int i = 0; i < objFldCodAndValueLst.Count; i++)
                 {
                     tempString = objFldCodAndValueLst[i].ToString();
-                    FldTypeValues = tempString.Split('=');
+                    FldTypeValues = tempString.Split(new char[] { '=' }, 3);
                     if (FldTypeValues[0] != "")
                     {
                         strPKeyName = strPKeyName + "," + QuoteName(FldTypeValues[0]);
@@ -353,7 +353,7 @@ namespace SolraDex.Dyxxgl.Data.InfoMationAction
                 for (int i = 0; i < objFldCodAndValueLst.Count; i++)
                 {
                     tempString = objFldCodAndValueLst[i].ToString();
-                    FldTypeValues = tempString.Split('=');
+                    FldTypeValues = tempString.Split(new char[] { '=' }, 3);
                     if (FldTypeValues[0] != "")
                     {
                         if (strFldSql == "")
