@@ -18,8 +18,8 @@ namespace SolraDex.Dyxxgl.Data.Person
     public class Person
     {
         /// <summary>
-        /// Cached BJJA08 ID used by AddSuperXueli. Its starting value of -1 selects the branch that
-        /// derives the ID from this field instead of querying the table.
+        /// Cached BJJA08 ID used by AddSuperXueli. Either branch there takes the ID from the
+        /// table.
         /// </summary>
         private static int maxidBJJA08 = -1;
         /// <summary>
@@ -66,7 +66,7 @@ namespace SolraDex.Dyxxgl.Data.Person
         /// </summary>
         public string getPClass(string a00)
         {
-            string sql = "select top 1 BJXA0111 from a01 where a00='" + SqlText(a00) + "1'";
+            string sql = "select top 1 BJXA0111 from a01 where a00='" + SqlText(a00) + "'";
             string result = (string)DataSource.ExecuteScalar(sql);
             return result;
         }
@@ -682,7 +682,7 @@ namespace SolraDex.Dyxxgl.Data.Person
             int newMaxID = 0;
             if (strsuperxuelivalues != "")
             {
-                // Chooses the ID source from the static cache. The cache is shared by all callers
+                // Both branches take the ID from the table. The cache is shared by all callers
                 // and is written only on this branch.
                 if (maxidBJJA08 != -1)
                 {
@@ -691,8 +691,8 @@ namespace SolraDex.Dyxxgl.Data.Person
                 }
                 else
                 {
-                    // Example: a cached value of 5 gives ID 6 here, with no query to the table.
-                    newMaxID = maxidBJJA08 + 1;
+                    // Takes the next per-member ID from the table.
+                    newMaxID = GetMaxID("BJJA08", personid);
                 }
                 strsql = " insert into BJJA08(";
                 strsql0 = "A00,ID,BJJA0812";
@@ -753,9 +753,9 @@ namespace SolraDex.Dyxxgl.Data.Person
                     }
                     else
                     {
-                        // Offset by 2 on this branch, against 1 on the education branch. Example:
-                        // cache 5 gives ID 7.
-                        newMaxID = maxidBJJA08 + 2;
+                        // Takes the next per-member ID from the table, as the education branch
+                        // does.
+                        newMaxID = GetMaxID("BJJA08", personid);
                     }
                     strsql = " insert into BJJA08(";
                     strsql0 = "A00,ID,BJJA0834";
