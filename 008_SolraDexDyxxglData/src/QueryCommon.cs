@@ -123,9 +123,9 @@ namespace SolraDex.Dyxxgl.Data
 				{
 					if(strotdmcod!="")
 					{
-						strotdmcod =" or "+strotdmcod;
+						strotdmcod =" and "+strotdmcod;
 					}
-					sql="select dmcod from "+dmgrp+" where "+strsdmcod+strotdmcod;
+					sql="select dmcod from "+dmgrp+" where ("+strsdmcod+")"+strotdmcod;
 				}
 				else
 				{
@@ -178,9 +178,9 @@ namespace SolraDex.Dyxxgl.Data
 				{
 					if(strotdmcod!="")
 					{
-						strotdmcod =" or "+strotdmcod;
+						strotdmcod =" and "+strotdmcod;
 					}
-					sql="select dmcod from "+htable+" where "+strsdmcod+strotdmcod;
+					sql="select dmcod from "+htable+" where ("+strsdmcod+")"+strotdmcod;
 				}
 				else
 				{
