@@ -265,13 +265,14 @@ namespace SolraDex.Dyxxgl.Data
 
 
         /// <summary>
-        /// Passes the value straight through from the scalar SQL function. A database NULL reaches
-        /// the string cast as DBNull, so the cast throws.
+        /// Passes the value straight through from the scalar SQL function. A database NULL is
+        /// returned as null.
         /// </summary>
         public String GetUnitTypeOfJB005(String B00)
         {
             String strSQL = "select  dbo.GetUnitTypeOfJB005 ('" + SqlText(B00) + "')";
-            String count = (String)DataSource.ExecuteScalar(strSQL);
+            object result = DataSource.ExecuteScalar(strSQL);
+            String count = result == DBNull.Value ? null : (String)result;
             return count;
         }
 
