@@ -129,11 +129,11 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             SqlTransaction objTransaction)
         {
             // DateTime.Now.Date drops the time of day, so ReceivedTime always lands at midnight.
-            // The date is turned into text by the current culture and placed inside the literal.
+            // The date is passed as a typed parameter.
             string re = " update T_TransferPerson set ReceivedState='1',"
                 + "TransferState='1',"
                 + "Refuse='0',"
-                + "ReceivedTime='" + System.DateTime.Now.Date + "'  where "
+                + "ReceivedTime=@ReceivedTime  where "
                 + "ApplyID=@applyid";
 
             // Any exception becomes false. Committing or rolling back objTransaction stays with
@@ -141,6 +141,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             try
             {
                 SqlCommand cmdReceiveA0 = new SqlCommand(re, objConnection, objTransaction);
+                cmdReceiveA0.Parameters.AddWithValue("@ReceivedTime", System.DateTime.Now.Date);
                 cmdReceiveA0.Parameters.AddWithValue("@applyid", applyid ?? "");
                 cmdReceiveA0.ExecuteNonQuery();
                 return true;
@@ -165,12 +166,13 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             // Changes only ReceivedState and ReceivedTime. TransferState and Refuse keep whatever
             // values they had.
             string re = " update T_TransferPerson set ReceivedState='1',"
-                + "ReceivedTime='" + System.DateTime.Now.Date + "'  where "
+                + "ReceivedTime=@ReceivedTime  where "
                 + "ApplyID=@applyid";
 
             try
             {
                 SqlCommand cmdReceiveA0 = new SqlCommand(re, objConnection, objTransaction);
+                cmdReceiveA0.Parameters.AddWithValue("@ReceivedTime", System.DateTime.Now.Date);
                 cmdReceiveA0.Parameters.AddWithValue("@applyid", applyid ?? "");
                 cmdReceiveA0.ExecuteNonQuery();
                 return true;
@@ -195,13 +197,14 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             // that GetBackA00s lists for the sending unit. RefuseTime is stored as a date with no
             // time, like ReceivedTime.
             string re = " update T_TransferPerson set TransferState='2' ,Refuse='1' ,RefuseReason=@RefuseReason , "
-                    +" RefuseTime='"+System.DateTime.Now.Date+"'  where "
+                    +" RefuseTime=@RefuseTime  where "
                     + "ApplyID=@applyID";
 
             try
             {
                 SqlCommand cmdReceiveA0 = new SqlCommand(re, objConnection, objTransaction);
                 cmdReceiveA0.Parameters.AddWithValue("@RefuseReason", RefuseReason ?? "");
+                cmdReceiveA0.Parameters.AddWithValue("@RefuseTime", System.DateTime.Now.Date);
                 cmdReceiveA0.Parameters.AddWithValue("@applyID", applyID ?? "");
                 cmdReceiveA0.ExecuteNonQuery();
                 return true;
