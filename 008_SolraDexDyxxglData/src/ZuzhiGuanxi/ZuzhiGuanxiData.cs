@@ -53,8 +53,14 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
             }
             catch
             {
+                if (objTransaction != null && objTransaction.Connection != null)
+                    objTransaction.Rollback();
                 return QueryScalar(BuildCommand("select a0101 from a01 " +
                     "  where A00 = @a00", "@a00", a00)).ToString();
+            }
+            finally
+            {
+                objConnection.Close();
             }
         }
 
@@ -174,7 +180,8 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                 objCommand1.ExecuteNonQuery();
 
                 string recordid = "";
-                InsertBJJC03base_obbevik(a00, DDDate, ChangeType, newOrgan, objConnection, objTransaction, ref recordid);
+                foreach (string id in a00.Split(','))
+                    InsertBJJC03base_obbevik(id.Replace("'", "").Trim(), DDDate, ChangeType, newOrgan, objConnection, objTransaction, ref recordid);
                 objABC = new tableSendObj(a00, "BJJC03", EnumCommon.HandleTypes.Max);
                 objSend.Addtable(objABC);
 
@@ -1072,7 +1079,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
 				cmd.ExecuteNonQuery();
 
 				string sql5 = "select * from a01_node_history where a00=@newa00";
-				string temp1 = QueryScalar(BuildCommand(sql5, "@newa00", newa00)).ToString();
+				string temp1 = Convert.ToString(QueryScalar(BuildCommand(sql5, "@newa00", newa00)));
 				if (temp1.Trim() != "")
 				{
 					InsertNewRowA01_Node_History(newa00, nodeid1 , objConnection, objTransaction);
@@ -2387,7 +2394,11 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
                                         + " from c03 where a00 in ({0}) "
                                         + " ) "
                                         + " and  a00 in ({0})";
-                DataTable dt = QueryTable(BuildInCommand(sqlRecordid, a00));
+                SqlCommand cmdRecordid = BuildInCommand(sqlRecordid, a00);
+                cmdRecordid.Connection = objConnection;
+                cmdRecordid.Transaction = objTransaction;
+                DataTable dt = new DataTable();
+                new SqlDataAdapter(cmdRecordid).Fill(dt);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     recordid = recordid + dt.Rows[i]["recordid"].ToString() + ",";
@@ -2529,6 +2540,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
         /// <returns></returns>
         public static DataTable GetOutPersonsQuery(string nodeid, string where)
         {
+            nodeid = (nodeid ?? string.Empty).Replace("'", "''");
             string sql = " select a01.a00,a0101,GB22611.dmcpt as A0104,A3707B as A3707B "
                  + " ,OutReason as OutReason,   p1.dmcpt as outOrgan,p2.dmcpt as inOrgan,CONVERT(varchar(10) , ApplyTime, 20) as ApplyTime "
                  + " ,case Refuse when 1 then '已退回'  "
@@ -2563,6 +2575,7 @@ namespace SolraDex.Dyxxgl.Data.ZuzhiGuanxi
         /// <returns></returns>
         public static DataTable GetInPersonsQuery(string nodeid, string where)
         {
+            nodeid = (nodeid ?? string.Empty).Replace("'", "''");
                 string sql=" select a01.a00, a0101,GB22611.dmcpt as A0104,A3707B "
                              + " ,OutReason,   p1.dmcpt as outOrgan,p2.dmcpt as inOrgan,z.fullname,CONVERT(varchar(10) , ApplyTime, 20) as  ApplyTime  "
                              + " ,case ReceivedState when 0 then '未接收' when 1    then '目的节点已接收'  when 3 then '申请节点回收'  else '未接收' end  as ReceivedState,  CONVERT(varchar(10) , ReceivedTime, 20)  as  ReceivedTime,f.contactphone as contactphone  "
