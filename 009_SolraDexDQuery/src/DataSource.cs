@@ -106,7 +106,8 @@ namespace SolraDex.DQuery
 			{
 				throw new ApplicationException(sql+e);
 			}
-			value = dt.Rows[0][0];
+			if (dt.Rows.Count > 0)
+				value = dt.Rows[0][0];
 			return value;
 
 		}
