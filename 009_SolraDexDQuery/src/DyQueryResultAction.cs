@@ -122,7 +122,7 @@ namespace SolraDex.DQuery
                     {
                         string strname="";
                         string whereStr="";
-                        string[] sArray = HttpContext.Current.Session["p_id"].ToString().Split(',');
+                        string[] sArray = (HttpContext.Current.Session["p_id"] + "").Split(',');
                         for (var i = 0; i < sArray.Length; i++)
                         {
                             strname += "a01.a00='" + sArray[i].Replace("'", "''") + "' or ";
