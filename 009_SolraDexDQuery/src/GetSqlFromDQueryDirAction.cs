@@ -26,6 +26,9 @@ namespace SolraDex.DQuery
 			string sqlStr="";
 			
             string sqlPath=DQueryModuleConfig.ModulePath+baseDir+sqlFile;
+			string sqlDir=System.IO.Path.GetFullPath(DQueryModuleConfig.ModulePath+baseDir);
+			sqlPath=System.IO.Path.GetFullPath(sqlPath);
+			if (!sqlPath.StartsWith(sqlDir, StringComparison.OrdinalIgnoreCase)) throw new ApplicationException("invalid sqlFile parameter");
 			
 			if (System.IO.File.Exists(sqlPath))
 				sqlStr=FileUtil.GetFile(sqlPath);
