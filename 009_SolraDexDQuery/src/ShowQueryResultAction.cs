@@ -177,7 +177,7 @@ namespace SolraDex.DQuery
                         //高级查询列表中前面有checkbox,后台为每次select单个人和整个表的信息
                         string fd_A01_A00 = "";
                         string fd_A01_A00_all="";
-                        string[] ids = ((System.Web.HttpContext.Current.Session["p_id"]).ToString()).Split(',');
+                        string[] ids = ("" + System.Web.HttpContext.Current.Session["p_id"]).Split(',');
                         for (int i=0;i<ids.Length;i++)
                         {
                             fd_A01_A00 = fd_A01_A00 + "a01.a00='" + ids[i].Replace("'", "''") + "' or ";
@@ -206,7 +206,7 @@ namespace SolraDex.DQuery
 
             foreach (String p in request.QueryString)
             {
-                if (p != null && p.StartsWith("fd_") && request[p] != "")
+                if (p != null && p.StartsWith("fd_") && p != "fd_A01_A00" && request[p] != "")
                 {
                     if (isHaveJBXX == 1)
                     {
