@@ -25,7 +25,7 @@ namespace SolraDex.DQuery
             {
                 //截取${}
                 int j = sql.IndexOf(back, i) + 2;
-                int k = sql.Substring(0, i).Trim().LastIndexOf(" ");
+                int k = sql.Substring(0, i).TrimEnd().LastIndexOf(" ");
                 sql = sql.Substring(0, k) + " 1=1 " + sql.Substring(j);
                 i = sql.IndexOf(qian);
                 if (i < 0)
@@ -58,6 +58,7 @@ namespace SolraDex.DQuery
             keyField = keyField == null ? "" : keyField;
             //当前页为空id值为undefined  
             if(keyField == "undefined") keyField = "";
+            if (orderField == "" && sql.IndexOf(" ") < 0) sql = "select * from " + sql;
             if (orderField == "")
             {
                  
@@ -156,7 +157,7 @@ namespace SolraDex.DQuery
                 {
                     if (sql.IndexOf("from") > 0)
                     {
-                        fromOffset = sql.IndexOf("from") + 13;
+                        fromOffset = Math.Min(sql.IndexOf("from") + 13, sql.Length);
                         if (sql.Substring(0,fromOffset).Trim().IndexOf("from a01") > 0)
                         {
                             if (sql.Substring(0, fromOffset).Trim().IndexOf("distinct") > 0)
@@ -432,9 +433,17 @@ namespace SolraDex.DQuery
         /// <returns></returns>
         public static string GetReverseOrder(String order)
         {
-            string reverseSql = order.Replace("asc", "shengxu");
-            reverseSql = reverseSql.Replace("desc", "asc");
-            reverseSql = reverseSql.Replace("shengxu", "desc");
+            string[] parts = order.Split(',');
+            for (int n = 0; n < parts.Length; n++)
+            {
+                string p = parts[n].Trim();
+                string lower = p.ToLower();
+                if (lower.EndsWith(" desc")) p = p.Substring(0, p.Length - 5) + " asc";
+                else if (lower.EndsWith(" asc")) p = p.Substring(0, p.Length - 4) + " desc";
+                else p = p + " desc";
+                parts[n] = p;
+            }
+            string reverseSql = string.Join(",", parts);
             return reverseSql;
         }
 
@@ -570,7 +579,7 @@ namespace SolraDex.DQuery
                     //求差得出当前页要求的记录数
                     int lastSize = total % pagesize;
                     if (lastSize == 0) lastSize = pagesize;
-                    tempSql = string.Format("select top {1} {0}", sql, lastSize);
+                    tempSql = string.Format("select top {1} {0}", sql, total);
                     if (!isOrderOnDef)
                     {
                         string tempSql1 = "select * from ( select top {3} * from ({0}) tb1  order by {1} {2}) tb2  order by {1} {4}";
@@ -589,7 +598,7 @@ namespace SolraDex.DQuery
                     int startNo = (pageno + 1) * pagesize;
                     //结束位置
                     int endNo = total - startNo;
-                    tempSql = string.Format("select top {1} {0}",sql, startNo);
+                    tempSql = string.Format("select top {1} {0}",sql, total);
                     if (startNo < endNo)
                     {
                         if (!isOrderOnDef)
