@@ -175,14 +175,14 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                     string firstColumnName = dt.Columns[0].ColumnName;
                     string firstColumnValue = dt.Rows[0][firstColumnName].ToString();
 
-                    sql = sql + " delete from " + dt.TableName + " where 1=1 and " + firstColumnName + "='" + sqlValue(firstColumnValue) + "'";
+                    sql = sql + " delete from " + sqlName(dt.TableName) + " where 1=1 and " + sqlName(firstColumnName) + "='" + sqlValue(firstColumnValue) + "'";
                 }
                 for (int m = 0; m < dt.Rows.Count; m++)
                 {
-                    sql = sql + " insert into " + dt.TableName + " (";
+                    sql = sql + " insert into " + sqlName(dt.TableName) + " (";
                     for (int n = 0; n < dt.Columns.Count; n++)
                     {
-                        sql = sql + "[" + dt.Columns[n].ColumnName + "],";
+                        sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                     }
                     sql = sql + ") values ( ";
 
@@ -497,6 +497,14 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
         private string sqlValue(object value)
         {
             return Convert.ToString(value).Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 以方括号引用SQL标识符
+        /// </summary>
+        private string sqlName(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
         }
 
         #endregion
