@@ -37,6 +37,10 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                     string strSql1 = "";
                     foreach (string conArr in contentArr)
                     {
+                        if (conArr.Length == 0)
+                        {
+                            continue;
+                        }
                         // Each condition must be "column:value". The first ':' splits the pair, so
                         // the value may itself contain ':'. A condition with no ':' makes IndexOf
                         // return -1 and Substring throw.
