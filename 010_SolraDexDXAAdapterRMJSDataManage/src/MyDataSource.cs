@@ -36,15 +36,16 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
         /// <returns></returns>
         public int ExecuteNonQuery(string sql)
         {
-            SqlConnection conn = new SqlConnection(sqlConnection);
-
-            conn.Open();
-            SqlCommand cmd = conn.CreateCommand();
-            cmd.CommandText = sql;
-            cmd.CommandTimeout = 0;
-            int flag = cmd.ExecuteNonQuery();
-            conn.Close();
-            return flag;
+            using (SqlConnection conn = new SqlConnection(sqlConnection))
+            {
+                conn.Open();
+                SqlCommand cmd = conn.CreateCommand();
+                cmd.CommandText = sql;
+                cmd.CommandTimeout = 0;
+                int flag = cmd.ExecuteNonQuery();
+                conn.Close();
+                return flag;
+            }
         }
 
         public DataTable ExecuteQuery(string sql)
