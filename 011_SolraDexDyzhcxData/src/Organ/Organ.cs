@@ -224,8 +224,8 @@ public static DataTable GetTopOrganUnderAll(string nodeid)
                     "Parentid = '" + SqlText(nodeid) + "') " +
 					"left join PartyMana as p on d.d00 = p.Dmcod " +
 			" left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod left join D01_Function as e on a.dmcod = e.D00 " +
-                    "where a.canMana=1 and m.NodeID = '" + SqlText(nodeid) + "' or " +
-                    "m.Parentid = '" + SqlText(nodeid) + "' ) as OrgCod where ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
+                    "where a.canMana=1 and (m.NodeID = '" + SqlText(nodeid) + "' or " +
+                    "m.Parentid = '" + SqlText(nodeid) + "') ) as OrgCod where ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
 							    "order by inpfrq";
 			return DataSource.ExecuteQuery(sql);
 		}
@@ -247,8 +247,8 @@ public static DataTable GetTopOrganUnderAll(string nodeid)
                     "Parentid = '" + SqlText(nodeid) + "') " +
 					"left join PartyMana as p on d.d00 = p.Dmcod " +
 			" left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod left join D01_Function as e on a.dmcod = e.D00 " +
-                    "where a.canMana=1 and m.NodeID = '" + SqlText(nodeid) + "' or " +
-                    "m.Parentid = '" + SqlText(nodeid) + "' ) as OrgCod where d0121 like('1%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
+                    "where a.canMana=1 and (m.NodeID = '" + SqlText(nodeid) + "' or " +
+                    "m.Parentid = '" + SqlText(nodeid) + "') ) as OrgCod where d0121 like('1%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
 							    "order by inpfrq";
 			return DataSource.ExecuteQuery(sql);
 		}
@@ -270,8 +270,8 @@ public static DataTable GetTopOrganUnderAll(string nodeid)
                     "Parentid = '" + SqlText(nodeid) + "') " +
 					"left join PartyMana as p on d.d00 = p.Dmcod " +
 			" left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod left join D01_Function as e on a.dmcod = e.D00 " +
-                    "where a.canMana=1 and m.NodeID = '" + SqlText(nodeid) + "' or " +
-                    "m.Parentid = '" + SqlText(nodeid) + "' ) as OrgCod where d0121 like('3%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
+                    "where a.canMana=1 and (m.NodeID = '" + SqlText(nodeid) + "' or " +
+                    "m.Parentid = '" + SqlText(nodeid) + "') ) as OrgCod where d0121 like('3%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
 							    "order by inpfrq";
 			return DataSource.ExecuteQuery(sql);
 		}
@@ -295,8 +295,8 @@ public static DataTable GetTopOrganUnderAll(string nodeid)
                     "Parentid = '" + SqlText(nodeid) + "') " +
 			" left join PartyMana as p on d.d00 = p.Dmcod " +
 			" left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod left join D01_Function as e on a.dmcod = e.D00 " +
-                    "where a.canMana=1 and m.NodeID = '" + SqlText(nodeid) + "' or " +
-                    "m.Parentid = '" + SqlText(nodeid) + "' ) as OrgCod where not d0121 like('3%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
+                    "where a.canMana=1 and (m.NodeID = '" + SqlText(nodeid) + "' or " +
+                    "m.Parentid = '" + SqlText(nodeid) + "') ) as OrgCod where not d0121 like('3%') and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
 			" order by inpfrq";
 			return DataSource.ExecuteQuery(sql);
 		}
@@ -319,8 +319,8 @@ public static DataTable GetTopOrganUnderAll(string nodeid)
                     "Parentid = '" + SqlText(nodeid) + "') " +
 			" left join PartyMana as p on d.d00 = p.Dmcod " +
 			" left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod left join D01_Function as e on a.dmcod = e.D00 " +
-                    "where a.canMana=1 and m.NodeID = '" + SqlText(nodeid) + "' or " +
-                    "m.Parentid = '" + SqlText(nodeid) + "' ) as OrgCod where D0121 ='123' and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
+                    "where a.canMana=1 and (m.NodeID = '" + SqlText(nodeid) + "' or " +
+                    "m.Parentid = '" + SqlText(nodeid) + "') ) as OrgCod where D0121 ='123' and ParentCod = '{00000000-0000-0000-0000-000000000000}' " +
 			" order by inpfrq";
 			return DataSource.ExecuteQuery(sql);
 		}
