@@ -19,7 +19,7 @@ namespace SolraDex.Commons.Data
 		/// </summary>
 		public static bool IsDmLeafNode(string dmlevcod,string dmgrp)
 		{
-			string obj=DataSource.ExecuteScalar("select dmcod from "+dmgrp+" where dmlevcod= dmcod and (dmlevcod='"+dmlevcod+"' or dmcod='"+dmlevcod+"') ")+"";
+			string obj=DataSource.ExecuteScalar("select dmcod from "+dmgrp+" where dmlevcod= dmcod and (dmlevcod='"+dmlevcod.Replace("'","''")+"' or dmcod='"+dmlevcod.Replace("'","''")+"') ")+"";
 			if(obj=="")
 				return false;
 			else
@@ -87,11 +87,12 @@ namespace SolraDex.Commons.Data
 					if(ifFlag==false)
 					{
 						//是否叶子节点
-						string obj=DataSource.ExecuteScalar("select dmcod from "+dmgrp+" where dmlevcod= dmcod and (dmlevcod='"+value+"' or dmcod='"+value+"') ")+"";
+						string sqlValue=value.Replace("'","''");
+						string obj=DataSource.ExecuteScalar("select dmcod from "+dmgrp+" where dmlevcod= dmcod and (dmlevcod='"+sqlValue+"' or dmcod='"+sqlValue+"') ")+"";
 						if(obj!="")
-							dmcod=" (dmcod='"+value+"') ";
+							dmcod=" (dmcod='"+sqlValue+"') ";
 						else
-							dmcod=" ( dmcod like '"+value+"%')";
+							dmcod=" ( dmcod like '"+sqlValue+"%')";
 						if(retSql=="")
 						{
 							retSql=dmcod;
@@ -126,12 +127,13 @@ namespace SolraDex.Commons.Data
 					if(tmp!=string.Empty)
 					{
 						string tmp1=tmp;
-						//不带单引号
-						if(tmp.Substring(0,1)!="'")
-							//加单引号
-							tmp1="'"+tmp1;
-						if(tmp.Substring(tmp.Length-1)!="'")
-							tmp1+="'";
+						//去掉两端单引号
+						if(tmp1.StartsWith("'"))
+							tmp1=tmp1.Substring(1);
+						if(tmp1.EndsWith("'"))
+							tmp1=tmp1.Substring(0,tmp1.Length-1);
+						//加单引号
+						tmp1="'"+tmp1.Replace("'","''")+"'";
 						if(retSql==string.Empty)
 							retSql=tmp1;
 						else
