@@ -85,7 +85,20 @@ public class s_CodeGroupDefineDAO
     /// </summary>
     public   s_CodeGroupDefine Update(s_CodeGroupDefine table,string id)
     {
-        return Update(table,int.Parse(id));
+        session = null;
+        try
+        {
+            session = factory.OpenSession();
+            ITransaction transaction = session.BeginTransaction();
+            session.Update(table,id);
+            transaction.Commit();
+        }
+        finally
+        {
+            if(session != null && session.IsOpen)
+                session.Close();
+        }
+        return table;
     }
     /// <summary>
     ///s_CodeGroupDefineDAO.(update+hibernate's persistent_instance))
