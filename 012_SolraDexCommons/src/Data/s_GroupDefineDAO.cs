@@ -69,7 +69,9 @@ namespace SolraDex.Commons.Data
         /// <returns>符合条件的一页记录值集(s_GroupDefine[])</returns>
         public IList GetPages_GroupDefineSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable table = DataSource.ExecuteQuery("SELECT * FROM s_GroupDefine order by " + orderby);
+            DataTable table = DataSource.ExecuteQuery("SELECT * FROM s_GroupDefine");
+            table.DefaultView.Sort = orderby;
+            table = table.DefaultView.ToTable();
 
             total = table.Rows.Count;
 
@@ -105,7 +107,19 @@ namespace SolraDex.Commons.Data
         /// <returns>修改后的数据</returns>
         public s_GroupDefine Update(s_GroupDefine table, string id)
         {
-            return Update(table, int.Parse(id));
+            session = factory.OpenSession();
+            try
+            {
+                ITransaction trans = session.BeginTransaction();
+                session.Update(table, id);
+                trans.Commit();
+            }
+            finally
+            {
+                if (session.IsOpen)
+                    session.Close();
+            }
+            return table;
         }
 
         /// <summary>
@@ -178,7 +192,16 @@ namespace SolraDex.Commons.Data
                 session = factory.OpenSession();
                 trans = session.BeginTransaction();
 
-                session.Delete("from s_GroupDefine where GrpCod in (" + idArray + ")");
+                string[] ids = idArray.Split(',');
+                string[] marks = new string[ids.Length];
+                NHibernate.Type.IType[] types = new NHibernate.Type.IType[ids.Length];
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    ids[i] = ids[i].Trim().Trim('\'');
+                    marks[i] = "?";
+                    types[i] = NHibernateUtil.String;
+                }
+                session.Delete("from s_GroupDefine where GrpCod in (" + string.Join(",", marks) + ")", ids, types);
 
                 trans.Commit();
                 session.Close();
