@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using NHibernate;
 
 namespace SolraDex.Commons.Data
@@ -95,6 +96,8 @@ namespace SolraDex.Commons.Data
         /// <returns>符合条件的一页记录值集(s_InfsetDefine[])</returns>
         public IList GetPages_InfsetDefineSort(int pageno, int pagesize, ref int total, string orderby)
         {
+            if (orderby == null || !Regex.IsMatch(orderby, @"^[\w\s,\.]+$"))
+                throw new ArgumentException("orderby");
             DataTable table = DataSource.ExecuteQuery("SELECT * FROM s_InfsetDefine order by " + orderby);
 
             total = table.Rows.Count;
@@ -204,7 +207,17 @@ namespace SolraDex.Commons.Data
                 session = factory.OpenSession();
                 trans = session.BeginTransaction();
 
-                session.Delete("from s_InfsetDefine where TblCod in (" + idArray + ")");
+                string[] ids = idArray.Split(',');
+                object[] values = new object[ids.Length];
+                NHibernate.Type.IType[] types = new NHibernate.Type.IType[ids.Length];
+                string marks = "";
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    values[i] = ids[i].Trim().Trim('\'');
+                    types[i] = NHibernateUtil.String;
+                    marks += (i > 0 ? "," : "") + "?";
+                }
+                session.Delete("from s_InfsetDefine where TblCod in (" + marks + ")", values, types);
 
                 trans.Commit();
                 session.Close();
