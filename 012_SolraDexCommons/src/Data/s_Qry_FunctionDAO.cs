@@ -55,12 +55,34 @@ public class s_Qry_FunctionDAO
 
     public System.Collections.IList GetPages_Qry_FunctionSort(int pageno,int pagesize, ref int total,string orderby)
     {
+        if(!IsSafeOrderList(orderby))
+            throw new ArgumentException("Invalid sort expression.", "orderby");
         System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM s_Qry_Function order by "+orderby);
         total = dt.Rows.Count;
         System.Collections.IList il = new System.Collections.ArrayList(pagesize);
 		for(int i =pageno*pagesize;i<pageno*pagesize+pagesize && i<total;i++)
 			il.Add(dt.Rows[i]);
         return il;
+    }
+
+    private static bool IsSafeOrderList(string list)
+    {
+        return System.Text.RegularExpressions.Regex.IsMatch(list + "",
+            @"^\s*[A-Za-z_\[][\w\.\[\]]*(\s+(asc|desc))?(\s*,\s*[A-Za-z_\[][\w\.\[\]]*(\s+(asc|desc))?)*\s*$",
+            System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+    }
+
+    private static string QuoteIdList(string idArray)
+    {
+        string[] ids = (idArray + "").Split(',');
+        for(int i = 0; i < ids.Length; i++)
+        {
+            string v = ids[i].Trim();
+            if(v.Length >= 2 && v.StartsWith("'") && v.EndsWith("'"))
+                v = v.Substring(1, v.Length - 2);
+            ids[i] = "'" + DataSource.EscapeSql(v) + "'";
+        }
+        return string.Join(",", ids);
     }
 
 
@@ -149,7 +171,7 @@ public class s_Qry_FunctionDAO
             {  
 	            session = factory.OpenSession();
 	            transaction = session.BeginTransaction();
-                session.Delete("from s_Qry_Function where FntId in ("+idArray+")");
+                session.Delete("from s_Qry_Function where FntId in ("+QuoteIdList(idArray)+")");
 			    transaction.Commit();
                 session.Close();
             }
@@ -169,6 +191,12 @@ public class s_Qry_FunctionDAO
     {
         session = factory.OpenSession();
         System.Collections.IList itemList;
+        System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(orderby+"", @"^\s*order\s+by\s+(.*)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+        if((orderby+"").Trim()!="" && (!m.Success || !IsSafeOrderList(m.Groups[1].Value)))
+        {
+            session.Close();
+            throw new ArgumentException("Invalid order clause.", "orderby");
+        }
         if((orderby+"")!="")
             itemList = session.Find("from s_Qry_Function "+orderby);
         else
