@@ -86,7 +86,7 @@ namespace SolraDex.Commons.Data
 		{
 		
 			session=this.factory.OpenSession();
-			IList list=session.Find("from s_TableLinkInf d where d.LinkId='"+id+"'");
+			IList list=session.Find("from s_TableLinkInf d where d.LinkId='"+id.Replace("'","''")+"'");
 			session.Close();
 			if(list.Count>0)
 				return (s_TableLinkInf)list[0];
@@ -132,7 +132,7 @@ namespace SolraDex.Commons.Data
 				//打开会话并且开启事务
 				session = this.factory.OpenSession();				tx = session.BeginTransaction();
 				//更新数据库
-				session.Delete("from s_TableLinkInf where LinkId ='"+id+"'");
+				session.Delete("from s_TableLinkInf where LinkId ='"+id.Replace("'","''")+"'");
 				tx.Commit();
 				session.Close();
 			}			catch (Exception e)
@@ -157,7 +157,7 @@ namespace SolraDex.Commons.Data
 				//打开会话并且开启事务
 				session = this.factory.OpenSession();				tx = session.BeginTransaction();
 				//更新数据库
-				session.Delete("from s_TableLinkInf where LinkId in ("+idArray+")");
+				session.Delete("from s_TableLinkInf where LinkId in ("+QuoteIdList(idArray)+")");
 				tx.Commit();
 				session.Close();
 			}			catch (Exception e)
@@ -169,6 +169,14 @@ namespace SolraDex.Commons.Data
 			}
 		}
 	
+		private static string QuoteIdList(string idArray)
+		{
+			string[] ids = idArray.Split(',');
+			for (int i = 0; i < ids.Length; i++)
+				ids[i] = "'" + ids[i].Trim().Trim('\'').Replace("'", "''") + "'";
+			return string.Join(",", ids);
+		}
+
 		/// <summary>
 		/// 获得排序后的全部表数据对象
 		/// </summary>
@@ -212,7 +220,7 @@ namespace SolraDex.Commons.Data
 		public IList GetByDesTbl(string desTbl)
 		{
 			session=factory.OpenSession();
-			IList list=session.Find("from s_TableLinkInf where DesTbl='"+desTbl+"'");
+			IList list=session.Find("from s_TableLinkInf where DesTbl='"+desTbl.Replace("'","''")+"'");
 				
 			session.Close();			
 			return list;			
@@ -227,7 +235,7 @@ namespace SolraDex.Commons.Data
 		public s_TableLinkInf GetBySrc_Des(string srctbl,string destbl)
 		{
 			session=this.factory.OpenSession();
-			IList list=session.Find("from s_TableLinkInf where srcTbl='"+srctbl+"' and DesTbl='"+destbl+"'");
+			IList list=session.Find("from s_TableLinkInf where srcTbl='"+srctbl.Replace("'","''")+"' and DesTbl='"+destbl.Replace("'","''")+"'");
 			session.Close();
 				if(list.Count>0)
 					return list[0] as s_TableLinkInf;
@@ -244,7 +252,7 @@ namespace SolraDex.Commons.Data
 		public s_TableLinkInf GetBySrc_Des_Default(string srctbl,string destbl)
 		{
 			session=this.factory.OpenSession();
-			IList list=session.Find("from s_TableLinkInf where srcTbl='"+srctbl+"' and DesTbl='"+destbl+"' and IsDefault='0'");
+			IList list=session.Find("from s_TableLinkInf where srcTbl='"+srctbl.Replace("'","''")+"' and DesTbl='"+destbl.Replace("'","''")+"' and IsDefault='0'");
 			session.Close();
 			if(list.Count>0)
 				return list[0] as s_TableLinkInf;
