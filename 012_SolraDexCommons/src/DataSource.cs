@@ -79,6 +79,7 @@ namespace SolraDex.Commons
 			cfg= cfg.SetProperty("hibernate.connection.connection_string", string.Format("Persist Security Info=False;User ID={0};password={1};database={2};server={3}", user, pwd, db,server));
 			cfg= cfg.AddAssembly("SolraDex.BDCMS.Data");
 			factory = cfg.BuildSessionFactory();
+			ConnectionString = cfg.GetProperty("hibernate.connection.connection_string");
 		}
 		
         /// <summary>
