@@ -82,14 +82,16 @@ namespace SolraDex.DataShare.Data.Common
                     strSql = "select " + X00 + " from  " + X01 + " " + columValue;
                     break;
             }
-            SqlConnection connection = ObbevikCommon.conn;
-            connection.Open();
-            SqlDataAdapter sda = new SqlDataAdapter(strSql, connection);
-            if (CNtype == 1)
-                sda.SelectCommand.Parameters.AddWithValue("@columValue", columValue ?? "");
             DataSet ds = new DataSet();
-            sda.Fill(ds);
-            connection.Close();
+            using (SqlConnection connection = new ObbevikCommon().GetConn())
+            {
+                connection.Open();
+                SqlDataAdapter sda = new SqlDataAdapter(strSql, connection);
+                if (CNtype == 1)
+                    sda.SelectCommand.Parameters.AddWithValue("@columValue", columValue ?? "");
+                sda.Fill(ds);
+                connection.Close();
+            }
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
                 keys += ds.Tables[0].Rows[i][X00].ToString() + ",";
@@ -153,8 +155,6 @@ namespace SolraDex.DataShare.Data.Common
                             {
                                 if (strNewKeys != "")
                                     arrMsg.Add(strNewKeys);
-                                else
-                                    arrMsg = new ArrayList();
                                 iCount = 0;
                                 strNewKeys = "";
                             }
@@ -189,7 +189,7 @@ namespace SolraDex.DataShare.Data.Common
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -260,6 +260,10 @@ namespace SolraDex.DataShare.Data.Common
                         {
                             sendpara.Addtable(new tableSendObj(tb[i].ToString(), strTbls.Split(',')[i].ToString(), HandleTypes[i]));
                         }
+                        for (int i = 0; i < proc.Length; i++)
+                        {
+                            sendpara.AddProcedure(proc[i]);
+                        }
 
                         sendpara.SendSingleBag();
                     }
@@ -287,7 +291,7 @@ namespace SolraDex.DataShare.Data.Common
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -336,7 +340,7 @@ namespace SolraDex.DataShare.Data.Common
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
         /// <summary>
