@@ -673,7 +673,7 @@ namespace SolraDex.DataShare.Data.ZuzhiGuanxi
                 // A00 values are sent table by table in the order GetATableSort returns. The first
                 // table is A01.
                 tablesort = rp1.gettablesortFactory("A");
-                if (tablesort.Trim().Length > 0)
+                if (tablesort.Trim().Length > 0 && tablesort.ToUpper().IndexOf("A01_NODE_R") < 0)
                 {
                     tablesort += ",T_Transferperson,A01_NODE_HISTORY,A01_NODE_R";
                 }
