@@ -194,9 +194,10 @@ namespace SolraDex.XTDZ.Data
                     FormulaCalcRight fcr = fc.FCU.FCR;
                     string[] cells = fcr.GetPositions(h, l);
                     IList<string> rels = fcr.GetRels();
+                    int srcRel = rel;
                     if (rels.Count > 0)
                     {
-                        rel = int.Parse(rels[0]);
+                        srcRel = int.Parse(rels[0]);
                     }
 
                     //得到操作符号
@@ -207,7 +208,7 @@ namespace SolraDex.XTDZ.Data
 
                     for (int i = 0; i < cells.Length; i++)
                     {
-                        string value = GetValue(dtData, rel, cells[i]);
+                        string value = GetValue(dtData, srcRel, cells[i]);
                         transCalcValue.Add(value);
                         if (operators.Length > i)
                         {
