@@ -22,6 +22,14 @@ namespace SolraDex.XTDZ.Data
         {
             return value == null ? null : value.Replace("'", "''");
         }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] parts = (idArray ?? "").Split(',');
+            for (int i = 0; i < parts.Length; i++)
+                parts[i] = "'" + EscapeQuote(parts[i].Trim().Trim('\'')) + "'";
+            return string.Join(",", parts);
+        }
 		
         /// <summary>
         /// 取得一特定标示的Daily_RptAreaDfn实体类
@@ -31,7 +39,7 @@ namespace SolraDex.XTDZ.Data
         public Daily_RptAreaDfn GetDaily_RptAreaDfn(Guid id)
         {
             session = factory.OpenSession();
-            IList list = session.Find("from Daily_RptAreaDfn d where d.FileId='" + id.ToString()+ "'");
+            IList list = session.Find("from Daily_RptAreaDfn d where d.RID='" + id.ToString()+ "'");
             session.Close();
             if (list.Count > 0) return (Daily_RptAreaDfn)list[0];
             else
@@ -83,7 +91,7 @@ namespace SolraDex.XTDZ.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Daily_RptAreaDfn where FileId ='" + EscapeQuote(id) + "'");
+                session.Delete("from Daily_RptAreaDfn where RID ='" + EscapeQuote(id) + "'");
                 transaction.Commit();
                 session.Close();
             }
@@ -104,7 +112,7 @@ namespace SolraDex.XTDZ.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Daily_RptAreaDfn where FileId in (" + idArray + ")");
+                session.Delete("from Daily_RptAreaDfn where RID in (" + QuoteIdList(idArray) + ")");
                 transaction.Commit();
                 session.Close();
             }
