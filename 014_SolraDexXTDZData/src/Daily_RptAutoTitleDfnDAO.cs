@@ -28,7 +28,7 @@ namespace SolraDex.XTDZ.Data
 		public Daily_RptAutoTitleDfn GetDaily_RptAutoTitleDfn(Guid id)
 		{ 
 			session = factory.OpenSession();
-			System.Collections.IList list = session.Find("from Daily_RptAutoTitleDfn d where d.QTID='" + id +"'");
+			System.Collections.IList list = session.Find("from Daily_RptAutoTitleDfn d where d.QID='" + id +"'");
 			session.Close();
 			if(list.Count>0)
 				return (Daily_RptAutoTitleDfn)list[0];
@@ -89,7 +89,7 @@ namespace SolraDex.XTDZ.Data
 			{
 				session = factory.OpenSession();
 				t = session.BeginTransaction();
-				session.Delete("from Daily_RptAutoTitleDfn where Tid = '" + (id == null ? null : id.Replace("'", "''")) + "'");
+				session.Delete("from Daily_RptAutoTitleDfn where QID = '" + (id == null ? null : id.Replace("'", "''")) + "'");
 				
 				t.Commit();
 				session.Close();
@@ -119,7 +119,7 @@ namespace SolraDex.XTDZ.Data
 			{
 				session = factory.OpenSession();
 				t = session.BeginTransaction();
-				session.Delete("from Daily_RptAutoTitleDfn where Tid in ("+ QuoteIdList(idArray) +")");
+				session.Delete("from Daily_RptAutoTitleDfn where QID in ("+ QuoteIdList(idArray) +")");
 				
 				t.Commit();
 				session.Close();
