@@ -30,7 +30,7 @@ namespace SolraDex.XTDZ.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Daily_RptTemplate_Files where FileId ='" + EscapeQuote(id) + "'");
+                session.Delete("from Daily_RptCellSql where ID ='" + EscapeQuote(id) + "'");
                 transaction.Commit();
                 session.Close();
             }
