@@ -25,6 +25,25 @@ namespace SolraDex.XTDZ.Data
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string CheckOrderBy(string value)
+        {
+            if (value == null) return null;
+            foreach (char c in value)
+            {
+                if (!(char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ',' || c == ' ' || c == '[' || c == ']'))
+                    throw new ArgumentException("orderby");
+            }
+            return value;
+        }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] ids = idArray.Split(',');
+            for (int i = 0; i < ids.Length; i++)
+                ids[i] = "'" + EscapeQuote(ids[i].Trim().Trim('\'')) + "'";
+            return string.Join(",", ids);
+        }
+
         /// <summary>
         /// 取得Daily_RptGroups
         /// </summary>
@@ -69,7 +88,7 @@ namespace SolraDex.XTDZ.Data
         /// <returns>一页数据</returns>
         public IList GetPageDaily_RptGroupsSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Daily_RptGroups order by " + orderby);
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Daily_RptGroups order by " + CheckOrderBy(orderby));
             total = dt.Rows.Count;
             IList empList = new ArrayList(pagesize);
             for (int i = pageno * pagesize; i < pageno * pagesize + pagesize && i < total; i++)
@@ -161,7 +180,7 @@ namespace SolraDex.XTDZ.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Daily_RptGroups where Gid in (" + idArray + ")");
+                session.Delete("from Daily_RptGroups where Gid in (" + QuoteIdList(idArray) + ")");
                 transaction.Commit();
                 session.Close();
             }
@@ -178,7 +197,7 @@ namespace SolraDex.XTDZ.Data
         public IList GetDaily_RptGroupsSort(string orderby)
         {
             session = factory.OpenSession();
-            IList list = (orderby ?? "") != "" ? session.Find("from Daily_RptGroups " + orderby) : session.Find("from Daily_RptGroups");
+            IList list = (orderby ?? "") != "" ? session.Find("from Daily_RptGroups " + CheckOrderBy(orderby)) : session.Find("from Daily_RptGroups");
             session.Close();
             return list;
         }
@@ -235,7 +254,7 @@ namespace SolraDex.XTDZ.Data
         /// <returns>一页数据</returns>
         public IList GetPageDaily_RptGroupsSort(int pageno, int pagesize, ref int total, string sort, string curCid)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Daily_RptGroups left join Daily_RptGroupsCatalog_R on Daily_RptGroups.gid = Daily_RptGroupsCatalog_R.gid  where Daily_RptGroupsCatalog_R.cid='" + EscapeQuote(curCid) + "' order by " + sort);
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Daily_RptGroups left join Daily_RptGroupsCatalog_R on Daily_RptGroups.gid = Daily_RptGroupsCatalog_R.gid  where Daily_RptGroupsCatalog_R.cid='" + EscapeQuote(curCid) + "' order by " + CheckOrderBy(sort));
             total = dt.Rows.Count;
             IList empList = new ArrayList(pagesize);
             for (int i = pageno * pagesize; i < pageno * pagesize + pagesize && i < total; i++)
