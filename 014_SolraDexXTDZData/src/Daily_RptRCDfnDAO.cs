@@ -26,11 +26,17 @@ namespace SolraDex.XTDZ.Data
 		public System.Collections.IList GetDaily_RptRCDfnByTid(string tid)
 		{
 			session = factory.OpenSession();
-			// The list is returned after the session closes, so lazy associations on its items
-			// cannot be loaded afterwards.
-			System.Collections.IList list = session.Find("from Daily_RptRCDfn d where d.Tid='" + Quote(tid) + "'");
-			session.Close();
-			return list;
+			try
+			{
+				// The list is returned after the session closes, so lazy associations on its items
+				// cannot be loaded afterwards.
+				System.Collections.IList list = session.Find("from Daily_RptRCDfn d where d.Tid='" + Quote(tid) + "'");
+				return list;
+			}
+			finally
+			{
+				session.Close();
+			}
 		}
 
 		public Daily_RptRCDfn Save(Daily_RptRCDfn table)
