@@ -125,7 +125,10 @@ namespace SolraDex.XTDZ.Data
             {
                 session = factory.OpenSession();
                 transaction = session.BeginTransaction();
-                session.Delete("from Daily_RptRecordDefine where ID in (" + idArray + ")");
+                string[] ids = idArray.Split(',');
+                for (int i = 0; i < ids.Length; i++)
+                    ids[i] = "'" + EscapeQuote(ids[i].Trim().Trim('\'')) + "'";
+                session.Delete("from Daily_RptRecordDefine where ID in (" + string.Join(",", ids) + ")");
                 transaction.Commit();
                 session.Close();
             }
