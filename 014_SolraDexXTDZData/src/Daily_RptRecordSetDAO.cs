@@ -52,7 +52,7 @@ namespace SolraDex.XTDZ.Data
             session = factory.OpenSession();
 
             // Several rows may share a Tid; only the first one found is returned.
-            IList list = session.Find("from Daily_RptRecordSet d where d.Tid='" + Tid.ToString() + "'");
+            IList list = session.Find("from Daily_RptRecordSet d where d.TID='" + Tid.ToString() + "'");
             session.Close();
             if (list.Count > 0)
                 return ((Daily_RptRecordSet)list[0]);
@@ -118,7 +118,7 @@ namespace SolraDex.XTDZ.Data
 
                 // Deletes every record whose Tid equals id, which may be more than one row, all in
                 // one transaction.
-                session.Delete("from Daily_RptRecordSet where Tid = ?", id, NHibernateUtil.String);
+                session.Delete("from Daily_RptRecordSet where TID = ?", id, NHibernateUtil.String);
 
                 tx.Commit();
                 session.Close();
@@ -168,7 +168,7 @@ namespace SolraDex.XTDZ.Data
                 // committed.
                 if (values.Count > 0)
                 {
-                    session.Delete("from Daily_RptRecordSet where Tid in (" + string.Join(",", placeholders) + ")", values.ToArray(), types.ToArray());
+                    session.Delete("from Daily_RptRecordSet where TID in (" + string.Join(",", placeholders) + ")", values.ToArray(), types.ToArray());
                 }
 
                 tx.Commit();
