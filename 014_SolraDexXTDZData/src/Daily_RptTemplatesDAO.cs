@@ -27,6 +27,22 @@ namespace SolraDex.XTDZ.Data
 		{
 			return value == null ? null : value.Replace("'", "''");
 		}
+
+		private static string CheckOrder(string value)
+		{
+			foreach (char c in value ?? "")
+				if (!char.IsLetterOrDigit(c) && !char.IsWhiteSpace(c) && c != '_' && c != ',' && c != '.' && c != '[' && c != ']')
+					throw new ArgumentException("Invalid order clause.");
+			return value;
+		}
+
+		private static string QuoteIdList(string idArray)
+		{
+			string[] parts = idArray.Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'')).ToString() + "'";
+			return string.Join(",", parts);
+		}
  
 		// Operations of the class Daily_RptTemplatesDAO
 		public IList GetDaily_RptTemplates()
@@ -64,7 +80,7 @@ namespace SolraDex.XTDZ.Data
 
         public IList GetPageDaily_RptTemplatesSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            string sql = "SELECT * FROM Daily_RptTemplates" + " order by " + orderby;
+            string sql = "SELECT * FROM Daily_RptTemplates" + " order by " + CheckOrder(orderby);
             DataTable dt = DataSource.ExecuteQuery(sql);
             total = dt.Rows.Count;
             IList lst = new ArrayList(pagesize);
@@ -153,7 +169,7 @@ namespace SolraDex.XTDZ.Data
 				session = factory.OpenSession();
 
 				ts = session.BeginTransaction();
-				session.Delete("from Daily_RptTemplates where Tid in (" + idArray + ")");
+				session.Delete("from Daily_RptTemplates where Tid in (" + QuoteIdList(idArray) + ")");
 				ts.Commit();
 				session.Close();
 			}
@@ -172,7 +188,7 @@ namespace SolraDex.XTDZ.Data
 			session = factory.OpenSession();
 			IList objs;
 			if ((orderby ?? "") != "")
-				objs = session.Find("from Daily_RptTemplates " + orderby);
+				objs = session.Find("from Daily_RptTemplates " + CheckOrder(orderby));
 			else
 				objs = session.Find("from Daily_RptTemplates");
 			session.Close();
@@ -235,7 +251,7 @@ namespace SolraDex.XTDZ.Data
         /// <returns></returns>
         public IList GetPageDaily_RptTemplatesSort(int pageno, int pagesize, ref int total, string sort, string curGid)
         {
-            string sql = "SELECT * FROM Daily_RptTemplates where Gid='" + Escape(curGid) + "'  order by " + sort;
+            string sql = "SELECT * FROM Daily_RptTemplates where Gid='" + Escape(curGid) + "'  order by " + CheckOrder(sort);
             DataTable dt = DataSource.ExecuteQuery(sql);
             total = dt.Rows.Count;
             IList lst = new ArrayList(pagesize);
