@@ -41,7 +41,9 @@ namespace SolraDex.XTDZ.Data
             List<string> list = new List<string>();
             if (this.Expression.Contains(HorL))
             {
-                string formula = this.Expression.Replace(HorL + "=", string.Empty);
+                string formula = HorL.Length == 0 ? this.Expression
+                    : (this.Expression.Split(Spliter.ToCharArray()).Select(s => s.Trim()).FirstOrDefault(s => s.StartsWith(HorL + CharEquale)) ?? this.Expression);
+                formula = formula.Replace(HorL + "=", string.Empty);
                 formula = formula.Replace("+", ",");
                 string[] var = formula.Split(",".ToCharArray());
 
