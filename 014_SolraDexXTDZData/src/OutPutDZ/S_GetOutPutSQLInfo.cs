@@ -145,15 +145,15 @@ namespace SolraDex.XTDZ.Data.OutPutDZ
             }
             jsonStr = jsonStr.Trim();
             jsonStr = jsonStr.Replace(",{", "").Replace("{", "");
-            string[] jsonStrArray = jsonStr.Split('}');
+            string[] jsonStrArray = jsonStr.Split(new char[] { '}' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < jsonStrArray.Length; i++)
             {
                 DataRow dr = dt.NewRow();
-                string[] strCell = jsonStrArray[i].Split(',');
+                string[] strCell = SplitOutsideQuotes(jsonStrArray[i], ',');
                 for (int j = 0; j < strCell.Length; j++)
                 {
-                    string strColName = strCell[j].Split(':')[0].Trim();
-                    string strVal = strCell[j].Split(':')[1].Trim();
+                    string strColName = strCell[j].Split(new char[] { ':' }, 2)[0].Trim();
+                    string strVal = strCell[j].Split(new char[] { ':' }, 2)[1].Trim();
                     strColName = strColName.Replace("\"", "").Replace("'", "");
                     strVal = strVal.Replace("\"", "").Replace("'", "");
                     if (bo)
@@ -168,6 +168,32 @@ namespace SolraDex.XTDZ.Data.OutPutDZ
                 bo = false;
             }
             return dt;
+        }
+
+        private static string[] SplitOutsideQuotes(string s, char sep)
+        {
+            System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+            char quote = '\0';
+            int start = 0;
+            for (int k = 0; k < s.Length; k++)
+            {
+                char c = s[k];
+                if (quote != '\0')
+                {
+                    if (c == quote) quote = '\0';
+                }
+                else if (c == '"' || c == '\'')
+                {
+                    quote = c;
+                }
+                else if (c == sep)
+                {
+                    parts.Add(s.Substring(start, k - start));
+                    start = k + 1;
+                }
+            }
+            parts.Add(s.Substring(start));
+            return parts.ToArray();
         }
     }
 
