@@ -72,9 +72,8 @@ namespace SolraDex.XTDZ.Data
                     string str = Regex.Replace(strValue, "Z", "");
                     str = Evaluator.EvalToString(str);
 
-                    // strValue is used as a regex pattern, so characters like "+" or "(" in it
-                    // change what matches.
-                    objTemp = Regex.Replace(objTemp, strValue, str);
+                    // strValue is escaped, so characters like "+" or "(" in it match literally.
+                    objTemp = Regex.Replace(objTemp, Regex.Escape(strValue), str);
                 }
                 s = s + objTemp + ",";
             }
@@ -165,7 +164,7 @@ namespace SolraDex.XTDZ.Data
         public string GetComputeExp(string checkfomula)
         {
             // Removes all whole numbers, e.g. "12+03*4" gives "+*" leaving only the operators.
-            string keyset = "0*[1-9][0-9]*";
+            string keyset = "[0-9]+";
             string computeExp = Regex.Replace(checkfomula, keyset, "");
             return computeExp;
 
