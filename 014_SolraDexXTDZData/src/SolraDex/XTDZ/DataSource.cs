@@ -60,14 +60,16 @@ namespace SolraDex.XTDZ
         /// </summary>
         public static int ExecuteNonQuery(String sql)
         {
-            SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);
-            conn.Open();
-            SqlCommand command = conn.CreateCommand();
-            command.CommandText = sql;
-            command.CommandTimeout = 1000;
-            int i = command.ExecuteNonQuery();
-            conn.Close();
-            return i;
+            using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]))
+            {
+                conn.Open();
+                SqlCommand command = conn.CreateCommand();
+                command.CommandText = sql;
+                command.CommandTimeout = 1000;
+                int i = command.ExecuteNonQuery();
+                conn.Close();
+                return i;
+            }
         }
 
         /// <summary>
@@ -83,16 +85,18 @@ namespace SolraDex.XTDZ
             string conStr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
             try
             {
-                SqlConnection conn = new SqlConnection(conStr);
-                conn.Open();
-                SqlCommand command = conn.CreateCommand();
-                command.CommandText = sql;
-                command.CommandTimeout = 1000;
-                SqlDataAdapter adapter = new SqlDataAdapter(command);
-                DataSet ds = new DataSet();
-                adapter.Fill(ds);
-                dt = ds.Tables[0];
-                conn.Close();
+                using (SqlConnection conn = new SqlConnection(conStr))
+                {
+                    conn.Open();
+                    SqlCommand command = conn.CreateCommand();
+                    command.CommandText = sql;
+                    command.CommandTimeout = 1000;
+                    SqlDataAdapter adapter = new SqlDataAdapter(command);
+                    DataSet ds = new DataSet();
+                    adapter.Fill(ds);
+                    dt = ds.Tables[0];
+                    conn.Close();
+                }
 
 
             }
@@ -112,16 +116,18 @@ namespace SolraDex.XTDZ
             string conStr = strConn;
             try
             {
-                SqlConnection conn = new SqlConnection(conStr);
-                conn.Open();
-                SqlCommand command = conn.CreateCommand();
-                command.CommandText = sql;
-                command.CommandTimeout = 1000;
-                SqlDataAdapter adapter = new SqlDataAdapter(command);
-                DataSet ds = new DataSet();
-                adapter.Fill(ds);
-                dt = ds.Tables[0];
-                conn.Close();
+                using (SqlConnection conn = new SqlConnection(conStr))
+                {
+                    conn.Open();
+                    SqlCommand command = conn.CreateCommand();
+                    command.CommandText = sql;
+                    command.CommandTimeout = 1000;
+                    SqlDataAdapter adapter = new SqlDataAdapter(command);
+                    DataSet ds = new DataSet();
+                    adapter.Fill(ds);
+                    dt = ds.Tables[0];
+                    conn.Close();
+                }
 
 
             }
