@@ -123,7 +123,7 @@ namespace SolraDex.DataMoveObbevik.Data
                 fs.Read(buffer, 0, buffer.Length);
                 // Strips the root folder and its separator to get the entry name, e.g. root C:\a
                 // and file C:\a\sub\x.xml give sub\x.xml.
-                string entryname = file.Replace(path.Replace("\\\\", "\\") + "\\", "");
+                string entryname = file.Replace(Path.GetFullPath(path.Replace("\\\\", "\\")).TrimEnd('\\') + "\\", "");
                 ZipEntry entry = new ZipEntry(entryname);
                 entry.DateTime = System.DateTime.Now;
                 entry.Size = fs.Length;
@@ -240,6 +240,7 @@ namespace SolraDex.DataMoveObbevik.Data
            
             if (new FileInfo(winRarPath).Exists)
             {
+                bool extracted = false;
                 // CheckDirectoryName creates the folder if it is missing and returns the path as
                 // passed in.
                 directoryToSave = CheckDirectoryName(directoryToSave);
@@ -265,6 +266,7 @@ namespace SolraDex.DataMoveObbevik.Data
                         {
                         }
                         proc.WaitForExit();
+                        extracted = proc.ExitCode == 0;
                         log.WriteLoge(arguments);
 
                         // The exit code is mapped to a RARError name. A code with no defined name
@@ -281,8 +283,8 @@ namespace SolraDex.DataMoveObbevik.Data
                     log.WriteLoge("解压消息包时出现错误:" + e.Message.ToString());
                     log.WriteLoge("解压消息包时出现错误！请联系管理员检查您是否有对相应目录的写入权限！");
                 }
-                // This delete sits outside the try, so it runs even after a failed extraction.
-                if (deleteRarFile)
+                // The archive is deleted only after a successful extraction.
+                if (deleteRarFile && extracted)
                     File.Delete(rarFileToDecompress);
             }
             else
