@@ -351,29 +351,29 @@ namespace SolraDex.DataMoveObbevik.Data
             strSql.Append("select {0} from z_receivequeue a inner join ");
             strSql.Append(" message_index_r b on a.msgid = b.msgid ");
             // {0} is filled twice from the same text: once with count(*) to test, and once with
-            // a.* to fetch rows.
+            // a.* and b.[index] to fetch rows.
             strSql.Append(" where b.[index] <> '" + sendIndex.Replace("'", "''") + "' and b.state =1");
             if (Convert.ToInt32(DataSource.ExecuteScalar(string.Format(strSql.ToString(), "count(*)"))) > 0)
             {
-                DataTable dtF = DataSource.ExecuteQuery(string.Format(strSql.ToString(), "a.*") + " order by a.msgorder");
+                DataTable dtF = DataSource.ExecuteQuery(string.Format(strSql.ToString(), "a.*, b.[index]") + " order by a.msgorder");
                 foreach (DataRow dr in dtF.Rows)
                 {
                     try
                     {
                         if (ReceiveMessage(new Guid(dr["msgid"] + "")))
                         {
-                            // Every result is recorded against the current send index; UpdateState
-                            // touches Message_Index_R only when that index matches.
-                            UpdateState(true, dr["msgid"] + "", sendIndex);
+                            // Each result is recorded against the message's own batch index;
+                            // UpdateState touches Message_Index_R only when that index matches.
+                            UpdateState(true, dr["msgid"] + "", dr["index"] + "");
                         }
                         else
                         {
-                            UpdateState(false, dr["msgid"] + "", sendIndex);
+                            UpdateState(false, dr["msgid"] + "", dr["index"] + "");
                         }
                     }
                     catch
                     {
-                        UpdateState(false, dr["msgid"] + "", sendIndex);
+                        UpdateState(false, dr["msgid"] + "", dr["index"] + "");
                     }
                 }
             }
@@ -425,8 +425,8 @@ namespace SolraDex.DataMoveObbevik.Data
             {
                 if (dt.Rows[0]["eventtype"].ToString().ToLower() != "nodemanage")
                 {
-                    // Anything that is not a receipt (msgtype 2) counts as success without being
-                    // processed; only receipts reach the handlers below.
+                    // Only msgtype 2 (the table-change messages 030 sends) reaches the handlers
+                    // below; any other type counts as success without being processed.
                     if (dt.Rows[0]["msgtype"].ToString() != "2")            //过滤回执
                     {
                         return true;
@@ -459,7 +459,7 @@ namespace SolraDex.DataMoveObbevik.Data
 
                             else
                             {
-                                // A receipt from any other system is reported as a failure.
+                                // A message from any other system is reported as a failure.
                                 return false;
 
                             }
@@ -655,12 +655,12 @@ namespace SolraDex.DataMoveObbevik.Data
         private static SqlParameter[] MessageParameters(DataRow row, params string[] columns)
         {
             // Each column becomes a parameter with the same name plus @, for example "MsgID"
-            // becomes "@MsgID". Every value is passed as a string, so DBNull becomes "" and the
-            // server converts the types.
+            // becomes "@MsgID". Every value is passed as a string, so DBNull becomes "", except a
+            // null PackageID or DealTime, which is passed as NULL; the server converts the types.
             SqlParameter[] parameters = new SqlParameter[columns.Length];
             for (int i = 0; i < columns.Length; i++)
             {
-                parameters[i] = new SqlParameter("@" + columns[i], row[columns[i]].ToString());
+                parameters[i] = new SqlParameter("@" + columns[i], (row[columns[i]] == DBNull.Value && (columns[i] == "PackageID" || columns[i] == "DealTime")) ? DBNull.Value : (object)row[columns[i]].ToString());
             }
             return parameters;
         }
