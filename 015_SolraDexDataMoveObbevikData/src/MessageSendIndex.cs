@@ -331,8 +331,8 @@ namespace SolraDex.DataMoveObbevik.Data
         public MessageSendIndex(Guid index, AppVariable.SystemType systemType)
 		{
             // Reloads an existing index by its Guid. If no row matches, every field except
-            // systemType keeps its default. SystemID is not read from the row, so it stays 1011
-            // unless set afterwards.
+            // systemType keeps its default. SystemID is read from the row, so it stays 1011 only
+            // when no row matches.
             this.systemType = systemType;
             string sql=" select * from MessageSendIndex where [index]='" + index.ToString() + "'";
             DataTable dt=DataSource.ExecuteQuery(sql);
@@ -348,6 +348,7 @@ namespace SolraDex.DataMoveObbevik.Data
 				// GetHashCode. Enum.Parse accepts that numeric string.
 				state=(IndexState)Enum.Parse(typeof(IndexState),dt.Rows[0]["state"].ToString());
 				completeTime=dt.Rows[0]["completeTime"].ToString();
+				_systemID = Convert.ToInt32(dt.Rows[0]["SystemID"]);
 			}
         }
         #endregion
