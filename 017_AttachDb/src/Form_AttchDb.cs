@@ -336,6 +336,9 @@ namespace AttachDb
                     label_Sysinfo.Text = "备份数据库文件出错";
                     this.Refresh();
                     System.Threading.Thread.Sleep(2000);
+                    AttachDataBase(dbName, Path.Combine(strsubPath, dbName + "_data.mdf"), Path.Combine(strsubPath, dbName + "_log.ldf"));
+                    this.Close();
+                    return;
                 }
                 
             }
