@@ -17,17 +17,23 @@ namespace SolraDex.OrgTree.Web
 		{
 		}
 		/// <summary>
-		/// Runs a statement against the DBConStr connection; the connection is closed only if the
-		/// statement succeeds.
+		/// Runs a statement against the DBConStr connection; the connection is closed whether or not
+		/// the statement succeeds.
 		/// </summary>
 		public static void ExecuteNonQuery(string sql)
 		{
 			SqlConnection con =new SqlConnection( ConfigurationSettings.AppSettings["DBConStr"]);
-			con.Open();
-			SqlCommand cmd = con.CreateCommand();
-			cmd.CommandText = sql;
-			cmd.ExecuteNonQuery();
-			con.Close();
+			try
+			{
+				con.Open();
+				SqlCommand cmd = con.CreateCommand();
+				cmd.CommandText = sql;
+				cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 		public static System.Data.DataTable ExecuteQuery(string sql)
 		{
