@@ -68,7 +68,7 @@ namespace SolraDex.OrgTree.Web
                 orgTreeConfig = orgconfig;
             }
             //获取树
-            NodeList = orgTreeImpl.GetTreeNode(strType, strlastgroup, userNodeid, strGuikou, strDmcod, orgTreeConfig);
+            NodeList = orgTreeImpl != null ? orgTreeImpl.GetTreeNode(strType, strlastgroup, userNodeid, strGuikou, strDmcod, orgTreeConfig) : new ArrayList();
             //是否设置在页面头部隐式字段rootconfig
             if (strIsfirstload == "1")
             {
