@@ -52,7 +52,8 @@ namespace SolraDex.OrgTree.Web
                 orgTreeConfig = orgconfig;
             }
             // Any area other than the two named ones leaves the query text empty for the template.
-            strTempSql = orgTreeImpl.GetTreeNodeStr(strType, strlastgroup, userNodeid, strGuikou, strDmcod, orgTreeConfig);
+            if (orgTreeImpl != null)
+                strTempSql = orgTreeImpl.GetTreeNodeStr(strType, strlastgroup, userNodeid, strGuikou, strDmcod, orgTreeConfig);
             //参数传递
             form.Ctx.Put("treesql", strTempSql);
             return mapping.FindForward("success");
