@@ -67,12 +67,12 @@ namespace SolraDex.OrgTree.Web
 			// only the checkbox settings below are applied.
 			if (ds.Tables.Count == 4)
 			{
-				// Each table is expected to hold a row; a node without a matching constant or name
-				// row makes Rows[0] throw.
-				string hasjb = ds.Tables[0].Rows[0][0] + "";
-				string isqy= ds.Tables[1].Rows[0][0] + "";
-				string isv = ds.Tables[2].Rows[0][0] + "";
-				string rootName = ds.Tables[3].Rows[0][0] + "";
+				// Each table may hold a row; a node without a matching constant or name
+				// row reads as an empty value.
+				string hasjb = ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0][0] + "" : "";
+				string isqy= ds.Tables[1].Rows.Count > 0 ? ds.Tables[1].Rows[0][0] + "" : "";
+				string isv = ds.Tables[2].Rows.Count > 0 ? ds.Tables[2].Rows[0][0] + "" : "";
+				string rootName = ds.Tables[3].Rows.Count > 0 ? ds.Tables[3].Rows[0][0] + "" : "";
 				hasjb = hasjb == "" ? "0" : hasjb;
 				isqy = isqy == "" ? "0" :isqy;
 				isv = isv == "" ? "0" : isv;
