@@ -42,6 +42,10 @@ namespace SolraDex.OrgTree.Web
                 orgTreeConfig = orgconfig;
             }
             //获取树
+            if (orgTreeImpl == null)
+            {
+                return strGetSql;
+            }
             strGetSql = orgTreeImpl.GetTreeNodeStr(nodetype, groupid, userNodeid, strGuiKou, strDmCod, orgTreeConfig);
             return strGetSql;
         }
