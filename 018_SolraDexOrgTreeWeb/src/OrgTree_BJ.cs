@@ -346,6 +346,7 @@ namespace SolraDex.OrgTree.Web
                 string ChildCount_Str = GetChildCount_Str(GuiKou, nodeid);
                 string jb01Dmcod = SolraDex.SystemRight.GBXXGL.UserRight.GetJB01Dmcod();
                 
+                if (jb01Dmcod == "") return GetGK_DW_Str(GuiKou, nodeid, groupid);
                 string strSql = "select * into #tempUserright from (" + unitRight + ") tempUserright " +
                             @"select * from (
                             select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,bn.dmcod as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype 
@@ -718,7 +719,7 @@ namespace SolraDex.OrgTree.Web
                                 "inner join #tempAllNode cbra on cbra.nodeid=cbr.nodeid " +
                                 "where  s.dmparentlev=1 and s.dmcod in (" + strproNodeid + ") group by s.dmparentcod ";
 
-                string strSql = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild " +
+                string strSql = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype " +
                             " FROM B01 " +
                             "inner join #tempUserright as ur on ur.b00=b01.b00 " +
                             "inner join zb02 on zb02.dmcod = b01.b00 " +
@@ -828,7 +829,7 @@ namespace SolraDex.OrgTree.Web
 
                         "select nodeid into #tempChildNode from z_nodetree_gbhiber where parentNodeid='" + SqlText(nodeid) + "'" +
                         "select nodeid into #tempAllNode from z_nodetree_gbhiber where parentNodeid='" + SqlText(nodeid) + "' or nodeid='" + SqlText(nodeid) + "'" +
-                        "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,bn.dmcod as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild  " +
+                        "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,bn.dmcod as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype  " +
                         "" +
                         " FROM B01 " +
                         "inner join b01_jb02_r bn on b01.b00=bn.b00 and bn.Nodeid='" + SqlText(nodeid) + "'" +
@@ -863,7 +864,7 @@ namespace SolraDex.OrgTree.Web
 
                         "select nodeid into #tempChildNode from z_nodetree_gbhiber where parentNodeid='" + SqlText(nodeid) + "'" +
                         "select nodeid into #tempAllNode from z_nodetree_gbhiber where parentNodeid='" + SqlText(nodeid) + "' or nodeid='" + SqlText(nodeid) + "'" +
-                        "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,bn.dmcod as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild  " +
+                        "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,bn.dmcod as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype  " +
                         "" +
                         " FROM B01 " +
                         " inner join B01Virtual_B00 on b01.b00=B01Virtual_B00.b00 and B01Virtual_B00.b00v ='" + SqlText(DwDmcod) + "'" +
@@ -991,7 +992,7 @@ namespace SolraDex.OrgTree.Web
                                 "where  s.dmparentlev=1 and s.dmcod in (" + strproNodeid + ") group by s.dmparentcod ";
              
 
-                string strSql = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild  " +
+                string strSql = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.Inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype  " +
                             " FROM B01 " +
                             "inner join #tempUserright as ur on ur.b00=b01.b00 " +
                             "inner join zb02 on zb02.dmcod = b01.b00 " +
@@ -1046,7 +1047,7 @@ namespace SolraDex.OrgTree.Web
 
                             "select * into #tempChildNode from (select nodeid from z_nodetree where nodeid in (" + childTree + ")) temchild;" +
                             "select * into #tempAllNode from #tempChildNode ;insert into #tempAllNode(nodeid) values('" + SqlText(nodeid) + "')" +
-                            "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild " +
+                            "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.bjxb0114 as guikou,zb02.dmlevcod,zb02.InpAbr,zb02.inpfrq,(case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,'DW' as nodetype " +
                             " FROM B01 inner join zb02_hiber s on b01.b00=s.dmcod " +
                             "inner join zb02 on b01.b00=zb02.dmcod " +
                             "inner join b01_node_r bn on b01.b00=bn.b00 and bn.NodeID='" + SqlText(nodeid) + "' " +
