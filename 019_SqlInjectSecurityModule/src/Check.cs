@@ -44,7 +44,7 @@ namespace SqlInjectSecurityModule
                 Encoding utf8 = Encoding.UTF8;
                 string tempStr = HttpUtility.UrlDecode(str.ToUpper(), utf8);
                 string tempStr2 = HttpUtility.UrlEncode(tempStr, utf8).ToUpper();
-                if (str == tempStr2)
+                if (str.ToUpper() == tempStr2)
                     encoding = Encoding.UTF8;
                 else
                     encoding = Encoding.GetEncoding("gb2312");
