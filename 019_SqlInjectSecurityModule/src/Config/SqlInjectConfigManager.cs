@@ -74,9 +74,9 @@ namespace SqlInjectSecurityModule.Config
             for (int i = 0; i < strArray.Length; i++)
             {
             //判断是否存在允许的链接
-                if (strArray.Length == 1 && strArray[0] == "")
+                if (strArray[i] == "")
                 {
-                    break;
+                    continue;
                 }
                 if (urlPath.IndexOf(strArray[i]) > -1)
                 {
