@@ -384,7 +384,7 @@ namespace SolraDex.Stat.Web.Check
             int tempI = tempStr.IndexOf(';');
             //把符号-替换为$;
             string tempReStr = Regex.Replace(tempStr, @"\-", @"$");
-            tempReStr = Regex.Replace(tempStr, @"\+", "#");
+            tempReStr = Regex.Replace(tempReStr, @"\+", "#");
             string tempstr2 = "";
             string tempstr3 = "";
             // Each comma-separated item is rebuilt on its own, and the items are joined again by
@@ -396,14 +396,7 @@ namespace SolraDex.Stat.Web.Check
                 string[] tempstr5 = o.Split('$');
                 foreach (string p in tempstr5)
                 {
-                    string tempstrp5 = p;
-                    // When the item holds no '$', tempstrp5 is cleared so that nothing is appended
-                    // after the sum.
-                    if (o.Split('$').Length == 1)
-                    {
-                        tempstrp5 = "";
-                    }
-                    string[] tempstr6 = o.Split('#');
+                    string[] tempstr6 = p.Split('#');
                     foreach (string q in tempstr6)
                     {
                         // A part holding ';' is a range. For example "1;4" gives "1+2+3+4",
@@ -429,10 +422,10 @@ namespace SolraDex.Stat.Web.Check
                             tempstrp4 = tempstrp4 + q + "+";
                         }
                     }
-                    // Drops the trailing '+' of the sum. The '-' added next is trimmed after the
-                    // loop.
+                    // Drops the trailing '+' of the sum. The '-' added next joins the part that
+                    // follows; the last one is trimmed after the loop.
                     tempstrp4 = tempstrp4.Substring(0, tempstrp4.Length - 1);
-                    tempstrp4 = tempstrp4 + tempstrp5 + "-";
+                    tempstrp4 = tempstrp4 + "-";
                 }
                 tempstrp4 = tempstrp4.Substring(0,tempstrp4.Length-1);
                 tempstr3 = tempstr3 + tempstrp4 + ",";
