@@ -23,7 +23,11 @@ namespace SolraDex.Stat.Web.Controller
                 // Only a comma after the first character counts as a list. Anything else is
                 // deleted as one key.
                 if (keys.IndexOf(",") > 0)
+                {
                     dao.DeleteArray(keys);
+                    foreach (string key in keys.Split(','))
+                        DataSource.ExecuteNonQuery("exec Stat_Delete_RptUserDataTbl_CID    '" + key.Trim().Trim('\'').Replace("'", "''") + "'");
+                }
                 else
                 {
                     dao.Delete(keys);
