@@ -23,6 +23,8 @@ namespace SolraDex.Stat.Web.Controller
                 // else is passed to Delete as one key.
                 if (keys.IndexOf(",") > 0)
                 {
+                    foreach (string k in keys.Split(','))
+                        DataSource.ExecuteNonQuery("delete from Stat_RptPeriodsCatalog_R where pid='" + k.Trim().Trim('\'').Replace("'", "''") + "'");
                     dao.DeleteArray(keys);
                 }
                 else
