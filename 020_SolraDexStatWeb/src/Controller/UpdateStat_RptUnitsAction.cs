@@ -38,12 +38,15 @@ namespace SolraDex.Stat.Web.Controller
                 //从报表中的填报机构获取分组依据
                 sqlChi = "select cid from stat_rptcatalog  where rptstyle=1 and cid in(select cid from stat_rptperiodscatalog_r where pid ='" + PID.Replace("'", "''") + "')";
                 DataTable tableChi = DataSource.ExecuteQuery(sqlChi);
-                CID = tableChi.Rows[0][0].ToString();
-                // The catalog cid is appended to the table name, so each catalog has its own code
-                // table; only rows of type Dept are offered.
-                string exSql = "select dmcod as [val],dmcod+dmcpt as [tex] from [Stat_RptUnitDMDfn" + CID + "] where type='Dept'";
-                DataTable ds = DataSource.ExecuteQuery(exSql);
-                form.Ctx.Put("ds", ds);
+                if (tableChi.Rows.Count > 0)
+                {
+                    CID = tableChi.Rows[0][0].ToString();
+                    // The catalog cid is appended to the table name, so each catalog has its own code
+                    // table; only rows of type Dept are offered.
+                    string exSql = "select dmcod as [val],dmcod+dmcpt as [tex] from [Stat_RptUnitDMDfn" + CID + "] where type='Dept'";
+                    DataTable ds = DataSource.ExecuteQuery(exSql);
+                    form.Ctx.Put("ds", ds);
+                }
                 string exSql3 = "select UnitType from stat_RptUnits where uid='" + pKey.Replace("'", "''") + "'";
                 DataTable dt3 = DataSource.ExecuteQuery(exSql3);
                 // An unknown uid leaves UnitType empty, which leads to the second page.
