@@ -374,6 +374,9 @@ namespace SolraDex.Stat.Web.DingZhi
                     deltidSQL = "delete from stat_rptgroups where gid in "
                            + "(select gid from stat_rptgroupscatalog_r where cid = '" + desCid + "')";
                     DataSource.ExecuteNonQuery(deltidSQL);
+
+                    deltidSQL = "delete from stat_rptgroupscatalog_r where cid = '" + desCid + "'";
+                    DataSource.ExecuteNonQuery(deltidSQL);
                     msg = "执行过程中出现异常";
                     string ex = exception.Message;
                     if (exception.Data["errMessage"] + "" != "")
@@ -616,11 +619,13 @@ namespace SolraDex.Stat.Web.DingZhi
                                 continue;
                             try
                             {
-                                SqlConnection conn = DataSource.getConnection();
-                                SqlCommand cmd = new SqlCommand();
-                                cmd.Connection = conn;
-                                cmd.CommandText = sh_hssls[i];
-                                cmd.ExecuteNonQuery();
+                                using (SqlConnection conn = DataSource.getConnection())
+                                using (SqlCommand cmd = new SqlCommand())
+                                {
+                                    cmd.Connection = conn;
+                                    cmd.CommandText = sh_hssls[i];
+                                    cmd.ExecuteNonQuery();
+                                }
                             }
                             catch (Exception ex)
                             {
