@@ -14,6 +14,7 @@ namespace SolraDex.Stat.Web.DingZhi
 {
     class CopyGroupAction : Action
     {
+        internal static readonly object copyLock = new object();
         public CopyGroupAction()
         {
             
@@ -28,6 +29,8 @@ namespace SolraDex.Stat.Web.DingZhi
                 cid=EscapeSql(request["cid"]);
             if (request["lastcid"] != "")
                 lastCid = EscapeSql(request["lastcid"]);
+            lock (copyLock)
+            {
             delCite();//每次复制之前清空临时表
             string sql="select * from Stat_RptGroupsCatalog_R where cid = '"+cid+"'";
             DataTable dt1 = DataSource.ExecuteQuery(sql);
@@ -163,9 +166,26 @@ namespace SolraDex.Stat.Web.DingZhi
                 catch (Exception e)
                 {
                     //出现异常，则删除之
-                    string del = "delete from stat_rpttemplates where gid in (select gid from stat_rptgroupscatalog_r where cid = '" + cid + "')";
+                    string del = "delete from Stat_RptTemplate_Files where fileid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptTemplateDsc_Files where fileid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from stat_rptareadfnedit where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from stat_rptareadfn where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from stat_rptrcdfn where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from stat_rptcellstate where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCellSQL where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptPostil_Files where fileid in (select newfileid from Stat_RptCitePostilFile)"
+                        + " delete from Stat_RptCellPostil where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCheckCdt where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCheckPoint where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptTemplatesExpDfn where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCompareTemplates where Tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCatalogCfg where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCellCmpSQL where tid in (select newTid from Stat_RptCiteTid)"
+                        + " delete from Stat_RptCoverDfn where gid in (select newGid from Stat_RptCiteGid)"
+                        + " delete from stat_rpttemplates where tid in (select newTid from Stat_RptCiteTid)";
                     DataSource.ExecuteNonQuery(del);
-                    del = "delete from stat_rptgroups where gid in (select gid from stat_rptgroupscatalog_r where cid = '" + cid + "')";
+                    del = "delete from Stat_RptGroupsCatalog_R where gid in (select newGid from Stat_RptCiteGid)"
+                        + " delete from stat_rptgroups where gid in (select newGid from Stat_RptCiteGid)";
                     DataSource.ExecuteNonQuery(del);
                     reCode = "执行过程中出现异常";
                     string exception = e.Message;
@@ -177,6 +197,7 @@ namespace SolraDex.Stat.Web.DingZhi
                     form.Ctx.Put("exception", exception+icmSql);
                 }
                 form.Ctx.Put("result", reCode);
+            }
             }
             return mapping.FindForward("success");
         }
@@ -222,7 +243,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         string newCheckTid = drArray[0]["newtid"].ToString();
                         newCheckCdt = newCheckCdt.Replace(oldCheckTid, newCheckTid);
                         sql = @"update Stat_RptCheckCdt set checkcdt='{0}' where tid ='{1}' and checktype='{2}' and checkscope = '{3}'";
-                        sql = string.Format(sql, newCheckCdt, tid, checktype, checkscope);
+                        sql = string.Format(sql, EscapeSql(newCheckCdt), EscapeSql(tid), EscapeSql(checktype), EscapeSql(checkscope));
                         DataSource.ExecuteNonQuery(sql);
                     }
                 }
@@ -314,11 +335,13 @@ namespace SolraDex.Stat.Web.DingZhi
                                 continue;
                             try
                             {
-                                SqlConnection cn = DataSource.getConnection();
-                                SqlCommand cm = new SqlCommand();
-                                cm.Connection = cn;
-                                cm.CommandText = sqlStr1[i];
-                                cm.ExecuteNonQuery();
+                                using (SqlConnection cn = DataSource.getConnection())
+                                using (SqlCommand cm = new SqlCommand())
+                                {
+                                    cm.Connection = cn;
+                                    cm.CommandText = sqlStr1[i];
+                                    cm.ExecuteNonQuery();
+                                }
                             }
                             catch (Exception e)
                             {
