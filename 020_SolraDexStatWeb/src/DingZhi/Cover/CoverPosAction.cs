@@ -90,7 +90,8 @@ namespace SolraDex.Stat.Web.DingZhi.Cover
                 else
                     Sec = dataTable.Rows[0][10].ToString();
                 form.Ctx.Put("sec", Sec);
-                string strSql2 = "update Stat_RptCoverDfn set Title2='" + Tit2.Replace("'", "''")
+                string strSql2 = "update Stat_RptCoverDfn set Title1='" + Tit1.Replace("'", "''")
+                + "',Title2='" + Tit2.Replace("'", "''")
                 + "',scope='" + Sco.Replace("'", "''")
                 + "',Unit1='" + Uni1.Replace("'", "''")
                 + "',Unit2='" + Uni2.Replace("'", "''")
