@@ -261,9 +261,9 @@ namespace SolraDex.Stat.Web.DingZhi
                 }
 
                 //获取stat_RptUnits的次序
-                string Uorder = DataSource.ExecuteScalar(string.Format(@"
+                string Uorder = Convert.ToString(DataSource.ExecuteScalar(string.Format(@"
                 SELECT Uorder FROM Stat_RptUnits 
-                WHERE Uid IN ( SELECT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}' AND Uid IN ( SELECT DmCod FROM Stat_RptUnits_Hiber WHERE DmParentCod='00000000-0000-0000-0000-000000000000'))", Pid)).ToString();
+                WHERE Uid IN ( SELECT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}' AND Uid IN ( SELECT DmCod FROM Stat_RptUnits_Hiber WHERE DmParentCod='00000000-0000-0000-0000-000000000000'))", Pid)));
 
 
                 int count = 50;
@@ -296,7 +296,12 @@ namespace SolraDex.Stat.Web.DingZhi
                     ds.ExecuteNonQuery(sb.ToString());
                     sb = new StringBuilder();
                 }
-                insertAllUnitData(ds, sht, Cid);
+                string err = insertAllUnitData(ds, sht, Cid);
+                if (err != "")
+                {
+                    se.Data["MyErr"] = err;
+                    throw se;
+                }
                 unlist = string.Join("','", (string[])al.ToArray(typeof(string)));
                 ds.ExecuteNonQuery(string.Format(@"
                 DELETE FROM Stat_RptUnits WHERE Uid IN (
@@ -308,7 +313,8 @@ namespace SolraDex.Stat.Web.DingZhi
                 AND Uid NOT IN ('{1}')", Pid, unlist));
 
                 //还原Uorder
-                ds.ExecuteNonQuery(string.Format(@"UPDATE stat_RptUnits SET Uorder='{0}' WHERE Uid='{1}'  ", SqlText(Uorder), SqlText(oldTopUid)));
+                if (Uorder != "")
+                    ds.ExecuteNonQuery(string.Format(@"UPDATE stat_RptUnits SET Uorder='{0}' WHERE Uid='{1}'  ", SqlText(Uorder), SqlText(oldTopUid)));
 
                 if (attachToCurrentNode)
                 {
@@ -410,7 +416,6 @@ namespace SolraDex.Stat.Web.DingZhi
                         {
                             index++;
                             Uid = SqlText(dr.ItemArray[0]);
-                            UnitPeriodR = new StringBuilder();
                             UnitPeriodR.AppendLine("IF (SELECT COUNT(1) FROM Stat_RptUnits_Periods_R WHERE Uid='" + Uid + "') = 0 ");
                             UnitPeriodR.AppendLine(string.Format(@"
                                     IF(NOT EXISTS(SELECT * FROM [Stat_RptUnits_Periods_R] WHERE Uid = '{0}' AND Pid IN( '{1}'))) 
@@ -528,7 +533,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 string need = sdb.dt.Rows[0][0].ToString();//按年备份的数据中stat_RptUnits的Uid，该Uid很重要
                 string sqlString = @"SELECT TOP 1 Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}' AND Uid IN ( SELECT DmCod FROM Stat_RptUnits_Hiber WHERE DmParentCod='00000000-0000-0000-0000-000000000000')";
                 sqlString = string.Format(sqlString, Pid);
-                string oldTopUid = DataSource.ExecuteScalar(sqlString).ToString();
+                string oldTopUid = Convert.ToString(DataSource.ExecuteScalar(sqlString));
                 //删除指定年份的设置单位下数据，相关stat_RptUnits_Hiber的数据
                 sqlString = "DELETE FROM Stat_RptUnits WHERE Uid IN (SELECT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}' UNION SELECT DISTINCT Uid FROM Stat_RptUnitSubmit WHERE submitUid IN (SELECT Uid FROM Stat_RptUnits_Periods_R WHERE Pid='{0}'))";
                 sqlString = string.Format(sqlString, Pid);
@@ -541,7 +546,12 @@ namespace SolraDex.Stat.Web.DingZhi
                     //插入新的数据;
                     string sql = getSql(Stat_RptUnits.dt, dr, Stat_RptUnits.tablename, where);
                     ds.ExecuteNonQuery(sql);
-                    insertUnit(sht, uid, Cid, ds);
+                    string err = insertUnit(sht, uid, Cid, ds);
+                    if (err != "")
+                    {
+                        se.Data["MyErr"] = err;
+                        throw se;
+                    }
                 }
                 DBTable Stat_RptUnits_Hiber = (DBTable)sht["Stat_RptUnits_Hiber"];
                 foreach (DataRow dr in Stat_RptUnits_Hiber.dt.Rows)
@@ -648,7 +658,7 @@ namespace SolraDex.Stat.Web.DingZhi
             string sql = "UPDATE " + SqlName(tablename) + " SET ";
             for (int i = 0; i < table.Columns.Count; i++)
             {
-                if (row.ItemArray[i] + "" == null)
+                if (row.ItemArray[i] is DBNull)
                 {
                     sql += SqlName(table.Columns[i].Caption) + " = NULL ,";
                 }
@@ -1178,7 +1188,7 @@ namespace SolraDex.Stat.Web.DingZhi
         {
             string fileFullPath = "";
             string userFilePath = file.FileName;
-            string[] fileStringArray = userFilePath.Split(System.IO.Path.DirectorySeparatorChar.ToString().ToCharArray());
+            string[] fileStringArray = userFilePath.Split(new char[] { '\\', '/' });
             string fileNameString = fileStringArray[fileStringArray.Length - 1];
             fileFullPath = System.IO.Path.Combine(StatWebConstant.Instance.TemplateZIPPath, fileNameString);
             return fileFullPath;
