@@ -169,6 +169,7 @@ namespace SolraDex.Stat.Web.DingZhi
             string Stat_RptCheckInfo = "select * from [Stat_RptCheckInfo" + Cid + "]  where uid in(" + uid_in + ")";
             string Stat_RptFeedbackInfo = "select * from [Stat_RptFeedbackInfo" + Cid + "] where uid in(" + uid_in + ")";
             string Stat_RptTemplatesExpData = "select * from [Stat_RptTemplatesExpData" + Cid + "]  where uid in(" + uid_in + ")";
+            int Exist = Convert.ToInt32(ds.ExecuteScalar("SELECT COUNT(1) FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[dbo].[Stat_RptTemplatesExpData" + Cid + "]') AND type = 'U'"));
 
             Hashtable sqlHash = new Hashtable();
             sqlHash["Stat_RptNodePeriods"] = Stat_RptNodePeriods;
@@ -188,7 +189,10 @@ namespace SolraDex.Stat.Web.DingZhi
             sqlHash["Stat_TopUnit"] = Stat_TopUnit;
             sqlHash["Stat_RptGrpUnits_Hiber"] = Stat_RptGrpUnits_Hiber;
 
-            sqlHash["Stat_RptTemplatesExpData" + Cid] = Stat_RptTemplatesExpData;
+            if (Exist > 0)
+            {
+                sqlHash["Stat_RptTemplatesExpData" + Cid] = Stat_RptTemplatesExpData;
+            }
 
             string destFileName = "";
             try
@@ -291,7 +295,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 // 变为服务器地址         
                 ZipUtil.ServerDir = ten_filepath;
                 ZipUtil.ZipFolder(destPath.Trim('\\', '/', ' '), destFileName.Trim('\\', '/', ' '));
-                templateZIPIISPath = "\\" + (templateZIPIISPath.Trim('\\', ' ')) + "\\" + zipName + ".zip";
+                templateZIPIISPath = "\\" + (templateZIPIISPath.Trim('\\', ' ')) + "\\" + XMLName + "年数据备份.zip";
 
             }
             catch (Exception exp1)
