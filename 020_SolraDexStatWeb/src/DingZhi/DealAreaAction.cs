@@ -63,13 +63,11 @@ namespace SolraDex.Stat.Web.DingZhi
         private static bool CheckClash0(int x1, int y1, int w1, int h1, int x2, int y2, int w2, int h2)
         {//x1,y1,w1,h1:比较区域
             //x2,y2,w2,h2:不动区域
-            //判断 范围1 是否在 范围2 的内部,判断 范围2 是否在 范围1 的内部
+            //判断 范围1 与 范围2 是否有重叠部分
             bool bl_ret = false;
 
-            bl_ret = (CommonDealCell.TestIn(x1, y1, x2, y2, w2, h2) ||//判断一区域的左上角是否在另一个区域的内部
-                    CommonDealCell.TestIn(x1 + w1 - 1, y1 + h1 - 1, x2, y2, w2, h2) ||//判断一区域的右下角是否在另一个区域的内部
-                    CommonDealCell.TestIn(x2 + w2 - 1, y2, x1, y1, w1, h1) ||//判断一区域的右上角是否在另一个区域的内部
-                    CommonDealCell.TestIn(x2, y2 + h2 - 1, x1, y1, w1, h1));//判断一区域的左下角是否在另一个区域的内部
+            bl_ret = (x1 <= x2 + w2 - 1 && x2 <= x1 + w1 - 1 &&//判断两区域在x方向上是否重叠
+                    y1 <= y2 + h2 - 1 && y2 <= y1 + h1 - 1);//判断两区域在y方向上是否重叠
             return bl_ret;
         }
 
