@@ -32,7 +32,7 @@ namespace SolraDex.Stat.Web.DingZhi
             if (request["sheet"] != null)
                 curShId = request[ "sheet" ];
 
-            string sql = "select AbsRow,AbsCol,RowNum,ColNum,ShId  from Stat_RptAreaDfn where AbsRow<" + int.Parse(sRow) + " and (AbsRow+RowNum)>" + int.Parse(sRow) + " and AbsCol<" + int.Parse(sCol) + " and (AbsCol+ColNum)>" + int.Parse(sCol) + "  and tid='" + curTid.Replace("'", "''") + "'  and ShId=" + int.Parse(curShId);
+            string sql = "select AbsRow,AbsCol,RowNum,ColNum,ShId  from Stat_RptAreaDfn where AbsRow<=" + int.Parse(sRow) + " and (AbsRow+RowNum)>" + int.Parse(sRow) + " and AbsCol<=" + int.Parse(sCol) + " and (AbsCol+ColNum)>" + int.Parse(sCol) + "  and tid='" + curTid.Replace("'", "''") + "'  and ShId=" + int.Parse(curShId);
 
             DataTable shuzuO = DataSource.ExecuteQuery(sql);
             if (shuzuO.Rows.Count > 0)
