@@ -69,8 +69,8 @@ namespace SolraDex.Stat.Web.DingZhi
                 titleRow = "";
             form.Ctx.Put("TitleRow",titleRow);
             
-            form.Ctx.Put("Rnum", Math.Abs(int.Parse(endRow) - int.Parse(startRow) + 1));
-            form.Ctx.Put("Cnum", Math.Abs(int.Parse(endCol) - int.Parse(startCol) + 1));
+            form.Ctx.Put("Rnum", Math.Abs(int.Parse(endRow) - int.Parse(startRow)) + 1);
+            form.Ctx.Put("Cnum", Math.Abs(int.Parse(endCol) - int.Parse(startCol)) + 1);
 
             string sqlstr = "select TypeId,TypeDesc from Stat_RptSpecialAreaType order by orderId";
             DataTable shuzuO = DataSource.ExecuteQuery(sqlstr);
