@@ -154,6 +154,7 @@ namespace SolraDex.Stat.Web.DingZhi
             DataSet myds = new DataSet();
             myds.ReadXml(filePath, XmlReadMode.ReadSchema);
             string oldValue = "";
+            Hashtable oldValues = new Hashtable();
 
             SqlDataAdapter da;
             DataSet updateds;
@@ -344,6 +345,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         {
                             oldValue = drupdateBak[0]["RptTime"].ToString();
                         }
+                        oldValues[uid] = oldValue;
 
                     }
                     ArrDelExpre.Add(EscapeSql(uid));
@@ -394,7 +396,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 {
                     reslutuid = reslutuid + "'" + EscapeSql(reslut1Arr[i]) + "',";
                 }
-                reslutuid = reslutuid.Substring(0, reslutuid.Length - 1);
+                reslutuid = reslutuid.Length > 0 ? reslutuid.Substring(0, reslutuid.Length - 1) : "''";
 
                 StringBuilder sbUpdate = new StringBuilder();
                 for (int i = 0; i < resultArr.Count; i++)
@@ -426,15 +428,6 @@ namespace SolraDex.Stat.Web.DingZhi
             {
                 #region 单位注册对象 START 更改时间 RptTime updateRptTime
                 string oldValueAndP = "";
-                if (oldValue == "" || oldValue == null)
-                {
-                    oldValueAndP = "set RptTime = '" + System.DateTime.Now + "', updateRptTime=null ";
-                }
-                else
-                {
-                    oldValueAndP = "set RptTime = '" + oldValue + "',updateRptTime = '" + System.DateTime.Now + "' ";
-
-                }
 
                 StringBuilder sbUpdate = new StringBuilder();
                 DataTable dt1 = myds.Tables[0];
@@ -442,6 +435,16 @@ namespace SolraDex.Stat.Web.DingZhi
                 {
 
                     DataRow r = dt1.Rows[i];
+                    oldValue = oldValues[r["uid"].ToString()] + "";
+                    if (oldValue == "" || oldValue == null)
+                    {
+                        oldValueAndP = "set RptTime = '" + System.DateTime.Now + "', updateRptTime=null ";
+                    }
+                    else
+                    {
+                        oldValueAndP = "set RptTime = '" + oldValue + "',updateRptTime = '" + System.DateTime.Now + "' ";
+
+                    }
 
 
                     //更新父类表示状态，循环处理父类pid
@@ -934,7 +937,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 if (val.IndexOf(".") > 0)
                 {
                     v_Type = val.Length - val.IndexOf(".") - 1;
-                    val = int.Parse(val.Replace(".", "")).ToString();
+                    val = decimal.Parse(val.Replace(".", "")).ToString();
                 }
 
                 if (tag.Length == 4 && tag.Substring(0, 1) == "H")
@@ -1817,7 +1820,7 @@ flag:表达式类型
                                     insert into stat_rptUnits_Periods_R
                                     select '{0}','{9}','{10}'";
 
-                replaceExpreStr = string.Format(replaceExpreStr, Uid, uOrder, name, telephone, pinyin, RelLeader, RelMan, PSM7, curentUid, curPid, nodeId);
+                replaceExpreStr = string.Format(replaceExpreStr, Uid, uOrder, name, telephone, pinyin, RelMan, RelLeader, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), curentUid, curPid, nodeId);
 
                 string addlAllRepTemplateExpre = @"
 	                 INSERT INTO dbo.Stat_RptUnitRptRelate (Uid,Cid,Gid,Tid,orderId)
@@ -1837,6 +1840,7 @@ flag:表达式类型
             {
                 log4.Error("使用rpt000.xml中的数据更新统计单位信息（先删后增）时出错，错误信息：");
                 log4.Error(ee.Message);
+                throw;
 
             }
 
@@ -1889,7 +1893,7 @@ flag:表达式类型
                 string sqlexpre = " update stat_rptunits set uorder='{1}',name='{2}',rptname='{2}',tel='{3}',uspell='{4}',relman='{5}',relleader='{6}' where uid = '{0}'\r\n                                    UPDATE stat_rptunits SET  rpttime=CONVERT(DATETIME,'{7}',20) where uid='{0}'\r\n                                  if exists(select name from Stat_RptUnits where uid = '{8}')  if not exists ( select * from stat_rptunits_hiber where dmcod = '{0}' and dmparentcod = '{8}' and dmparentLev = 1)  insert into stat_rptunits_hiber  select '{0}','{8}',1\r\n                                    if not exists (select * from Stat_RptUnits_Periods_R where uid = '{0}' and pid = '{9}' and nodeid = '{10}')  insert into stat_rptUnits_Periods_R  select '{0}','{9}','{10}'";
 
                 #region
-                sqlexpre = string.Format(sqlexpre, Uid, uOrder, name, telephone, pinyin, RelLeader, RelMan, PSM7, curentUid, curPid, nodeId);
+                sqlexpre = string.Format(sqlexpre, Uid, uOrder, name, telephone, pinyin, RelMan, RelLeader, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), curentUid, curPid, nodeId);
                 #endregion
 
 
