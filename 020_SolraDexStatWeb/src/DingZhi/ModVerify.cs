@@ -400,7 +400,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 case CheckElement.eleRow:
                     blTemp = false;
                     ss = "";
-                    if (IsNumeric(ChkStr) && ChkStr.Length < 4)
+                    if (IsNumeric(ChkStr) && ChkStr.Length > 0 && ChkStr.Length < 4)
                     {
                         if (ChkStr == int.Parse(ChkStr).ToString())
                             blTemp = true;
@@ -419,7 +419,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 case CheckElement.eleCol:
                     blTemp = false;
                     ss = "";
-                    if (IsNumeric(ChkStr) && ChkStr.Length < 4)
+                    if (IsNumeric(ChkStr) && ChkStr.Length > 0 && ChkStr.Length < 4)
                     {
                         if (ChkStr == int.Parse(ChkStr).ToString())
                             blTemp = true;
@@ -627,18 +627,16 @@ namespace SolraDex.Stat.Web.DingZhi
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 string[] tAry_str;
                 string rs, cs;
-                int i, i0 = 0, i1 = 0;
+                int i, i0 = -1, i1 = 0;
                 string sa = "";
                 i = 0;
-                // i0 stays 0 for a "[" at index 0, so a bracket at the very start is skipped and
-                // only a later "[" is found. A part beginning "[H,2]" therefore finds no term and
-                // returns false.
+                // i0 stays -1 until the first "[" is found, including a "[" at index 0.
                 for (; i < sAry_ele[0].Length; i++)
                 {
-                    if (i0 == 0 && sAry_ele[0].Substring(i, 1) == G_AryFormula[0])
+                    if (i0 < 0 && sAry_ele[0].Substring(i, 1) == G_AryFormula[0])
                         i0 = i;
                     else
-                        if (i0 > 0 && sAry_ele[0].Substring(i, 1) == G_AryFormula[1])
+                        if (i0 >= 0 && sAry_ele[0].Substring(i, 1) == G_AryFormula[1])
                         {
                             i1 = i;
                             break;
@@ -646,18 +644,17 @@ namespace SolraDex.Stat.Web.DingZhi
 
                 }
 
-                // sa is the text between the first "[" found after index 0 and the next "]".
+                // sa is the text between the first "[" and the next "]".
                 // "1+[N1,H,3]" gives "N1,H,3".
-                if (i0 > 0 && i1 > 0)
+                if (i0 >= 0 && i1 > 0)
                     sa = sAry_ele[0].Substring(i0 + 1, i1 - i0 - 1);
 
-                if (sa != "")   //应用独立的分式，1+[X+Y]
+                if (sa != "" && sa.IndexOf(G_Separator3) >= 0)   //应用独立的分式，1+[X+Y]
                 {
                     tAry_str = System.Text.RegularExpressions.Regex.Split(sa, G_Separator3,
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    // These indexes assume at least two comma fields. A term without a comma gives
-                    // an array of length 1, and index Length - 2 is then -1, which throws
-                    // IndexOutOfRangeException.
+                    // These indexes need at least two comma fields, which the comma test above
+                    // ensures.
                     rs = tAry_str[tAry_str.Length - 2];
                     cs = tAry_str[tAry_str.Length - 1];
 
@@ -1017,10 +1014,10 @@ namespace SolraDex.Stat.Web.DingZhi
                         case 2://判断是列替换式
                             {
                                 ss = CheckSide.rightSide;
-                                // Substring(2) throws when part 2 is shorter than two characters.
-                                // Unlike part 1, this part has no length check before it.
-                                tt = sAry_str[i].Substring(2);
-                                if (sAry_str[i].Substring(0, 2) == G_AryReplace[1] + "=")
+                                // As in part 1, a part of two characters or fewer is reported as
+                                // code 0.
+                                tt = sAry_str[i].Length > 2 ? sAry_str[i].Substring(2) : "";
+                                if (sAry_str[i].Length > 2 && sAry_str[i].Substring(0, 2) == G_AryReplace[1] + "=")
                                 {
                                     l_Formula.L = true;
                                     ce = CheckElement.eleColl;
