@@ -432,7 +432,7 @@ namespace SolraDex.Stat.Web.DingZhi
             if (l_RngNum > 0)
             {
                 int ErrCode;
-                for (int i = 1; i < l_RngNum; i++)
+                for (int i = 1; i <= l_RngNum; i++)
                 {
                     if (L_AryRngOrd[i] <= L_AryRngOrd[i - 1])
                     {
@@ -800,11 +800,11 @@ namespace SolraDex.Stat.Web.DingZhi
                                         {
                                             switch (cktype)
                                             {
-                                                case CheckElement.eleRow:
+                                                case CheckElement.eleRowH:
                                                     l_Formula.HNum = 1;
                                                     l_Formula.HCmp = false;
                                                     break;
-                                                case CheckElement.eleCol:
+                                                case CheckElement.eleColl:
                                                     l_Formula.LNum = 1;
                                                     l_Formula.LCmp = false;
                                                     break;
@@ -824,11 +824,11 @@ namespace SolraDex.Stat.Web.DingZhi
 
                                                     switch (cktype)
                                                     {
-                                                        case CheckElement.eleRow:
+                                                        case CheckElement.eleRowH:
                                                             l_Formula.HNum = 1;
                                                             l_Formula.HCmp = true;
                                                             break;
-                                                        case CheckElement.eleCol:
+                                                        case CheckElement.eleColl:
                                                             l_Formula.LNum = 1;
                                                             l_Formula.LCmp = true;
                                                             break;
@@ -851,11 +851,11 @@ namespace SolraDex.Stat.Web.DingZhi
                                                         int l_Num = G_GetRngNum1tan(cktype, tmpchk);
                                                         switch (cktype)
                                                         {
-                                                            case CheckElement.eleRow:
+                                                            case CheckElement.eleRowH:
                                                                 l_Formula.HNum = l_Num;
                                                                 l_Formula.HCmp = false;
                                                                 break;
-                                                            case CheckElement.eleCol:
+                                                            case CheckElement.eleColl:
                                                                 l_Formula.LNum = l_Num;
                                                                 l_Formula.LCmp = false;
                                                                 break;
@@ -891,6 +891,12 @@ namespace SolraDex.Stat.Web.DingZhi
                         case 2://L=[]
                             ChkSide = CheckSide.rightSide;
                             // Substring(2) needs at least two characters in this part.
+                            if (L_Ary[i].Length < 2)
+                            {
+                                ErrCode = 0;
+                                G_CheckErrortan(ErrCode, L_Ary[i]);
+                                break;
+                            }
                             tmpchk = L_Ary[i].Substring(2);
                             // Part 2 must be "L=". It mirrors the "H=" handling with column
                             // counts.
@@ -1265,7 +1271,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         }
                         else
                         {
-                            if (!l_Formula.H)
+                            if (!l_Formula.L)
                             {
                                 ErrCode = 14;
                                 G_CheckErrortan(ErrCode, L_Ary[i]);
@@ -1280,7 +1286,7 @@ namespace SolraDex.Stat.Web.DingZhi
                     {
                         l_WordFlag = -1;
                         //检查计算符
-                        for (j = 0; j < G_AryCompute.Length; j++)
+                        for (j = 0; j < G_AryCompute.Length - 1; j++)
                         {
                             if (L_Ary[i].IndexOf(G_AryCompute[j]) >= 0)
                             {
@@ -1539,13 +1545,13 @@ namespace SolraDex.Stat.Web.DingZhi
                         case CheckElement.eleRng:
                             isrv = false;
                             tmpStr = "";
-                            // A region code passes if it starts with "N" or ends with "W". Its
+                            // A region code passes if it starts with "N" or "W". Its
                             // first character is then dropped, and the rest must be a plain
                             // number.
-                            if (ChkStr.Substring(0, 1) == G_AryRngCpt[0] || ChkStr.Substring(ChkStr.Length - 1) == G_AryRngCpt[1])
+                            if (ChkStr.Substring(0, 1) == G_AryRngCpt[0] || ChkStr.Substring(0, 1) == G_AryRngCpt[1])
                             {
                                 tmpStr = ChkStr.Substring(1);
-                                if (IsNumeric(tmpStr))
+                                if (tmpStr != "" && IsNumeric(tmpStr))
                                 {
                                     if (tmpStr == int.Parse(tmpStr).ToString())
                                         isrv = true;
