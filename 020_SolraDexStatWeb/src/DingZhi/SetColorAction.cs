@@ -47,8 +47,8 @@ namespace SolraDex.Stat.Web.DingZhi
                 {
                     if (str != "")
                     {
-                        // A line that fails to parse or convert is skipped without a message, and
-                        // the other lines are still saved.
+                        // A line that fails to parse or convert stops the save, so the stored
+                        // rules stay as they were.
                         try
                         {
                             string sql = GetComputeRCDfn(str, tid);
@@ -75,6 +75,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -129,7 +130,7 @@ namespace SolraDex.Stat.Web.DingZhi
             string[] totalSide = System.Text.RegularExpressions.Regex.Split(pSource, CompareExp);
 
             // This needs at least two parts. A formula without the comparison operator throws
-            // here, and the caller skips that line.
+            // here, and the caller stops the save.
             leftTotalSide = totalSide[0];
             rightTotalSide = totalSide[1];
 
