@@ -86,6 +86,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 
                 string cWhere120 = " where [fileId] in (" + cSql12 + ")";
 
+                string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
                 bool bIsSucceed = false;
                 try
                 {
@@ -93,6 +94,10 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                     DataSource.ExecuteQuery(cSql1);
                     DataSource.ExecuteQuery(cSql11);
                     DataSource.ExecuteQuery(cSql12);
+                    if (DataSource.ExecuteQuery(cSql3).Rows.Count == 0)
+                    {
+                        throw new Exception("\r\n目录不存在。");
+                    }
                     bIsSucceed = true;
                 }
                 catch (Exception ex)
@@ -103,7 +108,6 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                 if (bIsSucceed)
                 {
 
-                    string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
                     string cSql5 = "select * from [Stat_RptGroupsCatalog_R] where [Cid]='" + cCatalogID + "'" + cWhereGid;
                     string cSql6 = "select * from [Stat_RptGroups] " + cWhereIn_Gid;
                     string cSql7 = "select * from [Stat_RptTemplates] " + cWhereIn_Tid;
