@@ -71,12 +71,17 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 
                 string cWhere110 = " where [fileId] in (" + cSql11 + ")";
 
+                string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
                 bool bIsSucceed = false;
                 try
                 {
                     DataSource.ExecuteQuery(cSql2);
                     DataSource.ExecuteQuery(cSql1);
                     DataSource.ExecuteQuery(cSql11);
+                    if (DataSource.ExecuteQuery(cSql3).Rows.Count == 0)
+                    {
+                        throw new Exception("\r\n目录不存在。");
+                    }
                     bIsSucceed = true;
                 }
                 catch (Exception ex)
@@ -87,7 +92,6 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                 if (bIsSucceed)
                 {
 
-                    string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
                     string cSql5 = "select * from [Stat_RptGroupsCatalog_R] where [Cid]='" + cCatalogID + "'";
                     string cSql6 = "select * from [Stat_RptGroups] " + cWhereIn_Gid;
                     string cSql7 = "select * from [Stat_RptTemplates] " + cWhereIn_Tid;
