@@ -69,12 +69,17 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 
                 string cWhere110 = " where [fileId] in (" + cSql11 + ")";
 
+                string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
                 bool bIsSucceed = false;
                 try
                 {
                     DataSource.ExecuteQuery(cSql2);
                     DataSource.ExecuteQuery(cSql1);
                     DataSource.ExecuteQuery(cSql11);
+                    if (DataSource.ExecuteQuery(cSql3).Rows.Count == 0)
+                    {
+                        throw new Exception("\r\n目录不存在。");
+                    }
                     bIsSucceed = true;
                 }
                 catch (Exception ex)
@@ -84,8 +89,6 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 
                 if (bIsSucceed)
                 {
-
-                    string cSql3 = "select * from [Stat_RptCatalog] where [Cid]='" + cCatalogID + "'";
 
                     DataTable dTab1 = DataSource.ExecuteQuery(cSql3);
                     string cZipFileName = dTab1.Rows[0]["name"].ToString().Trim(new char[] { ' ', '\\' })+"说明";
@@ -107,8 +110,12 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 	                                                )";
                     cSql = string.Format(cSql,cCatalogID);
                     c_onecXmlfilePath = zipFileFill + "Stat_RptTemplatesExpDfn.xml";
-                    ASqlAPathGoToAXmlFile(cSql, c_onecXmlfilePath);
-                    cErrorTxt += "\r\n\r\n表Stat_RptTemplatesExpDfn：" + cSql + "\r\n错误信息：" + cIsSucceedZip;
+                    string cXmlErr = ASqlAPathGoToAXmlFile(cSql, c_onecXmlfilePath);
+                    if (cXmlErr != "")
+                    {
+                        cIsSucceedZip += "XmlWrong";
+                    }
+                    cErrorTxt += "\r\n\r\n表Stat_RptTemplatesExpDfn：" + cSql + "\r\n错误信息：" + cXmlErr;
 
 
                     //压缩
