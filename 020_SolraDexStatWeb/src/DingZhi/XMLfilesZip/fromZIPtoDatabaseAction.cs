@@ -133,7 +133,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
 
                 string allPath = file.FileName;
                 char c = Path.DirectorySeparatorChar;
-                string[] allPathArray = allPath.Split(c.ToString().ToCharArray());
+                string[] allPathArray = allPath.Split(new char[] { c, Path.AltDirectorySeparatorChar });
                 string filename = allPathArray[allPathArray.Length - 1];
 
 
@@ -944,7 +944,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                 //二进制数据：
                 if (dr[cBinaFieldName] + string.Empty == string.Empty)
                 {
-                    return;
+                    continue;
                 }
                 //cll,rtf文件
                 byte[] sb = (byte[])dr[cBinaFieldName];
