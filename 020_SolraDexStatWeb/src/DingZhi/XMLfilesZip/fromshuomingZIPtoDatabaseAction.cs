@@ -89,7 +89,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
             {
                 HttpPostedFile file = r.Files[0];
                 string filePathName = file.FileName;
-                string[] splitStr = filePathName.Split(System.IO.Path.DirectorySeparatorChar.ToString().ToCharArray());
+                string[] splitStr = filePathName.Split(new char[] { '\\', '/' });
                 string fileName = splitStr[splitStr.Length - 1];
                 string filePath = System.IO.Path.Combine(StatWebConstant.Instance.TemplateZIPPath, fileName);//路径拼接
 
@@ -123,6 +123,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                 int sign = 0;
                 if (!filePath.EndsWith(".zip"))
                 {
+                    File.Delete(filePath);
                     result = "报表说明格式错误，只能接收.zip后缀的文件";//提示格式错误
                 }
                 else
