@@ -118,11 +118,11 @@ namespace SolraDex.Stat.Web.DingZhi
               {
                   SqlStr = string.Format(SqlStr, i_Tid, "", "", "", postiltype, postilpieceId);
                   //同一批注块只处理一次
-                  if (chrUnits.IndexOf(postilpieceId) >= 0)
+                  if (chrUnits.IndexOf("," + postilpieceId + ",") >= 0)
                   {
                       continue;
                   }
-                  chrUnits += postilpieceId;
+                  chrUnits += "," + postilpieceId + ",";
               }
               else
               {
