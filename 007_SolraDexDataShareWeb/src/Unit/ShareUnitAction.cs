@@ -187,10 +187,9 @@ namespace SolraDex.DataShare.Web.Unit
                             break;
                     }
 
-                    // As in the person merge, this is a case-sensitive string comparison against a
-                    // lowercase Guid string. The else branch sets type again from the request
-                    // types.
-                    if (prmNew_A00.Value.ToString() == firstPerson)
+                    // Compared as Guids, as in the person merge. Either branch sets type again
+                    // from the request types.
+                    if (new_b00 == new Guid(firstPerson))
                     {
                         type = firstType;
                         systemid = secondType;
