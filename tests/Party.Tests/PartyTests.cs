@@ -53,6 +53,31 @@ namespace Party.Tests
         }
 
         [Fact]
+        public void MergeGivenTheFirstKeyInCapitalsKeepsTheFirstRecordsType()
+        {
+            string first = Db.Person("大写人", "1", null), second = Db.Person("大写人", "1", null), unit = Db.Id(), other = Db.Id();
+            Db.Exec("insert into B01 (B00, B0101) values (@p0, '大写单位'), (@p1, '大写单位')", unit, other);
+            try
+            {
+                Assert.Contains("保留：" + first, Site.Post("/datashare/SharePersonAction.do", "firstid=" + first.ToUpper() + "&firsttype=1&secondid=" + second + "&secondtype=2"));
+                Assert.Contains("保留：" + unit, Site.Post("/datashare/ShareUnitAction.do", "firstid=" + unit.ToUpper() + "&firsttype=2&secondid=" + other + "&secondtype=1"));
+            }
+            finally
+            {
+                Db.Drop(first, second);
+                Db.Exec("delete from B01 where B00 in (@p0, @p1)", unit, other);
+            }
+        }
+
+        [Fact]
+        public void MergePagesWithoutTheirFieldsAskForThem()
+        {
+            Assert.Contains("请填写两条记录及其类别", Site.Get("/datashare/SharePersonAction.do"));
+            Assert.Contains("请填写两条记录及其类别", Site.Get("/datashare/ShareUnitAction.do"));
+            Assert.Contains("检查下级单位", Site.Get("/datashare/UnitHasSubAction.do"));
+        }
+
+        [Fact]
         public void UnitsThatAreParentAndChildAreNotMerged()
         {
             string parent = Db.Id(), child = Db.Id();
