@@ -107,6 +107,23 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void AutoFillOverAUnitsWholeCatalogRunsForItsTemplates()
+        {
+            string tid = Db.Template("整年提数表");
+            string uid = Db.Unit("整年提数单位", Db.Top, tid);
+            try
+            {
+                Assert.Contains("生成完毕", Site.Get("/stat/GenSpAction.do?Cid=" + Db.Cid + "&Tid=" + tid));
+                Assert.Contains("<span id=\"result\">success</span>", Site.Get("/stat/AutoDataTidsAction.do?Uid=" + uid + "&Cid=" + Db.Cid));
+            }
+            finally
+            {
+                Db.Exec("drop procedure [Stat_AutoData" + tid + "]");
+                Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
         public void AutoFillCountsTheUnitsPeopleUnderEachCellsConditions()
         {
             string tid = Db.Template("提数表");
