@@ -35,17 +35,22 @@ namespace SolraDex.DataShare.Web.Unit
                 SqlConnection conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
 
                 conn.Open();
-                SqlCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                cmd.Parameters.AddWithValue("@checkid", checkid);
-                occ = cmd.ExecuteScalar();
-                if (occ != "" && occ !=null)
+                try
                 {
-                    cmd.CommandText = "select dmcpt from zb02 where dmcod=@checkid";
-                    str = "*" + cmd.ExecuteScalar().ToString();
+                    SqlCommand cmd = conn.CreateCommand();
+                    cmd.CommandText = sql;
+                    cmd.Parameters.AddWithValue("@checkid", checkid);
+                    occ = cmd.ExecuteScalar();
+                    if (occ != "" && occ !=null)
+                    {
+                        cmd.CommandText = "select dmcpt from zb02 where dmcod=@checkid";
+                        str = "*" + cmd.ExecuteScalar().ToString();
+                    }
                 }
-
-                conn.Close();
+                finally
+                {
+                    conn.Close();
+                }
             }
 
 
