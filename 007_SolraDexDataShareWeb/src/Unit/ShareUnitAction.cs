@@ -108,16 +108,21 @@ namespace SolraDex.DataShare.Web.Unit
                     comm.CommandText = sqlStr;
                     comm.Parameters.AddWithValue("@firstid", firstPerson);
                     comm.Parameters.AddWithValue("@secondid", secondPerson);
-                    object obj = comm.ExecuteScalar();
-                    // The early return leaves a "*"-prefixed message as the result. The connection
-                    // is closed first because the return skips the Close below.
+                    object obj;
+                    try
+                    {
+                        obj = comm.ExecuteScalar();
+                    }
+                    finally
+                    {
+                        cnn.Close();
+                    }
+                    // The early return leaves a "*"-prefixed message as the result.
                     if (obj.ToString() != "0")
                     {
                         ((AbstractContext)form.Ctx).Put("result", "*不能合并有上下级关系的两个单位!");
-                        cnn.Close();
                         return mapping.FindForward("success");
                     }
-                    cnn.Close();
 
                     #region Method_1
                     SqlParameter prmNodeID = new SqlParameter();
