@@ -34,7 +34,7 @@ namespace SolraDex.Stat.Data {
 			return list;		
 		}//--end GetPage().....	
 		public IList GetPageStat_RptTemplatesExp_FilesSort(int pageno, int pagesize,ref int total,string orderby) {
-			DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptTemplatesExp_Files order by "+orderby);
+			DataTable dt = DataSource.ExecuteQuery("SELECT * FROM Stat_RptTemplatesExp_Files order by "+CheckOrderBy(orderby));
 			total = dt.Rows.Count;			
 			IList list = new ArrayList(pagesize);			
 			for (int i = pageno * pagesize; (i < pageno * pagesize + pagesize) && (i < total); i++) 			
@@ -117,7 +117,7 @@ namespace SolraDex.Stat.Data {
 			try {
 				session = factory.OpenSession();
 				t = session.BeginTransaction();		
-				session.Delete("from Stat_RptTemplatesExp_Files where FileId in (" + idArray+")");
+				session.Delete("from Stat_RptTemplatesExp_Files where FileId in (" + QuoteIdList(idArray)+")");
 				t.Commit();
 				session.Close();
 			} catch (Exception e) {				
@@ -131,7 +131,7 @@ namespace SolraDex.Stat.Data {
 			session = factory.OpenSession();
 			IList rList;
 			if((orderby??"")!="")
-			    rList = session.Find("from Stat_RptTemplatesExp_Files "+orderby);
+			    rList = session.Find("from Stat_RptTemplatesExp_Files "+CheckOrderBy(orderby));
 			else
 			    rList = session.Find("from Stat_RptTemplatesExp_Files");
 			session.Close();
@@ -152,6 +152,18 @@ namespace SolraDex.Stat.Data {
 				if(session!=null&&session.IsOpen) session.Close();
 			}
 			return table;
+		}
+		private static string CheckOrderBy(string orderby) {
+			foreach (char c in (orderby??""))
+				if (!(char.IsLetterOrDigit(c) || c=='_' || c=='.' || c==',' || c==' ' || c=='[' || c==']'))
+					throw new ArgumentException("orderby");
+			return orderby;
+		}
+		private static string QuoteIdList(string idArray) {
+			string[] parts = (idArray??"").Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+			return string.Join(",", parts);
 		}
 	}
 }
