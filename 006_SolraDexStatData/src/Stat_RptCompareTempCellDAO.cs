@@ -30,6 +30,22 @@ namespace SolraDex.Stat.Data
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string CheckOrderBy(string orderby)
+        {
+            foreach (char c in (orderby ?? ""))
+                if (!(char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ',' || c == ' ' || c == '[' || c == ']'))
+                    throw new ArgumentException("orderby");
+            return orderby;
+        }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] parts = (idArray ?? "").Split(',');
+            for (int i = 0; i < parts.Length; i++)
+                parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+            return string.Join(",", parts);
+        }
+
         /// <summary>
         /// 取得所有的Stat_RptCompareTempCell记录。
         /// </summary>
@@ -78,7 +94,7 @@ namespace SolraDex.Stat.Data
         /// <returns> Stat_RptCompareTempCell集合</returns>
         public IList GetPageStat_RptCompareTempCellSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable DT = DataSource.ExecuteQuery("SELECT * FROM Stat_RptCompareTempCell order by " + orderby);
+            DataTable DT = DataSource.ExecuteQuery("SELECT * FROM Stat_RptCompareTempCell order by " + CheckOrderBy(orderby));
             total = DT.Rows.Count;
             IList list = new ArrayList(pagesize);
 
@@ -237,7 +253,7 @@ namespace SolraDex.Stat.Data
                 session = factory.OpenSession();
                 trans = session.BeginTransaction();
 
-                session.Delete("from Stat_RptCompareTempCell where RecordId in (" + idArray + ")");
+                session.Delete("from Stat_RptCompareTempCell where RecordId in (" + QuoteIdList(idArray) + ")");
                 trans.Commit();
                 session.Close();
             }
@@ -261,7 +277,7 @@ namespace SolraDex.Stat.Data
             session = factory.OpenSession();
             IList result;
             if ((orderby ?? "") != "")
-                result = session.Find("from Stat_RptCompareTempCell " + orderby);
+                result = session.Find("from Stat_RptCompareTempCell " + CheckOrderBy(orderby));
             else
                 result = session.Find("from Stat_RptCompareTempCell");
             session.Close();
