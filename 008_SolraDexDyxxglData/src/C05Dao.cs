@@ -209,11 +209,11 @@ namespace SolraDex.Dyxxgl.Data
                             else
                             {
                                 // Unknown fields are typed through the field definitions for
-                                // tableId and written as name=type=value. Both the name and the
-                                // value are lower-cased.
+                                // tableId and written as name=type=value. The name is
+                                // lower-cased.
                                 fd = new s_FieldsDefineDao();
                                 strFldType = fd.GetFieldType(tableId, b[j].ToString().Split('=')[0].ToLower());
-                                strPair = b[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + b[j].ToString().Split('=')[1].ToLower();
+                                strPair = b[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + b[j].ToString().Split('=')[1];
                                 al.Add(strPair);
                             }
                         }
