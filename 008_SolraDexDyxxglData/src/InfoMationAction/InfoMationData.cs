@@ -218,7 +218,7 @@ namespace SolraDex.Dyxxgl.Data.InfoMationAction
                             {
                                 objSFieldDao = new s_FieldsDefineDao();
                                 strFldType = objSFieldDao.GetFieldType(tableId, fieldsValueArray[j].ToString().Split('=')[0].ToLower());
-                                strNewFldAndValue = fieldsValueArray[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + fieldsValueArray[j].ToString().Split('=')[1];
+                                strNewFldAndValue = fieldsValueArray[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + fieldsValueArray[j].ToString().Split(new char[] { '=' }, 2)[1];
                                 alFldAndValues.Add(strNewFldAndValue);
                             }
                         }
@@ -318,7 +318,7 @@ namespace SolraDex.Dyxxgl.Data.InfoMationAction
                             {
                                 objSFieldDao = new s_FieldsDefineDao();
                                 strFldType = objSFieldDao.GetFieldType(tableId, fieldsValueArray[j].ToString().Split('=')[0].ToLower());
-                                strNewFldAndValue = fieldsValueArray[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + fieldsValueArray[j].ToString().Split('=')[1];
+                                strNewFldAndValue = fieldsValueArray[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + fieldsValueArray[j].ToString().Split(new char[] { '=' }, 2)[1];
                                 alFldAndValues.Add(strNewFldAndValue);
                             }
                         }
