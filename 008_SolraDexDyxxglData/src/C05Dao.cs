@@ -90,7 +90,7 @@ namespace SolraDex.Dyxxgl.Data
         public void SaveEditInformation(string strInfomation, string tableId)
         {
             // The input holds records separated by ':' and fields written as key=value separated
-            // by ','. So a value that contains ':', ',' or '=' will split the record in the wrong
+            // by ','. So a value that contains ':' or ',' will split the record in the wrong
             // place. Empty input saves nothing and writes no log entry.
             if (strInfomation != "")
             {
@@ -213,7 +213,7 @@ namespace SolraDex.Dyxxgl.Data
                                 // lower-cased.
                                 fd = new s_FieldsDefineDao();
                                 strFldType = fd.GetFieldType(tableId, b[j].ToString().Split('=')[0].ToLower());
-                                strPair = b[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + b[j].ToString().Split('=')[1];
+                                strPair = b[j].ToString().Split('=')[0].ToLower() + "=" + strFldType + "=" + b[j].ToString().Split(new char[] { '=' }, 2)[1];
                                 al.Add(strPair);
                             }
                         }
