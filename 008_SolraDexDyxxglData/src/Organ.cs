@@ -99,7 +99,8 @@ namespace SolraDex.Dyxxgl.Data
         public string GetOrgTypeOfJB006(string D00)
         {
             string strSQL = "select dbo.GetOrgTypeOfJB006( '" + SqlEscape(D00) + "')";
-            string OrgTypeOfJB006 = (string)DataSource.ExecuteScalar(strSQL);
+            object result = DataSource.ExecuteScalar(strSQL);
+            string OrgTypeOfJB006 = result == DBNull.Value ? null : (string)result;
             return OrgTypeOfJB006;
         }
         /// <summary>
