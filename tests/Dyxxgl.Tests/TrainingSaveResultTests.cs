@@ -24,5 +24,18 @@ namespace Dyxxgl.Tests
             }
             finally { Db.Exec("delete from BJJA11 where A00 in (@p0, @p1)", a, b); Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
         }
+
+        [Fact]
+        public void DevelopmentTrainingIsSavedAsTyped()
+        {
+            string branch = Db.Organ("原样支部", "631", "981"), a = Db.Person("原样甲", branch), b = Db.Person("原样乙", branch);
+            try
+            {
+                Assert.Contains("已保存。", Site.Post(M + "Train/fzdxTrainAdd.do", "urlparms", "a00=" + a + ",bjja1101=Office培训:a00=" + b + ",bjja1101=学时=8"));
+                Assert.Equal("Office培训", Db.Scalar("select BJJA1101 from BJJA11 where A00 = @p0", a));
+                Assert.Equal("学时=8", Db.Scalar("select BJJA1101 from BJJA11 where A00 = @p0", b));
+            }
+            finally { Db.Exec("delete from BJJA11 where A00 in (@p0, @p1)", a, b); Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
+        }
     }
 }
