@@ -27,6 +27,19 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void RedirectLeadsToTheMembersPageAndAnUnknownOrganisationOrUnitToTheErrorPage()
+        {
+            string branch = Db.Organ("跳转支部", "631", "982"), a = Db.Person("跳转甲", branch);
+            try
+            {
+                Assert.Contains("EditPersonInfo.do?personId=" + a + "&pclass=P1", Site.Get(M + "Organ/redirectUrl.do?type=person&id=" + a));
+                Assert.Contains("<title>错误</title>", Site.Get(M + "Organ/redirectUrl.do?type=organ&id=" + Guid.NewGuid()));
+                Assert.Contains("<title>错误</title>", Site.Get(M + "Organ/redirectUrl.do?type=unit&id=" + Guid.NewGuid()));
+            }
+            finally { Db.DropPerson(a); Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void DuesArePaidMadeUpAndBasedFromTheOrganisationsDuesList()
         {
             string branch = Db.Organ("党费列表支部", "631", "952"), a = Db.Person("交费甲", branch), b = Db.Person("交费乙", branch);
