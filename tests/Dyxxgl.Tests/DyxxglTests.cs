@@ -105,6 +105,22 @@ namespace Dyxxgl.Tests
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
         }
         [Fact]
+        public void EducationRecordsOfAMemberAreNumberedInTurn()
+        {
+            string branch = Db.Organ("学历支部", "631", "983");
+            string values = "&nodeid=" + Db.Node + "&organid=" + branch + "&organname=&stra01values=A0101￡学历党员&stra37values=&stra39values=" +
+                "&strc02values=&strbjja99values=&strsuperzhichengvalues=&strBJJC09Values=&strsuperxueweivalues=BJJA0830￡学士";
+            string page = Site.Post(M + "PartyPerson/UpdateA01.do", "allinfo", "?personid=" + values + "&strsuperxuelivalues=");
+            string a = page.Substring(page.IndexOf("personid=") + 9, 36);
+            try
+            {
+                Site.Post(M + "PartyPerson/UpdateA01.do", "allinfo", "?personid=" + a + values + "&strsuperxuelivalues=BJJA0801￡大学");
+                Assert.Equal("1,2", Db.Scalar("select group_concat(ID order by ID) from BJJA08 where A00 = @p0", a));
+            }
+            finally { Db.Exec("delete from BJJA08 where A00 = @p0", a); Db.DropPerson(a); Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void DeathMovesTheMemberToTheLeftWithADeathRecord()
         {
             string branch = Db.Organ("去世支部", "631", "907"), a = Db.Person("去世党员", branch);
