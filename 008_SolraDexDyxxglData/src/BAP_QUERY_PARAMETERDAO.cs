@@ -343,6 +343,7 @@ namespace SolraDex.Dyxxgl.Data
 		/// </summary>
 		public IList GetBAP_QUERY_PARAMETERSort(string orderby)
 		{
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             session = factory.OpenSession();
                 IList li;
                 
