@@ -169,6 +169,7 @@ namespace SolraDex.Dyxxgl.Data
 
 		public IList GetBAP_QUERY_QUERYTEMPLATESort(string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			session = factory.OpenSession();
 			IList list;
 			if ((orderby ?? "")!="") list = session.Find("from BAP_QUERY_QUERYTEMPLATE "+orderby);
