@@ -114,6 +114,7 @@ namespace SolraDex.Dyxxgl.Data
 
         public IList Gets_InfsetDefineSort(string orderby)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             session = factory.OpenSession();
             IList li;
             if ((orderby??"") != "")
