@@ -67,9 +67,9 @@ namespace SolraDex.DQuery
                 String nodeid = System.Web.HttpContext.Current.Session["NODE_ID"] + "";
                 string systemid = System.Web.HttpContext.Current.Session["SYSTEM_ID"] + "";
                 string sql = "select pid from stat_RptNodeState where nodeid='" + nodeid + "' and Systemid='" + systemid + "'";
-                string pid = DataSource.ExecuteScalar(sql).ToString();
+                string pid = Convert.ToString(DataSource.ExecuteScalar(sql));
                 sql = "select dmcod from Stat_RptUnits_Hiber A where A.dmcod in (select uid from stat_RptUnits_Periods_R   where nodeid='" + nodeid + "' and Pid = '" + pid + "') and A.dmparentcod = '00000000-0000-0000-0000-000000000000' and A.dmparentlev=0 ";
-                string parent_uid = DataSource.ExecuteScalar(sql).ToString();
+                string parent_uid = Convert.ToString(DataSource.ExecuteScalar(sql));
                 string uidList = "SELECT distinct U.uid FROM STAT_RPTUNITS as U inner join Stat_RptUnits_Hiber as H on U.uid=H.dmcod left join Stat_RptUnitSubmit on Stat_RptUnitSubmit.uid = U.uid where (U.uid in (select uid from Stat_RptUnits_Periods_R where pid = '" + pid + "') or U.uid in (select distinct uid from Stat_RptUnitSubmit as B where B.submitUid='" + parent_uid + "'))";
                 return uidList;
             }
