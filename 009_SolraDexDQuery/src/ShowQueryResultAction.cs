@@ -47,7 +47,7 @@ namespace SolraDex.DQuery
             {
                 String isHightOrgPara = QUtil.GetWebPara(request, form, "IsHightOrg");
                 String nodeSql = "select ParentID from z_nodeTree where nodeid='" + ("" + System.Web.HttpContext.Current.Session["NODE_ID"]).Replace("'", "''") + "'";
-                String parentID = DataSource.ExecuteScalar(nodeSql).ToString();
+                String parentID = "" + DataSource.ExecuteScalar(nodeSql);
                 if (parentID == "00000000-0000-0000-0000-000000000000" || parentID == System.Web.HttpContext.Current.Session["NODE_ID"].ToString())
                 {
                     isHightOrgPara = "true";
