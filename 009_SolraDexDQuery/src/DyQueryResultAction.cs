@@ -37,7 +37,7 @@ namespace SolraDex.DQuery
             //判断是否是高层单位登陆
             string IsHightOrg = QUtil.GetWebPara(request, form, "IsHightOrg");
             string strSql = "select ParentID from z_nodeTree where nodeid='" + HttpContext.Current.Session["NODE_ID"] + "'";
-            string parentId = DataSource.ExecuteScalar(strSql).ToString();
+            string parentId = DataSource.ExecuteScalar(strSql) + "";
             if (parentId == "00000000-0000-0000-0000-000000000000" || parentId == HttpContext.Current.Session["NODE_ID"].ToString())
             {
                 IsHightOrg = "true";
