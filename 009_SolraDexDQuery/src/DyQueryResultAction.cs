@@ -140,7 +140,7 @@ namespace SolraDex.DQuery
             }
             foreach (string key in request.QueryString)
             {
-                if ((key != null) && key.StartsWith("fd_") && request[key] != "") ctx.Put(key, request[key]);
+                if ((key != null) && key.StartsWith("fd_") && key != "fd_A01_A00" && request[key] != "") ctx.Put(key, request[key]);
             }
         }
     }
