@@ -52,9 +52,9 @@ namespace SolraDex.DQuery
 			else
 			{
 				//直接提交执行的sql语句
-				if ((request["rsql"] ?? "" )!="" || Convert.ToString(form.Ctx.Get("rsql"))!="")
+				if (Convert.ToString(form.Ctx.Get("rsql"))!="")
 				{
-					sql =request["rsql"] ?? "";	
+					sql ="";	
 					if ((sql??"")=="")
 					{
 						sql=Convert.ToString(form.Ctx.Get("rsql"));
