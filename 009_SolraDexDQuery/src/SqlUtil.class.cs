@@ -283,7 +283,7 @@ namespace SolraDex.DQuery
                     {
                         if (sql.IndexOf("from") > 0)
                         {
-                            fromOffset = sql.IndexOf("from") + 13;
+                            fromOffset = Math.Min(sql.IndexOf("from") + 13, sql.Length);
                             if (sql.Substring(0, fromOffset).Trim().IndexOf("from partymana") > 0)
                             {
                                 if (sql.Substring(0, fromOffset).Trim().IndexOf("distinct") > 0)
@@ -357,7 +357,7 @@ namespace SolraDex.DQuery
                         {
                             if (sql.IndexOf("from") > 0)
                             {
-                                fromOffset = sql.IndexOf("from") + 13;
+                                fromOffset = Math.Min(sql.IndexOf("from") + 13, sql.Length);
                                 if (sql.Substring(0, fromOffset).Trim().IndexOf("from a01") > 0)
                                 {
                                     if (sql.Substring(0, fromOffset).Trim().IndexOf("distinct") > 0)
@@ -495,6 +495,7 @@ namespace SolraDex.DQuery
             if (keyField == "undefined") keyField = "";
             //保存真实的排序字段
             string realOrderField,newOrder;
+            if (orderField == "" && sql.IndexOf(" ") < 0) sql = "select * from " + sql;
             if (orderField == "")
             {
                 orderField = GetFirstFieldName(sql);
@@ -674,6 +675,7 @@ namespace SolraDex.DQuery
             keyField = keyField == null ? "" : keyField;
             //当前页的keyField为空 keyField=undefined  
             if (keyField == "undefined") keyField = "";
+            if (orderField == "" && sql.IndexOf(" ") < 0) sql = "select * from " + sql;
             if (orderField == "")
             {
                 orderField = GetFirstFieldName(sql);
