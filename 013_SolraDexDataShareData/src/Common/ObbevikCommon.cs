@@ -227,8 +227,6 @@ namespace SolraDex.DataShare.Data.Common
                             {
                                 if (strNewKeys != "")
                                     arrMsg.Add(strNewKeys);
-                                else
-                                    arrMsg = new ArrayList();
                                 iCount = 0;
                                 strNewKeys = "";
                             }
