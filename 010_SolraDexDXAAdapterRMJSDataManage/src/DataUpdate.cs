@@ -137,7 +137,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
 
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + "[" + dt.Columns[n].ColumnName + "],";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
 
@@ -209,17 +209,17 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
             for (int i = 0; i < ds.Tables.Count; i++)
             {
                 DataTable dt = ds.Tables[i];
-                sql = sql + " delete from " + dt.TableName + " where a00_id = '" + sqlValue(A00_id) + "' and conditionid='" + sqlValue(conditionid) + "'";
+                sql = sql + " delete from " + sqlName(dt.TableName) + " where a00_id = '" + sqlValue(A00_id) + "' and conditionid='" + sqlValue(conditionid) + "'";
                 if (dt.TableName.ToString().ToLower() == "bjqejs_sh" && dt.Rows[0]["conditionlevel"].ToString() == "0")
                 {
                     continue;
                 }
                 for (int m = 0; m < dt.Rows.Count; m++)
                 {
-                    sql = sql + " insert into " + dt.TableName + " (";
+                    sql = sql + " insert into " + sqlName(dt.TableName) + " (";
                     for (int n = 0; n < dt.Columns.Count; n++)
                     {
-                        sql = sql + dt.Columns[n].ColumnName + ",";
+                        sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                     }
                     sql = sql + ") values ( ";
                     for (int n = 0; n < dt.Columns.Count; n++)
@@ -243,13 +243,13 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
             for (int i = 0; i < ds.Tables.Count; i++)
             {
                 DataTable dt = ds.Tables[i];
-                sql = sql + " delete from " + dt.TableName + " where b00 = '" + sqlValue(B00) + "' and batchid='" + sqlValue(batchid) + "'";
+                sql = sql + " delete from " + sqlName(dt.TableName) + " where b00 = '" + sqlValue(B00) + "' and batchid='" + sqlValue(batchid) + "'";
                 for (int m = 0; m < dt.Rows.Count; m++)
                 {
-                    sql = sql + " insert into " + dt.TableName + " (";
+                    sql = sql + " insert into " + sqlName(dt.TableName) + " (";
                     for (int n = 0; n < dt.Columns.Count; n++)
                     {
-                        sql = sql + "[" + dt.Columns[n].ColumnName + "],";
+                        sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                     }
                     sql = sql + ") values ( ";
                     for (int n = 0; n < dt.Columns.Count; n++)
@@ -278,14 +278,14 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                 }
                 else
                 {
-                    sql = sql + " delete from " + dt.TableName + " where recordid = '" + sqlValue(recordid) + "'";
+                    sql = sql + " delete from " + sqlName(dt.TableName) + " where recordid = '" + sqlValue(recordid) + "'";
                     for (int m = 0; m < dt.Rows.Count; m++)
                     {
 
-                        sql = sql + " insert into " + dt.TableName + " (";
+                        sql = sql + " insert into " + sqlName(dt.TableName) + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
@@ -316,7 +316,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                     sql = sql + " insert into " + dt.TableName + " (";
                     for (int n = 0; n < dt.Columns.Count; n++)
                     {
-                        sql = sql + dt.Columns[n].ColumnName + ",";
+                        sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                     }
                     sql = sql + ") values ( ";
                     for (int n = 0; n < dt.Columns.Count; n++)
@@ -334,7 +334,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                         sql = sql + " insert into " + dt.TableName + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
@@ -353,7 +353,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                         sql = sql + " insert into " + dt.TableName + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
@@ -379,7 +379,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                         sql = sql + " insert into " + dt.TableName + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
@@ -412,7 +412,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                         sql = sql + " insert into " + dt.TableName + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
@@ -431,7 +431,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                         sql = sql + " insert into " + dt.TableName + " (";
                         for (int n = 0; n < dt.Columns.Count; n++)
                         {
-                            sql = sql + dt.Columns[n].ColumnName + ",";
+                            sql = sql + sqlName(dt.Columns[n].ColumnName) + ",";
                         }
                         sql = sql + ") values ( ";
                         for (int n = 0; n < dt.Columns.Count; n++)
