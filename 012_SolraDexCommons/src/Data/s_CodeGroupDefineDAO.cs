@@ -55,7 +55,9 @@ public class s_CodeGroupDefineDAO
 
     public System.Collections.IList GetPages_CodeGroupDefineSort(int pageno,int pagesize, ref int total,string orderby)
     {
-        System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM s_CodeGroupDefine order by "+orderby);
+        System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM s_CodeGroupDefine");
+        dt.DefaultView.Sort = orderby;
+        dt = dt.DefaultView.ToTable();
         total = dt.Rows.Count;
         System.Collections.IList il = new System.Collections.ArrayList(pagesize);
 		for(int i =pageno*pagesize;i<pageno*pagesize+pagesize && i<total;i++)
@@ -162,7 +164,16 @@ public class s_CodeGroupDefineDAO
             {  
 	            session = factory.OpenSession();
 	            transaction = session.BeginTransaction();
-                session.Delete("from s_CodeGroupDefine where DmGrp in ("+idArray+")");
+                string[] ids = idArray.Split(',');
+                string[] marks = new string[ids.Length];
+                NHibernate.Type.IType[] types = new NHibernate.Type.IType[ids.Length];
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    ids[i] = ids[i].Trim().Trim('\'');
+                    marks[i] = "?";
+                    types[i] = NHibernateUtil.String;
+                }
+                session.Delete("from s_CodeGroupDefine where DmGrp in ("+string.Join(",", marks)+")", ids, types);
 			    transaction.Commit();
                 session.Close();
             }
