@@ -69,7 +69,9 @@ namespace SolraDex.Commons.Data
 		/// <returns>非NULL记录列表</returns>
 		public IList GetPages_TableLinkInfSort(int pageno, int pagesize, ref int total , string orderby)
 		{
-			DataTable table = DataSource.ExecuteQuery("SELECT * FROM s_TableLinkInf order by "+orderby);
+			DataTable table = DataSource.ExecuteQuery("SELECT * FROM s_TableLinkInf");
+			table.DefaultView.Sort = orderby;
+			table = table.DefaultView.ToTable();
 			total = table.Rows.Count;
 			IList rtn = new ArrayList(pagesize);
 			for (int i = pageno * pagesize; i < pageno * pagesize + pagesize && i < total; i++)
