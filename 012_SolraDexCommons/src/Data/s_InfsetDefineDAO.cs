@@ -134,7 +134,19 @@ namespace SolraDex.Commons.Data
         /// <returns>修改后的数据</returns>
         public s_InfsetDefine Update(s_InfsetDefine table, string id)
         {
-            return Update(table, int.Parse(id));
+            session = factory.OpenSession();
+            try
+            {
+                ITransaction trans = session.BeginTransaction();
+                session.Update(table, id);
+                trans.Commit();
+            }
+            finally
+            {
+                if (session.IsOpen)
+                    session.Close();
+            }
+            return table;
         }
 
         /// <summary>
