@@ -45,13 +45,15 @@ namespace SolraDex.DQuery
 		}
 		public static void ExecuteNonQuery(String sql)
 		{
-			SqlConnection connection=new SqlConnection(ConfigurationManager.AppSettings["DBConStr"]);
-			connection.Open();
-			SqlCommand cm=connection.CreateCommand();
-			cm.CommandText=sql;
-			cm.CommandTimeout=1000;
-			cm.ExecuteNonQuery();
-			connection.Close();
+			using (SqlConnection connection=new SqlConnection(ConfigurationManager.AppSettings["DBConStr"]))
+			{
+				connection.Open();
+				SqlCommand cm=connection.CreateCommand();
+				cm.CommandText=sql;
+				cm.CommandTimeout=1000;
+				cm.ExecuteNonQuery();
+				connection.Close();
+			}
 		}
 		public static DataTable ExecuteQuery(string sql)
 		{
@@ -63,16 +65,18 @@ namespace SolraDex.DQuery
             
 			try
 			{
-				SqlConnection connection=new SqlConnection(DB_URI);
-				connection.Open();
-				SqlCommand cm=connection.CreateCommand();
-				cm.CommandText=sql;
-				cm.CommandTimeout=1000;
-				SqlDataAdapter da=new SqlDataAdapter(cm);
-				DataSet ds=new DataSet();
-				da.Fill(ds);
-				dt=ds.Tables[0];
-				connection.Close();
+				using (SqlConnection connection=new SqlConnection(DB_URI))
+				{
+					connection.Open();
+					SqlCommand cm=connection.CreateCommand();
+					cm.CommandText=sql;
+					cm.CommandTimeout=1000;
+					SqlDataAdapter da=new SqlDataAdapter(cm);
+					DataSet ds=new DataSet();
+					da.Fill(ds);
+					dt=ds.Tables[0];
+					connection.Close();
+				}
 			}
 			catch(Exception e)
 			{
@@ -90,16 +94,18 @@ namespace SolraDex.DQuery
             
 			try
 			{
-				SqlConnection connection=new SqlConnection(DB_URI);
-				connection.Open();
-				SqlCommand cm=connection.CreateCommand();
-				cm.CommandText=sql;
-				cm.CommandTimeout=1000;
-				SqlDataAdapter da=new SqlDataAdapter(cm);
-				DataSet ds=new DataSet();
-				da.Fill(ds);
-				dt=ds.Tables[0];
-				connection.Close();
+				using (SqlConnection connection=new SqlConnection(DB_URI))
+				{
+					connection.Open();
+					SqlCommand cm=connection.CreateCommand();
+					cm.CommandText=sql;
+					cm.CommandTimeout=1000;
+					SqlDataAdapter da=new SqlDataAdapter(cm);
+					DataSet ds=new DataSet();
+					da.Fill(ds);
+					dt=ds.Tables[0];
+					connection.Close();
+				}
 
 			}
 			catch(Exception e)
