@@ -107,12 +107,14 @@ namespace SolraDex.Commons
         /// <param name="sql">sql's string</param>
         public static void ExecuteNonQuery(string sql )
         {
-            SqlConnection myConn = new SqlConnection(ConnectionString);
-            myConn.Open();
-            SqlCommand myCommand = myConn.CreateCommand();
-            myCommand.CommandText = sql;
-            myCommand.ExecuteNonQuery();
-            myConn.Close();
+            using (SqlConnection myConn = new SqlConnection(ConnectionString))
+            {
+                myConn.Open();
+                SqlCommand myCommand = myConn.CreateCommand();
+                myCommand.CommandText = sql;
+                myCommand.ExecuteNonQuery();
+                myConn.Close();
+            }
         }
 
         /// <summary>
