@@ -142,6 +142,23 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void DQueryMiddleAndLastPagesShowTheRowsOfTheirPlaceInTheOrder()
+        {
+            CookieContainer jar = Site.LogOn();
+            string[] a = { "ffffffff-ffff-4fff-bfff-fffffffffff1", "ffffffff-ffff-4fff-bfff-fffffffffff2", "ffffffff-ffff-4fff-bfff-fffffffffff3" };
+            string name = Name("页");
+            try
+            {
+                for (int i = 0; i < 3; i++) Db.Person(a[i], name + i, null);
+                int total = Convert.ToInt32(Db.Exec("select count(*) from A01"));
+                string list = "/dquery/DyQueryResultAction.do?sqlFile=PersonList.sql&keyField=a00&pagesize=1&pageno=";
+                Assert.Contains(name + "1", Site.Send(list + "1", null, jar));
+                Assert.Contains("ffffffff", Site.Send("/dquery/DyQueryResultAction.do?sqlFile=PersonList.sql&keyField=a00&orderDirect=asc&pagesize=1&pageno=" + (total - 1), null, jar));
+            }
+            finally { foreach (string k in a) Db.DropPerson(k); }
+        }
+
+        [Fact]
         public void TemplateOfATypeIsAddedModifiedAndDeletedFromTheDesignList()
         {
             CookieContainer jar = Site.LogOn();
