@@ -152,6 +152,20 @@ namespace Party.Tests
         }
 
         [Fact]
+        public void DailyTreeLeavesOutAnUnmanagedOrganisationOfAChildNode()
+        {
+            string node = Db.Id(), organ = Db.Organ("日报不管", null, "123");
+            Db.Exec("insert into Z_NodeTree (NodeID, ParentID, FullName, Name) values (@p0, @p1, '日报下级', '日报下级')", node, Db.Root);
+            Db.Exec("update D01_Node_R set NodeID = @p0 where D00 = @p1", node, organ);
+            Db.Exec("update PartyMana set CanMana = 0 where DmCod = @p0", organ);
+            try
+            {
+                Assert.DoesNotContain("日报不管", Site.Get("/daily/OrganTreeCurrentNodeandChildNodeAction.do?NodeID=" + Db.Root));
+            }
+            finally { Db.Drop(organ); Db.Exec("delete from Z_NodeTree where NodeID = @p0", node); }
+        }
+
+        [Fact]
         public void ReminderNoticeComesWithTheRecordsItFindsAndGoesWithThem()
         {
             string person = Db.Person("", "1", null), reminder = Db.Id(), template = Db.Id();
