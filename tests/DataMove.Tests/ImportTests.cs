@@ -261,5 +261,21 @@ namespace DataMove.Tests
             Assert.Equal(1, Db.Count("select count(*) from Z_ReceiveQueue where MsgID = @p0", msgid));
             Assert.Equal(1, Db.Count("select count(*) from Message_Index_R where MsgID = @p0", msgid));
         }
+
+        [Fact]
+        public void MessageBag_Import_SettlesEarlierPendingMessageAndKeepsDealTimeNull()
+        {
+            string msgid = Id(), pending = Id();
+            Db.Exec("insert into Z_SendQueue (MsgID, MsgType, SourceNodeID, PhysicalNodeID, NodeList, EventType, MsgText, ReceiveTime, MsgState, MsgVersion, PackageID, MsgLevel, SystemID)"
+                + " values (@p0, '2', @p1, @p1, '', 'webmsg_party', '<x/>', getdate(), 1, '1', @p2, 1, 2000)", msgid, Db.Root, Id());
+            Db.Exec("insert into Z_ReceiveQueue (MsgID, MsgType, SourceNodeID, PhysicalNodeID, NodeList, EventType, MsgText, ReceiveTime, MsgState, MsgVersion, PackageID, MsgLevel, SystemID)"
+                + " values (@p0, '5', @p1, @p1, '', 'webmsg_party', '<x/>', getdate(), 1, '1', @p2, 1, 2000); insert into Message_Index_R (MsgID, [Index], State) values (@p0, @p2, 1)", pending, Db.Root, Id());
+            Site site = new Site(2000);
+            string href = Regex.Match(site.Send("/datamoveobbevik/ExportAction.do", "operate=1&SystemType=WW&bagsize=5000"), "href=\"(/modules/DataMoveObbevik/ExportBag/[^\"]+\\.rar)\"").Groups[1].Value;
+            string up = site.Upload("/datamoveobbevik/LoadFileAction.do", "bag.rar", site.Download(href), "systemtype", "WW");
+            site.Send("/datamoveobbevik/ImportPanel.do", HiddenFields(up, "/datamoveobbevik/ImportPanel.do"));
+            Assert.Equal(2, Db.Count("select State from Message_Index_R where MsgID = @p0", pending));
+            Assert.Equal(1, Db.Count("select count(*) from Z_ReceiveQueue where MsgID = @p0 and DealTime is null", msgid));
+        }
     }
 }
