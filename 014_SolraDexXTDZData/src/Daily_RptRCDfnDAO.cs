@@ -30,7 +30,7 @@ namespace SolraDex.XTDZ.Data
 			{
 				// The list is returned after the session closes, so lazy associations on its items
 				// cannot be loaded afterwards.
-				System.Collections.IList list = session.Find("from Daily_RptRCDfn d where d.Tid='" + Quote(tid) + "'");
+				System.Collections.IList list = session.Find("from Daily_RptRCDfn d where d.TID='" + Quote(tid) + "'");
 				return list;
 			}
 			finally
