@@ -27,6 +27,22 @@ namespace SolraDex.XTDZ.Data
 		{
 			return value == null ? null : value.Replace("'", "''");
 		}
+
+		private static string CheckOrder(string value)
+		{
+			foreach (char c in value ?? "")
+				if (!char.IsLetterOrDigit(c) && !char.IsWhiteSpace(c) && c != '_' && c != ',' && c != '.' && c != '[' && c != ']')
+					throw new ArgumentException("Invalid order clause.");
+			return value;
+		}
+
+		private static string QuoteIdList(string idArray)
+		{
+			string[] parts = idArray.Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + Escape(parts[i].Trim().Trim('\'')) + "'";
+			return string.Join(",", parts);
+		}
  
 		// Operations of the class Daily_RptTemplate_FilesDAO
 		public IList GetDaily_RptTemplate_Files()
@@ -58,7 +74,7 @@ namespace SolraDex.XTDZ.Data
 
         public IList GetPageDaily_RptTemplate_FilesSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            string sql = "SELECT * FROM Daily_RptTemplate_Files" + " order by " + orderby;
+            string sql = "SELECT * FROM Daily_RptTemplate_Files" + " order by " + CheckOrder(orderby);
             DataTable dt = DataSource.ExecuteQuery(sql);
             total = dt.Rows.Count;
             IList lst = new ArrayList(pagesize);
@@ -147,7 +163,7 @@ namespace SolraDex.XTDZ.Data
 				session = factory.OpenSession();
 
 				ts = session.BeginTransaction();
-				session.Delete("from Daily_RptTemplate_Files where FileId in (" + idArray + ")");
+				session.Delete("from Daily_RptTemplate_Files where FileId in (" + QuoteIdList(idArray) + ")");
 				ts.Commit();
 				session.Close();
 			}
@@ -166,7 +182,7 @@ namespace SolraDex.XTDZ.Data
 			session = factory.OpenSession();
 			IList objs;
 			if ((orderby ?? "") != "")
-				objs = session.Find("from Daily_RptTemplate_Files " + orderby);
+				objs = session.Find("from Daily_RptTemplate_Files " + CheckOrder(orderby));
 			else
 				objs = session.Find("from Daily_RptTemplate_Files");
 			session.Close();
