@@ -30,6 +30,14 @@ namespace SolraDex.XTDZ.Data
                 parts[i] = "'" + EscapeQuote(parts[i].Trim().Trim('\'')) + "'";
             return string.Join(",", parts);
         }
+
+        private static string CheckOrderBy(string value)
+        {
+            foreach (char c in value ?? "")
+                if (!char.IsLetterOrDigit(c) && !char.IsWhiteSpace(c) && c != '_' && c != ',' && c != '.' && c != '[' && c != ']')
+                    throw new ArgumentException("orderby");
+            return value;
+        }
 		
         /// <summary>
         /// 取得一特定标示的Daily_RptAreaDfn实体类
@@ -129,7 +137,7 @@ namespace SolraDex.XTDZ.Data
 		public IList GetDaily_RptAreaDfnSort(string orderby)
 		{
 			session = factory.OpenSession();	
-            IList list = (orderby ?? "") != "" ? session.Find("from Daily_RptAreaDfn " + orderby) : session.Find("from Daily_RptAreaDfn");
+            IList list = (orderby ?? "") != "" ? session.Find("from Daily_RptAreaDfn " + CheckOrderBy(orderby)) : session.Find("from Daily_RptAreaDfn");
 			session.Close();
 			return list;
 		}
