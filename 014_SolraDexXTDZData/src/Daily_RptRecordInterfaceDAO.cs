@@ -131,12 +131,19 @@ namespace SolraDex.XTDZ.Data
                 ids[i] = "'" + ids[i].Trim().Trim('\'').Replace("'", "''") + "'";
             return string.Join(",", ids);
         }
+        private static string CheckOrderBy(string value)
+        {
+            foreach (char c in value ?? "")
+                if (!char.IsLetterOrDigit(c) && !char.IsWhiteSpace(c) && c != '_' && c != ',' && c != '.' && c != '[' && c != ']')
+                    throw new ArgumentException("orderby");
+            return value;
+        }
         public System.Collections.IList GetDaily_RptRecordInterfaceSort(string orderby)
         {
             session = factory.OpenSession();
             System.Collections.IList list;
             if (orderby != null && orderby != "")
-                list = session.Find("from Daily_RptRecordInterface " + orderby);
+                list = session.Find("from Daily_RptRecordInterface " + CheckOrderBy(orderby));
             else
                 list = session.Find("from Daily_RptRecordInterface");
             session.Close();
