@@ -83,6 +83,30 @@ namespace Desktop.Tests
             }
             finally { Env.Detach(db); Directory.Delete(exeDir, true); Directory.Delete(install, true); }
         }
+
+        [Fact]
+        public void FailedBackupLeavesTheDataFiles()
+        {
+            const string db = "DeskAttachB";
+            string exeDir = Env.Folder(), install = Env.Folder();
+            try
+            {
+                foreach (var f in new[] { "AttachDb.exe", "AttachDb.exe.config" })
+                    File.Copy(Path.Combine(Env.Bin, f), Path.Combine(exeDir, f));
+                Directory.CreateDirectory(Path.Combine(exeDir, "dbname"));
+                File.WriteAllText(Path.Combine(exeDir, "dbname", "DbName.txt"), db);
+                File.WriteAllText(Path.Combine(exeDir, db + "_data.mdf"), "data v1");
+                File.WriteAllText(Path.Combine(exeDir, db + "_log.ldf"), "log v1");
+                Run(exeDir, install);
+
+                File.WriteAllText(Path.Combine(exeDir, db + "_data.mdf"), "data v2");
+                File.WriteAllText(Path.Combine(install, "backUpDataBase"), "");   // a file where the backup folder goes
+                Run(exeDir, install);
+                Assert.Equal("data v1", File.ReadAllText(Path.Combine(install, "DB", db + "_data.mdf")));
+                Assert.Equal("1", Env.Scalar("select count(*) from sysdatabases where name=@p0", db).ToString());
+            }
+            finally { Env.Detach(db); Directory.Delete(exeDir, true); Directory.Delete(install, true); }
+        }
     }
 
     // 034 checkdatabase: the lookups its Main reports from (file of an attached database, open sessions on it).
