@@ -154,6 +154,18 @@ namespace SystemManage.Tests
         }
 
         [Fact]
+        public void OrgTreeFirstLoadOfANodeWithoutConstantsTakesTheDefaults()
+        {
+            string node = Db.Node("无配置节点");
+            try
+            {
+                OrgTreeConfig_BJ first = new OrgTreeConfig_BJ("1", node, "", "", "", "", "", "0");
+                Assert.Equal(new[] { "0", "0", "0", "" }, new[] { first.HasJb02, first.IsQY, first.Isvirtual, first.rootName });
+            }
+            finally { Db.DropNode(node); }
+        }
+
+        [Fact]
         public void PortalMenuShowsTheFunctionsTheUserHasRightsTo()
         {
             string g = Guid.NewGuid().ToString(), f1 = Guid.NewGuid().ToString(), f2 = Guid.NewGuid().ToString();
