@@ -29,6 +29,8 @@ namespace SolraDex.Stat.Web.DingZhi
             if (request["desCid"] != "")
                 desCid = (request["desCid"] ?? "").Replace("'", "''");
 
+            lock (CopyGroupAction.copyLock)
+            {
             //清空中间表
             delCite();
             //判断新报表是否已在空间中存在 
@@ -388,6 +390,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 }
 
                 form.Ctx.Put("result", msg);
+            }
             }
             return mapping.FindForward("success");
         }
