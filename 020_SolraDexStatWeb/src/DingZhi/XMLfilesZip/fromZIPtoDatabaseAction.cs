@@ -166,6 +166,7 @@ namespace SolraDex.Stat.Web.DingZhi.XMLfilesZip
                 int pos = 0;
                 if (!fullFilePath.EndsWith(".zip"))
                 {
+                    File.Delete(fullFilePath);
                     result = "下发盘格式错误，只能接收.zip后缀的文件";
                 }
                 else
