@@ -143,6 +143,7 @@ namespace SolraDex.Stat.Web.DingZhi
             if (!FilePath.EndsWith(".zip"))
             {
                 //表示不是.zip文件;
+                File.Delete(FilePath);
                 se.Data["MyErr"] = "解压文件失败,请检查文件是否正确！";
                 throw se;
             }
