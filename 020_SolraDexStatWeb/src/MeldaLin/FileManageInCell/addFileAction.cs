@@ -31,7 +31,7 @@ namespace SolraDex.Stat.Web.MeldaLin.FileManageInCell
                 {
                     newfile = request.Files[i];
                     string sFileName = newfile.FileName;
-                    fileNames = sFileName.Split(Path.DirectorySeparatorChar.ToString().ToCharArray());
+                    fileNames = sFileName.Split(new char[] { '\\', '/' });
                     fileName = fileNames[fileNames.Length - 1];
                     if (fileName == "")
                         continue;
