@@ -45,6 +45,26 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void CatalogsAndPeriodsDeletedAsAListLoseTheirDataTablesAndYearLinks()
+        {
+            string[] cids = new string[2], pids = { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            for (int i = 0; i < 2; i++)
+            {
+                Site.Post("/stat/AddStat_RptCatalogAction.do", "actionAdd=1&Name=同删年度" + i + "&SystemId=2015&StartTime=2031-01-01&EndTime=2031-12-31&OrderId=9");
+                cids[i] = Db.Query("select Cid from Stat_RptCatalog where Name = @p0", "同删年度" + i).Rows[0][0].ToString();
+                Db.Exec("insert into Stat_RptNodePeriods (Pid, SystemID, NodeId, Description, OrderID) values (@p0, 2015, @p1, '2031年', 9)", pids[i], Db.Root);
+                Db.Exec("insert into Stat_RptPeriodsCatalog_R (Pid, Cid, CidDesc) values (@p0, @p1, '2031')", pids[i], Db.Cid);
+            }
+            Site.Get("/stat/DeleteStat_RptCatalogAction.do?bap_sys_id=" + Uri.EscapeDataString("'" + cids[0] + "','" + cids[1] + "'"));
+            Site.Get("/stat/DeleteStat_RptNodePeriodsAction.do?bap_sys_id=" + Uri.EscapeDataString("'" + pids[0] + "','" + pids[1] + "'"));
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(0, Db.Query("select count(*) from information_schema.tables where table_name = @p0", "stat_rptdata" + cids[i]).Rows[0][0]);
+                Assert.Equal(0, Db.Query("select count(*) from Stat_RptPeriodsCatalog_R where Pid = @p0", pids[i]).Rows[0][0]);
+            }
+        }
+
+        [Fact]
         public void DesignTreeLeadsFromCatalogToGroupToTemplateDesign()
         {
             Assert.Contains("/stat/GroupTreeAction.do?cid=" + Db.Cid, Site.Get("/stat/CatalogTreeAction.do"));
@@ -68,6 +88,21 @@ namespace Stat.Tests
                 Assert.Equal("2|1|1", Site.Get("/stat/GetCurrentRangeAction.do?tid=" + tid + "&sheet=1&row=5&col=2"));
                 Assert.Equal("5;2;2;3;", Site.Get("/stat/DeleteCurrentRangeAction.do?tid=" + tid + "&sheet=1&row=6&col=3"));
                 Assert.Equal(1, Db.Query("select count(*) from Stat_RptAreaDfn where Tid = @p0", tid).Rows[0][0]);
+            }
+            finally { Db.Drop(tid); }
+        }
+
+        [Fact]
+        public void AreaCrossingAnotherIsRefusedAndAnAreaIsDeletedFromItsFirstCell()
+        {
+            string tid = Db.Template("十字区域表");
+            try
+            {
+                string area = "tid=" + tid + "&sheet=1&startRow=5&startCol=2&Rnum=1&Cnum=5&TitleRow=4&TitleCol=1&Range=KuangWai&SelectBianHao=2&BianHao=NewBianHao&RelRow=1&RelCol=1";
+                Assert.Equal("", Site.Post("/stat/CreateAreaAction.do", area));
+                // a column area across the row area: no corner of either lies in the other
+                Assert.Equal("区域范围冲突！", Site.Post("/stat/CreateAreaAction.do", area.Replace("startRow=5&startCol=2&Rnum=1&Cnum=5", "startRow=3&startCol=4&Rnum=5&Cnum=1").Replace("SelectBianHao=2", "SelectBianHao=3")));
+                Assert.Equal("5;2;1;5;", Site.Get("/stat/DeleteCurrentRangeAction.do?tid=" + tid + "&sheet=1&row=5&col=2"));
             }
             finally { Db.Drop(tid); }
         }
