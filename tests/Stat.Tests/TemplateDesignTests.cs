@@ -294,5 +294,34 @@ namespace Stat.Tests
                 Db.Exec("drop procedure [Stat_AutoData" + tid + "]");
             }
         }
+
+        [Fact]
+        public void ComputedCellsOfARowRangeWithASubtractedRowAreStoredExpanded()
+        {
+            string tid = Db.Template("区间计算表");
+            try
+            {
+                Site.Post("/stat/SetColorAction.do", "Tid", tid, "Compt", "[2,2]=[1...2-1,1]");
+                Assert.Equal("[1,1,1]+[1,2,1]-[1,1,1]", Db.Scalar("select ComputeStr from Stat_RptComputeRCDfn where Tid = @p0", tid));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptComputeRCDfn where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
+
+        [Fact]
+        public void CoverTitleEditedOnItsPageIsSaved()
+        {
+            string gid = Id();
+            Db.Exec("insert into Stat_RptCoverDfn (Cid, Gid, Title1, Title2) values (@p0, @p1, '旧标题', '')", Db.Cid, gid);
+            try
+            {
+                Site.Post("/stat/CoverPosAction.do", "cid", Db.Cid, "gid", gid, "tit1", "新标题", "tit2", "副");
+                Assert.Equal("新标题", Db.Scalar("select Title1 from Stat_RptCoverDfn where Gid = @p0", gid));
+            }
+            finally { Db.Exec("delete from Stat_RptCoverDfn where Gid = @p0", gid); }
+        }
     }
 }
