@@ -129,6 +129,31 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void GroupCopyThatFailsRemovesOnlyWhatItCopied()
+        {
+            string src = Id(), des = Id(), sg = Id(), dg = Id(), st = Id(), dt = Id();
+            try
+            {
+                Db.Exec("insert into Stat_RptCatalog (Cid, SystemId, Name, OrderId, StartTime, EndTime) values (@p0, 2015, '败源年', 6, '2033-01-01', '2033-12-31'), (@p1, 2015, '败新年', 6, '2034-01-01', '2034-12-31')", src, des);
+                Db.Exec("insert into Stat_RptGroups (Gid, Name, GrpType, Cmpodr) values (@p0, '源组', '1', '1'), (@p1, '原有组', '1', '1')", sg, dg);
+                Db.Exec("insert into Stat_RptGroupsCatalog_R (ID, Cid, Gid) values (@p0, @p1, @p2), (@p3, @p4, @p5)", Id(), src, sg, Id(), des, dg);
+                // the source template's view statement fails when the copy runs it
+                Db.Exec("insert into Stat_RptTemplates (Tid, Gid, Name, Cmpodr, SqlView) values (@p0, @p1, '源表', '1', 'select * from no_such_view_table'), (@p2, @p3, '原有表', '1', '')", st, sg, dt, dg);
+                Assert.Contains("执行过程中出现异常", Site.Get("/stat/CopyGroupAction.do?cid=" + des + "&lastcid=" + src));
+                DataTable left = Db.Query("select t.Name from Stat_RptGroupsCatalog_R r left join Stat_RptTemplates t on t.Gid = r.Gid where r.Cid = @p0", des);
+                Assert.Equal(1, left.Rows.Count);
+                Assert.Equal("原有表", left.Rows[0][0]);
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptTemplates where Tid in (@p0, @p1) or Gid in (select Gid from Stat_RptGroupsCatalog_R where Cid = @p2)", st, dt, des);
+                Db.Exec("delete from Stat_RptGroups where Gid in (@p0, @p1) or Gid in (select Gid from Stat_RptGroupsCatalog_R where Cid = @p2)", sg, dg, des);
+                foreach (string t in new[] { "Stat_RptCompareTemplates", "Stat_RptGroupsCatalog_R", "Stat_RptCatalogCfg", "Stat_RptCoverDfn", "Stat_RptCatalog" })
+                    Db.Exec("delete from " + t + " where Cid in (@p0, @p1)", src, des);
+            }
+        }
+
+        [Fact]
         public void InitialisingANewPeriodCarriesTheUnitsOverOnce()
         {
             string tid = Db.Template("旧年表");
