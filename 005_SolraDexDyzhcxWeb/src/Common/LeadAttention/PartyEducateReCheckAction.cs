@@ -30,7 +30,7 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             string select_field = "";
             string from_field = "";
 
-            if (TemplateID != string.Empty)
+            if (TemplateID != string.Empty && TemplateID != "00000000-0000-0000-0000-000000000000")
             {
                 TemplateSQLClause tsqlCls = new TemplateSQLClause(TemplateID);
                 select_field = tsqlCls.SelectClause;
@@ -46,6 +46,8 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             //根据模板id  得到模板查询条件
             string str_strWhere = "select WhereSQL from BAP_QUERY_TEMPLATE where TemplateID = '" + TemplateID + "'";
             DataTable dt_strWhere = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str_strWhere);
+            if (dt_strWhere.Rows.Count == 0)
+                return mapping.FindForward("success");
             string strWhere = dt_strWhere.Rows[0][0].ToString();
             IList result_sql;
 
