@@ -305,7 +305,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
             
             strD00 = EscapeSqlValue(strD00);
             string sqlLogin = "select isnull(flag,0) from partymana where dmcod='" + strD00 + "'";
-            string strFlag = SolraDex.Dyxxgl.Data.DataSource.ExecuteScalar(sqlLogin).ToString();
+            string strFlag = (SolraDex.Dyxxgl.Data.DataSource.ExecuteScalar(sqlLogin) ?? 0).ToString();
             string joinclause_filt = string.Empty;
             string whereclause_filt = string.Empty;
             BAP_QUERY_TEMPLATEDAO queryTempDao = new BAP_QUERY_TEMPLATEDAO();
