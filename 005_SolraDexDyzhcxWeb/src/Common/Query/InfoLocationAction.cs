@@ -83,7 +83,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             {
                 form.Ctx.Put("selfNum", selfnum);
             }
-            form.Ctx.Put("curOrganName", DataSource.ExecuteScalar("select d0104 from d01 where d00='"+curOrganId+"'").ToString());
+            form.Ctx.Put("curOrganName", DataSource.ExecuteScalar("select d0104 from d01 where d00='"+curOrganId+"'") + "");
             return mapping.FindForward("success");
         }
     }
