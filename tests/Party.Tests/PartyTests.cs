@@ -197,6 +197,20 @@ namespace Party.Tests
             }
         }
         [Fact]
+        public void NotifySettingShowsForAUserWithoutOne()
+        {
+            const string admin = "33333333-3333-3333-3333-333333333333";
+            DataTable kept = Db.Query("select UserConfigID, ConfigValue from Bap_Userconfig where Userid = @p0 and ConfigKey = 'Notify'", admin);
+            Db.Exec("delete from Bap_Userconfig where Userid = @p0 and ConfigKey = 'Notify'", admin);
+            try { Assert.Contains("<h1>提醒弹出：</h1>", Site.Get("/reminder/NotifyPopOrNot.do")); }
+            finally
+            {
+                foreach (DataRow r in kept.Rows)
+                    Db.Exec("insert into Bap_Userconfig (UserConfigID, Userid, ConfigKey, ConfigValue) values (@p0, @p1, 'Notify', @p2)", r[0], admin, r[1]);
+            }
+        }
+
+        [Fact]
         public void OrganisationSettingCountsCommitteesAndBranchesByTheirPartyCodes()
         {
             string top = Db.Organ("设置党委", null, "611"), branch = Db.Organ("设置支部", top, "631"), joint = Db.Organ("联合支部", top, "632"), general = Db.Organ("设置总支", top, "621");
