@@ -253,6 +253,13 @@ namespace Party.Tests
         }
 
         [Fact]
+        public void DrillDownsOfAnItemWithoutATemplateShowAnEmptyList()
+        {
+            foreach (string action in new[] { "DzcyRecheckAction", "wyhRecheckAction", "LeaderLifeMeetReCheckAction", "jdsq_partialReCheckAction", "PartyEducateReCheckAction" })
+                Assert.Contains("核实名单", Site.Get("/dyzhcx/Common/LeadAttention/" + action + ".do?D00=" + Db.Root + "&ItemKey=none&classFlag=1"));
+        }
+
+        [Fact]
         public void TemplateDataListShowsTheMembersTheTemplateFinds()
         {
             string branch = Db.Organ("列表支部", null, "631"), a = Db.Person("列表甲", "1", branch), b = Db.Person("列表乙", "1", branch);
