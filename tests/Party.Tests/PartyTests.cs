@@ -260,6 +260,14 @@ namespace Party.Tests
         }
 
         [Fact]
+        public void SearchInAnOrganisationWithoutARecordFindsNoMembers()
+        {
+            Site.Get("/dyzhcx/IndexAction.do");
+            Assert.Contains("共 0 条", Site.Post("/dyzhcx/Common/Query/GetSqlStrAction.do", "tempid", "d2c00000-0000-4000-8000-0000000000a5",
+                "displaytempid", "d2c00000-0000-4000-8000-0000000000b2", "para", "A0101=检索", "strD00", Db.Id()));
+        }
+
+        [Fact]
         public void TemplateDataListShowsTheMembersTheTemplateFinds()
         {
             string branch = Db.Organ("列表支部", null, "631"), a = Db.Person("列表甲", "1", branch), b = Db.Person("列表乙", "1", branch);
