@@ -142,7 +142,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
                                         }
 
 
-                                        string ssql = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + cn_a00.Replace("]", "]]") + "] from (" + sql.Replace(bqdt.SqlOrderBy, " ") + ") as srctable )";
+                                        string ssql = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + cn_a00.Replace("]", "]]") + "] from (" + (String.IsNullOrEmpty(bqdt.SqlOrderBy) ? sql : sql.Replace(bqdt.SqlOrderBy, " ")) + ") as srctable )";
                                         DataTable dt_a00 = new DataTable();
                                         dt_a00 = DataSource.ExecuteQuery(ssql);
                                         DataTable dtrs = sortA00(dt_result, dt_a00, cn_a00);
