@@ -157,7 +157,7 @@ namespace SolraDex.Query.Web.Controller
                                             form.Ctx.Put("link_event", resultTable1.Rows[0][2].ToString());
                                         }
 
-                                        string strsql = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + A00 + "] from (" + sql1.Replace(tmpEntity.SqlOrderBy, " ") + ") as srctable )";
+                                        string strsql = "select distinct a01.a00 ,A01.A0101 ,A01.P0192A,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00 in (select [" + A00 + "] from (" + (string.IsNullOrEmpty(tmpEntity.SqlOrderBy) ? sql1 : sql1.Replace(tmpEntity.SqlOrderBy, " ")) + ") as srctable )";
 
                                         DataTable resultTable_A00 = new DataTable();
 
