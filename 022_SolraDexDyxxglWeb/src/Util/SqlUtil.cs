@@ -33,7 +33,7 @@ namespace SolraDex.Dyxxgl.Web.Util
             }
             if (pageno +1 == pagecount)
             {
-                return string.Format("select * from ( select top {3} * from ({0}) tb1  order by {1} {2}) tb2  order by {1} {4}", sql, orderField, lAsc, pagesize, fasc);
+                return string.Format("select * from ( select top {3} * from ({0}) tb1  order by {1} {2}) tb2  order by {1} {4}", sql, orderField, lAsc, total - pageno * pagesize, fasc);
             }
             //中间页
             int page = (pageno +1)* pagesize;
