@@ -29,7 +29,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 
 
 
-            string[] selectedids = System.Web.HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] selectedids = (System.Web.HttpContext.Current.Session["p_id"] + "").Split(',');
 
             A01Dao dao = new A01Dao();
             DataTable details = dao.Gets_A01ByIds(selectedids);
