@@ -48,8 +48,7 @@ namespace SolraDex.Dyxxgl.Web.Train
             {
                 organId = string.Concat(form.Ctx.Get("organId"));
             }
-            // Throws if "p_id" is absent from session.
-            string[] personids = HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] personids = string.Concat(HttpContext.Current.Session["p_id"]).Split(',');
             A01Dao dao = new A01Dao();
             DataTable dtPerson = dao.Gets_A01ByIds(personids);
             string[] unPersonIds = unPersonId.Split(',');
