@@ -27,8 +27,7 @@ namespace SolraDex.Dyxxgl.Web.Train
             {
                 type = string.Concat(form.Ctx.Get("type"));
             }
-            // Throws if "p_id" was never put in session.
-            string[] personids = HttpContext   .Current.Session["p_id"].ToString().Split(',');
+            string[] personids = string.Concat(HttpContext   .Current.Session["p_id"]).Split(',');
             A01Dao dao = new A01Dao();
             DataTable dtPerson = dao.Gets_A01ByIds(personids);
             SolraDex.Dyxxgl.Data.s_FieldsDefineDao fieldsDao = new SolraDex.Dyxxgl.Data.s_FieldsDefineDao();
