@@ -33,9 +33,7 @@ namespace SolraDex.Dyxxgl.Web.Train
                 {
                     organId = string.Concat(form.Ctx.Get("organId"));
                 }
-                // Session "p_id" must already be set, by this request or an earlier one, or
-                // ToString throws on null.
-                string[] personids = HttpContext.Current.Session["p_id"].ToString().Split(',');
+                string[] personids = string.Concat(HttpContext.Current.Session["p_id"]).Split(',');
                 A01Dao dao = new A01Dao();
                 DataTable dtPerson = dao.Gets_A01ByIds(personids);
                 // An empty unpersonId splits to one empty string, so the lookup still runs with a
