@@ -27,7 +27,7 @@ namespace SolraDex.Dyxxgl.Web.Train
             string type = request.Params["type"] ?? "";
             if ((type ?? "") == "") { type = "" + form.Ctx.Get("type"); }
             //通过选中的指定ID获得表的详细信息
-            string[] ids = HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] ids = ("" + HttpContext.Current.Session["p_id"]).Split(',');
             A01Dao a01Data = new A01Dao();
             System.Data.DataTable table = a01Data.Gets_A01ByIds(ids);
             s_FieldsDefineDao f = new s_FieldsDefineDao();
