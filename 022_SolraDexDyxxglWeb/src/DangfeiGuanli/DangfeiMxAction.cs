@@ -25,14 +25,14 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             if ((YearYear ?? "") == "") YearYear = string.Concat(form.Ctx.Get("YearYear"));
 
 
-            string[] ids = HttpContext.Current.Session["p_id"].ToString().Split(new Char[] { ',' });
+            string[] ids = string.Concat(HttpContext.Current.Session["p_id"]).Split(new Char[] { ',' });
 
             DataTable person = new A01Dao().Gets_A01ByIds(ids);
             s_FieldsDefineDao _s_FieldsDefineDao = new s_FieldsDefineDao();
             DataTable headler = _s_FieldsDefineDao.Gets_s_FieldsDefineTableByID(communications);
-            DataTable dt = new BJXC0401Dao().Get_BJXC04ByPersonId(YearYear,HttpContext.Current.Session["p_id"].ToString());
+            DataTable dt = new BJXC0401Dao().Get_BJXC04ByPersonId(YearYear,string.Concat(HttpContext.Current.Session["p_id"]));
             form.Ctx.Put("fvalue", dt);
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());
+            form.Ctx.Put("selectedid", string.Concat(HttpContext.Current.Session["p_id"]));
             form.Ctx.Put("YearYear", YearYear);
             form.Ctx.Put("header", headler);
             form.Ctx.Put("persons", person);
