@@ -21,7 +21,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             string type = request.Params["type"] ?? "";
             if ((type ?? "") == "") type = string.Concat(form.Ctx.Get("type"));
 
-            string[] ids = HttpContext.Current.Session["p_id"].ToString().Split(new Char[] { ',' });
+            string[] ids = string.Concat(HttpContext.Current.Session["p_id"]).Split(new Char[] { ',' });
 
             string s_idPram = request.Params["s_id"] ?? "";
             if ((s_idPram ?? "") == "") s_idPram = string.Concat(form.Ctx.Get("s_id"));
@@ -39,7 +39,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             DataTable person = new A01Dao().Gets_A01ByIds(ids);
             s_FieldsDefineDao _s_FieldsDefineDao = new s_FieldsDefineDao();
             DataTable headler = _s_FieldsDefineDao.Gets_s_FieldsDefineTableByID(communications);
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());
+            form.Ctx.Put("selectedid", string.Concat(HttpContext.Current.Session["p_id"]));
             form.Ctx.Put("s_id", s_idPram);
             form.Ctx.Put("header", headler);
             form.Ctx.Put("persons", person);
