@@ -23,7 +23,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             string type = request.Params["type"] ?? "";
             if ((type ?? "") == "") type = string.Concat(form.Ctx.Get("type"));
 
-            string[] ids = HttpContext.Current.Session["p_id"].ToString().Split(new Char[] { ',' });
+            string[] ids = string.Concat(HttpContext.Current.Session["p_id"]).Split(new Char[] { ',' });
 
             string s_idPram = request.Params["s_id"] ?? "";
             if ((s_idPram ?? "") == "") s_idPram = string.Concat(form.Ctx.Get("s_id"));
@@ -43,7 +43,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             DataTable DangfeiDengjibiao = new BJXC0401Dao().Get_DangfeiDengjibiao(YearYear, MonthMonth, s_ids);
             form.Ctx.Put("fullvalue", DangfeiDengjibiao);
             form.Ctx.Put("s_id", s_idPram);
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());
+            form.Ctx.Put("selectedid", string.Concat(HttpContext.Current.Session["p_id"]));
             form.Ctx.Put("header", headler);
             form.Ctx.Put("persons", person);
 
