@@ -21,7 +21,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             string type = request.Params["type"] ?? "";
             if ((type ?? "") == "") type = string.Concat(form.Ctx.Get("type"));
 
-            string[] ids = HttpContext.Current.Session["p_id"].ToString().Split(new Char[] { ',' });
+            string[] ids = string.Concat(HttpContext.Current.Session["p_id"]).Split(new Char[] { ',' });
 
 
             DataTable person = new A01Dao().Gets_A01ByIds(ids);
