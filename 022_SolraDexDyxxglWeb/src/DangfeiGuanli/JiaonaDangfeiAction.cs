@@ -31,20 +31,20 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             {
                 type = (form.Ctx.Get("type") != null ? form.Ctx.Get("type").ToString() : "");
             }
-            string[] selectPersonIdArr = HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] selectPersonIdArr = (HttpContext.Current.Session["p_id"] + "").Split(',');
             DataTable personDataTable = new A01Dao().Gets_A01ByIds(selectPersonIdArr);//人员对象
             s_FieldsDefineDao d = new s_FieldsDefineDao();
             DataTable dtheader = d.Gets_s_FieldsDefineTableByID(communications);
             DataTable sdtable = new BJJA9914Dao().Gets_BJJA99ByIds(selectPersonIdArr);//获得票据当页配比
             string zzz = "";
-            for (int i = 0; i < sdtable.Rows.Count; i++)
+            for (int i = 0; sdtable != null && i < sdtable.Rows.Count; i++)
             {
                 zzz += sdtable.Rows[i]["selectedid"].ToString() + ":";
                 zzz += sdtable.Rows[i]["BJJA9914"].ToString();
                 zzz += ";";
             }
             form.Ctx.Put("zzz", zzz);
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());
+            form.Ctx.Put("selectedid", (HttpContext.Current.Session["p_id"] + ""));
             form.Ctx.Put("header", dtheader);
             form.Ctx.Put("persons", personDataTable);//将人员表放置到模板上下文中
             return mapping.FindForward("success");
