@@ -43,7 +43,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             }
             //可用于修改的缴纳明细情况
             //获得人员对象
-            string[] selectPersonIdArr = HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] selectPersonIdArr = (HttpContext.Current.Session["p_id"] + "").Split(',');
             DataTable personDataTable = new A01Dao().Gets_A01ByIds(selectPersonIdArr);//人员对象
 
             s_FieldsDefineDao d = new s_FieldsDefineDao();
@@ -52,7 +52,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             DataTable sjdtable = new C0404Dao().Gets_C0404ByIds(selectPersonIdArr, moth, yeah);//获得数据对象，此处时间不固定，用于修改
 
             string sjsj = "";
-            for (int i = 0; i < sjdtable.Rows.Count; i++)
+            for (int i = 0; sjdtable != null && i < sjdtable.Rows.Count; i++)
             {
                 sjsj += sjdtable.Rows[i]["selectedid"].ToString() + ":";
                 sjsj += sjdtable.Rows[i]["C0404"].ToString();
@@ -61,7 +61,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
 
             form.Ctx.Put("sjsj", sjsj);
             form.Ctx.Put("sjvalue", sjdtable);
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());//被选中的值
+            form.Ctx.Put("selectedid", (HttpContext.Current.Session["p_id"] + ""));//被选中的值
 
             form.Ctx.Put("header", dtheader);
 
