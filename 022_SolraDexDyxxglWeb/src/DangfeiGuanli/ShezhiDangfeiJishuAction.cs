@@ -30,7 +30,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
                 type = (form.Ctx.Get("type") != null ? form.Ctx.Get("type").ToString() : "");
             }
 
-            string[] selectPersonIdArr = HttpContext.Current.Session["p_id"].ToString().Split(',');
+            string[] selectPersonIdArr = (HttpContext.Current.Session["p_id"] + "").Split(',');
             DataTable personDataTable = new A01Dao().Gets_A01ByIds(selectPersonIdArr);//人员对象
 
             s_FieldsDefineDao d = new s_FieldsDefineDao();
@@ -39,7 +39,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             
             DataTable sdtable = new BJJA99Dao().Gets_BJJA99ByIds(selectPersonIdArr);//获得票据当页配比
             string zzz = "";
-            for (int i = 0; i < sdtable.Rows.Count; i++)
+            for (int i = 0; sdtable != null && i < sdtable.Rows.Count; i++)
             {
                 zzz += sdtable.Rows[i]["selectedid"].ToString()+":";
                 zzz += sdtable.Rows[i]["BJJA9901"].ToString()+":";
@@ -49,7 +49,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             form.Ctx.Put("zzz", zzz);
 
 
-            form.Ctx.Put("selectedid", HttpContext.Current.Session["p_id"].ToString());//被选中的值
+            form.Ctx.Put("selectedid", (HttpContext.Current.Session["p_id"] + ""));//被选中的值
 
             form.Ctx.Put("header", dtheader);
             form.Ctx.Put("persons", personDataTable);//将人员表放置到模板上下文中
