@@ -29,5 +29,11 @@ namespace Dyxxgl.Tests
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); Db.DropOrgan(committee); }
         }
+
+        [Fact]
+        public void PayingDuesWithNobodyTickedInANewSessionShowsAnEmptyPayForm()
+        {
+            Assert.Contains("人员ID,应交金额,实交金额,", Site.Send(M + "DangfeiGuanli/JiaonaDangfei.do", "", Site.LogOn()));
+        }
     }
 }
