@@ -42,7 +42,7 @@ namespace SolraDex.Query.Data
         /// <returns>System.Data.DataTable类型的记录集合</returns>
         public System.Data.DataTable GetTemplateRoot()
         {
-            return DataSource.ExecuteQuery("SELECT * from BAP_CT_QUERY_TEMPLATE_TYPE where PARENT_ID is null or ParentID=CodeID order by pindex");
+            return DataSource.ExecuteQuery("SELECT * from BAP_CT_QUERY_TEMPLATE_TYPE where ParentID is null or ParentID=CodeID order by pindex");
         }
 
         /// <summary>
