@@ -286,7 +286,7 @@ namespace SolraDex.Query.Data
 			string op2 = Value2_Value;
 
 			string NotStr="";
-			if (isNot == "1")
+			if (isNot == "1" || (isNot ?? "").ToLower()==true.ToString().ToLower())
 			{
 				NotStr=" not ";
 			}
@@ -354,7 +354,7 @@ namespace SolraDex.Query.Data
 					}
 					else
 					{
-						if(Operator_Value.ToLower().IndexOf("not ")>0)
+						if(Operator_Value.ToLower().IndexOf("not ")>=0)
 							value = " " +NotStr+Bracket_Left + LeftTerm_Value +" <> "+value1_str+" "+Bracket_Right+" "+And_Or;
 						else
 							value = " " +NotStr + Bracket_Left+ LeftTerm_Value + " = "+value1_str+" "+Bracket_Right+" "+And_Or;
@@ -377,7 +377,7 @@ namespace SolraDex.Query.Data
 
 			string NotStr="";
 			string ss=""; //参数条件以|分隔
-			if (isNot == "1")
+			if (isNot == "1" || (isNot ?? "").ToLower()==true.ToString().ToLower())
 			{
 				NotStr=" not ";
 			}
@@ -454,7 +454,7 @@ namespace SolraDex.Query.Data
 					}
 					else
 					{
-						if(Operator_Value.ToLower().IndexOf("not ")>0)
+						if(Operator_Value.ToLower().IndexOf("not ")>=0)
 							value = " " +ss+NotStr+Bracket_Left + LeftTerm_Value +" <> "+value1_str+" "+Bracket_Right+ss+" "+And_Or;
 						else
 							value = " " +ss+NotStr+Bracket_Left+ LeftTerm_Value + " = "+value1_str+" "+Bracket_Right+ss+" "+And_Or;
