@@ -91,8 +91,8 @@ namespace SolraDex.Query.Data
                 }
                 if (str_Where.Trim() != "")
                 {
-                    if (notsql != "") { notsql = " or " + notsql; }
-                    str_Where = "select dmcod from " + dmgrp + " where " + str_Where + notsql;
+                    if (notsql != "") { notsql = " and " + notsql; }
+                    str_Where = "select dmcod from " + dmgrp + " where (" + str_Where + ")" + notsql;
                 }
                 else
                 {
@@ -131,8 +131,8 @@ namespace SolraDex.Query.Data
                 }
                 if (str_Where.Trim() != "")
                 {
-                    if (notsql != "") { notsql = " or " + notsql; }
-                    str_Where = "select dmcod from " + hiberarchy + " where " + str_Where + notsql;
+                    if (notsql != "") { notsql = " and " + notsql; }
+                    str_Where = "select dmcod from " + hiberarchy + " where (" + str_Where + ")" + notsql;
                 }
                 else
                 {
