@@ -228,8 +228,9 @@ namespace SolraDex.Query.Data
                     if (str != string.Empty)
                     {
                         string str1 = str;
-                        if (str.Substring(0, 1) != "'") { str1 = "'" + str1; }
-                        if (str.Substring(str.Length - 1) != "'") { str1 += "'"; }
+                        if (str1.StartsWith("'")) { str1 = str1.Substring(1); }
+                        if (str1.EndsWith("'")) { str1 = str1.Substring(0, str1.Length - 1); }
+                        str1 = "'" + EscapeSql(str1) + "'";
                         if (str_Where == string.Empty)
                         {
                             str_Where = str1;
