@@ -132,6 +132,7 @@ namespace SolraDex.Query.Data
         /// <returns>BAP_CT_QUERY_TEMPLATE_TYPE表类型数据记录对象的IList类型数据集合</returns>
         public IList GetPageBAP_CT_QUERY_TEMPLATE_TYPESort(int pageno, int pagesize, ref int total, string orderby)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BAP_CT_QUERY_TEMPLATE_TYPE order by " + orderby);
             total = dt.Rows.Count;
             System.Collections.IList goodslist = new System.Collections.ArrayList(pagesize);
@@ -257,6 +258,7 @@ namespace SolraDex.Query.Data
         }
         public IList GetBAP_CT_QUERY_TEMPLATE_TYPESort(string orderby)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             session = factory.OpenSession();
             IList i;
             if ((orderby ?? "") != "")
