@@ -102,6 +102,7 @@ namespace SolraDex.Query.Data
 		#region 增加带排序功能的BAP_QUERY_QUERYTEMPLATE GetPageBAP_QUERY_QUERYTEMPLATESort
 		public System.Collections.IList GetPageBAP_QUERY_QUERYTEMPLATESort(int pageno,int pagesize,ref int total,string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 
 			#region 获取BAP_QUERY_QUERYTEMPLATE中记录总数total
 
@@ -266,6 +267,7 @@ namespace SolraDex.Query.Data
 		#region 增加带排序功能的BAP_QUERY_QUERYTEMPLATE GetBAP_QUERY_QUERYTEMPLATESort
 		public System.Collections.IList GetBAP_QUERY_QUERYTEMPLATESort(string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			session=factory.OpenSession();
 			System.Collections.IList list=null;
 			if ((orderby??"")!="")
