@@ -88,6 +88,7 @@ namespace SolraDex.Query.Data
 		#region 增加带排序功能的BAP_QUERY_TEMPLATE GetPageBAP_QUERY_TEMPLATESort
 		public System.Collections.IList GetPageBAP_QUERY_TEMPLATESort(int pageno,int pagesize,ref int total,string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 
 			#region 获取BAP_QUERY_TEMPLATE中记录总数total
 
@@ -359,6 +360,7 @@ namespace SolraDex.Query.Data
 		#region 增加带排序功能的BAP_QUERY_TEMPLATE GetBAP_QUERY_TEMPLATESort
 		public System.Collections.IList GetBAP_QUERY_TEMPLATESort(string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			session=factory.OpenSession();
 			System.Collections.IList list=null;
 			if ((orderby??"")!="")
