@@ -80,6 +80,7 @@ namespace SolraDex.Query.Data
 		}
 		public IList GetPageBAP_QUERY_TEMPLATEDESCSort(int pageno,int pagesize,ref int total, string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			DataTable dtBAP_QUERY_TEMPLATEDESC;
 			string sSQL = "SELECT * FROM BAP_QUERY_TEMPLATEDESC order by "+orderby;
 			dtBAP_QUERY_TEMPLATEDESC = DataSource.ExecuteQuery(sSQL);
@@ -258,6 +259,7 @@ namespace SolraDex.Query.Data
 		/// <returns>IList</returns>
 		public IList GetBAP_QUERY_TEMPLATEDESCSort(string orderby)
 		{
+			 if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			 session = factory.OpenSession();
 			 IList li;
 			 if((orderby ?? "")!="")
