@@ -66,6 +66,7 @@ namespace SolraDex.Query.Data
 		}
 		public IList GetPageBAP_QUERY_TEMPLATE_RELATIONSort(int pageno,int pagesize,ref int total, string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			DataTable dtBAP_QUERY_TEMPLATE_RELATION;
 			string sSQL = "SELECT * FROM BAP_QUERY_TEMPLATE_RELATION order by "+orderby;
 			dtBAP_QUERY_TEMPLATE_RELATION = DataSource.ExecuteQuery(sSQL);
@@ -312,6 +313,7 @@ namespace SolraDex.Query.Data
 		/// <returns>IList</returns>
 		public IList GetBAP_QUERY_TEMPLATE_RELATIONSort(string orderby)
 		{
+			 if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			 session = factory.OpenSession();
 			 IList li;
 			 if((orderby ?? "")!="")
