@@ -159,6 +159,7 @@ namespace SolraDex.GBXXGL.Data
         /// <param name="orderby">排序参数</param>
         public IList GetPageBAP_QUERY_TEMPLATESort(int pageno, int pagesize, ref int total, string orderby)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATE order by " + orderby);
             total = dt.Rows.Count;
             IList objs = new ArrayList(pagesize);
@@ -427,6 +428,7 @@ namespace SolraDex.GBXXGL.Data
         /// </summary>
         public IList GetBAP_QUERY_TEMPLATESort(string orderby)
         {
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 
             session = factory.OpenSession();
             IList objs;
