@@ -369,7 +369,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
         /// <summary>
         /// Every column is sent as a string parameter, so the row must contain all sixteen columns
         /// and SQL Server converts the values to the column types. A DBNull becomes an empty
-        /// string.
+        /// string, except a null PackageID or DealTime, which is sent as NULL.
         /// </summary>
         private static SqlParameter[] GetMessageParameters(DataRow row)
         {
@@ -377,7 +377,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
             SqlParameter[] parms = new SqlParameter[columns.Length];
             for (int j = 0; j < columns.Length; j++)
             {
-                parms[j] = new SqlParameter("@" + columns[j], row[columns[j]].ToString());
+                parms[j] = new SqlParameter("@" + columns[j], (row[columns[j]] == DBNull.Value && (columns[j] == "PackageID" || columns[j] == "DealTime")) ? DBNull.Value : (object)row[columns[j]].ToString());
             }
             return parms;
         }
