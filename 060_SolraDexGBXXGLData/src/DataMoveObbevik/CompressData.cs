@@ -116,7 +116,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                 FileStream fs = File.OpenRead(file);//打开文件
                 byte[] buffer = new byte[fs.Length];//定义存储
                 fs.Read(buffer, 0, buffer.Length);
-                String tempfile = file.Replace(path.Replace(@"\\", "\\") + "\\", "");
+                String tempfile = file.Replace(Path.GetFullPath(path.Replace(@"\\", "\\")).TrimEnd('\\') + "\\", "");
                 //定义压缩文件中的zip对象
                 ZipEntry entry = new ZipEntry(tempfile);
                 entry.DateTime = DateTime.Now;
@@ -254,6 +254,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
            
             if (new FileInfo(exePath).Exists)
             {
+                bool extracted = false;
                 directoryToSave = CheckDirectoryName(directoryToSave);
 
                 try
@@ -278,6 +279,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                         {
                         }
                         process.WaitForExit();
+                        extracted = process.ExitCode == 0;
                         wl1.WriteLoge(argument);
                         wl1.WriteLoge("操作结果:" + Enum.Parse(typeof(AppVariable.RARError), process.ExitCode.ToString()).ToString());
                         process.Close();
@@ -295,7 +297,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                 }
 
                 //解压成功后删除rar文件
-                if (deleteRarFile)
+                if (deleteRarFile && extracted)
                 {
                     File.Delete(rarFileToDecompress);
                 }
