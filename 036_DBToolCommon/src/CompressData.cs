@@ -120,7 +120,7 @@ namespace DBTool.Common
                 {
                     log.WriteLoge("path=" + path);
                     log.WriteLoge("path.Replace ('\\\\','\\')=" + path.Replace("\\\\", "\\"));
-                    string shortfile = file.Replace(path.Replace("\\\\", "\\") + "\\", "");
+                    string shortfile = file.Replace(Path.GetFullPath(path.Replace("\\\\", "\\")).TrimEnd('\\') + "\\", "");
                     log.WriteLoge("shortfile=" + shortfile);
 
                     ZipEntry entry = new ZipEntry(shortfile);
