@@ -3,7 +3,8 @@ using System.Net;
 using Xunit;
 
 // Query (066): the result pages of saving and deleting query templates say what was done: the template
-// saved or deleted, or why nothing was (no template chosen, an operation that saves nothing).
+// saved or deleted, or why nothing was (no template chosen, an operation that saves nothing); a template
+// saved from its condition XML keeps each condition's comparison.
 namespace Query.Tests
 {
     public class TemplateSaveResultPagesTests
@@ -30,6 +31,22 @@ namespace Query.Tests
                 Assert.Null(Db.Exec("select TemplateID from BAP_QUERY_TEMPLATE where TemplateID = @p0", id));
             }
             finally { Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", id); }
+        }
+
+        [Fact]
+        public void TemplateSavedWithANotInConditionOfOneValueExcludesThatValue()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = "不在" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string item = "<item><tblcod>A01</tblcod><fldcod>A0104</fldcod><fldcpt>性别</fldcpt><dmgrp></dmgrp><datatype>C</datatype><formula><not>0</not><bracket_left></bracket_left>"
+                + "<formula_left><name>性别</name><value>A01.A0104</value><datatype>C</datatype></formula_left><compare><compareid>9</compareid><name>不在</name><value>not in</value><element>1</element></compare>"
+                + "<value1><name>1</name><value>1</value><datatype>C</datatype><isparameter>0</isparameter></value1><bracket_right></bracket_right><logic></logic></formula></item>";
+            string temp = "<template><name>" + name + "</name><description>d</description><group>A</group><maintable>A01</maintable><mainfield>A00</mainfield><items>" + item + "</items></template>";
+            Assert.Contains("保存成功", Site.Send("/query/SaveTemplateAction.do", "parahtml=&paraxml=" + Uri.EscapeDataString("<parameters><templateid></templateid><items></items></parameters>")
+                + "&tempxml=" + Uri.EscapeDataString(temp), jar));
+            string id = Db.Exec("select TemplateID from BAP_QUERY_TEMPLATE where TemplateName = @p0", name) + "";
+            try { Assert.Contains("A01.A0104 <> '1'", Db.Exec("select WhereSQL from BAP_QUERY_TEMPLATE where TemplateID = @p0", id) + ""); }
+            finally { Db.Exec("delete from BAP_QUERY_TEMPLATEDESC where TemplateID = @p0; delete from BAP_QUERY_TEMPLATE_XML where TemplateID = @p0; delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", id); }
         }
     }
 }
