@@ -290,7 +290,7 @@ namespace SolraDex.Stat.Web.Util
                     //尾数
                     val_type = (val + "").Substring((val + "").IndexOf('.') + 1).Length;
                     string expStr = val + "*" + System.Math.Pow(10, Convert.ToDouble(val_type));
-                    val = Convert.ToInt64(Evaluator.EvalToString(expStr));
+                    val = Convert.ToInt64(Evaluator.EvalToDouble(expStr));
                 } else {
                     val = Convert.ToInt64(val);
                     val_type = 0;
@@ -340,7 +340,7 @@ namespace SolraDex.Stat.Web.Util
                     //尾数
                     vType = (val + "").Substring((val + "").IndexOf('.') + 1).Length;
                     string expStr = val + "*" + System.Math.Pow(10, Convert.ToDouble(vType));
-                    val = Convert.ToInt64(Evaluator.EvalToString(expStr));
+                    val = Convert.ToInt64(Evaluator.EvalToDouble(expStr));
                 } else {
                     val = Convert.ToInt64(val);
                     vType = 0;
