@@ -29,7 +29,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                             ) and A.dmparentcod = '00000000-0000-0000-0000-000000000000' and A.dmparentlev=0 ";
                 sql = string.Format(sql, NodeID, Pid);
                 object obj = DataSource.ExecuteScalar(sql);
-                string dmcod = obj.ToString();
+                string dmcod = Convert.ToString(obj);
                 sql=@" SELECT distinct U.uid FROM STAT_RPTUNITS as U 
                                         inner join Stat_RptUnits_Hiber as H on U.uid=H.dmcod 
                                         left join Stat_RptUnitSubmit on Stat_RptUnitSubmit.uid = U.uid 
