@@ -58,17 +58,17 @@ namespace SolraDex.XTDZ.Web.Daily
             TemplateZIPPath = Path.GetTempPath();
             HttpPostedFile postFile = r.Files[0];
             string fileName = postFile.FileName;
-            string[] filePathArr = fileName.Split(Path.DirectorySeparatorChar.ToString().ToCharArray());
+            string[] filePathArr = fileName.Split(new char[] { '\\', '/' });
             string ZIPFileName = filePathArr[filePathArr.Length - 1];
             string ZIPFilePath = Path.Combine(TemplateZIPPath, ZIPFileName);
 
-            r.Files[0].SaveAs(ZIPFilePath);
             int TotalCount = 0;
             if (!ZIPFilePath.EndsWith(".zip"))
             {
                 result = "下发盘格式错误，只能接收.zip后缀的文件";
                 return;
             }
+            r.Files[0].SaveAs(ZIPFilePath);
             string UnZipFilePath = ZIPFilePath.Replace(".zip", "");
             UnZipFile(ZIPFilePath, UnZipFilePath);
 
