@@ -188,8 +188,13 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                 ds.ExecuteNonQuery(sql);
 
                 // Each unit's report data is replaced right after the unit row is upserted.
-                // insertUnit returns any error as text instead of throwing.
-                this.insertUnit(ht, dr.ItemArray[0].ToString(), Cid, ds);
+                // insertUnit returns any error as text, which stops the import.
+                string err = this.insertUnit(ht, dr.ItemArray[0].ToString(), Cid, ds);
+                if (err != "")
+                {
+                    ex1.Data["MyErr"] = err;
+                    throw ex1;
+                }
             }
 
             // This removes the trailing comma. If the backup has no units, the string is empty and
