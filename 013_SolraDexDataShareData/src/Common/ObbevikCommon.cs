@@ -316,7 +316,7 @@ namespace SolraDex.DataShare.Data.Common
                         {
                             strKeysTmp = "";
                             string[] ss = keys[j].ToString().Split(',');
-                            for (int i = iStart; i <= iEnd; i++)
+                            for (int i = iStart; i <= iEnd && i < ss.Length; i++)
                             {
                                 strKeysTmp = strKeysTmp == "" ? ss[i].ToString() : strKeysTmp + "," + ss[i].ToString();
                             }
