@@ -47,6 +47,14 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void FilterCheckOfASystemWithoutACurrentPeriodAnswersItsPage()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Get("/stat/statIndex.do?SystemId=2016", jar);
+            Assert.Contains("id=\"done\"", Site.Get("/stat/FilterCheckAction.do", jar));
+        }
+
+        [Fact]
         public void SubmittedReportIsWithdrawnOnlyBeforeReviewAndCanBeSentBack()
         {
             string tid = Db.Template("撤回表");
