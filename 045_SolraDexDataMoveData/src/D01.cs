@@ -163,7 +163,7 @@ namespace SolraDex.DataMove.Data
         /// <returns></returns>
         public static string GetOrganName(string guid)
         {
-            return DataSource.ExecuteScalar("select d0104 from d01 where d00='" + SqlEscape(guid) + "'").ToString();
+            return DataSource.ExecuteScalar("select d0104 from d01 where d00='" + SqlEscape(guid) + "'") + "";
         }
 
         public static string getOrganAgentSql(string Orga)
