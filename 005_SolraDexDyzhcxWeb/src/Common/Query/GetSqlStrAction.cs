@@ -453,9 +453,17 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
 
         public static string GetReverseOrder(string order)
         {
-            string strR = order.Replace("asc", "shengxu");
-            strR = strR.Replace("desc", "asc");
-            strR = strR.Replace("shengxu", "desc");
+            string[] parts = order.Split(',');
+            for (int n = 0; n < parts.Length; n++)
+            {
+                string p = parts[n].Trim();
+                string lower = p.ToLower();
+                if (lower.EndsWith(" desc")) p = p.Substring(0, p.Length - 5) + " asc";
+                else if (lower.EndsWith(" asc")) p = p.Substring(0, p.Length - 4) + " desc";
+                else p = p + " desc";
+                parts[n] = p;
+            }
+            string strR = string.Join(",", parts);
             return strR;
         }
 
