@@ -171,9 +171,17 @@ namespace SolraDex.DBLog.Web
 		
 		static public string GetReverseOrder(string order)
 		{
-			string newOrder = order.Replace("asc", "shengxu");
-			newOrder = newOrder.Replace("desc", "asc");
-			newOrder = newOrder.Replace("shengxu", "desc");
+			string[] parts = order.Split(',');
+			for (int n = 0; n < parts.Length; n++)
+			{
+				string p = parts[n].Trim();
+				string lower = p.ToLower();
+				if (lower.EndsWith(" desc")) p = p.Substring(0, p.Length - 5) + " asc";
+				else if (lower.EndsWith(" asc")) p = p.Substring(0, p.Length - 4) + " desc";
+				else p = p + " desc";
+				parts[n] = p;
+			}
+			string newOrder = string.Join(",", parts);
 			return newOrder;
 		}
 
