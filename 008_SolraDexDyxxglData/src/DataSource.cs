@@ -72,23 +72,25 @@ namespace  SolraDex.Dyxxgl.Data
 			try
 			{
 				string constr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
-				SqlConnection conn=new SqlConnection(constr);
-				conn.Open();
-				SqlCommand cmd=conn.CreateCommand();
-				cmd.CommandType=type;
-				cmd.CommandText=sql;
-				for(int i=0;i<parms.Length;i++)
+				using (SqlConnection conn=new SqlConnection(constr))
 				{
-					cmd.Parameters.Add(parms[i]);
-				}                
-                cmd.CommandTimeout = 1000;
-				SqlDataAdapter da=new SqlDataAdapter(cmd);
-				DataSet ds=new DataSet();
-				da.Fill(ds);
-				// Only the first result set is returned. If the SQL yields no result set,
-				// Tables[0] throws and is wrapped below.
-				rs=ds.Tables[0];
-				conn.Close();
+					conn.Open();
+					SqlCommand cmd=conn.CreateCommand();
+					cmd.CommandType=type;
+					cmd.CommandText=sql;
+					for(int i=0;i<parms.Length;i++)
+					{
+						cmd.Parameters.Add(parms[i]);
+					}                
+	                cmd.CommandTimeout = 1000;
+					SqlDataAdapter da=new SqlDataAdapter(cmd);
+					DataSet ds=new DataSet();
+					da.Fill(ds);
+					// Only the first result set is returned. If the SQL yields no result set,
+					// Tables[0] throws and is wrapped below.
+					rs=ds.Tables[0];
+					conn.Close();
+				}
 			}
 			catch(Exception ex)
 			{
@@ -101,18 +103,20 @@ namespace  SolraDex.Dyxxgl.Data
 		public static void ExecuteNonQuery(string sql,System.Data.CommandType type,SqlParameter[] parms)
 		{
 			string constr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
-			SqlConnection conn=new SqlConnection(constr);
-			conn.Open();
-			SqlCommand cmd=conn.CreateCommand();
-			cmd.CommandType=type;
-			cmd.CommandText=sql;
-            cmd.CommandTimeout = 1000;
-			for(int i=0;i<parms.Length;i++)
+			using (SqlConnection conn=new SqlConnection(constr))
 			{
-				cmd.Parameters.Add(parms[i]);
-			}		
-			cmd.ExecuteNonQuery();
-			conn.Close();
+				conn.Open();
+				SqlCommand cmd=conn.CreateCommand();
+				cmd.CommandType=type;
+				cmd.CommandText=sql;
+	            cmd.CommandTimeout = 1000;
+				for(int i=0;i<parms.Length;i++)
+				{
+					cmd.Parameters.Add(parms[i]);
+				}		
+				cmd.ExecuteNonQuery();
+				conn.Close();
+			}
 		}
         
         
@@ -176,13 +180,15 @@ namespace  SolraDex.Dyxxgl.Data
 		
 		public static void ExecuteNonQuery(string sql)
 		{
-			SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);
-			conn.Open();
-			SqlCommand cmd = conn.CreateCommand();
-			cmd.CommandText=sql;
-            cmd.CommandTimeout = 1000;
-			cmd.ExecuteNonQuery();
-			conn.Close();
+			using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]))
+			{
+				conn.Open();
+				SqlCommand cmd = conn.CreateCommand();
+				cmd.CommandText=sql;
+	            cmd.CommandTimeout = 1000;
+				cmd.ExecuteNonQuery();
+				conn.Close();
+			}
 		}
         /// <summary>
         /// 上传生成EXCEL XML文件设置命令不要超时
@@ -190,15 +196,17 @@ namespace  SolraDex.Dyxxgl.Data
         /// <param name="sql"></param>
         public static void ExecuteNonQueryNoTimeOut(string sql)
         {
-            SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);
-            conn.Open();
-            SqlCommand cmd = conn.CreateCommand();
-            // A timeout of 0 means the command waits without limit. The other methods use 1000
-            // seconds.
-            cmd.CommandTimeout = 0;
-            cmd.CommandText = sql;
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            using (SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]))
+            {
+                conn.Open();
+                SqlCommand cmd = conn.CreateCommand();
+                // A timeout of 0 means the command waits without limit. The other methods use 1000
+                // seconds.
+                cmd.CommandTimeout = 0;
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+                conn.Close();
+            }
         }
         public static void ExecuteNonQuery(string sql, SqlCommand cmd)
 		{			
@@ -245,13 +253,15 @@ namespace  SolraDex.Dyxxgl.Data
 		/// <param name="sql"></param>
 		public static void ExecuteNonQueryInner(string sql)
 		{			
-			SqlConnection conn=new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]);			
-			conn.Open();
-			SqlCommand cmd=conn.CreateCommand();
-            cmd.CommandTimeout = 1000;
-			cmd.CommandText=sql;
-			cmd.ExecuteNonQuery();			
-			conn.Close();
+			using (SqlConnection conn=new SqlConnection(System.Configuration.ConfigurationManager.AppSettings["DBConStr"]))
+			{
+				conn.Open();
+				SqlCommand cmd=conn.CreateCommand();
+	            cmd.CommandTimeout = 1000;
+				cmd.CommandText=sql;
+				cmd.ExecuteNonQuery();			
+				conn.Close();
+			}
 		}
 
 		/// <summary>
@@ -319,17 +329,19 @@ namespace  SolraDex.Dyxxgl.Data
 			string constr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
 			try
 			{				
-				SqlConnection conn=new SqlConnection(constr);
+				using (SqlConnection conn=new SqlConnection(constr))
+				{
 				
-				conn.Open();	
-				SqlCommand cmd=conn.CreateCommand();
-				cmd.CommandText=sql;
-                cmd.CommandTimeout = 1000;
-				SqlDataAdapter da=new SqlDataAdapter(cmd);
-				DataSet ds=new DataSet();
-				da.Fill(ds);
-				rs=ds.Tables[0];
-				conn.Close();
+					conn.Open();	
+					SqlCommand cmd=conn.CreateCommand();
+					cmd.CommandText=sql;
+	                cmd.CommandTimeout = 1000;
+					SqlDataAdapter da=new SqlDataAdapter(cmd);
+					DataSet ds=new DataSet();
+					da.Fill(ds);
+					rs=ds.Tables[0];
+					conn.Close();
+				}
 			}
 			catch(Exception ex)
 			{				
@@ -414,16 +426,18 @@ namespace  SolraDex.Dyxxgl.Data
 			String constr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
 			try
 			{				
-				SqlConnection conn=new SqlConnection(constr);
-				conn.Open();
-				SqlCommand cmd=conn.CreateCommand();
-				cmd.CommandText=sql;
-                cmd.CommandTimeout = 1000;
-				SqlDataAdapter da=new SqlDataAdapter(cmd);
-				DataSet ds=new DataSet();
-				da.Fill(ds);
-				rs=ds.Tables[0];
-				conn.Close();
+				using (SqlConnection conn=new SqlConnection(constr))
+				{
+					conn.Open();
+					SqlCommand cmd=conn.CreateCommand();
+					cmd.CommandText=sql;
+	                cmd.CommandTimeout = 1000;
+					SqlDataAdapter da=new SqlDataAdapter(cmd);
+					DataSet ds=new DataSet();
+					da.Fill(ds);
+					rs=ds.Tables[0];
+					conn.Close();
+				}
 			}
 			catch(Exception ex)
 			{				
@@ -451,16 +465,18 @@ namespace  SolraDex.Dyxxgl.Data
             String constr = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
             try
             {
-                SqlConnection conn = new SqlConnection(constr);
-                conn.Open();
-                SqlCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                cmd.CommandTimeout = 1000;
-                SqlDataAdapter da = new SqlDataAdapter(cmd);
-                DataSet ds = new DataSet();
-                da.Fill(ds);
-                rs = ds.Tables[0];
-                conn.Close();
+                using (SqlConnection conn = new SqlConnection(constr))
+                {
+                    conn.Open();
+                    SqlCommand cmd = conn.CreateCommand();
+                    cmd.CommandText = sql;
+                    cmd.CommandTimeout = 1000;
+                    SqlDataAdapter da = new SqlDataAdapter(cmd);
+                    DataSet ds = new DataSet();
+                    da.Fill(ds);
+                    rs = ds.Tables[0];
+                    conn.Close();
+                }
             }
             catch (Exception ex)
             {
