@@ -88,12 +88,14 @@ namespace SolraDex.Daily.Data
         /// <param name="sql">SQL语句</param> 
         public static void ExecuteNonQuery(string sql)
         {
-            SqlConnection conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
-            conn.Open();
-            SqlCommand cmd = conn.CreateCommand();
-            cmd.CommandText = sql;
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            using (SqlConnection conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]))
+            {
+                conn.Open();
+                SqlCommand cmd = conn.CreateCommand();
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+                conn.Close();
+            }
         }
 
 
