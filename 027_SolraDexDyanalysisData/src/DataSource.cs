@@ -114,16 +114,17 @@ namespace SolraDex.Dyanalysis.Data
         public static void ExecuteNonQuery(String sql)
         {
             string strConn = System.Configuration.ConfigurationManager.AppSettings["DBConStr"];
-            SqlConnection conn = new SqlConnection(strConn);
-            conn.Open();
-            SqlCommand command = conn.CreateCommand();
-            // Zero means no time limit, so a long statement blocks this call until the server
-            // finishes.
-            command.CommandTimeout = 0;
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            // Reached only on success; if the command throws, the connection is left open.
-            conn.Close();
+            using (SqlConnection conn = new SqlConnection(strConn))
+            {
+                conn.Open();
+                SqlCommand command = conn.CreateCommand();
+                // Zero means no time limit, so a long statement blocks this call until the server
+                // finishes.
+                command.CommandTimeout = 0;
+                command.CommandText = sql;
+                command.ExecuteNonQuery();
+                conn.Close();
+            }
         }
         #endregion
 
