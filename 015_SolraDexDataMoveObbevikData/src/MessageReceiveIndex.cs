@@ -254,9 +254,9 @@ namespace SolraDex.DataMoveObbevik.Data
                 {
                     if ((dt.Rows[0]["systemid"].ToString() == "2000" || dt.Rows[0]["systemid"].ToString() == "1011"))
                     {
-                        // For systems 2000 and 1011, a receipt (msgtype 2) is marked done without
-                        // being processed.
-                        if (dt.Rows[0]["msgtype"].ToString().ToLower() == "2")
+                        // For systems 2000 and 1011, anything but a table-change message (msgtype 2)
+                        // is marked done without being processed.
+                        if (dt.Rows[0]["msgtype"].ToString().ToLower() != "2")
                         {
                             DataSource.ExecuteNonQuery("update message_index_r set state = 2 where msgid='" + dt.Rows[0]["msgid"].ToString() + "'");
                             return "true";
