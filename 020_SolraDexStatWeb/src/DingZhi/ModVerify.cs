@@ -299,8 +299,7 @@ namespace SolraDex.Stat.Web.DingZhi
         }
 
         /// <summary>
-        /// Digits-only test, ASCII '0' to '9' only. An empty string passes as numeric, which
-        /// G_IsChkLicit then catches through its int.Parse and round-trip check. A null string
+        /// Digits-only test, ASCII '0' to '9' only. An empty string is not numeric. A null string
         /// throws inside the loop and is turned into false by the catch.
         /// </summary>
         private bool IsNumeric(string number)
@@ -314,7 +313,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         return false;
                     }
                 }
-                return true;
+                return number.Length > 0;
             }
             catch
             {
@@ -337,8 +336,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 case CheckElement.EleTbl:
                     blTemp = false;
                     ss = "";
-                    // The Length < 4 test keeps int.Parse inside int range. An empty string passes
-                    // IsNumeric, so int.Parse("") throws FormatException out of this method.
+                    // The Length < 4 test keeps int.Parse inside int range.
                     if (IsNumeric(ChkStr) && ChkStr.Length < 4)
                     {
                         if (ChkStr == int.Parse(ChkStr).ToString())
@@ -379,8 +377,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         if (IsNumeric(ss) && ChkStr.Length < 4)
                         {
                             // The round-trip rejects leading zeros such as "N01". A bare "N"
-                            // leaves an empty number part, which is numeric by IsNumeric but makes
-                            // int.Parse throw.
+                            // leaves an empty number part, which IsNumeric refuses.
                             if (ss == int.Parse(ss).ToString())
                                 blTemp = true;
                             else
@@ -400,7 +397,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 case CheckElement.eleRow:
                     blTemp = false;
                     ss = "";
-                    if (IsNumeric(ChkStr) && ChkStr.Length > 0 && ChkStr.Length < 4)
+                    if (IsNumeric(ChkStr) && ChkStr.Length < 4)
                     {
                         if (ChkStr == int.Parse(ChkStr).ToString())
                             blTemp = true;
@@ -419,7 +416,7 @@ namespace SolraDex.Stat.Web.DingZhi
                 case CheckElement.eleCol:
                     blTemp = false;
                     ss = "";
-                    if (IsNumeric(ChkStr) && ChkStr.Length > 0 && ChkStr.Length < 4)
+                    if (IsNumeric(ChkStr) && ChkStr.Length < 4)
                     {
                         if (ChkStr == int.Parse(ChkStr).ToString())
                             blTemp = true;
