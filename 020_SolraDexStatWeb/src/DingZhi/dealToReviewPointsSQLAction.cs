@@ -143,7 +143,7 @@ namespace SolraDex.Stat.Web.DingZhi
 
                                 isAddToOne = true;
                             }
-                            comprsql += " left join stat_rptUnits u{1} on u{1}.uid=cmpU.lastUid and cmpU.lastCid='{0}' left join [Stat_RptData{0}] d{1} on d{1}.Uid = u{1}.uid and d{1}.tid = '{2}' and d{1}.relrid={3} and  d{1}.rowid={4} and d{1}.colid = {5} and cmpU.uid=@UID  ";
+                            comprsql += " left join stat_rptcompareunit cmpU{1} on cmpU{1}.uid=u.uid and cmpU{1}.lastCid='{0}' left join stat_rptUnits u{1} on u{1}.uid=cmpU{1}.lastUid left join [Stat_RptData{0}] d{1} on d{1}.Uid = u{1}.uid and d{1}.tid = '{2}' and d{1}.relrid={3} and  d{1}.rowid={4} and d{1}.colid = {5} and cmpU{1}.uid=@UID  ";
                             comprsql = string.Format(comprsql, Cid, i, TidArr[i], i_RelRid, i_RowId, i_ColId);
                         }
 
