@@ -47,7 +47,7 @@ namespace SolraDex.Stat.Web.DingZhi
 
                 try
                 {
-                    string strsql1 = sCheckContent1.Replace("\n\r", "  ").Replace("\n", "  ").Replace("\r", "  ");
+                    string strsql1 = sCheckContent1;
                     //获取SP名称
                     MatchCollection mc_sp = Regex.Matches(strsql1, @"CREATE\sPROCEDURE\s(\[dbo\])?\S?\[Stat_AutoData\w{8}\-\w{4}\-\w{4}\-\w{4}\-\w{12}\]", RegexOptions.IgnoreCase);
                     string sp_name = "";
