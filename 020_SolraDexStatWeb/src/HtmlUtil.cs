@@ -57,7 +57,7 @@ namespace SolraDex.Stat.Web
 
             string content = System.Text.Encoding.Default.GetString(buffer);
 
-            System.IO.StreamWriter writer = new System.IO.StreamWriter(fileStream);
+            System.IO.StreamWriter writer = new System.IO.StreamWriter(fileStream, System.Text.Encoding.GetEncoding("gb2312"));
             writer.Write(content);
             writer.Close();
 
