@@ -45,7 +45,13 @@ namespace SolraDex.Stat.Web.MeldaLin
                 + "AND A.UID IN(select uid from stat_rptunits_periods_r where pid ='" + System.Web.HttpContext.Current.Session["CurrentPid"] + "') " +
                 "order by uorder ";
             //默认改为第一个  //用户Uid
-            string strUid = DataSource.ExecuteQuery(searchSql).Rows[0]["Uid"]+"";
+            DataTable unitDt = DataSource.ExecuteQuery(searchSql);
+            if (unitDt.Rows.Count == 0)
+            {
+                context.Put("emessage", "当前期次没有报送单位");
+                return mapping.FindForward("success");
+            }
+            string strUid = unitDt.Rows[0]["Uid"]+"";
             string strCid = System.Web.HttpContext.Current.Session["CurrentPid"]+"";
             string Cidd = "";
             //如果没有上传文件,就提示
@@ -115,7 +121,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                     else if (name == "stat_rptunitrptrelate")
                                     {
                                         DataSet dataSet = new DataSet();
-                                        dataSet.ReadXml(myFileNames[i], XmlReadMode.ReadSchema);//ReadSchema还读取架构
+                                        dataSet.ReadXml(myFileNames[i], XmlReadMode.InferSchema);//InferSchema根据数据推断架构
                                         DataTable dataTable = dataSet.Tables[0];
                                         Cidd = dataTable.Rows[0]["Cid"]+"";
                                         myArrayList.Add(myFileNames[i]);
@@ -203,7 +209,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                             JbImportData.ImportOldDataClass jicl = new ImportOldDataClass();
                             string dsn ="Provider=SQLOLEDB.1;Persist Security Info=false;"+ conn.ConnectionString;//这里格式要求如此,否则会出错
                             string strdysj = strCid;
-                            string path = System.IO.Path.GetFullPath(files.FileName);
+                            string path = System.IO.Path.Combine(System.IO.Path.Combine(SolraDex.ezWeb.Constant.AppPath, "modules\\stat\\doc\\acceptData"), fileNameWithoutPath);
                             if (Cid == "")
                             {
                                 context.Put("emessage", "请选择模板");
@@ -213,7 +219,14 @@ namespace SolraDex.Stat.Web.MeldaLin
                             {
                                 try
                                 {
+                                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                                    files.SaveAs(path);
                                     bool Isimport = jicl.G_ImportData(ref strdysj, ref NodeId, ref systemID, ref Cid, ref dsn, ref path, ref strUid);
+                                    if (!Isimport)
+                                    {
+                                        context.Put("emessage", "数据接收失败");
+                                        return mapping.FindForward("success");
+                                    }
                                 }
                                 catch (Exception er)
                                 {
