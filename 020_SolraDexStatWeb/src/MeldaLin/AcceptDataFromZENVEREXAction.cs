@@ -19,6 +19,7 @@ namespace SolraDex.Stat.Web.MeldaLin
     {
         static ILog log4 = LogManager.GetLogger(typeof(AcceptDataFromZENVEREXAction));
 
+        [ThreadStatic]
         private static List<string> uidList;
 
         public AcceptDataFromZENVEREXAction()
@@ -127,7 +128,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     {
                         DataTable dtTemp = DataSource.ExecuteQuery(string.Format(" select dataSrc,flag from dbo.Stat_RptTemplatesExpDfn WHERE Tid = '{0}' and OrderId = {1}", TID, OrderId));
                         if (dtTemp == null || dtTemp.Rows.Count < 1)
-                            return dtPostil;
+                            continue;
                         string flag = dtTemp.Rows[0]["flag"].ToString().Trim();
                         string dataSrc = dtTemp.Rows[0]["dataSrc"].ToString().Trim();
                         if (!string.IsNullOrEmpty(dataSrc))
@@ -221,7 +222,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                         }
                                     }
                                 }
-                                return dtPostil;
+                                continue;
                             }
                             string[] tagAndCellId = dataSrc.Split('(');
                             //选择数据或文字计算赋值
@@ -256,7 +257,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                         DataSource.ExecuteNonQuery(string.Format(" Delete from [Stat_RptPostil{0}] where uid = '{1}' and tid = '{2}' and RelRid = {3} and RowId = {4} and ColId = {5}", CID, Uid, TID, RelRid, RowId, ColId));
                                     }
                                 }
-                                return dtPostil;
+                                continue;
                             }
                             else
                             {
@@ -327,7 +328,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                                                         int TimeY;
                                                         int TimeM;
                                                         int TimeD;
-                                                        if (int.TryParse(strTimeY, out TimeY) && int.TryParse(strTimeM, out TimeM) && int.TryParse(strTimeD, out TimeD))
+                                                        if (int.TryParse(strTimeY, out TimeY) && int.TryParse(strTimeM, out TimeM) && int.TryParse(strTimeD, out TimeD)
+                                                            && TimeY >= 1 && TimeM >= 1 && TimeM <= 12 && TimeD >= 1 && TimeD <= DateTime.DaysInMonth(TimeY, TimeM))
                                                         {
                                                             DateTime TimeMer = new DateTime(TimeY, TimeM, TimeD);
                                                             //抗战时间
@@ -391,7 +393,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                             }
                                         }
                                     }
-                                    return dtPostil;
+                                    continue;
                                 }
                             }
                         }
