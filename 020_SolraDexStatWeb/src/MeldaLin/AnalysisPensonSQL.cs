@@ -197,8 +197,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                 }
 
 
-                cdtStr = cdtStr + hjfh + _lc + (tmp[6] + "").Trim().TrimStart('\'').TrimEnd('\'').Replace("''", "'").Replace("&lt;", "<").Replace("&gt;/", ">");
-                sqlInfo = sqlInfo + hjfh1 + _lc + (tmp[7] + "").Trim().TrimStart('\'').TrimEnd('\'').Replace("''", "'").Replace("&lt;", "<").Replace("&gt;/", ">");
+                cdtStr = cdtStr + hjfh + _lc + (tmp[6] + "").Trim().TrimStart('\'').TrimEnd('\'').Replace("''", "'").Replace("&lt;", "<").Replace("&gt;", ">");
+                sqlInfo = sqlInfo + hjfh1 + _lc + (tmp[7] + "").Trim().TrimStart('\'').TrimEnd('\'').Replace("''", "'").Replace("&lt;", "<").Replace("&gt;", ">");
 
                 if (tmp[10].ToString().Trim().TrimStart('\'').TrimEnd('\'') == "2")
                 {
