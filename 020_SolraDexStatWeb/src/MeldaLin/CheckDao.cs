@@ -630,9 +630,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                                     arlSign = parser.ComStr2Arr(parser.GetOuterComputeExp(rightStr));
                                     for (int j = 0; j < arrRightComExp.Length; j++)//所有右公式数值拼接
                                     {
-                                        // The relrid resets to "1" for each term on this side. On
-                                        // the left side it is declared outside the loop and
-                                        // carries over between terms.
+                                        // The relrid resets to "1" for each term, as on the left
+                                        // side.
                                         string rightRelrid = "1";
                                         string addFlag = "+";
                                         string strExp = arrRightComExp[j];
@@ -786,14 +785,15 @@ namespace SolraDex.Stat.Web.MeldaLin
                                 if (leftStr.Split(',').Length != 1)
                                 {
                                     string leftTid = "";
-                                    // This relrid sits outside the term loop. A relrid read from
-                                    // one left term stays in effect for later left terms that have
-                                    // no third part.
+                                    // This relrid is declared outside the term loop but reset to
+                                    // "1" for each left term, so it does not carry over between
+                                    // terms.
                                     string leftRelrid = "1";
                                     string[] arrLeftComExp = parser.GetStrByComputeExp(leftStr);
                                     arlBSign = parser.ComStr2Arr(parser.GetOuterComputeExp(leftStr));
                                     for (int j = 0; j < arrLeftComExp.Length; j++)//所有左公式数值拼接
                                     {
+                                        leftRelrid = "1";
                                         string strExp = arrLeftComExp[j];
                                         string addFlag = "+";
                                         if (j != 0)
