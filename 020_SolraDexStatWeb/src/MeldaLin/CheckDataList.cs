@@ -57,6 +57,10 @@ namespace SolraDex.Stat.Web.MeldaLin
             if (dt_Template.Rows.Count == 0)
                 return mapping.FindForward(forward);
             GetInfo(persons, forward, dt_err, dt_Template);
+            if (persons != "" && "" + dt_Template.Rows[0]["GroupId"] == "A")
+            {
+                forward = "checkdatalistpage";
+            }
             DataView myview = dt_err.DefaultView;
             DataTable dtresult = myview.ToTable();
 
