@@ -52,7 +52,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
             List<Cell> cells = new List<Cell>();
             SolraDex.Stat.Web.Check.Parser myParser = new SolraDex.Stat.Web.Check.Parser();
             string DataTabName = "[Stat_RptData{0}]";
-            DataTabName = string.Format(DataTabName, Cid);
+            DataTabName = string.Format(DataTabName, Cid == null ? Cid : Cid.Replace("]", "]]"));
             string TempTabName = "[Stat_RptDataTemp]";
             string strSql = "Select tempU.name as [uname],tempT.name as [tname],tempU.Uid as [uid],tempT.Tid as [tid],D.relrid as [relrid],D.rowid as [rowid],D.colid as [colid],isnull(cast(D.Val as numeric(38,8))/power(10,D.V_Type),0) as dVal,isnull(cast(T.Val as numeric(38,8))/power(10,T.V_Type),0) as tVal from {0} D inner join Stat_rptTemplates tempT on tempT.tid=D.tid inner join Stat_rptUnits tempU on tempU.uid=D.uid left join {1} T on D.uid=T.uid and D.tid=T.tid and D.relrid=T.relrid and D.rowid=T.rowid and D.colid=T.colid where D.Uid = '{2}' and isnull(cast(D.Val as numeric(38,8))/power(10,D.V_Type),0)<>isnull(cast(T.Val as numeric(38,8))/power(10,T.V_Type),0) union " +
                 " Select tempU.name as [uname],tempT.name as [tname],tempU.Uid as [uid],tempT.Tid as [tid],T.relrid as [relrid],T.rowid as [rowid],T.colid as [colid],isnull(cast(D.Val as numeric(38,8))/power(10,D.V_Type),0) as dVal,isnull(cast(T.Val as numeric(38,8))/power(10,T.V_Type),0) as tVal " +
@@ -71,8 +71,8 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                     cell.T = linqI1["tid"].ToString();
                     cell.Tname = linqI1["tname"].ToString();
                     cell.Uname = linqI1["uname"].ToString();
-                    cell.V1 = Convert.ToInt32(linqI1["dVal"]).ToString();
-                     cell.V2 = Convert.ToInt32(linqI1["tVal"]).ToString();
+                    cell.V1 = Convert.ToDecimal(linqI1["dVal"]).ToString("0.############################");
+                     cell.V2 = Convert.ToDecimal(linqI1["tVal"]).ToString("0.############################");
                     cells.Add(cell);
                 }
             }
