@@ -192,7 +192,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                     defaultType = int.Parse(dt1.Rows[0]["intType"].ToString());
 
                 strSql = "insert into " + tblName + " (Uid,Tid,RelRid,RowId,ColId,Val,v_Type) " +
-                                "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + defaultType + " -  v_type))) ," + defaultType +
+                                "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + defaultType + " -  isnull(v_type,0)))) ," + defaultType +
                                 " from [Stat_RptData" + cid + "] where " + strFilter + " group by tid,RelRid,RowId,ColId";
 
                 DataSource.ExecuteNonQuery(strSql);
@@ -306,7 +306,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                         defaultType = int.Parse(dt1.Rows[0]["intType"].ToString());
 
                     strSql = "insert into " + tblName + " (Uid,Tid,RelRid,RowId,ColId,Val,v_Type) " +
-                                    "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + defaultType + " -  v_type))) ," + defaultType +
+                                    "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + defaultType + " -  isnull(v_type,0)))) ," + defaultType +
                                     " from [Stat_RptData" + cid + "] where " + strFilter + " group by tid,RelRid,RowId,ColId";
                     DataSource.ExecuteNonQuery(strSql);
 
@@ -416,7 +416,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                     intMaxDataType = int.Parse(dt.Rows[0]["intType"].ToString());
 
                 strSql = "insert into " + tblName + " (Uid,Tid,RelRid,RowId,ColId,Val,v_Type) " +
-                                "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + intMaxDataType + " -  v_type))) ," + intMaxDataType +
+                                "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + intMaxDataType + " -  isnull(v_type,0)))) ," + intMaxDataType +
                                 " from [Stat_RptData" + cid + "] where " + strFilter + " group by tid,RelRid,RowId,ColId";
                 DataSource.ExecuteNonQuery(strSql);
                 ComUtil myCom = new ComUtil();
@@ -514,7 +514,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                         intMaxDataType = int.Parse(dt.Rows[0]["intType"].ToString());
 
                     strSql = "insert into " + tblName + " (Uid,Tid,RelRid,RowId,ColId,Val,v_Type) " +
-                                    "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + intMaxDataType + " -  v_type))) ," + intMaxDataType +
+                                    "select '" + uid + "',tid,RelRid,RowId,ColId,sum(Val * power(10,(" + intMaxDataType + " -  isnull(v_type,0)))) ," + intMaxDataType +
                                     " from [Stat_RptData" + cid + "] where " + strFilter + " group by tid,RelRid,RowId,ColId";
                     DataSource.ExecuteNonQuery(strSql);
                 }
@@ -703,7 +703,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Collect
                         if (!(thatVal.IndexOf("#") == -1))
                         {
                             tmpStr = thatVal.Substring(0, thatVal.IndexOf("#"));
-                            strVal = thatVal.Replace(tmpStr, row["unitName"].ToString());
+                            strVal = tmpStr == "" ? row["unitName"].ToString() + thatVal : thatVal.Replace(tmpStr, row["unitName"].ToString());
                         }
                         else
                             strVal = row["unitName"].ToString() + "#" + thatVal;
