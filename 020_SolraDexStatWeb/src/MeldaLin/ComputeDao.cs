@@ -120,8 +120,7 @@ namespace SolraDex.Stat.Web.MeldaLin{
                         }
                         if (Regex.IsMatch(currightpart1, @"^\[") && Regex.IsMatch(currightpart1, @"\]$"))
                         {
-                            // The relrid carries over between terms. A term with no N or W prefix
-                            // reuses the value set by an earlier term in this loop.
+                            // The relrid is set per term. A term with no N or W prefix uses 1.
                             string curextrelrid = "1";
                             string[] computeinfos = parser.GetStrByComputeExp(currightpart1);
 
@@ -133,6 +132,7 @@ namespace SolraDex.Stat.Web.MeldaLin{
                             for (int k = 0; k < computeinfos.Length; k++)
                             {
                                 string curextrtid = tid;
+                                curextrelrid = "1";
                                 string curunitformula = computeinfos[k];
                                 curunitformula = parser.RemoveMidBracket(curunitformula);
                                 // A four-part term carries its own tid. Terms with other part
