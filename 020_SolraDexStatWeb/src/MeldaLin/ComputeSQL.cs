@@ -24,7 +24,7 @@ namespace SolraDex.Stat.Web.MeldaLin
             ArrayList rtList = new ArrayList();
             Parser parser = new Parser();
 
-            string strSql = @"select * from [Stat_RptCellSQL] where tid='" + tid + "'";
+            string strSql = @"select * from [Stat_RptCellSQL] where tid='" + tid.Replace("'", "''") + "'";
             DataTable dtRptCellSql = DataSource.ExecuteQuery(strSql);
 
             string strFormula = ComputeFomulaSource;
@@ -308,6 +308,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                         else
                                         {
                                             strCBSQL1 = "";
+                                            strArrayTemp = "";
                                             break;
                                         }
 
