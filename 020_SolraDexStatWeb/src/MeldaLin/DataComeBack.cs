@@ -51,7 +51,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 
             try
             {
-                string tempFormName = nodeID + "_" + systemID + "_" + Guid.NewGuid() + ".mdb";
+                string tempFormName = Path.GetFileName(nodeID) + "_" + systemID + "_" + Guid.NewGuid() + ".mdb";
                 string fileDir = global::SolraDex.ezWeb.Constant.AppPath + "modules\\stat\\doc\\datacomeback";
 
                 if (!Directory.Exists(fileDir))
