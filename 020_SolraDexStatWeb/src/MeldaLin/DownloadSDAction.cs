@@ -114,9 +114,9 @@ namespace SolraDex.Stat.Web.MeldaLin
                 // submit to it. The trailing "or A.uid=" adds the unit itself, so the caller's
                 // alias must be A.
                 childUIDstr = "(  select u.uid from STAT_RPTUNITS as u " +
-                   " inner join Stat_RptUnits_Hiber as H on U.uid=H.dmcod and H.dmparentcod='" + filename + "' " +
+                   " left join Stat_RptUnits_Hiber as H on U.uid=H.dmcod and H.dmparentcod='" + filename + "' " +
                    " left join Stat_RptUnitSubmit on Stat_RptUnitSubmit.uid = U.uid " +
-                   " where U.uid in (select uid from Stat_RptUnits_Periods_R " +
+                   " where H.dmcod is not null and U.uid in (select uid from Stat_RptUnits_Periods_R " +
                    " where pid ='" + pid + "' ) " +
                  " or U.uid in (select uid from Stat_RptUnitSubmit as B where B.submitUid='" + filename + "' ) " +//获取所填报的上级单位
                    " ) or A.uid='" + filename + "'";
