@@ -25,7 +25,7 @@ namespace SolraDex.Stat.Web.MeldaLin.GanBu
             string Uid = "";
             if (request["name"] != null) Name = request["name"].Replace("'", "''");
             if (request["RptName"] != null) RptName = request["RptName"].Replace("'", "''");
-            if (request["UnitType"] != null) RptName = request["UnitType"].Replace("'", "''");
+            if (request["UnitType"] != null && request["RptName"] == null) RptName = request["UnitType"].Replace("'", "''");
             if (request["Uid"] != null) Uid = request["Uid"].Replace("'", "''");
 
             string sql = "";
