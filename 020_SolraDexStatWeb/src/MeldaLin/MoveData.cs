@@ -25,6 +25,8 @@ namespace SolraDex.Stat.Web.MeldaLin
 
         private string SQLFieldSection = "";
         private string SQLValueSection = "";
+        private object checkedFieldValue = null;
+        private string checkedErrDes = "";
 
         private string strConvertGrpTbl = "Stat_RptGroups_ConvertTable_party";
         private string strConvertCatalogTbl = "Stat_RptYears_ConvertTable_party";
@@ -126,7 +128,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     if (DataSource.ExecuteQuery(strSql).Rows.Count > 0)
                     {
                         strSql = "delete from stat_RptUnits where uid in " +
-                                    "(select uid from stat_RptUnits_Periods_R where pid in " +
+                                    "(select uid from stat_RptUnits_Periods_R where nodeid='" + NodeId + "' and pid in " +
                                     "(select pid from stat_RptPeriodsCatalog_R where cid in " +
                                     "(select cid from stat_RptCatalog where cid='" + cid + "')))";
 
@@ -879,7 +881,9 @@ namespace SolraDex.Stat.Web.MeldaLin
                                     //在截取字段的值之前判断目标字段的长度是否比赋值字段的长度要小，如果不小，则截取
                                     object objToUpdate = drow[strFieldName];
                                     checkFieldPrecision(htFieldType.GetByIndex(htFieldType.IndexOfKey(strFieldName)).ToString(), strFieldName, objToUpdate, long.Parse(htFieldPrec.GetByIndex(htFieldPrec.IndexOfKey(strFieldName)).ToString()), strErrDes);
-                                    this.EncapInsertSql(htFieldType.GetByIndex(htFieldType.IndexOfKey(strFieldName)).ToString(), strFieldName, objToUpdate.ToString(), this.SQLFieldSection, this.SQLValueSection);
+                                    objToUpdate = checkedFieldValue;
+                                    strErrDes = checkedErrDes;
+                                    this.EncapInsertSql(htFieldType.GetByIndex(htFieldType.IndexOfKey(strFieldName)).ToString(), strFieldName, objToUpdate is byte[] ? "0x" + BitConverter.ToString((byte[])objToUpdate).Replace("-", "") : objToUpdate.ToString(), this.SQLFieldSection, this.SQLValueSection);
                                     if (!strErrDes.Equals(""))
                                     {
                                         logerr("字段的值被截断!**dafaultwritedesdb2**" + "\r\n" + "新库中信息集:" + strTable + "信息项:" + htFieldType.GetByIndex(htFieldType.IndexOfKey(strFieldName)).ToString());
@@ -992,14 +996,14 @@ namespace SolraDex.Stat.Web.MeldaLin
                         }
 
 
-                        sdr = this.ExecuteQuery(sqlOld, this.Conn_New);
-                        if (sdr.Rows.Count != 1)
+                        DataTable cdr = this.ExecuteQuery(sqlOld, this.Conn_New);
+                        if (cdr.Rows.Count != 1)
                         {
-                            logerr(sqlOld + " 应该查出单记录，现在有**defaultwrite**:" + sdr.Rows.Count);
+                            logerr(sqlOld + " 应该查出单记录，现在有**defaultwrite**:" + cdr.Rows.Count);
                         }
                         else
                         {
-                            strGN = sdr.Rows[0]["newcid"].ToString();
+                            strGN = cdr.Rows[0]["newcid"].ToString();
                         }
 
                         if (strGN == "")
@@ -1051,6 +1055,8 @@ namespace SolraDex.Stat.Web.MeldaLin
         private void checkFieldPrecision(string fieldtype, string fieldName, Object fieldValue, long FieldPrec, string ErrDes)
         {
             //检查插入目标数据库后的字段的数据值是否和原字段的值相同
+            checkedFieldValue = fieldValue;
+            checkedErrDes = ErrDes;
 
             switch (fieldtype.ToLower())
             {
@@ -1063,6 +1069,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                         ErrDes = "原值为:" + fieldValue;
                         fieldValue = fieldValue.ToString().Substring(0, int.Parse(FieldPrec.ToString()));
                         ErrDes += ";截断后的值为:" + fieldValue;
+                        checkedFieldValue = fieldValue;
+                        checkedErrDes = ErrDes;
                     }
                     return;
 
@@ -1072,6 +1080,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                         ErrDes = "原值为:" + fieldValue;
                         fieldValue = fieldValue.ToString().Substring(0, int.Parse(FieldPrec.ToString()));
                         ErrDes += ";截断后的值为:" + fieldValue;
+                        checkedFieldValue = fieldValue;
+                        checkedErrDes = ErrDes;
                     }
                     return;
 
@@ -1081,6 +1091,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                         ErrDes = "原值为:" + fieldValue;
                         fieldValue = fieldValue.ToString().Substring(0, int.Parse(FieldPrec.ToString()));
                         ErrDes += ";截断后的值为:" + fieldValue;
+                        checkedFieldValue = fieldValue;
+                        checkedErrDes = ErrDes;
                     }
                     return;
 
@@ -1090,6 +1102,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                         ErrDes = "原值为:" + fieldValue;
                         fieldValue = fieldValue.ToString().Substring(0, int.Parse(FieldPrec.ToString()));
                         ErrDes += ";截断后的值为:" + fieldValue;
+                        checkedFieldValue = fieldValue;
+                        checkedErrDes = ErrDes;
                     }
                     return;
 
@@ -1304,6 +1318,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                 {
                                     Exception e = new Exception();
                                     e.Data["CustomError"] = "执行sql查询" + oldViewName + "时没有找到对应的上级单位";
+                                    throw e;
 
                                 }
                             }
@@ -1336,7 +1351,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 
                         for (int i = m_dm; i > 0; i += -1)
                         {
-                            szSQL = "select * from Stat_RptUnits_Hiber where dmcod = '" + m_ParentCN + "' and dmparentlev= " + m_dm;
+                            szSQL = "select * from Stat_RptUnits_Hiber where dmcod = '" + m_ParentCN + "' and dmparentlev= " + i;
 
                             tempRS = this.ExecuteQuery(szSQL, Conn_New);
 
@@ -1575,7 +1590,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     break;
                 case "datetime":
                     this.SQLFieldSection = appendFieldList(FieldSection, fieldName);
-                    if (fieldValue.GetType().ToString().ToLower().Equals("datetime"))
+                    if (!fieldValue.Trim().Equals(""))
                     {
                         this.SQLValueSection = appendValueList(ValueSection, "'" + fieldValue.ToString() + "'");
                     }
@@ -1594,7 +1609,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     break;
                 case "smalldatetime":
                     this.SQLFieldSection = appendFieldList(FieldSection, fieldName);
-                    if (fieldValue.GetType().ToString().ToLower().Equals("smalldatetime"))
+                    if (!fieldValue.Trim().Equals(""))
                     {
                         this.SQLValueSection = appendValueList(ValueSection, "'" + fieldValue.ToString() + "'");
                     }
@@ -1685,7 +1700,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     break;
                 case "bit":
                         this.SQLFieldSection = appendFieldList(FieldSection, fieldName);
-                        if (fieldValue.Trim().Equals(""))
+                        if (!fieldValue.Trim().Equals(""))
                         {
                             if (fieldValue.GetType().ToString().Equals("int"))
                             {
@@ -1711,7 +1726,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     break;
                 case "binary":
                     this.SQLFieldSection = appendFieldList(FieldSection, fieldName);
-                    if (fieldValue.Trim().Equals(""))
+                    if (!fieldValue.Trim().Equals(""))
                     {
                         this.SQLValueSection = appendValueList(ValueSection, fieldValue);
                     }
@@ -1722,7 +1737,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     break;
                 case "image":
                     this.SQLFieldSection = appendFieldList(FieldSection, fieldName);
-                    if (fieldValue.Trim().Equals(""))
+                    if (!fieldValue.Trim().Equals(""))
                     {
                         this.SQLValueSection = appendValueList(ValueSection, fieldValue);
                     }
@@ -1746,7 +1761,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     }
                     else
                     {
-                        this.SQLValueSection = appendValueList(ValueSection, "Null");
+                        this.SQLValueSection = appendValueList(ValueSection, ToSqlNumber(fieldValue));
 
                     }
                     break;
