@@ -176,6 +176,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 			context.Put("systemID",systemID);	
 
 			context.Put("checkList",cl);
+			context.Put("ErrorDescription",ErrorDescription);
 			return mapping.FindForward("success");
 		}
 
