@@ -210,7 +210,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Postil
                             FROM {0} 
                             WHERE uid = '{1}' AND tid = '{2}' 
                             AND relrid = {3} AND rowid = {4} AND colid = {5} 
-                            AND NOT EXISTS(SELECT 1 FROM Stat_RptTemplatesExpDfn WHERE Tid = '{2}' AND flag <> 5 AND dataSrc LIKE '%{6}%')";
+                            AND NOT EXISTS(SELECT 1 FROM Stat_RptTemplatesExpDfn WHERE Tid = '{2}' AND flag <> 5 AND dataSrc LIKE '%({6})%')";
                             getexpsql = string.Format(getexpsql, dataTblName, uid, tid, "'" + SqlText(arr[0]) + "'", "'" + SqlText(arr[1]) + "'", "'" + SqlText(arr[2]) + "'", SqlText(mapSrc));
                             DataTable dtExp = DataSource.ExecuteQuery(getexpsql);
 
@@ -277,7 +277,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Postil
                             FROM {0} 
                             WHERE uid = '{1}' AND tid = '{2}' 
                             AND relrid = {3} AND rowid = {4} AND colid = {5} 
-                            AND NOT EXISTS(SELECT 1 FROM Stat_RptTemplatesExpDfn WHERE Tid = '{2}' AND flag <> 5 AND dataSrc LIKE '%{6}%')";
+                            AND NOT EXISTS(SELECT 1 FROM Stat_RptTemplatesExpDfn WHERE Tid = '{2}' AND flag <> 5 AND dataSrc LIKE '%({6})%')";
                             getexpsql = string.Format(getexpsql, dataTblName, uid, tid, "'" + SqlText(arr[0]) + "'", "'" + SqlText(arr[1]) + "'", "'" + SqlText(arr[2]) + "'", SqlText(mapSrc));
                             DataTable dtExp = DataSource.ExecuteQuery(getexpsql);
 
