@@ -23,7 +23,12 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
               
                 string serverDir = Path.Combine(zipPath, "报表Excel");
                 serverDir = Path.Combine(serverDir, HttpContext.Current.Session["user_id"] + "");
+                string userDir = Path.GetFullPath(serverDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 serverDir = Path.Combine(serverDir, dirName);
+                if (!Path.GetFullPath(serverDir).StartsWith(userDir, StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new ArgumentException("dirName");
+                }
 
                 //压缩文件名；
                string zipFileName = serverDir.TrimEnd(new char[] { '\\', ' ' }) + ".zip";
