@@ -70,7 +70,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                         for(int k = 0;k< tidsList.Length;k++)
                         {
                             string tmpTid = tidsList[k];
-                            if (tmpTid != "")
+                            if (tmpTid != "" && tmpTid.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0 && !tmpTid.Contains(".."))
                             {
                                 coverPath = Constant.AppPath + "modules\\Stat\\doc\\temp\\" + tidsList[k] + ".cll";
                                 dlgCoverAction.keepCellFileExist(coverPath, tidsList[k]);
