@@ -61,6 +61,10 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                 }
                 form.Ctx.Put("pathsStr", pathsStr);
                 //取封面路径
+                if (!IsPlainName(theCid) || !IsPlainName(theGid))
+                {
+                    throw new ArgumentException("Invalid cover id.");
+                }
                 string coverPath = Constant.AppPath + "modules\\Stat\\doc\\CoverTemp\\" + theCid + ".cll";
                 dlgCoverAction.keepCellFileExist(coverPath, theCid);
                 //取组号封面ID
@@ -73,6 +77,11 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                 form.Ctx.Put("exception", ex);
             }
             return mapping.FindForward("success");
+        }
+
+        private static bool IsPlainName(string value)
+        {
+            return value.IndexOfAny(new[] { '/', '\\' }) < 0 && value != "." && value != "..";
         }
 
         private static string SqlText(string value)
