@@ -58,6 +58,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                     sql = "select utr.Tid,convert(int,(case charindex('-',t.cmpodr) when  0 then t.cmpodr else left(t.cmpodr,charindex('-',t.cmpodr)-1) end)) as orderid,t.cmpodr as orderid2 from dbo.Stat_RptUnitRptRelate utr inner join Stat_RptTemplates t on t.tid=utr.tid where utr.uid='{0}' and utr.cid='{1}' and utr.gid='{2}' order by orderid,orderid2";
                     sql = string.Format(sql, SqlText(theUid), SqlText(theCid), SqlText(theGid));
                     DataTable dt = DataSource.ExecuteQuery(sql);
+                    pathsStr = string.Join("|", dt.Rows.Cast<DataRow>().Select(r => string.Concat(r["Tid"])).ToArray());
                     string openXls = "";
                     if (dt.Rows.Count > 0)
                     {
@@ -356,7 +357,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                                                         preRowId = rowId;
                                                     }
 
-                                                    singleWorksheet += "<Cell Index='" + tmpColId + "'><Data Type='String'>" + vals[v] + "</Data></Cell>";
+                                                    singleWorksheet += "<Cell Index='" + tmpColId + "'><Data Type='String'>" + System.Security.SecurityElement.Escape(vals[v]) + "</Data></Cell>";
 
                                                 }
                                             }
