@@ -108,7 +108,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                     //将资料中的封面按照所属于的组插入表Stat_RptDscCoverDfn
                     try
                     {
-                        DataSource.ExecuteNonQuery(@"INSERT INTO dbo.Stat_RptDscCoverDfn   ( Cid , Gid , Title1 , Title2 , scope , Unit1 , Unit2 , Time1 , Time2 , CmtTime , Secret )  select Cid , Gid , Title1+'说明' , Title2 , scope , Unit1 , Unit2 , Time1 , Time2 , CmtTime , Secret   from dbo.Stat_RptCoverDfn WHERE Cid NOT IN (SELECT Cover.Cid FROM dbo.Stat_RptCoverDfn Cover INNER JOIN Stat_RptDscCoverDfn DscCover ON DscCover.Cid = Cover.Cid AND DscCover.Gid = Cover.Gid) AND Gid NOT IN (SELECT Cover.Gid FROM dbo.Stat_RptCoverDfn Cover INNER JOIN Stat_RptDscCoverDfn DscCover ON DscCover.Cid = Cover.Cid AND DscCover.Gid = Cover.Gid)");
+                        DataSource.ExecuteNonQuery(@"INSERT INTO dbo.Stat_RptDscCoverDfn   ( Cid , Gid , Title1 , Title2 , scope , Unit1 , Unit2 , Time1 , Time2 , CmtTime , Secret )  select Cover.Cid , Cover.Gid , Cover.Title1+'说明' , Cover.Title2 , Cover.scope , Cover.Unit1 , Cover.Unit2 , Cover.Time1 , Cover.Time2 , Cover.CmtTime , Cover.Secret   from dbo.Stat_RptCoverDfn Cover WHERE NOT EXISTS (SELECT 1 FROM Stat_RptDscCoverDfn DscCover WHERE DscCover.Cid = Cover.Cid AND DscCover.Gid = Cover.Gid)");
                         string Cids = _Cids.Split('|').Length != 0 ? _Cids.Split('|')[0] : Guid.Empty.ToString();
                         string Uid = _Uids.Split('|').Length != 0 ? _Uids.Split('|')[0] : Guid.Empty.ToString();
                         if (Cids.Length == Guid.Empty.ToString().Length && Uid.Length == Guid.Empty.ToString().Length)
