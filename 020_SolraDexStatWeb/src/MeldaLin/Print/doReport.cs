@@ -111,7 +111,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                 {
                     string strrr = pathssplit[i];
 
-                    if (gidstr.IndexOf(strrr) > -1)
+                    if (strrr != "" && Array.IndexOf(gidstr.Split(','), strrr) > -1)
                     {
                         if (words == "")
                         {
@@ -123,7 +123,7 @@ namespace SolraDex.Stat.Web.MeldaLin.Print
                         }
                         count++;
                     }
-                    if (strrr != "")
+                    if (strrr != "" && strrr.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && strrr.IndexOf("..") < 0)
                     {
                         templateCoverpath = SolraDex.ezWeb.Constant.AppPath + "modules\\Stat\\doc\\temp\\" + pathssplit[i] + ".cll";
                         dlgCoverAction.keepCellFileExist(templateCoverpath, pathssplit[i]);
