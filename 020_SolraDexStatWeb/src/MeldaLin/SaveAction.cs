@@ -143,6 +143,8 @@ namespace SolraDex.Stat.Web.MeldaLin
             /// </summary>
             public void SynTotalTemplate()
             {
+                try
+                {
                 // Finds each distinct non-empty parent tid that lists this cid and tid.
                 string sql = "select distinct ParentTid as ptid from " +
                     "Stat_RptCatalogTid where cid='{0}' and " +
@@ -168,6 +170,10 @@ namespace SolraDex.Stat.Web.MeldaLin
                         string msg = ad.GenByUidTid(SystemID, NodeID, PUID,
                             PCID, ptid, PPID, PGID);
                     }
+                }
+                }
+                catch (System.Exception)
+                {
                 }
             }
         }
