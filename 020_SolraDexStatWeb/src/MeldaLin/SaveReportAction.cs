@@ -31,6 +31,8 @@ namespace SolraDex.Stat.Web.MeldaLin
 				{
 					string sql = "select gid from Stat_RptTemplates where tid='" + s + "'";
 					DataTable dt = DataSource.ExecuteQuery(sql);
+					if (dt.Rows.Count == 0)
+						continue;
 					string gid = dt.Rows[0][0].ToString();
 					string sql1 = "select * from Stat_RptUnitRptRelate where uid='" + uid + "' and gid='" + gid + "'";
 					DataTable dt1 = DataSource.ExecuteQuery(sql1);
@@ -45,9 +47,9 @@ namespace SolraDex.Stat.Web.MeldaLin
 				{
 					string sql = "select gid from Stat_RptTemplates where tid='" + s + "'";
 						DataTable dt = DataSource.ExecuteQuery(sql);
-					string gid = dt.Rows[0][0].ToString();
 					if(dt.Rows.Count > 0)
 					{
+						string gid = dt.Rows[0][0].ToString();
 						string ss = "insert into Stat_RptUnitRptRelate values('" + uid + "','" + cid + "','" + gid + "','" + s + "','')";
 						DataSource.ExecuteNonQuery(ss);
 					}
