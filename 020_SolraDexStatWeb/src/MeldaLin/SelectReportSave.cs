@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Collections.Generic;
 using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using System.Web;
@@ -42,14 +43,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                 }
                 else
                 {
-                    //先删除
-                    sql = @"delete from Stat_RptUnitRptRelate where Uid='{0}'";
-                    sql = string.Format(sql, Uid.Replace("'", "''"));
-
-                    DataSource.ExecuteNonQuery(sql);
-
-                    //再保存
-                    string[] array = CGTIDs.Split(cFenHao);
+                    List<string> inserts = new List<string>();
+                    string[] array = CGTIDs.Split(new char[] { cFenHao }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string item in array)
                     {
                         string[] array1 = item.Split(cDouHao);
@@ -59,17 +54,34 @@ namespace SolraDex.Stat.Web.MeldaLin
 
                         sql = @"select cmpodr from stat_rptTemplates where tid='{0}'";
                         sql = string.Format(sql, Tid.Replace("'", "''"));
-                        string orderid = DataSource.ExecuteScalar(sql).ToString();
+                        object orderObj = DataSource.ExecuteScalar(sql);
+                        if (orderObj == null)
+                        {
+                            throw new Exception("模板不存在:" + Tid);
+                        }
+                        string orderid = orderObj.ToString();
 
 
                         //Uid, Cid, Gid, Tid, order
                         sql = @"insert into Stat_RptUnitRptRelate (Uid, Cid, Gid, Tid, orderid) values ('{0}', '{1}', '{2}', '{3}', '{4}')";
                         sql = string.Format(sql, Uid.Replace("'", "''"), Cid.Replace("'", "''"), Gid.Replace("'", "''"), Tid.Replace("'", "''"), orderid.Replace("'", "''"));
 
-                        DataSource.ExecuteNonQuery(sql);
+                        inserts.Add(sql);
                
                     }
                     
+                    //先删除
+                    sql = @"delete from Stat_RptUnitRptRelate where Uid='{0}'";
+                    sql = string.Format(sql, Uid.Replace("'", "''"));
+
+                    DataSource.ExecuteNonQuery(sql);
+
+                    //再保存
+                    foreach (string insertSql in inserts)
+                    {
+                        DataSource.ExecuteNonQuery(insertSql);
+                    }
+
                     form.Ctx.Put("result", "保存成功");
                 }
 
