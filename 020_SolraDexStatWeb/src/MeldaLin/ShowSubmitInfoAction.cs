@@ -76,7 +76,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                                     + " on B.tid = A.tid left join Stat_RptGroups as G on G.gid = B.gid left join " + tblCheckState + "  as C on C.tid = A.Tid  and C.uid ='" + uid.Replace("'", "''") + "' "
                                     + " left join Stat_RptCheckStateDesc as D on D.state = C.state where B.uid='" + uid.Replace("'", "''") + "'and B.cid ='" + (cid ?? "").Replace("'", "''") + "'and isnull(C.State,0) in (0,1,2) order by order1,order2";
             DataTable messDt = DataSource.ExecuteQuery(sqlMessDt);
-            if (dtParnetId.Rows[0]["ParentID"].ToString() == "00000000-0000-0000-0000-000000000000")
+            if (dtParnetId.Rows.Count > 0 && dtParnetId.Rows[0]["ParentID"].ToString() == "00000000-0000-0000-0000-000000000000")
             {
                 isParentUnit = "false";
                 message = "请选择上级" + nodeName + "报送数据";
