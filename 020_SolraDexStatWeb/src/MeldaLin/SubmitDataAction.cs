@@ -155,6 +155,12 @@ namespace SolraDex.Stat.Web.MeldaLin
 						{
 							nextState = check1.Rows[0]["State"] + "";
 						}
+						if (nextState == "3" || nextState == "4")
+						{
+							form.Ctx.Put("retmessage","数据审核中不能上报");
+							form.Ctx.Put("isParentUnit",isParentUnit);
+							return mapping.FindForward("success");
+						}
 						
                         string sqld = "DELETE FROM Stat_RptUnitSubmit where uid ='" + cid + "' and cid ='" + pid + "' and submituid ='" + Uid + "'";
 
