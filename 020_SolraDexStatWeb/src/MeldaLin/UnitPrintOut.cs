@@ -123,9 +123,10 @@ namespace SolraDex.Stat.Web.MeldaLin
 					fieldName = dr["fldname"].ToString();
 					if(fieldName.Length>7&&fieldName.Substring(0,7) == "Address")
 					{
-						if (s.Length != 0 && s.Length<5)
+						int addrIndex = Convert.ToInt32(fieldName.Substring(Convert.ToInt32(fieldName.Length)-1, 1))-1;
+						if (addrIndex >= 0 && addrIndex < s.Length)
 						{
-							cell.TheValue = s[Convert.ToInt32(fieldName.Substring(Convert.ToInt32(fieldName.Length)-1, 1))-1];
+							cell.TheValue = s[addrIndex];
 						}
 						else
 						{
