@@ -77,20 +77,17 @@ namespace SolraDex.Stat.Web.MeldaLin.keyReviewPoints
                             string IsUname = rptRC.Rows[j]["isUname"].ToString();
                             if (IsUname == "True" && String.IsNullOrEmpty(rptRC.Rows[j][3].ToString()))
                             {
-                                sql_1 = sql_1 + "select {0} as Row,{1} as Col,'{2}' as val|";
-                                sql_1 = string.Format(sql_1, row, col, str_unit_name_array[i].Replace("'", "''"));
+                                sql_1 = sql_1 + string.Format("select {0} as Row,{1} as Col,'{2}' as val|", row, col, str_unit_name_array[i].Replace("'", "''"));
                             }
                             else if (rptRC.Rows[j][3].ToString() != "")///查询语句不为空，拼接语句
                             {
                                 query_sql = rptRC.Rows[j][3].ToString();
                                 query_sql = query_sql.Replace("@UID", str_unit_0);
-                                sql_1 = sql_1 + "select {0} as Row,{1} as Col,CONVERT(Nvarchar(10),({2})) as val|";
-                                sql_1 = string.Format(sql_1, row, col, query_sql);
+                                sql_1 = sql_1 + string.Format("select {0} as Row,{1} as Col,CONVERT(Nvarchar(10),({2})) as val|", row, col, query_sql);
                             }
                             else ///查询语句为空，返回空值
                             {
-                                sql_1 = sql_1 + "select {0} as Row,{1} as Col,'{2}' as val|";
-                                sql_1 = string.Format(sql_1, row, col, "");
+                                sql_1 = sql_1 + string.Format("select {0} as Row,{1} as Col,'{2}' as val|", row, col, "");
                             }
                         }
                     }
