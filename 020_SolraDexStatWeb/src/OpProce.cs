@@ -60,10 +60,12 @@ namespace SolraDex.Stat.Web
             }
             try
             {
-                DataSource.ExecuteNonQuery(s);
+                if (s != "")
+                    DataSource.ExecuteNonQuery(s);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -101,7 +103,7 @@ namespace SolraDex.Stat.Web
                                                 SELECT DISTINCT
                                                     CAST({0} AS VARCHAR(36)) AS {0}
                                                 INTO     [#Stat_TemplateTable]
-                                                FROM     [{1}]
+                                                FROM     {1}
                                                 {2}
                                                 ";
             string data_Pid = "";
@@ -145,7 +147,8 @@ namespace SolraDex.Stat.Web
                     if (s.IndexOf("count") > -1 || s.IndexOf("COUNT") > -1 )
                     {
                         unit u = new unit(s);
-                        unitList.Add(u);
+                        if (u.str != null)
+                            unitList.Add(u);
                     }
                 }
                 catch (Exception ex)
