@@ -120,6 +120,10 @@ namespace SolraDex.Stat.Web
             catch (Exception ex)
             {
                 retm = string.Empty + ex.Data["MyErr"] + ex.Data["MyErrSql"] ?? "";
+                if (retm == "")
+                {
+                    retm = ex.Message;
+                }
           
                 ((AbstractContext)form.Ctx).Put("retmessage", retm);
             }
