@@ -55,6 +55,10 @@ namespace SolraDex.Stat.Web
             catch (Exception ex)
             {
                 filePath = "" + ex.Data["MyErr"] + ex.Data["MyErrSql"] + "";
+                if (filePath == "")
+                {
+                    filePath = ex.Message;
+                }
                 form.Ctx.Put("retmessage", filePath);
             }
 
@@ -85,7 +89,7 @@ where A.uid='{0}'";
             }
             string _filename = RptName;
             string sql = @"select description from stat_rptNodePeriods where pid in (select pid from stat_rptUnits_Periods_R where uid='" + Quote(Uid) + "')";
-            string description = ds.ExecuteScalar(sql).ToString() + "说明";
+            string description = ((object)ds.ExecuteScalar(sql)) + "说明";
 
             string timeNow = System.DateTime.Now.ToString().Replace(':', '-').Replace('/', '-').Replace('\\', '-') + "_";
             timeNow = timeNow + description + "_";
