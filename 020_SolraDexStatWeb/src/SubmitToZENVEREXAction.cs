@@ -677,7 +677,7 @@ namespace SolraDex.Stat.Web
                         // exceeds shifts the column one place left. With threshold "8", colid 10
                         // becomes 9, and colid 8 stays 8.
                         if ((TSTidht[Tid.ToLower() + V] + "") == "") break;
-                        if (colid > int.Parse((TSTidht[Tid + V]) + ""))
+                        if (colid > int.Parse((TSTidht[Tid.ToLower() + V]) + ""))
                         {
                             colid--;
                         }
