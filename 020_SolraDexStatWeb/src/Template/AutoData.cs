@@ -633,7 +633,7 @@ namespace SolraDex.Stat.Web.Template
             var postilModel = new PostilSelectModel();
             var systemTypeFlag = string.Format("{0}-{1}", SystemID, browsetype);
             var systemTypeFlagModel = string.Format("{0}-{1}", systemTypeFlag, flag);
-            if (!postilSqlHt.ContainsKey(systemTypeFlag) && !postilSqlHt.ContainsKey(systemTypeFlagModel))
+            if (!postilSqlHt.ContainsKey(systemTypeFlagModel))
             {
                 var strsql2 = "select top 1 selectstr,jointbl,OrderFld from Stat_RptReSqlSelect where systemid='{0}' and browsetype='{1}'";
                 strsql2 = string.Format(strsql2, EscapeSql(SystemID), browsetype +flag );
@@ -644,7 +644,6 @@ namespace SolraDex.Stat.Web.Template
                         "select top 1 selectstr,jointbl,OrderFld from Stat_RptReSqlSelect where systemid='{0}' and browsetype='{1}'";
                     strsql2 = string.Format(strsql2, EscapeSql(SystemID), browsetype);
                     templateDataTable = DataSource.ExecuteQuery(strsql2);
-                    systemTypeFlagModel = systemTypeFlag;
                 }
                 if (templateDataTable.Rows.Count > 0)
                 {
@@ -660,11 +659,7 @@ namespace SolraDex.Stat.Web.Template
                     }
                 }
             }
-            else if (postilSqlHt.ContainsKey(systemTypeFlag))
-            {
-                postilModel = postilSqlHt[systemTypeFlag] as PostilSelectModel;
-            }
-            else if (postilSqlHt.ContainsKey(systemTypeFlagModel))
+            else
             {
                 postilModel = postilSqlHt[systemTypeFlagModel] as PostilSelectModel;
             }
