@@ -42,10 +42,12 @@ namespace SolraDex.Stat.Web.Template
                 if (string.IsNullOrEmpty(pid))
                 {
                     result = "无法获取当前批次";
+                    return mapping.FindForward("success");
                 }
                 if (string.IsNullOrEmpty(nodeID))
                 {
                     result = "无法获取当前节点";
+                    return mapping.FindForward("success");
                 }
                 Stat_RptTemplatesDAO dao = new Stat_RptTemplatesDAO();
                 if (!string.IsNullOrEmpty(tids))
