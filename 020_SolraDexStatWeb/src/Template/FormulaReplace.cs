@@ -46,9 +46,20 @@ namespace SolraDex.Stat.Web.Template
                 int.TryParse(values[0], out min);
                 int max;
                 int.TryParse(values[1],out max);
-                // Only the first entry makes new keys. Later entries rewrite the first stored key
+                // Only the first entry makes new keys. Later entries rewrite every stored key
                 // that contains their own key text.
                 bool HasSequence = listReplaceFormula.IndexOf(item) > 0;//判断表达式是否有顺序的，有顺序的替换公式才有效
+                List<string> matchedKeys = new List<string>();
+                if (HasSequence)
+                {
+                    foreach (string htkey in htFormula.Keys)
+                    {
+                        if (htkey.Contains(key))
+                        {
+                            matchedKeys.Add(htkey);
+                        }
+                    }
+                }
                 for (int i = min; i <= max; i++)
                 {
                     // string.Replace hits every occurrence of the key text, including any inside
@@ -61,21 +72,20 @@ namespace SolraDex.Stat.Web.Template
 
                     if (HasSequence)
                     {
-                        foreach (string htkey in htFormula.Keys)
+                        foreach (string htkey in matchedKeys)
                         {
-                            if (htkey.Contains(key))
+                            strValue = htFormula[htkey].ToString().Replace(key, i.ToString());
+                            strKey = htkey.Replace(key, i.ToString());
+                            // Removing the rewritten key first keeps Hashtable.Add from throwing on a
+                            // duplicate. The matched key is removed after its last value.
+                            htFormula.Remove(strKey);
+                            htFormula.Add(strKey, strValue);
+                            if (i == max && strKey != htkey)
                             {
-                                strKey = htkey;
-                                break;
+                                htFormula.Remove(htkey);
                             }
                         }
-                        // If no stored key contains the key text, strKey stays the fresh key and
-                        // this lookup throws.
-                        strValue = htFormula[strKey].ToString().Replace(key, i.ToString());
-                        strKey = strKey.Replace(key, i.ToString());
-                        // Removing the rewritten key first keeps Hashtable.Add from throwing on a
-                        // duplicate. The key that was matched stays stored.
-                        htFormula.Remove(strKey);
+                        continue;
                     }
                     // In the first entry, two values producing the same key make Add throw
                     // ArgumentException.
