@@ -251,15 +251,17 @@ namespace SolraDex.Stat.Web.Template
             StringBuilder sb = new StringBuilder();
 
             // Tables are comma-joined and conditions are ANDed, which makes every join an inner
-            // join in the WHERE clause. If there are no conditions, the SQL ends in a bare " WHERE
-            // ".
+            // join in the WHERE clause. If there are no conditions, the WHERE clause is left out.
             sql = "SELECT {0}.{1} FROM ";
             sql = string.Format(sql, eStat_RptTemplates.MainTable, eStat_RptTemplates.MainColumn);
             sb.Append(sql);
 
             sb.Append(Join(listTableName_internal, ","));
-            sb.Append(" WHERE ");
-            sb.Append(JoinWithAnd(listCondition_internal));
+            if (listCondition_internal.Count > 0)
+            {
+                sb.Append(" WHERE ");
+                sb.Append(JoinWithAnd(listCondition_internal));
+            }
 
             sql = sb.ToString();
             
@@ -272,6 +274,18 @@ namespace SolraDex.Stat.Web.Template
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static bool ContainsIgnoreCase(List<string> list, string value)
+        {
+            foreach (string item in list)
+            {
+                if (string.Equals(item, value, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -316,9 +330,9 @@ namespace SolraDex.Stat.Web.Template
             {
                 if (i == 0)
                 {
-                    // The first condition is not wrapped in parentheses while later ones are. An
-                    // OR inside the first condition therefore binds across the following ANDs.
-                    sb.Append(listString[i]);
+                    // Every condition, the first included, is wrapped in parentheses so an OR
+                    // inside it does not bind across the following ANDs.
+                    sb.Append(string.Format("({0})", listString[i]));
                 }
                 else
                 {
@@ -356,8 +370,8 @@ namespace SolraDex.Stat.Web.Template
             foreach (Match match in mcsJoinstr2)
             {
                 // Matches are uppercased before being split. The table and condition names stored
-                // are uppercase, and duplicate checks are case-sensitive against those uppercase
-                // values.
+                // are uppercase; duplicate table checks ignore case, while condition checks are
+                // case-sensitive against those uppercase values.
                 string joinstr3 = match.Value.ToUpper();
                 
                 //匹配分解表名
@@ -366,7 +380,7 @@ namespace SolraDex.Stat.Web.Template
                 //匹配分解条件
                 string condition = Regex.Replace(joinstr3, patternJoinstr2, "$2", RegexOptions.IgnoreCase);
 
-                if (listTableName.Contains(tablename) == false)
+                if (ContainsIgnoreCase(listTableName, tablename) == false)
                 {
                     listTableName.Add(tablename);
                 }
@@ -388,7 +402,7 @@ namespace SolraDex.Stat.Web.Template
                     // refers to the main table.
                     tablename = Regex.Replace(t903, patternCondition, "$1");
                     
-                    if (listTableName.Contains(tablename) == false)
+                    if (ContainsIgnoreCase(listTableName, tablename) == false)
                     {
                         listTableName.Add(tablename);
                     }
