@@ -277,10 +277,21 @@ namespace SolraDex.Stat.Web.Util
 				// empty.
 				s_tid = s_tid.Substring(0,s_tid.Length-1);
 				s_tid = "("+s_tid+")";
-				// The result is read from the table named by the cid argument and filtered by the
-				// uid argument, not by the per-row values used during checking.
-				string selectResultFromRptCheckInfo = "select * from [Stat_RptCheckInfo"+SqlName(cid)+"] as A where A.uid ='"+SqlValue(uid)+"' and tid in"+s_tid;    
-				dt = DataSource.ExecuteQuery(selectResultFromRptCheckInfo);
+				// The result is read, for each checked table, from the table of that row's own
+				// catalog, and filtered by the uid argument.
+				Hashtable readTables = new Hashtable();
+				foreach(DataRow row in dt_U.Rows)
+				{
+					string rc = row["Cid"].ToString();
+					string rt = row["Tid"].ToString();
+					if(readTables.ContainsKey(rc+"]"+rt))
+					{
+						continue;
+					}
+					readTables.Add(rc+"]"+rt,null);
+					string selectResultFromRptCheckInfo = "select * from [Stat_RptCheckInfo"+SqlName(rc)+"] as A where A.uid ='"+SqlValue(uid)+"' and A.tid='"+SqlValue(rt)+"'";
+					dt.Merge(DataSource.ExecuteQuery(selectResultFromRptCheckInfo));
+				}
 			}
 			else
 			{
@@ -475,7 +486,7 @@ namespace SolraDex.Stat.Web.Util
 			}
 			// Drops the final "@" from each joined list.
 			w_CheckDesc = w_CheckDescList.Substring(0,w_CheckDescList.Length-1);
-			string w_CheckDsc = w_CheckDescs.Substring(0,w_CheckDescs.Length-1);
+			string w_CheckDsc = w_CheckDescs.Length>0 ? w_CheckDescs.Substring(0,w_CheckDescs.Length-1) : "";
 			string w_CheckResult = w_CheckResultList.Substring(0,w_CheckResultList.Length-1);
 			// A new Guid is used as the row key on every save, so repeated saves never collide on
 			// ID.
@@ -547,7 +558,7 @@ namespace SolraDex.Stat.Web.Util
 				}
 			}
 			w_CheckDesc = w_CheckDescList.Substring(0,w_CheckDescList.Length-1);
-			string w_CheckDsc = w_CheckDescs.Substring(0,w_CheckDescs.Length-1);
+			string w_CheckDsc = w_CheckDescs.Length>0 ? w_CheckDescs.Substring(0,w_CheckDescs.Length-1) : "";
 			string w_CheckResult = w_CheckResultList.Substring(0,w_CheckResultList.Length-1);
 			Guid id = System.Guid.NewGuid();
 
