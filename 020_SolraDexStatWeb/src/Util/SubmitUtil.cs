@@ -321,8 +321,6 @@ namespace SolraDex.Stat.Web.Util
 
                 string sqlSubmitState = "select state from stat_RptUnitSubmit where submitUid ='" + UnitID + "' and uid='" + SqlText(uid) + "'";
                 string SubmitState = DataSource.ExecuteScalar(sqlSubmitState).ToString();//被撤回对象的状态
-                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
-                DataSource.ExecuteNonQuery(sqlChangeState);
                 if (state == "3")
                 {
                     if (SubmitState == "1" || SubmitState == "2" || SubmitState == "3" || SubmitState == "5")
@@ -332,6 +330,9 @@ namespace SolraDex.Stat.Web.Util
                 {
                     return CheckError;
                 }
+
+                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
+                DataSource.ExecuteNonQuery(sqlChangeState);
 
                 #region 当该被撤回单位是托管单位（处理多层托管的情况）
 
@@ -409,8 +410,6 @@ namespace SolraDex.Stat.Web.Util
 
                 string sqlSubmitState = "select state from stat_RptUnitSubmit where submitUid ='" + UnitID + "' and uid='" + SqlText(uid) + "'";
                 string SubmitState = ds.ExecuteScalar(sqlSubmitState).ToString();//被撤回对象的状态
-                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
-                ds.ExecuteNonQuery(sqlChangeState);
                 if (state == "3")
                 {
                     if (SubmitState == "1" || SubmitState == "2" || SubmitState == "3" || SubmitState == "5")
@@ -420,6 +419,9 @@ namespace SolraDex.Stat.Web.Util
                 {
                     return CheckError;
                 }
+
+                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
+                ds.ExecuteNonQuery(sqlChangeState);
 
                 #region 当该被撤回单位是托管单位（处理多层托管的情况）
 
@@ -519,10 +521,6 @@ namespace SolraDex.Stat.Web.Util
                         InsFadeData(state, uid);
                     }
                 }
-                string sqlChangeState = "update stat_rptUNITsubmit set state='" +
-                                        SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
-                DataSource.ExecuteNonQuery(sqlChangeState);
-
                 if (state == "3" || SubmitState == "6" || SubmitState == "7")
                 {
                     if (SubmitState == "1" || SubmitState == "3" || SubmitState == "4" || SubmitState == "5")
@@ -548,6 +546,9 @@ namespace SolraDex.Stat.Web.Util
                     if (SubmitState == "2" || SubmitState == "3" || SubmitState == "4" || SubmitState == "6" || SubmitState == "7")
                         return CheckError;
                 }
+                string sqlChangeState = "update stat_rptUNITsubmit set state='" +
+                                        SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
+                DataSource.ExecuteNonQuery(sqlChangeState);
                 if(IsHeBing)
                 {
                     #region 当该被撤回单位是托管单位（处理多层托管的情况）
@@ -630,8 +631,6 @@ namespace SolraDex.Stat.Web.Util
                 UnitID = logonUid;
                 string sqlSubmitState = "select state from stat_RptUnitSubmit where submitUid ='" + UnitID + "' and uid='" + SqlText(uid) + "'";
                 string SubmitState = ds.ExecuteScalar(sqlSubmitState).ToString();//被修改对象的状态
-                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
-                ds.ExecuteNonQuery(sqlChangeState);
                 if (state == "3")
                 {
                     if (SubmitState == "1" || SubmitState == "3" || SubmitState == "4" || SubmitState == "5" || SubmitState == "6" || SubmitState == "7")
@@ -657,6 +656,8 @@ namespace SolraDex.Stat.Web.Util
                     if (SubmitState == "2" || SubmitState == "3" || SubmitState == "4" || SubmitState == "6" || SubmitState == "7")
                         return CheckError;
                 }
+                string sqlChangeState = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
+                ds.ExecuteNonQuery(sqlChangeState);
                 if (IsHeBing)
                 {
                     #region 当该被撤回单位是托管单位（处理多层托管的情况）
@@ -755,10 +756,6 @@ namespace SolraDex.Stat.Web.Util
                         InsFadeData(state, uid);
                     }
                 }
-                string sqlChangeState = "update stat_rptUNITsubmit set state='" +
-                                        SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
-                DataSource.ExecuteNonQuery(sqlChangeState);
-
                 if (state == "3" || SubmitState == "6" || SubmitState == "7")
                 {
                     if (SubmitState == "1" || SubmitState == "3" || SubmitState == "4" || SubmitState == "5")
@@ -784,6 +781,9 @@ namespace SolraDex.Stat.Web.Util
                     if (SubmitState == "2" || SubmitState == "3" || SubmitState == "4" || SubmitState == "6" || SubmitState == "7")
                         return CheckError;
                 }
+                string sqlChangeState = "update stat_rptUNITsubmit set state='" +
+                                        SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + UnitID + "'";
+                DataSource.ExecuteNonQuery(sqlChangeState);
 
                 if (IsHeBing)
                 {
@@ -959,6 +959,9 @@ namespace SolraDex.Stat.Web.Util
 
             int intSubmitState = 2;
             string strMsg = "";
+            string rawUid = Uid;
+            Uid = SqlText(Uid);
+            Cid = SqlText(Cid);
             #region 不存在下属关系的
             sql = "Select distinct T.ParentId from " + nodetablename + " as T left join Stat_RptUnits_Periods_R as R on T.nodeid = R.nodeid  Where R.Uid =  '" + Uid + "'";
             dt = ds.ExecuteQuery(sql);
@@ -973,7 +976,7 @@ namespace SolraDex.Stat.Web.Util
             {
                 if (isChild)
                 {
-                    if (IsSubUnitShenhe(Uid, ds))
+                    if (IsSubUnitShenhe(rawUid, ds))
                     {
 
                     }
@@ -1065,6 +1068,11 @@ namespace SolraDex.Stat.Web.Util
                             batchSql = ds.ExecuteScalar(strObbevikUid) + "";
                         }
                         #endregion
+
+                        if (State == "3" || State == "4")
+                        {
+                            return "数据审核中不能上报";
+                        }
 
                         #region 删除原有的关系
                         string sqlDelete = "DELETE FROM Stat_RptUnitSubmit where uid ='" + Uid + "' and cid ='" + Cid + "' and submitlevel=1";
@@ -1337,8 +1345,9 @@ namespace SolraDex.Stat.Web.Util
             try
             {
                 //获取要下载的表
-                string[] tablename = new string[] { "Stat_RptUnits", "Stat_RptUnitRptRelate", "Stat_RptCompareUnit", "[Stat_RptData" + Cid + "]", "[Stat_RptPostil" + Cid + "]", "[Stat_RptComment" + Cid + "]", "[Stat_RptCheckState" + Cid + "]", "Stat_RptUnits_Hiber", "[Stat_RptTemplatesExpData" + Cid + "]" };
-                rValue = SetXmlAndZip(Uid, isChild, ref tablename, NodeID, SystemID, ds, isAllChild);
+                string tableCid = (Cid + "").Replace("]", "]]");
+                string[] tablename = new string[] { "Stat_RptUnits", "Stat_RptUnitRptRelate", "Stat_RptCompareUnit", "[Stat_RptData" + tableCid + "]", "[Stat_RptPostil" + tableCid + "]", "[Stat_RptComment" + tableCid + "]", "[Stat_RptCheckState" + tableCid + "]", "Stat_RptUnits_Hiber", "[Stat_RptTemplatesExpData" + tableCid + "]" };
+                rValue = SetXmlAndZip(SqlText(Uid), isChild, ref tablename, NodeID, SystemID, ds, isAllChild);
             }
             catch (Exception err)
             {
