@@ -616,10 +616,9 @@ namespace SolraDex.Stat.Web.Util
             bool state = false;
             try
             {
-                // This overload joins on the node itself, not its parent, and since and binds
-                // tighter than or, the node id filter applies only to the empty-Guid parent
-                // branch.
-                sql = "Select * from " + nodetablename + " as T inner join Z_NodeTree as R on T.NodeID = r.NodeID where isnull(R.isLocal,0) <> 1 or T.ParentID ='00000000-0000-0000-0000-000000000000' and T.NodeID = '" + EscapeSql(nodeid) + "'";
+                // A node counts as top when its parent is not a local node in Z_NodeTree, or when
+                // it has the empty Guid as parent; the node id filter applies to both branches.
+                sql = "Select * from " + nodetablename + " as T left join Z_NodeTree as R on T.ParentID = r.NodeID where (isnull(R.isLocal,0) <> 1 or T.ParentID ='00000000-0000-0000-0000-000000000000') and T.NodeID = '" + EscapeSql(nodeid) + "'";
                 DataTable dt = ds.ExecuteQuery(sql);
                 if (dt.Rows.Count > 0)
                 {
@@ -1034,6 +1033,8 @@ namespace SolraDex.Stat.Web.Util
                 // table.
                 string pid = Guid.NewGuid().ToString();
                 sql = "insert into Stat_RptNodePeriods (Pid,Systemid,Nodeid,Description,Orderid) values ('" + pid + "','" + EscapeSql(SystemID) + "','" + EscapeSql(nodeid) + "','" + EscapeSql(periodinfo) + "','" + orderid + "')";
+                DataSource.ExecuteNonQuery(sql);
+                sql = "insert into stat_RptPeriodsCatalog_R (Pid,Cid,CidDesc,StartTime,EndTime) select '" + pid + "',Cid,Name,StartTime,EndTime from Stat_RptCatalog where Cid='" + EscapeSql(cid) + "'";
                 DataSource.ExecuteNonQuery(sql);
             }
             catch (Exception ex)
