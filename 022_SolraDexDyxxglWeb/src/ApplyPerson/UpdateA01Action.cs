@@ -144,6 +144,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
                     Tran = conn.BeginTransaction();
                     cmd.Connection = conn;
                     cmd.Transaction = Tran;
+                    bool committed = false;
 
                     try
                     {
@@ -178,6 +179,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
                         form.Ctx.Put("noheader", noHeader);
 
                         Tran.Commit();
+                        committed = true;
                         conn.Close();
                         // whether the person's A01 row is stored (an add with no A01 value given writes none)
                         form.Ctx.Put("stored", Person.IsExistData("A01", personid));
@@ -310,7 +312,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
                             Tran.Rollback();
                         }
                         conn.Close();
-                        return mapping.FindForward("error");
+                        return mapping.FindForward(committed ? "success" : "error");
 
                     }
                 }
