@@ -49,6 +49,10 @@ namespace SolraDex.Dyxxgl.Web.CheckDate
             {
                 CodeValue = request.Params["CodeType"] ?? "";
             }
+            if (CodeValue == "" && persons == "" && organs != "")
+                CodeValue = "dyxxgl_ZuZhiXinXiJiaoHe";
+            if (CodeValue == "" && persons == "" && organs == "" && units != "")
+                CodeValue = "dyxxgl_DanWeiXinXiJiaoHe";
             if (HttpContext.Current.Session["ds"] == null)
             {
                 HttpContext.Current.Session["ds"] = new DataSource();
