@@ -187,6 +187,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 					}
 					else
 					{
+						sqlType = "A";
 						sqltype = "a00";
 						displaytempid = "64880636-8C5D-4AD1-9E32-BE670BB20AAD";
 					}
@@ -421,7 +422,8 @@ namespace SolraDex.Dyxxgl.Web.Controller
 				string countsql = string.Empty;
 				int i = 0;
 				string temstr = strsql.ToLower();
-				temstr = temstr.Substring(0, temstr.IndexOf("order by"));
+				if (temstr.IndexOf("order by") >= 0)
+					temstr = temstr.Substring(0, temstr.IndexOf("order by"));
 				if (temstr.IndexOf("where") > 0)
 				{
 					i = temstr.IndexOf("from") + 13;
@@ -529,7 +531,8 @@ namespace SolraDex.Dyxxgl.Web.Controller
 			form.Ctx.Put("displaytempid", displaytempid);
 			form.Ctx.Put("tempid", tempid);
 			//返回类型
-			sqlType = sqlType.Substring(0, 1);
+			if (sqlType != "")
+				sqlType = sqlType.Substring(0, 1);
 			form.Ctx.Put("sqlType", sqlType);
 
 			return mapping.FindForward(forward);
@@ -626,7 +629,8 @@ namespace SolraDex.Dyxxgl.Web.Controller
             {
                 islt = false;
                 orderstr = orderstr.Trim();
-                orderstr = orderstr.Substring(0, orderstr.IndexOf(" "));
+                if (orderstr.IndexOf(" ") > 0)
+                    orderstr = orderstr.Substring(0, orderstr.IndexOf(" "));
             }
             string ascOrderStr = "asc";
             string dscOrderStr = "desc";
@@ -797,7 +801,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 						if (kk > 0)
 						{
 							string s = GetCodeTableName(my_para[0]);
-							string paraValue = my_para[1];
+							string paraValue = my_para[1].Replace("'", "''");
 							if (s != "")
 							{
 								paraValue = SolraDex.Dyxxgl.Data.QueryCommon.GetValue_Dmcod(my_para[1], s, ',');
