@@ -39,8 +39,8 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 string SystemID=string.Concat(HttpContext.Current.Session["SYSTEM_ID"]);
                 if ((persons ?? "") == "")
                     {
-                        // With no selection at all, two fixed person ids are used.
-                        persons = "5CB7C3DA-A9A6-4AEC-A29D-00029412EAE0,9A7F6AB9-5F06-4A5F-A8BE-0010AA539B92";
+                        // With no selection at all, no person ids are passed on.
+                        persons = "";
                     }
                 s_InfsetDefineDAO s_InfsetDefineDao = new s_InfsetDefineDAO();
                 string fieldRightSQL = null;
