@@ -156,7 +156,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
         /// <param name="JoinStr">已求出来的连接语句</param>
         public static string GetJoinString(string srcTbl, string desTbl,string JoinStr)
         {
-            string strJoin = "";
+            string strJoin = JoinStr;
             if (JoinStr.IndexOf(" " + desTbl + " ") < 0 && JoinStr.IndexOf(" [" + desTbl + "] ") < 0)
             {
                 string cmpExpr = DataSource.ExecuteScalar("select cmpExpr from s_TableLinkInf where srctbl='" + srcTbl + "' and destbl='" + desTbl + "'") + "";
