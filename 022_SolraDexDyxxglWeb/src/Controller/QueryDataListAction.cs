@@ -77,7 +77,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 QueryResultAction qs = new QueryResultAction();
                 if ((temps[0] ?? "") != "")
                 {
-                    if (frompage.Substring(0, 4) == "zaldetor")
+                    if (frompage.StartsWith("zaldetor", StringComparison.Ordinal))
                     {
                         sql = qs.GetSqlString_zaldetor(request, form, temps[0], did);
                     }
@@ -93,7 +93,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 }
                 string xx = "";
                 xx = QueryWebCommon.GetContextValue(request, form, "forward");
-                if (frompage.Substring(0, 4) == "zaldetor")
+                if (frompage.StartsWith("zaldetor", StringComparison.Ordinal))
                 {
                     sql = CheckAndReplaceSql(request, id, sql);
                 }
