@@ -175,9 +175,13 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 }
                 if ((displaywhere == null ? "" : displaywhere) != "")
                 {//前台语句处正确输入
-                    if (displaywhere.TrimStart(new char[] { ' ' }).ToLower().IndexOf("where") < 0)
+                    if (displaywhere.TrimStart(new char[] { ' ' }).ToLower().IndexOf("where") != 0)
                     {
                         strtempwhere = " where (" + displaywhere + ")";
+                    }
+                    else
+                    {
+                        strtempwhere = displaywhere;
                     }
                     if (sqlinnertable != "")
                     {
@@ -200,7 +204,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 }
                 else
                 {
-                    strtempwhere = " where (" + rolelimit.Substring(5) + ")";
+                    strtempwhere = rolelimit == "" ? "" : " where (" + rolelimit.Substring(5) + ")";
                 }
 
 
@@ -285,9 +289,13 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 }
                 if ((displaywhere == null ? "" : displaywhere) != "")
                 {//前台语句处正确输入
-                    if (displaywhere.TrimStart(new char[] { ' ' }).ToLower().IndexOf("where") < 0)
+                    if (displaywhere.TrimStart(new char[] { ' ' }).ToLower().IndexOf("where") != 0)
                     {
                         strtempwhere = " where (" + displaywhere + ")";
+                    }
+                    else
+                    {
+                        strtempwhere = displaywhere;
                     }
                     if (sqlinnertable != "")
                     {
@@ -310,7 +318,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 }
                 else
                 {
-                    strtempwhere = " where (" + rolelimit.Substring(5) + ")";
+                    strtempwhere = rolelimit == "" ? "" : " where (" + rolelimit.Substring(5) + ")";
                 }
 
 
@@ -456,9 +464,13 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 {
                     strdbwhere = sqlclause.JoinClause;
                 }
-                if (sqlclause.WhereClause.Trim().ToLower().IndexOf("where") != 0 || sqlclause.WhereClause!="")
+                if (sqlclause.WhereClause.Trim().ToLower().IndexOf("where") != 0 && sqlclause.WhereClause!="")
                 {
                     strwhere = " where ( " + sqlclause.WhereClause + " ) ";
+                }
+                else if (sqlclause.WhereClause != "")
+                {
+                    strwhere = sqlclause.WhereClause;
                 }
                 System.Guid g = System.Guid.NewGuid();
                 String tablename = "A" + g.ToString().Replace("-", "_");
@@ -508,9 +520,13 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 {
                     strdbwhere = sqlclause.JoinClause;
                 }
-                if (sqlclause.WhereClause.Trim().ToLower().IndexOf("where") != 0 || sqlclause.WhereClause != "")
+                if (sqlclause.WhereClause.Trim().ToLower().IndexOf("where") != 0 && sqlclause.WhereClause != "")
                 {
                     strwhere = " where ( " + sqlclause.WhereClause + " ) ";
+                }
+                else if (sqlclause.WhereClause != "")
+                {
+                    strwhere = sqlclause.WhereClause;
                 }
                 if (strwhere != "")
                 {
