@@ -224,8 +224,11 @@ namespace SolraDex.Dyxxgl.Web.Controller
                         {
                             values = values + dr1["DmCpt"] + ",";
                         }
-                        // If none of the codes match, values is empty, and this Substring throws.
-                        values = values.Substring(0, values.Length - 1);
+                        // If none of the codes match, values stays empty and the cell is cleared.
+                        if (values != "")
+                        {
+                            values = values.Substring(0, values.Length - 1);
+                        }
                         dr[arrayValue] = values;
                     }
                 }
