@@ -44,9 +44,9 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             string time = "";//存放月份
             int zhoqi = 1;//缴纳费用跨越的月份数
 
-            string year_month = request["YearAndMonth"].ToString() != null ? request["YearAndMonth"].ToString() : "";
+            string year_month = request["YearAndMonth"] != null ? request["YearAndMonth"].ToString() : "";
             //跨月份字符串
-            string information = request["Infomation"].ToString() != null ? request["Infomation"].ToString() : "";
+            string information = request["Infomation"] != null ? request["Infomation"].ToString() : "";
             if ((information != "") && (year_month != ""))
             {
                 string[] hang = information.Split(':');
