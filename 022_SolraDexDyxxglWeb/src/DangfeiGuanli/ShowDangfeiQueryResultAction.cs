@@ -69,7 +69,7 @@ or d01.d00='{2}')
             string startTime = request["startTime"];
             string endTime = request["endTime"];
             bjxc0411 = request["organid"];
-            dt = GetFile(startTime, endTime, bjxc0411);
+            dt = GetFile(startTime, endTime, bjxc0411) ?? new DataTable();
             //計算Money總合
             float heji = 0;
             foreach (DataRow dr in dt.Rows)
