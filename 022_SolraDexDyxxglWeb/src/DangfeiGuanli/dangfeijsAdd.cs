@@ -45,6 +45,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
                         sql = sql + " else ";
                         sql = sql + " insert into BJJA99 (A00,BJJA9901,BJJA9914) values  ('" + a01_ID + "',convert(money,'" + c0401 + "'),convert(money,'" + bjja9914 + "')) ";
                         obbevikPrimryTableName = obbevikPrimryTableName + sql + " ;\n ";
+                        obbevikPK = obbevikPK + a01_ID + ",";
                     }
                 }
                 DataSource.ExecuteNonQuery(obbevikPrimryTableName);
