@@ -13,7 +13,7 @@ namespace SolraDex.Dyxxgl.Web.DataReclaim
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string strb00s = request["B00sInfomation"].ToString() ?? "";
+            string strb00s = (request["B00sInfomation"] ?? "").ToString();
             string strb00 = "";
             string sql = "";
             string sqlb = "";
