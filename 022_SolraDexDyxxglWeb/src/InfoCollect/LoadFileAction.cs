@@ -133,7 +133,7 @@ namespace SolraDex.Dyxxgl.Web.InfoCollect {
                         // Validation works on the raw cells before export and also trims them in
                         // place, so the exported table sees the trimmed values.
                         if (!ValidDyxxhzData(log, cells, dyRowNum)) {
-                            form.Ctx.Put("error", errorList);
+                            form.Ctx.Put("error", new List<string>(errorList));
                             // The zip list has the log file first and then the archive path, as
                             // CompressData.ZipFile expects here.
                             string[] zipFiles = new string[] { logDir + logName, logDir + logName + ".zip" };
@@ -179,14 +179,19 @@ namespace SolraDex.Dyxxgl.Web.InfoCollect {
             }
 		}
         /// <summary>
-        /// Static and shared by every request, so concurrent uploads can clear or mix each other's
-        /// error lists.
+        /// Static, but held per thread, so each request filling it works on its own error list.
         /// </summary>
         public static List<string> errorList {
-            get { return _error; }
+            get {
+                if (_error == null) {
+                    _error = new List<string>();
+                }
+                return _error;
+            }
             set { _error = value; }
         }
-        private static List<string> _error = new List<string>();
+        [ThreadStatic]
+        private static List<string> _error;
 
 
         /// <summary>
