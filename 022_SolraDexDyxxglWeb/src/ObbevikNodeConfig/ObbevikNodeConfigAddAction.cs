@@ -64,7 +64,8 @@ namespace SolraDex.Dyxxgl.Web.ObbevikNodeConfig
                         {
                             for (int k = 0; k < dt.Rows.Count; k++)
                             {
-                                sql2 = sql2 + "update Z_NodeTree_PartySyn set notsyn = 1 where nodeid = '" + dt.Rows[k].ItemArray[0].ToString() + "';\n";
+                                string childId = dt.Rows[k].ItemArray[0].ToString();
+                                sql2 = sql2 + "if exists(select * from Z_NodeTree_PartySyn where nodeid = '" + childId + "') update Z_NodeTree_PartySyn set notsyn = 1 where nodeid = '" + childId + "' else insert into Z_NodeTree_PartySyn (nodeid,notsyn) values ('" + childId + "','1');\n";
                             }
                         }
 
