@@ -48,7 +48,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                 string findOrgStr = "select top 1 d01.d00 from d01 inner join D01_Node_R as DNR on D01.D00= DNR.D00  where DNR.NodeID ='"+nodeID.Replace("'", "''")+"' or dbo.IsParentChildNode('"+ nodeID.Replace("'", "''")+"',DNR.NodeID) = 1";
                 dt = DataSource.ExecuteQuery(findOrgStr); //先按照节点id查询组织ID
 
-                if (dt.Rows[0].ToString()!=strGuid)
+                if (dt.Rows[0].ItemArray[0].ToString()!=strGuid)
                 {
                     string orgstr = dt.Rows[0].ItemArray[0].ToString();   //按照节点查询出组织ID
                     findOrgStr = "select dbo.GetOrgTypeOfJB006('"+orgstr.Replace("'", "''")+"') as otype";
