@@ -30,6 +30,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
 
                     string[] unitIds = result.Split(',');
                     System.Collections.ArrayList list = new System.Collections.ArrayList();
+                    if (unitIds.Length < dt.Rows.Count) return mapping.FindForward("unit_fail");
                     if (dt.Rows.Count > 0)
                     {
                         for (int index = 0; index < dt.Rows.Count; index++)
