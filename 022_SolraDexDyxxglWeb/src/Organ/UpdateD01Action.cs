@@ -238,7 +238,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                         }
                         catch (Exception DXAex)
                         {
-                            return mapping.FindForward("success");
+                            form.Ctx.Put("errInfo", DXAex.Message);
                         }
                         //执行日志管理功能
                         IevLog evLog = LogManage.getLogger(typeof(UpdateD01Action));
@@ -362,7 +362,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                 execStr += ";\n" + addHiber(strorganidS, strParentS, cmd) + ";\n" + addDBR(strorganidS, strunitidsS, cmd);
 
 
-                DataSource.ExecuteNonQueryInner(execStr);
+                DataSource.ExecuteNonQuery(execStr, cmd);
 
             }
         }
