@@ -38,28 +38,29 @@ namespace SolraDex.Dyxxgl.Web.Organ
             {
                 string[] arrparms = urlParms.Split(',');
                 D00 = arrparms[0].ToString();
-                D0301 = arrparms[1].ToString();
-                D0304 = arrparms[2].ToString();
-                D0334 = arrparms[3].ToString();
-                D0371 = arrparms[4].ToString();
-                D0357 = arrparms[5].ToString();
-                D0361 = arrparms[6].ToString();
-                BJXD0305 = arrparms[7].ToString();
-                BJXD0314 = arrparms[8].ToString();
-                BJXD0310 = arrparms[9].ToString();
-                BJXD0309 = arrparms[10].ToString();
-                BJXD0308 = arrparms[11].ToString();
-                D0397 = arrparms[12].ToString();
-                D0394 = arrparms[13].ToString();
+                D0301 = arrparms[1].ToString().Replace("'", "''");
+                D0304 = arrparms[2].ToString().Replace("'", "''");
+                D0334 = arrparms[3].ToString().Replace("'", "''");
+                D0371 = arrparms[4].ToString().Replace("'", "''");
+                D0357 = arrparms[5].ToString().Replace("'", "''");
+                D0361 = arrparms[6].ToString().Replace("'", "''");
+                BJXD0305 = arrparms[7].ToString().Replace("'", "''");
+                BJXD0314 = arrparms[8].ToString().Replace("'", "''");
+                BJXD0310 = arrparms[9].ToString().Replace("'", "''");
+                BJXD0309 = arrparms[10].ToString().Replace("'", "''");
+                BJXD0308 = arrparms[11].ToString().Replace("'", "''");
+                D0397 = arrparms[12].ToString().Replace("'", "''");
+                D0394 = arrparms[13].ToString().Replace("'", "''");
+                string D00Sql = D00.Replace("'", "''");
                 ArrayList arrSql=new ArrayList();
                 InfosetData InfosetData = new InfosetData();
                 xh = InfosetData.Get_IDValue("D03", D00);
-                sql = " update d03 set d0399 = 0 where d00= '" + D00 + "'";
+                sql = " update d03 set d0399 = 0 where d00= '" + D00Sql + "'";
                 DataSource.ExecuteNonQuery(sql);
-                where =" where D00 = '" + D00 + "' and D0301 = '" + D0301 + "'";
+                where =" where D00 = '" + D00Sql + "' and D0301 = '" + D0301 + "'";
                 string uuid = Guid.NewGuid().ToString();
                 sql = " insert into D03 (D00,ID,RecordID,D0301,D0304,D0334,D0371,D0357,D0361,BJXD0305,BJXD0314,BJXD0310,BJXD0309,BJXD0308,D0397,D0394,D0399) values ('"
-                + D00 + "',"
+                + D00Sql + "',"
                 + xh + ",'"
                 + uuid + "','"
                 + D0301 + "','"
@@ -80,7 +81,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                 if (arrSql.Count > 0)
                 {
                     DataSource.ExecuteNonQueryLst(ref arrSql);
-                    sql = " update c05 set c0524=0 where C0501B ='" + D00 + "'";
+                    sql = " update c05 set c0524=0 where C0501B ='" + D00Sql + "'";
                     DataSource.ExecuteNonQuery(sql);
                     //智能点
                     try
@@ -95,7 +96,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                         recordids = DXA.Adapter.JalviRex.CommonsMethod.GetLastSignDelete(recordids, ",");
                         string[] pkArray = { D00, recordids ,uuid};
                         string tableNameArray = "D01,D03,D03";
-                        string[] operArray = { "SYND03 @D00 ='" + D00 + "'" };
+                        string[] operArray = { "SYND03 @D00 ='" + D00Sql + "'" };
                         SolraDex.Dyxxgl.Data.Common.ObbevikCommon.DoObbevik(pkArray, tableNameArray, operArray,
                             new DXA.Adapter.JalviRex.EnumCommon.HandleTypes[] { DXA.Adapter.JalviRex.EnumCommon.HandleTypes.UPDATE,
                             DXA.Adapter.JalviRex.EnumCommon.HandleTypes.UPDATE,DXA.Adapter.JalviRex.EnumCommon.HandleTypes.INSERT}, true);
