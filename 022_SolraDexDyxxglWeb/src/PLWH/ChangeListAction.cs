@@ -77,7 +77,7 @@ namespace SolraDex.Dyxxgl.Web.PLWH
                     {
                         // With a code group, the caption column from the joined code table is
                         // shown instead of the code.
-                        sql = sql + "isnull(" + dt.Rows[i].ItemArray[2].ToString() + ".dmcpt,'') as [" + dt.Rows[i].ItemArray[3].ToString() + "],";
+                        sql = sql + "isnull(" + dt.Rows[i].ItemArray[2].ToString() + "_" + i + ".dmcpt,'') as [" + dt.Rows[i].ItemArray[3].ToString() + "],";
                     }
                 }
                 // Removes the trailing comma left by the column loop.
@@ -120,7 +120,7 @@ namespace SolraDex.Dyxxgl.Web.PLWH
                     {
                         // Each code table is joined on its dmcod matching the field, pairing with
                         // the caption column chosen above.
-                        sql = sql + "left join " + dt.Rows[m].ItemArray[2].ToString() + " on " + dt.Rows[m].ItemArray[2].ToString() + ".dmcod=" + xxmc + "." + dt.Rows[m].ItemArray[1].ToString() + " ";
+                        sql = sql + "left join " + dt.Rows[m].ItemArray[2].ToString() + " " + dt.Rows[m].ItemArray[2].ToString() + "_" + m + " on " + dt.Rows[m].ItemArray[2].ToString() + "_" + m + ".dmcod=" + xxmc + "." + dt.Rows[m].ItemArray[1].ToString() + " ";
                     }
                 }
                 // Turns a,b,c into 'a','b','c' after quote-doubling, for the IN list.
