@@ -58,9 +58,8 @@ namespace SolraDex.Dyxxgl.Web.PLWH
                             "values('" + selectedid_string[i] + "','" + modvalue + "')";
                             DataSource.ExecuteNonQuery(sqlM);
                             string dataTalbeName = "select PName from s_produceList as a inner join jb_systemID_ProduceList_R as b on a.produceID = b.produceID where systemID='2000' and tblname='" + xxj + "'";
-                            // Throws if no procedure is registered for the table, and the outer
-                            // catch then discards the remaining keys and the log call.
-                            strProName = DataSource.ExecuteScalar(dataTalbeName).ToString();
+                            // If no procedure is registered for the table, the name is empty.
+                            strProName = Convert.ToString(DataSource.ExecuteScalar(dataTalbeName));
                             // The procedure runs only if it exists in the database, so an
                             // unregistered name is skipped rather than failing.
                             string proSql = "if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[" + strProName + "]') and OBJECTPROPERTY(id, N'IsProcedure') = 1) Execute " + strProName + " '" + selectedid_string[i] + "'";
@@ -88,7 +87,7 @@ namespace SolraDex.Dyxxgl.Web.PLWH
                             "values('" + selectedid_string[i] + "','" + modvalue + "',1," + newid + ",newid())";
                             DataSource.ExecuteNonQuery(sqlM);
                             string dataTalbeName = "select PName from s_produceList as a inner join jb_systemID_ProduceList_R as b on a.produceID = b.produceID where systemID='2000' and tblname='" + xxj + "'";
-                            strProName = DataSource.ExecuteScalar(dataTalbeName).ToString();
+                            strProName = Convert.ToString(DataSource.ExecuteScalar(dataTalbeName));
                             string proSql = "if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].[" + strProName + "]') and OBJECTPROPERTY(id, N'IsProcedure') = 1) Execute " + strProName + " '" + selectedid_string[i] + "'";
                             DataSource.ExecuteNonQuery(proSql);
                             sqlMHis[i] = " " + strProName + "   '" + selectedid_string[i] + "'" ;
