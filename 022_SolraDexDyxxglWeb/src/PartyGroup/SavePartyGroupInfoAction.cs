@@ -42,7 +42,7 @@ namespace SolraDex.Dyxxgl.Web.PartyGroup
                 else if (strOpType == "edit")
                 {
                     //del
-                    Data.DataSource.ExecuteNonQuery(String.Format(@" DELETE FROM  dbo.D01_PartyGroup_R where DGroupID = '{0}' and D00 ='{1}'",
+                    Data.DataSource.ExecuteNonQuery(String.Format(@" DELETE FROM  dbo.D01_PartyGroup_R where DGroupID = '{0}'",
                      strPartyGroupId, strOrganId));
                     Data.DataSource.ExecuteNonQuery(String.Format(@" DELETE FROM  dbo.D01_PartyGroup_A01_R where DGroupID = '{0}' ",
                     strPartyGroupId));
