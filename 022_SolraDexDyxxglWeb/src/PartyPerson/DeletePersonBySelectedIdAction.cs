@@ -40,7 +40,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         strPersonRemind = GetPerson_Remind(strID);
                         context.Put("PersonRemind", strPersonRemind);
                         context.Put("haveNotInCurNodeData", true);
-                        context.Put("deleted", deleted);
+                        context.Put("deleted", 0);
                         return (mapping.FindForward("success"));
                     }
 
@@ -85,6 +85,10 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 return (mapping.FindForward("success"));
                 
             }
+            finally
+            {
+                cnn.Close();
+            }
 
 
         }
@@ -93,12 +97,14 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             string strSql = "";
             
             strSql = "delete from a01 where a00='" + strGuid.Replace("'", "''") + "'";
-            String strPerType = string.Concat(DataSource.ExecuteScalar("select bjxa0111 from a01 where a00='" + strGuid.Replace("'", "''") + "'"));
+            cmd.CommandText = "select bjxa0111 from a01 where a00='" + strGuid.Replace("'", "''") + "'";
+            String strPerType = string.Concat(cmd.ExecuteScalar());
             if (strPerType.ToUpper() == "P4")
             {
                 strSql += "\n exec [Dyxxgl_Update_Data]";
             }
-            DataSource.ExecuteNonQuery(strSql);
+            cmd.CommandText = strSql;
+            cmd.ExecuteNonQuery();
 
         }
         private string GetPersonRemind(string personid)
