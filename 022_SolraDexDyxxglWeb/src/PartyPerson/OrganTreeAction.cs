@@ -146,7 +146,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 + "left join PartyMana as p on d.d00 = p.Dmcod  "
                 + "left join ZB62 as ZB62_D0121 on b.D0121 = ZB62_D0121.DmCod "
                 + "left join D01_Function as e on a.dmcod = e.D00 "
-                + "where m.NodeID = '" + nodeid + "' or m.Parentid = '" + nodeid + " and a.canmana=1' ) as OrgCod "
+                + "where (m.NodeID = '" + nodeid + "' or m.Parentid = '" + nodeid + "') and a.canmana=1 ) as OrgCod "
                 + "where ParentCod = '{00000000-0000-0000-0000-000000000000}'"
                 + " and Dmcod not in (select dmcod from partymana where canmana = 0)  order by inpfrq   ";
             return DataSource.ExecuteQuery(strStatement);
