@@ -37,9 +37,9 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             {
                 withOtherNode = Convert.ToString(form.Ctx.Get("withOtherNode"));
             }
-            if (withOtherNode == "" || withOtherNode == null)
+            if (otherNodeIsNotMove == "" || otherNodeIsNotMove == null)
             {
-                withOtherNode = Convert.ToString(form.Ctx.Get("otherNodeIsNotMove"));
+                otherNodeIsNotMove = Convert.ToString(form.Ctx.Get("otherNodeIsNotMove"));
             }
             if (nodeid == "" || nodeid == null)
             {
