@@ -236,7 +236,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                     for (int i = 0; i < strPKObjs.Length; i++)
                     {
                         strObjs = strPKObjs[i].Split('￡');
-                        strFields += "," + strObjs[0];
+                        strFields += ",[" + strObjs[0].Replace("]", "]]") + "]";
                         strValues += string.Format(",'{0}'", strObjs[1].Replace("'", "''"));
                         if (strObjs[1] != "" && strObjs[1] != "null")
                         {
@@ -283,7 +283,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                     for (int i = 0; i < strPKObjs.Length; i++)
                     {
                         strObjs = strPKObjs[i].Split('￡');
-                        strSql += strObjs[0] + "='" + strObjs[1].Replace("'", "''") + "',";
+                        strSql += "[" + strObjs[0].Replace("]", "]]") + "]='" + strObjs[1].Replace("'", "''") + "',";
                     }
                     strSql = strSql.TrimEnd(',') + " WHERE A00 IN (" + sqlA00 + ")";
                     strSql = strSql.Replace("'null'", "null");
