@@ -23,7 +23,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
 
             form.Ctx.Put("reflector", new ReflectionUtil());
 
-            Guid id = new Guid();
+            Guid id = Guid.NewGuid();
             string NewID = id.ToString();
             form.Ctx.Put("NewID", NewID);
 
