@@ -20,7 +20,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             {
                 System.Web.HttpContext.Current.Session["Infomation"] = request.Params["Infomation"] ?? "";
             }
-            string mycollection = System.Web.HttpContext.Current.Session["Infomation"].ToString();       //保存页面上的修改
+            string mycollection = request.Params["Infomation"] ?? "";       //保存页面上的修改
             if (mycollection != "")
             {
                 converPara(mycollection);
