@@ -41,18 +41,12 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 }
 
 
-                SqlConnection conn = DataSource.Connection();
-
-                SqlCommand cmd = new SqlCommand();
-                myTrans = conn.BeginTransaction();
-                cmd.Connection = conn;
-                cmd.Transaction = myTrans;
                 String[] strArrayID = strPersonid.Split(',');
 
                 for (int r = 0; r < strArrayID.Length; r++)
                 {
                     string s1 = "select BJJA9501 from bjja95 where A00='" + strArrayID[r].Replace("'", "''") + "'";
-                    string s2 = DataSource.ExecuteScalar(s1).ToString();
+                    string s2 = Convert.ToString(DataSource.ExecuteScalar(s1));
                     if (!string.IsNullOrEmpty(s2))
                     {
                         DateTime newt = DateTime.Parse(flowtime);
@@ -64,6 +58,13 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         }
                     }
                 }
+
+                SqlConnection conn = DataSource.Connection();
+
+                SqlCommand cmd = new SqlCommand();
+                myTrans = conn.BeginTransaction();
+                cmd.Connection = conn;
+                cmd.Transaction = myTrans;
 
                 string sid = "";
                 String[] sqlExecute = new String[strArrayID.Length];
@@ -85,7 +86,10 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                             int ij = short.Parse(dt1.Rows[0].ItemArray[0].ToString());
                             int ix = short.Parse(dt1.Rows[0].ItemArray[0].ToString()) + 1;
                             DataTable dt2 = DataSource.ExecuteQuery("select recordid from bjja95 where a00 = '" + strArrayID[i].Replace("'", "''") + "' and id=" + ij, myTrans);
-                            sid = sid + "," + dt2.Rows[0].ItemArray[0].ToString();
+                            if (dt2.Rows.Count > 0)
+                            {
+                                sid = sid + "," + dt2.Rows[0].ItemArray[0].ToString();
+                            }
 
                             sql = "if exists(select a00 from bjja95 where a00='" + strArrayID[i].Replace("'", "''") + "') update bjja95 set bjja9521='" + flowtime.Replace("'", "''")
                                 + "'where a00 = '" + strArrayID[i].Replace("'", "''") + "'and ID = '" + ij + "'else insert into bjja95(a00,bjja9521,ID,RECORDID,bjja9599)"
