@@ -50,6 +50,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             {
                 lsttable = DataSource.ExecuteQuery(strSql);
             }
+            string storedPageSize = _pagesize;
             if (int.Parse(_pagesize) > lsttable.Rows.Count)
             {
                 _pagesize = lsttable.Rows.Count.ToString();
@@ -84,8 +85,8 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             form.Ctx.Put("lastpage", lastPage);
             form.Ctx.Put("firstpage", firstPage);
             form.Ctx.Put("nextpage", nextPage);
-            form.Ctx.Put("pagesize", _pagesize);
-            form.Ctx.Put("pagesize", _pagesize);
+            form.Ctx.Put("pagesize", storedPageSize);
+            form.Ctx.Put("pagesize", storedPageSize);
             form.Ctx.Put("curpage", _curpage);
             form.Ctx.Put("rowcount", lsttable.Rows.Count.ToString());
             form.Ctx.Put("AllCount", lsttable.Rows.Count.ToString());
