@@ -120,6 +120,11 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                             catch (Exception erro)
                             {
                                 form.Ctx.Put("errInfo", erro.Message.ToString());
+                                if (trans.Connection != null)
+                                {
+                                    trans.Rollback();
+                                }
+                                conn.Close();
                                 return mapping.FindForward("error");
                             }
                         }
