@@ -36,10 +36,9 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
                 {
                     strSQL = strSQL + " and convert(varchar(10),D031.D0371,120) >= '" + startT.Replace("'", "''") + "'";
                 }
-                else
+                else if (endT != null && endT != "")
                 {
-                    // With neither bound given this compares against an empty string, and every
-                    // non-null date is greater than that, so no row matches.
+                    // Only the upper bound is given.
                     strSQL = strSQL + " and convert(varchar(10),D031.D0371,120) <= '" + (endT ?? "").Replace("'", "''") + "'";
                 }
             }
