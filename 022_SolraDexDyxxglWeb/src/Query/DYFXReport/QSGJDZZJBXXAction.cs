@@ -26,11 +26,11 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             if (sD00 != null && sD00 != "")
             {
                  // The id is quoted inline with single quotes doubled, so an id like O'1 reaches
-                 // SQL as 'O''1'. Both yes/no flags for a village organisation and an organ
-                 // committee read BJXD0104, so they always show the same answer.
+                 // SQL as 'O''1'. The yes/no flag for a village organisation reads BJXD0103 and
+                 // the one for an organ committee reads BJXD0104.
                  string strSQL = @"SELECT D01.D0101 AS [党组织全称],D01.D0104 AS [党组织简称],D01.D0121 AS [组织类别],dbo.partymanaA.dmcpt AS [上一级党组织名称],D01.BJXD0111 AS [党小组数],
                     CONVERT(VARCHAR(10),D01.D0144,120) AS [批准建立党组织日期],D01.D0147 AS [批准建立党组织文号],CONVERT(VARCHAR(10),D09.D0904,120) AS [上次党代会时间],
-                    CASE ISNULL(BJXD0102,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否离退休支部],CASE isnull(BJXD0104,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否建制村党组织],
+                    CASE ISNULL(BJXD0102,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否离退休支部],CASE isnull(BJXD0103,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否建制村党组织],
                     CASE ISNULL(BJXD0104,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否机关党委],CASE ISNULL(BJXD0105,0) WHEN 1 THEN '是' WHEN 0 THEN '否' END AS [是否乡镇党委],
                     dbo.ZB02A.dmcpt +  D01.BJXD0101 AS [党组织所在单位名称],B04.B0404 AS [单位地址],B04.B0407 AS [电话],B04.B0411 AS [传真],B01.B0161 AS [单位负责人]
                     FROM D01 
