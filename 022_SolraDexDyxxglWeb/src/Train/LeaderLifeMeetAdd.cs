@@ -37,9 +37,10 @@ namespace SolraDex.Dyxxgl.Web.Train
                 //**人员列表添加保存
                 try
                 {
-                    // The return value is ignored here; only an exception sends this step to
+                    // A false return or an exception sends this step to
                     // "false".
-                    InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(), "BJJC07");
+                    result = InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(), "BJJC07");
+                    if (!result) return mapping.FindForward("false");
                     return mapping.FindForward("success");
                 }
                 catch (Exception e)
