@@ -35,7 +35,8 @@ namespace SolraDex.Dyxxgl.Web.Train
                 //**人员列表添加保存
                 try
                 {
-                    InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(),"BJJC07");
+                    result = InfoMationAction.InfoDataCommon.SaveAddNewInformation(request["urlperson"].ToString(),"BJJC07");
+                    if (!result) return mapping.FindForward("false");
                     return mapping.FindForward("success");
                 }
                 catch (Exception e)
