@@ -20,6 +20,8 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string FileName = WebCommon.GetContextValue(form, request, "FileName");
+            if (FileName != null && Array.IndexOf(FileName.Split('\\', '/'), "..") >= 0)
+                return mapping.FindForward("success");
             string flagexsist = WebCommon.GetContextValue(form, request, "flagexsist");
             string savestring = WebCommon.GetContextValue(form, request, "savestring");
             
