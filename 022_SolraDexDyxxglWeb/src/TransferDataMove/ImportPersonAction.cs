@@ -20,6 +20,11 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
         {
 
             string filename = WebCommon.GetContextValue(form, request, "filename");
+            if (Array.IndexOf(filename.Split('\\', '/'), "..") >= 0)
+            {
+                form.Ctx.Put("result", false);
+                return mapping.FindForward("success");
+            }
             string fullpath = path + filename + "\\";
 
             string bjxa0112Info = WebCommon.GetContextValue(form, request, "bjxa0112");
