@@ -70,7 +70,7 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
                         }
                         else
                         {
-                            jsonBuilder.AppendFormat("\"{0}\":\"{1}\"", colName, row[colName]);
+                            jsonBuilder.AppendFormat("\"{0}\":\"{1}\"", colName, EscapeJson(row[colName]));
                         }
                         if (k < table.Columns.Count - 1)
                             jsonBuilder.Append(",");
@@ -91,6 +91,27 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
         public string GetJsonTable(DataTable table, string[] Columns, bool DisplayFlag, int start, int limit)
         {
             return GetJsonTable(table.Select(""), Columns, DisplayFlag, start, limit);
+        }
+
+        private static string EscapeJson(object value)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in Convert.ToString(value))
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ') sb.AppendFormat("\\u{0:x4}", (int)c);
+                        else sb.Append(c);
+                        break;
+                }
+            }
+            return sb.ToString();
         }
     }
 }
