@@ -33,7 +33,7 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
                 HttpPostedFile f = HFC[0];
                 string filename = f.FileName;
                 //取得文件名
-                filename = filename.Substring(filename.LastIndexOf("\\") + 1);
+                filename = filename.Substring(Math.Max(filename.LastIndexOf("\\"), filename.LastIndexOf("/")) + 1);
 
                 filename = filename.Substring(0, filename.LastIndexOf("."));
 
