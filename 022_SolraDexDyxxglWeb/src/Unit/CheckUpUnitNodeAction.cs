@@ -71,6 +71,10 @@ namespace SolraDex.Dyxxgl.Web.Unit
         }
         public static bool CheckUpUnitNode(string upUnitId,string nodeid)
         {
+            return CheckUpUnitNode(upUnitId, nodeid, 1);
+        }
+        private static bool CheckUpUnitNode(string upUnitId,string nodeid, Int32 depth)
+        {
        
             i++;
             string strsql = "select nodeid from b01_node_r where b00='" + upUnitId.Replace("'", "''") + "'";
@@ -93,11 +97,11 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     DataTable dt2 = DataSource.ExecuteQuery(strsql);
                     if (dt2.Rows.Count > 0)
                     {
-                        if (i > 2)
+                        if (depth <= 2)
                         {
 
 
-                        return CheckUpUnitNode(upUnitId, dt2.Rows[0].ItemArray[0].ToString());
+                        return CheckUpUnitNode(upUnitId, dt2.Rows[0].ItemArray[0].ToString(), depth + 1);
                         }
                         else
                         {
