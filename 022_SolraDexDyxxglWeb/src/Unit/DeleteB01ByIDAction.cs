@@ -87,6 +87,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     unitRemind = "当前单位是共享单位，不能删除！如果要删除，请先取消共享！";
                     form.Ctx.Put("unitRemind", unitRemind);
                     form.Ctx.Put("unitid", unitID);
+                    tx.Rollback();
+                    con.Close();
                     return mapping.FindForward("error");
                 }
                 if (DataSource.ExecuteQuery("select * from b01_node_r where b00='" + unitID.Replace("'", "''") + "' and pk=1").Rows.Count == 0)
@@ -94,6 +96,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     unitRemind = "当前单位不是本节点创建，不能删除！";
                     form.Ctx.Put("unitRemind", unitRemind);
                     form.Ctx.Put("unitid", unitID);
+                    tx.Rollback();
+                    con.Close();
                     return mapping.FindForward("error");
                 }
                 //加入日志
