@@ -104,7 +104,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                         }
                         else
                         {
-                            sql = "select B00 from B01 where B00='" + strunitid + @"'";
+                            sql = "select B00 from B01 where B00='" + SqlStr(strunitid) + @"'";
                             DataTable TmpTable = DataSource.ExecuteQuery(sql, myTrans);
                             if (TmpTable.Rows.Count > 0)
                             {
@@ -115,7 +115,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                                     for (int i = 0; i < tmpStr1.Length; i++)
                                     {
                                         string[] fldValues = tmpStr1[i].Split('￡');
-                                        sql = sql + fldValues[0] + "='" + fldValues[1] + "',";
+                                        sql = sql + SqlName(fldValues[0]) + "='" + SqlStr(fldValues[1]) + "',";
                                     }
                                     sql = sql.TrimEnd(',') + " where Dmcod='" + strunitid + "'";
                                     sql = sql.Replace("'null'", "null");
@@ -132,7 +132,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                                     for (int i = 0; i < tmpStr1.Length; i++)
                                     {
                                         string[] fldValues = tmpStr1[i].Split('￡');
-                                        sql = sql + fldValues[0] + "='" + fldValues[1] + "',";
+                                        sql = sql + SqlName(fldValues[0]) + "='" + SqlStr(fldValues[1]) + "',";
                                         Unit.strLogNewB01 += (fldValues[0] + "," + fldValues[1] + ";");
                                     }
                                     sql = sql.TrimEnd(',') + " where B00='" + strunitid + "'";
@@ -340,8 +340,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     {
                         dmcpt = splitFld[1];
                     }
-                    fldNames = fldNames + "," + splitFld[0];
-                    fldValues = fldValues + "','" + splitFld[1];
+                    fldNames = fldNames + "," + SqlName(splitFld[0]);
+                    fldValues = fldValues + "','" + SqlStr(splitFld[1]);
                 }
                 sql = sql + fldNames + ") values(" + fldValues + "')";
                 strHistory += sql + ";\n";
@@ -359,8 +359,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     for (i = 0; i < splitInfo.Length; i++)
                     {
                         splitFld = splitInfo[i].Split('￡');
-                        fldNames = fldNames + "," + splitFld[0];
-                        fldValues = fldValues + "','" + splitFld[1];
+                        fldNames = fldNames + "," + SqlName(splitFld[0]);
+                        fldValues = fldValues + "','" + SqlStr(splitFld[1]);
                         Unit.strLogNewB01 += (splitFld[0] + "," + splitFld[1] + ";");
                     }
                     sql = sql + fldNames + ") values(" + fldValues + "')";
@@ -372,11 +372,11 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     }
                     sql = "insert into s_SystemID_B01_R(rid,systemid,b00,nodeid)" +
                      "values('" + System.Guid.NewGuid().ToString() + "',";
-                    sql += "'2000','" + strunitid + "','" + strnodeid + "')";
+                    sql += "'2000','" + strunitid + "','" + SqlStr(strnodeid) + "')";
 
                     strHistory += sql + ";\n";
                     strHistory += ";\n" + addHiber(strunitid1, strParent1, cmd);
-                    sql = @"Insert into B01_Node_R(B00,NodeID,PK) Values('" + strunitid1 + "','" + strnodeid1 + "',1)";
+                    sql = @"Insert into B01_Node_R(B00,NodeID,PK) Values('" + strunitid1 + "','" + SqlStr(strnodeid1) + "',1)";
                     sql = sql.Replace("'null'", "null");
                     strHistory += ";\n" + sql + ";\n";
                     if (SynExecute.isExistSyn("B99"))
@@ -419,7 +419,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 return sql;
             }
             dt = Unit.GetAllParentCodes(strParent1, "ZB02_Hiber", "ZB02", myTrans);
-            sql = "insert into ZB02_Hiber(DmCod,DmParentCod,DmParentLev) values('" + StrUnitId1 + @"','" + strParent1 + "',1) ";
+            sql = "insert into ZB02_Hiber(DmCod,DmParentCod,DmParentLev) values('" + StrUnitId1 + @"','" + SqlStr(strParent1) + "',1) ";
             strHistory += sql + ";\n";
 
             if (dt != null)
@@ -475,7 +475,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     for (int i = 0; i < splitInfo.Length; i++)
                     {
                         splitFld = splitInfo[i].Split('￡');
-                        sql = sql + splitFld[0] + "='" + splitFld[1] + "',";
+                        sql = sql + SqlName(splitFld[0]) + "='" + SqlStr(splitFld[1]) + "',";
                         Unit.strLogNewB99 += (splitFld[0] + "," + splitFld[1] + ";");
                     }
                     sql = sql.TrimEnd(',') + " where B00='" + strunitid1 + "'";
@@ -491,8 +491,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     for (int i = 0; i < splitInfo.Length; i++)
                     {
                         splitFld = splitInfo[i].Split('￡');
-                        fldNames = fldNames + "," + splitFld[0];
-                        fldValues = fldValues + "','" + splitFld[1];
+                        fldNames = fldNames + "," + SqlName(splitFld[0]);
+                        fldValues = fldValues + "','" + SqlStr(splitFld[1]);
                         Unit.strLogNewB99 += (splitFld[0] + "," + splitFld[1] + ";");
                     }
                     sql = sql + fldNames + ") values(" + fldValues + "')";
@@ -526,8 +526,8 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 for (i = 0; i < splitInfo.Length; i++)
                 {
                     splitFld = splitInfo[i].Split('￡');
-                    fldName = fldName + "," + splitFld[0];
-                    fldValue = fldValue + "','" + splitFld[1];
+                    fldName = fldName + "," + SqlName(splitFld[0]);
+                    fldValue = fldValue + "','" + SqlStr(splitFld[1]);
 
                     if (splitFld[1] != "" && splitFld[1] != "null")
                     {
@@ -583,7 +583,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 for (i = 0; i < tmpStr1.Length; i++)
                 {
                     splitInfo = tmpStr1[i].Split('￡');
-                    strSql = strSql + splitInfo[0] + "='" + splitInfo[1] + "',";
+                    strSql = strSql + SqlName(splitInfo[0]) + "='" + SqlStr(splitInfo[1]) + "',";
                 }
                 strSql = strSql.TrimEnd(',') + " where B00='" + unitId + "' and B0499=1";
                 strSql = strSql.Replace("'null'", "null");
@@ -605,6 +605,18 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 return true;
             }
             return false;
+        }
+        private static string SqlStr(string value)
+        {
+            return value == null ? value : value.Replace("'", "''");
+        }
+        private static string SqlName(string name)
+        {
+            if (name == null || !Regex.IsMatch(name, @"^\w+$"))
+            {
+                throw new ArgumentException("Invalid field name: " + name);
+            }
+            return name;
         }
         #endregion
         #endregion
