@@ -181,7 +181,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                             string orderId=idlist[i];
                             
                             int pIndex = int.Parse(string.Concat(item["pindex"])==""? "0": string.Concat(item["pindex"]));
-                            if (currId != orderId)
+                            if (currId != orderId || pIndex != i)
                             {
                                 sql = "update s_review set pindex=" + i + " where reviewid='" + SqlText(orderId) + "'";
                                 DataSource.ExecuteNonQuery(sql);
