@@ -26,7 +26,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string Infomation = request["Infomation"].ToString() ?? "";
+            string Infomation = (request["Infomation"] ?? "").ToString();
             if (Infomation != "")
             {
                 converPara(Infomation);
@@ -131,6 +131,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             catch (Exception ex)
             {
                 string strs = ex.Message;
+                SolraDex.Dyxxgl.Data.Person.Person.strLogNewdyDeath = "";
+                return;
             }
             try
             {
