@@ -92,7 +92,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                         string[] allpersonids = personid.Split(',');
                         for (int j = 0; j < allpersonids.Length; j++)
                         {
-                            ZuzhiGuanxiData.MoveInSucessBase(allpersonids[j], personid3, personid4, reseivetime2);
+                            string[] oneparms = parms[j].Split(',');
+                            ZuzhiGuanxiData.MoveInSucessBase(allpersonids[j], oneparms[1].Split('=')[1], oneparms[3].Split('=')[1], oneparms[2].Split('=')[1]);
                         }
                     }
                     catch (Exception)
@@ -191,11 +192,14 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.LastIndexOf(",") == str.Length)
+                    if (str.EndsWith(","))
                     {
-                        str.Substring(0, str.Length - 1);
+                        str = str.Substring(0, str.Length - 1);
                     }
-                    response.Write("<script>alert('如下人员调出出错：" + str + "'</script>");//返回需要
+                    if (str != "")
+                    {
+                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                    }
                     return mapping.FindForward("success");
                 }
                 else
@@ -318,11 +322,14 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.LastIndexOf(",") == str.Length)
+                    if (str.EndsWith(","))
                     {
-                        str.Substring(0, str.Length - 1);
+                        str = str.Substring(0, str.Length - 1);
                     }
-                    response.Write("<script>alert('如下人员调出出错：" + str + "'</script>");//返回需要
+                    if (str != "")
+                    {
+                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                    }
                     return mapping.FindForward("success");
                 }
                 else
@@ -399,11 +406,14 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.LastIndexOf(",") == str.Length)
+                    if (str.EndsWith(","))
                     {
-                        str.Substring(0, str.Length - 1);
+                        str = str.Substring(0, str.Length - 1);
                     }
-                    response.Write("<script>alert('如下人员调出出错：" + str + "'</script>");//返回需要
+                    if (str != "")
+                    {
+                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                    }
                     return mapping.FindForward("success");
                 }
                 else
