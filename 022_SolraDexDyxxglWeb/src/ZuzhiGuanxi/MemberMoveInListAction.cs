@@ -19,6 +19,17 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
     class MemberMoveInListAction : Action
     {
         private string[] communications = {"A0104","A0107","A0117","BJJA0801","BJJA0830","c0411"};
+
+        private static bool IsInImportFolder(string folder, string name)
+        {
+            string root = System.IO.Path.GetFullPath(folder);
+            string target = System.IO.Path.GetFullPath(folder + "\\" + name);
+            if (!target.EndsWith("\\"))
+            {
+                target += "\\";
+            }
+            return target.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
         
         
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
@@ -41,7 +52,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 string bdlb_value = "";
 
                 string selectedids = "";
-                if (flag != null && flag !=""&&flag!="undefined")
+                if (flag != null && flag !=""&&flag!="undefined" && IsInImportFolder(strXMLfile, flag))
                 {
                     DataSet dsA01 = new DataSet();
                     DataSet dsDwxx = new DataSet();
