@@ -68,7 +68,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                                       " [ApplyTime] ,dbo.Dygl_TransferPerson_State_Dmcpt(T_TransferPerson.a00) as ReceivedState, case CONVERT(varchar(10) , ReceivedTime, 20) when '1905-03-14' then '' else CONVERT(varchar(10) , ReceivedTime, 20) end as " +
                                       " [ReceivedTime]," +
                                       "f.contactphone as contactphone" +
-                                      " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on z.nodeid=T_TransferPerson.FromNode " +
+                                      " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on f.nodeid=T_TransferPerson.FromNode " +
                                       " where toNode = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "'";
                         }
                         else
@@ -77,7 +77,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                                       " [ApplyTime] ,dbo.Dygl_TransferPerson_State_Dmcpt(T_TransferPerson.a00) as ReceivedState, case CONVERT(varchar(10) , ReceivedTime, 20) when '1905-03-14' then '' else CONVERT(varchar(10) , ReceivedTime, 20) end as " +
                                       " [ReceivedTime]," +
                                       "f.contactphone as contactphone" +
-                                      " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on z.nodeid=T_TransferPerson.FromNode" +
+                                      " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on f.nodeid=T_TransferPerson.FromNode" +
                                       " where toNode = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "'" +
                                       " and dbo.Dygl_TransferPerson_State_Dmcod(T_TransferPerson.a00) ='" + queryname.Replace("'", "''") + "'";
                         }
@@ -90,7 +90,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                     " [ApplyTime] ,dbo.Dygl_TransferPerson_State_Dmcpt(T_TransferPerson.a00) as ReceivedState, case CONVERT(varchar(10) , ReceivedTime, 20) when '1905-03-14' then '' else CONVERT(varchar(10) , ReceivedTime, 20) end as " +
                     " [ReceivedTime]," +
                     "f.contactphone as contactphone" +
-                    " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on z.nodeid=T_TransferPerson.FromNode " +
+                    " from T_TransferPerson inner join a01 on a01.a00=T_TransferPerson.newa00 left join GB22611 on GB22611.dmcod=a01.A0104 left join A37  on A37.a00=a01.a00 and A3799 = 1 left join partymana as p1 on p1.dmcod=T_TransferPerson.FromOrganDWCode left join partymana as p2 on p2.dmcod=T_TransferPerson.ToOrganDWCode left join Z_NodeTree as z on z.nodeid=T_TransferPerson.ToNode left join ZB60B on ZB60B.dmcod=OutReason left join Z_NodeTree as f on f.nodeid=T_TransferPerson.FromNode " +
                     " where toNode = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "'";
                 }
                 //子查询
