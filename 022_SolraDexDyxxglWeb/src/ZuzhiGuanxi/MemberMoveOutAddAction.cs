@@ -92,7 +92,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 						string fssmId = string.Empty;
 						string gfx_sql = "select a3707c from a37 where a00='{0}' and a3799=1";
 						gfx_sql = string.Format(gfx_sql, personId);
-						fssmId = DataSource.ExecuteScalar(gfx_sql).ToString();
+						fssmId = Convert.ToString(DataSource.ExecuteScalar(gfx_sql));
 
 						gfx_sql = "delete  from fssm.dbo.SMA01 where  MobileID ='{0}' and a0101 in (select a0101 from a01 where a00 ='{1}')";
 						gfx_sql = string.Format(gfx_sql, fssmId, personId);
@@ -129,7 +129,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                                     {
                                         strMsg = "所填转往组织为人员所在组织的上级党委,请重新选择";
                                         Dyxxgl.Data.Person.Person.strLogNewrydc = "";
-                                        break;
+                                        form.Ctx.Put("alert", strMsg);
+                                        return mapping.FindForward("success");
                                     }
                                 }
                             }
@@ -188,7 +189,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 
 				}
 				DataOpType type;
-				if (ss.LastIndexOf(",") == ss.Length)
+				if (ss.LastIndexOf(",") == ss.Length - 1)
 				{
 					type = SolraDex.ezWeb.Log.DataOpType.E;
 					IevLog ievlog = LogManage.getLogger(typeof(MemberMoveOutAddAction));
@@ -200,7 +201,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 						Dyxxgl.Data.Person.Person.strLogNewrydc = "";
 						Dyxxgl.Data.Person.Person.strLogOldrydc = "";
 					}
-					ss = ss.Substring(0, ss.Length - 1);
+					if (ss.Length > 0)
+						ss = ss.Substring(0, ss.Length - 1);
 				}
 				if (!string.IsNullOrEmpty(ss.Trim()))
 				{
