@@ -104,7 +104,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 			}
 			catch (Exception)
 			{
-				mapping.FindForward("failed");
+				return mapping.FindForward("failed");
 			}
 
 			return mapping.FindForward("success");
