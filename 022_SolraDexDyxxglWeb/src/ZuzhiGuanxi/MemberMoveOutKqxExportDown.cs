@@ -22,6 +22,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
         private string strSql2 = "";
         private DataTable dt2;
         private SolraDex.ezWeb.Log.DataOpType logType;
+        internal static readonly object logSync = new object();
 
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
@@ -44,6 +45,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             this.bdlb = bdlb;
             string logPersonId = "";                                        //记录人员日志信息
             string flag = "true";
+            lock (logSync)
+            {
             if (personIDs.Trim().Length > 0)
             {
                 for (int i = 0; i < pids.Length; i++)
@@ -73,6 +76,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 				Dyxxgl.Data.Person.Person.strLogNewrydc = "";
 				Dyxxgl.Data.Person.Person.strLogOldrydc = "";
 			}
+            }
 			return mapping.FindForward("success");
 		}
 		/// <summary>
