@@ -40,7 +40,10 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 {
                     str_return = str_return.Substring(0, str_return.Length - 1);
                 }
-                response.Write("<script>alert('如下人员调出出错：" + str_return + "')</script>");
+                if (str_return != "")
+                {
+                    response.Write("<script>alert('如下人员调出出错：" + str_return + "')</script>");
+                }
                 return mapping.FindForward("success");
             }
             else
