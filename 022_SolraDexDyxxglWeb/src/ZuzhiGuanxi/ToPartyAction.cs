@@ -93,14 +93,14 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             sqlLst.Add(sql1);
 
                             sql1 = @"Execute SYNC03 '" + strA00 + "'";
-                            strZJZTLst = strZJZTLst + "SYNC03 '" + strA00 + "'" + ",";
+                            strZJZTLst = strZJZTLst + "SYNC03 '" + strA00 + "'";
                             sqlLst.Add(sql1);
                             if (sqlLst.Count > 0)
                             {
                                 DataSource.ExecuteNonQueryLst(ref sqlLst);
                             }
                         strC0431 = strC0431 + strA00 + ",";
-                        strZJZTLst = strZJZTLst + strZJZTLst + ",";
+                        strZJZTLst = strZJZTLst + ",";
                     }
                 }
 
@@ -132,6 +132,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
             }
 
