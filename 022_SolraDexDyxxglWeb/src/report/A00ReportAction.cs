@@ -59,7 +59,7 @@ namespace SolraDex.Dyxxgl.Web.report
                     numNow = exportCount - (i - 1) * exportPageSize;
                 }
                 string sql = request[sqlName];
-                DG_sql = string.Format(sql, numNow, numCountNow);
+                DG_sql = sql == null ? "" : string.Format(sql, numNow, numCountNow);
 
                 string currentSql = DG_sql;
 
@@ -278,6 +278,11 @@ namespace SolraDex.Dyxxgl.Web.report
                 }
 
                 cws.PageSetup.Orientation = PageOrientationType.Landscape;
+
+                if (strXml != "")
+                {
+                    break;
+                }
             }
             wb.Save(filepath);
 
