@@ -31,7 +31,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 //模板名称
                 string reportTemplate = WebCommon.GetContextValue(form, request, "template");
                 //取得数据SQL语句
-                string dataSql = WebCommon.GetContextValue(form, request, "SQL");
+                string dataSql = "";
                 string selectedIds = WebCommon.GetContextValue(form, request, "selectedId");
                 if (selectedIds == "")
                 {
@@ -74,6 +74,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 {
                     vctx.Put(key, request.Params[key]);
                 }
+                vctx.Put("sqlWhereD00", sqlWhereD00);
 
                 if (dataSql == "")
                 {
