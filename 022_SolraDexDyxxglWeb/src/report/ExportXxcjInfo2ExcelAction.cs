@@ -31,7 +31,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 //模板名称
                 string reportTemplate = WebCommon.GetContextValue(form, request, "template");
                 //取得数据SQL语句
-                string dataSql = WebCommon.GetContextValue(form, request, "SQL");
+                string dataSql = "";
                 string selectedIds = WebCommon.GetContextValue(form, request, "selectedId");
                 string pclass = WebCommon.GetContextValue(form, request, "pclass");
                 if (string.IsNullOrEmpty(pclass))
@@ -165,7 +165,7 @@ namespace SolraDex.Dyxxgl.Web.report
                     CompressData compressData = new CompressData();
                     compressData.ZipFileMain(strZipfileNames);
 
-                    form.Ctx.Put("fileName", zipfileName);
+                    form.Ctx.Put("fileName", strZipfileNames[1].Replace(Constant.AppPath, ""));
                 }
 
             }
