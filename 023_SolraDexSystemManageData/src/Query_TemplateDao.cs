@@ -330,7 +330,7 @@ namespace SolraDex.SystemManage.Data
             // with RightValue 0 therefore hides the role's grant, so the user's own setting always
             // overrides the roles.
             strSelectOuter = "select QueryTemplateID,RightValue from BAP_Role_Query_Template_R where RoleID in (select Role_ID from Bap_User_Role where user_id = '" + SqlText(strUserID) + "')" +
-                " and QueryTemplateID not in (select QueryTemplateID from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "')";                    //得到用户无权查询模板所属的角色的查询模板
+                " and QueryTemplateID not in (select QueryTemplateID from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "') and RightValue > 0";                    //得到用户无权查询模板所属的角色的查询模板
             // User rows count only when positive. Together with the filter above, a user 0 acts as
             // an explicit denial.
             strSelectInner = "select QueryTemplateID,RightValue from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "' and RightValue > 0";     //得到用户查询模板访问权限数据
