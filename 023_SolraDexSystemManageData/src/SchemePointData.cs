@@ -125,8 +125,8 @@ namespace SolraDex.SystemManage.Data
 		/// </summary>
 		public DataTable GetSystemOfPoint(string nodeid,string pointid )
 		{
-			// The result does not depend on nodeid or pointid.
-			string sql = "select distinct sfg.SystemID from s_function_group sfg inner join s_function_group_r sfgr on sfgr.groupid=sfg.groupid	inner join s_function sf on sf.functionid=sfgr.functionid inner join jb_systemid js on js.systemid=sfg.systemid where sf.functionid in (select distinct ssr.id from s_scheme_resource ssr inner join s_scheme_point_resource_r ssprr on ssprr.resourceid=ssr.id  where ssprr.pointid='A32C497A-821D-4D87-80A4-D5AC89226631')";	
+			// The result does not depend on nodeid.
+			string sql = "select distinct sfg.SystemID from s_function_group sfg inner join s_function_group_r sfgr on sfgr.groupid=sfg.groupid	inner join s_function sf on sf.functionid=sfgr.functionid inner join jb_systemid js on js.systemid=sfg.systemid where sf.functionid in (select distinct ssr.id from s_scheme_resource ssr inner join s_scheme_point_resource_r ssprr on ssprr.resourceid=ssr.id  where ssprr.pointid='"+SqlEscape(pointid)+"')";	
 			DataTable dt = DataSource.ExecuteQuery(sql);
 			return dt;
 		}
@@ -138,7 +138,7 @@ namespace SolraDex.SystemManage.Data
 		{
 			// Rows are ordered by system so each system's functions come together; distinct drops
 			// duplicates arising from several groups or bindings.
-			string sql = "select distinct sf.FunctionID,sf.FunctionName,sfg.SystemID,js.SystemName from s_function_group sfg inner join s_function_group_r sfgr on sfgr.groupid=sfg.groupid inner join s_function sf on sf.functionid=sfgr.functionid inner join jb_systemid js on js.systemid=sfg.systemid where sf.functionid in (select distinct ssr.id from s_scheme_resource ssr inner join s_scheme_point_resource_r ssprr on ssprr.resourceid=ssr.id inner join s_scheme_node_r ssnr on ssnr.point_resource=ssprr.Rid where ssprr.pointid='A32C497A-821D-4D87-80A4-D5AC89226631') order by sfg.systemid";
+			string sql = "select distinct sf.FunctionID,sf.FunctionName,sfg.SystemID,js.SystemName from s_function_group sfg inner join s_function_group_r sfgr on sfgr.groupid=sfg.groupid inner join s_function sf on sf.functionid=sfgr.functionid inner join jb_systemid js on js.systemid=sfg.systemid where sf.functionid in (select distinct ssr.id from s_scheme_resource ssr inner join s_scheme_point_resource_r ssprr on ssprr.resourceid=ssr.id inner join s_scheme_node_r ssnr on ssnr.point_resource=ssprr.Rid and ssnr.nodeid='"+SqlEscape(nodeid)+"' where ssprr.pointid='"+SqlEscape(point)+"') order by sfg.systemid";
 			DataTable dt = DataSource.ExecuteQuery(sql);
 
 			return dt;
