@@ -130,8 +130,9 @@ namespace SolraDex.SystemManage.Data {
 
                     try {
                         // All statements run as one batch separated by semicolons; with no rows
-                        // the batch is empty, and any failure returns false with no detail.
-                        SqlHelper.ExecuteNonQuery(ConnSting, CommandType.Text, sql.ToString());
+                        // nothing is run, and any failure returns false with no detail.
+                        if (sql.Length > 0)
+                            SqlHelper.ExecuteNonQuery(ConnSting, CommandType.Text, sql.ToString());
                     }
                     catch (Exception ex) {
                         return false;
@@ -239,7 +240,8 @@ namespace SolraDex.SystemManage.Data {
                     }
 
                     try {
-                        SqlHelper.ExecuteNonQuery(ConnSting, CommandType.Text, sql.ToString());
+                        if (sql.Length > 0)
+                            SqlHelper.ExecuteNonQuery(ConnSting, CommandType.Text, sql.ToString());
                     }
                     catch (Exception ex) {
                         return false;
