@@ -35,6 +35,11 @@ namespace SolraDex.FormDesign.Web
 				formName = ezWeb.Constant.AppPath + @"\Resource\\" + formName;
 			}
 			fileName = formName + ".htm";
+			// only forms inside the Resource folder are read or generated
+			if(!Path.GetFullPath(fileName.Replace('\\', '/')).StartsWith(Path.GetFullPath(ezWeb.Constant.AppPath + "Resource") + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+			{
+				return mapping.FindForward(SR.f_Success);
+			}
 
 			string content;
 			VelocityContext context = new VelocityContext();
@@ -59,7 +64,7 @@ namespace SolraDex.FormDesign.Web
 				content = content.Replace("$now",DateTime.Now.ToString("yyyy-MM-dd"));
 				if(!string.IsNullOrEmpty(request["XFormName"]))
 				{
-					content = content.Replace("$formName",request["XFormName"].Replace(@"\",@"\\"));
+					context.Put("formName",request["XFormName"].Replace(@"\",@"\\"));
 				}
 
 				content = content.Replace("$nodeFullName",HttpContext.Current.Session["NodeFullName"]+"");
