@@ -25,7 +25,7 @@ namespace SolraDex.FormDesign.Web
 			form.Ctx.Put("dao",new DataSource());
 
 			string path = request["Path"]+string.Empty;
-			if(path != string.Empty)
+			if(path != string.Empty && IsUnderApplication(request, path))
 			{
 				DirectoryInfo dir = new DirectoryInfo(path);
 				FileInfo[] files = dir.GetFiles("*.xfrm");
@@ -35,6 +35,17 @@ namespace SolraDex.FormDesign.Web
 			}
 
 			return mapping.FindForward(SR.f_Success);
+		}
+
+		private static bool IsUnderApplication(HttpRequest request, string path)
+		{
+			string root = Path.GetFullPath(request.PhysicalApplicationPath);
+			if(!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				root += Path.DirectorySeparatorChar;
+			string full = Path.GetFullPath(path);
+			if(!full.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				full += Path.DirectorySeparatorChar;
+			return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
 		}
 
 		#endregion
