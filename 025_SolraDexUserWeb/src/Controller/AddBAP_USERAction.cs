@@ -88,7 +88,7 @@ namespace SolraDex.User.Web.Controller
                     {
                         bap_user.Sex = request.Params["userSex"].ToString();
                     }
-                    if (request.Params["RTXNumber"] != null)
+                    if (!string.IsNullOrEmpty(request.Params["RTXNumber"]))
                     {
                         bap_user.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
                     }
@@ -192,7 +192,7 @@ namespace SolraDex.User.Web.Controller
                 {
                     o.Sex = request.Params["userSex"].ToString();
                 }
-                if (request.Params["RTXNumber"] != null)
+                if (!string.IsNullOrEmpty(request.Params["RTXNumber"]))
                 {
                     o.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
                 }
