@@ -21,13 +21,13 @@ namespace SolraDex.User.Web.Controller
 			
 			public override SolraDex.ezWeb.Action.ActionForward Execute(System.Web.HttpRequest request,System.Web.HttpResponse  response,ActionForm form,ActionMapping mapping)
 			{
-				string nodeid = System.Web.HttpContext.Current.Session["NODE_ID"].ToString();
 				bool flag_seccess=false;
 				System.Web.SessionState.HttpSessionState session=HttpContext.Current.Session;
 				BAP_USER user=session["User"] as BAP_USER;
 				
-				if(user==null)
+				if(user==null || session["NODE_ID"]==null)
 					return mapping.FindForward("error");	
+				string nodeid = session["NODE_ID"].ToString();
 				
 				string  systemid="10000";
 				
