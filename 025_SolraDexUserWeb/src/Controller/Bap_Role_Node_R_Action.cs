@@ -19,7 +19,7 @@ namespace SolraDex.User.Web.Controller
     {
         public override SolraDex.ezWeb.Action.ActionForward Execute(HttpRequest request, HttpResponse response, SolraDex.ezWeb.Action.ActionForm form, SolraDex.ezWeb.Action.ActionMapping mapping)
         {
-            string strNodeID = System.Web.HttpContext.Current.Session["NODE_ID"].ToString();
+            string strNodeID = Convert.ToString(System.Web.HttpContext.Current.Session["NODE_ID"]);
                 bool flag_seccess = false;
                 HttpSessionState session = System.Web.HttpContext.Current.Session;
                 BAP_USER user = session["User"] as BAP_USER;
@@ -32,6 +32,16 @@ namespace SolraDex.User.Web.Controller
                 if (null != request["id"])
                 {
                     string roleID = request["id"].ToString();
+                    try
+                    {
+                        string nodeids = request.Form["nodeids"].ToString();
+                        SaveBap_Role_Node_R(roleID.ToString(), nodeids);
+                        flag_seccess = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        flag_seccess = false;
+                    }
                     DataTable dt = GetNodeOfRole(strNodeID.ToString(),roleID.ToString(),systemid);
                     string oldnodeid="";
                     if (dt.Rows.Count > 0)
@@ -44,15 +54,6 @@ namespace SolraDex.User.Web.Controller
                     IList all = GetRoot(strNodeID.ToString(),systemid,oldnodeid);
                     form.Ctx.Put("all", all);
 
-                    try
-                    {
-                        string nodeids = request.Form["nodeids"].ToString();
-                        SaveBap_Role_Node_R(roleID.ToString(), nodeids);
-                    }
-                    catch (Exception ex)
-                    {
-                        flag_seccess = false;
-                    }
                     form.Ctx.Put("flag_seccess", flag_seccess);
                     form.Ctx.Put("roleid", roleID);
                 }
