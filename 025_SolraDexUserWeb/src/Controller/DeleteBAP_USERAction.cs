@@ -41,7 +41,7 @@ namespace SolraDex.User.Web.Controller
                 }
                 else
                 {
-                    oppUser = userDAO.GetBAP_USER(oppData.Trim());
+                    oppUser = userDAO.GetBAP_USER(oppData.Replace("'", "").Trim());
                 }
 
                 if (oppUser == null)
@@ -83,7 +83,7 @@ namespace SolraDex.User.Web.Controller
                          string s = "";
                          string[] strId = oppData.Split(',');
                          for (int i = 0; i < strId.Length; i++)
-                             s = s + "\'" + strId[i].ToString().Replace("'", "''") + "\',";
+                             s = s + "\'" + strId[i].ToString().Trim().Trim('\'').Replace("'", "''") + "\',";
                         
                          s = s.Substring(0, s.Length - 1);
                          userDAO.DeleteArray(s);
