@@ -86,11 +86,11 @@ namespace SolraDex.User.Web.Controller
                     for (int i = 0; i < listAll.Count; i++)
                     {
                         B01AndRole model = (B01AndRole)listAll[i];
-                        if (functionid.IndexOf(model.Dmcod) == -1 && model.IfCheck)
+                        if (("," + functionid + ",").IndexOf("," + model.Dmcod + ",") == -1 && model.IfCheck)
                         {
                             remove.Add(model.Dmcod);
                         }
-                        if (functionid.IndexOf(model.Dmcod) != -1)
+                        if (("," + functionid + ",").IndexOf("," + model.Dmcod + ",") != -1)
                         {
                             add.Add(model.Dmcod);
                         }
