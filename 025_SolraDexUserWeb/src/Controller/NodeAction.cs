@@ -53,7 +53,7 @@ namespace SolraDex.User.Web.Controller
 						}
 
 					}
-					if (temp == 0)
+					if (temp == 0 && msdr[i]["parentid"].ToString() != "{00000000-0000-0000-0000-000000000000}")
 					{
 						paraStr = new string[5];
 						paraStr[0] = "parentid='";
