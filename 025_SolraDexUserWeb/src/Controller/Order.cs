@@ -88,7 +88,7 @@ namespace SolraDex.User.Web.Controller
                 form.Ctx.Put("dt", dt);
             }
 
-            if (request["Opt"].ToString().ToUpper() == "SORT")
+            if (request["Opt"] != null && request["Opt"].ToString().ToUpper() == "SORT")
             {
                 int j = 0;
                 string[] id = request["IDS"].ToString().Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
