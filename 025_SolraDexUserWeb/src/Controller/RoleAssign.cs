@@ -64,7 +64,7 @@ namespace SolraDex.User.Web.Controller
 
                     curNodeID = new System.Guid((request["nodeid"]).ToString());
 
-                    if (request["locationid"] != null)
+                    if (!string.IsNullOrEmpty(request["locationid"]))
                         curLocationID = new System.Guid((request["locationid"]).ToString());
 
                     form.Ctx.Put("curNodeID", curNodeID.ToString());
