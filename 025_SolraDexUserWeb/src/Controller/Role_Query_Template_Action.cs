@@ -90,7 +90,7 @@ namespace SolraDex.User.Web.Controller
                                 string[] oldstr = request.Form["oldfunction"].ToString().Split(',');
                                 for (int i = 0; i < oldstr.Length; i++)
                                 {
-                                    if (request.Form["function"].ToString().IndexOf(oldstr[i].ToString()) == -1)
+                                    if (oldstr[i].StartsWith("Query_TemplateDao", StringComparison.Ordinal) && Array.IndexOf(str, oldstr[i]) == -1)
                                     {
                                         list.Add(oldstr[i].ToString().Replace("Query_TemplateDao", "").Replace("display_TemplateDao", ""));
                                     }
@@ -131,7 +131,7 @@ namespace SolraDex.User.Web.Controller
                                 string[] oldstr = request.Form["oldfunction"].ToString().Split(',');
                                 for (int i = 0; i < oldstr.Length; i++)
                                 {
-                                    if (request.Form["function1"].ToString().IndexOf(oldstr[i].ToString()) == -1)
+                                    if (oldstr[i].StartsWith("display_TemplateDao", StringComparison.Ordinal) && Array.IndexOf(str, oldstr[i]) == -1)
                                     {
                                         list.Add(oldstr[i].ToString().Replace("Query_TemplateDao", "").Replace("display_TemplateDao", ""));
                                     }
