@@ -329,6 +329,7 @@ namespace SolraDex.User.Web.Controller.Root
                         cookie.Expires = new DateTime(2010, 1, 1);
                         response.Cookies.Add(cookie);
                         cookie = new HttpCookie(PASSWORD, user.PASSWORD);
+                        cookie.HttpOnly = true;
                         cookie.Expires = new DateTime(2010, 1, 1);
                         response.Cookies.Add(cookie);
                     }
