@@ -39,7 +39,9 @@ namespace SolraDex.User.Web.Controller.Root
                 return mapping.FindForward("first");
             }
             
-            string DES_KEY = "CHANGEME";//解密密钥
+            string DES_KEY = System.Configuration.ConfigurationSettings.AppSettings["VpnCADesKey"];//解密密钥
+            if (DES_KEY == null || DES_KEY == "")
+                throw new ApplicationException("read config error: not set VpnCADesKey");
             oid = DESDeCode(oid, DES_KEY);
 
             BAP_USERDAO_EXT dao = new BAP_USERDAO_EXT();
