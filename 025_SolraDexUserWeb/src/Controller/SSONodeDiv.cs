@@ -52,7 +52,7 @@ namespace SolraDex.User.Web.Controller
 							}
 						}
 						
-						if(num == 0)
+						if(num == 0 && !ilt.Contains(drr[i]))
 						{
 							if(dt.Select("parentid='" + drr[i]["nodeid"].ToString() + "' and locationid ='" + drr[i]["locationid"].ToString() + "'").Length >0)
 							{
