@@ -148,7 +148,13 @@ namespace SolraDex.User.Web.Controller
 					}
 					else if(strId.Length == 1)
 					{
-						response.Redirect(strId[0].ToString());
+						string target = strId[0].ToString();
+						if(!Uri.IsWellFormedUriString(target, UriKind.Relative) || target.StartsWith("//") || target.StartsWith("/\\") || target.StartsWith("\\"))
+						{
+							form.Ctx.Put("flag","error");
+							return mapping.FindForward("success");
+						}
+						response.Redirect(target);
 						return mapping.FindForward("success");
 					}
 					else
