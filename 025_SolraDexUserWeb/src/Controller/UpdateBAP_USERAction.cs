@@ -291,13 +291,14 @@ namespace SolraDex.User.Web.Controller
                                                             WHERE   BAP_USER.User_ID = '{0}' 
                                                             ";
                                 sql = string.Format(sql, bap_user.User_ID.ToString());
+                                if (pwd != tmpbap_user.PASSWORD)
                                 try
                                 {
                                     DataSource.ExecuteNonQuery(sql);
                                 }
                                 catch (Exception e)
                                 { }
-                                string roleList = request["roleids"];
+                                string roleList = request["roleids"] ?? "";
                                 roleList = roleList.Replace(",", "=");
                                 roleList = roleList.Trim('=');
                                 if (roleList != "")
@@ -309,7 +310,7 @@ namespace SolraDex.User.Web.Controller
                                     //批量添加				
                                     userroledao.Update(2, userID, roleList);
                                 }
-                                else
+                                else if (request["roleids"] != null)
                                 {
                                     DataSource.ExecuteNonQuery(string.Format("delete from bap_user_role where user_id='{0}'", userID));
                                 }
