@@ -39,6 +39,8 @@ namespace SolraDex.User.Web.Controller
 			BAP_USER user = bap_user;
 			if(request.Params["User_ID"] == null)
 				return mapping.FindForward( "success" );
+			if(new System.Guid(request.Params["User_ID"]) != bap_user.User_ID)
+				return mapping.FindForward( "error" );
 			user.User_ID = new System.Guid(request.Params["User_ID"]);			
 			BAP_USER tmpbap_user = bap_userdao.GetBAP_USER(user.User_ID.ToString() );
 
