@@ -91,7 +91,10 @@ namespace SolraDex.User.Web.Controller
             {
                 newpassword1 = CryptoString.Encrypt(pPASSWORD);
             }
-            catch (Exception e) { };
+            catch (Exception e)
+            {
+                return mapping.FindForward("error");
+            }
 
             string _sqlexecute = @"
                                                 UPDATE BAP_USER SET 
