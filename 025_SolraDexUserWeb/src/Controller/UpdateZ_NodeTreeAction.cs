@@ -80,6 +80,10 @@ namespace SolraDex.User.Web.Controller
             }
             else
             {
+                nodeId = session["NODE_ID"].ToString();
+
+                obj = objDAO.Get_Node(new Guid(nodeId));
+
                 IsMySelf = true;// 修改个人管理员，而不是修改节点
             }
             /* 查询节点 */
