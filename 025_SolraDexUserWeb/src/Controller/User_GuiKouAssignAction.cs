@@ -83,14 +83,15 @@ namespace SolraDex.User.Web.Controller
                             Traverse(dr["dmcod"].ToString(), ref listAll, 0, userid,bj108ID);
                         }
                     }
+                    string selectedIds = "," + functionid.Replace(" ", "") + ",";
                     for (int i = 0; i < listAll.Count; i++)
                     {
                         B01AndRole model = (B01AndRole)listAll[i];
-                        if (functionid.IndexOf(model.Dmcod) == -1 && model.IfCheck)
+                        if (selectedIds.IndexOf("," + model.Dmcod + ",") == -1 && model.IfCheck)
                         {
                             remove.Add(model.Dmcod);
                         }
-                        if (functionid.IndexOf(model.Dmcod) != -1 && model.IfCheck == false)
+                        if (selectedIds.IndexOf("," + model.Dmcod + ",") != -1 && model.IfCheck == false)
                         {
                             add.Add(model.Dmcod);
                         }
