@@ -13,7 +13,10 @@ namespace SolraDex.User.Web.Controller
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string NodeID = HttpContext.Current.Session["NODE_ID"].ToString();
+            object nodeIdValue = HttpContext.Current.Session["NODE_ID"];
+            if (nodeIdValue == null)
+                return mapping.FindForward("error");
+            string NodeID = nodeIdValue.ToString();
 
             bool isSuccess = false;
             HttpContext.Current.Session["NODE_ID"] = NodeID.ToString();
