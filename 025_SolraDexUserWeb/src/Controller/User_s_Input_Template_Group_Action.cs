@@ -26,7 +26,10 @@ namespace SolraDex.User.Web.Controller
         {
 
            
-            var _s_Nodes2 = System.Web.HttpContext.Current.Session["NODE_ID"].ToString();
+            var _s_NodeId = System.Web.HttpContext.Current.Session["NODE_ID"];
+            if (_s_NodeId == null)
+                return mapping.FindForward("error");
+            var _s_Nodes2 = _s_NodeId.ToString();
 
             System.Web.HttpContext.Current.Session["NODE_ID"] = _s_Nodes2.ToString(); //赋值
 
