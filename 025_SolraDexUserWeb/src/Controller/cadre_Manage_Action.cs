@@ -15,7 +15,7 @@ namespace SolraDex.User.Web.Controller
 			
 		public override SolraDex.ezWeb.Action.ActionForward Execute(System.Web.HttpRequest request,System.Web.HttpResponse  response,ActionForm form,ActionMapping mapping)
 		{
-			string nodeid = System.Web.HttpContext.Current.Session["NODE_ID"].ToString();
+			string nodeid = System.Web.HttpContext.Current.Session["NODE_ID"]+"";
 			bool flag_seccess=false;
 			System.Web.SessionState.HttpSessionState session=HttpContext.Current.Session;
 			BAP_USER user=session["User"] as BAP_USER;
@@ -100,7 +100,7 @@ namespace SolraDex.User.Web.Controller
 								funcValueArray=new ArrayList();
 								string[] funcValueOldTemp=oldFunctionString.Split(',');
 								for(int k=0;k<funcValueOldTemp.Length;k++)
-									if(newFunctionString.ToUpper().IndexOf(funcValueOldTemp[k].ToString().ToUpper())==-1
+									if((","+newFunctionString.ToUpper()+",").IndexOf(","+funcValueOldTemp[k].ToString().ToUpper()+",")==-1
 										&& funcValueOldTemp[k].ToString().ToUpper().IndexOf(jb01name.ToUpper())!=-1)
 										funcValueArray.Add(nodeid+"="+funcValueOldTemp[k].ToString().Split(':')[0]);
 
@@ -135,7 +135,7 @@ namespace SolraDex.User.Web.Controller
 								funcValueArray=new ArrayList();
 								string[] funcValueOldTemp=oldFunctionString.Split(',');
 								for(int k=0;k<funcValueOldTemp.Length;k++)
-									if(newGroupString.ToUpper().IndexOf(funcValueOldTemp[k].ToString().ToUpper())==-1
+									if((","+newGroupString.ToUpper()+",").IndexOf(","+funcValueOldTemp[k].ToString().ToUpper()+",")==-1
 										&& funcValueOldTemp[k].ToString().ToUpper().IndexOf(jb03name.ToUpper())!=-1)
 										funcValueArray.Add(nodeid+"="+funcValueOldTemp[k].ToString().Split(':')[0]);
 								//delete jb03 off role
