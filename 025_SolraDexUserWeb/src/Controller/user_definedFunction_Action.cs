@@ -33,13 +33,13 @@ namespace SolraDex.User.Web.Controller
                 string id = request["id"].ToString();
                 Query_TemplateDao querydao = new Query_TemplateDao();
 
-                DataTable selectQuery = querydao.GetTemplateOfRole(NodeID.ToString(), id.ToString(), systemid);
+                DataTable selectQuery = new Function().GetFunctionOfRole(NodeID.ToString(), id.ToString(), systemid);
                 string QueryValue = "";
                 if (selectQuery.Rows.Count > 0)
                 {
                     for (int i = 0; i < selectQuery.Rows.Count; i++)
                     {
-                        QueryValue = QueryValue + selectQuery.Rows[i]["TemplateID"].ToString() + ",";
+                        QueryValue = QueryValue + selectQuery.Rows[i]["FunctionId"].ToString() + ",";
                     }
                     QueryValue = QueryValue.Substring(0, QueryValue.Length - 1);
                     form.Ctx.Put("HidenData", QueryValue);
@@ -96,7 +96,7 @@ namespace SolraDex.User.Web.Controller
                     {
                         for (int i = 0; i < selectQuery1.Rows.Count; i++)
                         {
-                            QueryValue = QueryValue + selectQuery1.Rows[i]["TemplateID"].ToString() + ",";
+                            QueryValue = QueryValue + selectQuery1.Rows[i]["FunctionId"].ToString() + ",";
                         }
                         QueryValue = QueryValue.Substring(0, QueryValue.Length - 1);
                     }
