@@ -33,6 +33,11 @@ namespace SolraDex.User.Web.Root
 			{
 				length = 4;
 			}
+			//字符验证码最大为10位
+			if (length > 10)
+			{
+				length = 10;
+			}
 			ValidateCode vCode = new ValidateCode();
 			string code = vCode.CreateValidateCode(length);
 			HttpContext.Current.Session["WebValidateCode"] = code;
