@@ -280,6 +280,8 @@ namespace SolraDex.XTDZ.Web.Daily
                     throw ex;
                 }
             }
+            transaction.Dispose();
+            conn.Close();
             return mapping.FindForward("success");
         }
     }
