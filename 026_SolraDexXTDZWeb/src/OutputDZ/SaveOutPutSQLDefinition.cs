@@ -38,7 +38,7 @@ namespace SolraDex.XTDZ.Web.OutputDZ
                 DataTable dtsql = new DataTable();
                 
             }
-            else
+            else if (File.ReadAllText(filepath).Trim().Length > 0)
             {
                 ds.ReadXml(filepath);
             }
