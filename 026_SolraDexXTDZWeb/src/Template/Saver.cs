@@ -26,7 +26,7 @@ namespace SolraDex.XTDZ.Web.Template
             string path = SolraDex.ezWeb.Constant.AppPath;
             path = Path.Combine(path ,"Resource\\"  + name + ".htm");
 
-            // Any exception ends the save without an error reaching the caller.
+            // Any exception ends the save and is passed on to the caller.
             try
             {
                 // A path outside Resource returns without writing anything.
@@ -46,7 +46,7 @@ namespace SolraDex.XTDZ.Web.Template
             }
             catch (Exception)
             {
-
+                throw;
             }
 
 
