@@ -319,7 +319,7 @@ namespace SolraDex.DXA.Adapter.JalviRex.DYGL
             if (drs.Length > 0)
             {
                 DataTable temp = null;
-                string key = drs[0][0].ToString().Replace("'", "''");
+                string key = string.Join("','", drs.Select(r => r[0].ToString().Replace("'", "''")).ToArray());
                 temp = DataSource.ExecuteQuery("select applyid as A00 from t_transferperson   where (newA00 in  ('" + key + "') or a00 in ('" + key + "'))");
                 drs = temp.Select("");
                 if (count >= drs.Length)
@@ -383,11 +383,14 @@ namespace SolraDex.DXA.Adapter.JalviRex.DYGL
             string condition = "";
 
             DataRow[] drs = dtsource.Select("");
-            Message msr = new MessageRe("2", "", "", "", "", "1", ref AppVariable.conn, "2000", "调入调出同步人员信息1" + tblcodStr.ToUpper());
-            FunctionTableRelationSend fts = new FunctionTableRelationSend(new string[] { drs[0][0].ToString() }, tblcodStr.ToUpper(), null, new EnumCommon.HandleTypes[] { EnumCommon.HandleTypes.Delete }, 2000, System.Guid.NewGuid().ToString(), "", "", "", msr);
+            for (int i = 0; i < drs.Length; i++)
+            {
+                Message msr = new MessageRe("2", "", "", "", "", "1", ref AppVariable.conn, "2000", "调入调出同步人员信息1" + tblcodStr.ToUpper());
+                FunctionTableRelationSend fts = new FunctionTableRelationSend(new string[] { drs[i][0].ToString() }, tblcodStr.ToUpper(), null, new EnumCommon.HandleTypes[] { EnumCommon.HandleTypes.Delete }, 2000, System.Guid.NewGuid().ToString(), "", "", "", msr);
 
-            msr = new MessageRe("2", "", "", "", "", "1", ref AppVariable.conn, "2000", "调入调出同步人员信息1" + tblcodStr.ToUpper());
-            fts = new FunctionTableRelationSend(new string[] { drs[0][0].ToString() }, tblcodStr.ToUpper(), null, new EnumCommon.HandleTypes[] { EnumCommon.HandleTypes.Add }, 2000, System.Guid.NewGuid().ToString(), "", "", "", msr);
+                msr = new MessageRe("2", "", "", "", "", "1", ref AppVariable.conn, "2000", "调入调出同步人员信息1" + tblcodStr.ToUpper());
+                fts = new FunctionTableRelationSend(new string[] { drs[i][0].ToString() }, tblcodStr.ToUpper(), null, new EnumCommon.HandleTypes[] { EnumCommon.HandleTypes.Add }, 2000, System.Guid.NewGuid().ToString(), "", "", "", msr);
+            }
         }
 
 
