@@ -153,7 +153,9 @@ namespace SolraDex.DXA.Adapter.JalviRex
     }
     public static void ExecuteNonQuery(string sql, SqlCommand cmd)
     {
-        SqlHelper.ExecuteNonQuery(AppVariable.conn, CommandType.Text, sql);
+        cmd.CommandType = CommandType.Text;
+        cmd.CommandText = sql;
+        cmd.ExecuteNonQuery();
     }
 
     /// <summary>
