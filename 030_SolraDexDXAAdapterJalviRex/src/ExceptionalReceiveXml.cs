@@ -38,7 +38,9 @@ namespace SolraDex.DXA.Adapter.JalviRex
         public ExceptionalReceiveXml(DataRow InfoSetDR, WriteLog log, System.Data.SqlClient.SqlConnection conn)
         {
 
-            this.InfoSetConfigDT = this.InfoSetConfigDT;
+            this.InfoSetDR = InfoSetDR;
+            this.InfoSetConfigDT = InfoSetDR.Table.Clone();
+            this.InfoSetConfigDT.ImportRow(InfoSetDR);
 
             if (this.InfoSetConfigDT.Rows.Count > 0)
             {
