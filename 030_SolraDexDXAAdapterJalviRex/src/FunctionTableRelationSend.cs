@@ -486,12 +486,12 @@ namespace SolraDex.DXA.Adapter.JalviRex
                     //生成这些表对应的节点信息，节点移动信息，节点历史，认定关系的基础子集，A0套表
                     string sql;
                     string Tbl = "";
-                    // AND binds tighter than OR, so every 'E' group table is included no matter
-                    // which system it is marked for.
+                    // The OR is grouped in parentheses, so only A and E group tables marked for
+                    // this system are included.
                     sql = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join " +
                                          " S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join" +
                                          " s_infsetdefine c on c.tblcod = a.tblcod where " +
-                                         " b.systemid = '1011' and c.grpcod = 'A' or c.grpcod = 'E' " +
+                                         " b.systemid = '1011' and (c.grpcod = 'A' or c.grpcod = 'E') " +
                                          "order by a.tblcod";
                     DataTable dt = DataSource.ExecuteQuery(sql);
                     if (dt.Rows.Count > 0)
@@ -546,7 +546,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
                     sql = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join " +
                                          " S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join" +
                                          " s_infsetdefine c on c.tblcod = a.tblcod where " +
-                                         " b.systemid = '2000' and c.grpcod = 'A' or c.grpcod = 'E' " +
+                                         " b.systemid = '2000' and (c.grpcod = 'A' or c.grpcod = 'E') " +
                                          "order by a.tblcod";
                     DataTable dt = DataSource.ExecuteQuery(sql);
                     if (dt.Rows.Count > 0)
@@ -2313,8 +2313,8 @@ namespace SolraDex.DXA.Adapter.JalviRex
                 strKeyFiltered[0] = key;
                 strKeyFiltered[1] = "";
             }
-            // The delegated CheckShare can return null slots, so they are turned into "" here
-            // because callers call Trim() on both results.
+            // Any null slot is turned into "" here because callers call Trim() on both
+            // results.
             if (strKeyFiltered[0] == null)
             {
                 strKeyFiltered[0] = "";
@@ -2329,7 +2329,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
         /// Splits one key string between the two systems by the owning record's sharing flag: index
         /// 0 collects keys for 1011, index 1 for 2000. An empty or null key returns two empty
         /// strings. A key that matches no row, or a table whose X00 is neither A00 nor B00, leaves
-        /// both slots null.
+        /// both slots empty.
         /// </summary>
         private static string[] CheckShare(string key, string tblcod, int systemid)
         {
@@ -2419,6 +2419,14 @@ namespace SolraDex.DXA.Adapter.JalviRex
                 }
                 str1011and2000[1] = CommonsMethod.GetLastSignDelete(str1011and2000[1], ",");
                 str1011and2000[0] = CommonsMethod.GetLastSignDelete(str1011and2000[0], ",");
+            }
+            if (str1011and2000[0] == null)
+            {
+                str1011and2000[0] = "";
+            }
+            if (str1011and2000[1] == null)
+            {
+                str1011and2000[1] = "";
             }
             return str1011and2000;
         }
