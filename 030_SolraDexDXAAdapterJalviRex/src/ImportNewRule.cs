@@ -319,7 +319,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 
 				string insertsql=" insert into "+tblcod;
 
-				string deletesql=" delete from "+tblcod+" where "+tagetx00+" = @P0 ',N'@P0  uniqueidentifier ', @P0={"+tagetx00+"}";
+				string deletesql=" exec sp_executesql N' delete from "+tblcod+" where "+tagetx00+" = @P0 ',N'@P0  uniqueidentifier ', @P0={"+tagetx00+"}";
 				string Columns=" ";
 				string ColumnsValue=" ";
 				string ParameterType="";
@@ -459,7 +459,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 						}
 						else
 						{
-							sql=sql.Replace("{"+ReplaceColumnName+"}",ReplaceColumnData);
+							sql=sql.Replace("{"+ReplaceColumnName+"}","'"+ReplaceColumnData.Replace("'","''")+"'");
 						}
 					}
 					break;
@@ -476,7 +476,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 						}
 						else
 						{
-							sql=sql.Replace("{"+ReplaceColumnName+"}",ReplaceColumnData.ToString());
+							sql=sql.Replace("{"+ReplaceColumnName+"}","'"+ReplaceColumnData.ToString().Replace("'","''")+"'");
 						}
 					}
 					break;
@@ -497,7 +497,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 					}
 					else
 					{
-						sql=sql.Replace("{"+ReplaceColumnName+"}",ReplaceColumnData);
+						sql=sql.Replace("{"+ReplaceColumnName+"}","'"+ReplaceColumnData.Replace("'","''")+"'");
 					}
 					break;
 				case "R":
@@ -507,7 +507,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 					}
 					else
 					{
-						sql=sql.Replace("{"+ReplaceColumnName+"}",ReplaceColumnData);
+						sql=sql.Replace("{"+ReplaceColumnName+"}","'"+ReplaceColumnData.Replace("'","''")+"'");
 					}
 					break;
 				case "T":
@@ -545,7 +545,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 					}
 					else
 					{
-						sql=sql.Replace("{"+ReplaceColumnName+"}",ReplaceColumnData);
+						sql=sql.Replace("{"+ReplaceColumnName+"}","'"+ReplaceColumnData.Replace("'","''")+"'");
 					}
 					break;
 					//去掉计算字段默认值，防止有些视图没有权限，导致同步失败
