@@ -133,10 +133,11 @@ namespace SolraDex.DXA.Adapter.JalviRex
         /// <returns>是否非单表</returns>
         public bool checkMoreTable(string tblcod)
         {
-            // A missing table or a NULL flag converts to 0, so the table is treated as
+            // A missing table or a NULL flag reads as empty text, so the table is treated as
             // multi-record.
             string sql = "select  issinglerecord from s_InfsetDefine where tblcod='" + (tblcod ?? "").Replace("'", "''") + "'";
-            if (Convert.ToInt16(DataSource.ExecuteScalar(sql)) == 0)
+            string flag = DataSource.ExecuteScalar(sql);
+            if (flag == "" || !Convert.ToBoolean(flag))
             {
                 return true;
             }
@@ -340,10 +341,10 @@ namespace SolraDex.DXA.Adapter.JalviRex
                 updateTem = CommonsMethod.GetLastSignDelete(updateTem, ",");
                 firstPart = CommonsMethod.GetLastSignDelete(firstPart, ",");
                 lastPart = CommonsMethod.GetLastSignDelete(lastPart, ",");
-                // The insert selects from the table itself, filtered by the group key. It
-                // therefore only produces a row when some row with that key already exists, and
-                // the row is produced with fresh RECORDID and ID values.
-                insertTem = insertTem + "(" + firstPart + ") select " + lastPart + "   from " + tblcod + " where " + x00.ToString() + "={" + x00.ToUpper() + "}";
+                // When the table has an ID field, the insert selects max(Id) from the table
+                // itself, filtered by the group key, which yields exactly one row. Otherwise it
+                // selects the values alone. The row is produced with fresh RECORDID and ID values.
+                insertTem = insertTem + "(" + firstPart + ") select " + lastPart + (lastPart.Contains("max (Id)") ? "   from " + tblcod + " where " + x00.ToString() + "={" + x00.ToUpper() + "}" : "");
                 this.importSql = insertTem;
                 // A newly generated id never matches an existing row, so in this branch the exists
                 // check is false and the insert branch always runs.
