@@ -491,9 +491,9 @@ namespace SolraDex.DXA.Adapter.JalviRex
                         UpdateSort.AddRange(lst);
                         for (int i = 0; i < UpdateSort.Count; i++)
                         {
-                            // The letters G,C,T,B,M,C,G,T map in order onto batchid through
+                            // The letters G,C,T,B,G,M,G,T map in order onto batchid through
                             // finashtime.
-                            SortType.Add(UpdateSort[i].ToString().ToUpper(), "G,C,T,B,M,C,G,T".Split(',')[i].ToString());
+                            SortType.Add(UpdateSort[i].ToString().ToUpper(), "G,C,T,B,G,M,G,T".Split(',')[i].ToString());
                         }
                         //the primary key of the table updatetable exists whether the table already
                         //has 
