@@ -252,6 +252,8 @@ namespace SolraDex.DXA.Adapter.JalviRex
 							infoSetEng.InfoGroupName=(EnumCommon.TableOperateTypes)
 								System.Enum.Parse(typeof(EnumCommon.TableOperateTypes),
 								InfoSetConfigLst[j]["InfoGroupName"].ToString());
+							if (InfoSetConfigLst[j]["TblXmlText"].ToString()=="")
+								continue;
 							TextReader tr=new StringReader(InfoSetConfigLst[j]["TblXmlText"].ToString());
 							DataSet ds=new DataSet();
 							ds.ReadXml(CreateSafeReader(tr),XmlReadMode.ReadSchema);
@@ -294,6 +296,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 			catch (Exception ex)
 			{
 				log.WriteError("出现异常在:"+ex.Message.ToString());
+				throw;
 			}
 			return returnLst;
 		}
@@ -306,9 +309,10 @@ namespace SolraDex.DXA.Adapter.JalviRex
 		public bool DoBusinessSqlOperate(WriteLog log,SqlConnection conn)
 		{
 			bool ret = false;
-			ArrayList sqlLst = BuildSqlOperate(log,conn);
+			ArrayList sqlLst = null;
 			try
 			{
+				sqlLst = BuildSqlOperate(log,conn);
 				DataSource.ExecuteNonQueryLst(ref sqlLst,log,conn);
 				log.WriteLoge("SQL语句执行成功,数据更新完成");
 				ret=true;
