@@ -146,7 +146,7 @@ namespace SolraDex.Stat.Web.DingZhi
                         year = year + "区域" + tableId + "行" + tableRow + "列" + tableCol;
                         xianliang = xianliang + zu0 + "[" + year + "]" + szu0 + opra[i].Replace("!=", "<>");
 
-                        sql2 = sql2 + " inner join stat_rptUnits U" + i.ToString() + " on u" + i.ToString() + ".uid=cmpU.lastUid and cmpU.lastCid='" + cid[i] + "' left join [Stat_RptData" + cid[i] + "] d" + i.ToString()
+                        sql2 = sql2 + " inner join stat_rptcompareunit cmpU" + i.ToString() + " on cmpU" + i.ToString() + ".uid=cmpU.uid and cmpU" + i.ToString() + ".lastCid='" + cid[i] + "' inner join stat_rptUnits U" + i.ToString() + " on u" + i.ToString() + ".uid=cmpU" + i.ToString() + ".lastUid left join [Stat_RptData" + cid[i] + "] d" + i.ToString()
                              + " on d" + i.ToString() + ".Uid = u" + i.ToString() + ".uid "
                              + " and d" + i.ToString() + ".tid = '" + tid[i] + "' "
                              + " and d" + i.ToString() + ".relrid=" + tableId + " and  d" + i.ToString() + ".rowid=" + tableRow + " and d" + i.ToString() + ".colid = " + tableCol + "  and cmpU.uid=@UID  ";
