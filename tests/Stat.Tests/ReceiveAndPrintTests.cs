@@ -140,5 +140,17 @@ namespace Stat.Tests
                 Db.DropNode(lower);
             }
         }
+
+        [Fact]
+        public void GroupExportListsTheTemplatesOfTheUnitsGroup()
+        {
+            string tid = Db.Template("套表导出表"), uid = Db.Unit("套表导出单位", Db.Top, tid);
+            try
+            {
+                string page = Site.Get("/stat/PrintOutNew.do?theType=G&theUid=" + uid + "&theCid=" + Db.Cid + "&theGid=" + Db.Gid + "&theTid=&theKong=noKong&theCover=noCover&theZhiBiao=noZhiBiao&flag=0");
+                Assert.Contains("id=\"pathsStr\">" + tid + "<", page);
+            }
+            finally { Db.Drop(tid, uid); }
+        }
     }
 }
