@@ -152,5 +152,20 @@ namespace Stat.Tests
             }
             finally { Db.Drop(tid, uid); }
         }
+
+        [Fact]
+        public void ChildPackageHoldsAUnitThatSubmitsToTheParentFromOutsideItsTree()
+        {
+            string tid = Db.Template("报送包表"), uid = Db.Unit("报送包上级", Db.Top, tid), other = Db.Unit("报送包外单位", Db.Top, tid);
+            Db.Exec("insert into Stat_RptUnitSubmit (Uid, SubmitUid, Cid, Gid, Tid, State) values (@p0, @p1, @p2, @p3, @p4, '4')", other, uid, Db.Cid, Db.Gid, tid);
+            try
+            {
+                string path = Regex.Match(Site.Get("/stat/DownloadSDAction.do?ischild=true&uid=" + uid + "&cid=" + Db.Cid), "(/modules/stat/doc/[^<]+?\\.zip)").Groups[1].Value;
+                using (WebClient web = new WebClient())
+                using (var zip = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(web.DownloadData(Site.Url + Uri.EscapeUriString(path)))))
+                    Assert.Contains(other, new System.IO.StreamReader(zip.Entries.First(e => e.FullName.EndsWith("/Stat_RptUnits.xml")).Open()).ReadToEnd());
+            }
+            finally { Db.Drop(tid, uid, other); }
+        }
     }
 }
