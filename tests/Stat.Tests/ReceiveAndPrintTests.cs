@@ -167,5 +167,22 @@ namespace Stat.Tests
             }
             finally { Db.Drop(tid, uid, other); }
         }
+
+        [Fact]
+        public void ReceivePageOfAPeriodWithoutUnitsSaysSo()
+        {
+            string tid = Db.Template("空期次表");
+            string[] lower = Db.LowerNode("空期次节点", tid);
+            try
+            {
+                Db.Exec("delete from Stat_RptUnits_Periods_R where Uid = @p0", lower[3]);
+                Assert.Contains("当前期次没有报送单位", Site.Upload("/stat/AcceptDataAction.do", "file", "空期次.zip", new byte[1], Site.LogOn(lower[1]), "Cid", Db.Cid, "isOld", "New"));
+            }
+            finally
+            {
+                Db.Drop(tid, lower[3]);
+                Db.DropNode(lower);
+            }
+        }
     }
 }
