@@ -103,5 +103,16 @@ namespace Stat.Tests
             }
             finally { Db.Drop(tid, uid); }
         }
+
+        [Fact]
+        public void UnitCheckFindsAnotherUnitWithTheSameReportName()
+        {
+            string tid = Db.Template("同名检查表"), uid = Db.Unit("同名检查单位", Db.Top, tid);
+            try
+            {
+                Assert.Equal("success", Site.Post("/stat/JudgeUnitAction.do", "RptName", "同名检查单位", "Uid", "", "UnitType", "1", "name", "新检查单位").Trim());
+            }
+            finally { Db.Drop(tid, uid); }
+        }
     }
 }
