@@ -105,5 +105,24 @@ namespace Stat.Tests
                 Db.Drop(tid);
             }
         }
+
+        [Fact]
+        public void TemplateProcedureWithALineCommentIsCreatedWhole()
+        {
+            string tid = Db.Template("过程注释表");
+            try
+            {
+                Site.Post("/stat/saveSQLContentAction.do", "type", "1", "Tid", tid, "checkContent", "",
+                    "checkContent1", "CREATE PROCEDURE [dbo].[Stat_AutoData" + tid + "] @nodeid varchar(36), @uid varchar(36), @startdate datetime, @enddate datetime AS\r\n-- 取一个常数\r\nselect 7 as v");
+                Assert.Equal("7", Convert.ToString(Db.Scalar("exec [Stat_AutoData" + tid + "] '', '', '2026-01-01', '2026-12-31'")));
+            }
+            finally
+            {
+                Db.Exec("drop procedure [Stat_AutoData" + tid + "]");
+                Db.Exec("delete from Stat_RptSQLView where Tid = @p0", tid);
+                Db.Exec("delete from Stat_RptCatalogCfg where Tid = @p0", tid);
+                Db.Drop(tid);
+            }
+        }
     }
 }
