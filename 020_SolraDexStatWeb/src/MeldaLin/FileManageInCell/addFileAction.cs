@@ -33,7 +33,8 @@ namespace SolraDex.Stat.Web.MeldaLin.FileManageInCell
                     string sFileName = newfile.FileName;
                     fileNames = sFileName.Split(new char[] { '\\', '/' });
                     fileName = fileNames[fileNames.Length - 1];
-                    if (fileName == "")
+                    // A name the web server would run as a page or read as its settings is not stored.
+                    if (fileName == "" || Array.IndexOf(new string[] { ".aspx", ".asmx", ".ashx", ".asax", ".ascx", ".axd", ".config", ".master", ".svc", ".rem", ".soap", ".cshtml", ".vbhtml" }, Path.GetExtension(fileName).ToLowerInvariant()) >= 0)
                         continue;
                     //防止问题:按照单位统计，不关联单位时，发布到是当前登录人所在的单位
                     string getunitsql = "select name from [Stat_RptUnits] where Uid = '" + SqlText(request["Uid"]) + "'";
