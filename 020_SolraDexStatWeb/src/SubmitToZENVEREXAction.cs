@@ -64,6 +64,10 @@ namespace SolraDex.Stat.Web
             {
                 //data err   
                 myErr = e.Data["MyErr"] + "" + e.Data["MyErrSql"] + "";
+                if (myErr == "")
+                {
+                    myErr = e.Message;
+                }
                 form.Ctx.Put("retmessage", myErr);
             }
 
