@@ -75,6 +75,18 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void ChosenReportsWithAnUnknownTemplateLeaveTheUnitsReportsAsTheyWere()
+        {
+            string tid = Db.Template("原有表"), uid = Db.Unit("原有单位", Db.Top, tid);
+            try
+            {
+                Assert.Contains("出现异常", Site.Post("/stat/SelectReportSave.do", "Uid", uid, "CGTIDs", Db.Cid + "," + Db.Gid + "," + Db.Tid + ";" + Db.Cid + "," + Db.Gid + "," + Id()));
+                Assert.Equal(tid, Db.Scalar("select cast(Tid as char) from Stat_RptUnitRptRelate where Uid = @p0", uid));
+            }
+            finally { Db.Drop(tid, uid); }
+        }
+
+        [Fact]
         public void UnitsChosenReportsAreCheckedTogetherFromTheirPage()
         {
             string tid = Db.Template("批量校核表"), uid = Db.Unit("批量校核单位", Db.Top, tid);
