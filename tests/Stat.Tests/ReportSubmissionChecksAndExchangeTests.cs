@@ -82,6 +82,23 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void ReportUnderReviewKeepsItsStateWhenSubmittedAgain()
+        {
+            string tid = Db.Template("复报表");
+            string[] lower = Db.LowerNode("复报节点", tid);
+            string uid = lower[3], submit = "/stat/SubmitAction.do?type=S&isAll=false&Uid=" + uid + "&Cid=" + Db.Cid;
+            try
+            {
+                CookieContainer jar = Site.LogOn(lower[1]);
+                Site.Get(submit, jar);
+                Site.Get("/stat/UpdateStateAction.do?type=shenhe&Uid=" + uid + "&Cid=" + Db.Cid + "&Gid=" + Db.Gid + "&Tid=" + tid);
+                Assert.Contains("数据审核中不能上报", Site.Get(submit, jar));
+                Assert.Equal("4", Db.Scalar("select State from Stat_RptUnitSubmit where Uid = @p0", uid).ToString());
+            }
+            finally { Db.Drop(tid, uid); Db.DropNode(lower); }
+        }
+
+        [Fact]
         public void CrossTableCheckComparesTwoTemplatesAndMarksOnlyCrossTableErrors()
         {
             string a = Db.Template("甲表"), b = Db.Template("乙表");
