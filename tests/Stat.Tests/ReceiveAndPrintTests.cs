@@ -113,6 +113,24 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void PrintingDescriptionsAddsTheDescriptionCoverOfEachGroupThatLacksOne()
+        {
+            string cid = Guid.NewGuid().ToString(), a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString();
+            try
+            {
+                Db.Exec("insert into Stat_RptCoverDfn (Cid, Gid, Title1) values (@p0, @p1, '甲封面'), (@p0, @p2, '乙封面')", cid, a, b);
+                Db.Exec("insert into Stat_RptDscCoverDfn (Cid, Gid, Title1) values (@p0, @p1, '甲封面说明')", cid, a);
+                Site.Post("/stat/PrintPostil.do", "Uids", Db.Top, "Fileids", "a.cll");
+                Assert.Equal("乙封面说明", Db.Scalar("select Title1 from Stat_RptDscCoverDfn where Gid = @p0", b));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptCoverDfn where Cid = @p0", cid);
+                Db.Exec("delete from Stat_RptDscCoverDfn where Cid = @p0", cid);
+            }
+        }
+
+        [Fact]
         public void LowerNodesPackageIsReceivedThroughTheMultiplePackageForm()
         {
             string tid = Db.Template("多包表");
