@@ -99,6 +99,23 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void ReportUnderReviewKeepsItsStateWhenSentToTheUpperNodeAgain()
+        {
+            string tid = Db.Template("再报表");
+            string[] lower = Db.LowerNode("再报节点", tid);
+            string uid = lower[3];
+            try
+            {
+                CookieContainer jar = Site.LogOn(lower[1]);
+                Site.Get("/stat/SubmitDataAction.do?UID=" + uid + "&CID=" + Db.Cid, jar);
+                Site.Get("/stat/UpdateStateAction.do?type=shenhe&Uid=" + uid + "&Cid=" + Db.Cid + "&Gid=" + Db.Gid + "&Tid=" + tid);
+                Assert.Contains("数据审核中不能上报", Site.Get("/stat/SubmitDataAction.do?UID=" + uid + "&CID=" + Db.Cid, jar));
+                Assert.Equal("4", Db.Scalar("select State from Stat_RptUnitSubmit where Uid = @p0", uid).ToString());
+            }
+            finally { Db.Drop(tid, uid); Db.DropNode(lower); }
+        }
+
+        [Fact]
         public void CrossTableCheckComparesTwoTemplatesAndMarksOnlyCrossTableErrors()
         {
             string a = Db.Template("甲表"), b = Db.Template("乙表");
