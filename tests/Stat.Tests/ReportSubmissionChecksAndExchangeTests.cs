@@ -116,6 +116,20 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void SubmitPageOfAUnitWhoseNodeIsNotInTheSystemsTreeIsShown()
+        {
+            string tid = Db.Template("无树表");
+            string[] lower = Db.LowerNode("无树节点", tid);
+            try
+            {
+                CookieContainer jar = Site.LogOn(lower[1]);
+                Db.Exec("delete from Z_Node_PartyStat_R where NodeID = @p0", lower[0]);
+                Assert.Contains("<h1>上报：无树节点</h1>", Site.Get("/stat/ShowSubmitInfoAction.do?UID=" + lower[3] + "&CID=" + Db.Cid, jar));
+            }
+            finally { Db.Drop(tid, lower[3]); Db.DropNode(lower); }
+        }
+
+        [Fact]
         public void CrossTableCheckComparesTwoTemplatesAndMarksOnlyCrossTableErrors()
         {
             string a = Db.Template("甲表"), b = Db.Template("乙表");
