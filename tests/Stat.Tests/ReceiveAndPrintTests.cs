@@ -131,6 +131,23 @@ namespace Stat.Tests
         }
 
         [Fact]
+        public void UnitPrintLeavesAnAddressPartTheUnitsAddressLacksBlank()
+        {
+            string tid = Db.Template("地址表"), uid = Db.Unit("地址单位", Db.Top, tid), cid = Guid.NewGuid().ToString(), cover = "ff494372-27e0-445e-bb80-9df887b7ff41";
+            try
+            {
+                Db.Exec("update Stat_RptUnits set Address = '甲路' where Uid = @p0", uid);
+                Db.Exec("insert into Stat_RptDataDefine (Cid, Tid, FldName, FldAddrRow, FldAddrCol, FldSheet) values (@p0, @p1, 'Address2', 1, 1, 0)", cid, cover);
+                Assert.Contains("本单位没有已存的报表文件", Site.Get("/stat/UnitPrintOut.do?uid=" + uid + "&cid=" + cid + "&gid=&tid=" + cover));
+            }
+            finally
+            {
+                Db.Exec("delete from Stat_RptDataDefine where Cid = @p0", cid);
+                Db.Drop(tid, uid);
+            }
+        }
+
+        [Fact]
         public void LowerNodesPackageIsReceivedThroughTheMultiplePackageForm()
         {
             string tid = Db.Template("多包表");
