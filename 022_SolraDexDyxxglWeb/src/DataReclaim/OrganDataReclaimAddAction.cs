@@ -24,7 +24,7 @@ namespace SolraDex.Dyxxgl.Web.DataReclaim
             string nodeid = "";
             string str = WebCommon.GetContextValue(form, request, "ReclaimAll");
             nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
-            d01_id = request["D00sInfomation"].ToString() ?? "";
+            d01_id = (request["D00sInfomation"] ?? "").ToString();
             try
             {
                 if (d01_id != "")
