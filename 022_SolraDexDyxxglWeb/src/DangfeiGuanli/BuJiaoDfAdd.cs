@@ -43,9 +43,9 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             string obbevikA00 = "";
             string obbevikPrimryTableName = "";
             //年、月
-            YearAndMonths = request["YearAndMonth"].ToString() ?? "";
+            YearAndMonths = (request["YearAndMonth"] ?? "").ToString();
             //事例信息：人A01_ID：金额：党费性质
-            strinformation = request["Infomation"].ToString() ?? "";
+            strinformation = (request["Infomation"] ?? "").ToString();
             if (strinformation != "" && YearAndMonths != "")
             {
                 string[] split = strinformation.Split(new Char[] { ':' });
