@@ -27,7 +27,7 @@ namespace SolraDex.Dyxxgl.Web.DangfeiGuanli
             HandleTypes[] htypes = null;
             string[] obbevikRecordid = new string[0];
 
-            strinformation = request["Infomation"].ToString() ?? "";
+            strinformation = (request["Infomation"] ?? "").ToString();
             if (strinformation != "")
             {
                 string[] split = strinformation.Split(new Char[] { ':' });
