@@ -33,7 +33,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
             string D0397 = "";
             string D0394 = "";
 
-            string urlParms = request.Params["urlParms"].ToString() ?? "";
+            string urlParms = (request.Params["urlParms"] ?? "").ToString();
             if (urlParms != "")
             {
                 string[] arrparms = urlParms.Split(',');
