@@ -17,7 +17,7 @@ namespace SolraDex.Dyxxgl.Web.Organ
                                            System.Web.HttpResponse response, 
                                            ActionForm form, ActionMapping mapping)
         {
-            string urlparms = request["urlParms"].ToString() ?? "";
+            string urlparms = (request["urlParms"] ?? "").ToString();
             urlparms = urlparms.Replace("'", "''");
             string id = "";
             string year = "";
