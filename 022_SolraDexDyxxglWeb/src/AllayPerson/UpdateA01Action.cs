@@ -114,6 +114,7 @@ namespace SolraDex.Dyxxgl.Web.AllayPerson
 					SqlTransaction tran = conn.BeginTransaction();
 					cmd.Connection = conn;
 					cmd.Transaction = tran;
+					bool committed = false;
 					try
 					{
 						if (personid == "")
@@ -143,6 +144,7 @@ namespace SolraDex.Dyxxgl.Web.AllayPerson
 						form.Ctx.Put("organname", organname);               			
 						form.Ctx.Put("noheader", noheader);               			
 						tran.Commit();
+						committed = true;
 						conn.Close();
 						// whether the person's A01 row is stored (an add with no A01 value given writes none)
 						form.Ctx.Put("stored", SolraDex.Dyxxgl.Data.Person.Person.IsExistData("A01", personid));
@@ -218,7 +220,7 @@ namespace SolraDex.Dyxxgl.Web.AllayPerson
 						if (tran.Connection != null)
 							tran.Rollback();
 						conn.Close();
-						return mapping.FindForward("error");
+						return mapping.FindForward(committed ? "success" : "error");
 					}
 				}
 				else
