@@ -209,6 +209,26 @@ namespace Dyxxgl.Tests
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
         }
+
+        [Fact]
+        public void EditedPartyGroupMovesToTheOtherOrganisationWithItsMembers()
+        {
+            string branch = Db.Organ("小组原支部", "631", "914"), other = Db.Organ("小组新支部", "631", "915"), a = Db.Person("移组员", branch);
+            try
+            {
+                Site.Post(M + "PartyGroup/SavePartyGroupInfo.do", "OpType", "add", "organId", branch, "partyGroupName", "移动党小组", "A00s", a);
+                string group = Db.Scalar("select DGroupID from D01_PartyGroup_R where D00 = @p0", branch).ToString();
+                Site.Post(M + "PartyGroup/SavePartyGroupInfo.do", "OpType", "edit", "partyGroupId", group, "organId", other, "partyGroupName", "移动党小组", "A00s", a);
+                Assert.Equal(other, Db.Scalar("select D00 from D01_PartyGroup_R where DGroupID = @p0", group).ToString());
+                Assert.Equal(a, Db.Scalar("select A00 from D01_PartyGroup_A01_R where DGroupID = @p0", group).ToString());
+            }
+            finally
+            {
+                Db.Exec("delete from D01_PartyGroup_A01_R where A00 = @p0", a);
+                Db.Exec("delete from D01_PartyGroup_R where D00 in (@p0, @p1)", branch, other);
+                Db.DropPerson(a); Db.DropOrgan(branch); Db.DropOrgan(other);
+            }
+        }
         [Fact]
         public void MainPageLeadsToTheModuleAndItsQueryTemplates()
         {
