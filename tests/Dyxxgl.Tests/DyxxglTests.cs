@@ -268,5 +268,24 @@ namespace Dyxxgl.Tests
                 foreach (DataRow r in before.Rows) Db.Exec("update Z_NodeTree_PartySyn set NotSyn = @p1 where NodeID = @p0", r["NodeID"], r["NotSyn"]);
             }
         }
+
+        [Fact]
+        public void ChildNodesOfANodeLeftOutOfSyncAreLeftOutToo()
+        {
+            DataTable before = Db.Query("select NodeID, NotSyn from Z_NodeTree_PartySyn");
+            string node = Guid.NewGuid().ToString(), child = Guid.NewGuid().ToString();
+            try
+            {
+                Db.Exec("insert into Z_NodeTree_PartyHiber (NodeID, ParentNodeID) values (@p0, @p1)", child, node);
+                Site.Post(M + "ObbevikNodeConfig/ObbevikNodeConfigAdd.do", "NodeIdsInfomation", node);
+                Assert.Equal(1, Convert.ToInt32(Db.Scalar("select NotSyn from Z_NodeTree_PartySyn where NodeID = @p0", child)));
+            }
+            finally
+            {
+                Db.Exec("delete from Z_NodeTree_PartyHiber where NodeID = @p0", child);
+                Db.Exec("delete from Z_NodeTree_PartySyn where NodeID in (@p0, @p1)", node, child);
+                foreach (DataRow r in before.Rows) Db.Exec("update Z_NodeTree_PartySyn set NotSyn = @p1 where NodeID = @p0", r["NodeID"], r["NotSyn"]);
+            }
+        }
     }
 }
