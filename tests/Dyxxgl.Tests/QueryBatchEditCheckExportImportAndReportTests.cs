@@ -41,6 +41,30 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void DataListKeepsTheFilterOfItsListTemplate()
+        {
+            string branch = Db.Organ("筛选支部", "631", "945"), a = Db.Person("0KeptByListFilter", branch), b = Db.Person("0DroppedByListFilter", branch);
+            string list = Guid.NewGuid().ToString();
+            try
+            {
+                Db.Exec("insert into BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, SqlSelect, SqlJoin, SqlWhere, SqlOrderBy, KeyCount, GroupId) " +
+                    "select @p0, '筛选名单', SqlSelect, SqlJoin, @p1, SqlOrderBy, KeyCount, GroupId from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = 'd7000000-0000-4000-8000-000000000021'",
+                    list, "A01.A00 in (select A00 from A01 where A0101 = '0KeptByListFilter')");
+                Db.Exec("insert into BAP_QUERY_DISPLAY_COLUMNS (ColumnId, DisplayTemplateId, ColumnName, DataType, TblCod, FldCod, ColumnSource, PIndex, IsVisible, IsFilter) " +
+                    "select uuid(), @p0, ColumnName, DataType, TblCod, FldCod, ColumnSource, PIndex, IsVisible, IsFilter from BAP_QUERY_DISPLAY_COLUMNS where DisplayTemplateId = 'd7000000-0000-4000-8000-000000000021'", list);
+                string page = Site.Get(M + "Controller/QueryDataList.do?tempid=d7000000-0000-4000-8000-000000000011&displaytempid=" + list);
+                Assert.Contains("<td>0KeptByListFilter</td>", page);
+                Assert.DoesNotContain("0DroppedByListFilter", page);
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_DISPLAY_COLUMNS where DisplayTemplateId = @p0", list);
+                Db.Exec("delete from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = @p0", list);
+                Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch);
+            }
+        }
+
+        [Fact]
         public void BatchEditSetsTheFieldForEverySelectedMember()
         {
             string branch = Db.Organ("批量支部", "631", "932"), a = Db.Person("批量甲", branch), b = Db.Person("批量乙", branch);
