@@ -78,6 +78,26 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void BatchEditOfASetWithoutFollowUpProcedureSetsEveryMember()
+        {
+            string branch = Db.Organ("批量通讯支部", "631", "947"), a = Db.Person("批量通讯甲", branch), b = Db.Person("批量通讯乙", branch);
+            string field = Guid.NewGuid().ToString();
+            try
+            {
+                Db.Exec("insert into s_fieldsdefine (ID, TblCod, FldCod, FldCpt, FldTyp) values (@p0, 'A37', 'A3707A', '办公电话', 'C')", field);
+                Db.Exec("insert into s_fielddefine_sysid (S_FieldDefineID, SystemID, IsBatchEdit) values (@p0, 2000, 1)", field);
+                Site.Post(M + "PLWH/MutliMod.do", "selectedmodid", a + "," + b, "keyid", "A00", "xxj", "A37", "xxx", "A3707A", "modvalue", "6601");
+                Assert.Equal(2, Db.Query("select A00 from A37 where A3707A = '6601' and A3799 = '1' and A00 in (@p0, @p1)", a, b).Rows.Count);
+            }
+            finally
+            {
+                Db.Exec("delete from s_fielddefine_sysid where S_FieldDefineID = @p0", field);
+                Db.Exec("delete from s_fieldsdefine where ID = @p0", field);
+                Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch);
+            }
+        }
+
+        [Fact]
         public void ReviewListsOnlyTheMembersThatBreakItsRule()
         {
             string branch = Db.Organ("校核支部", "631", "933"), a = Db.Person("校核缺性别", branch), b = Db.Person("校核有性别", branch);
