@@ -98,6 +98,29 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void BatchEditListShowsTwoFieldsOfOneCodeTable()
+        {
+            string branch = Db.Organ("批量代码支部", "631", "948"), a = Db.Person("批量代码甲", branch);
+            string f1 = Guid.NewGuid().ToString(), f2 = Guid.NewGuid().ToString();
+            try
+            {
+                foreach (string[] f in new[] { new[] { f1, "A3707A" }, new[] { f2, "A3707B" } })
+                {
+                    Db.Exec("insert into s_fieldsdefine (ID, TblCod, FldCod, FldCpt, FldTyp, DmGrp) values (@p0, 'A37', @p1, @p1, 'C', 'GB22611')", f[0], f[1]);
+                    Db.Exec("insert into s_fielddefine_sysid (S_FieldDefineID, SystemID, IsBatchEdit) values (@p0, 2000, 1)", f[0]);
+                }
+                Site.Get(M + "PLWH/ToPLWH.do?plwhtype=A&selectedid=" + a);
+                Assert.Contains("<td>批量代码甲</td>", Site.Get(M + "PLWH/ChangeList.do?plwhtype=A&xxjname=A37"));
+            }
+            finally
+            {
+                Db.Exec("delete from s_fielddefine_sysid where S_FieldDefineID in (@p0, @p1)", f1, f2);
+                Db.Exec("delete from s_fieldsdefine where ID in (@p0, @p1)", f1, f2);
+                Db.DropPerson(a); Db.DropOrgan(branch);
+            }
+        }
+
+        [Fact]
         public void ReviewListsOnlyTheMembersThatBreakItsRule()
         {
             string branch = Db.Organ("校核支部", "631", "933"), a = Db.Person("校核缺性别", branch), b = Db.Person("校核有性别", branch);
