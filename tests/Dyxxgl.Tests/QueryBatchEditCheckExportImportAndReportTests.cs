@@ -121,6 +121,14 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void BatchEntryPageWithoutAChoiceNamesNoMembers()
+        {
+            string page = Site.Get(M + "Controller/ListForConvene.do", Site.LogOn());
+            Assert.Contains("personId: <", page);
+            Assert.DoesNotContain("5CB7C3DA-A9A6-4AEC-A29D-00029412EAE0", page);
+        }
+
+        [Fact]
         public void ReviewListsOnlyTheMembersThatBreakItsRule()
         {
             string branch = Db.Organ("校核支部", "631", "933"), a = Db.Person("校核缺性别", branch), b = Db.Person("校核有性别", branch);
