@@ -169,6 +169,17 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void DataCheckOfChosenOrganisationsWithoutACheckTypeChecksOrganisations()
+        {
+            string branch = Db.Organ("检查组织支部", "631", "946");
+            try
+            {
+                Assert.Contains("CodeValue: dyxxgl_ZuZhiXinXiJiaoHe", Site.Get(M + "CheckDate/CheckDataListDyxxgl.do?organs=" + branch));
+            }
+            finally { Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void SummaryExportIsAnExcelFileWithTheMembersOfTheOrganisation()
         {
             string branch = Db.Organ("汇总支部", "631", "935"), other = Db.Organ("汇总他支部", "631", "937");
