@@ -31,6 +31,17 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void DuesQueryWithoutDatesShowsNoPayments()
+        {
+            string branch = Db.Organ("党费查询支部", "631", "973");
+            try
+            {
+                Assert.Contains("jiaonaNum: 0", Site.Post(M + "DangfeiGuanli/ShowDangfeiQueryResult.do", "organid", branch, "startTime", "", "endTime", ""));
+            }
+            finally { Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void PayingDuesWithNobodyTickedInANewSessionShowsAnEmptyPayForm()
         {
             Assert.Contains("人员ID,应交金额,实交金额,", Site.Send(M + "DangfeiGuanli/JiaonaDangfei.do", "", Site.LogOn()));
