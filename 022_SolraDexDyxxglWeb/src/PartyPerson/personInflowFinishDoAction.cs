@@ -39,12 +39,6 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 {
                     flowtime = Convert.ToString(form.Ctx.Get("bjja9804"));
                 }
-                SqlConnection conn = DataSource.Connection();
-               
-                SqlCommand cmd = new SqlCommand();
-                myTrans = conn.BeginTransaction();
-                cmd.Connection = conn;
-                cmd.Transaction = myTrans;
                 String[] strArrayID = strPersonid.Split(',');
 
                 for (int i = 0; i < strArrayID.Length; i++)
@@ -83,6 +77,13 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                     }
 
                 }
+
+                SqlConnection conn = DataSource.Connection();
+               
+                SqlCommand cmd = new SqlCommand();
+                myTrans = conn.BeginTransaction();
+                cmd.Connection = conn;
+                cmd.Transaction = myTrans;
 
                 String[] sqlExecute = new String[strArrayID.Length];
                 String sql = "";
