@@ -38,10 +38,9 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
                 {
                     strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) >= '" + startT.Replace("'", "''") + "'";
                 }
-                else
+                else if (endT != null && endT != "")
                 {
-                    // When neither bound is given, the test is "<= ''", which no non-empty date
-                    // passes, so the list comes back empty.
+                    // Only the upper bound is given.
                     strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) <= '" + (endT ?? "").Replace("'", "''") + "'";
                 }
             }
