@@ -37,10 +37,9 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
                 {
                     strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) >= '" + startT.Replace("'", "''") + "'";
                 }
-                else
+                else if (endT != null && endT != "")
                 {
-                    // An empty or missing endT here gives "<= ''", so an unfiltered request lists
-                    // nothing.
+                    // Only the upper bound is given.
                     strSQL = strSQL + " and convert(varchar(10),BJJA60.BJJA6006,120) <= '" + (endT ?? "").Replace("'", "''") + "'";
                 }
             }
