@@ -37,10 +37,9 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
                 {
                     strSQL = strSQL + " and convert(varchar(10),C03.C0317,120) >= '" + startT.Replace("'", "''") + "'";
                 }
-                else
+                else if (endT != null && endT != "")
                 {
-                    // With no bounds at all, "<= ''" excludes every dated row, so nothing is
-                    // listed.
+                    // Only the upper bound is given.
                     strSQL = strSQL + " and convert(varchar(10),C03.C0317,120) <= '" + (endT ?? "").Replace("'", "''") + "'";
                 }
             }
