@@ -252,6 +252,18 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void TermListWithoutDatesShowsEveryOrganisationWithATerm()
+        {
+            string top = Db.Organ("无日期换届党委", "611", "915");
+            try
+            {
+                Site.Post(M + "Organ/ZuzhiHuanjieAdd.do", "urlParms", top + ",1,2021-01-01,,2026-01-01,,,,,,,,,");
+                Assert.Contains("无日期换届党委", Site.Get(M + "Query/DYFXReport/MYSJDYHJDZZMC.do"));
+            }
+            finally { Db.DropOrgan(top); }
+        }
+
+        [Fact]
         public void NodesLeftOutOfSyncAreSavedAndTheOthersCleared()
         {
             DataTable before = Db.Query("select NodeID, NotSyn from Z_NodeTree_PartySyn");
