@@ -264,6 +264,19 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void OrganisationDetailsShowTheVillageFlagOfItsOwnColumn()
+        {
+            string top = Db.Organ("建制村党委", "611", "916");
+            try
+            {
+                Db.Exec("update D01 set BJXD0103 = '1', BJXD0104 = '0' where D00 = @p0", top);
+                string page = Site.Get(M + "Query/DYFXReport/QSGJDZZJBXX.do?orgNodeId=" + top);
+                Assert.Contains("sfjzcdzz: 是", page);
+            }
+            finally { Db.DropOrgan(top); }
+        }
+
+        [Fact]
         public void NodesLeftOutOfSyncAreSavedAndTheOthersCleared()
         {
             DataTable before = Db.Query("select NodeID, NotSyn from Z_NodeTree_PartySyn");
