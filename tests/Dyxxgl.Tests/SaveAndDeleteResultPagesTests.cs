@@ -39,6 +39,14 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void ImportFromCadresWithNothingGivenInANewSessionSaysSaved()
+        {
+            System.Net.CookieContainer jar = Site.LogOn();
+            Assert.Contains("已保存", Site.Send(M + "PartyPerson/gbToDyAdd.do", "Infomation=", jar));
+            Assert.Contains("已保存", Site.Send(M + "PartyPerson/gbUnitToDyAdd.do", "Infomation=", jar));
+        }
+
+        [Fact]
         public void MemberListDeleteSaysWhatItDeletedAndWhatItRefused()
         {
             string branch = Db.Organ("列表删除支部", "631", "977"), a = Db.Person("列表删除甲", branch), b = Db.Person("列表删除乙", branch);
