@@ -47,6 +47,19 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void MemberListDeleteThatMeetsASharedMemberDeletesNoneOfTheChosen()
+        {
+            string branch = Db.Organ("共享删除支部", "631", "978"), a = Db.Person("共享删除甲", branch), b = Db.Person("共享删除乙", branch);
+            Db.Exec("update A01 set BJXA0198 = '1' where A00 = @p0", b);
+            try
+            {
+                Assert.Contains("没有删除人员。", Site.Post(M + "PartyPerson/DeletePersonBySelectedId.do", "selectedid", a + b));
+                Assert.Equal(a, Db.Scalar("select A00 from A01 where A00 = @p0", a) + "");
+            }
+            finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
+        }
+
+        [Fact]
         public void MemberListDeleteSaysWhatItDeletedAndWhatItRefused()
         {
             string branch = Db.Organ("列表删除支部", "631", "977"), a = Db.Person("列表删除甲", branch), b = Db.Person("列表删除乙", branch);
