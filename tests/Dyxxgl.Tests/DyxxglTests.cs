@@ -25,6 +25,19 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void MemberTreeOfTheWholeNodeShowsTheOrganisationsOfItsChildNodes()
+        {
+            string node = Guid.NewGuid().ToString(), top = Db.Organ("下级节点党委", "611", "918");
+            Db.Exec("insert into Z_NodeTree (NodeID, ParentID, FullName, Name) values (@p0, @p1, '下级节点', '下级节点')", node, Db.Node);
+            Db.Exec("update D01_Node_R set NodeID = @p0 where D00 = @p1", node, top);
+            try
+            {
+                Assert.Contains("下级节点党委", Site.Get(M + "PartyPerson/OrganTree.do?NodeID=" + Db.Node + "&underall=1"));
+            }
+            finally { Db.DropOrgan(top); Db.Exec("delete from Z_NodeTree where NodeID = @p0", node); }
+        }
+
+        [Fact]
         public void SavedOrganisationIsEditedAndItsNextChildCodeFollowsTheLastOne()
         {
             string top = Db.Organ("编辑党委", "611", "902"), child = Db.Organ("编辑支部", "631", "902007", top);
