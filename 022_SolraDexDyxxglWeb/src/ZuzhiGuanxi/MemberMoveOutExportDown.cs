@@ -50,6 +50,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 	            this.bdlb = bdlb;
 	            string logPersonId = "";                                        //记录人员日志信息
 	            string flag = "true";
+				lock (MemberMoveOutKqxExportDown.logSync)
+				{
 				if (personIDs.Trim().Length > 0)
 	            {
 	                for (int i = 0; i < pids.Length; i++)
@@ -100,6 +102,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 					ievlog.DataModify(Dyxxgl.Data.Person.Person.strLogNewrydc, Dyxxgl.Data.Person.Person.strLogOldrydc, "A01,C03,C05", logType, logPersonId);
 					Dyxxgl.Data.Person.Person.strLogNewrydc = "";
 					Dyxxgl.Data.Person.Person.strLogOldrydc = "";
+				}
 				}
 			}
 			catch (Exception)
