@@ -71,7 +71,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
 							string fssmId = string.Empty;
 							string gfx_sql = "select a3707c from a37 where a00='{0}' and a3799=1";
 							gfx_sql = string.Format(gfx_sql, pids[i].ToString().Replace("'", ""));
-							fssmId = DataSource.ExecuteScalar(gfx_sql).ToString();
+							fssmId = Convert.ToString(DataSource.ExecuteScalar(gfx_sql));
 
 							gfx_sql = "delete  from fssm.dbo.SMA01 where  MobileID ='{0}' and a0101 in (select a0101 from a01 where a00 ='{1}')";
 							gfx_sql = string.Format(gfx_sql, fssmId, pids[i].ToString().Replace("'", ""));
