@@ -35,7 +35,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             string conStrLgc = "";
 
 
-            strUrlinformation = request["Infomation"].ToString() == null ? "" : request["Infomation"].ToString();//获取URL里面的字符串.
+            strUrlinformation = request["Infomation"] ?? "";//获取URL里面的字符串.
             if (strUrlinformation != "")
             {
                 string[] strInformationall = strUrlinformation.Split(':');
