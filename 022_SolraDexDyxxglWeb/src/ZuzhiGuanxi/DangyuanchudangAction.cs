@@ -43,7 +43,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             string sqlUpdate = "";
             #endregion 新增加的出党记录
             
-            string Infomation = request["Infomation"].ToString() ?? "";
+            string Infomation = (request["Infomation"] ?? "").ToString();
             if (Infomation != "")
             {
                 string[] splitStr1 = Infomation.Split(':');
