@@ -20,7 +20,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             string Infomation = "";
             string coupid = "";
 
-            Infomation = request["Infomation"].ToString()==null?"":request["Infomation"].ToString();
+            Infomation = request["Infomation"] ?? "";
             if (Infomation !="")
             {
                 string  str = converPara(Infomation);
