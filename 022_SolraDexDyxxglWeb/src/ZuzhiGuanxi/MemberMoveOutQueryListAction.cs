@@ -34,7 +34,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             {
                 curpage = "1";
             }
-            if (pagesize == "")
+            if (pagesize == "" || pagesize == "0")
             {
                 pagesize = "19";
             }
