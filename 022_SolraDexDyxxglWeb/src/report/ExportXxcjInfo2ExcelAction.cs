@@ -80,6 +80,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 {
                     vctx.Put(key, request.Params[key]);
                 }
+                vctx.Put("sqlWhereA00", sqlWhereA00);
 
                 if (dataSql == "")
                 {
