@@ -23,7 +23,7 @@ namespace SolraDex.Dyxxgl.Web.report
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string templatename = WebCommon.GetContextValue(form,request,"template");
-            string dataSQL = WebCommon.GetContextValue(form,request,"xxcjhzSQL");
+            string dataSQL = "";
             string rowIndexStr =WebCommon.GetContextValue(form,request,"RowIndex");
             string dwname = WebCommon.GetContextValue(form,request,"jcdwName");
             string excelname = WebCommon.GetContextValue(form,request,"excelName");
