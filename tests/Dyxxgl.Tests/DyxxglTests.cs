@@ -325,5 +325,18 @@ namespace Dyxxgl.Tests
                 foreach (DataRow r in before.Rows) Db.Exec("update Z_NodeTree_PartySyn set NotSyn = @p1 where NodeID = @p0", r["NodeID"], r["NotSyn"]);
             }
         }
+
+        [Fact]
+        public void TransferToTheParentCommitteeOfTheMembersBranchIsRefused()
+        {
+            string top = Db.Organ("上级党委", "611", "971"), branch = Db.Organ("本支部", "631", "971001", top), a = Db.Person("不调党员", branch);
+            Db.Exec("update D01_Node_R set NodeID = @p0 where D00 = @p1", Guid.NewGuid().ToString(), top);
+            try
+            {
+                Assert.Contains("所填转往组织为人员所在组织的上级党委", Site.Post(M + "ZuzhiGuanxi/MemberMoveOutAdd.do", "urlparms", "a=" + a + ",b=" + top + ",c=2024-06-01,d=工作调动"));
+                Assert.Equal("P1|" + branch, Db.Scalar("select concat(BJXA0111, '|', BJXA0112) from A01 where A00 = @p0", a));
+            }
+            finally { Db.DropPerson(a); Db.DropOrgan(branch); Db.DropOrgan(top); }
+        }
     }
 }
