@@ -338,5 +338,24 @@ namespace Dyxxgl.Tests
             }
             finally { Db.DropPerson(a); Db.DropOrgan(branch); Db.DropOrgan(top); }
         }
+
+        [Fact]
+        public void MemberTransferredInWithinTheNodeIsListedOnce()
+        {
+            string branch = Db.Organ("转入查询支部", "631", "972"), a = Db.Person("转入查询党员", branch), node = Guid.NewGuid().ToString();
+            Db.Exec("insert into Z_NodeTree (NodeID, ParentID, FullName, Name) values (@p0, @p1, '另一节点', '另一节点')", node, Db.Node);
+            Db.Exec("insert into T_TransferPerson (ApplyID, A00, NewA00, FromNode, ToNode, ApplyTime) values (@p0, @p1, @p1, @p2, @p2, '2024-06-01')", node, a, Db.Node);
+            try
+            {
+                object count = Db.Scalar("select count(*) from T_TransferPerson t join A01 on A01.A00 = t.NewA00 where t.ToNode = @p0", Db.Node);
+                Assert.Contains("共 " + count + " 人", Site.Get(M + "ZuzhiGuanxi/MemberMoveInQueryList.do"));
+            }
+            finally
+            {
+                Db.Exec("delete from T_TransferPerson where ApplyID = @p0", node);
+                Db.Exec("delete from Z_NodeTree where NodeID = @p0", node);
+                Db.DropPerson(a); Db.DropOrgan(branch);
+            }
+        }
     }
 }
