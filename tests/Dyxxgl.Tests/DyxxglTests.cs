@@ -357,5 +357,11 @@ namespace Dyxxgl.Tests
                 Db.DropPerson(a); Db.DropOrgan(branch);
             }
         }
+
+        [Fact]
+        public void DeathFormOpensWithoutAChosenMember()
+        {
+            Assert.Contains("name=\"Infomation\"", Site.Get(M + "ZuzhiGuanxi/DangyuanQushi.do"));
+        }
     }
 }
