@@ -373,5 +373,34 @@ namespace Dyxxgl.Tests
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
         }
+
+        [Fact]
+        public void ReorderedReviewsAreStoredInTheOrderGiven()
+        {
+            string k = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string[] ids = new string[3];
+            try
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Site.Post(M + "Ywcheck/ywCheck.do", "option", "add", "name", "排序" + k + i,
+                        "templateid", "d7000000-0000-4000-8000-000000000011", "xhtemplateid", "d7000000-0000-4000-8000-000000000012");
+                    ids[i] = Db.Scalar("select Reviewid from s_review where Name = @p0", "排序" + k + i).ToString();
+                    Db.Exec("update s_review set Pindex = @p0 where Reviewid = @p1", i - 3, ids[i]);
+                }
+                Site.Post(M + "Ywcheck/ywCheck.do", "option", "order", "ids", ids[2] + "," + ids[1] + "," + ids[0]);
+                DataTable order = Db.Query("select Reviewid from s_review where Reviewid in (@p0, @p1, @p2) order by Pindex", ids[0], ids[1], ids[2]);
+                Assert.Equal(ids[2] + ids[1] + ids[0], "" + order.Rows[0][0] + order.Rows[1][0] + order.Rows[2][0]);
+            }
+            finally
+            {
+                Db.Exec("delete from s_Review_Template_R where Reviewid in (select Reviewid from s_review where Name like @p0)", "排序" + k + "%");
+                Db.Exec("delete from s_review where Name like @p0", "排序" + k + "%");
+            }
+        }
+);
+            }
+            finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
+        }
     }
 }
