@@ -398,6 +398,20 @@ namespace Dyxxgl.Tests
                 Db.Exec("delete from s_review where Name like @p0", "排序" + k + "%");
             }
         }
+
+        [Fact]
+        public void ListExportOfRowsSentAsXmlWritesThem()
+        {
+            string branch = Db.Organ("表格支部", "631", "973"), a = Db.Person("XmlListMember", branch);
+            try
+            {
+                Db.Exec("insert into tempTableA00 (A00) values (@p0)", a);
+                string xls = Site.Post(M + "report/A00Report.do", "keycount", "0",
+                    "excelxml", "<NewDataSet><Table><name>XmlListMember</name></Table></NewDataSet>");
+                Assert.Contains("XmlListMember", xls);
+            }
+            finally { Db.Exec("delete from tempTableA00 where A00 = @p0", a); Db.DropPerson(a); Db.DropOrgan(branch); }
+        }
 );
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
