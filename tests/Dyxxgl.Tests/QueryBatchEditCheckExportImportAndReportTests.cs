@@ -412,7 +412,18 @@ namespace Dyxxgl.Tests
             }
             finally { Db.Exec("delete from tempTableA00 where A00 = @p0", a); Db.DropPerson(a); Db.DropOrgan(branch); }
         }
-);
+
+        [Fact]
+        public void InformationFormsOfTwoMembersAreLinkedAsOneZip()
+        {
+            string branch = Db.Organ("采集支部", "631", "974"), a = Db.Person("采集甲", branch), b = Db.Person("采集乙", branch);
+            try
+            {
+                string page = Site.Post(M + "report/ExportXxcjInfo2Excel.do", "template", "Dyxxcjb", "pclass", "P1", "selectedId", a + b);
+                string file = Regex.Match(page, @"fileName: ([^<]+)<").Groups[1].Value.Trim();
+                Assert.EndsWith(".zip", file);
+                Site.Get("/" + string.Join("/", Array.ConvertAll(file.Split('\\'), Uri.EscapeDataString)));
+                Assert.Equal("PK", Encoding.ASCII.GetString(Site.LastBytes, 0, 2));
             }
             finally { Db.DropPerson(a); Db.DropPerson(b); Db.DropOrgan(branch); }
         }
