@@ -266,7 +266,7 @@ namespace SolraDex.User.Data
 			// Role grants are dropped for every template the user has any row for in the user
 			// table, even a row with RightValue 0. A user row therefore overrides the role, and a
 			// 0 row hides what the role would give.
-			strByRoleID = "select QueryTemplateID,RightValue from BAP_Role_Query_Template_R where RoleID in (select Role_ID from Bap_User_Role where user_id = '" + SqlText(strUserID) + "') and QueryTemplateID not in (select QueryTemplateID from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "')"; 
+			strByRoleID = "select QueryTemplateID,RightValue from BAP_Role_Query_Template_R where RoleID in (select Role_ID from Bap_User_Role where user_id = '" + SqlText(strUserID) + "') and QueryTemplateID not in (select QueryTemplateID from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "') and RightValue > 0"; 
 			strByUserID = "select QueryTemplateID,RightValue from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "' and RightValue > 0"; 
 			
 			// UNION removes duplicate (QueryTemplateID, RightValue) pairs. If two roles grant the
