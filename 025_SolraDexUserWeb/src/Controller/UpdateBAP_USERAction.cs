@@ -112,7 +112,7 @@ namespace SolraDex.User.Web.Controller
 
                         if (request.Params["userSex"] != null)
                             user.Sex = request.Params["userSex"].ToString();
-                        if (request.Params["RTXNumber"] != null)
+                        if (!string.IsNullOrEmpty(request.Params["RTXNumber"]))
                             user.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
 
                         if (request.Params["isMustUseKey"] != null)
@@ -253,7 +253,7 @@ namespace SolraDex.User.Web.Controller
 
                             if (request.Params["userSex"] != null)
                                 user.Sex = request.Params["userSex"].ToString();
-                            if (request.Params["RTXNumber"] != null)
+                            if (!string.IsNullOrEmpty(request.Params["RTXNumber"]))
                                 user.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
 
                             if (request.Params["isMustUseKey"] != null)
