@@ -83,6 +83,22 @@ namespace User.Tests
         }
 
         [Fact]
+        public void ExpiredPasswordChangeWithoutANewPasswordKeepsTheOldOne()
+        {
+            DataRow was = Db.Query("select PASSWORD, PasswordUpdateTime, RelationPerson, department, TelePhone from BAP_USER where User_ID = @p0", Db.Admin).Rows[0];
+            try
+            {
+                Site.Send("/user/UpdateBAP_USERPassWord_passwordExpired.do", "LOGON_NAME=admin&name=n&department=d&telephone=t&user_pass_old=admin123", new CookieContainer());
+                Assert.Equal("redirect:/user/GetUserUrlAction.do", Site.Send("/logon.do", "actionLogon=1&UserName=admin&Password=admin123", new CookieContainer()));
+            }
+            finally
+            {
+                Db.Exec("update BAP_USER set PASSWORD = @p0, PasswordUpdateTime = @p1, RelationPerson = @p2, department = @p3, TelePhone = @p4 where User_ID = @p5",
+                    was[0], was[1], was[2], was[3], was[4], Db.Admin);
+            }
+        }
+
+        [Fact]
         public void OwnPasswordChangeTakesEffect()
         {
             Assert.Contains("保存成功", Site.Send("/user/UpdateBAP_USERPassWord.do", "User_ID=" + Db.Admin + "&user_pass=admin1234", Site.LogOn()));
