@@ -125,6 +125,23 @@ namespace User.Tests
         }
 
         [Fact]
+        public void SavingAUserWithHisPasswordUnchangedKeepsThePasswordAge()
+        {
+            object was = Db.Scalar("select PasswordUpdateTime from BAP_USER where User_ID = @p0", Db.Admin);
+            DateTime old = new DateTime(2020, 1, 2, 3, 4, 5);
+            Db.Exec("update BAP_USER set PasswordUpdateTime = @p0 where User_ID = @p1", old, Db.Admin);
+            try
+            {
+                string pass = (string)Db.Scalar("select PASSWORD from BAP_USER where User_ID = @p0", Db.Admin);
+                string name = (string)Db.Scalar("select NAME from BAP_USER where User_ID = @p0", Db.Admin);
+                Assert.Contains("id=\"saved\"", Site.Send("/user/UpdateBAP_USERAction.do", "actionUpdate=1&User_ID=" + Db.Admin + "&LOGON_NAME=admin&user_pass=" + Enc(pass)
+                    + "&RTXNumber=0&GroupID=00000000-0000-0000-0000-000000000000&roleids=&roleids=22222222-2222-2222-2222-222222222222&NAME=" + Enc(name), Site.LogOn()));
+                Assert.Equal(old, Convert.ToDateTime(Db.Scalar("select PasswordUpdateTime from BAP_USER where User_ID = @p0", Db.Admin)));
+            }
+            finally { Db.Exec("update BAP_USER set PasswordUpdateTime = @p0 where User_ID = @p1", was, Db.Admin); }
+        }
+
+        [Fact]
         public void DepartmentsAreAddedUpdatedAndDeleted()
         {
             CookieContainer jar = Site.LogOn();
