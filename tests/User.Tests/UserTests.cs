@@ -218,6 +218,24 @@ namespace User.Tests
         }
 
         [Fact]
+        public void RoleFunctionPageTicksTheRolesFunctions()
+        {
+            const string fn = "5a0c0003-0000-4000-8000-000000000001";
+            string role = Guid.NewGuid().ToString();
+            Db.Exec("insert into BAP_ROLE (ROLE_ID, NodeID, NAME, ROLE_DESC) values (@p0, @p1, @p2, '')", role, Db.Root, NewName("r"));
+            Db.Exec("insert into BAP_Role_Function_R (RID, RoleID, FunctionID, RightValue) values (@p0, @p1, @p2, 1)", Guid.NewGuid().ToString(), role, fn);
+            try
+            {
+                Assert.Contains("value=\"" + fn + "\" checked", Site.Send("/user/user_definedFunction_Action.do?id=" + role + "&systemid=100000", null, Site.LogOn()));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_Role_Function_R where RoleID = @p0", role);
+                Db.Exec("delete from BAP_ROLE where ROLE_ID = @p0", role);
+            }
+        }
+
+        [Fact]
         public void GuikouIsListedAndEdited()
         {
             CookieContainer jar = Site.LogOn();
