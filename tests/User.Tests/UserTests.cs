@@ -236,6 +236,30 @@ namespace User.Tests
         }
 
         [Fact]
+        public void RoleNodePageTicksTheNodesJustSavedAndSaysSo()
+        {
+            string role = Guid.NewGuid().ToString(), group = Guid.NewGuid().ToString(), node = Guid.NewGuid().ToString();
+            Db.Exec("insert into BAP_ROLE (ROLE_ID, NodeID, NAME, ROLE_DESC) values (@p0, @p1, @p2, '')", role, Db.Root, NewName("r"));
+            Db.Exec("insert into Z_Node_ZENVEREX_Group (GroupID, GroupName) values (@p0, @p1)", group, NewName("g"));
+            Db.Exec("insert into Z_Node_ZENVEREX_R (NodeID, Name) values (@p0, @p1)", node, NewName("n"));
+            Db.Exec("insert into Z_Node_ZENVEREX_Group_R (GroupID, NodeID, NodeName) values (@p0, @p1, '')", group, node);
+            try
+            {
+                string page = Site.Send("/user/Bap_Role_Node_R_Action.do", "id=" + role + "&systemid=100000&nodeids=" + node, Site.LogOn());
+                Assert.Contains("<p id=\"flag\">保存成功</p>", page);
+                Assert.Contains("value=\"" + node + "\" checked", page);
+            }
+            finally
+            {
+                Db.Exec("delete from Bap_Role_Node_R where RoleID = @p0", role);
+                Db.Exec("delete from Z_Node_ZENVEREX_Group_R where GroupID = @p0", group);
+                Db.Exec("delete from Z_Node_ZENVEREX_R where NodeID = @p0", node);
+                Db.Exec("delete from Z_Node_ZENVEREX_Group where GroupID = @p0", group);
+                Db.Exec("delete from BAP_ROLE where ROLE_ID = @p0", role);
+            }
+        }
+
+        [Fact]
         public void GuikouIsListedAndEdited()
         {
             CookieContainer jar = Site.LogOn();
