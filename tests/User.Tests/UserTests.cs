@@ -282,6 +282,12 @@ namespace User.Tests
         }
 
         [Fact]
+        public void NodePageWithoutAnIdEditsTheOwnNode()
+        {
+            Assert.Contains("name=\"Node_ID\" value=\"" + Db.Root + "\"", Site.Send("/user/UpdateZ_NodeTreeAction.do", null, Site.LogOn()));
+        }
+
+        [Fact]
         public void SortOrderIsStored()
         {
             string a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString();
