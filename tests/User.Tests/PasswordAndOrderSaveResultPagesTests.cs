@@ -38,5 +38,11 @@ namespace User.Tests
             }
             finally { Db.Exec("update BAP_USER set sequence = @p0 where User_ID = @p1", was, Db.Admin); }
         }
+
+        [Fact]
+        public void OrderPageOpenedWithoutSortingSaysNothingWasSaved()
+        {
+            Assert.Contains("没有要求排序，未保存排序。", Site.Send("/user/Order.do?tablename=bap_user&Keycolumn=user_id", null, Site.LogOn()));
+        }
     }
 }
