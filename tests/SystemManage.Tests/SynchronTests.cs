@@ -36,5 +36,16 @@ namespace SystemManage.Tests
                 Db.DropNode(node);
             }
         }
+
+        [Fact]
+        public void TakingUsersFromTheCentreForANodeWithNothingNewReportsDone()
+        {
+            string node = Db.Node("同步节点");
+            try
+            {
+                Assert.Contains("同步完成", Site.Post("/systemmanage/SynchronUserList.do", "first=1&type=SSOToLocal&id=" + node + "," + node));
+            }
+            finally { Db.DropNode(node); }
+        }
     }
 }
