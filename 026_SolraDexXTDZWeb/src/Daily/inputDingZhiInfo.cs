@@ -69,7 +69,7 @@ namespace SolraDex.XTDZ.Web.Daily
                 return;
             }
             r.Files[0].SaveAs(ZIPFilePath);
-            string UnZipFilePath = ZIPFilePath.Replace(".zip", "");
+            string UnZipFilePath = Path.Combine(TemplateZIPPath, Guid.NewGuid().ToString("N"));
             UnZipFile(ZIPFilePath, UnZipFilePath);
 
             DirectoryInfo dir = new DirectoryInfo(UnZipFilePath);
@@ -131,8 +131,12 @@ namespace SolraDex.XTDZ.Web.Daily
             }
             catch (Exception ex)
             {
-
+                trans.Rollback();
                 throw ex;
+            }
+            finally
+            {
+                conn.Close();
             }
         }
 
