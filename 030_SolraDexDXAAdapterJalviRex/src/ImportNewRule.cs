@@ -161,7 +161,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 		{
 			string selectsql="select  issinglerecord from s_InfsetDefine where tblcod='"+(tblcod==null?null:tblcod.Replace("'","''"))+"'";
 			Object result=DataSource.ExecuteScalar(selectsql);
-			if(!Convert.ToBoolean(result))
+			if(result.ToString()=="" || !Convert.ToBoolean(result))
 			{
 				return true;
 			}
