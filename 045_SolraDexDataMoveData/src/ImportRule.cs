@@ -48,7 +48,8 @@ namespace SolraDex.DataMove.Data
         public bool checkMoreTable(string tblcod)
         {
             string sql = "select  issinglerecord from s_InfsetDefine where tblcod='" + EscapeSql(tblcod) + "'";
-            if (Convert.ToInt16(DataSource.ExecuteScalar(sql)) == 0)
+            object flag = DataSource.ExecuteScalar(sql);
+            if (flag == DBNull.Value || Convert.ToInt16(flag) == 0)
             {
                 return true;
             }
