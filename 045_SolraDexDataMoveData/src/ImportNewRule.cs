@@ -133,7 +133,8 @@ namespace SolraDex.DataMove.Data
             string select = "select  issinglerecord from s_InfsetDefine where tblcod='" + tblcod.Replace("'", "''") + "'";
             // An issinglerecord of 0 marks a multi-record table, so true means "multi-record" and
             // routes callers to the append-only SQL path.
-            if (Convert.ToInt16(DataSource.ExecuteScalar(select)) == 0)
+            object flag = DataSource.ExecuteScalar(select);
+            if (flag == DBNull.Value || Convert.ToInt16(flag) == 0)
             {
                 return true;
             }
