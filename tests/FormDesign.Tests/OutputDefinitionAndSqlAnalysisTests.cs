@@ -26,6 +26,21 @@ namespace FormDesign.Tests
         }
 
         [Fact]
+        public void OutputDefinitionFirstOpenedEmptyIsSavedAfterwards()
+        {
+            string name = "fd" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string file = Path.Combine(Site.Web, "modules", "report", "doc", name + ".data.definition.xml");
+            try
+            {
+                string url = "/xtdz/GetOutPutSQLDefinition.do?filename=" + name + "&fileDataSource=ds&flag=view";
+                Site.Get(url);   // opening a new definition creates its file empty
+                Site.Post("/xtdz/SaveOutPutSQLDefinition.do", "filename", name, "filedatasource", "ds", "jsdata", "[{\"FldCod\":\"A0101\",\"flagView\":\"1\"}]");
+                Assert.Contains("A0101", Site.Get(url));
+            }
+            finally { File.Delete(file); }
+        }
+
+        [Fact]
         public void SqlAnalysisSplitsTheStatementUnlessAKeywordRepeats()
         {
             string page = Site.Post("/xtdz/AnalySqlStat.do", "sql",
