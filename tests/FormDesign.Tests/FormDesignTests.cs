@@ -176,6 +176,31 @@ namespace FormDesign.Tests
         }
 
         [Fact]
+        public void ZipUploadedAgainUnderTheSameNameImportsOnlyTheTablesItHolds()
+        {
+            string tid = Guid.NewGuid().ToString(), name = "fd" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".zip";
+            Site.Exec("INSERT INTO Daily_RptTemplates (Tid, Name, SqlView) VALUES (@p0, '导入测试', '')", tid);
+            byte[] zip = File.ReadAllBytes(Export(tid));
+            MemoryStream rest = new MemoryStream();   // the same package without the template table
+            using (ZipArchive from = new ZipArchive(new MemoryStream(zip)), to = new ZipArchive(rest, ZipArchiveMode.Create, true))
+                foreach (ZipArchiveEntry e in from.Entries)
+                    if (!e.FullName.EndsWith("Daily_RptTemplates.xml"))
+                        using (Stream r = e.Open(), w = to.CreateEntry(e.FullName).Open()) r.CopyTo(w);
+            try
+            {
+                Site.Upload("/xtdz/inputDingZhiInfo.do", "ZipFile", name, zip);
+                Site.Exec("DELETE FROM Daily_RptTemplates WHERE Tid=@p0", tid);
+                Assert.Contains("成功", Site.Upload("/xtdz/inputDingZhiInfo.do", "ZipFile", name, rest.ToArray()));
+                Assert.Equal(0L, Site.Exec("SELECT COUNT(*) FROM Daily_RptTemplates WHERE Tid=@p0", tid));
+            }
+            finally
+            {
+                Site.Exec("DELETE FROM Daily_RptTemplates WHERE Tid=@p0", tid);
+                Site.Exec("DROP TABLE IF EXISTS `Daily_RptData" + tid + "`");
+            }
+        }
+
+        [Fact]
         public void AutoTitleDataCountsThePersonsOfEachTitleRow()
         {
             string tid = Guid.NewGuid().ToString(), rid = Guid.NewGuid().ToString(), tag = "FD" + Guid.NewGuid().ToString("N").Substring(0, 6);
