@@ -123,6 +123,22 @@ public partial class DxaTests : IDisposable
     }
 
     [Fact]
+    public void NodeHistoryOfEveryReportedPersonIsQueued()
+    {
+        DataTable persons = new DataTable();
+        persons.Columns.Add("x00");
+        string other = Guid.NewGuid().ToString();
+        persons.Rows.Add(a00);
+        persons.Rows.Add(other);
+        AppVariable.LogPath = AppDir + "/";   // the adapter's globals, as a page of the site sets them
+        AppVariable.conn = new SqlConnection(ConStr);
+        SolraDex.DXA.Adapter.JalviRex.DYGL.ReportConditions.SendMessage(persons, null, null, "A00", "A01_NODE_HISTORY");
+        foreach (string p in new[] { a00, other })
+            Assert.Equal(2, Convert.ToInt32(Sql("select count(*) from Z_SendQueue where MsgText like '%" + p + "%'")));
+        Sql("delete from Z_SendQueue where MsgText like '%" + a00 + "%' or MsgText like '%" + other + "%'");
+    }
+
+    [Fact]
     public void NothingIsQueuedUnlessObbevik()
     {
         SetObbevik("0");
