@@ -139,6 +139,31 @@ public partial class DxaTests : IDisposable
     }
 
     [Fact]
+    public void ReceiveAppliesNoGroupWhenALaterGroupCannotBeRead()
+    {
+        Send(HT.Update);
+        Sql("update A05 set A0501B='stale' where RecordID='" + rec + "'");
+        string error = "";
+        Message msg = new OprMessage().ReadMsgSend(ref error);
+        Sql("delete from Z_SendQueue where MsgID='" + msg.MsgID + "'");
+        // a second group for the same record whose data lacks a field this database has
+        DataSet config = new DataSet(), data = new DataSet();
+        config.ReadXml(new StringReader(msg.MsgText), XmlReadMode.ReadSchema);
+        DataRow later = config.Tables[0].Rows.Add(config.Tables[0].Rows[0].ItemArray);
+        data.ReadXml(new StringReader(later["TblXmlText"].ToString()), XmlReadMode.ReadSchema);
+        data.Tables[0].Columns.Remove("A0501B");
+        StringWriter text = new StringWriter();
+        data.WriteXml(text, XmlWriteMode.WriteSchema);
+        later["TblXmlText"] = text.ToString();
+        later["PRILevel"] = 2;
+        text = new StringWriter();
+        config.WriteXml(text, XmlWriteMode.WriteSchema);
+
+        Assert.False(new FunctionTableRelationReceive(text.ToString(), new SqlConnection(ConStr), new WriteLog()).receiveSuccessFlag);
+        Assert.Equal("stale", Sql("select A0501B from A05 where RecordID='" + rec + "'"));
+    }
+
+    [Fact]
     public void NothingIsQueuedUnlessObbevik()
     {
         SetObbevik("0");
