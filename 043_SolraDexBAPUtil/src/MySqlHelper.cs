@@ -435,13 +435,12 @@ namespace SolraDex.BAP.Util
             string exec = "";
             foreach (string s in sqls)
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch(s, "top", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (System.Text.RegularExpressions.Regex.IsMatch(s, @"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 {
                     System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex(@"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     System.Text.RegularExpressions.Match m = re.Match(s);
                     // "select top 5 a from t" becomes "select  a from t  limit 0, 5;". topn keeps
-                    // its leading space. Any text containing "top", for example "stop", enters
-                    // this branch, and with no "top N" the limit value is empty.
+                    // its leading space.
                     string topn = System.Text.RegularExpressions.Regex.Replace(m.Value.ToString(), "top", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);//替换
                     exec = System.Text.RegularExpressions.Regex.Replace(s, @"top\s\d+", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);//替换
 

@@ -363,5 +363,19 @@ namespace Dyxxgl.Tests
         {
             Assert.Contains("name=\"Infomation\"", Site.Get(M + "ZuzhiGuanxi/DangyuanQushi.do"));
         }
+
+        [Fact]
+        public void ReducedMemberIsRestoredToTheMembersAndTheChangeLogged()
+        {
+            string branch = Db.Organ("还原支部", "631", "973"), a = Db.Person("还原党员", branch);
+            try
+            {
+                Db.Exec("update A01 set BJXA0111 = 'P9' where A00 = @p0", a);
+                Site.Post(M + "ZuzhiGuanxi/ToParty.do", "Infomation", a + ",2024-07-01");
+                Assert.Equal("P1", Db.Scalar("select BJXA0111 from A01 where A00 = @p0", a));
+                Assert.NotNull(Db.Scalar("select op_new from bap_op_log where op_class like @p0 and op_pk_value like @p1", "%ToPartyAction", a + "%"));
+            }
+            finally { Db.Exec("delete from bap_op_log where op_pk_value like @p0", a + "%"); Db.DropPerson(a); Db.DropOrgan(branch); }
+        }
     }
 }
