@@ -90,6 +90,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                     SqlTransaction trans = conn.BeginTransaction();
                     cmd.Connection = conn;
                     cmd.Transaction = trans;
+                    bool committed = false;
                     try
                     {
                         if (personid == "")
@@ -135,6 +136,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                         form.Ctx.Put("noheader", noheader);
 
                         trans.Commit();
+                        committed = true;
                         conn.Close();
                         // whether the member's A01 row is stored (an add with no A01 value given writes none)
                         form.Ctx.Put("stored", Person.IsExistData("A01", personid));
@@ -246,7 +248,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                             trans.Rollback();
                         }
                         conn.Close();
-                        return mapping.FindForward("error");
+                        return mapping.FindForward(committed ? "success" : "error");
                     }
                 }
                 else
