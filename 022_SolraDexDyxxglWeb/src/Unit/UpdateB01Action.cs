@@ -393,7 +393,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     }
                 }
             }
-            DataSource.ExecuteNonQueryInner(strHistory);
+            DataSource.ExecuteNonQuery(strHistory, cmd);
             if (!string.IsNullOrEmpty(strB04values))
             {
                 strHistory += ";\n" + AddB04(strunitid, strB04values, cmd);
