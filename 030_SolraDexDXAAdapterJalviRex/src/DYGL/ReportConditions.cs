@@ -408,7 +408,7 @@ namespace SolraDex.DXA.Adapter.JalviRex.DYGL
 
             if (dt.Rows.Count > 0)
             {
-                if (Convert.ToBoolean(DataSource.ExecuteScalar(sql)))
+                if (Convert.ToString(dt.Rows[0][0]) != "" && Convert.ToBoolean(dt.Rows[0][0]))
                 {
                     issingle = true;
                 }
