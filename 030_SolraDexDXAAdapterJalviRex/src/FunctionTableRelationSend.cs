@@ -2057,7 +2057,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
             DataTable dt = DataSource.ExecuteQuery(sql);
             if (dt.Rows.Count > 0)
             {
-                if (Convert.ToBoolean(DataSource.ExecuteScalar(sql)))
+                if (Convert.ToString(dt.Rows[0][0]) != "" && Convert.ToBoolean(dt.Rows[0][0]))
                 {
                     IsSingleTableB = true;
                 }
