@@ -206,7 +206,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
 			DataTable tmpDataTable = DataSource.ExecuteDataTable(SqlTmp);
 			if (tmpDataTable.Rows.Count > 0)
 			{				
-				if(System.Convert.ToBoolean(tmpDataTable.Rows[0][0].ToString()))
+				if(tmpDataTable.Rows[0][0].ToString() != "" && System.Convert.ToBoolean(tmpDataTable.Rows[0][0].ToString()))
 				{
 					IsSingleTable = true;
 				}
