@@ -29,7 +29,6 @@ namespace SolraDex.Stat.Web.Util
 			ArrayList checkExpDesc = new ArrayList();//校核时执行的校核式信息
 			ArrayList checkAddtionDesc = new ArrayList();//附加校核执行内容
 			ArrayList checkUpdateDesc = new ArrayList();//校核式执行信息的更新情况
-			ArrayList checkTids = new ArrayList();//存放进行校核的表ID
 			DataTable dt = new DataTable();
 			string selectRptCheckInfo_U_Sql = "";
 			// "U" covers all tables of the unit, "C" narrows to one catalog, and "G" narrows to
@@ -62,7 +61,6 @@ namespace SolraDex.Stat.Web.Util
 					string c = row["Cid"].ToString();//目录
 					string g = row["Gid"].ToString();//套表
 					string t = row["Tid"].ToString();//表
-					checkTids.Add(t);
 					//获取该表下的所有校核式
 					string selectCheckCondition = "select * from Stat_RptCheckCdt where tid='"+SqlValue(t)+"'";
 					DataTable dt_checkcondition = DataSource.ExecuteQuery(selectCheckCondition);
@@ -266,17 +264,6 @@ namespace SolraDex.Stat.Web.Util
 						checkUpdateDesc.Add("更新校核状态阶段异常："+er.Message+er.TargetSite);
 					}
 				}
-				//找到插入到表中形成json的值
-				string s_tid="";
-				foreach(string s in checkTids)
-				{
-					s_tid += "'"+SqlValue(s)+"',";
-				}
-				// Drops the trailing comma, e.g. "'T1','T2'," becomes "'T1','T2'". checkTids is
-				// never empty here because dt_U has at least one row, so the string is never
-				// empty.
-				s_tid = s_tid.Substring(0,s_tid.Length-1);
-				s_tid = "("+s_tid+")";
 				// The result is read, for each checked table, from the table of that row's own
 				// catalog, and filtered by the uid argument.
 				Hashtable readTables = new Hashtable();
