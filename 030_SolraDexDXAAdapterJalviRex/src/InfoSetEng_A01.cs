@@ -143,7 +143,8 @@ namespace SolraDex.DXA.Adapter.JalviRex
 								try
 								{
 									byte[] pic=System.Convert.FromBase64String(datapic);
-									System.IO.FileStream fs = new System.IO.FileStream(AppVariable.PicPath+"\\"+filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
+									string picdir=AppVariable.PicPath.Trim().Length>0?AppVariable.PicPath+"\\":AppDomain.CurrentDomain.BaseDirectory+"/照片/";
+									System.IO.FileStream fs = new System.IO.FileStream(picdir+filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
 									System.IO.BinaryWriter w = new System.IO.BinaryWriter(fs);
 									for(int k=0;k<pic.Length;k++)
 									{
