@@ -95,8 +95,8 @@ namespace SolraDex.DXA.Adapter.JalviRex
 
             string toxml = "";
             // Turning each comma in the key into "','" makes a comma-separated key list compare
-            // against several node ids. For example, n1,n2 gives nodeid = 'n1','n2'.
-            string sql = "select * from Z_NodeDataTJLog where nodeid = '" + _Key.Replace("'", "''").Replace(",", "','").ToString() + "'";
+            // against several node ids. For example, n1,n2 gives nodeid in ('n1','n2').
+            string sql = "select * from Z_NodeDataTJLog where nodeid in ('" + _Key.Replace("'", "''").Replace(",", "','").ToString() + "')";
 
             if (sql != "")
             {
