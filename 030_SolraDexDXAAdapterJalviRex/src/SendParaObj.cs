@@ -264,6 +264,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
                 }
                 wl.WriteLoge("tblcodPara");
                 wl.WriteLoge(aimTblCod);
+                bool allSent = true;
                 for (int i = 0; i < paraKeys.Length; i++)
                 {
                     if (i == paraKeys.Length - 1)
@@ -275,7 +276,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
                         }
                         catch
                         {
-
+                            allSent = false;
                         }
                     }
                     else
@@ -287,11 +288,11 @@ namespace SolraDex.DXA.Adapter.JalviRex
                         }
                         catch (Exception)
                         {
-
+                            allSent = false;
                         }
                     }
                 }
-                return true;
+                return allSent;
             }
             catch
             {
