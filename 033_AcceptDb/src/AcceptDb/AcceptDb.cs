@@ -588,7 +588,7 @@ namespace AcceptDb
                 cXlsFilename = cDirPath + "\\" + dr[cIdFieldName].ToString() + "." + fileKind;
                 if (dr[cBinaFieldName] + string.Empty == string.Empty)
                 {
-                    break;
+                    continue;
                 }
                 byte[] buffer = (byte[])dr[cBinaFieldName];
                 WriteFile(cXlsFilename, buffer, true);
@@ -770,7 +770,8 @@ namespace AcceptDb
                 if (tableName.ToLower() == "stat_rpttemplates")
                 {
                     bool reExc = true;
-                    while (reExc)
+                    int attempts = 0;
+                    while (reExc && attempts++ <= newDT.Rows.Count)
                     {
                         reExc = false;
                         foreach (DataRow dr in newDT.Rows)
