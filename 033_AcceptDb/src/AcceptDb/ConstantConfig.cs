@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 namespace AcceptDb
@@ -43,10 +44,10 @@ namespace AcceptDb
                 bool.TryParse(s, out b);
                 return b;
             }
-            else if (pi.PropertyType == typeof(Array))
+            else if (pi.PropertyType == typeof(List<string>))
             {
                 string[] ss = s.Split(',');
-                return ss;
+                return new List<string>(ss);
             }
             else
             {
