@@ -41,7 +41,7 @@ namespace SolraDex.DataMoveObbevik.Web
             string ticks = System.DateTime.Now.Ticks.ToString();
             savePath +=ticks;
 
-            if (files.Count > 0 && IsUnderFolder(savePath, importRoot))
+            if (files.Count > 0 && IsUnderFolder(savePath, importRoot) && IsPackageFile(files[0].FileName))
             {
 
                 HttpPostedFile savFile = files[0];
@@ -87,6 +87,11 @@ namespace SolraDex.DataMoveObbevik.Web
             }
             return mapping.FindForward("success");
 
+        }
+        private static bool IsPackageFile(string name)
+        {
+            string ext = Path.GetExtension(name).ToLower().Trim();
+            return ext == ".zip" || ext == ".rar";
         }
         private static bool IsUnderFolder(string path, string baseFolder)
         {
