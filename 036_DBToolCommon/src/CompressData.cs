@@ -289,7 +289,7 @@ namespace DBTool.Common
             {
                 startinfo = new ProcessStartInfo();
                 startinfo.FileName = RarExePath;
-                startinfo.Arguments = @"a  " + args[1].ToString() + @"  " + args[0].ToString();
+                startinfo.Arguments = @"a  """ + args[1].ToString() + @"""  """ + args[0].ToString() + @"""";
                 startinfo.WindowStyle = ProcessWindowStyle.Hidden;
                 p.StartInfo = startinfo;
                 p.Start();
@@ -323,7 +323,7 @@ namespace DBTool.Common
             {
                 startinfo = new ProcessStartInfo();
                 startinfo.FileName = RarExePath;
-                startinfo.Arguments = @"e  " + args[0].ToString() + @"  " + args[1].ToString();
+                startinfo.Arguments = @"e  """ + args[0].ToString() + @"""  """ + args[1].ToString() + @"""";
                 startinfo.WindowStyle = ProcessWindowStyle.Hidden; 
                 p.StartInfo = startinfo;
             
