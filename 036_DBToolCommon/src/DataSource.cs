@@ -33,7 +33,7 @@ namespace DBTool.Common
             catch (Exception ex)
             {
                 string message = ex.Message;
-                return dtTable;
+                throw;
             }
 
         }
