@@ -85,6 +85,7 @@ namespace DBTool.Common
         public WriteLog()
         {
             FileName = "";
+            Path = fullpath;
         }
         /// <summary>
         /// 获取/出始化文件名称
