@@ -470,7 +470,7 @@ namespace SolraDex.FormDesign.Data
         {
             string[] arrPKValue = new string[2];
             //如果是自动生成主键，返回主键值
-            arrPKValue[0] = ht[pkValue].ToString();
+            arrPKValue[0] = string.Concat(ht[pkValue], string.Empty);
 
             if (ht.ContainsKey(table))
             {
@@ -781,11 +781,11 @@ namespace SolraDex.FormDesign.Data
                 {
                     // The relation tables are rebuilt only when at least one of the two target
                     // fields is non-empty.
-                    if (ht["BJXB0115"].ToString() != "" || ht["BJXB0114"].ToString() != "")
+                    if (string.Concat(ht["BJXB0115"], "") != "" || string.Concat(ht["BJXB0114"], "") != "")
                     {
                         string b00 = ht["B00"].ToString();
-                        string dmcod = ht["BJXB0115"].ToString();
-                        string dmcod2 = ht["BJXB0114"].ToString();
+                        string dmcod = string.Concat(ht["BJXB0115"], "");
+                        string dmcod2 = string.Concat(ht["BJXB0114"], "");
                         Hashtable ht_gb = null;
                         // A failing rule check leaves ht_gb null, so the relation rows are still
                         // rewritten but not forwarded.
@@ -1099,11 +1099,11 @@ namespace SolraDex.FormDesign.Data
                 //taget字段存储 勾选导引黄页[BJXB0115] /门户推荐[BJXB0114]
                 if (ht.Contains("BJXB0115") || ht.Contains("BJXB0114"))
                 {
-                    if (ht["BJXB0115"].ToString() != "" || ht["BJXB0114"].ToString() != "")
+                    if (string.Concat(ht["BJXB0115"], "") != "" || string.Concat(ht["BJXB0114"], "") != "")
                     {
                         string b00 = ht["B00"].ToString();
-                        string dmcod = ht["BJXB0115"].ToString();
-                        string dmcod2 = ht["BJXB0114"].ToString();
+                        string dmcod = string.Concat(ht["BJXB0115"], "");
+                        string dmcod2 = string.Concat(ht["BJXB0114"], "");
                         string nodeId = string.Concat(HttpContext.Current.Session["NODE_ID"], "");
                         string sql = "";
                         // Unlike the update path, nothing is deleted first, because a new record
