@@ -82,11 +82,11 @@ namespace SolraDex.FormDesign.Data
 				SaveFiles(upLoadFileCol["A10307"],ref A10307 );
 				SaveFiles(upLoadFileCol["A10308"],ref A10308 );
 				
-				sql=@"update a103 set a10306='{0}' ,a10307='{1}',a10308='{2}' where recordid='{3}'";
+				sql=@"update a103 set a10306={0} ,a10307={1},a10308={2} where recordid='{3}'";
 
-				A10306=string.Format(title,SqlText(path.Replace(@"\\",@"/").Replace(@"\","/")+A10306));
-				A10307=string.Format(title,SqlText(path.Replace(@"\\",@"/").Replace(@"\","/")+A10307));
-				A10308=string.Format(title,SqlText(path.Replace(@"\\",@"/").Replace(@"\","/")+A10308));
+				A10306=A10306==""?"a10306":"'"+string.Format(title,SqlText(HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(path.Replace(@"\\",@"/").Replace(@"\","/")+A10306))))+"'";
+				A10307=A10307==""?"a10307":"'"+string.Format(title,SqlText(HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(path.Replace(@"\\",@"/").Replace(@"\","/")+A10307))))+"'";
+				A10308=A10308==""?"a10308":"'"+string.Format(title,SqlText(HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(path.Replace(@"\\",@"/").Replace(@"\","/")+A10308))))+"'";
 				sql=string.Format(sql,A10306,A10307,A10308,SqlText(pid));
 				
 				DataSource.ExecuteNonQuery(sql);
