@@ -92,12 +92,17 @@ namespace SolraDex.FormDesign.Data
 			SqlConnection conn;
 
 			conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);//设置连接字符串 
-			conn.Open();//运行
-			SqlCommand objCmd = conn.CreateCommand();
-			objCmd.CommandText = sql;
-			objCmd.ExecuteNonQuery();
-
-			conn.Close();
+			try
+			{
+				conn.Open();//运行
+				SqlCommand objCmd = conn.CreateCommand();
+				objCmd.CommandText = sql;
+				objCmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				conn.Close();
+			}
 
 		
 		}
