@@ -241,7 +241,7 @@ namespace SolraDex.User.Data
 				"on a.B00 = d.B00 " +
 				"WHERE c.NodeID = '" + strNodeID +
 				"' and c.SystemID = '" + curSystemID +						
-				"' order by a.InpFrq";
+				"' order by b.InpFrq";
 			
 			dt = DataSource.ExecuteQuery(strSql);
 			
