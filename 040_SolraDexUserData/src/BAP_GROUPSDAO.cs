@@ -2,6 +2,7 @@ using System;
 using NHibernate;
 using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 
 namespace SolraDex.User.Data
 {
@@ -20,6 +21,22 @@ namespace SolraDex.User.Data
         private static string EscapeSql(string value)
         {
             return (value ?? "").Replace("'", "''");
+        }
+
+        private static string CheckSort(string orderby, string prefix)
+        {
+            string s = orderby ?? "";
+            if (s.Trim() != "" && !Regex.IsMatch(s, @"^\s*" + prefix + @"[\w\.]+(\s+(asc|desc))?(\s*,\s*[\w\.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
+            return s;
+        }
+
+        private static string GuidList(string ids)
+        {
+            ArrayList parts = new ArrayList();
+            foreach (string part in (ids ?? "").Split(','))
+                parts.Add("'" + new Guid(part.Trim().Trim('\'')) + "'");
+            return string.Join(",", (string[])parts.ToArray(typeof(string)));
         }
 
 
@@ -52,7 +69,7 @@ namespace SolraDex.User.Data
 
             IList result;
             if ((orderby ?? "") != "")
-                result = session.Find("from BAP_GROUPS where NodeID = '" + strCurNode + "' " + orderby);
+                result = session.Find("from BAP_GROUPS where NodeID = '" + strCurNode + "' " + CheckSort(orderby, @"order\s+by\s+"));
             else
                 result = session.Find("from BAP_GROUPS where NodeID = '" + strCurNode + "'");
 
@@ -132,7 +149,7 @@ namespace SolraDex.User.Data
 
         public IList GetPageBAP_GROUPSSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            string strSQL = "SELECT * FROM BAP_Groups where NodeID = '" + strCurNode + "' order by " + orderby;
+            string strSQL = "SELECT * FROM BAP_Groups where NodeID = '" + strCurNode + "' order by " + (CheckSort(orderby, "").Trim() != "" ? orderby : "sequence");
 
             DataTable dt = DataSource.ExecuteQuery(strSQL);
             total = dt.Rows.Count;
@@ -243,7 +260,7 @@ namespace SolraDex.User.Data
                 session = factory.OpenSession();
                 tran = session.BeginTransaction();
 
-                session.Delete("from BAP_GROUPS where GroupID =" + id);
+                session.Delete("from BAP_GROUPS where GroupID = '" + new Guid((id ?? "").Trim().Trim('\'')) + "'");
 
                 tran.Commit();
 
@@ -273,7 +290,7 @@ namespace SolraDex.User.Data
                 session = factory.OpenSession();
                 tran = session.BeginTransaction();
 
-                session.Delete("from BAP_GROUPS where GroupID in (" + idArray + ")");
+                session.Delete("from BAP_GROUPS where GroupID in (" + GuidList(idArray) + ")");
 
                 tran.Commit();
 
@@ -356,7 +373,7 @@ namespace SolraDex.User.Data
             {
                 BAP_GROUPS mainMenu = (BAP_GROUPS)obj;
                 tb.Add(mainMenu.GroupID, mainMenu);
-                if (mainMenu.ParentID == mainMenu.GroupID)
+                if (mainMenu.ParentID == mainMenu.GroupID || mainMenu.ParentID.Equals(Guid.Empty))
                 {
                     lt.Add(mainMenu);
                 }
