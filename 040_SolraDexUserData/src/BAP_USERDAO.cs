@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using NHibernate;
 using SolraDex.BAP.Util;
 using System.Configuration;
+using System.Text.RegularExpressions;
 
 namespace SolraDex.User.Data
 {
@@ -24,6 +25,12 @@ namespace SolraDex.User.Data
         private static string EscapeSql(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+        private static string CheckOrderBy(string orderby)
+        {
+            if (orderby == null || !Regex.IsMatch(orderby, @"^\s*(order\s+by\s+)?[A-Za-z_][\w.]*(\s+(asc|desc))?(\s*,\s*[A-Za-z_][\w.]*(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
+            return orderby;
         }
         /// <summary>
         /// 判断是否存在用户名
@@ -68,7 +75,7 @@ namespace SolraDex.User.Data
 			}
             else
 			{
-                retList = session.Find("from BAP_USER where NodeID = '" + strCurNode + "' " + orderby);
+                retList = session.Find("from BAP_USER where NodeID = '" + strCurNode + "' " + CheckOrderBy(orderby));
 			}
 			
 			session.Close() ;
@@ -136,7 +143,7 @@ namespace SolraDex.User.Data
         }
         public IList GetPageUserSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            string hql = "FROM BAP_USER where NodeID = '" + strCurNode + "' order by " + orderby;
+            string hql = "FROM BAP_USER where NodeID = '" + strCurNode + "' order by " + CheckOrderBy(orderby);
             IList list = DataSource.ExecuteHqlQuery(hql);
             total = list.Count;
 
@@ -152,7 +159,7 @@ namespace SolraDex.User.Data
 
         public IList GetPageBAP_USERSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            string sql = "SELECT * FROM BAP_USER where NodeID = '" + strCurNode + "' order by " + orderby;
+            string sql = "SELECT * FROM BAP_USER where NodeID = '" + strCurNode + "' order by " + CheckOrderBy(orderby);
             DataTable dt = DataSource.ExecuteQuery(sql);
             total = dt.Rows.Count;
 
@@ -240,11 +247,11 @@ namespace SolraDex.User.Data
 			IList pageList=null;
             if (strGroupID == null || strGroupID == "")
              {
-                 sql = "SELECT a.* ,dbo.GetRoleInfoOfUser(a.User_ID) as RoleInfo FROM BAP_USER as a where NodeID = '" + strCurNode + "' order by " + orderby;
+                 sql = "SELECT a.* ,dbo.GetRoleInfoOfUser(a.User_ID) as RoleInfo FROM BAP_USER as a where NodeID = '" + strCurNode + "' order by " + CheckOrderBy(orderby);
              }
              else
              {
-                 sql = "SELECT a.* ,dbo.GetRoleInfoOfUser(a.User_ID) as RoleInfo FROM BAP_USER as a where NodeID = '" + strCurNode + "'" + " and GroupID = '" + EscapeSql(strGroupID) + "' order by "+orderby;
+                 sql = "SELECT a.* ,dbo.GetRoleInfoOfUser(a.User_ID) as RoleInfo FROM BAP_USER as a where NodeID = '" + strCurNode + "'" + " and GroupID = '" + EscapeSql(strGroupID) + "' order by "+CheckOrderBy(orderby);
              }
 			total = 0;
 			dt = DataSource.ExecuteQuery(sql) ;
