@@ -84,10 +84,18 @@ namespace SolraDex.User.Data
                         str_userid = "00000000-0000-0000-0000-000000000000";
                     }
                     session = factory.OpenSession();
-                    Guid guser = new Guid(str_userid);
-                    // The value is a parsed Guid, so only GUID text can reach this formatted
-                    // query.
-                    IList list = session.Find(string.Format("from BAP_USER a where a.User_ID='{0}'", guser));
+                    IList list;
+                    try
+                    {
+                        Guid guser = new Guid(str_userid);
+                        // The value is a parsed Guid, so only GUID text can reach this formatted
+                        // query.
+                        list = session.Find(string.Format("from BAP_USER a where a.User_ID='{0}'", guser));
+                    }
+                    finally
+                    {
+                        session.Close();
+                    }
                     if (list.Count > 0)
                         return (BAP_USER)list[0];
                     else
@@ -177,8 +185,16 @@ namespace SolraDex.User.Data
                     str_userid = "00000000-0000-0000-0000-000000000000";
                 }
                 session = factory.OpenSession();
-                Guid guser = new Guid(str_userid);
-                IList list = session.Find(string.Format("from BAP_USER a where a.User_ID='{0}'", guser));
+                IList list;
+                try
+                {
+                    Guid guser = new Guid(str_userid);
+                    list = session.Find(string.Format("from BAP_USER a where a.User_ID='{0}'", guser));
+                }
+                finally
+                {
+                    session.Close();
+                }
                 if (list.Count > 0)
                     return (BAP_USER)list[0];
                 else
