@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 using System.Configuration;
+using System.Text.RegularExpressions;
 
 using System.Web;
 
@@ -259,6 +260,7 @@ namespace SolraDex.User.Data
             int count = dt.Rows.Count;
             IList list = new System.Collections.ArrayList(count);
             
+            if (count > 0)
                 list.Add(dt.Rows[0]);
             return list;
         }
@@ -338,6 +340,9 @@ namespace SolraDex.User.Data
 
             object o = DataSource.ExecuteScalar(sql);
 
+            if (o == null || o == DBNull.Value)
+                return "01";
+
             int i = Convert.ToInt32(o)+1;
 
             if ((i+"")=="")
@@ -370,10 +375,10 @@ namespace SolraDex.User.Data
 
             object o = DataSource.ExecuteScalar(sql);
             
-            int i = Convert.ToInt32(o) + 1;
-
-            if (o == null)
+            if (o == null || o == DBNull.Value)
                 return 1;
+
+            int i = Convert.ToInt32(o) + 1;
 
 
             return i;
@@ -447,6 +452,8 @@ namespace SolraDex.User.Data
 		/// <returns>按条件排序的全部BJ108数据集</returns>
 		public IList GetPageBJ108Sort(int pageno, int pagesize, ref int total, string orderby)
 		{
+			 if (orderby == null || !Regex.IsMatch(orderby, @"^\s*\[?\w+\]?(\.\[?\w+\]?)?(\s+(asc|desc))?(\s*,\s*\[?\w+\]?(\.\[?\w+\]?)?(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
 			 DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BJ108 order by " + orderby);
 			 total = dt.Rows.Count;
 			 IList list = new System.Collections.ArrayList(pagesize);
@@ -555,7 +562,14 @@ namespace SolraDex.User.Data
 				session = factory.OpenSession();
 				trans = session.BeginTransaction() ;
 
-				session.Delete("from BJ108 where Dmcod in (" + idArray + ")");
+				string[] ids = idArray.Split(',');
+				for (int i = 0; i < ids.Length; i++)
+					ids[i] = ids[i].Trim().Trim('\'');
+				IList items = session.CreateQuery("from BJ108 where Dmcod in (:ids)")
+					.SetParameterList("ids", ids)
+					.List();
+				foreach (object item in items)
+					session.Delete(item);
 
 				trans.Commit();
 				session.Close();
