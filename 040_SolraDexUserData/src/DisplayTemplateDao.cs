@@ -182,7 +182,7 @@ namespace SolraDex.User.Data
                 strNodeID = curNodeIDOfUser;
             }
              
-             strSql = "select a.* ,b.RightValue from BAP_QUERY_DISPLAY_TEMPLATE as a inner join BAP_Role_Query_Display_Template_R as b on a.DisplayTemplateID = b.DisplayTemplateID where a.NodeId = '" + SqlText(strNodeID) + "'  and b.UserID = '" + SqlText(strUserID) + "' and b.RightValue > 0  order by a.Porder";
+             strSql = "select a.* ,b.RightValue from BAP_QUERY_DISPLAY_TEMPLATE as a inner join BAP_User_Query_Display_Template_R as b on a.DisplayTemplateID = b.DisplayTemplateID where a.NodeId = '" + SqlText(strNodeID) + "'  and b.UserID = '" + SqlText(strUserID) + "' and b.RightValue > 0  order by a.Porder";
 
              
             Tmp = DataSource.ExecuteQuery(strSql);
@@ -210,7 +210,7 @@ namespace SolraDex.User.Data
 
 
             strPart1 = "select DisplayTemplateID,RightValue from BAP_Role_Query_Display_Template_R where RoleID in (select RoleID from Bap_User_Role where user_id = '" + SqlText(strUserID) + "') and DisplayTemplateID not in (select DisplayTemplateID from BAP_User_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "')";
-            strPart2 = "select DisplayTemplateID,RightValue from BAP_Role_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "' and RightValue > 0";
+            strPart2 = "select DisplayTemplateID,RightValue from BAP_User_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "' and RightValue > 0";
             strPart = strPart1 + " union " + strPart2;
 
             strSql = "select a.* ,b.RightValue from BAP_QUERY_DISPLAY_TEMPLATE as a,(" + strPart + ") as b where a.DisplayTemplateID = b.DisplayTemplateID and a.NodeId = '" + SqlText(strNodeID) + "' order by a.Porder"; 
@@ -322,10 +322,10 @@ namespace SolraDex.User.Data
                 strValue = Arr[1].ToString();                    
                 strPRID = Guid.NewGuid().ToString();
 
-                strSql = "if exists(select * from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(strPSID) + "') ";
-                strSql = strSql + " update BAP_User_Query_Template_R  set RightValue = '" + SqlText(strValue) + "' where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(strPSID) + "'";                  
+                strSql = "if exists(select * from BAP_User_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(strPSID) + "') ";
+                strSql = strSql + " update BAP_User_Query_Display_Template_R  set RightValue = '" + SqlText(strValue) + "' where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(strPSID) + "'";                  
                 strSql = strSql + " else ";
-                strSql = strSql + " insert into BAP_User_Query_Template_R  (Rid,UserID,QueryTemplateID,RightValue) "
+                strSql = strSql + " insert into BAP_User_Query_Display_Template_R  (Rid,UserID,DisplayTemplateID,RightValue) "
                 + " values ('" + strPRID + "','" + SqlText(strUserID) + "','" + SqlText(strPSID) + "','" + SqlText(strValue) + "')";               
 
                 arrPro.Add(strSql);
@@ -347,10 +347,10 @@ namespace SolraDex.User.Data
             {               
                 strPRID = Guid.NewGuid().ToString();
 
-                strSql = "if exists(select * from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(arrfunction[i].ToString()) + "') ";
-                strSql = strSql + " update BAP_User_Query_Template_R  set RightValue = 1 where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(arrfunction[i].ToString()) + "'";
+                strSql = "if exists(select * from BAP_User_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(arrfunction[i].ToString()) + "') ";
+                strSql = strSql + " update BAP_User_Query_Display_Template_R  set RightValue = 1 where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(arrfunction[i].ToString()) + "'";
                 strSql = strSql + " else ";
-                strSql = strSql + " insert into BAP_User_Query_Template_R  (Rid,UserID,QueryTemplateID,RightValue) "
+                strSql = strSql + " insert into BAP_User_Query_Display_Template_R  (Rid,UserID,DisplayTemplateID,RightValue) "
                 + " values ('" + strPRID + "','" + SqlText(strUserID) + "','" + SqlText(arrfunction[i].ToString()) + "',1)";
 
                 arrPro.Add(strSql);
@@ -360,10 +360,10 @@ namespace SolraDex.User.Data
             {
                 strPRID = Guid.NewGuid().ToString();
 
-                strSql = "if exists(select * from BAP_User_Query_Template_R where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(oldfunction[i].ToString()) + "') ";
-                strSql = strSql + " update BAP_User_Query_Template_R  set RightValue = 0 where UserID = '" + SqlText(strUserID) + "' and QueryTemplateID = '" + SqlText(oldfunction[i].ToString()) + "'";
+                strSql = "if exists(select * from BAP_User_Query_Display_Template_R where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(oldfunction[i].ToString()) + "') ";
+                strSql = strSql + " update BAP_User_Query_Display_Template_R  set RightValue = 0 where UserID = '" + SqlText(strUserID) + "' and DisplayTemplateID = '" + SqlText(oldfunction[i].ToString()) + "'";
                 strSql = strSql + " else ";
-                strSql = strSql + " insert into BAP_User_Query_Template_R  (Rid,UserID,QueryTemplateID,RightValue) "
+                strSql = strSql + " insert into BAP_User_Query_Display_Template_R  (Rid,UserID,DisplayTemplateID,RightValue) "
                 + " values ('" + strPRID + "','" + SqlText(strUserID) + "','" + SqlText(oldfunction[i].ToString()) + "',0)";
 
                 arrPro.Add(strSql);
