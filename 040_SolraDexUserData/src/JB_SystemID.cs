@@ -119,8 +119,8 @@ namespace SolraDex.User.Data
 				}
 				else
 				{
-					// The query branch keeps appending to the same list, so each further read
-					// duplicates every root group.
+					// The query branch also rebuilds the list on each read.
+					children = new ArrayList();
 					DataTable dt = new Query_TemplateDao().GetTemplate_GroupRoot(this.SystemID);
 					for(int i = 0; i < dt.Rows.Count; i ++)
 					{
