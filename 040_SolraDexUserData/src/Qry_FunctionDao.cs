@@ -95,7 +95,7 @@ namespace SolraDex.User.Data
         {
             string sqlText = "";
             DataTable dt = null;
-            if (strNodeID.Trim() == "")
+            if (strNodeID == null || strNodeID.Trim() == "")
             {
                 strNodeID = this.curNodeIDOfUser;
             }
@@ -152,7 +152,7 @@ namespace SolraDex.User.Data
             // F3=2. The first part yields F1=1, since F2 is excluded by the own row. The second
             // part yields only F3=2, since F2=0 fails RightValue > 0. So F2 ends up hidden even
             // though the role grants it.
-            sql1 = "select distinct FntID,RightValue = 1 from BAP_Role_Qry_Function_R where  RoleID in (select Role_ID from Bap_User_Role where userid = '" + EscapeSql(strUserID) + "')";
+            sql1 = "select distinct FntID,RightValue = 1 from BAP_Role_Qry_Function_R where  RightValue > 0 and RoleID in (select Role_ID from Bap_User_Role where userid = '" + EscapeSql(strUserID) + "')";
             sql1 = sql1 + " and FntID not in (select FntID from BAP_User_Qry_Function_R where  UserID = '" + EscapeSql(strUserID) + "')";
             sql2 = "select FntID,RightValue from BAP_User_Qry_Function_R where UserID = '" + EscapeSql(strUserID) + "' and  RightValue > 0";
             // The union also drops duplicates between the two parts.
