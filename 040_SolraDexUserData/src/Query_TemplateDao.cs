@@ -30,10 +30,9 @@ namespace SolraDex.User.Data
             DataTable dt = null;
 
             string strwhere = "";
-            // This filter is applied in both branches, so a system id of 0 returns only groups
-            // stored with systemid 0, not all groups. The two branches differ only by a repeated
-            // SystemId condition.
-            strwhere = " and  codevalue in ('GuDingChaXun','ChangYongChaXun') " + " and systemid = " + intSystemId;
+            // This filter is applied in both branches. A system id of 0 returns groups of all
+            // systems, and any other id adds a SystemId condition.
+            strwhere = " and  codevalue in ('GuDingChaXun','ChangYongChaXun') ";
             if (intSystemId == 0)
             {
                 strSql = "select a.* ,dbo.IsExistChildrenOfQuery_TmpGroup( a.CodeID) as IsExistChildrenOfQuery_TmpGroup,dbo.IsExistTemplateOfQuery_TmpGroup( a.CodeID) as IsExistTemplateOfQuery_TmpGroup from BAP_CT_QUERY_TEMPLATE_TYPE as a where 1=1 " + strwhere +" order by a.PIndex";
