@@ -203,6 +203,8 @@ namespace SolraDex.User.Data
             string sqlconn = "select top 1 * from bap_user where 1=1";
             System.Data.DataSet dt = SqlHelper.ExecuteDataset(ConfigurationManager.AppSettings["DBConStr"], CommandType.Text, sqlconn);
             DataTable dtable = dt.Tables[0];
+            if (dtable.Rows.Count == 0)
+                dtable.Rows.Add(dtable.NewRow());
             dtable.Rows[0]["User_ID"] = user.User_ID.ToString();
             dtable.Rows[0]["NodeID"] = user.NodeID.ToString();
             dtable.Rows[0]["GroupID"] = user.GroupID.ToString();
