@@ -220,7 +220,7 @@ namespace SolraDex.User
         /// <returns>成功返回TRUE</returns>
         public static bool ExecuteSQLCommand(string cmSQL)
         {
-                SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStr"]);
+                SqlConnection conn = new SqlConnection(manualConfig ? ManualConnStr : System.Configuration.ConfigurationSettings.AppSettings["DBConStr"]);
 
                using (conn)
                {
