@@ -95,15 +95,15 @@ namespace SolraDex.User.Data
             string sql = "";
             string Strsql = string.Format("select * from z_NodeTree where  islocal=1 and parentid='{0}' and name='{1}'"
                 , table.ParentID.ToString(), EscapeSql(table.Name));
-            // The sibling-name check runs only when sign is above 0, so a new unit (sign 0) skips
-            // it.
+            // The sibling-name check runs only when sign is above 0: callers pass 1 for a new unit
+            // and 0 for an edit, so an edited unit skips it.
             if (sign > 0 && DataSource.ExecuteQuery(Strsql).Rows.Count > 0) return ret = "1";
             else
             {
                 string sql_sub = "";
-                // For a new unit, the logon-name check leaves out the unit's own user_id, so its
-                // existing admin account does not count as a duplicate. A null User_ID is compared
-                // as an empty string.
+                // For an edited unit (sign 0), the logon-name check leaves out the unit's own
+                // user_id, so its existing admin account does not count as a duplicate. A null
+                // User_ID is compared as an empty string.
                 if (sign == 0)//新增
                 {
                     sql_sub = string.Format("select * from bap_user where logon_name='{0}' and user_id <> '{1}'", EscapeSql(table.Logon_Name.ToString()), EscapeSql(table.User_ID ?? ""));
@@ -121,8 +121,8 @@ namespace SolraDex.User.Data
                 else
                 {
                     // The fields are joined with commas in the order the save expects. The SSO
-                    // service receives this string as it stands, while the local branch splits it
-                    // back into one argument per field.
+                    // service receives this string as it stands, while the local branch passes
+                    // each field as its own argument.
                     string datas = table.NodeID.ToString() + "," + table.ParentID.ToString() + "," + table.Name + "," +
                                        table.Password + "," + strIsReg + "," + table.Logon_Name + "," +
                                        table.AdminName + "," + table.ContactPhone + "," +
@@ -148,7 +148,13 @@ namespace SolraDex.User.Data
                     }
                     else
                     {
-                        string[] dataarrary = datas.Split(',');
+                        string[] dataarrary = new string[] {
+                            table.NodeID.ToString(), table.ParentID.ToString(), table.Name + "",
+                            table.Password + "", strIsReg, table.Logon_Name + "",
+                            table.AdminName + "", table.ContactPhone + "",
+                            table.Description + "", table.PhysicalNodeID.ToString(),
+                            table.ComputerID.ToString(), table.NodeType.ToString(),
+                            table.IsGBNode.ToString(), table.IsDYNode.ToString(), sign.ToString() };
                         // Each field is quoted and escaped, and a comma follows every field except
                         // the last.
                         sql = "exec S_SaveNodeInfo ";
@@ -499,7 +505,8 @@ namespace SolraDex.User.Data
                 string parentID = node.ParentID.ToString();
                 // This loop climbs from each match through its parents. It stops with a hit when
                 // it reaches nodeid and with no hit when it reaches the all-zero Guid used as the
-                // root parent. Each step needs the parent row to exist, or Rows[0] throws.
+                // root parent, or a node whose parent is that Guid. Each step needs the parent row
+                // to exist, or Rows[0] throws.
                 do
                 {
                     if (nodeID == nodeid)
@@ -507,7 +514,7 @@ namespace SolraDex.User.Data
                         results.Add(node);
                         break;
                     }
-                    else if (nodeID == "00000000-0000-0000-0000-000000000000")
+                    else if (nodeID == "00000000-0000-0000-0000-000000000000" || parentID == "00000000-0000-0000-0000-000000000000")
                     {
                         break;
                     }
@@ -785,9 +792,8 @@ namespace SolraDex.User.Data
                 //不存在生成
                 string sqlstr = "insert into z_localnode select newid() as LocationID,'" + EscapeSql(url) + "' as LocationURL";
                 DataSource.ExecuteNonQuery(sqlstr);
-                // This reads the first row of the whole table, not a row filtered by this url, so
-                // it matches the new row only when the table held no other rows.
-                string old_sql1 = "select * from z_localnode";
+                // This reads the row filtered by this url, which is the row just inserted.
+                string old_sql1 = "select * from z_localnode where LocationURL='" + EscapeSql(url) + "'";
                 DataTable dt1 = DataSource.ExecuteQuery(old_sql1);
                 bool addisLocaion = uc.InsertLocalNode(dt1.Rows[0]["nodeid"].ToString(), dt1.Rows[0]["LocationURL"].ToString(), nodeid);
             }
