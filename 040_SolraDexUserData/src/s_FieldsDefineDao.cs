@@ -331,10 +331,10 @@ namespace SolraDex.User.Data
             DataTable dtbRet = null;
 
             strRoleSql = "select FieldID,RightValue from Bap_Role_FieldsDefine_R where ";
-            // This uses "=" against a subquery, so a user with more than one row in Bap_User_Role
-            // makes the query fail. Here a field's user-level row wins over the role row. Role
+            // This uses "in" against a subquery, so rows of every role in Bap_User_Role for the
+            // user are taken. Here a field's user-level row wins over the role row. Role
             // rows are kept even when their RightValue is 0, but user rows only when above 0.
-            strRoleSql = strRoleSql + "RoleID = (select RoleID from Bap_User_Role where userid = '" + SqlText(strUserID) + "') ";
+            strRoleSql = strRoleSql + "RoleID in (select RoleID from Bap_User_Role where userid = '" + SqlText(strUserID) + "') ";
             strRoleSql = strRoleSql + "and FieldID not in (select FieldID from Bap_User_FieldsDefine_R where UserID = '" + SqlText(strUserID) + "')";
 
             strUserSql = "select FieldID,RightValue from Bap_User_FieldsDefine_R where UserID = '" + SqlText(strUserID) + "' and RightValue > 0";
@@ -628,7 +628,7 @@ namespace SolraDex.User.Data
                     // Fields in other systems that already had a row keep their old value.
                     strSql = "  delete from  Bap_role_FieldsDefine_R   where  roleid='" + SqlText(roleid) + "' and FieldID in  (select S_FieldDefine_SysID.id from S_FieldDefine_SysID inner join s_FieldsDefine  on s_FieldsDefine.id =S_FieldDefine_SysID.S_FieldDefineID and s_FieldsDefine.tblcod='" + SqlText(tblcod) + "' and  S_FieldDefine_SysID.SystemID ="+SqlNumber(systemid)+")";
                     arrSql.Add(strSql);
-                    strSql = " insert into Bap_role_FieldsDefine_R  (Rid,roleid,FieldID,RightValue)  select newid() as rid,'" + SqlText(roleid) + "' as roleid,S_FieldDefine_SysID.id as FieldID ,1 as RightValue  from S_FieldDefine_SysID   left join S_FieldsDefine on S_FieldsDefine.id=S_FieldDefine_SysID.S_FieldDefineID  where  S_FieldsDefine. tblcod='" + SqlText(tblcod) + "' and S_FieldDefine_SysID.id not in (select FieldID from Bap_role_FieldsDefine_R where roleid='" + SqlText(roleid) + "')";
+                    strSql = " insert into Bap_role_FieldsDefine_R  (Rid,roleid,FieldID,RightValue)  select newid() as rid,'" + SqlText(roleid) + "' as roleid,S_FieldDefine_SysID.id as FieldID ,1 as RightValue  from S_FieldDefine_SysID   left join S_FieldsDefine on S_FieldsDefine.id=S_FieldDefine_SysID.S_FieldDefineID  where  S_FieldsDefine. tblcod='" + SqlText(tblcod) + "' and S_FieldDefine_SysID.SystemID =" + SqlNumber(systemid) + " and S_FieldDefine_SysID.id not in (select FieldID from Bap_role_FieldsDefine_R where roleid='" + SqlText(roleid) + "')";
                     arrSql.Add(strSql);
                     new Qry_FunctionDao().SaveS_Qry_FunctionOfRole(roleid, systemid, tblcod);
 
