@@ -47,9 +47,6 @@ namespace SolraDex.User.Data
             get
             {
                 DataTable dt = new Function().GetFunctionOfGroup(NodeId.ToString(), GroupId.ToString());
-                // Reading this marks children as loaded, so any later Children read returns the
-                // list as it is, even if it was never filled.
-                childrenInited = true;
                 if (dt.Rows.Count == 0)
                 {
                     haveFunction = false;
@@ -85,8 +82,8 @@ namespace SolraDex.User.Data
         }
         private IList children = new ArrayList();
         /// <summary>
-        /// Public so callers can reset it to force Children to load again; resetting adds rows to
-        /// the existing list instead of replacing it.
+        /// Public so callers can reset it to force Children to load again; resetting replaces the
+        /// existing list with a freshly loaded one.
         /// </summary>
         public bool childrenInited = false;
         public IList Children
@@ -97,6 +94,7 @@ namespace SolraDex.User.Data
                 if (!childrenInited)
                 {
                     DataTable dt = new Function().GetFunction_GroupChildren(NodeId.ToString(), GroupId.ToString(), SystemId);
+                    children = new ArrayList();
                     s_Function_Group gr;
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
