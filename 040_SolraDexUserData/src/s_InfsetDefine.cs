@@ -30,7 +30,7 @@ namespace SolraDex.User.Data
         }
         #region Property
         /// <summary>
-        /// Checks for fields by TblCod alone, while Children queries by GrpCod and Systemid, so the
+        /// Checks for fields by TblCod alone, while Children also filters them by Systemid, so the
         /// two can disagree for the same object.
         /// </summary>
         public bool HaveChildren
@@ -59,7 +59,7 @@ namespace SolraDex.User.Data
             get
             {
                 children = new System.Collections.ArrayList();
-                DataTable dt = new s_FieldsDefineDao().GetFieldsDefine(GrpCod,Systemid);
+                DataTable dt = new s_FieldsDefineDao().GetFieldsDefine(TblCod,Systemid);
                 s_FieldsDefine infSet;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
