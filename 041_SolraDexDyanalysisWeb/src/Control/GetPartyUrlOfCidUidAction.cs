@@ -66,7 +66,7 @@ namespace SolraDex.Dyanalysis.Web.Control {
 		/// <param name="srcuid">对应的问题</param>
 		/// <returns>','分隔多个id,找不到时对应项为空</returns>
 		public String GetUnitIdByCids(string cids,String srcuid) {
-			String srcuidName=DataSource.ExecuteScalar("select name from stat_rptunits where uid='"+EscapeSql(srcuid)+"'").ToString();
+			String srcuidName=Convert.ToString(DataSource.ExecuteScalar("select name from stat_rptunits where uid='"+EscapeSql(srcuid)+"'"));
 			string[] arrcids=cids.Split(',');
 			String calBalk="";
 			for(int i=0;i<arrcids.Length;i++) {
