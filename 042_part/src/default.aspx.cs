@@ -56,7 +56,7 @@ public partial class Default : System.Web.UI.Page
             if (q != "")
             {
                 url = "|" + nodeid + "|" + SSOKEY + "|" + type + "|" + locationid;
-                Response.Redirect(EnterIndex + url);
+                Response.Redirect(IsLocalUrl(EnterIndex + url) ? EnterIndex + url : "/logon.do");
                 return;
             }
             if ((SSOKEY + "") != "" && (nodeid + "") != "")
@@ -79,8 +79,22 @@ public partial class Default : System.Web.UI.Page
         else
         {
             string system = Request["system"];
-            Response.Redirect(system);
+            Response.Redirect(IsLocalUrl(system) ? system : "/logon.do");
         }
+    }
+
+    private bool IsLocalUrl(string url)
+    {
+        if (string.IsNullOrEmpty(url)) return false;
+        string u = url.Trim().Replace('\\', '/').Replace("\t", "").Replace("\r", "").Replace("\n", "");
+        if (u.StartsWith("/")) return !u.StartsWith("//");
+        Uri parsed;
+        if (Uri.TryCreate(u, UriKind.Absolute, out parsed))
+        {
+            return (parsed.Scheme == Uri.UriSchemeHttp || parsed.Scheme == Uri.UriSchemeHttps)
+                && string.Equals(parsed.Host, Request.Url.Host, StringComparison.OrdinalIgnoreCase);
+        }
+        return !u.StartsWith("//") && Uri.TryCreate(u, UriKind.Relative, out parsed);
     }
     private void ShuJuSuoCARZ(string code)
     {
@@ -106,7 +120,7 @@ public partial class Default : System.Web.UI.Page
         }
         catch
         {
-            Response.Redirect("/logon.do?error=" + fullUri.Uri.ToString());
+            Response.Redirect("/logon.do?error=" + fullUri.Uri.GetLeftPart(UriPartial.Path));
         }
         try
         {
@@ -390,9 +404,18 @@ public partial class Default : System.Web.UI.Page
     {
         Stream stream = null;
         HttpWebRequest req = (HttpWebRequest)WebRequest.Create(uri.Uri);//创还提交请求
-        HttpWebResponse res = (HttpWebResponse)req.GetResponse();//获取请求回应
-
-        stream = res.GetResponseStream();
+        using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())//获取请求回应
+        using (Stream rs = res.GetResponseStream())
+        {
+            stream = new MemoryStream();
+            byte[] buf = new byte[4096];
+            int n;
+            while ((n = rs.Read(buf, 0, buf.Length)) > 0)
+            {
+                stream.Write(buf, 0, n);
+            }
+            stream.Position = 0;
+        }
         return stream;
 
     }
