@@ -118,9 +118,9 @@ namespace SolraDex.BAP.Util
 				if (j > 0)
 				{
 					string varName = data.Substring(i + begin.Length, j - i - begin.Length);
-					// Searches for "name.sql=" from the start of the text, and accepts it only
+					// Searches for "name.sql=" after this header, and accepts it only
 					// when it comes after this header. Values containing ";" are cut off there.
-					int k = data.IndexOf(varName + asql);
+					int k = data.IndexOf(varName + asql, j);
 					int l = k >= 0 ? data.IndexOf(end, k) : -1;
 					if (k > j && l > k)
 					{
