@@ -72,6 +72,18 @@ namespace SolraDex.BAP.Util
             return blnResult;
         }
 
+        private static int IndexOfString(ArrayList objCollection, string strValue)
+        {
+            for (int j = 0; j < objCollection.Count; j++)
+            {
+                if (objCollection[j] != null && objCollection[j].ToString() == strValue)
+                {
+                    return j;
+                }
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Intersection in the order of the first list, compared by each item's ToString.
         /// Duplicates in the first list are kept, and the result replaces objNewCollection.
@@ -83,7 +95,7 @@ namespace SolraDex.BAP.Util
             for(int i = 0;i < objCollection1.Count;i++)
             {
                 strValue = objCollection1[i].ToString();
-                if(objCollection2.IndexOf(strValue)>=0)
+                if(IndexOfString(objCollection2, strValue)>=0)
                 {
                     objFinalCol.Add(strValue);
                 }
@@ -103,7 +115,7 @@ namespace SolraDex.BAP.Util
             for(int i = 0;i < objCollection1.Count;i++)
             {
                 strValue = objCollection1[i].ToString();
-                if(objCollection2.IndexOf(strValue)<0)
+                if(IndexOfString(objCollection2, strValue)<0)
                 {
                     objFinalCol.Add(strValue);
                 }
