@@ -40,9 +40,13 @@ namespace SolraDex.BAP.Util.DB
 
             try
             {
-                // Runs through MySqlHelper.ExecuteDataset(string), so the statement is rewritten
-                // by GetSQLStr. The type and parms arguments are not applied on this path.
-                MySqlHelper.ExecuteDataset(sql); 
+                // Plain text with no parameters runs through MySqlHelper.ExecuteDataset(string),
+                // so the statement is rewritten by GetSQLStr. Other calls run on SQL Server with
+                // the given type and parms.
+                if (type == CommandType.Text && parms == null)
+                    MySqlHelper.ExecuteDataset(sql); 
+                else
+                    SqlHelper.ExecuteDataset(ConnectionString, type, sql, parms);
             }
             catch (Exception e)
             {
