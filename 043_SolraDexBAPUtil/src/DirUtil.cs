@@ -26,9 +26,6 @@ namespace SolraDex.BAP.Util
                 for (j = 0; j < fis.Length; j++)
                 {
                     count += FileUtil.GetFileLineCount(fis[j].FullName);
-                    // Adds one more for each file on top of GetFileLineCount, so every file adds
-                    // at least 1.
-                    count++;
                 }
             }
 

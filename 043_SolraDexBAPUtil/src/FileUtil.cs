@@ -28,10 +28,9 @@ namespace SolraDex.BAP.Util
         public static string NowName()
         {
             DateTime n = System.DateTime.Now;
-            // The parts are not zero-padded. For example, 2024-01-05 03:04:09 gives "202415349",
-            // so different times can give the same name, and names made within the same second
-            // always match.
-            string myfile = n.Year.ToString() + n.Month.ToString() + n.Day + n.Hour + n.Minute + n.Second;
+            // The parts are zero-padded. For example, 2024-01-05 03:04:09 gives "20240105030409".
+            // Names made within the same second always match.
+            string myfile = n.ToString("yyyyMMddHHmmss");
             return myfile;
         }
         /// <summary>
@@ -275,9 +274,11 @@ namespace SolraDex.BAP.Util
         public static void CreateDirectory(string path)
         {
             path = path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);   // the platform's separator (Windows: \\)
-            // Collapses one level of doubled backslashes. This also changes a leading "\\" UNC
-            // prefix into a single backslash.
+            // Collapses one level of doubled backslashes. A leading "\\" UNC prefix is kept.
+            bool unc = path.StartsWith("\\\\");
             path = path.Replace("\\\\", "\\");
+            if (unc)
+                path = "\\" + path;
 
             if (path.EndsWith("\\"))
             {
@@ -353,9 +354,9 @@ namespace SolraDex.BAP.Util
         public static int GetFileLineCount(string path)
         {
             string fileContent = GetFile(path);
-            // Splits on both CR and LF and halves the count. For CRLF text, "a\r\nb" gives 4
-            // parts, so the count is 2. Files with LF only are undercounted.
-            int count = fileContent.Split(Environment.NewLine.ToCharArray()).Length / 2;
+            // Splits on CRLF or LF. A trailing line break does not count as an extra line.
+            string[] lines = fileContent.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
+            int count = (fileContent.Length == 0 || fileContent.EndsWith("\n")) ? lines.Length - 1 : lines.Length;
             return count;
         }
 
