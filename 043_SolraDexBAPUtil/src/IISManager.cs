@@ -75,8 +75,8 @@ namespace SolraDex.BAP.Util
             
             // Connect must be called first, or _iisServer is null and this line throws.
             DirectoryEntry root = _iisServer.Children.Find("Root", VirDirSchemaName);
-            // Every failure, including a name that already exists, is swallowed, so the caller
-            // gets no sign that nothing was created.
+            // Every failure, including a name that already exists, is rethrown to the caller
+            // wrapped with the directory name.
             try
             {
                 DirectoryEntry newDir = root.Children.Add(nameDirectory, VirDirSchemaName);
@@ -90,8 +90,9 @@ namespace SolraDex.BAP.Util
                 root.CommitChanges();
                 _iisServer.CommitChanges();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new Exception("Could not create virtual directory: " + nameDirectory, ex);
             }
 
         }
