@@ -21,9 +21,10 @@ namespace SolraDex.BAP.Util
 
             byte[] content = new byte[file.ContentLength];
             Stream sr = file.InputStream;
-            // Reads the whole body into a buffer that is then unused, and leaves the stream at its
-            // end. FromStream reads from that same stream afterwards.
+            // Reads the whole body into a buffer that is then unused, then rewinds the stream so
+            // that FromStream reads that same stream from its start afterwards.
             sr.Read(content, 0, file.ContentLength);
+            sr.Seek(0, SeekOrigin.Begin);
             System.Drawing.Image image = System.Drawing.Image.FromStream(sr);
             return image;
         }
