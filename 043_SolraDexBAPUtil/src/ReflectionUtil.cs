@@ -15,8 +15,8 @@ namespace SolraDex.BAP.Util
         private static readonly ILog logger = LogManager.GetLogger(typeof(ReflectionUtil));
 
         /// <summary>
-        /// Static Hashtables with no locking. Concurrent writes from several request threads are
-        /// not synchronized.
+        /// Static Hashtables. Writes from several request threads are synchronized by locking
+        /// the table being written.
         /// </summary>
         private static Hashtable asms = new Hashtable();
         private static Hashtable objs = new Hashtable();
@@ -74,9 +74,12 @@ namespace SolraDex.BAP.Util
                 obj = Activator.CreateInstance(type);
                 // Only non-new requests go into the cache. The null check stops Hashtable.Add from
                 // throwing on a duplicate key.
-                if ((!cnew) && objs[className + "," + assembly] == null)
+                lock (objs)
                 {
-                    objs.Add(className + "," + assembly, obj);
+                    if ((!cnew) && objs[className + "," + assembly] == null)
+                    {
+                        objs.Add(className + "," + assembly, obj);
+                    }
                 }
                 return obj;
             }
@@ -95,6 +98,8 @@ namespace SolraDex.BAP.Util
         public static void AddAssembly(String asmName, String path)
         {
             asmName = asmName.Replace("\\", "");
+            lock (asms)
+            {
             if (asms[asmName] != null)
             {
                 logger.Debug("assembly " + asmName + " already loaded");
@@ -108,6 +113,7 @@ namespace SolraDex.BAP.Util
                 Assembly asm = Assembly.LoadFrom(dllpath);
                 logger.Debug("loding assembly:" + dllpath);
                 asms.Add(asmName, asm);
+            }
             }
 
         }
