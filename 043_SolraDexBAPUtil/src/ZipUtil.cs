@@ -55,7 +55,7 @@ namespace SolraDex.BAP.Util
 		{
 			// Entry names are relative to ServerDir only when the folder is under it. Otherwise
 			// the full path is stored.
-			string result= s.Replace(ServerDir,"");
+			string result= ServerDir.Length==0 ? s : s.Replace(ServerDir,"");
 			return result;
 		}
 		private static void ZipFolder(string path,ZipOutputStream u,out ZipOutputStream zos)
