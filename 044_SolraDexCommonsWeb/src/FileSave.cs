@@ -42,8 +42,12 @@ namespace SolraDex.Commons.Web
                         Directory.CreateDirectory(fileUri);
                     }
                     string date = DateTime.Now.ToString("yyyy-MM-dd hh-mm-ss");
-                    dirUri = "../Resource/AttachMent/附件/" + ctypeName + "/" + personid + "[" + date + "]" + filename;
-                    fileUri = fileUri + personid + "[" + date + "]" + filename;
+                    string saveName = Path.GetFileName(personid + "[" + date + "]" + filename).TrimEnd('.', ' ');
+                    string ext = Path.GetExtension(saveName).ToLowerInvariant();
+                    if (saveName.IndexOf(':') >= 0 || Array.IndexOf(new string[] { ".aspx", ".asp", ".asa", ".cer", ".cdx", ".ashx", ".asmx", ".ascx", ".axd", ".svc", ".rem", ".soap", ".cshtml", ".vbhtml", ".php", ".jsp" }, ext) >= 0)
+                        continue;
+                    dirUri = "../Resource/AttachMent/附件/" + ctypeName + "/" + saveName;
+                    fileUri = fileUri + saveName;
 
                     if (File.Exists(fileUri))
                         File.Delete(fileUri);
