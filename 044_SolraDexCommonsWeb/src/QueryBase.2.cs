@@ -89,6 +89,11 @@ namespace SolraDex.Commons.Web
             sqlFile = sqlFile.TrimStart(t);
             string fileSql = Path.Combine(Constant.AppPath, sqlFile);
             fileSql = Path.GetFullPath(fileSql);
+            string appRoot = Path.GetFullPath(Constant.AppPath).TrimEnd(t) + Path.DirectorySeparatorChar;
+            if (!fileSql.StartsWith(appRoot, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new ArgumentException("sqlFile");
+            }
 
             ctx.Put("reflector", new ReflectionUtil());
 
@@ -244,6 +249,14 @@ FROM    ( SELECT    ROW_NUMBER() OVER ( ORDER BY {0} {1} ) AS Row,
         ) T
 WHERE   Row BETWEEN {3} AND {4}
 ";
+        if (!Regex.IsMatch(orderField ?? string.Empty, @"^[\w\.\[\], ]*$"))
+        {
+            throw new ArgumentException("orderField");
+        }
+        if (!Regex.IsMatch((direction ?? string.Empty).Trim(), @"^(asc|desc)?$", RegexOptions.IgnoreCase))
+        {
+            throw new ArgumentException("direction");
+        }
         string[] paras ={ orderField,
                         direction,
                         sqlSelectAndJoin,
