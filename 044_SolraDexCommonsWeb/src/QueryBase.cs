@@ -196,6 +196,11 @@ namespace SolraDex.Commons.Web
             sqlFile = sqlFile.TrimStart(Path_separator_chars);
             string templateFullPathFile = System.IO.Path.Combine(SolraDex.ezWeb.Constant.AppPath, sqlFile);
             templateFullPathFile = System.IO.Path.GetFullPath(templateFullPathFile);
+            string appRootPath = System.IO.Path.GetFullPath(SolraDex.ezWeb.Constant.AppPath).TrimEnd(Path_separator_chars) + System.IO.Path.DirectorySeparatorChar;
+            if (!templateFullPathFile.StartsWith(appRootPath, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new Exception("SQL模板文件路径不正确！" + sqlFile);
+            }
             VelocityContext vctx = ctx;
             vctx.Put("reflector", new ReflectionUtil());//查询语句中允许方法调用
 
@@ -261,7 +266,7 @@ namespace SolraDex.Commons.Web
             //去掉SQL查询语句中Order by子句，in子句中不能包含Order By子句
             if (removeOrderby)
             {
-                string regexOrderby = @"order +by +[\w\d\.]*";
+                string regexOrderby = @"order +by +[\w\d\.]*( +(asc|desc)\b)?( *, *[\w\d\.]+( +(asc|desc)\b)?)*";
                 MatchCollection matchesOrderby = Regex.Matches(sqlSelectAndJoin, regexOrderby, RegexOptions.IgnoreCase);
                 for (int i = 0; i < matchesOrderby.Count; i++)
                 {
@@ -372,6 +377,10 @@ FROM    ( SELECT    ROW_NUMBER() OVER ( ORDER BY {0} {1} ) AS Row,
         ) T
 WHERE   Row BETWEEN {3} AND {4}
 ";
+            if (string.IsNullOrEmpty(orderField))
+            {
+                orderField = "(SELECT 0)";
+            }
             object[] objParas = new object[] { orderField, direction, sqlSelectAndJoin, start, end };
             string sql = string.Format(pageSqlFormat, objParas);
             return sql;
