@@ -110,7 +110,7 @@ WHERE   TemplateID = '{0}'
 )
 ";
 
-            string wSql = (string)dr["WhereSQL"];
+            string wSql = dr["WhereSQL"] as string;
             wSql = wSql + string.Empty;
             if (string.IsNullOrEmpty(wSql))
             {
