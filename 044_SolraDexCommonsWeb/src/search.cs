@@ -63,7 +63,7 @@ namespace SolraDex.Commons.Web
             int start = htmldetail.IndexOf(value);
             int end = start + value.Length;
             string str = "";//str用来储存递归值       
-            if (start > 0)//有值
+            if (start >= 0 && value.Length > 0)//有值
             {
 
                 string newstr = htmldetail.Substring(0, start);//截取value左侧
@@ -81,7 +81,10 @@ namespace SolraDex.Commons.Web
                 return str;
             }
             else
-                return str;          
+            {
+                count = 0;
+                return strall + htmldetail;
+            }
         }
         #endregion
     }
