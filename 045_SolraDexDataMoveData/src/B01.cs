@@ -633,7 +633,7 @@ public static System.Data.DataTable GetB01sByOrgan1(string organIDs)
                 +" from zb02 a inner join b01 b on a.dmcod = b.b00  and b.bjxb0198 = 1 inner join"
                 + " zb02_hiber c on a.dmcod = c.dmcod and (c.dmparentlev = 0 or c.dmparentlev = 1) left join B01 d"
                 + " on c.dmparentcod = d.b00  left join PartyMana as p on d.b00 = p.Dmcod "
-                + " inner join B01_Node_R as r on a.Dmcod = r.B00) as UnitCod"
+                + " inner join B01_Node_R as r on a.Dmcod = r.B00 where r.NodeID = '" + SqlText(nodeid) + "') as UnitCod"
                 + " where ParentCod = '" + SqlText(parentid) + "'  "
                 + " order by inpfrq";
 
