@@ -108,15 +108,15 @@ namespace SolraDex.DataMove.Data
             string tempStr = "";
             if (ht.Count > 0)
             {
-                // An empty list gives "". Three items 1, 2, 3 give "1,2,3".
+                // An empty list gives "". With a comma as symbol, three items 1, 2, 3 give "1,2,3".
                 for (int i = 0; i < ht.Count; i++)
                 {
                     System.Collections.ArrayList a = ht;
-                    tempStr += a[i].ToString() + ",";
+                    tempStr += a[i].ToString() + symbol;
                 }
 
             }
-            GetLastSignDelete(ref tempStr, ",");
+            GetLastSignDelete(ref tempStr, symbol);
             return tempStr;
         }
         /// <summary>
