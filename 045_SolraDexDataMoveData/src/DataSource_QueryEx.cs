@@ -556,7 +556,10 @@ namespace SolraDex.DataMove.Data
                         {
                             log.WriteLoge("正在执行存储过程:" + arrP[number].ToString() + "D00=" + arrP[number].ToString().Split('>')[0].ToString() + "=" + arrD[d]);
                             Exec(arrP[number].ToString().Split('>')[0].ToString(), arrD[d], conn, objTransaction, "D00");
-                            spo.AddProcedure(" " + arrD[d] + " " + arrP[number].ToString().Split('>')[0].ToString());
+                            if (arrP[number].ToString().Split('>')[0].ToString().Trim().Length > 0)
+                            {
+                                spo.AddProcedure(" " + arrD[d] + " '" + arrP[number].ToString().Split('>')[0].ToString() + "'");
+                            }
                         }
 
                         Exec(arrP[number].ToString().Split('>')[0].ToString(), "dbo.synd01_b01_r", conn, objTransaction, "D00");
@@ -722,6 +725,7 @@ namespace SolraDex.DataMove.Data
                 if (mergedP.Trim().Length > 0)
                 {
 
+                    mergedP = mergedP.Trim(',');
                     string[] arrP = mergedP.Split(',');
                     for (int number = 0; number < arrP.Length; number++)
                         if (arr.Length > 0)
@@ -959,7 +963,7 @@ namespace SolraDex.DataMove.Data
 					case "sg":
 						if (SolraDex.ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
 						{
-							obj = SolraDex.BAP.Util.MySqlHelper.ExecuteScalar(sql);
+							obj = SolraDex.BAP.Util.SqlHelper.ExecuteScalar(SolraDex.ezWeb.Constant.s_ConstantHashtable["DBCONSTRSG"].ToString(), System.Data.CommandType.Text, sql);
 						}
 					else
 						{
