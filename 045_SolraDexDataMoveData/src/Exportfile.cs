@@ -59,7 +59,7 @@ namespace SolraDex.DataMove.Data
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString() + "'").ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'").ToString();
                 }
                 catch
                 {
@@ -101,7 +101,7 @@ namespace SolraDex.DataMove.Data
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString() + "'", strDBType).ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
                 }
                 catch
                 {
@@ -144,7 +144,7 @@ namespace SolraDex.DataMove.Data
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString() + "'").ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'").ToString();
                 }
                 catch
                 {
@@ -187,7 +187,7 @@ namespace SolraDex.DataMove.Data
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString() + "'", strDBType).ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
                 }
                 catch
                 {
@@ -2414,7 +2414,7 @@ namespace SolraDex.DataMove.Data
                 {
                     try
                     {
-                        fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strA00 + "'").ToString();
+                        fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strA00.Replace("'", "''") + "'").ToString();
                     }
                     catch
                     {
@@ -2423,7 +2423,7 @@ namespace SolraDex.DataMove.Data
                 }
                 else
                 {
-                    fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + str2 + "'").ToString();
+                    fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + str2.Replace("'", "''") + "'").ToString();
                     fordername = "(" + fordername + ")";
                 }
                 Fordername = Fordername + fordername + this.getNowdateTimeString();
