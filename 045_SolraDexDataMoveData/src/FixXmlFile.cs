@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 
 namespace SolraDex.DataMove.Data
@@ -78,14 +79,14 @@ namespace SolraDex.DataMove.Data
                             }
 
                             // Builds a comma-separated list of distinct A00 values from both
-                            // tables. The duplicate test is a substring search, so an id contained
-                            // in one already listed, such as 12 after 123, is not added.
+                            // tables. The duplicate test compares whole comma-separated ids, so an
+                            // id contained in one already listed, such as 12 after 123, is still added.
                             if (dt_a11.Rows.Count > 0)
                             {
                                 for (int i = 0; i < dt_a11.Rows.Count; i++)
                                 {
                                     string a00 = dt_a11.Rows[i]["A00"].ToString();
-                                    if (Persons.IndexOf(a00) < 0)
+                                    if (("," + Persons + ",").IndexOf("," + a00 + ",") < 0)
                                     {
                                         Persons = Persons == "" ? a00 : Persons + "," + a00;
                                     }
@@ -96,7 +97,7 @@ namespace SolraDex.DataMove.Data
                                 for (int i = 0; i < dt_bjja62.Rows.Count; i++)
                                 {
                                     string a00 = dt_bjja62.Rows[i]["A00"].ToString();
-                                    if (Persons.IndexOf(a00) < 0)
+                                    if (("," + Persons + ",").IndexOf("," + a00 + ",") < 0)
                                     {
                                         Persons = Persons == "" ? a00 : Persons + "," + a00;
                                     }
@@ -129,9 +130,9 @@ namespace SolraDex.DataMove.Data
                             // Removes existing records of these people whose span falls entirely
                             // inside the window and whose BJXA1120 or BJJA6205 is set, so the
                             // re-imported rows do not duplicate them. Dates are embedded as
-                            // current-culture text.
-                            string strDelA11 = "delete from a11 where a00 in ('" + Persons.Replace("'", "''").Replace(",", "','") + "') and a1107>='" + GbjyStartTime + "' and a1111<='" + GbjyEndTime + "' and BJXA1120 is not null";
-                            string strDelBJJA62 = "delete from BJJA62 where a00 in ('" + Persons.Replace("'", "''").Replace(",", "','") + "') and BJJA6201>='" + GbjyStartTime + "' and BJJA6202<='" + GbjyEndTime + "' and BJJA6205 is not null";
+                            // culture-invariant yyyy-MM-dd HH:mm:ss text.
+                            string strDelA11 = "delete from a11 where a00 in ('" + Persons.Replace("'", "''").Replace(",", "','") + "') and a1107>='" + GbjyStartTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "' and a1111<='" + GbjyEndTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "' and BJXA1120 is not null";
+                            string strDelBJJA62 = "delete from BJJA62 where a00 in ('" + Persons.Replace("'", "''").Replace(",", "','") + "') and BJJA6201>='" + GbjyStartTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "' and BJJA6202<='" + GbjyEndTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "' and BJJA6205 is not null";
                             try
                             {
                                 // Both deletes run as separate statements; if the second fails,
