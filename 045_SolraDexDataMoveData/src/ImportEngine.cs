@@ -1388,9 +1388,8 @@ namespace SolraDex.DataMove.Data
                     }
 
                 }
-                // This is a separate if, not else-if, so index -1 falls through to the branches
-                // below. It then reaches the final else, which works through organForPerson.
-                if (index == 1)//导入单位
+                // Index -1 handles only the migrant members and does not run the stages below.
+                else if (index == 1)//导入单位
                 {
                     SendParaObj spo = new SendParaObj(Node_id, string.Empty, 2000);
                     AlertMessage = FirstUnitTran(ref spo);//生成单位语句
@@ -1538,12 +1537,15 @@ namespace SolraDex.DataMove.Data
                 {
                     SendParaObj spo = new SendParaObj(Node_id, string.Empty, 1011);
                     AlertMessage = FirstUnitTranGB(ref spo);//生成单位语句
-                    // On this path a failure neither zips the log nor sends the message. The stage
-                    // simply stays where it is.
+                    // On failure the stage stays where it is and the log is zipped.
                     if (FlagSuccess)
                     {
                         spo.Send();
                         this.index++;
+                    }
+                    else
+                    {
+                        LogZipPath = ZipLog();
                     }
                 }
                 else if (index == 2)//人员更新
@@ -1562,10 +1564,10 @@ namespace SolraDex.DataMove.Data
                             }
                             strpersons = CommonsMethod.GetLastSignDelete(strpersons, ",");
                             AlertMessage = ImportPersonTranUpdateGB(strpersons, ref spo);
-                            // These person batches never call spo.Send, so other nodes get no
-                            // message for them.
+                            // Each successful person batch sends its message to other nodes.
                             if (FlagSuccess)
                             {
+                                spo.Send();
                                 string other_strpersons = "";
                                 for (int i = personCountPerTran; i < a01_arr.Length; i++)//把传进去的几个删除
                                 {
@@ -1574,14 +1576,23 @@ namespace SolraDex.DataMove.Data
                                 other_strpersons = CommonsMethod.GetLastSignDelete(other_strpersons, ",");
                                 a01_ids = other_strpersons;
                             }
+                            else
+                            {
+                                LogZipPath = ZipLog();
+                            }
                         }
                         else if (a01_arr.Length < personCountPerTran)//如果剩下的数量小于写定死的，则传剩下的个数
                         {
                             AlertMessage = ImportPersonTranUpdateGB(a01_ids.ToString(), ref spo);
                             if (FlagSuccess)
                             {
+                                spo.Send();
                                 this.index++;//如果小于指定死的可以直接认为全部导入，如果全部导入成功，分配规则导入
                                 a01_ids = "";//置空，防止错误导入
+                            }
+                            else
+                            {
+                                LogZipPath = ZipLog();
                             }
                         }
                     }
@@ -1609,6 +1620,7 @@ namespace SolraDex.DataMove.Data
                             AlertMessage = ImportPersonTranInsertGB(strpersons, ref spo);
                             if (FlagSuccess)
                             {
+                                spo.Send();
                                 string other_strpersons = "";
                                 for (int i = personCountPerTran; i < a01_arr.Length; i++)//把传进去的几个删除
                                 {
@@ -1617,6 +1629,10 @@ namespace SolraDex.DataMove.Data
                                 other_strpersons = CommonsMethod.GetLastSignDelete(other_strpersons, ",");
                                 a01_ids_Rule = other_strpersons;
                             }
+                            else
+                            {
+                                LogZipPath = ZipLog();
+                            }
                         }
                         else if (a01_arr.Length < personCountPerTran)//如果剩下的数量小于写定死的，则传剩下的个数
                         {
@@ -1624,8 +1640,13 @@ namespace SolraDex.DataMove.Data
                             AlertMessage = ImportPersonTranInsertGB(a01_ids_Rule.ToString(), ref spo);
                             if (FlagSuccess)
                             {
+                                spo.Send();
                                 this.index++;//如果小于指定死的可以直接认为全部导入
                                 a01_ids_Rule = "";//置空，防止错误导入
+                            }
+                            else
+                            {
+                                LogZipPath = ZipLog();
                             }
 
                         }
@@ -1761,6 +1782,10 @@ namespace SolraDex.DataMove.Data
                     FlagSuccess = false;
                     return "导入单位失败";
                 }
+                finally
+                {
+                    objConnection.Close();
+                }
             }
             else
             {
@@ -1864,6 +1889,10 @@ namespace SolraDex.DataMove.Data
                     }
                     FlagSuccess = false;
                     return "导入组织失败";
+                }
+                finally
+                {
+                    objConnection.Close();
                 }
             }
             else
@@ -2059,24 +2088,33 @@ namespace SolraDex.DataMove.Data
             }
             // One message collects the actions of all groups and is sent once at the end.
             SendParaObj spo = new SendParaObj(HttpContext.Current.Session["NODE_ID"].ToString(), string.Empty, 2000);
+            bool result = true;
             for (int i = 0; i < groups.Count; i++)
             {
                 try
                 {
                     ImportPersonTranForliudong(CommonsMethod.GetArrayFromString(groups[i].ToString(), ','), drs, ref spo);
+                    if (!FlagSuccess)
+                    {
+                        result = false;
+                    }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    log.WriteLoge("出现异常在" + ex.Message);
+                    result = false;
                 }
             }
             try
             {
                 spo.Send();
             }
-            catch
+            catch (Exception ex)
             {
+                log.WriteLoge("出现异常在" + ex.Message);
+                result = false;
             }
-            return true;
+            return result;
         }
 
         /// <summary>
@@ -2338,6 +2376,10 @@ namespace SolraDex.DataMove.Data
                 }
                 FlagSuccess = false;
                 return "导入人员失败";
+            }
+            finally
+            {
+                objConnection.Close();
             }
         }
 
