@@ -501,6 +501,10 @@ namespace SolraDex.DataMove.Data
                     string name = "";
                     if (flag == "A")
                     {
+                        if (newIDS == "")
+                        {
+                            return sResult;
+                        }
                         name = "select A0101 from a01 where a00 in (" + newIDS + ")";
                     }
                     else
