@@ -517,7 +517,7 @@ namespace SolraDex.DataMove.Data
                                         }
                                         else
                                         {
-                                            update_A00 = newA00 + ",";
+                                            update_A00 = update_A00 + newA00 + ",";
                                         }
                                         arInsertsql.Add(updatesql);
                                         if (arTblName[i].ToUpper() == "A02")
