@@ -565,11 +565,18 @@ namespace SolraDex.DataMove.Data
                 insertsql4 = CommonsMethod.GetLastSignDelete(insertsql4, ",");
                 string redsql7 = "   where  RECORDID =newid() ";
 
-                // The FROM ... WHERE form is always used here, even when the table has no ID
-                // column, so an insert writes a row only when the owner already has rows in this
-                // table.
-                insertsql1 = insertsql1 + "(" + insertsql2 + ") select " + insertsql5 +
-                    "   from " + tblcod + " where " + x00.ToString() + "=" + paramIndexId + " ";
+                // The FROM ... WHERE form is used only when the table has an ID column, so MAX(Id)
+                // is computed over the owner's existing rows; otherwise one row of values is
+                // selected.
+                if (objdtLeft.Select("fldcod='ID'").Length > 0)
+                {
+                    insertsql1 = insertsql1 + "(" + insertsql2 + ") select " + insertsql5 +
+                        "   from " + tblcod + " where " + x00.ToString() + "=" + paramIndexId + " ";
+                }
+                else
+                {
+                    insertsql1 = insertsql1 + "(" + insertsql2 + ") select " + insertsql5;
+                }
                 string sql = " exec sp_executesql N'" + insertsql1 + "',N'" + insertsql4 + "'," + insertsql3;
 
                 updateRule = sql;
