@@ -61,6 +61,7 @@ namespace SolraDex.DataMove.Data
                 tableSortType.Add(keyName, fldtype);
             }
 
+            int unitStart = 0;
             try
             {
                 // B01_ids is a comma-separated list of unit IDs. A null value throws here, inside
@@ -84,12 +85,13 @@ namespace SolraDex.DataMove.Data
                         }
                         // The delete is queued before that unit's inserts, so the statements must
                         // run in list order. Otherwise the new rows would be removed.
+                        unitStart = sqlAry.Count;
                         sqlAry.Add(" delete from B02 where b00 ='" + id + "'");
                         for (int i = 0; i < dr.Length; i++)
                         {
                             // The statement template and its field order come from the first B02
-                            // rule row. If none exists, this throws and the list built so far is
-                            // returned.
+                            // rule row. If none exists, this throws and only the statements of
+                            // units completed so far are returned.
                             DataRow[] rows = dtImprtSql.Select("tblcod='B02'");
                             string dr_sql = rows[0]["updatesql"].ToString();
                             string str_sort = rows[0]["updatesort"].ToString();
@@ -110,7 +112,8 @@ namespace SolraDex.DataMove.Data
             }
             catch (Exception e)
             {
-                // Statements queued before the failure stay in the returned list.
+                // Statements of units completed before the failure stay in the returned list.
+                sqlAry.RemoveRange(unitStart, sqlAry.Count - unitStart);
                 log.WriteLoge("导入B02发生异常，错误描述：" + e.Message);
             }
             return sqlAry;
