@@ -1107,13 +1107,16 @@ namespace SolraDex.DataMove.Data
                 ArrayList al = new ArrayList();
                 if (pers.Length > 0)
                 {
-                    if (pers[0].Trim().Length > 0)
+                    if (pers[0].Trim().Length > 0 && System.IO.File.Exists(forderPath + "\\D01_Agent.xml"))
                     {
                         DataSet dset_D01 = new DataSet();
                         dset_D01.ReadXml(forderPath + "\\D01_Agent.xml", XmlReadMode.ReadSchema);
                         System.Data.DataTable dt_D01 = dset_D01.Tables[0];
                         DataRow[] dataRow_D01 = dt_D01.Select("D00 ='" + pers[0].Trim().Split('>')[0].ToString() + "'");
-                        organName = dataRow_D01[0]["D0104"].ToString();
+                        if (dataRow_D01.Length > 0)
+                        {
+                            organName = dataRow_D01[0]["D0104"].ToString();
+                        }
                     }
                 }
 
@@ -1196,6 +1199,8 @@ namespace SolraDex.DataMove.Data
 
                 SqlConnection conn = new System.Data.SqlClient.SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
                 SqlTransaction trans = null;
+                try
+                {
                 conn.Open();
                 trans = conn.BeginTransaction(System.Data.IsolationLevel.ReadCommitted);
                 log.WriteLoge("删除临时表A01_DataImport_Temp:");
@@ -1238,7 +1243,19 @@ namespace SolraDex.DataMove.Data
                     retStr = CommonsMethod.GetLastSignDelete(retStr, ",");
                 }
                 trans.Commit();
-                conn.Close();
+                }
+                catch
+                {
+                    if (trans != null && trans.Connection != null)
+                    {
+                        trans.Rollback();
+                    }
+                    throw;
+                }
+                finally
+                {
+                    conn.Close();
+                }
 
                 ImportPerson ip = new ImportPerson(forderPath, a_InfoIds, CommonsMethod.GetLastSignDelete(orgIds, ","), CommonsMethod.GetLastSignDelete(retStr, ","), log, ruleHash, sortHash, typeHash);
                 ArrayList retlist;
