@@ -433,7 +433,7 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    sPersons = dataRow[j2]["a00"] + ",";
+                                    sPersons = sPersons + dataRow[j2]["a00"] + ",";
                                 }
 
                                 arrayList.Add(text2);
@@ -578,7 +578,7 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    sPersons = dataRow[j2]["a00"] + ",";
+                                    sPersons = sPersons + dataRow[j2]["a00"] + ",";
                                 }
 
                                 arrayList.Add(text2);
@@ -1970,7 +1970,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if (dataRow[i]["BJXA0106"].ToString().Trim().Length > 0)
                         {
-                            if (File.Exists(forderPathTemp + dataRow[i]["BJXA0106"].ToString()))
+                            if (Path.GetFullPath(forderPathTemp + dataRow[i]["BJXA0106"].ToString()).StartsWith(Path.GetFullPath(forderPathTemp), StringComparison.OrdinalIgnoreCase) && File.Exists(forderPathTemp + dataRow[i]["BJXA0106"].ToString()))
                             {
                                 log.WriteLoge("正在导入照片：" + forderPathTemp + dataRow[i]["BJXA0106"].ToString());
                                 FileInfo infoTemp = new FileInfo(forderPathTemp + dataRow[i]["BJXA0106"].ToString());
@@ -2016,6 +2016,8 @@ namespace SolraDex.DataMove.Data
 					string personKey = persontemp.Replace("'", "''");
 					strSQL = "SELECT BJXA0106 FROM dbo.A01 WHERE A00='" + personKey + "'";
 					strBjxa0106 = DataSource.ExecuteScalar(strSQL).ToString();
+					if (!Path.GetFullPath(Path.Combine(forderPathTemp, strBjxa0106)).StartsWith(Path.GetFullPath(forderPathTemp + "\\"), StringComparison.OrdinalIgnoreCase))
+						strBjxa0106 = "";
 					if (File.Exists(Path.Combine(forderPathTemp, strBjxa0106)) &&
 						!File.Exists(Path.Combine(allPicPath, "{" + persontemp.ToUpper() + "}.jpg")))
 					{
