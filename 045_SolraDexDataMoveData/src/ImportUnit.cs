@@ -272,6 +272,7 @@ namespace SolraDex.DataMove.Data
                         {
                             //生成表的对象
                             tableSendObj ts = new tableSendObj(units, strTblName[i].ToString(), EnumCommon.HandleTypes.Delete_Insert);
+                            spo.Addtable(ts);
                         }
                     }
                     //删除要更新的单位的信息
@@ -1190,7 +1191,7 @@ namespace SolraDex.DataMove.Data
                     //判断此表是否包含b00(不包含的话就不delete)
                     bool isHaveb00 = new ImportRule().checkMoreTable(strTblName[i].ToString().ToUpper());
                     //得到要插入的单位数组
-                    string[] arrInsertUnits = InsertUnits.Split(',');
+                    string[] arrInsertUnits = InsertUnits1.Split(',');
                     if (isHaveb00)
                     {
                         string id_new = spo.getRecordID("b00", InsertUnitsForOld, strTblName[i].ToString());
@@ -1571,6 +1572,17 @@ namespace SolraDex.DataMove.Data
         {
             return value == null ? null : value.Replace("'", "''");
         }
+        private static DataRow FindUnitRow(DataRow[] rows, string id)
+        {
+            foreach (DataRow row in rows)
+            {
+                if (string.Equals(row["单位ID"].ToString(), id, StringComparison.OrdinalIgnoreCase))
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
         private static string SqlNumber(object value)
         {
             string text = Convert.ToString(value, CultureInfo.InvariantCulture);
@@ -1697,12 +1709,17 @@ namespace SolraDex.DataMove.Data
                         unitsnew = arrUnits[k].ToString();
                     }
                     string id = unitsnew;
-                    strUpdate = "if EXISTS (select * from B01_JB01_R where B00 ='" + SqlText(id) + "' and nodeid='" + nodeid + "')  update B01_JB01_R set dmcod='" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) +
+                    DataRow unitRow = FindUnitRow(rows, id);
+                    if (unitRow == null)
+                    {
+                        continue;
+                    }
+                    strUpdate = "if EXISTS (select * from B01_JB01_R where B00 ='" + SqlText(id) + "' and nodeid='" + nodeid + "')  update B01_JB01_R set dmcod='" + SqlText(unitRow["单位所属管理处室代码"].ToString()) +
                         "'  where B00 ='" + SqlText(id) + "' and nodeid='" + nodeid + "' else " +
                         "\t insert into B01_JB01_R(RID,B00,dmcod,nodeid) values (" +
-                        "newid(),'" + SqlText(id) + "','" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) +
+                        "newid(),'" + SqlText(id) + "','" + SqlText(unitRow["单位所属管理处室代码"].ToString()) +
                         "'  ,'" + nodeid + "')";
-                    strupdatejb = "update b01 set bjxb0115 = '" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) + "' where B00 ='" + SqlText(id) + "'";
+                    strupdatejb = "update b01 set bjxb0115 = '" + SqlText(unitRow["单位所属管理处室代码"].ToString()) + "' where B00 ='" + SqlText(id) + "'";
                     if (haveglcs == "true")
                     {
                         log.WriteLoge("B01_jb01_r_sql:" + strUpdate);
@@ -1729,13 +1746,18 @@ namespace SolraDex.DataMove.Data
                         unitsnew = arrUnits[k].ToString();
                     }
                     string id = unitsnew;
+                    DataRow unitRow = FindUnitRow(rows, id);
+                    if (unitRow == null)
+                    {
+                        continue;
+                    }
                     strUpdate = "if EXISTS (select * from B01_JB02_R where B00 ='" + SqlText(id) + "' and nodeid='" + nodeid + "')" +
-                        "  update B01_JB02_R set dmcod='" + SqlText(rows[k]["单位所属归口代码"].ToString()) +
+                        "  update B01_JB02_R set dmcod='" + SqlText(unitRow["单位所属归口代码"].ToString()) +
                         "'  where B00 ='" + SqlText(id) + "' and nodeid='" + nodeid + "' else " +
                         "\t insert into B01_JB02_R(RID,B00,dmcod,nodeid) values (" +
-                        "newid(),'" + SqlText(id) + "','" + SqlText(rows[k]["单位所属归口代码"].ToString()) +
+                        "newid(),'" + SqlText(id) + "','" + SqlText(unitRow["单位所属归口代码"].ToString()) +
                         "'  ,'" + nodeid + "')";
-                    strupdatejb = "update b01 set bjxb0114 = '" + SqlText(rows[k]["单位所属归口代码"].ToString()) + "' where B00 ='" + SqlText(id) + "'";
+                    strupdatejb = "update b01 set bjxb0114 = '" + SqlText(unitRow["单位所属归口代码"].ToString()) + "' where B00 ='" + SqlText(id) + "'";
 
                     if (havegk == "true")
                     {
@@ -1832,12 +1854,17 @@ namespace SolraDex.DataMove.Data
                         unitsnew = arrUnits[k].ToString();
                     }
                     string id = unitsnew;
-                    strUpdate = "if EXISTS (select * from B01_JB01_R where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "' and nodeid='" + nodeid + "')  update B01_JB01_R set dmcod='" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) +
-                        "'  where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "' and nodeid='" + nodeid + "' else " +
+                    DataRow unitRow = FindUnitRow(rows, id);
+                    if (unitRow == null)
+                    {
+                        continue;
+                    }
+                    strUpdate = "if EXISTS (select * from B01_JB01_R where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "' and nodeid='" + nodeid + "')  update B01_JB01_R set dmcod='" + SqlText(unitRow["单位所属管理处室代码"].ToString()) +
+                        "'  where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "' and nodeid='" + nodeid + "' else " +
                         "\t insert into B01_JB01_R(RID,B00,dmcod,nodeid) values (" +
-                        "newid(),'" + SqlText(rows[k]["单位ID"].ToString()) + "','" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) +
+                        "newid(),'" + SqlText(unitRow["单位ID"].ToString()) + "','" + SqlText(unitRow["单位所属管理处室代码"].ToString()) +
                         "'  ,'" + nodeid + "')";
-                    strinsert = "update b01 set bjxb0115 = '" + SqlText(rows[k]["单位所属管理处室代码"].ToString()) + "' where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "'";
+                    strinsert = "update b01 set bjxb0115 = '" + SqlText(unitRow["单位所属管理处室代码"].ToString()) + "' where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "'";
                     if (haveglcs == "true")
                     {
                         log.WriteLoge("B01_jb01_r_sql:" + strUpdate);
@@ -1849,7 +1876,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("B01_JB01_R数据插入结束");
                 if (haveglcs == "true")
                 {
-                    tableSendObj ts = new tableSendObj(units, "B01_JB01_R", EnumCommon.HandleTypes.Insert);
+                    tableSendObj ts = new tableSendObj(fenbuUnits, "B01_JB01_R", EnumCommon.HandleTypes.Insert);
                     spo.Addtable(ts);
                 }
                 //插入新用户B01_JB02_R
@@ -1870,13 +1897,18 @@ namespace SolraDex.DataMove.Data
                         unitsnew = arrUnits[k].ToString();
                     }
                     string id = unitsnew;
-                    strUpdate = "if EXISTS (select * from B01_JB02_R where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "' and nodeid='" + nodeid + "')" +
-                        "  update B01_JB02_R set dmcod='" + SqlText(rows[k]["单位所属归口代码"].ToString()) +
-                        "'  where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "' and nodeid='" + nodeid + "' else " +
+                    DataRow unitRow = FindUnitRow(rows, id);
+                    if (unitRow == null)
+                    {
+                        continue;
+                    }
+                    strUpdate = "if EXISTS (select * from B01_JB02_R where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "' and nodeid='" + nodeid + "')" +
+                        "  update B01_JB02_R set dmcod='" + SqlText(unitRow["单位所属归口代码"].ToString()) +
+                        "'  where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "' and nodeid='" + nodeid + "' else " +
                         "\t insert into B01_JB02_R(RID,B00,dmcod,nodeid) values (" +
-                        "newid(),'" + SqlText(rows[k]["单位ID"].ToString()) + "','" + SqlText(rows[k]["单位所属归口代码"].ToString()) +
+                        "newid(),'" + SqlText(unitRow["单位ID"].ToString()) + "','" + SqlText(unitRow["单位所属归口代码"].ToString()) +
                         "'  ,'" + nodeid + "')";
-                    strjb = "update b01 set bjxb0114 = '" + SqlText(rows[k]["单位所属归口代码"].ToString()) + "' where B00 ='" + SqlText(rows[k]["单位ID"].ToString()) + "'";
+                    strjb = "update b01 set bjxb0114 = '" + SqlText(unitRow["单位所属归口代码"].ToString()) + "' where B00 ='" + SqlText(unitRow["单位ID"].ToString()) + "'";
 
                     if (havegk == "true")
                     {
@@ -1884,14 +1916,14 @@ namespace SolraDex.DataMove.Data
                         al.Add(strUpdate);
                         al.Add(strjb);
                     }
-                    string gganding = "update B01 set BJXB0199 = '1',BJXB0198='0' where b00 = '" + SqlText(rows[k]["单位ID"].ToString()) + "'";//更新干管单位标识
+                    string gganding = "update B01 set BJXB0199 = '1',BJXB0198='0' where b00 = '" + SqlText(unitRow["单位ID"].ToString()) + "'";//更新干管单位标识
                     al.Add(gganding);
                     log.WriteLoge("更新干管单位标识:" + gganding);
                 }
                 log.WriteLoge("B01_JB02_R数据插入结束");
                 if (havegk == "true")
                 {
-                    tableSendObj ts = new tableSendObj(units, "B01_JB02_R", EnumCommon.HandleTypes.Insert);
+                    tableSendObj ts = new tableSendObj(fenbuUnits, "B01_JB02_R", EnumCommon.HandleTypes.Insert);
                     spo.Addtable(ts);
                 }
             }
