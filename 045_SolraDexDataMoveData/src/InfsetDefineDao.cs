@@ -494,7 +494,7 @@ namespace SolraDex.DataMove.Data
 
         public static DataTable GetInfDetailsForDyAll(string tblcod, string X00, string idd)
         {
-            string str = "";
+            string str = (idd == "" || idd == null) ? "'ddddaabc-154e-4c8c-b3da-fcda253fa1ce'" : idd;
             string xx = "";
 
             if (X00.ToUpper() == "A00")
