@@ -115,16 +115,22 @@ namespace SolraDex.DataMove.Data
                     break;
             }
 
-            SqlConnection conn1 = conn;
+            SqlConnection conn1 = new ObbevikComm().GetConn();
             conn1.Open();
-            SqlDataAdapter da = new SqlDataAdapter(cmdtext, conn1);
-            if (CNtype == 1)
-            {
-                da.SelectCommand.Parameters.AddWithValue("@columValue", columValue ?? "");
-            }
             System.Data.DataSet ds = new System.Data.DataSet();
-            da.Fill(ds);
-            conn1.Close();
+            try
+            {
+                SqlDataAdapter da = new SqlDataAdapter(cmdtext, conn1);
+                if (CNtype == 1)
+                {
+                    da.SelectCommand.Parameters.AddWithValue("@columValue", columValue ?? "");
+                }
+                da.Fill(ds);
+            }
+            finally
+            {
+                conn1.Close();
+            }
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
                 keys = keys + ds.Tables[0].Rows[i][X00].ToString() + ",";
@@ -154,7 +160,7 @@ namespace SolraDex.DataMove.Data
                     EnumCommon.HandleTypes[] localeddyhTypes = new EnumCommon.HandleTypes[No * 22];
 
                     string[] localeddyh = new string[No * 22];
-                    for (int j = 0; j < temss.Length / (No * 22) + 1; j++)
+                    for (int j = 0; j < (temss.Length + No * 22 - 1) / (No * 22); j++)
                     {
                         if (j == 0)
                         {
@@ -186,6 +192,8 @@ namespace SolraDex.DataMove.Data
                                 itelTypes.SetValue(HandleTypes[c], item);
                                 item++;
                             }
+                            Array.Resize(ref itel, item);
+                            Array.Resize(ref itelTypes, item);
                             temss2 = CommonsMethod.GetLastSignDelete(temss2, ",");
                             DoObbevik(itel, temss2, proc, itelTypes);
                         }
@@ -210,7 +218,7 @@ namespace SolraDex.DataMove.Data
             }
             catch (Exception)
             {
-               
+                throw;
             }
 
            
