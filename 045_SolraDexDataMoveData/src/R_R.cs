@@ -128,7 +128,10 @@ namespace SolraDex.DataMove.Data
             while (cells[startrowindex, rid].Value != null && cells[startrowindex, tid].Value != null)
             {
                 table.Add(cells[startrowindex, rid].Value.ToString(), cells[startrowindex, tid].Value.ToString());
-                nodeid_nodename_r.Add(cells[startrowindex, rid2].Value.ToString(), cells[startrowindex,tid2].Value.ToString());
+                if (cells[startrowindex, rid2].Value != null && cells[startrowindex, tid2].Value != null)
+                {
+                    nodeid_nodename_r.Add(cells[startrowindex, rid2].Value.ToString(), cells[startrowindex,tid2].Value.ToString());
+                }
                 
                 startrowindex++;
             }
