@@ -49,8 +49,10 @@ namespace SolraDex.DataMove.Data
                    log.WriteLoge("完成:" + FileName);
                }
            }
-           catch
+           catch (Exception ex)
            {
+               log.WriteLoge("修改文件失败:" + ex.Message);
+               return false;
            }
            log.WriteLoge("本批修改完成！");
            return true;
