@@ -6,6 +6,7 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using System.Xml;
+using System.Security;
 using System.Web;
 using System.Web.UI;
 
@@ -26,11 +27,11 @@ namespace SolraDex.DataMove.Web.ExportData
     class CanExportDataAction : SolraDex.ezWeb.Controller.Action
     {
         /// <summary>
-        /// This field initializer reads the session when the action is constructed, so a request
-        /// with no NODE_ID in session throws before Execute runs; Execute and
-        /// GetAllListByReviewType each read their own copy with + "" instead.
+        /// This field initializer reads the session when the action is constructed, giving ""
+        /// when NODE_ID is missing; Execute and
+        /// GetAllListByReviewType each read their own copy with + "" as well.
         /// </summary>
-        private string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
+        private string nodeid = HttpContext.Current.Session["NODE_ID"] + "";
 
         /// <summary>
         /// 覆写Execute方法
@@ -42,8 +43,8 @@ namespace SolraDex.DataMove.Web.ExportData
         /// <returns>返回将用户重定向到相应地址的ActionForward实例</returns>
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            // Any exception in the checks is logged and swallowed, and control falls through to
-            // set canReport to "true", so a failed check still allows export.
+            // Any exception in the checks is logged and forwards with canReport "false", so a
+            // failed check does not allow export.
             try
             {
                 // The scope must be computed first: it fills DataExport_D01_temp (and the B01 temp
@@ -144,15 +145,15 @@ namespace SolraDex.DataMove.Web.ExportData
                                 
                                 }
 
-                                // Reminders are written after errors with HasError=0, so an object
-                                // with both an error row and a reminder row ends up stored as a
-                                // reminder only.
+                                // Reminders are written after errors and only set HasRemind on an
+                                // existing row, so an object with both an error row and a reminder
+                                // row keeps its error flag.
                                 for (int j = 0; j < dataRows_Rmd.Length; j++)
                                 {
                                     string objectid = dataRows_Rmd[j]["objectID"] + "";
                                     DataSource.ExecuteNonQuery(string.Format(@"IF NOT EXISTS(SELECT * from dbo.s_Review_X00_Result WHERE MainTable='{0}' AND X00 ='{1}')
                                     INSERT INTO dbo.s_Review_X00_Result ( X00, MainTable, HasError, HasRemind ) VALUES  ( '{1}',   N'{0}',  {2},{3}) ELSE
-                                    UPDATE dbo.s_Review_X00_Result SET HasError ={2},HasRemind={3} 
+                                    UPDATE dbo.s_Review_X00_Result SET HasRemind={3} 
                                     WHERE MainTable='{0}' AND X00 ='{1}' ", MainTable.Replace("'", "''"), objectid.Replace("'", "''"), 0, 1));
                                 }
 
@@ -180,6 +181,8 @@ namespace SolraDex.DataMove.Web.ExportData
             {
                 WriteLog wl = new WriteLog(DateTime.Now.Ticks.ToString() + ".bdsofttxt");
                 wl.WriteLoge(Ex.Message);
+                form.Ctx.Put("canReport", "false");
+                return mapping.FindForward("success");
             }
 
             form.Ctx.Put("canReport", "true");
@@ -425,7 +428,7 @@ namespace SolraDex.DataMove.Web.ExportData
                             if (epid_temp != "") resultInputTemplateErr += "</Error>";
                             epid_temp = epid;
 
-                            resultInputTemplateErr = resultInputTemplateErr + "<Error id='" + epid + "' name='" + epname + "' url='" + epurl + "'><Message id = '" + tempid + "' isShow = 'true'><![CDATA[" + errdsc_temp + "]]></Message>";
+                            resultInputTemplateErr = resultInputTemplateErr + "<Error id='" + SecurityElement.Escape(epid) + "' name='" + SecurityElement.Escape(epname) + "' url='" + SecurityElement.Escape(epurl) + "'><Message id = '" + SecurityElement.Escape(tempid) + "' isShow = 'true'><![CDATA[" + errdsc_temp + "]]></Message>";
                         }
                         else
                         {
@@ -455,7 +458,8 @@ namespace SolraDex.DataMove.Web.ExportData
                     XmlDocument xmlDoc = new XmlDocument();
                     XmlElement xmlEle = xmlDoc.CreateElement("InputTemplateError");
                     // The closing tag matches the Error left open by the last template; InnerXml
-                    // throws on malformed markup, which the caller's catch swallows.
+                    // throws on malformed markup, which the caller's catch logs before refusing
+                    // the export.
                     xmlEle.InnerXml = resultErr + "</Error>";
                     xmlDoc.AppendChild(xmlEle);
                     // The XML is escaped whole so it can sit as text inside the page.
