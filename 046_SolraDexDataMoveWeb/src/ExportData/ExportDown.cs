@@ -165,7 +165,7 @@ namespace SolraDex.DataMove.Web.ExportData
                                     ParentNames = "";
                                     DataMove.Data.ExportFile exportfile = new DataMove.Data.ExportFile(A01_id, ParentNames, ParentIds, "", "", "", "2000", "", true);
 
-                                    exportfile.BagSource = SolraDex.DataMove.Data.CommonsMethod.BagSource.DangYuanSource; //包创建的来源
+                                    exportfile.BagSource = SolraDex.DataMove.Data.CommonsMethod.BagSource.DangYuanFlowOutSource; //包创建的来源
 
                                     exportfile.Path = path;
                                     form.Ctx.Put("path", timeFlag + "/" + exportfile.exportPersonForPinkunDy());
