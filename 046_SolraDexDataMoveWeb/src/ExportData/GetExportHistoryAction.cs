@@ -27,7 +27,7 @@ namespace SolraDex.DataMove.Web.ExportData
             {
                 curpage = "1";
             }
-            if (pagesize == "")
+            if (pagesize == "" || pagesize == "0")
             {
                 pagesize = "50";
             }
