@@ -34,7 +34,7 @@ namespace SolraDex.DataMove.Web.ImportData
                         dtStrut = ds.Tables[0];
                     }
                 }
-                catch { }
+                catch { throw; }
 
                 string A_ids = WebCommon.GetContextValue(form, request, "A_ids");
                 string B_ids = WebCommon.GetContextValue(form, request, "B_ids");
@@ -61,7 +61,7 @@ namespace SolraDex.DataMove.Web.ImportData
                         dt08A.Merge(DataSource.ExecuteQuery("select TblCod,FldCod,FldTyp,FieldLength from s_FieldsDefine where TblCod = '" + arysD[i].ToString().Replace("'", "''") + "'"));
                     }
                 }
-                catch { }
+                catch { throw; }
                 arryOption = new string[dtStrut.Rows.Count];
                 arryOptionB = new string[dt08A.Rows.Count];
                 CheckData(dtStrut, dt08A);
