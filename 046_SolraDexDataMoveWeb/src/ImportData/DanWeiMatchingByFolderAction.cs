@@ -154,6 +154,8 @@ namespace SolraDex.DataMove.Web.ImportData
         private DataRow getUnitInfoByFullName(string fullName, string isHB)
         {
             DataTable _Dt = new DataTable();
+            _Dt.Columns.Add("b00");
+            _Dt.Columns.Add("bname");
             DataRow _Dr = _Dt.NewRow();
             if (isHB == "1")
             {
@@ -275,6 +277,7 @@ namespace SolraDex.DataMove.Web.ImportData
             catch (Exception ex)
             {
                 error = ex.Message;
+                errorMessage = error;
             }
             return infoDt;
         }
@@ -462,6 +465,10 @@ namespace SolraDex.DataMove.Web.ImportData
                             DataRow dr = ds.Tables[i].NewRow();
                             Hashtable htDefault = new Hashtable();
                             DealSingleInfosetDr(wk, lstMTable[i], a00, ref errorMessage, ref dr, ref htDefault);
+                            foreach (DictionaryEntry de in htDefault)
+                            {
+                                dr[de.Key.ToString()] = de.Value.ToString();
+                            }
                             ds.Tables[i].Rows.Add(dr);
                         }
 
@@ -508,6 +515,13 @@ namespace SolraDex.DataMove.Web.ImportData
             catch (Exception ex)
             {
                 string error = ex.Message;
+                errorMessage = errorMessage + error;
+                if (ds.Tables["A01"].Select("A00='" + a00 + "'").Length == 0)
+                {
+                    DataRow drA01 = ds.Tables["A01"].NewRow();
+                    drA01["A00"] = a00;
+                    ds.Tables["A01"].Rows.Add(drA01);
+                }
             }
 
         }
@@ -874,7 +888,7 @@ namespace SolraDex.DataMove.Web.ImportData
 
                     if (lstMTable[i].isMust == 1 && drArray.Length == 0)
                     {
-                        ds.Tables["A01"].Select("A00='" + A00 + "'")[0]["errorMess"] += "【" + lstMTable[i].Name + "】为必填信息集。";
+                        ds.Tables["A01"].Select("A00='" + firstA00 + "'")[0]["errorMess"] += "【" + lstMTable[i].Name + "】为必填信息集。";
                     }
 
                 }
