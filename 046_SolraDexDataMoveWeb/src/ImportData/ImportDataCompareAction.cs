@@ -66,15 +66,6 @@ namespace SolraDex.DataMove.Web.ImportData
                 string personChangedCount = string.Concat(DataSource.ExecuteScalar("select COUNT(A01.A00) from dbo.A01 INNER JOIN dbo.DataImport_D00_XmlTemp InD01 ON InD01.D00 = A01.BJXA0112 " +
                                     "LEFT  JOIN dbo.DataImport_A00_XmlTemp inA01 ON inA01.A00 = A01.A00 " +
                                     "WHERE ''=ISNULL(CAST(inA01.A00 AS NVARCHAR(36)),'')"));
-                // The tables are created only when missing, so leftover rows would add to the next
-                // count. Dropping them here gives the next run empty tables. This step is reached
-                // only when nothing above it throws.
-                DataSource.ExecuteNonQuery("IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_A00_XmlTemp') AND type='U')" +
-                                       " drop TABLE DataImport_A00_XmlTemp; " +
-                                       "IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_B00_XmlTemp') AND type='U')" +
-                                       " drop TABLE DataImport_B00_XmlTemp; " +
-                                       "IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_D00_XmlTemp') AND type='U')" +
-                                       " drop TABLE DataImport_D00_XmlTemp ");
                 form.Ctx.Put("personChangedCount", personChangedCount);
             }
             catch (Exception e)
@@ -84,6 +75,18 @@ namespace SolraDex.DataMove.Web.ImportData
                 // A failure still goes to the same forward. The page then gets only AlertMessage
                 // and no personChangedCount.
                 return mapping.FindForward("success");
+            }
+            finally
+            {
+                // The tables are created only when missing, so leftover rows would add to the next
+                // count. Dropping them here, whether or not a step above throws, gives the next run
+                // empty tables.
+                DataSource.ExecuteNonQuery("IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_A00_XmlTemp') AND type='U')" +
+                                       " drop TABLE DataImport_A00_XmlTemp; " +
+                                       "IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_B00_XmlTemp') AND type='U')" +
+                                       " drop TABLE DataImport_B00_XmlTemp; " +
+                                       "IF EXISTS(SELECT 1 FROM sys.objects WHERE object_id = OBJECT_ID('DataImport_D00_XmlTemp') AND type='U')" +
+                                       " drop TABLE DataImport_D00_XmlTemp ");
             }
             return mapping.FindForward("success");
 
