@@ -113,7 +113,7 @@ namespace SolraDex.DataMove.Web.ImportData
                 }
                 //用于页面的设置
                 form.Ctx.Put("Index", engin.Index.ToString());
-                form.Ctx.Put("AlertMessage", AlertMessage + "<br>" + engin.AlertMessage.ToString());
+                form.Ctx.Put("AlertMessage", HttpUtility.HtmlEncode(AlertMessage).Replace("&lt;br&gt;", "<br>") + "<br>" + engin.AlertMessage.ToString());
                 form.Ctx.Put("FLAGSuccess", engin.FLAGSuccess.ToString());
                 form.Ctx.Put("FLAGEnd", engin.FLAGEnd.ToString());
                 form.Ctx.Put("OrganForPerson", engin.OrganForPerson.ToString());
