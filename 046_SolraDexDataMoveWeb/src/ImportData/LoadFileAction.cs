@@ -40,7 +40,7 @@ namespace SolraDex.DataMove.Web.ImportData
                 {
                     HttpPostedFile file = files[0];
                     fileName1 = file.FileName;
-                    fileName1 = fileName1.Substring(fileName1.LastIndexOf("\\") + 1);
+                    fileName1 = fileName1.Substring(fileName1.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                     fileName1 = fileName1.Substring(0, fileName1.LastIndexOf("."));//查出不带后缀的名字
                     fileName = FilePath + fileName1 + ".zip";
                     log.WriteLoge("保存文件名为:" + fileName);
