@@ -34,7 +34,8 @@ namespace SolraDex.DataMove.Web.ImportData
             else
             {
 
-                form.Ctx.Put("Organs", ds.Tables[0].Select("dmparentcod='" + parentid + "'"));
+                if (ds.Tables.Count > 0)
+                    form.Ctx.Put("Organs", ds.Tables[0].Select("dmparentcod='" + parentid + "'"));
             }
             return mapping.FindForward("success");
         }
