@@ -45,6 +45,8 @@ namespace SolraDex.DataMove.Web.ImportData
                     log.WriteLoge("失败");
                 } 
             }
+            if (ds.Tables.Count == 0)
+                return mapping.FindForward("success");
             DataTable dt = ds.Tables[0];
             dt.Columns.Add("flag",typeof(string));
             dt.Columns.Add("指定新党组织名称",typeof(string));
