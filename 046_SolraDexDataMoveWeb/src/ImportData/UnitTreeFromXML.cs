@@ -20,8 +20,9 @@ namespace SolraDex.DataMove.Web.ImportData
             string xmlPathB01 = Constant.AppPath + @"modules\datamove\ZipFolder\DataImport\";
             if (foldername != null && foldername != "")
             {
-                xmlPathB01 = xmlPathB01 + foldername + @"\B01_Agent.xml";
-                if (System.IO.File.Exists(xmlPathB01))
+                string importRoot = System.IO.Path.GetFullPath(xmlPathB01);
+                xmlPathB01 = System.IO.Path.GetFullPath(xmlPathB01 + foldername + @"\B01_Agent.xml");
+                if (xmlPathB01.StartsWith(importRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(xmlPathB01))
                 {
                     XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
                     using (XmlReader reader = XmlReader.Create(xmlPathB01, settings))
