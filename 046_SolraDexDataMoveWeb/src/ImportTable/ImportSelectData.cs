@@ -610,6 +610,9 @@ namespace SolraDex.DataMove.Web.ImportTable
             }
             else
             {
+                foreignParentKeys = null;
+                foreignTargetKeys = null;
+                foreignTargetTables = null;
                 WriteLog("当前表没有找到外键", 1);
             }
         }
