@@ -47,7 +47,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             {
                 // uniteRight is spliced in as a subquery and must return a b00 column for the
                 // join. On tree type 1 the units are further limited to the chosen DmCod values.
-                sldw_sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in (" + GKStrs + ")";
+                sldw_sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in (" + (GKStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : GKStrs) + ")";
 
                 // The fixed placeholder id keeps the NOT IN list from being empty, because "not in
                 // ()" is invalid SQL. Since ids is never empty after this line, the check below
