@@ -35,7 +35,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             filePath = path;
             {
                 string sqlfields = "";
-                if (xmldt.Rows.Count > 0)
+                if (xmldt.Columns.Count > 0)
                 {
                     for (int i = 0; i < xmldt.Columns.Count; i++)
                     {
