@@ -81,8 +81,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                         sql += "LEFT JOIN [dbo].[GB22611] ON [dbo].[GB22611].[Dmcod]=a01.[A0104] ";
                         sql += "LEFT JOIN [dbo].[A01_Function] ON [dbo].[A01].[A00] = [dbo].[A01_Function].[A00] ";
                         sql += "WHERE a01.[A00]<>'" + dr["编码"].ToString().Replace("'", "''") + "' and  a01.[A0101]='" + dr["姓名"].ToString().Replace("'", "''");
-                        sql += "' AND Month(a01.A0107)='" + dr["出生日期"].ToString().Split('-')[1].ToString().Replace("'", "''");
-                        sql += "'  AND Year(a01.A0107)='" + dr["出生日期"].ToString().Split('-')[0].ToString().Replace("'", "''");
+                        sql += "' AND Month(a01.A0107)='" + BirthParts(dr["出生日期"])[1].ToString().Replace("'", "''");
+                        sql += "'  AND Year(a01.A0107)='" + BirthParts(dr["出生日期"])[0].ToString().Replace("'", "''");
                         sql += "' AND  [GB22611].[DmCpt]='" + dr["性别"].ToString().Replace("'", "''") + "' ";
                         sql += "and a01.a00 not in (select a00 from A01_ImportRelation) ";
                         dttemp = DataSource.ExecuteQuery(sql);
@@ -119,6 +119,16 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 
             }
             return mapping.FindForward("success");
+        }
+
+        private static string[] BirthParts(object value)
+        {
+            if (value is DateTime)
+            {
+                DateTime d = (DateTime)value;
+                return new string[] { d.Year.ToString(), d.Month.ToString() };
+            }
+            return value.ToString().Split('-', '/');
         }
     }
 }
