@@ -70,8 +70,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 IsHouBei = true;
             }          
 
-            B01_ids_Rule = request["B01_ids_Rule"];
-            B01_ids = request["B01_ids"];
+            this.B01_ids_Rule = request["B01_ids_Rule"];
+            this.B01_ids = request["B01_ids"];
             B01_ids_status = request["B01_ids_status"];
 
             log.SetFileName("干部数据导入");
@@ -318,7 +318,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             {
                 ds.ReadXml(adress + "\\" + fordername + "\\A01_Agent.xml", XmlReadMode.ReadSchema);
             }
-            catch { }
+            catch { return false; }
             string[] mxls = null;
 
             if (byInfo != null)
@@ -396,7 +396,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             {
                 ds.ReadXml(adress + "\\" + fordername + "\\B01_Agent.xml", XmlReadMode.ReadSchema);
             }
-            catch { }
+            catch { return false; }
             string[] mxls = null;
 
             if (byInfo != null)
@@ -452,7 +452,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             {
                 ds.ReadXml(adress + "\\" + fordername + "\\BJJA23.xml", XmlReadMode.ReadSchema);
             }
-            catch { }
+            catch { return false; }
             string[] mxls = null;
             if (byInfo != null)
             {
@@ -639,7 +639,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                         }
                     }
                 }
-                catch { }
+                catch { continue; }
                 try
                 {
                     ds.WriteXml(url + tableName + ".xml", XmlWriteMode.WriteSchema);
