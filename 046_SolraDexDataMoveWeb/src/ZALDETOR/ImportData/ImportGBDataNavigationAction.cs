@@ -20,7 +20,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 
             DataSet ds2 = new DataSet();
             DataTable dt2 = new DataTable();
-            string folderName = HttpContext.Current.Session["FilePathname"].ToString();
+            string folderName = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             DataSet dsBtperson = new DataSet();
             DataTable dtBtperson = new DataTable();
             string str1 = request["glcs"] != null ? request["glcs"] : "";
@@ -44,7 +44,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                     return mapping.FindForward("success");
                 }
             }
-            dtBtperson = dsBtperson.Tables[0];
+            dtBtperson = dsBtperson.Tables.Count > 0 ? dsBtperson.Tables[0] : dtBtperson;
             if (!(dtBtperson.Rows.Count != 0))
             {
                 string btperson = "btperson";
