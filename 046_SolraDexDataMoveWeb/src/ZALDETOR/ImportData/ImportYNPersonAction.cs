@@ -14,7 +14,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             DataTable dtTable = new DataTable();
             DataTable batchtable = new DataTable();
             string ynids = request["YNIDS"]==null?"":request["YNIDS"];
-            string[] lj_a00 = null;
+            string[] lj_a00 = new string[0];
             if (ynids != String.Empty)
             {
                 ynids = ynids.Replace("'", "''");
@@ -41,7 +41,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 dtr = DataSource.ExecuteQuery(recordidsql);
                 for (int k = 0; k < dt.Rows.Count; k++)
                 {
-                    if (CheckA00(lj_a00[i].ToString()) == 1)
+                    if (CheckA00(lj_a00[i].ToString()) >= 1)
                     {
                         for (int r = 0; r < dtr.Rows.Count; r++)
                         {
@@ -51,7 +51,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                             }
                             else
                             {
-                                strsql += "delete from BZ_YN_a01 where a00='" + lj_a00[i] + "'";
+                                if (r == 0)
+                                    strsql += "delete from BZ_YN_a01 where a00='" + lj_a00[i] + "'";
                                 strsql += "insert into BZ_YN_a01 (ID,a00,a0101,flag,a0106,state,OldRecordID,YNRecordID,BatchID) values('" + Guid.NewGuid() + "','" + lj_a00[i] + "','" + SqlText(dt.Rows[k]["A0101"]) + "','1','" + SqlText(dt.Rows[k]["A0134"]) + "','A121','" + SqlText(dtr.Rows[r]["RecordID"]) + "',null,'" + SqlText(batchid) + "')";
                             }
 
@@ -73,7 +74,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 }
 
             }
-            DataSource.ExecuteNonQuery(strsql); 
+            if (strsql != "")
+                DataSource.ExecuteNonQuery(strsql); 
             form.Ctx.Put("result", FLAGSuccess);
             return mapping.FindForward("success");
         }
