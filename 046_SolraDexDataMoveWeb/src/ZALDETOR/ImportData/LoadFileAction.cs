@@ -59,7 +59,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                // 读第一个文件并保存
                 HttpPostedFile file = uploadFiles[0];
                 string uploadFileName = file.FileName;
-                uploadFileName = uploadFileName.Substring(uploadFileName.LastIndexOf(@"\") + 1);
+                uploadFileName = uploadFileName.Substring(uploadFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                 uploadFileName = uploadFileName.Substring(0, uploadFileName.LastIndexOf("."));
 
                 path = path1 + uploadFileName + ".zip";
@@ -190,7 +190,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 // 读第一个文件并保存
                 HttpPostedFile file = uploadFiles[0];
                 string uploadFileName = file.FileName;
-                uploadFileName = uploadFileName.Substring(uploadFileName.LastIndexOf(@"\") + 1);
+                uploadFileName = uploadFileName.Substring(uploadFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
 
                 path = path + @"\" + uploadFileName;
 
