@@ -213,7 +213,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                         {
                             string havegblbSn = "select count(*) from [S_NODE_CONSTANT_R] where NODECONSTANTID='43A846C2-DE64-4E7E-B5BA-954524528111' and nodeid='" + node_id + "'";
                             DataTable dt_havegblbSn = DataSource.ExecuteQuery(havegblbSn);
-                            if (dt_havegblbSn.Rows.Count > 0)//如果有干部类别，获取该干部类别的值
+                            if (Convert.ToInt32(dt_havegblbSn.Rows[0][0]) > 0)//如果有干部类别，获取该干部类别的值
                             {
                                 string glcsDmcptSql = "select cvalue from s_node_constant_r where nodeconstantid='43A846C2-DE64-4E7E-B5BA-954524528111'and nodeid='" + node_id + "'";
                                 string glcsDmcptSqlValue = DataSource.ExecuteScalar(glcsDmcptSql) + "";
