@@ -18,7 +18,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
         {
 
             //*********************更新A00***********************////
-            string path = System.Web.HttpContext.Current.Session["FilePathname"].ToString();
+            string path = Convert.ToString(System.Web.HttpContext.Current.Session["FilePathname"]);
             path = path.Replace("/", "\\");
             string de_path = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             if (path != null && path != "")
