@@ -158,7 +158,7 @@ namespace SolraDex.DBLog.Web
             string sql = "insert into bap_useraccess_log(log_id,log_date,op_type,systemid,op_class,";
             sql += " accessvalue,op_user_id,accessfunctionid,UserIP,nodeid)";
             sql += " values(newid(),GETDATE() ,'" + optype + "','" + EscapeSql(systemid) + "',";//op,systemid
-            sql += " '" + EscapeSql(opclass) + "','" + value + "','" + EscapeSql(op_user_id) + "','" + EscapeSql(functionid) + "','" + EscapeSql(ip) + "','" + HttpContext.Current.Session["NODE_ID"].ToString() + "')";//value,op_user_id
+            sql += " '" + EscapeSql(opclass) + "','" + value + "','" + EscapeSql(op_user_id) + "','" + EscapeSql(functionid) + "','" + EscapeSql(ip) + "','" + EscapeSql(HttpContext.Current.Session["NODE_ID"] + "") + "')";//value,op_user_id
             SolraDex.BAP.Util.DB.DataSource.ExecuteNonQuery(sql);
         }
         /// <summary>
@@ -177,7 +177,7 @@ namespace SolraDex.DBLog.Web
             string sql = "insert into bap_useraccess_log(log_id,log_date,op_type,systemid,op_class,";
             sql += " accessvalue,op_user_id,userip,nodeid)";
             sql += " values(newid(),GETDATE(),'" + optype + "','" + EscapeSql(systemid) + "',";//op,systemid
-            sql += " '" + EscapeSql(opclass) + "','" + value + "','" + EscapeSql(op_user_id) + "','" + EscapeSql(ip) + "','" + HttpContext.Current.Session["NODE_ID"].ToString() + "')";//value,op_user_id
+            sql += " '" + EscapeSql(opclass) + "','" + value + "','" + EscapeSql(op_user_id) + "','" + EscapeSql(ip) + "','" + EscapeSql(HttpContext.Current.Session["NODE_ID"] + "") + "')";//value,op_user_id
             SolraDex.BAP.Util.DB.DataSource.ExecuteNonQuery(sql);
         }
 
@@ -220,7 +220,7 @@ namespace SolraDex.DBLog.Web
         {
             string op = dataoptype.ToString();
  string username = System.Web.HttpContext.Current.Session["USER_NAME"]+"";
-                 string nodeID = HttpContext.Current.Session["NODE_ID"].ToString();
+                 string nodeID = EscapeSql(HttpContext.Current.Session["NODE_ID"] + "");
             string sql = "insert into bap_op_log(log_id,log_date,op_name,op_type,op_table,op_pk_value,op_user_id,op_old,op_new,op_class,systemid,userip,nodeid,op_user_name)";
             sql += " values(newid(),GETDATE() ,'" + op + "','','" + EscapeSql(optable) + "','" + EscapeSql(objectkey) + "','" + EscapeSql(op_user_id)
                 + "','" + EscapeSql(dataOld) + "','" + EscapeSql(dataNew) + "','" + EscapeSql(opclass) + "','" + EscapeSql(systemid) + "','"
@@ -257,7 +257,7 @@ namespace SolraDex.DBLog.Web
             if (fields.IndexOf("LOG_ID,") < 0)
             {
                 fields = "LOG_ID," + fields;
-                fieldvalues = "uuid()," + fieldvalues;
+                fieldvalues = "newid()," + fieldvalues;
             }
             fields = fields.TrimEnd(',');
             fieldvalues = fieldvalues.TrimEnd(',');
