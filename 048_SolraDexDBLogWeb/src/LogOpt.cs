@@ -33,7 +33,7 @@ namespace SolraDex.DBLog.Web
             switch (OptType.ToUpper())
             {
                 case "BACKUP":
-                    this.BackUpLog(logpath, request, response);
+                    this.BackUpLog(System.Configuration.ConfigurationSettings.AppSettings["LogPath"] + "TempLogPath\\", request, response);
                     break;
                 case "READLOG":
                     string filepath = this.ReadLog(logpath);
