@@ -81,10 +81,19 @@ namespace SolraDex.DXA.Adapter.Common
                 foreach (FileInfo NextFile in TheFolder.GetFiles("*.dll"))
                 {
                     Agent.LOGManager.LogManager.logger.Error(classFullName +"扫描到dll名：" + NextFile.FullName);
-                    // If LoadFrom or GetTypes throws for one dll, the outer catch ends the scan,
-                    // so dlls later in the list are never examined.
-                    Assembly asm = Assembly.LoadFrom(NextFile.FullName );
-                    Type[] types = asm.GetTypes();
+                    // If LoadFrom or GetTypes throws for one dll, that dll is logged and skipped,
+                    // and the scan goes on with the next one.
+                    Type[] types;
+                    try
+                    {
+                        Assembly asm = Assembly.LoadFrom(NextFile.FullName );
+                        types = asm.GetTypes();
+                    }
+                    catch (Exception el)
+                    {
+                        Agent.LOGManager.LogManager.logger.Error(classFullName + "MessageMapConfig" + NextFile.FullName + el.Message);
+                        continue;
+                    }
 
                     foreach (Type type in types)
                     {
