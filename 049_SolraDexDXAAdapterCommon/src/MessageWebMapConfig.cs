@@ -14,8 +14,7 @@ namespace SolraDex.DXA.Adapter.Common
         private  static MessageWebMapConfig instance = null;
         private static string classFullName = "";
         /// <summary>
-        /// Reads UpdateWebService elements under the document's FirstChild. An XML declaration or a
-        /// comment before the root element would be FirstChild, and then nothing is found.
+        /// Reads UpdateWebService elements under the document's root element.
         /// </summary>
         private MessageWebMapConfig(string filePath)
         {
@@ -25,7 +24,7 @@ namespace SolraDex.DXA.Adapter.Common
                 // fetched.
                 m_Doc.XmlResolver = null;
                 m_Doc.Load(filePath);
-                XmlNodeList nodes = m_Doc.FirstChild.SelectNodes("UpdateWebService");
+                XmlNodeList nodes = m_Doc.DocumentElement.SelectNodes("UpdateWebService");
                 foreach (XmlNode xmlNode in nodes)
                 {
                     // The first EventType entry wins and later duplicates are ignored. A missing
