@@ -34,8 +34,7 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
         {
             //解析消息,w完成数据更新操作
             DataUpdate.WriteLog("开始解析消息" );
-            // Stays true whatever happens during inserts, because every SQL failure below is
-            // caught and logged.
+            // Set to false if an insert fails. Every SQL failure below is caught and logged.
             bool flag = true;
             //截取XML数据解析为dataset
             DataSet ds = this.getXMLToDataSet(msg.MsgText);
@@ -44,6 +43,8 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
             {              
                 DataUpdate.WriteLog("开始拼装sql 执行插入");
                 String sql = this.gwydealdata(ds, msg.SourceNodeId,conn);
+                if (!string.IsNullOrEmpty(sql))
+                    flag = false;
                 string sql2 = "";
                 // The cleanup procedure runs after all tables are inserted. It uses a new source
                 // built from the same connection string. If it fails, the error is only logged and
@@ -70,6 +71,7 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
             string pkey = string.Empty;
             string sql2 = "";
             string sql3 ="";
+            string failed = "";
             DataUpdate.WriteLog("数据表的ds.tables.count值:" + ds.Tables.Count);
             DataUpdate.WriteLog("conn.Database"+conn.Database);
             MyDataSource db = new MyDataSource();
@@ -184,6 +186,8 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
                             catch (Exception sdg)
                             {
                                 DataUpdate.WriteLog("k计数错误" + sdg.Message.ToString() + "sql语句：" + sql);
+                                failed += sql;
+                                sql = "";
                             }
                         }
 
@@ -204,15 +208,16 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
                         catch (Exception sdg)
                         {
                             DataUpdate.WriteLog(" 报错语句：" + sdg.Message.ToString());
+                            failed += sql;
+                            sql = "";
 
                         }
                     }
                
             }
 
-            // Usually empty, because sql is cleared after each successful send. It holds text only
-            // if the last send failed.
-            return sql;
+            // Usually empty. It holds the text of any send that failed.
+            return failed;
         }
 
         public string columnCheck(string value)
@@ -299,7 +304,7 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
                 if (File.Exists(path))
                     File.Delete(path);
                 //创建目录
-                string DirectoryStr = path.Substring(0, path.LastIndexOf('/'));
+                string DirectoryStr = path.Substring(0, Math.Max(path.LastIndexOf('/'), path.LastIndexOf('\\')));
                 if (DirectoryStr != "" && !Directory.Exists(DirectoryStr))
                     Directory.CreateDirectory(DirectoryStr);
 
