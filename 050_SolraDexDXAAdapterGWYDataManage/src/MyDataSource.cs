@@ -376,7 +376,7 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
 						log.WriteError("执行Sql出现异常:" + exp.Message.ToString());
 						if (retryCount == 0)
 						{
-							retryCount = 3;
+							throw;
 						}
 						else
 						{
@@ -392,6 +392,11 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
 		    } 
 		    catch(Exception exp) 
 		    {
+				if (sqlTran != null)
+				{
+					sqlTran.Rollback();
+				}
+				throw;
 		    } 
 		    finally 
 		    {
