@@ -61,7 +61,7 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
 			try
 			{
 				writeFlag = true;
-				FileName = strFileName.Replace(":", "").Replace("：", "");
+				FileName = (strFileName == null) ? null : strFileName.Replace(":", "").Replace("：", "");
 				Path = fullpath;
 				if ((FileName == null) || (FileName == ""))
 				{
@@ -196,7 +196,14 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
 					return logLevelCurrent;
 				}
 
-				logLevelCurrent = (LogLevel)Enum.Parse(typeof(LogLevel), System.Configuration.ConfigurationSettings.AppSettings["logLevel"].ToString());
+				try
+				{
+					logLevelCurrent = (LogLevel)Enum.Parse(typeof(LogLevel), System.Configuration.ConfigurationSettings.AppSettings["logLevel"].ToString(), true);
+				}
+				catch (ArgumentException)
+				{
+					logLevelCurrent = LogLevel.Error;
+				}
 				return logLevelCurrent;
 			}
 			set
