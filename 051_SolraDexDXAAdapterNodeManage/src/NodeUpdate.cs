@@ -49,7 +49,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 			string strDBType="";
 			string resultMessage="";
 			SqlConnection conn=new SqlConnection(strConn);
-			this.WriteLoge("当前创建消息的节点号为：["+curNode+"]数据库连接信息为："+strConn,logPath);
+			this.WriteLoge("当前创建消息的节点号为：["+curNode+"]数据库连接信息为："+conn.DataSource+"/"+conn.Database,logPath);
 			oppType= oppType.ToLower();
 			dbType=SqlHelper.ExecuteScalar(conn,CommandType.Text,"select cvalue from s_constant where cname='dbtype'").ToString();
 			strDBType=dbType.Trim();
@@ -187,7 +187,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 		public bool ParseMessage(Message msg,SqlConnection conn,string logPath)
 		{
 			string xmlMsg=msg.MsgText;
-			this.WriteLoge("当前操作的节点代理端数据库连接字符串为："+conn.ConnectionString,logPath);
+			this.WriteLoge("当前操作的节点代理端数据库连接字符串为："+conn.DataSource+"/"+conn.Database,logPath);
 			DataTable nodeDt=new DataTable();
 			TextReader tr=new StringReader(xmlMsg);
 			try
@@ -212,6 +212,8 @@ namespace SolraDex.DXA.Adapter.NodeManage
 				{
 					//首先得到的是数据类型
 					string physicalNodeID=nodeDt.Rows[tmpA]["physicalnodeid"].ToString();
+					if (physicalNodeID.IndexOf("','")!=-1)
+						physicalNodeID=physicalNodeID.Substring(0,physicalNodeID.IndexOf("','"));
 					dbType=nodeDt.Rows[tmpA]["dbType"].ToString();
 					string tableName=nodeDt.Rows[tmpA]["tblName"].ToString().ToLower();
 					//如果消息体中的操作是新增节点的话
@@ -244,9 +246,9 @@ namespace SolraDex.DXA.Adapter.NodeManage
 						string tmpKeyValue="";
 						if (sqlStr.IndexOf('=')!=-1)
 						{
-							tmpKeyValue=sqlStr.Split('=')[1];//存放删除的主键的值
+							tmpKeyValue="'"+Esc(sqlStr.Split('=')[1].Trim().Trim('\''))+"'";//存放删除的主键的值
 							sql=sql+" if exists(select NodeID from z_nodetree where  nodeid="+tmpKeyValue+")";
-							sql=sql+sqlStr+";";
+							sql=sql+"delete from "+QuoteName(tableName)+" where nodeid="+tmpKeyValue+";";
 						}
 						else if (sqlStr.IndexOf('(')!=-1)
 						{
@@ -254,8 +256,9 @@ namespace SolraDex.DXA.Adapter.NodeManage
 							string[] keyArr=tmpKeyValue.Split(',');
 							foreach (string valueItem in keyArr) 
 							{
-								sql=sql+" if exists(select NodeID from z_nodetree where  nodeid="+valueItem+")";
-								sql=sql+"delete from "+ tableName +" where nodeid="+valueItem+";";
+								string keyItem="'"+Esc(valueItem.Trim().Trim('\''))+"'";
+								sql=sql+" if exists(select NodeID from z_nodetree where  nodeid="+keyItem+")";
+								sql=sql+"delete from "+ QuoteName(tableName) +" where nodeid="+keyItem+";";
 							}
 						}
 					}
@@ -290,6 +293,22 @@ namespace SolraDex.DXA.Adapter.NodeManage
 			settings.DtdProcessing=DtdProcessing.Prohibit;
 			settings.XmlResolver=null;
 			return XmlReader.Create(reader,settings);
+		}
+
+		/// <summary>
+		/// 转义SQL字符串值中的单引号
+		/// </summary>
+		private static string Esc(string value)
+		{
+			return value.Replace("'","''");
+		}
+
+		/// <summary>
+		/// 为SQL标识符加方括号
+		/// </summary>
+		private static string QuoteName(string name)
+		{
+			return "["+name.Replace("]","]]")+"]";
 		}
 		
 		//节点党员辅助库向党员干部主库提交劳动。
@@ -372,7 +391,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 						Directory.CreateDirectory(Path);
 					}
 					strContent+="(记录日志的当前时间为："+System.DateTime.Now.ToLocalTime().ToString()+")";
-					string TxtFileName = "NodeNamgeLog"+System.DateTime.Now.ToShortDateString()+".txt";	
+					string TxtFileName = "NodeNamgeLog"+System.DateTime.Now.ToShortDateString().Replace("/","-")+".txt";	
 					Path = Path + TxtFileName;
 					FileStream fs;
 					if (File.Exists(Path)) 
@@ -407,6 +426,7 @@ namespace SolraDex.DXA.Adapter.NodeManage
 		private static string GetSQLOfAddNode(System.Data.DataTable dt,string tblName,string physicalNodeID,string dbType,bool isDXS)
 		{
 			string sqlStr="";
+			physicalNodeID="'"+Esc(physicalNodeID)+"'";
 			string PHYcolumns="physicalnodeid";
 			string columnValues=physicalNodeID;
 			if (isDXS)
@@ -434,18 +454,18 @@ namespace SolraDex.DXA.Adapter.NodeManage
 
 			}
 			int cCount=dt.Columns.Count;
-			sqlStr+=" if not exists(select * from "+tblName;
-			sqlStr+=" where  nodeid='"+dt.Rows[0]["NodeID"].ToString()+"') begin ";
-			sqlStr+=" insert into "+tblName+"(";
+			sqlStr+=" if not exists(select * from "+QuoteName(tblName);
+			sqlStr+=" where  nodeid='"+Esc(dt.Rows[0]["NodeID"].ToString())+"') begin ";
+			sqlStr+=" insert into "+QuoteName(tblName)+"(";
 			for (int a=0;a<cCount;a++)
 			{
 				if (dt.Columns[a].ColumnName.ToLower()!="fullname")
-					sqlStr+=dt.Columns[a].ColumnName+",";
+					sqlStr+=(dt.Columns[a].ColumnName.ToLower()=="physicalnodeid"?PHYcolumns:QuoteName(dt.Columns[a].ColumnName))+",";
 			}
-			//替换物理节点号字段，去掉最后一个“,”添加后面半截
-			sqlStr=sqlStr.ToLower().Replace("physicalnodeid",PHYcolumns).TrimEnd(',');
+			//去掉最后一个“,”添加后面半截
+			sqlStr=sqlStr.ToLower().TrimEnd(',');
 			sqlStr+=")";
-			string paraStr="values('";
+			string paraStr="values(";
 			for (int s=0;s<cCount;s++)
 			{
 				if (dt.Columns[s].ColumnName.ToLower()!="fullname")
@@ -460,12 +480,12 @@ namespace SolraDex.DXA.Adapter.NodeManage
 					}
 					else
 					{
-						paraStr+=dt.Rows[0][s].ToString()+",";
+						paraStr+=(dt.Rows[0][s].ToString()=="null"?"null":"'"+Esc(dt.Rows[0][s].ToString())+"'")+",";
 					}
 				}
 			}
-			paraStr=paraStr.Replace(",","','").Replace("'null'","null").Replace("'null","null");
-			sqlStr+=paraStr.Substring(0,paraStr.Length-2)+") end; ";
+			paraStr=paraStr.TrimEnd(',');
+			sqlStr+=paraStr+") end; ";
 			return sqlStr;
 		}
 
@@ -479,7 +499,8 @@ namespace SolraDex.DXA.Adapter.NodeManage
 		private string GetSqlOfEditNode(System.Data.DataTable dt,string tblName,string physicalNodeID,string dbType,bool IsDXS)
 		{
 			string sqlStr="";
-			string physicalSQL="physicalnodeid='"+physicalNodeID+"'";
+			string phyValue=physicalNodeID==""?"null":"'"+Esc(physicalNodeID)+"'";
+			string physicalSQL="physicalnodeid="+phyValue;
 			if (IsDXS)
 			{
 				switch(dbType)
@@ -487,32 +508,32 @@ namespace SolraDex.DXA.Adapter.NodeManage
 						//0.全库
 					case "0":
 					case "3":
-						physicalSQL="zzbphysicalnodeid ='"+physicalNodeID+"',partyphysicalnodeid = '"+physicalNodeID+"'";
+						physicalSQL="zzbphysicalnodeid ="+phyValue+",partyphysicalnodeid = "+phyValue;
 						break;
 						//1.干部库
 					case "1":
-						physicalSQL="zzbphysicalnodeid ='"+physicalNodeID+"',partyphysicalnodeid = null";
+						physicalSQL="zzbphysicalnodeid ="+phyValue+",partyphysicalnodeid = null";
 						break;
 						//2.党员库
 					case "2":
-						physicalSQL="zzbphysicalnodeid =null,partyphysicalnodeid = '"+physicalNodeID+"'";
+						physicalSQL="zzbphysicalnodeid =null,partyphysicalnodeid = "+phyValue;
 						break;
 					default:
-						physicalSQL="zzbphysicalnodeid ='"+physicalNodeID+"',partyphysicalnodeid = '"+physicalNodeID+"'";
+						physicalSQL="zzbphysicalnodeid ="+phyValue+",partyphysicalnodeid = "+phyValue;
 						break;
 				}
 
 			}
 			//如果是nodetree的话
-			sqlStr+=" if exists(select islocal from "+tblName;
+			sqlStr+=" if exists(select islocal from "+QuoteName(tblName);
 			if (tblName == "z_nodetree")
-				sqlStr+=" where  nodeid='"+dt.Rows[0]["NodeID"].ToString()+"' and isnull(islocal,0)=0) begin ";
+				sqlStr+=" where  nodeid='"+Esc(dt.Rows[0]["NodeID"].ToString())+"' and isnull(islocal,0)=0) begin ";
 			else
 			{
-                sqlStr += " inner join z_nodetree zn on zn.nodeid=" + tblName + ".nodeid ";
-				sqlStr+=" where  zn.nodeid='"+dt.Rows[0]["NodeID"].ToString()+"' and isnull(zn.islocal,0)=0) begin ";
+                sqlStr += " inner join z_nodetree zn on zn.nodeid=" + QuoteName(tblName) + ".nodeid ";
+				sqlStr+=" where  zn.nodeid='"+Esc(dt.Rows[0]["NodeID"].ToString())+"' and isnull(zn.islocal,0)=0) begin ";
 			}
-			sqlStr+=" update "+tblName+" set ";
+			sqlStr+=" update "+QuoteName(tblName)+" set ";
 			for (int a=0;a<dt.Columns.Count;a++)
 			{
 				if (dt.Columns[a].ColumnName.ToLower()!="fullname" && dt.Columns[a].ColumnName.ToLower()!="nodeid")
@@ -520,17 +541,16 @@ namespace SolraDex.DXA.Adapter.NodeManage
 					if (dt.Columns[a].ColumnName.ToLower()!="physicalnodeid")
 					{
 						if(dt.Columns[a].ColumnName.ToLower()=="islocal")
-							sqlStr+=dt.Columns[a].ColumnName+"=0,";
+							sqlStr+=QuoteName(dt.Columns[a].ColumnName)+"=0,";
 						else
-							sqlStr+=dt.Columns[a].ColumnName+"= '"+dt.Rows[0][a].ToString()+"',";
+							sqlStr+=QuoteName(dt.Columns[a].ColumnName)+"= "+(dt.Rows[0][a].ToString()==""?"null":"'"+Esc(dt.Rows[0][a].ToString())+"'")+",";
 					}
 					else
 						sqlStr+= physicalSQL+ ",";
 				}
 			}
 			sqlStr=sqlStr.TrimEnd(',');
-			sqlStr=sqlStr.Replace("''","null");
-			sqlStr+=" where NodeID='"+dt.Rows[0]["NodeID"].ToString()+"' end;";
+			sqlStr+=" where NodeID='"+Esc(dt.Rows[0]["NodeID"].ToString())+"' end;";
 			return sqlStr;
 		}
 		/// <summary>
