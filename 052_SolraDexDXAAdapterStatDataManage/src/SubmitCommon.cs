@@ -130,6 +130,10 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                         {
                             state = dt1.Rows[0]["State"] + "";
                         }
+                        if (state != "" && state != "1" && state != "2" && state != "5")
+                        {
+                            return "数据审核中不能上报";
+                        }
 
                         // Submission rows are rebuilt from scratch. One row per related report is
                         // inserted with state 2, so repeating a submit leaves no duplicates.
@@ -411,7 +415,7 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                     return returnStr;
                 }
                 string oldstate = ds.ExecuteScalar(SelectSql).ToString();
-                string UpdateSql = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + SqlText(submitUid) + "'";
+                string UpdateSql = "update stat_rptUNITsubmit set state='" + SqlText(state) + "' where uid='" + SqlText(uid) + "' and submituid='" + SqlText(submitUid) + "' and cid='" + SqlText(Cid) + "'";
                 MsgManage.WriteLog("执行了修改单位提交状态的语句:" + UpdateSql + "");
                 ds.ExecuteNonQuery(UpdateSql);
                 string SelectSql1 = "select * from stat_RptUnits_Hiber where dmparentcod='" + SqlText(uid) + "'";
@@ -423,7 +427,7 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                         string dmcod = D["dmcod"].ToString();
                         // Child rows are only changed where they point to the same submitUid. Rows
                         // pointing to other receivers keep their state.
-                        string UpdateSql1 = "update stat_RptUnitSubmit set state='" + SqlText(state) + "' where submitUid='" + SqlText(submitUid) + "' and uid='" + SqlText(dmcod) + "'";
+                        string UpdateSql1 = "update stat_RptUnitSubmit set state='" + SqlText(state) + "' where submitUid='" + SqlText(submitUid) + "' and uid='" + SqlText(dmcod) + "' and cid='" + SqlText(Cid) + "'";
                         ds.ExecuteNonQuery(UpdateSql1);
                     }
                 
