@@ -220,10 +220,10 @@ namespace SolraDex.DXA.Adapter.StatDataManage
 			bool result = false;
 			try
 			{
-				// AND binds tighter than OR in SQL, so the NodeID filter applies only to the
-				// ParentID test; any row whose Z_NodeTree isLocal is not 1 makes the result true.
-				// A NULL isLocal counts as 0.
-				sql = "Select * from " + SqlTableName(nodetablename) + " as T inner join Z_NodeTree as R on T.NodeID = r.NodeID where isnull(R.isLocal,0) <> 1 or T.ParentID ='00000000-0000-0000-0000-000000000000' and T.NodeID = '"+SqlValue(nodeid)+"'";
+				// The NodeID filter applies to both tests: the node is top if its parent is not a
+				// local Z_NodeTree node or its ParentID is the empty GUID.
+				// A NULL isLocal, or a parent with no Z_NodeTree row, counts as 0.
+				sql = "Select * from " + SqlTableName(nodetablename) + " as T left join Z_NodeTree as R on T.ParentID = r.NodeID where (isnull(R.isLocal,0) <> 1 or T.ParentID ='00000000-0000-0000-0000-000000000000') and T.NodeID = '"+SqlValue(nodeid)+"'";
 				DataTable dt = ds.ExecuteQuery(sql);
 				if(dt.Rows.Count > 0)
 				{
