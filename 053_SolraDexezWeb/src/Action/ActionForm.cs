@@ -42,8 +42,8 @@ namespace SolraDex.ezWeb.Action
         public void SetAttribute(object key, object value)
         {
             // Keys are stored as strings, so a null key is stored under the empty string; a key
-            // whose stored value is null is added again through Add.
-            if (attributes[key + string.Empty] == null)
+            // that is already present, even with a null value, is overwritten.
+            if (!attributes.ContainsKey(key + string.Empty))
                 attributes.Add(key + string.Empty, value);
             else
                 attributes[key + string.Empty] = value;
