@@ -24,16 +24,19 @@ namespace SolraDex.ezWeb
             // The two names are joined with no separator, so "ab"+"c" and "a"+"bc" share one
             // manager.
             string key = moduleName + functionName;
-            if (DicName2Obj.ContainsKey(key))
+            lock (DicName2Obj)
             {
-                return DicName2Obj[key];
-            }
-            else
-            {
-                // The constructor registers the new instance in DicName2Obj, so later calls reuse
-                // it.
-                AttchmentManager mgr = new AttchmentManager(moduleName, functionName);
-                return mgr;
+                if (DicName2Obj.ContainsKey(key))
+                {
+                    return DicName2Obj[key];
+                }
+                else
+                {
+                    // The constructor registers the new instance in DicName2Obj, so later calls reuse
+                    // it.
+                    AttchmentManager mgr = new AttchmentManager(moduleName, functionName);
+                    return mgr;
+                }
             }
         }
         //附件保存位置
@@ -115,7 +118,7 @@ namespace SolraDex.ezWeb
             if (style == AttachmentNameStyle.YYYYMMDDhhmmssRRRR)
             {
                 int[] randNumber = new int[4];
-                System.Random rand = new System.Random();
+                System.Random rand = new System.Random(System.Guid.NewGuid().GetHashCode());
                 for (int i = 0; i < randNumber.Length; i++)
                 {
                     // Random.Next excludes its upper bound, so each digit lies between 0 and 8.
