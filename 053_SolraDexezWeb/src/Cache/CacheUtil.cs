@@ -8,7 +8,7 @@ namespace SolraDex.ezWeb.Cache
         /// <summary>
         /// Static and shared by the whole application; entries are never removed.
         /// </summary>
-        private static Hashtable objs = new Hashtable();
+        private static Hashtable objs = Hashtable.Synchronized(new Hashtable());
 
         public CacheUtil()
         { 
