@@ -206,6 +206,7 @@ namespace SolraDex.ezWeb.Config
                 logger.Error("already contain config file:" + filename);
                 return;
             }
+            files.Add(filename);
 
             //载入xml文件
             XmlDocument xmldocCurrent = new XmlDocument();
