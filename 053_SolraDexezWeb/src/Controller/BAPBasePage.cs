@@ -9,7 +9,7 @@ namespace SolraDex.ezWeb.Controller
     /// Every request handled through this page is rendered by the front controller instead of by
     /// the page's own control tree.
     /// </summary>
-    public class BAPBasePage : Page
+    public class BAPBasePage : Page, IRequiresSessionState
     {
         public BAPBasePage() {
         }
