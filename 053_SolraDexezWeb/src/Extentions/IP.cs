@@ -14,7 +14,7 @@ namespace SolraDex.ezWeb.Extentions
             string s = ipAddress.ToString();
             string[] ss = s.Split('.');
             long res = 0;
-            int i = 3;
+            long i = 256;
             res += int.Parse(ss[0]) * i * i * i;
             res += int.Parse(ss[1]) * i * i;
             res += int.Parse(ss[2]) * i;
