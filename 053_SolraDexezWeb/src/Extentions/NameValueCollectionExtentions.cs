@@ -129,7 +129,7 @@ namespace SolraDex.ezWeb.Extentions
                 bool.TryParse(s, out a);
                 return a;
             }
-            else if (pi.PropertyType == typeof(Array))
+            else if (pi.PropertyType == typeof(string[]) || pi.PropertyType == typeof(Array))
             {
                 string[] a = s.Split(new char[] { ',' });
                 return a;
