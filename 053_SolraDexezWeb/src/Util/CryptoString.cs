@@ -39,7 +39,7 @@ namespace SolraDex.ezWeb.Util {
             cryptoStream.Close();
             cryptor.Dispose();
             rdProvider.Clear();
-            return Encoding.ASCII.GetString(dataBuffer, 0, readCount);
+            return Encoding.UTF8.GetString(dataBuffer, 0, readCount);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace SolraDex.ezWeb.Util {
         /// <param name="originalStr"></param>
         /// <returns></returns>
         public static string Encrypt(string originalStr) {
-            byte[] inputData = Encoding.ASCII.GetBytes(originalStr);
+            byte[] inputData = Encoding.UTF8.GetBytes(originalStr);
             byte[] dataBuffer = new byte[0];
             MemoryStream memStreamSource = new MemoryStream(inputData.Length);
             RijndaelManaged rdProvider = new RijndaelManaged();
