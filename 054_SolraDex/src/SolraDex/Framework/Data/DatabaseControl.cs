@@ -387,6 +387,8 @@ namespace  SolraDex.Framework.Data
 
             // xp_cmdshell is enabled for the batch below and disabled again after it.
             OpenXPCmdShell();
+            try
+            {
 
             string backupFolderPath = @"c:\bd\";
             // With the file name remotebackup_Sales.bak this yields c:\bd\\remotebackup_Sales.bak.
@@ -406,8 +408,11 @@ namespace  SolraDex.Framework.Data
 
             helper.ExecuteNonQuery(CommandType.Text, sql);
 
-
+            }
+            finally
+            {
             CloseXPCmdShell();
+            }
         }
 
 
