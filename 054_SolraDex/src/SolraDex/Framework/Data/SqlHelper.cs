@@ -403,6 +403,7 @@ namespace SolraDex.Framework.Data
                         // InvalidOperationException, which is rewrapped here.
                         myTransactionScope.Complete();
                         myTransactionScope.Dispose();
+                        myTransactionScope = null;
                         this.useTransation = false;
                     }
                     catch (InvalidOperationException ex)
@@ -3388,6 +3389,9 @@ namespace SolraDex.Framework.Data
             }
             finally
             {
+                sqlBulkCopy.Close();
+                transaction.Dispose();
+                CloseConnection();
             }
         }
 
@@ -3431,6 +3435,9 @@ namespace SolraDex.Framework.Data
             }
             finally
             {
+                sqlBulkCopy.Close();
+                transaction.Dispose();
+                CloseConnection();
             }
         }
 
@@ -3459,8 +3466,8 @@ namespace SolraDex.Framework.Data
 
                 StringBuilder sqlSb = new StringBuilder();
                 string sqlLine = "";
-                // Text is sent only when a GO line follows it, so the file must end with a GO line
-                // for its last batch to run. Lines after the last GO are read but never executed.
+                // Text is sent when a GO line follows it; text after the last GO is sent as the
+                // final batch once the file has been read.
                 while ((sqlLine = sr.ReadLine()) != null)
                 {
                     // A separator is a line holding only GO in any letter case, with surrounding
@@ -3477,11 +3484,18 @@ namespace SolraDex.Framework.Data
                         // the connection itself. Batches therefore run one by one outside any
                         // transaction, and batches already run stay applied when a later one
                         // fails.
-                        ExecuteNonQuery(sqlSb.ToString());
+                        if (sqlSb.ToString().Trim() != "")
+                        {
+                            ExecuteNonQuery(sqlSb.ToString());
+                        }
                         // Clearing the builder stops one batch from being sent again with the
-                        // next. Two GO lines in a row send a batch with no text.
+                        // next. A batch with no text is skipped.
                         sqlSb.Remove(0, sqlSb.Length);
                     }
+                }
+                if (sqlSb.ToString().Trim() != "")
+                {
+                    ExecuteNonQuery(sqlSb.ToString());
                 }
             }
             catch (Exception ex)
