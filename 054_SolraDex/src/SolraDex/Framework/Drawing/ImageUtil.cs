@@ -26,8 +26,8 @@ namespace SolraDex.Framework.Drawing
         {
             // Loads the whole source image; the start point and size are pixel values in that
             // image.
-            Image image = Image.FromFile(imagePath);
-
+            using (Image image = Image.FromFile(imagePath))
+            {
             if (image == null) { return; }
             int w = image.Width;
             int h = image.Height;
@@ -52,15 +52,18 @@ namespace SolraDex.Framework.Drawing
             {
                 // The copy is 24-bit RGB and saved as JPEG, so transparency in the source is not
                 // kept.
-                Bitmap bitmap = new Bitmap(iWidth, iHeight, PixelFormat.Format24bppRgb);
+                using (Bitmap bitmap = new Bitmap(iWidth, iHeight, PixelFormat.Format24bppRgb))
+                {
                 Graphics graphics = Graphics.FromImage(bitmap);
                 graphics.DrawImage(image, new Rectangle(0, 0, iWidth, iHeight), new Rectangle(StartX, StartY, iWidth, iHeight), GraphicsUnit.Pixel);
                 graphics.Dispose();
                 bitmap.Save(savePath, ImageFormat.Jpeg);
+                }
             }
             catch
             {
 
+            }
             }
         }
 
@@ -73,7 +76,8 @@ namespace SolraDex.Framework.Drawing
         public void GetFrames(string pPath, string pSavedPath)
         {
             // Frames are counted along the first frame dimension the image reports.
-            Image gif = Image.FromFile(pPath);
+            using (Image gif = Image.FromFile(pPath))
+            {
             FrameDimension fd = new
            FrameDimension(gif.FrameDimensionsList[0]);
             int count = gif.GetFrameCount(fd);
@@ -83,6 +87,7 @@ namespace SolraDex.Framework.Drawing
                 // Save writes whichever frame SelectActiveFrame chose, so the select has to come
                 // first; files are named frame_0.jpg, frame_1.jpg and so on under pSavedPath.
                 gif.Save(pSavedPath + "\\frame_" + i + ".jpg", ImageFormat.Jpeg);
+            }
             }
         }
 
@@ -290,6 +295,7 @@ namespace SolraDex.Framework.Drawing
                     File.Delete(pFileName);
                 }
                 b.Save(pFileName, ImageFormat.Jpeg);
+                b.Dispose();
             }
         }
 
@@ -336,6 +342,7 @@ namespace SolraDex.Framework.Drawing
                     drawcavas.Clear(System.Drawing.Color.White);
                     g.DrawImage(image_, section, movesection, System.Drawing.GraphicsUnit.Pixel);
                     drawcavas.Dispose();
+                    image_.Dispose();
                     image.Dispose();
                     if (File.Exists(pFileName))
                     {
@@ -343,6 +350,7 @@ namespace SolraDex.Framework.Drawing
                         File.Delete(pFileName);
                     }
                     b.Save(pFileName, ImageFormat.Jpeg);
+                    b.Dispose();
                 }
             }
         }
