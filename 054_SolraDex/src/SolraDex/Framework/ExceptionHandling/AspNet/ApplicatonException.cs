@@ -32,7 +32,7 @@ namespace SolraDex.Framework.ExceptionHandling.AspNet
             {
                 // Concatenating with string.Empty turns null into an empty string, so a null or
                 // empty errorPageUrl skips the redirect.
-                HttpContext.Current.Response.Redirect(errorPageUrl);
+                HttpContext.Current.Response.Redirect(errorPageUrl, false);
             }
 
             //清除异常记录：防止重复处理异常
