@@ -529,10 +529,10 @@ namespace SolraDex.Framework.IO
                 Array.Reverse(arr);
             }
 
-            // Levels above arr.Length - 1 return an empty string, so with 4 segments the highest
-            // usable level is 3. Level 0 passes this check, and arr[-1] then throws
+            // Levels above arr.Length return an empty string, so with 4 segments the highest
+            // usable level is 4. Level 0 passes this check, and arr[-1] then throws
             // IndexOutOfRangeException.
-            if (level <= arr.Length - 1)
+            if (level <= arr.Length)
             {
                 // For an existing folder every segment is returned as written. Otherwise the
                 // segment picked by the condition below loses its extension: reversed level 1 of
@@ -543,7 +543,7 @@ namespace SolraDex.Framework.IO
                 }
                 else
                 {
-                    if (isReverse && level == 1 || !isReverse && level == arr.Length - 1)
+                    if (isReverse && level == 1 || !isReverse && level == arr.Length)
                     {
                         strLevelFormAbsolutePath = FileBase.GetFileNameWithoutExtension(arr[level - 1]);
                     }
