@@ -175,9 +175,13 @@ namespace SolraDex.Framework.IO
                // The field keeps this value on the instance after the call returns.
                _compressDirectorySourceFolder = sourceDirectory;
            }
+           else
+           {
+               _compressDirectorySourceFolder = string.Empty;
+           }
            // Entry names depend on _compressDirectorySourceFolder, so it has to be set before this
            // call.
-           CompressByDirectory(sourceDirectory, s, destinationPath);
+           CompressByDirectory(sourceDirectory, s, sourceDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar));
            s.Finish();
            s.Close();
        }
@@ -256,6 +260,10 @@ namespace SolraDex.Framework.IO
            try
            {
                ZipInputStream s = new ZipInputStream(File.OpenRead(sourceFile.Trim()));
+               if (password != string.Empty)
+               {
+                   s.Password = password;    //设定是否有Password
+               }
                ZipEntry theEntry;
                string path = destinationDirectory;
                string fName = " ";
