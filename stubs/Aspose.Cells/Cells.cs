@@ -409,6 +409,8 @@ namespace Aspose.Cells
         {
             return Find(previousCell, c => c.IsFormula && (c.Formula == formula || c.Formula.Contains(formula)));
         }
+        /// <summary>A cell whose formula contains the text.</summary>
+        public Cell FindFormulaContains(string formula, Cell previousCell) { return Find(previousCell, c => c.IsFormula && c.Formula.Contains(formula)); }
 
         private Cell Find(Cell previous, Func<Cell, bool> match)
         {

@@ -2,7 +2,7 @@
 // (NuGet NPOI 2.7.2) does the reading and writing of the real files. Formats: .xls (HSSF) and .xlsx
 // (XSSF) are read and written; a new Workbook is an .xls workbook and Save converts it when the file
 // name ends in .xlsx (and back). NPOI cannot write PDF: Save with SaveFormat.Pdf writes a plain text
-// PDF (each sheet's cell texts, row by row, see PlainPdf).
+// PDF (each sheet's cell texts, row by row, see PlainPdf), SaveFormat.Html the same text as a page.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace Aspose.Cells
 {
     public enum FileFormatType { Excel97To2003, Excel2003 }
     public enum SaveType { OpenInExcel }
-    public enum SaveFormat { Pdf }
+    public enum SaveFormat { Pdf, Html }
 
     /// <summary>
     /// Licence files are not shipped with this system and no key is made: a path to a missing file
@@ -118,9 +118,17 @@ namespace Aspose.Cells
             using (var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write)) Write(fs, false);
         }
 
-        /// <summary>PDF, the one format the callers ask for this way: a plain text PDF.</summary>
+        /// <summary>PDF: a plain text PDF; HTML: a page with the same text, each sheet in one block.</summary>
         public void Save(string fileName, SaveFormat format)
         {
+            if (format == SaveFormat.Html)
+            {
+                var html = new System.Text.StringBuilder("<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"></head><body>\n");
+                foreach (var page in SheetPages())
+                    html.Append("<pre>").Append(System.Net.WebUtility.HtmlEncode(string.Join("\n", page))).Append("</pre>\n");
+                File.WriteAllText(fileName, html.Append("</body></html>\n").ToString());
+                return;
+            }
             File.WriteAllBytes(fileName, AsposeStandIn.PlainPdf.Build(SheetPages()));
         }
 

@@ -231,7 +231,7 @@ namespace SolraDex.Framework.Office.Excel
             }
             else
             {
-                _workbook.Save(fullName, Aspose.Cells.SaveFormat.Pdf);
+                _workbook.Save(fullName, FileType.Html == fileType ? Aspose.Cells.SaveFormat.Html : Aspose.Cells.SaveFormat.Pdf);
             }
         }
 
@@ -674,7 +674,7 @@ namespace SolraDex.Framework.Office.Excel
             bool hasValue = false;
             for (int i = 0; i < 50; i++)
             {
-                if (GetCellValue(position) !="")
+                if (GetCellValue(GetRowAndColumnByCellName(position)[0], i) !="")
                 {
                     hasValue = true;
                     break;
@@ -2889,17 +2889,17 @@ namespace SolraDex.Framework.Office.Excel
 
         public Aspose.Cells.Cell FindFormulaContains(string containFormulaString)
         {
-            return _activeSheet.Cells.FindFormula(containFormulaString,null);
+            return _activeSheet.Cells.FindFormulaContains(containFormulaString,null);
         }
 
         public Aspose.Cells.Cell FindFormulaContains(string sheetName, string containFormulaString)
         {
-            return GetWorkSheetByName(sheetName).Cells.FindFormula(containFormulaString,null);
+            return GetWorkSheetByName(sheetName).Cells.FindFormulaContains(containFormulaString,null);
         }
 
         public Aspose.Cells.Cell FindFormulaContains(int sheetIndex, string containFormulaString)
         {
-            return GetWorkSheetByIndex(sheetIndex).Cells.FindFormula(containFormulaString,null);
+            return GetWorkSheetByIndex(sheetIndex).Cells.FindFormulaContains(containFormulaString,null);
         }
 
         public Aspose.Cells.Cell FindNumber(int numString)
@@ -3123,7 +3123,7 @@ namespace SolraDex.Framework.Office.Excel
             Aspose.Cells.Cell cell=GetCell(sheetIndex, row, column);
             Aspose.Cells.Style  style = cell.GetStyle();
 
-            style.BackgroundColor = color;
+            style.ForegroundColor = color;
             style.Pattern = Aspose.Cells.BackgroundType.Solid;
             cell.SetStyle(style);
         }
