@@ -181,8 +181,7 @@ namespace SolraDex.Framework.Office.Word
         public void AddSection(string fileNames)
         {
             Document sourceDoc = new Document(fileNames);
-            Section sect = new Section(sourceDoc);
-            Document.Sections.Add(sect);
+            Document.AppendDocument(sourceDoc, ImportFormatMode.KeepSourceFormatting);
         }
 
         public void RemoveSection(int index)
@@ -255,14 +254,17 @@ namespace SolraDex.Framework.Office.Word
         {
             //怎么看Word分页符的创建和字符关系：第一页添加分页符位置是0x0c
             Document doc = new Document(toSplitFile);
-            Node curNode = doc.FirstSection.Body.FirstParagraph;
             int i = 1;
             string directory = FileBase.GetDirectoryByFullName(splitedFileName);
             string fileName = FileBase.GetFileNameWithoutExtension(splitedFileName);
-            while (curNode != null)
+            for (Section section = doc.FirstSection; section != null; section = (Section)section.NextSibling)
             {
-                Document newDoc = ExtractPage(doc, ref curNode);
-                newDoc.Save(string.Format(directory + "\\" + fileName + "({0}).doc", i++));
+                Node curNode = section.Body.FirstParagraph;
+                while (curNode != null)
+                {
+                    Document newDoc = ExtractPage(doc, ref curNode);
+                    newDoc.Save(string.Format(directory + "\\" + fileName + "({0}).doc", i++));
+                }
             }
 
 
@@ -294,7 +296,7 @@ namespace SolraDex.Framework.Office.Word
                 }
                 startNode = curNode;
                 Node lastNode = dstBody.LastParagraph.LastChild;
-                if (lastNode != null) lastNode.Remove();
+                if (lastNode != null && lastNode.GetText().IndexOf('\f') >= 0) lastNode.Remove();
                 return dstDoc;
             }
             else
