@@ -40,7 +40,7 @@ namespace  SolraDex.Framework.Reflection
 			MethodInfo mi = t.GetMethod(methodName);
             if (mi == null) 
                 return false;
-			object obj = Activator.CreateInstance(t);
+			object obj = mi.IsStatic ? null : Activator.CreateInstance(t);
 			return mi.Invoke(obj, args);
         }
 
@@ -62,7 +62,7 @@ namespace  SolraDex.Framework.Reflection
             MethodInfo mi = t.GetMethod(methodName,types);
             if (mi == null)
                 return false;
-            object obj = Activator.CreateInstance(t);
+            object obj = mi.IsStatic ? null : Activator.CreateInstance(t);
             return mi.Invoke(obj, args);
         }
     }
