@@ -23,7 +23,7 @@ namespace SolraDex.Framework.Security
         /// <returns></returns>
         public string hashAndSign(string toSignString, string privateKeyXml)
         {
-            byte[] toSign = Encoding.ASCII.GetBytes(toSignString);
+            byte[] toSign = Encoding.UTF8.GetBytes(toSignString);
             try
             {
                 RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider();
@@ -50,7 +50,7 @@ namespace SolraDex.Framework.Security
         public bool validateSignature(string toValidateString, string signedString, string publicKeyXml)
         {
             byte[] signed = Convert.FromBase64String((signedString));
-            byte[] toValidate = Encoding.ASCII.GetBytes(toValidateString);
+            byte[] toValidate = Encoding.UTF8.GetBytes(toValidateString);
             try
             {
                 RSACryptoServiceProvider rsaCsp = new RSACryptoServiceProvider();
