@@ -68,8 +68,8 @@ namespace SolraDex.Framework.Security
                     ICryptoTransform descyrptor = this.tripleDes.CreateEncryptor();
                     int bufferSize = 1024 * 1024;
                     byte[] buffer = new byte[bufferSize];//用于读取流的字数组
-                    int filelength = (int)inputFile.Length;
-                    int restLen = 0; //记录已读取长度
+                    long filelength = inputFile.Length;
+                    long restLen = 0; //记录已读取长度
 
                     using (BinaryReader reader = new BinaryReader(inputFile))
                     {
@@ -77,7 +77,7 @@ namespace SolraDex.Framework.Security
                             CryptoStreamMode.Write);
                         while (restLen < filelength)
                         {
-                            buffer = reader.ReadBytes((filelength - restLen > bufferSize) ? bufferSize : filelength - restLen);//读取的字节数组
+                            buffer = reader.ReadBytes((int)((filelength - restLen > bufferSize) ? bufferSize : filelength - restLen));//读取的字节数组
                             restLen += buffer.Length;
                             cryptostreamEncr.Write(buffer, 0, buffer.Length);
                             cryptostreamEncr.Flush();
@@ -103,8 +103,8 @@ namespace SolraDex.Framework.Security
                 {
                     int bufferSize = 1024 * 1024;
                     byte[] buffer = new byte[bufferSize];//用于读取流的字数组
-                    int filelength = (int)fin.Length;
-                    int restLen = 0; //记录已读取长度
+                    long filelength = fin.Length;
+                    long restLen = 0; //记录已读取长度
 
 
                     using (BinaryReader reader = new BinaryReader(cryptostreamDecr))
@@ -113,7 +113,7 @@ namespace SolraDex.Framework.Security
                         {
                             while (restLen < filelength)
                             {
-                                buffer = reader.ReadBytes((filelength - restLen > bufferSize) ? bufferSize : filelength - restLen);//读取的字节数组
+                                buffer = reader.ReadBytes((int)((filelength - restLen > bufferSize) ? bufferSize : filelength - restLen));//读取的字节数组
                                 if (buffer.Length == 0) break;
                                 restLen += buffer.Length;
                                 fout.Write(buffer, 0, buffer.Length);
