@@ -39,6 +39,8 @@ namespace SolraDex.Framework.Security.PrivateKey
             //UTF8编码
             this.key = System.Text.Encoding.UTF8.GetBytes(key1);
             this.iv = System.Text.Encoding.UTF8.GetBytes(iv1);
+            Array.Resize(ref this.key, keybyte.Length);
+            Array.Resize(ref this.iv, ivbyte.Length);
         }
 
         /// <summary>
