@@ -43,7 +43,9 @@ namespace SolraDex.Framework.Security.PrivateKey
             }
             
             this.key = Encoding.UTF8.GetBytes(strKey);
+            Array.Resize(ref this.key, btaryKey.Length);
             this.iv = Encoding.UTF8.GetBytes(strIV);
+            Array.Resize(ref this.iv, btaryIV.Length);
         }
         private SymmetricAlgorithm tripledesmanaged;
         private byte[] key;
