@@ -26,11 +26,11 @@ namespace SolraDex.Framework.Security.ProtectedData
         {
             // 获得字符串的长度
             lenght = toEncryptString.Length;
-            // 如果字符串的长度不是16的整数倍，以 ‘+’ 补足
+            // 如果字符串的长度不是16的整数倍，以 ‘\0’ 补足
             // 这是由于該加密API加密时必须是16的整数倍
             if (lenght % 16 != 0)
             {
-                toEncryptString = toEncryptString.PadRight(lenght + (16 - (lenght % 16)), '+');
+                toEncryptString = toEncryptString.PadRight(lenght + (16 - (lenght % 16)), '\0');
             }
             byte[] toEncryptByte = Encoding.ASCII.GetBytes(toEncryptString);
             if (toEncryptByte.Length < 0) throw new ArgumentException("toEncryptByte");
@@ -56,7 +56,7 @@ namespace SolraDex.Framework.Security.ProtectedData
             if (toDecryptByte == null) throw new ArgumentNullException("toDecryptByte");
             // 调用内存保护，即解密byte数组对象
             ProtectedMemory.Unprotect(toDecryptByte, scope);
-            return Encoding.ASCII.GetString(toDecryptByte).Substring(0, lenght).Replace('+', ' ').Trim();
+            return Encoding.ASCII.GetString(toDecryptByte).TrimEnd('\0');
         }
         #endregion
     }
