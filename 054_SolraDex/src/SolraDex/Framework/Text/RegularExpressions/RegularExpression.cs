@@ -44,7 +44,7 @@ namespace SolraDex.Framework.Text.RegularExpressions
         /// </summary>
         public static string ReplaceFirst(string pattern, string input, string replacement)
         {
-            string l_strReplaceValue = "";
+            string l_strReplaceValue = input;
             Regex regex = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             MatchCollection l_mcCollection = regex.Matches(input);
             if (l_mcCollection.Count>0)
@@ -102,7 +102,7 @@ namespace SolraDex.Framework.Text.RegularExpressions
         /// <returns></returns>
         public static string Insert(string pattern, string input, string insert, int matchPosition = 0, bool insertBefore = true)
         {
-            string l_strReplaceValue = "";
+            string l_strReplaceValue = input;
             Regex regex = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             MatchCollection mathces = regex.Matches(input);
             if (mathces.Count > 0)
