@@ -71,7 +71,7 @@ namespace SolraDex.Framework.Threading.Tasks
     public class Task<T>
     {
         private Func<T> _waitCallback = null;
-        private bool _isComplete = false;
+        private volatile bool _isComplete = false;
         private T _result;
 
         public Task(Func<T> action)
@@ -89,8 +89,14 @@ namespace SolraDex.Framework.Threading.Tasks
             if (result.IsCompleted)
             {
                 // EndInvoke rethrows, on the pool thread, any exception the function threw. In
-                // that case _isComplete is never set.
-                _result=_waitCallback.EndInvoke(result);
+                // that case the exception is caught, Result stays default(T) and the task completes.
+                try
+                {
+                    _result=_waitCallback.EndInvoke(result);
+                }
+                catch (Exception)
+                {
+                }
                 _isComplete = true;
             }
         }
