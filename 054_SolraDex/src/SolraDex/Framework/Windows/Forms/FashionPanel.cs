@@ -55,6 +55,7 @@ namespace SolraDex.Framework.Windows.Forms
         
         protected override void OnPaint(PaintEventArgs e)
         {
+            base.OnPaint(e);
             // Custom borders are drawn only when BorderStyle is None. With FixedSingle or Fixed3D
             // only the built-in border shows.
             if (this.BorderStyle == BorderStyle.None)
@@ -73,6 +74,7 @@ namespace SolraDex.Framework.Windows.Forms
         {
             // The panel is repainted at once on every resize, so the right and bottom borders
             // follow the new edges.
+            base.OnResize(eventargs);
             base.Refresh();
         }
     }
