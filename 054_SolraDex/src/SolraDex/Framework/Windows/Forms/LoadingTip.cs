@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using System.Threading;
 using Timer = System.Threading.Timer;
@@ -24,10 +25,8 @@ namespace SolraDex.Framework.Windows.Forms
         /// <param name="p_strTipInfo">提示信息</param>
         public LoadingTip(Control p_ctObject, long p_lgInterval, string p_strTipInfo)
         {
-            // Timer callbacks run on thread-pool threads and set Text directly. This static
-            // setting turns off the cross-thread check for every control in the process.
-            Control.CheckForIllegalCrossThreadCalls = false;
-
+            // Timer callbacks run on thread-pool threads and post the Text update to the
+            // control's own thread.
             m_ctObject = p_ctObject;
             m_lgInterval = p_lgInterval;
             m_strTipInfo = p_strTipInfo;
@@ -38,13 +37,23 @@ namespace SolraDex.Framework.Windows.Forms
             // takes p_lgInterval ms, and a due time of 0 runs the first tick at once.
             m_tmTimer = new Timer(new TimerCallback((param) =>
             {
-                if (m_ctObject.Text == m_strTipInfo + "...")
+                try
                 {
-                    m_ctObject.Text = m_strTipInfo;
+                    m_ctObject.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        if (m_ctObject.Text == m_strTipInfo + "...")
+                        {
+                            m_ctObject.Text = m_strTipInfo;
+                        }
+                        else
+                        {
+                            m_ctObject.Text = m_ctObject.Text + ".";
+                        }
+                    }));
                 }
-                else
+                catch (InvalidOperationException)
                 {
-                    m_ctObject.Text = m_ctObject.Text + ".";
+                    // The control has no handle yet or has been disposed; skip this tick.
                 }
             }), null, 0, m_lgInterval);
         }
