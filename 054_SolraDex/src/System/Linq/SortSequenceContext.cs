@@ -59,7 +59,7 @@ namespace System.Linq
 
                 // The final tie-break is the original position, so distinct indices never compare
                 // equal: keys [2,1,2] ascending give Compare(0,2) = -2.
-                result = first_index - second_index;
+                return first_index - second_index;
             }
 
             return direction == SortDirection.Descending ? -result : result;
