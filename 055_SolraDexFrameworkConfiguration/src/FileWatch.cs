@@ -14,6 +14,7 @@ namespace SolraDex.Framework.Configuration
 
 
         private FileSystemWatcher fileWatcher;
+        private ManualResetEvent loadedEvent;
         private T entity;
         private Func _fileToEntity;
         private SolraDex.Framework.Util.Lazy<ManualResetEvent> fileChangeEvent;
@@ -67,6 +68,9 @@ namespace SolraDex.Framework.Configuration
             private set
             {
                 Interlocked.Exchange(ref entity, value);
+                // Readers waiting for the first load are released before Changed is raised, so a
+                // handler can read Entity.
+                loadedEvent.Set();
                 OnChanged(null);
             }
         }
@@ -88,18 +92,27 @@ namespace SolraDex.Framework.Configuration
             FileInfo fileInfo = new FileInfo(_filePath);
 
             ManualResetEvent initLoadEvent = new ManualResetEvent(false);
+            loadedEvent = initLoadEvent;
 
             fileWatcher = new FileSystemWatcher(fileInfo.DirectoryName, fileInfo.Name);
             fileWatcher.Changed += fileWatcher_Changed;
 
             // The first load runs before EnableRaisingEvents, so change events cannot start a
-            // concurrent rebuild during it. Set comes last, so callers released from the wait see
-            // the loaded value.
+            // concurrent rebuild during it. The event is set only after the load (by the setter
+            // when it succeeds), so callers released from the wait see the loaded value.
             ThreadPool.QueueUserWorkItem(p_objState =>
             {
                 UpdateFile();
 
-                fileWatcher.EnableRaisingEvents = true;
+                FileSystemWatcher watcher = fileWatcher;
+                try
+                {
+                    if (watcher != null)
+                        watcher.EnableRaisingEvents = true;
+                }
+                catch (ObjectDisposedException)
+                {
+                }
 
                 initLoadEvent.Set();
             });
@@ -138,7 +151,7 @@ namespace SolraDex.Framework.Configuration
                         }
                         // Assigned only after the conversion succeeds, so a failed parse never
                         // replaces a good value.
-                        entity = local;
+                        Entity = local;
                     }
                 }
             }
