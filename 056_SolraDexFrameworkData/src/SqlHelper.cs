@@ -18,19 +18,19 @@ namespace SolraDex.Framework.Data
         #region 属性变量
 
         /// <summary>
-        /// Static, so the provider name and connection string are shared by every instance in the
-        /// process. Whichever constructor ran last decides which database all instances use.
+        /// Per instance, so each helper keeps the provider name and connection string that its own
+        /// constructor set.
         /// </summary>
-        private static string myProviderName = string.Empty;
-        private static string myConnectionString = string.Empty;
+        private string myProviderName = string.Empty;
+        private string myConnectionString = string.Empty;
 
         /// <summary>
         /// Set by both constructors. The finalizer only sets it to null.
         /// </summary>
         private DbProviderFactory myFactory;
         /// <summary>
-        /// Created once by BuildConnection and kept after CloseConnection disposes it. Later calls
-        /// reopen this same object.
+        /// Created by BuildConnection when none is held. CloseConnection disposes it and clears the
+        /// field, so the next call creates a new one.
         /// </summary>
         private DbConnection myConnection;
         /// <summary>
@@ -125,9 +125,8 @@ namespace SolraDex.Framework.Data
         }
 
         /// <summary>
-        /// Uses the given connection string and provider directly. The connection string goes into
-        /// the shared static field, so it also affects every other instance. myProviderName is left
-        /// as it was.
+        /// Uses the given connection string and provider directly. The connection string is kept
+        /// for this instance only. myProviderName is left as it was.
         /// </summary>
         public SqlHelper(string connectionString, string providerName)
         {
@@ -152,8 +151,8 @@ namespace SolraDex.Framework.Data
         /// </summary>
         public void BuildConnection()
         {
-            // The connection object is created only once per instance and reused on every later
-            // call.
+            // A new connection object is created whenever none is held, for example after
+            // CloseConnection.
             if (myConnection == null)
             {
                 myConnection = myFactory.CreateConnection();
@@ -189,12 +188,14 @@ namespace SolraDex.Framework.Data
             }
             finally
             {
-                // The field keeps pointing at the disposed object. BuildConnection does not
-                // recreate it, because the field is not null.
+                // The fields are cleared, so BuildConnection and PrepareCommand create new
+                // objects on the next call.
                 if (myConnection != null)
                 {
                     myConnection.Dispose();
                 }
+                myConnection = null;
+                myCommand = null;
             }
         }
         #endregion
@@ -279,9 +280,8 @@ namespace SolraDex.Framework.Data
                 case TransationTypeNet2.Open:
                     try
                     {
-                        // The scope is created only once. Because Complete disposes it without
-                        // clearing the field, an Open after Complete finds the field set and does
-                        // not create a new scope.
+                        // The scope is created only when none is held. Complete disposes it and
+                        // clears the field, so an Open after Complete creates a new scope.
                         if (myTransactionScope == null)//这里需要判断是否为空
                         {
                             myTransactionScope = new TransactionScope();
@@ -300,6 +300,7 @@ namespace SolraDex.Framework.Data
                         // completed rolls the work back.
                         myTransactionScope.Complete();
                         myTransactionScope.Dispose();//这里释放对象
+                        myTransactionScope = null;
                         useTransation = false;
                     }
                     catch (InvalidOperationException ex)
