@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using System.Threading;
 using Timer = System.Threading.Timer;
@@ -19,7 +20,6 @@ namespace DatabaseManage.App
         /// </summary>
         public LoadingTip(Control p_ctObject, long p_lgInterval, string p_strTipInfo)
         {
-            Control.CheckForIllegalCrossThreadCalls = false;
             this.m_ctObject = p_ctObject;
             this.m_lgInterval = p_lgInterval;
             this.m_strTipInfo = p_strTipInfo;
@@ -28,13 +28,23 @@ namespace DatabaseManage.App
             this.m_tmTimer = new Timer(
                 (object d) =>
                 {
-                    if (this.m_ctObject.Text == (this.m_strTipInfo + "..."))
+                    try
                     {
-                        this.m_ctObject.Text = this.m_strTipInfo;
+                        this.m_ctObject.BeginInvoke((MethodInvoker)delegate
+                        {
+                            if (this.m_ctObject.Text == (this.m_strTipInfo + "..."))
+                            {
+                                this.m_ctObject.Text = this.m_strTipInfo;
+                            }
+                            else
+                            {
+                                this.m_ctObject.Text = this.m_ctObject.Text + ".";
+                            }
+                        });
                     }
-                    else
+                    catch (InvalidOperationException)
                     {
-                        this.m_ctObject.Text = this.m_ctObject.Text + ".";
+                        // The control has no handle yet or has been disposed; this tick is skipped.
                     }
                 },
                 null, 0, this.m_lgInterval);
