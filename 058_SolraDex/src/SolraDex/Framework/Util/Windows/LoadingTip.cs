@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Windows.Forms;
 using Timer = System.Threading.Timer;
@@ -22,7 +23,6 @@ namespace SolraDex.Framework.Util.Windows
         /// </summary>
         public LoadingTip(Control p_ctObject, long p_lgInterval, string p_strTipInfo)
         {
-            Control.CheckForIllegalCrossThreadCalls = false;
             this.m_ctObject = p_ctObject;
             this.m_lgInterval = p_lgInterval;
             this.m_strTipInfo = p_strTipInfo;
@@ -32,15 +32,24 @@ namespace SolraDex.Framework.Util.Windows
             this.m_tmTimer = new Timer(
                 (object d) =>
                 {
-                    // The reset needs an exact match. If other code changes Text during the
-                    // animation, the dots keep growing and never reset.
-                    if (this.m_ctObject.Text == (this.m_strTipInfo + "..."))
+                    try
                     {
-                        this.m_ctObject.Text = this.m_strTipInfo;
+                        this.m_ctObject.BeginInvoke((MethodInvoker)delegate
+                        {
+                            // The reset needs an exact match. If other code changes Text during the
+                            // animation, the dots keep growing and never reset.
+                            if (this.m_ctObject.Text == (this.m_strTipInfo + "..."))
+                            {
+                                this.m_ctObject.Text = this.m_strTipInfo;
+                            }
+                            else
+                            {
+                                this.m_ctObject.Text = this.m_ctObject.Text + ".";
+                            }
+                        });
                     }
-                    else
+                    catch (InvalidOperationException)
                     {
-                        this.m_ctObject.Text = this.m_ctObject.Text + ".";
                     }
                 },
                 null, 0, this.m_lgInterval);
