@@ -114,6 +114,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
                     }
                     catch (Exception ex)
                     {
+                        throw;
                     }
                 }
             }
@@ -152,6 +153,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
                 exportAttachment(filepath, dt);
             }
