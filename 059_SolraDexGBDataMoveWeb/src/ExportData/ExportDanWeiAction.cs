@@ -42,7 +42,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
             string sql = "";
             if (TreeType == "1")
             {
-                sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in (" + GKStrs + ")";
+                sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in (" + (GKStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : GKStrs) + ")";
                 // The placeholder keeps the NOT IN list from ever being empty, because "not in ()"
                 // is not valid SQL.
                 string UnSelectB00 = UnSelectDWStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : UnSelectDWStrs;
