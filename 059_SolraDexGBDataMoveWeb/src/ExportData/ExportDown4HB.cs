@@ -77,7 +77,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
             string newFileName = exportfile.exportOrganAgent_1("sg");
             ///newFileName为xml的文件名 例如"政府201002250901190000002.xml"
 
-            form.Ctx.Put("path", FilePathname + "/" + exportfile.exportOrganAgent_1("sg"));//返回的文件路径
+            form.Ctx.Put("path", FilePathname + "/" + newFileName);//返回的文件路径
 
             if (path != string.Empty)
             {
@@ -163,6 +163,9 @@ namespace SolraDex.GBDataMove.Web.ExportData
             }
             catch (System.Exception ex)
             {
+                log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
             }
 
             form.Ctx.Put("FilePath", HttpUtility.HtmlEncode(FilePathname + "/" + newFileName));//返回的文件路径
