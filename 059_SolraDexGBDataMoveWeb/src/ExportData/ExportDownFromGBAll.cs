@@ -225,7 +225,8 @@ namespace SolraDex.GBDataMove.Web.ExportData
             }
             catch (Exception excep)
             {
-
+                form.Ctx.Put("error!", excep.Message);
+                return mapping.FindForward("errinfo");
             }
             form.Ctx.Put("FilePath", HttpUtility.HtmlEncode(dir + "/" + FilePAth));
             return mapping.FindForward("success");
