@@ -81,7 +81,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
                 D_ids = "";
 
             }
-            if (typeclass.ToLower() == "allgb" && A_ids != "")
+            else if (typeclass.ToLower() == "allgb" && A_ids != "")
             {
                 A_ids = A_ids + ",A01_Node_History";
             }
@@ -128,8 +128,9 @@ namespace SolraDex.GBDataMove.Web.ExportData
             }
             catch (Exception eee)
             {
-                // An unzip failure is only logged. The request still continues to read the XML.
+                // An unzip failure is logged and rethrown, so the XML is not read.
                 log.WriteLoge(eee.Message);
+                throw;
             }
 
             HttpContext.Current.Session["FilePathname"] = dir + "/" + fileName;
