@@ -82,14 +82,14 @@ namespace SolraDex.GBDataMove.Web.ExportData
                     sqlperson = "Select distinct isnull(A01.A00,'00000000-0000-0000-0000-000000000000') as [编码],   A01.A0101 as [姓名],A01_function.A02_a0215_all as [单位名称] from a01 " +
                "inner join A01_function on A01.A00 = A01_function.A00 " +
                "inner join (" + uniteRightPerson + ") ry on ry.A00 = A01.A00 " +
-               "inner join (SELECT  DISTINCT a01.a00 AS col1 FROM   a01 LEFT JOIN a02 ON a02.a00 = a01.a00 WHERE  ( bjxa0118 in (" + sql + ") AND a01.bjxa0109 = 2) OR ( a02.a0201b in (" + sql + ") AND a0255 = '0' AND a01.bjxa0109 = 2) AND a01.a00 NOT IN (SELECT  a01.a00 FROM    a01 INNER JOIN a02 ON a02.a00 = a01.a00 WHERE   ( a02.a0201b in (" + sql + ") AND a0255 = '1') ) ) cdttable ON a01.a00 = cdttable.col1 " +
+               "inner join (SELECT  DISTINCT a01.a00 AS col1 FROM   a01 LEFT JOIN a02 ON a02.a00 = a01.a00 WHERE  (( bjxa0118 in (" + sql + ") AND a01.bjxa0109 = 2) OR ( a02.a0201b in (" + sql + ") AND a0255 = '0' AND a01.bjxa0109 = 2)) AND a01.a00 NOT IN (SELECT  a01.a00 FROM    a01 INNER JOIN a02 ON a02.a00 = a01.a00 WHERE   ( a02.a0201b in (" + sql + ") AND a0255 = '1') ) ) cdttable ON a01.a00 = cdttable.col1 " +
                "order by [单位名称]";
                     break;
                 case "3":
                     sqlperson = "Select distinct isnull(A01.A00,'00000000-0000-0000-0000-000000000000') as [编码],   A01.A0101 as [姓名],A01_function.A02_a0215_all as [单位名称] from a01 " +
                "inner join A01_function on A01.A00 = A01_function.A00 " +
                "inner join (" + uniteRightPerson + ") ry on ry.A00 = A01.A00 " +
-               "inner join (SELECT  DISTINCT a01.a00 AS col1 FROM   a01 LEFT JOIN a02 ON a02.a00 = a01.a00 WHERE  ( bjxa0118 in (" + sql + ") AND a01.bjxa0109 = 3) OR ( a02.a0201b in (" + sql + ") AND a0255 = '0' AND a01.bjxa0109 = 3) AND a01.a00 NOT IN (SELECT  a01.a00 FROM    a01 INNER JOIN a02 ON a02.a00 = a01.a00 WHERE   ( a02.a0201b in (" + sql + ") AND a0255 = '1') ) ) cdttable ON a01.a00 = cdttable.col1 " +
+               "inner join (SELECT  DISTINCT a01.a00 AS col1 FROM   a01 LEFT JOIN a02 ON a02.a00 = a01.a00 WHERE  (( bjxa0118 in (" + sql + ") AND a01.bjxa0109 = 3) OR ( a02.a0201b in (" + sql + ") AND a0255 = '0' AND a01.bjxa0109 = 3)) AND a01.a00 NOT IN (SELECT  a01.a00 FROM    a01 INNER JOIN a02 ON a02.a00 = a01.a00 WHERE   ( a02.a0201b in (" + sql + ") AND a0255 = '1') ) ) cdttable ON a01.a00 = cdttable.col1 " +
                "order by [单位名称]";
                     break;
             }
