@@ -51,7 +51,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
             string xmlpath2 = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             string xmlpathtemp = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\" + xmlpath1;
             // When FilePathname is empty nothing is read, ds1 has no tables, and the loop below
-            // throws into the empty catch, so the page gets neither table.
+            // throws into the catch, which reports the error, so the page gets neither table.
             if (xmlpath1 != null && xmlpath1 != "")
             {
                 xmlpath2 = xmlpath2 + xmlpath1 + "\\" + path;
@@ -118,8 +118,8 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         // its GB22611 code text, and must differ from the imported 编码.
                         strSql += "WHERE a01.[A00]<>'" + SqlText(dr["编码"]) + "' and  a01.[A0101]='" + SqlText(dr["姓名"]);
                         // 出生日期 is split on '-' with the year taken from part 0 and the month from
-                        // part 1, so a date without a dash throws and the outer empty catch drops
-                        // the whole result.
+                        // part 1, so a date without a dash throws and the outer catch reports the
+                        // error in place of the whole result.
                         strSql += "' AND Month(a01.A0107)='" + SqlText(dr["出生日期"].ToString().Split('-')[1].ToString());
                         strSql += "'  AND Year(a01.A0107)='" + SqlText(dr["出生日期"].ToString().Split('-')[0].ToString());
                         strSql += "' AND  [GB22611].[DmCpt]='" + SqlText(dr["性别"]) + "' ";
@@ -168,8 +168,9 @@ namespace SolraDex.GBDataMove.Web.ImportData
                 form.Ctx.Put("DWDataTble", tbl);
                 form.Ctx.Put("OldDWDataTble", OldTbl);
             }
-            catch
+            catch (System.Exception ex)
             {
+                form.Ctx.Put("err", ex.Message.ToString());
             }
 
             return mapping.FindForward("success");
