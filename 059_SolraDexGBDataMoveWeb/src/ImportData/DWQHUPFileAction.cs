@@ -572,7 +572,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         sourceone[2] = dr["FILENAME"].ToString().Trim();
                         sourceone[3] = fullpath + @"\attachment" + "\\" + dr["A00"].ToString().Trim() + "\\" + dr["FILENAME"].ToString().Trim();
                         sourcefile = new FileInfo(sourceone[3]);
-                        if (sourcefile == null || !sourcefile.Exists)
+                        if (sourcefile == null || !sourcefile.Exists || !sourcefile.FullName.StartsWith(Path.GetFullPath(fullpath + @"\attachment\"), StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
