@@ -40,7 +40,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
             string file = SolraDex.ezWeb.Constant.AppPath +  "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             
                 // When the session path is empty nothing is read, ds has no tables and
-                // ds.Tables[0] below throws outside any catch.
+                // the action returns before ds.Tables[0] is used.
                 if (FilePathname != null && FilePathname != "") 
                 {
                     file = file + FilePathname  + "\\" + path;
@@ -53,6 +53,11 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         form.Ctx.Put("err", ex.Message.ToString());
                         return mapping.FindForward("success");
                     }
+                }
+
+                if (ds.Tables.Count == 0)
+                {
+                    return mapping.FindForward("success");
                 }
 
                 // Only the first table the XML produces is used; the extra columns below hold the
