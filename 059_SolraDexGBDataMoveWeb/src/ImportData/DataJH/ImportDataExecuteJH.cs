@@ -159,7 +159,7 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
                             }
                         }
                         DataRow[] JHDataRow;
-                        JHDataRow = tableXXXJH.Select("FldCod='" + fldcode + "'");
+                        JHDataRow = tableXXXJH.Columns.Contains("FldCod") ? tableXXXJH.Select("FldCod='" + fldcode + "'") : new DataRow[0];
                         for (int q = 0; q < JHDataRow.Length; q++) //数据逻辑
                         {
                             string FldCodJHtableCode = JHDataRow[q]["TblCod"].ToString();
