@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using System.Reflection;
 using System.Web;
@@ -66,10 +67,10 @@ namespace SolraDex.Stat.Web
                 return b;
             }
 
-            if (pi.PropertyType == typeof(Array))
+            if (pi.PropertyType == typeof(List<String>))
             {
                 string[] arry = s.Split(',');
-                return arry;
+                return new List<String>(arry);
             }
 
             return null;
