@@ -25,5 +25,26 @@ namespace FormDesign.Tests
             }
             finally { Site.Exec("DELETE FROM A01 WHERE A0101=@p0", name); }
         }
+
+        [Fact]
+        public void UnitUpdatePostingOnlyTheGuideCodeWritesItsRelationRow()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Send("/formdesign/BaseAction.do", null, jar);
+            string b00 = Guid.NewGuid().ToString();
+            Site.Exec("INSERT INTO B01 (B00, B0101) VALUES (@p0, 'FD单位')", b00);
+            try
+            {
+                string page = Site.Send("/formdesign/Save.do", "Table=B01&PK=B00&PKValue=" + b00 + "&FormName=f&B00=" + b00 + "&B0101=FDU&BJXB0115=01", jar);
+                Assert.Contains("已保存：" + b00, page);
+                Assert.Equal("FDU", Site.Exec("SELECT B0101 FROM B01 WHERE B00=@p0", b00));
+                Assert.Equal("01", Site.Exec("SELECT Dmcod FROM B01_JB01_R WHERE B00=@p0", b00));
+            }
+            finally
+            {
+                Site.Exec("DELETE FROM B01_JB01_R WHERE B00=@p0", b00);
+                Site.Exec("DELETE FROM B01 WHERE B00=@p0", b00);
+            }
+        }
     }
 }
