@@ -46,5 +46,24 @@ namespace FormDesign.Tests
                 Site.Exec("DELETE FROM B01 WHERE B00=@p0", b00);
             }
         }
+
+        [Fact]
+        public void UnitAddPostingOnlyThePortalCodeWritesItsRelationRow()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Send("/formdesign/BaseAction.do", null, jar);
+            string b00 = Guid.NewGuid().ToString();
+            try
+            {
+                string page = Site.Send("/formdesign/Save.do", "Table=B01&PK=&PKValue=&FormName=f&B00=" + b00 + "&B0101=FDA&BJXB0114=02", jar);
+                Assert.Contains("已保存：" + b00, page);
+                Assert.Equal("02", Site.Exec("SELECT Dmcod FROM B01_JB02_R WHERE B00=@p0", b00));
+            }
+            finally
+            {
+                Site.Exec("DELETE FROM B01_JB02_R WHERE B00=@p0", b00);
+                Site.Exec("DELETE FROM B01 WHERE B00=@p0", b00);
+            }
+        }
     }
 }
