@@ -65,5 +65,21 @@ namespace FormDesign.Tests
                 Site.Exec("DELETE FROM B01 WHERE B00=@p0", b00);
             }
         }
+
+        [Fact]
+        public void RecordPostedWithoutKeyFieldsIsAdded()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Send("/formdesign/BaseAction.do", null, jar);
+            string name = "FD" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                string page = Site.Send("/formdesign/Save.do", "Table=A01&FormName=f&A0104=1&A0101=" + Uri.EscapeDataString(name), jar);
+                string a00 = Convert.ToString(Site.Exec("SELECT A00 FROM A01 WHERE A0101=@p0", name));
+                Assert.NotEqual("", a00);
+                Assert.Contains("已保存：" + a00, page);
+            }
+            finally { Site.Exec("DELETE FROM A01 WHERE A0101=@p0", name); }
+        }
     }
 }
