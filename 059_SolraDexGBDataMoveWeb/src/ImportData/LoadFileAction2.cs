@@ -25,7 +25,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             string fileNameSession = DateTime.Now.Ticks.ToString();
             fileFullName = _allPathOri + fileNameSession;
             //判断是否有文件在上传
-            if (_files.Count > 0)
+            if (_files.Count > 0 && Path.GetExtension(_files[0].FileName).ToLower() == ".xml")
             {
                 //获取得到一个被上传的文件信息
                 HttpPostedFile _onePostedFile = _files[0];
