@@ -39,7 +39,7 @@ namespace SolraDex.DataMove.Web.ImportTable
                 for (int i = 0; i < uploadfiles.Count; i++)
                 {
                     HttpPostedFile oneUploadedPicFile = uploadfiles[i];
-                    if (oneUploadedPicFile.ContentLength > 1)
+                    if (oneUploadedPicFile.ContentLength > 1 && System.IO.Path.GetExtension(oneUploadedPicFile.FileName).ToLower() == ".zip")
                     {
                         //压缩包名
                         string filename = oneUploadedPicFile.FileName.Substring(oneUploadedPicFile.FileName.LastIndexOf('\\') + 1);
