@@ -185,7 +185,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             string path1 = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
             string foldName = DateTime.Now.Ticks.ToString();
             path = path1 + foldName;
-            if (uploadFiles.Count > 0)
+            if (uploadFiles.Count > 0 && Path.GetExtension(uploadFiles[0].FileName).ToLower() == ".xml")
             {
                 // 读第一个文件并保存
                 HttpPostedFile file = uploadFiles[0];
