@@ -79,6 +79,7 @@ namespace SolraDex.DataMove.Data
         public WriteLog()
         {
             FileName = "";
+            Path = fullpath;
         }
         /// <summary>
         /// 设定文件名
