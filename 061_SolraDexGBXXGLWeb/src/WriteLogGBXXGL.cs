@@ -118,6 +118,7 @@ namespace SolraDex.GBXXGL.Web
 		public WriteLogGBXXGL() 
 		{
 			FileName = "";
+			Path = fullpath;
 		}
 
 		// 设置文件名
