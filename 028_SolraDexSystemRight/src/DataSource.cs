@@ -15,11 +15,17 @@ namespace SolraDex.SystemRight
 		{
 
 			SqlConnection conn=new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
-			conn.Open();
-			SqlCommand cmd=conn.CreateCommand();
-			cmd.CommandText=sql;
-			cmd.ExecuteNonQuery();
-			conn.Close();
+			try
+			{
+				conn.Open();
+				SqlCommand cmd=conn.CreateCommand();
+				cmd.CommandText=sql;
+				cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				conn.Close();
+			}
 		}
 
 		public static void ExecuteSql(string sql,SqlParameter[] parms)
