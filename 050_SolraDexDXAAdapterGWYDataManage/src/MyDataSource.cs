@@ -33,13 +33,19 @@ namespace SolraDex.DXA.Adapter.GWYDataManage
 		public int ExecuteNonQuery( string sql )
 		{
 			SqlConnection conn = new SqlConnection( sqlConnection );
-			conn.Open();
-			SqlCommand cmd = conn.CreateCommand();
-			cmd.CommandText = sql;
-			cmd.CommandTimeout = 0;
-			int i = cmd.ExecuteNonQuery();
-			conn.Close();
-			return i;
+			try
+			{
+				conn.Open();
+				SqlCommand cmd = conn.CreateCommand();
+				cmd.CommandText = sql;
+				cmd.CommandTimeout = 0;
+				int i = cmd.ExecuteNonQuery();
+				return i;
+			}
+			finally
+			{
+				conn.Close();
+			}
 		}
 
 		public System.Data.DataTable ExecuteQuery( string sql )
