@@ -23,16 +23,20 @@ namespace SolraDex.DXA.Adapter.StatDataManage
         public int ExecuteNonQuery(string sql)
         {
             SqlConnection conn = new SqlConnection(this.sqlConnection);
-            conn.Open();
-            SqlCommand cmd = conn.CreateCommand();
-            cmd.CommandText = sql;
-            // Zero means no command timeout, so a long statement blocks the caller indefinitely.
-            cmd.CommandTimeout = 0;
-            int i = cmd.ExecuteNonQuery();
-            // The connection is closed only on success. If Open or Execute throws, it is left to
-            // finalization.
-            conn.Close();
-            return i;
+            try
+            {
+                conn.Open();
+                SqlCommand cmd = conn.CreateCommand();
+                cmd.CommandText = sql;
+                // Zero means no command timeout, so a long statement blocks the caller indefinitely.
+                cmd.CommandTimeout = 0;
+                int i = cmd.ExecuteNonQuery();
+                return i;
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         public DataTable ExecuteQuery(string sql)
