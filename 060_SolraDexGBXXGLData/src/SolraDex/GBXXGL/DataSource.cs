@@ -115,13 +115,16 @@ namespace SolraDex.GBXXGL
 				}
 				cmd.CommandTimeout = 1000;
 				cmd.ExecuteNonQuery();
-				con.Close();
 				  
 
             }
 			catch(Exception ex)
 			{
 				throw new ApplicationException(procname+ex);
+			}
+			finally
+			{
+				if(con!=null) con.Close();
 			}
 		}
 
@@ -152,9 +155,10 @@ namespace SolraDex.GBXXGL
 
 		public static void ExecuteNonQuery_1(string procname, SqlParameter[] parms)
 		{
+			SqlConnection con=null;
 			try
 			{
-				SqlConnection con = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
+				con = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
 				con.Open();
 
 				SqlCommand cmd = con.CreateCommand();
@@ -166,12 +170,14 @@ namespace SolraDex.GBXXGL
 				}
 				cmd.CommandTimeout = 1000;
 				cmd.ExecuteNonQuery();
-				con.Close();
-
 			}
 			catch(Exception ex)
 			{
 				throw new ApplicationException(procname+ex);
+			}
+			finally
+			{
+				if(con!=null) con.Close();
 			}
 		}
 
@@ -243,9 +249,10 @@ namespace SolraDex.GBXXGL
 
 		public static void ExecuteNonQuery_2(string procname)
 		{
+			MySqlConnection con=null;
 			try
 			{
-				MySqlConnection con = new MySqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
+				con = new MySqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
 				con.Open();
  
 				MySqlCommand cmd = con.CreateCommand();
@@ -254,12 +261,14 @@ namespace SolraDex.GBXXGL
 
 				cmd.CommandTimeout = 1000;
 				cmd.ExecuteNonQuery();
-				con.Close();
-
 			}
 			catch(Exception ex)
 			{
 				throw new ApplicationException(procname+ex);
+			}
+			finally
+			{
+				if(con!=null) con.Close();
 			}
 		}
 
@@ -329,13 +338,17 @@ namespace SolraDex.GBXXGL
 		public static void ExecuteNonQuery(string sql,string configName)
 		{							
 			SqlConnection conn = new SqlConnection(ConfigurationSettings.AppSettings[configName]);
-			
-			conn.Open();
-			SqlCommand command = conn.CreateCommand();		
-			command.CommandText = sql;				
-			command.ExecuteNonQuery();	
-            
-			conn.Close();
+			try
+			{
+				conn.Open();
+				SqlCommand command = conn.CreateCommand();
+				command.CommandText = sql;
+				command.ExecuteNonQuery();
+			}
+			finally
+			{
+				conn.Close();
+			}
 		}
         public static void ExecuteSql(string sql,SqlParameter[] parms)
         {
