@@ -24,14 +24,18 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
         }
         public static void ExecuteNonQuery(string sql)
         {
-            // The connection is closed only when the command succeeds; if ExecuteNonQuery throws,
-            // it stays open until collected.
             SqlConnection SqlConn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
-            SqlConn.Open();
-            SqlCommand cmd = SqlConn.CreateCommand();
-            cmd.CommandText = sql;
-            cmd.ExecuteNonQuery();
-            SqlConn.Close();
+            try
+            {
+                SqlConn.Open();
+                SqlCommand cmd = SqlConn.CreateCommand();
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                SqlConn.Close();
+            }
         }
         /// <summary>
         /// Runs on whatever connection and transaction the command already carries and never opens
@@ -201,19 +205,24 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
         {
             string ConnString = ConfigurationSettings.AppSettings["DBConStr"];
             SqlConnection SqlConn = new SqlConnection(ConnString);
-            SqlConn.Open();
-            SqlCommand cmd = SqlConn.CreateCommand();
-
-            cmd.CommandType = type;
-            cmd.CommandTimeout = 120;
-            cmd.CommandText = sql;
-            for (int i = 0; i < parms.Length; i++)
+            try
             {
-                cmd.Parameters.Add(parms[i]);
+                SqlConn.Open();
+                SqlCommand cmd = SqlConn.CreateCommand();
+
+                cmd.CommandType = type;
+                cmd.CommandTimeout = 120;
+                cmd.CommandText = sql;
+                for (int i = 0; i < parms.Length; i++)
+                {
+                    cmd.Parameters.Add(parms[i]);
+                }
+                cmd.ExecuteNonQuery();
             }
-            cmd.ExecuteNonQuery();
-            // As with the plain overload, the connection is not closed if the command throws.
-            SqlConn.Close();
+            finally
+            {
+                SqlConn.Close();
+            }
         }
     }
 }
