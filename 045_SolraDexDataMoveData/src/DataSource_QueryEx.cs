@@ -66,9 +66,10 @@ namespace SolraDex.DataMove.Data
         /// <param name="parms">参数</param>
         public static void ExecuteNonQuery(string procname, SqlParameter[] parms)
         {
+            SqlConnection conn = null;
             try
             {
-                SqlConnection conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
+                conn = new SqlConnection(ConfigurationSettings.AppSettings["DBConStr"]);
                 conn.Open();
                 SqlCommand cmd = conn.CreateCommand();
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -79,11 +80,14 @@ namespace SolraDex.DataMove.Data
                 }
                 cmd.CommandTimeout = 1000;
                 cmd.ExecuteNonQuery();
-                conn.Close();
             }
             catch (Exception ex)
             {
                 throw new ApplicationException(procname + ex);
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
         }
 
