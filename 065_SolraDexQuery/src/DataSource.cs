@@ -153,18 +153,24 @@ namespace SolraDex.Query
         public static void ExecuteNonQueryMySql(string sql, CommandType type,MySqlParameter[] parms)
         {
             MySqlConnection conn = new MySqlConnection(ConnectionString);
-            conn.Open();
-            MySqlCommand cmd = conn.CreateCommand();
-            cmd.CommandType = type;
-            cmd.CommandText = sql;
-            cmd.CommandTimeout = 1000;
-            for (int i = 0; i < parms.Length; i++)
+            try
             {
-                cmd.Parameters.Add(parms[i]);
+                conn.Open();
+                MySqlCommand cmd = conn.CreateCommand();
+                cmd.CommandType = type;
+                cmd.CommandText = sql;
+                cmd.CommandTimeout = 1000;
+                for (int i = 0; i < parms.Length; i++)
+                {
+                    cmd.Parameters.Add(parms[i]);
 
+                }
+                cmd.ExecuteNonQuery();
             }
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
