@@ -168,18 +168,22 @@ namespace SolraDex.Report.Data
 		public static void ExecuteNonQuery(string sql, string dbconstr)
 		{
 
+				MySqlConnection conn = null;
 				try
 				{
-					MySqlConnection conn = new MySqlConnection(dbconstr);
+					conn = new MySqlConnection(dbconstr);
 					conn.Open();
 					MySqlCommand cmd = conn.CreateCommand();
 					cmd.CommandText = sql;
 					cmd.ExecuteNonQuery();
-					conn.Close();
 				}
 				catch (Exception ex)
 				{
 					throw new ApplicationException(sql + ex);
+				}
+				finally
+				{
+					if (conn != null) conn.Close();
 				}
 			
 			
