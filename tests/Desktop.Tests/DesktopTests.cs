@@ -223,7 +223,7 @@ namespace Desktop.Tests
 
         /// <summary>A package of one year (catalog) with a group of two templates; runs AcceptDb on it and
         /// returns its log once it has closed, or once it shows its error message.</summary>
-        static string Accept(Guid cid, Guid gid, Guid[] tids, bool broken)
+        static string Accept(Guid cid, Guid gid, Guid[] tids, bool broken, string sqlView = null)
         {
             string root = Env.Folder(), dir = Path.Combine(root, "AcceptDb");
             Directory.CreateDirectory(dir);
@@ -235,7 +235,7 @@ namespace Desktop.Tests
                     "StartTime", new DateTime(2030, 1, 1), "EndTime", new DateTime(2030, 12, 31), "Description", "年度" });
                 Xml(z, "Stat_RptGroups", new object[] { "Gid", gid, "Name", "接收组" });
                 Xml(z, "Stat_RptGroupsCatalog_R", new object[] { "ID", Guid.NewGuid(), "Cid", cid, "Gid", gid });
-                Xml(z, "Stat_RptTemplates", new object[] { "Tid", tids[0], "Gid", gid, "Name", "表一" }, new object[] { "Tid", tids[1], "Gid", gid, "Name", "表二" });
+                Xml(z, "Stat_RptTemplates", new object[] { "Tid", tids[0], "Gid", gid, "Name", "表一", "SqlView", (object)sqlView ?? DBNull.Value }, new object[] { "Tid", tids[1], "Gid", gid, "Name", "表二" });
                 // a truncated postil-file table (the import takes it last): it fails once all the rest is in
                 if (broken)
                 {
@@ -269,6 +269,22 @@ namespace Desktop.Tests
             {
                 string log = Accept(cid, gid, tids, false);
                 Assert.DoesNotContain("异常", log);
+                Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Stat_RptTemplates where Gid=@p0", gid)));
+                Assert.Equal("接收年" + cid.ToString().Substring(0, 4), Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Cid=@p0", cid));
+            }
+            finally { Scalar("exec proc_AcceptDBInfoDel @p0", cid); }
+        }
+
+        [Fact]
+        public void TemplateWhoseViewScriptAlwaysFailsDoesNotStopTheImport()
+        {
+            Guid cid = Guid.NewGuid(), gid = Guid.NewGuid();
+            Guid[] tids = { Guid.NewGuid(), Guid.NewGuid() };
+            try
+            {
+                string log = Accept(cid, gid, tids, false, "create view acceptdb_noview as select * from acceptdb_no_such_table");
+                Assert.DoesNotContain("异常", log);
+                Assert.Contains("Stat_Create_RptUserDataTbl_CID", log);
                 Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Stat_RptTemplates where Gid=@p0", gid)));
                 Assert.Equal("接收年" + cid.ToString().Substring(0, 4), Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Cid=@p0", cid));
             }
