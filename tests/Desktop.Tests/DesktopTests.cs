@@ -223,7 +223,7 @@ namespace Desktop.Tests
 
         /// <summary>A package of one year (catalog) with a group of two templates; runs AcceptDb on it and
         /// returns its log once it has closed, or once it shows its error message.</summary>
-        static string Accept(Guid cid, Guid gid, Guid[] tids, bool broken, string sqlView = null)
+        static string Accept(Guid cid, Guid gid, Guid[] tids, bool broken, string sqlView = null, Action<ZipOutputStream> more = null)
         {
             string root = Env.Folder(), dir = Path.Combine(root, "AcceptDb");
             Directory.CreateDirectory(dir);
@@ -236,6 +236,7 @@ namespace Desktop.Tests
                 Xml(z, "Stat_RptGroups", new object[] { "Gid", gid, "Name", "接收组" });
                 Xml(z, "Stat_RptGroupsCatalog_R", new object[] { "ID", Guid.NewGuid(), "Cid", cid, "Gid", gid });
                 Xml(z, "Stat_RptTemplates", new object[] { "Tid", tids[0], "Gid", gid, "Name", "表一", "SqlView", (object)sqlView ?? DBNull.Value }, new object[] { "Tid", tids[1], "Gid", gid, "Name", "表二" });
+                if (more != null) more(z);
                 // a truncated postil-file table (the import takes it last): it fails once all the rest is in
                 if (broken)
                 {
@@ -289,6 +290,28 @@ namespace Desktop.Tests
                 Assert.Equal("接收年" + cid.ToString().Substring(0, 4), Scalar("select CidDesc from Stat_RptPeriodsCatalog_R where Cid=@p0", cid));
             }
             finally { Scalar("exec proc_AcceptDBInfoDel @p0", cid); }
+        }
+
+        [Fact]
+        public void TemplateFilesAfterOneWithoutContentAreWritten()
+        {
+            Guid cid = Guid.NewGuid(), gid = Guid.NewGuid();
+            string tail = Guid.NewGuid().ToString("N").Substring(0, 8);
+            // the file without content sorts first whichever way the rows are read
+            Guid[] tids = { new Guid("00000000-0000-0000-0000-0000" + tail), new Guid("ffffffff-ffff-ffff-ffff-ffff" + tail) };
+            string web = Path.GetFullPath(Path.Combine(Env.Bin, "../../../../web"));
+            string file = Path.Combine(web, "modules", "stat", "doc", "temp", tids[1] + ".cll");
+            try
+            {
+                Accept(cid, gid, tids, false, null, z => Xml(z, "Stat_RptTemplate_Files", new object[] { "FileId", tids[0], "FileName", "表一" },
+                    new object[] { "FileId", tids[1], "FileName", "表二", "FileCellData", new byte[] { 1, 2, 3 } }));
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
+            }
+            finally
+            {
+                Scalar("exec proc_AcceptDBInfoDel @p0", cid);
+                File.Delete(file);
+            }
         }
 
         [Fact]
