@@ -205,7 +205,8 @@ namespace SolraDex.User.Data
             int total = dt.Rows.Count;
 
             IList result = new ArrayList(total);
-            result.Add(dt.Rows[0]);
+            if (total > 0)
+                result.Add(dt.Rows[0]);
             return result;
         }
         #endregion
