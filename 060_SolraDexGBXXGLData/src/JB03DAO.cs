@@ -102,14 +102,15 @@ namespace SolraDex.GBXXGL.Data
             return newvalue;
         }
         /// <summary>
-        /// Returns only the first JB03 row; an empty table throws.
+        /// Returns only the first JB03 row; an empty table gives an empty list.
         /// </summary>
         public IList GetNodeID()
         {
             DataTable dt = DataSource.ExecuteQuery("SELECT * FROM JB03");
             int count = dt.Rows.Count;
             IList list = new ArrayList();
-            list.Add(dt.Rows[0]);
+            if (count > 0)
+                list.Add(dt.Rows[0]);
             return list;
         }
 
