@@ -90,14 +90,15 @@ namespace SolraDex.GBXXGL.Data
         }
 
         /// <summary>
-        /// Returns only the first row of ZB910; an empty table throws on Rows[0].
+        /// Returns only the first row of ZB910; an empty table gives an empty list.
         /// </summary>
         public IList GetNodeID()
         {
             DataTable dt = DataSource.ExecuteQuery("SELECT * FROM ZB910");
             int count = dt.Rows.Count;
             IList list = new ArrayList();
-            list.Add(dt.Rows[0]);
+            if (count > 0)
+                list.Add(dt.Rows[0]);
             return list;
         }
 
