@@ -469,6 +469,8 @@ namespace SolraDex.User.Data
             DataSet ds = SqlHelper.ExecuteDataset(ConfigurationSettings.AppSettings["DBConStr"], CommandType.Text, strSql);
             DataTable dtTemp = ds.Tables[0];
 
+            if (dtTemp.Rows.Count == 0)
+                dtTemp.Rows.Add(dtTemp.NewRow());
             dtTemp.Rows[0]["User_ID"] = user.User_ID.ToString();
             dtTemp.Rows[0]["NodeID"] = user.NodeID.ToString();
             dtTemp.Rows[0]["GroupID"] = user.GroupID.ToString();
