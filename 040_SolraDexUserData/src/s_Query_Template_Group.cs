@@ -13,8 +13,8 @@ namespace SolraDex.User.Data
         private bool haveChldren = false;
         private bool haveFunction = false;
         /// <summary>
-        /// This flag is public and is set by HaveFunction. When it is true, Children skips the load
-        /// and returns whatever list is already held.
+        /// This flag is public. When it is true, Children skips the load and returns whatever list
+        /// is already held.
         /// </summary>
         public bool childrenInited = false;
         private IList children = new ArrayList();
@@ -56,11 +56,11 @@ namespace SolraDex.User.Data
 		{
 			get
 			{
-				// Guards against appending duplicates when the list is read again. If HaveFunction
-				// is read first, subgroups are never loaded.
+				// Each load rebuilds the list, so a second read adds no duplicates.
 				if(!this.childrenInited)
 				{
                     DataTable dt = new Query_TemplateDao().GetTemplate_GroupChildren(this.NodeID.ToString(),this.GroupID.ToString(),this.SystemID);
+                    children = new ArrayList();
                     for(int i = 0;i < dt.Rows.Count;i++)
                     {
                         s_Query_Template_Group child = new s_Query_Template_Group();
@@ -86,8 +86,6 @@ namespace SolraDex.User.Data
                 // Template lookup is keyed by CodeValue instead of SystemID, so a null CodeValue
                 // reaches the DAO as is.
                 DataTable dt = new Query_TemplateDao().GetFunctionOfGroup(this.NodeID.ToString(),this.GroupID.ToString(),this.CodeValue);
-                // Side effect: this stops any later load through Children.
-                this.childrenInited = true;
                 if(dt.Rows.Count == 0)
                 {
                     this.haveFunction = false;                   
