@@ -13,8 +13,8 @@ namespace SolraDex.User.Data
         private bool haveChldren = false;
         private bool haveFunction = false;
         /// <summary>
-        /// This flag is public and is also set by HaveFunction. Once it is true, Children returns
-        /// the list it already holds, even an empty one.
+        /// This flag is public. Once it is true, Children returns the list it already holds, even
+        /// an empty one.
         /// </summary>
         public bool childrenInited = false;
         private IList children;
@@ -51,12 +51,11 @@ namespace SolraDex.User.Data
 		{
 			get
 			{
-				// Rows are appended to the same list, so this guard stops a second read from
-				// adding duplicates. If HaveFunction is read first, the guard is already set and
-				// no subgroups are loaded.
+				// Each load rebuilds the list, so a second read adds no duplicates.
 				if(!this.childrenInited)
 				{
                     DataTable dt = new DisplayTemplateDao().DisplayTemplateGroupChildren(this.NodeID.ToString(),this.GroupID.ToString(),this.SystemID);
+                    children = new ArrayList();
                     for(int i = 0;i < dt.Rows.Count;i++)
                     {
                         BAP_Query_Display_Template_Group child = new BAP_Query_Display_Template_Group();
@@ -79,10 +78,6 @@ namespace SolraDex.User.Data
 
         
         
-        /// <summary>
-        /// This getter has a side effect: it marks the children as loaded, which blocks any later
-        /// load through Children.
-        /// </summary>
         public bool HaveFunction
         {
             get
@@ -90,7 +85,6 @@ namespace SolraDex.User.Data
                 // The argument order here is node, system, group, unlike the children query, which
                 // is node, group, system.
                 DataTable dt = new DisplayTemplateDao().GetTemplateOfGroup(this.NodeID.ToString(),this.SystemID.ToString(),this.GroupID.ToString());
-                this.childrenInited = true;
                 if(dt.Rows.Count == 0)
                 {
                     this.haveFunction = false;                   
