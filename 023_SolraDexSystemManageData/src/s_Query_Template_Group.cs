@@ -31,8 +31,7 @@ namespace SolraDex.SystemManage.Data
         private IList children = new ArrayList();
         private IList functionChildren;
         /// <summary>
-        /// When this is true, Children returns the list as it stands without querying. Reading
-        /// HaveFunction sets it to true, so after that read Children can come back empty.
+        /// When this is true, Children returns the list as it stands without querying.
         /// </summary>
         public bool childrenInited = false;
         #region s_Query_Template_Groop 下的查询
@@ -66,11 +65,11 @@ namespace SolraDex.SystemManage.Data
         {
             get
             {
-                // The list starts out empty. If it was filled once and childrenInited is still
-                // false, a second read appends the same rows again.
+                // Each load rebuilds the list, so a second read adds no duplicates.
                 if (!childrenInited)
                 {
                     DataTable dt = new Query_TemplateDao().GetTemplate_GroupChildren( NodeID.ToString(), GroupID.ToString(), SystemID);
+                    children = new ArrayList();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         s_Query_Template_Group groupchild = new s_Query_Template_Group();
@@ -98,9 +97,6 @@ namespace SolraDex.SystemManage.Data
             get
             {
                 DataTable dt = new Query_TemplateDao().GetFunctionOfGroup(NodeID.ToString(), GroupID.ToString(), this.CodeValue);
-                // This sets the Children guard as a side effect, even though the query run here is
-                // the function query.
-                childrenInited = true;
                 if (dt.Rows.Count == 0)
                 {
                     haveFunction = false;
