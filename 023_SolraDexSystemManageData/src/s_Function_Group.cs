@@ -40,9 +40,6 @@ namespace  SolraDex.SystemManage.Data
             {
                 // Runs a query on every read.
                 DataTable dt = new Function().GetFunctionOfGroup(NodeId.ToString(), GroupId.ToString());
-                // Reading this property marks the children as initialised. After that, Children no
-                // longer loads and returns the list as it stands, which may be empty.
-                childrenInited = true;
                 if (dt.Rows.Count == 0)
                 {
                     haveFunction = false;
@@ -90,13 +87,13 @@ namespace  SolraDex.SystemManage.Data
         {
             get
             {
-                // Children are loaded at most once per instance, unless HaveFunction has already
-                // set the flag first.
+                // Children are loaded on each read until a caller sets the flag.
                 if (!childrenInited)
                 {
-                    // This method never sets the flag itself. Each read before the flag is set
-                    // appends the rows again, duplicating children.
+                    // This method never sets the flag itself. Each load rebuilds the list, so a
+                    // second read adds no duplicates.
                     DataTable dt = new Function().GetFunction_GroupChildren(NodeId.ToString(), GroupId.ToString(),0);
+                    children = new ArrayList();
                     s_Function_Group func;
                     for (int couter = 0; couter < dt.Rows.Count; couter++)
                     {
