@@ -2,7 +2,8 @@ using System;
 using System.Net;
 using Xunit;
 
-// Unit nodes added from the node page (新增申请单位) and their edit, and the pickers the node and guikou pages call.
+// Unit nodes added from the node page (新增申请单位) and their edit, one with a comma in its description, and the
+// pickers the node and guikou pages call.
 namespace User.Tests
 {
     public class UnitNodeAndNodePickerTests
@@ -30,6 +31,24 @@ namespace User.Tests
                     + "&AdminName=b&user_pass=p2&NodeType=1&ContactPhone=34&Logon_Name=" + logon, jar));
                 Assert.Equal("34", Db.Scalar("select ContactPhone from Z_NodeTree where NodeID = @p0", node));
                 Assert.Equal(users, Db.Scalar("select count(*) from BAP_USER"));
+            }
+            finally
+            {
+                Db.Exec("delete from Z_NodeTree where Name = @p0", name);
+            }
+        }
+
+        [Fact]
+        public void UnitNodeWhoseDescriptionHasACommaIsSavedWithIt()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = "单位" + Guid.NewGuid().ToString("N").Substring(0, 6), logon = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                Assert.Equal("redirect:/user/ListZ_Node_DIVAction.do", Site.Send("/user/AddZ_UnitNodeTreeAction.do", "actionAdd=1&AdminName=a&user_pass=p1&NodeType=1&ContactPhone=12&NAME="
+                    + Uri.EscapeDataString(name) + "&Description=" + Uri.EscapeDataString("财务,审计") + "&Logon_Name=" + logon, jar));
+                Assert.Equal("财务,审计", Db.Scalar("select Description from Z_NodeTree where Name = @p0", name));
+                Assert.Equal("12", Db.Scalar("select ContactPhone from Z_NodeTree where Name = @p0", name));
             }
             finally
             {
