@@ -2,7 +2,8 @@ using System;
 using System.Net;
 using Xunit;
 
-// The condition-field trees and the role field rights they follow (a seeded info set granted whole), info sets by group, common queries
+// The condition-field trees and the role field rights they follow (a seeded info set granted whole, an info set granted
+// whole in one system only there), info sets by group, common queries
 // run from the catalogue, display templates deleted together, chosen persons checked, the super
 // query's type tree and the unit list on the seed.
 namespace Query.Tests
@@ -197,6 +198,29 @@ namespace Query.Tests
             {
                 Db.Exec("delete from Bap_Role_FieldsDefine_R where FieldID = @p0", id);
                 Db.Exec("delete from S_FieldDefine_SysID where ID = @p0", id);
+                Db.Exec("delete from s_FieldsDefine where ID = @p0", id);
+                Db.Exec("delete from s_infsetdefine where TblCod = @p0", tbl);
+            }
+        }
+
+        [Fact]
+        public void InfoSetGrantedWholeInOneSystemGivesNoRightInAnother()
+        {
+            CookieContainer jar = Site.LogOn();
+            string tbl = "ZS" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), id = Db.Key(), cadre = Db.Key(), party = Db.Key();
+            try
+            {
+                Db.Exec("insert into s_infsetdefine (TblCod, TableDsc, GrpCod, IsSingleRecord, IsCanDel) values (@p0, @p1, 'A', 1, 1)", tbl, "两系统集" + tbl);
+                Db.Exec("insert into s_FieldsDefine (ID, TblCod, FldCod, FldCpt, FldTyp) values (@p0, @p1, @p2, '两系统字段', 'C')", id, tbl, tbl + "01");
+                Db.Exec("insert into S_FieldDefine_SysID (S_FieldDefineID, SystemID, ID, IsRCTJ, IsQryField) values (@p0, 1011, @p1, 1, 1), (@p0, 2000, @p2, 1, 1)", id, cadre, party);
+                Assert.Contains("保存成功", Site.Send("/user/s_InfsetDefine_Manage_Action.do", "id=" + AdminRole + "&systemid=1011&group_true=" + tbl, jar));
+                Assert.Equal(1, Convert.ToInt32(Db.Exec("select RightValue from Bap_Role_FieldsDefine_R where RoleID = @p0 and FieldID = @p1", AdminRole, cadre)));
+                Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from Bap_Role_FieldsDefine_R where FieldID = @p0", party)));
+            }
+            finally
+            {
+                Db.Exec("delete from Bap_Role_FieldsDefine_R where FieldID in (@p0, @p1)", cadre, party);
+                Db.Exec("delete from S_FieldDefine_SysID where S_FieldDefineID = @p0", id);
                 Db.Exec("delete from s_FieldsDefine where ID = @p0", id);
                 Db.Exec("delete from s_infsetdefine where TblCod = @p0", tbl);
             }
