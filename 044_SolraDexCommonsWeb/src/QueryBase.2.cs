@@ -163,7 +163,7 @@ namespace SolraDex.Commons.Web
         {
             if (removeOrderby)
             {
-                string pattern = @"order +by +[\w\d\.]*";
+                string pattern = @"order +by +[\w\d\.]*( +(asc|desc)\b)?( *, *[\w\d\.]+( +(asc|desc)\b)?)*";
                 MatchCollection matches = Regex.Matches(sqlSelectAndJoin,
                                                             pattern,
                                                             RegexOptions.IgnoreCase);
@@ -256,6 +256,10 @@ WHERE   Row BETWEEN {3} AND {4}
         if (!Regex.IsMatch((direction ?? string.Empty).Trim(), @"^(asc|desc)?$", RegexOptions.IgnoreCase))
         {
             throw new ArgumentException("direction");
+        }
+        if (string.IsNullOrEmpty(orderField))
+        {
+            orderField = "(SELECT 0)";
         }
         string[] paras ={ orderField,
                         direction,
