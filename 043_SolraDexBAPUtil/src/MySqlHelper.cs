@@ -354,7 +354,7 @@ namespace SolraDex.BAP.Util
         // collation, or a name in OVER (..) that MariaDB takes for the select list's alias); it then
         // runs through SqlClient, i.e. the SQL Server stand-in, which rewrites
         // T-SQL for the same database, as 065 and 045 run all theirs. GetSQLStr turns only
-        // "exec p @a=1" forms into CALL and drops the batch's other statements, so a batch that calls
+        // "exec p @a=1" forms into CALL, so a batch that calls
         // a procedure the T-SQL way goes to the stand-in first; so does one that joins strings with
         // '+' (MariaDB would add them as numbers, without error). SQL Server reads '{guid}' as a
         // uniqueidentifier; MariaDB's UUID columns refuse the braces, so mySql gets them dropped.
@@ -426,9 +426,8 @@ namespace SolraDex.BAP.Util
             sql = System.Text.RegularExpressions.Regex.Replace(sql, @"newid\(\)", "uuid()", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             sql = System.Text.RegularExpressions.Regex.Replace(sql, @"convert\s*\(\s*n?varchar\s*\((\d+)\)\s*,\s*([\w\.]+)\s*\)", "CAST($2 AS CHAR($1))", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-            // Rebuilds the batch statement by statement, split on ";". If any statement contains
-            // "top" or "exec", only those statements are kept in tmp and all others are dropped.
-            // If no statement matches, the rewritten sql is used unchanged.
+            // Rebuilds the batch statement by statement, split on ";". Statements with "top N" or
+            // "exec" are rewritten; all others are kept in tmp as they are.
             string tmp = "";
             string[] sqls = sql.Split(';');
             //top替换为limt字段
@@ -466,6 +465,10 @@ namespace SolraDex.BAP.Util
                     }
                     exec = proc + "(" + paravalues.TrimEnd(',') + ")";
                     tmp += exec + ";";
+                }
+                if (!System.Text.RegularExpressions.Regex.IsMatch(s, @"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase) && !System.Text.RegularExpressions.Regex.IsMatch(s, "exec", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                {
+                    tmp += s + ";";
                 }
             }
             // The result always ends in exactly one ";". Trailing semicolons are trimmed first and
