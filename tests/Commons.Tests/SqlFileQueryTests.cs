@@ -25,5 +25,22 @@ namespace Commons.Tests
             }
             finally { Site.Exec("delete from BAP_OP_LOG where LOG_ID = @p0", id); }
         }
+
+        [Fact]
+        public void SqlFileQueryWithoutSortListsTheRows()
+        {
+            string user = "qry" + Guid.NewGuid().ToString("N").Substring(0, 6), id = Guid.NewGuid().ToString();
+            Site.Exec("insert into BAP_OP_LOG (LOG_ID, LOG_DATE, OP_NAME, OP_USER_NAME) values (@p0, '2999-01-01', 'qry', @p1)", id, user);
+            try
+            {
+                foreach (string a in new[] { "QueryBase4User", "QueryBase", "QueryExt" })
+                {
+                    string found = Site.Post("/commons/" + a + ".do", "sqlFile", "modules/commons/sql/OpLog.vm", "username", user, "start", "0", "limit", "20", "page", "", "sort", "", "dir", "");
+                    Assert.Contains("共 1 条", found);
+                    Assert.Contains(user, found);
+                }
+            }
+            finally { Site.Exec("delete from BAP_OP_LOG where LOG_ID = @p0", id); }
+        }
     }
 }
