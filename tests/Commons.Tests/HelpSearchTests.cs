@@ -17,5 +17,13 @@ namespace Commons.Tests
             Assert.DoesNotContain("没有这个帮助文件", found);
             Assert.Contains("没有这个帮助文件", Site.Post("/commons/search.do", "url", "modules/commons/help/none.htm", "value", "日志"));
         }
+
+        [Fact]
+        public void HelpSearchForAWordNotInTheFileKeepsThePage()
+        {
+            string found = Site.Post("/commons/search.do", "url", "modules/commons/help/index.htm", "value", "工资");
+            Assert.Contains("找到 0 处", found);
+            Assert.Contains("系统日志帮助", found);
+        }
     }
 }
