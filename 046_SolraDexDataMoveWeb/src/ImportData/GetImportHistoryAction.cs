@@ -36,12 +36,13 @@ namespace SolraDex.DataMove.Web.ImportData
 
 
             DataTable persons = new DataTable();
-            // Defaults: page 1 and 50 rows per page when the request gives no value.
+            // Defaults: page 1 and 50 rows per page when the request gives no value (or a page
+            // size of 0, which an empty listing echoes back).
             if (_curpage == "")
             {
                 _curpage = "1";
             }
-            if (_pagesize == "")
+            if (_pagesize == "" || _pagesize == "0")
             {
                 _pagesize = "50";
             }
