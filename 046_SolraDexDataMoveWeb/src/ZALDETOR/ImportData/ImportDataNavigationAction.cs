@@ -267,7 +267,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
 
 
             form.Ctx.Put("Index", IE.Index.ToString());
-            form.Ctx.Put("AlertMessage", (AlertMessage + "<br>" + IE.AlertMessage.ToString()));
+            form.Ctx.Put("AlertMessage", (HttpUtility.HtmlEncode(AlertMessage + "").Replace("&lt;br&gt;", "<br>") + "<br>" + IE.AlertMessage.ToString()));
             form.Ctx.Put("FLAGSuccess", IE.FLAGSuccess.ToString());
             form.Ctx.Put("FLAGEnd", IE.FLAGEnd.ToString());
             form.Ctx.Put("OrganForPerson", IE.OrganForPerson.ToString());
@@ -356,7 +356,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             SolraDex.DataMove.Data.ImportEngine IE = new SolraDex.DataMove.Data.ImportEngine(A01_ids, B01_ids, null, A01_ids_Rule, B01_ids_Rule, D01_ids_Rule, A_ids, B_ids, D_ids, "", ForlderPath, 1011, Index, havegk, haveglcs, havegbsf, wl, a12_A1237);
 
             form.Ctx.Put("Index", IE.Index.ToString());
-            form.Ctx.Put("AlertMessage", (AlertMessage + "<br>" + IE.AlertMessage.ToString()));
+            form.Ctx.Put("AlertMessage", (HttpUtility.HtmlEncode(AlertMessage + "").Replace("&lt;br&gt;", "<br>") + "<br>" + IE.AlertMessage.ToString()));
             form.Ctx.Put("FLAGSuccess", IE.FLAGSuccess.ToString());
             form.Ctx.Put("FLAGEnd", IE.FLAGEnd.ToString());
             form.Ctx.Put("OrganForPerson", IE.OrganForPerson.ToString());
