@@ -43,7 +43,7 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
 
             ImportNewEngine newechol = new ImportNewEngine(javacol);
             form.Ctx.Put("Index", javacol.Index.ToString());
-            form.Ctx.Put("AlertMessage", AlertMessage+"<br>"+javacol.AlertMessage.ToString());
+            form.Ctx.Put("AlertMessage", HttpUtility.HtmlEncode(AlertMessage+"").Replace("&lt;br&gt;", "<br>")+"<br>"+javacol.AlertMessage.ToString());
             form.Ctx.Put("FLAGSuccess", javacol.FLAGSuccess.ToString());
             form.Ctx.Put("FLAGEnd", javacol.FLAGEnd.ToString());
             form.Ctx.Put("A_ids", javacol.A_ids.ToString());
