@@ -44,7 +44,7 @@ namespace SolraDex.GBXXGL.Web
             form.Ctx.Put("Index", index.ToString());
             form.Ctx.Put("flag", flag.ToString());
             form.Ctx.Put("NotImport", result.NotImport.ToString());
-            form.Ctx.Put("AlertMessage", result.AlertMessage.ToString());
+            form.Ctx.Put("AlertMessage", HttpUtility.HtmlEncode(result.AlertMessage.ToString()));
             form.Ctx.Put("FLAGSuccess", result.FLAGSuccess.ToString());
             form.Ctx.Put("FLAGEnd", result.FLAGEnd.ToString());
             form.Ctx.Put("logFileName", log.FFileName);
