@@ -42,7 +42,7 @@ namespace SolraDex.DataMove.Web.ImportTable
                     if (oneUploadedPicFile.ContentLength > 1 && System.IO.Path.GetExtension(oneUploadedPicFile.FileName).ToLower() == ".zip")
                     {
                         //压缩包名
-                        string filename = oneUploadedPicFile.FileName.Substring(oneUploadedPicFile.FileName.LastIndexOf('\\') + 1);
+                        string filename = oneUploadedPicFile.FileName.Substring(oneUploadedPicFile.FileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                         if (!System.IO.Directory.Exists(path))
                         {
                             System.IO.Directory.CreateDirectory(path);
