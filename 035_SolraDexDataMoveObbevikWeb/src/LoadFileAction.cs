@@ -50,7 +50,7 @@ namespace SolraDex.DataMoveObbevik.Web
                 FileInfo fi = new FileInfo(fileName);
 
 
-                fileName = fileName.Substring(fileName.LastIndexOf("\\") + 1);
+                fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                 fileName = fileName.Substring(0, fileName.LastIndexOf("."));
 
                 filePath = savePath + fi.Name;
