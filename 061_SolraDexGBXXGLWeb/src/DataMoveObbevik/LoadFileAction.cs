@@ -46,7 +46,7 @@ namespace SolraDex.GBXXGL.Web.DataMoveObbevik
             {
                 System.Web.HttpPostedFile file = hf[0];
                 string str = file.FileName;
-                str = str.Substring(str.LastIndexOf("\\") + 1);
+                str = str.Substring(str.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                 str = str.Substring(0, str.LastIndexOf("."));
                 loadstate = url + str + ".zip";
 
