@@ -33,7 +33,7 @@ namespace SolraDex.DataMove.Web.ImportData
             }
             string id = request["parentid"] ?? "";
             id = id.Replace("New_", "");
-            if (id == "" || id == "00000000-0000-0000-0000-000000000000" || id == null)
+            if (id == "" || id == "00000000-0000-0000-0000-000000000000" || id == null || xmldataset.Tables.Count == 0)
             {
                 return mapping.FindForward("success");
             }
