@@ -35,6 +35,16 @@ namespace SolraDex.GBDataMove.Web.ImportData
             return value.ToString().Replace("'", "''");
         }
 
+        private static string[] BirthParts(object value)
+        {
+            if (value is DateTime)
+            {
+                DateTime d = (DateTime)value;
+                return new string[] { d.Year.ToString(), d.Month.ToString() };
+            }
+            return value.ToString().Split('-', '/');
+        }
+
         #region public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
 
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
@@ -117,11 +127,10 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         // Candidates must match on name, birth month and year, and on sex through
                         // its GB22611 code text, and must differ from the imported 编码.
                         strSql += "WHERE a01.[A00]<>'" + SqlText(dr["编码"]) + "' and  a01.[A0101]='" + SqlText(dr["姓名"]);
-                        // 出生日期 is split on '-' with the year taken from part 0 and the month from
-                        // part 1, so a date without a dash throws and the outer catch reports the
-                        // error in place of the whole result.
-                        strSql += "' AND Month(a01.A0107)='" + SqlText(dr["出生日期"].ToString().Split('-')[1].ToString());
-                        strSql += "'  AND Year(a01.A0107)='" + SqlText(dr["出生日期"].ToString().Split('-')[0].ToString());
+                        // 出生日期 gives the year as part 0 and the month as part 1, split on '-' or
+                        // '/' (a DateTime value gives its own year and month).
+                        strSql += "' AND Month(a01.A0107)='" + SqlText(BirthParts(dr["出生日期"])[1]);
+                        strSql += "'  AND Year(a01.A0107)='" + SqlText(BirthParts(dr["出生日期"])[0]);
                         strSql += "' AND  [GB22611].[DmCpt]='" + SqlText(dr["性别"]) + "' ";
                         // People already linked by an earlier import are left out, so one existing
                         // record is not offered for a second imported person.
