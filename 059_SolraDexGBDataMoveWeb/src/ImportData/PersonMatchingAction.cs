@@ -211,7 +211,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
                         {
                             string havegbsftemps = "select count(*) from [S_NODE_CONSTANT_R] where NODECONSTANTID='43A846C2-DE64-4E7E-B5BA-954524528111' and nodeid='" + NodeID + "'";
                             DataTable havegbsfdt = DataSource.ExecuteQuery(havegbsftemps);
-                            if (havegbsfdt.Rows.Count > 0)
+                            if (Convert.ToInt32(havegbsfdt.Rows[0][0]) > 0)
                             {
                                 string havegbsftemps2 = "select cvalue from s_node_constant_r where nodeconstantid='43A846C2-DE64-4E7E-B5BA-954524528111'and nodeid='" + NodeID + "'";
                                 string gblb = String.Concat(DataSource.ExecuteScalar(havegbsftemps2));
