@@ -55,8 +55,8 @@ namespace SolraDex.GBDataMove.Web.ImportData {
             }
           
             //人员单位
-            B01_ids_Rule = request["B01_ids_Rule"];//管理不需要的单位就写  c,u  两个
-            B01_ids = request["B01_ids"];
+            this.B01_ids_Rule = request["B01_ids_Rule"];//管理不需要的单位就写  c,u  两个
+            this.B01_ids = request["B01_ids"];
             B01_ids_status = request["B01_ids_status"];
             log.SetFileName("干部数据导入");
             log.WriteLoge("USER_ID:" + HttpContext.Current.Session["USER_ID"]??"");
@@ -313,7 +313,8 @@ namespace SolraDex.GBDataMove.Web.ImportData {
                 }
                 try
                 {
-                    ds.WriteXml(path + "\\" + fordername + "\\A31.xml", XmlWriteMode.WriteSchema);
+                    if (ds.Tables.Count > 0)
+                        ds.WriteXml(path + "\\" + fordername + "\\A31.xml", XmlWriteMode.WriteSchema);
                 }
                 catch
                 {
@@ -325,7 +326,7 @@ namespace SolraDex.GBDataMove.Web.ImportData {
                     ds1.ReadXml(path + "\\" + fordername + "\\A01_Agent.xml", XmlReadMode.ReadSchema);
 
                 }
-                catch { }
+                catch { return false; }
                 if (ds1.Tables.Count > 0)
                 {
                     if (ds1.Tables[0].Rows.Count > 0)
@@ -365,7 +366,7 @@ namespace SolraDex.GBDataMove.Web.ImportData {
                     ds.ReadXml(path + "\\" + fordername + "\\A01_Agent.xml", XmlReadMode.ReadSchema);
 
                 }
-                catch { }
+                catch { return false; }
                 if (byInfo != "" || byInfo != null)
                 {
                     //单位ID的时候是BJXA0117Value_
@@ -491,7 +492,7 @@ namespace SolraDex.GBDataMove.Web.ImportData {
             {
                 ds.ReadXml(path + "\\" + fordername + "\\B01_Agent.xml", XmlReadMode.ReadSchema);
             }
-            catch { }
+            catch { return false; }
             string[] aInfos = null;
             if (byInfo != "" || byInfo != null)
             {
@@ -553,7 +554,7 @@ namespace SolraDex.GBDataMove.Web.ImportData {
                 ds.ReadXml(path + "\\" + fordername + "\\BJJA23.xml", XmlReadMode.ReadSchema);
 
             }
-            catch { }
+            catch { return false; }
             string[] newInfos = null;
             if (byInfo != "" || byInfo != null)
             {
