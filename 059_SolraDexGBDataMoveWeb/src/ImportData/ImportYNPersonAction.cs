@@ -22,7 +22,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             DataTable Rdt = new DataTable();
 
             string getids = request["YNIDS"] ?? "";
-            string[] idsArry = null; // 要匹配的人员信息
+            string[] idsArry = new string[0]; // 要匹配的人员信息
             if (getids != string.Empty)
             {
                 string strTemp = getids.Substring(0, getids.Length - 1);
@@ -49,7 +49,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
                 dt = DataSource.ExecuteQuery(strsql2);
                 for (int i = 0; i < result.Rows.Count; i++)
                 {
-                    if (CheckA00(idsArry[j].ToString()) == 1)
+                    if (CheckA00(idsArry[j].ToString()) >= 1)
                     {
                         for (int k = 0; k < dt.Rows.Count; k++)
                         {
@@ -62,7 +62,8 @@ namespace  SolraDex.GBDataMove.Web.ImportData
                             else
                             {
                                 /*覆盖*/
-                                strsql += "delete from BZ_YN_a01 where a00='" + idsArry[j] + "'";
+                                if (k == 0)
+                                    strsql += "delete from BZ_YN_a01 where a00='" + idsArry[j] + "'";
                                 strsql += "insert into BZ_YN_a01 (ID,a00,a0101,flag,a0106,state,OldRecordID,YNRecordID,BatchID) " +
                                             "values('" + Guid.NewGuid() + "','" + idsArry[j] + "','" + result.Rows[i]["A0101"].ToString().Replace("'", "''") + "','1','" + result.Rows[i]["A0134"].ToString().Replace("'", "''") + "','A121','" + dt.Rows[k]["RecordID"] + "',null,'" + strCode + "')";
                             }
@@ -86,7 +87,8 @@ namespace  SolraDex.GBDataMove.Web.ImportData
                     }
                 }
             }
-            DataSource.ExecuteNonQuery(strsql);
+            if (strsql != "")
+                DataSource.ExecuteNonQuery(strsql);
 
             form.Ctx.Put("result", IsSucceed);
             return mapping.FindForward("success");
