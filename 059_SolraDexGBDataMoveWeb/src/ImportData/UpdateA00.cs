@@ -21,7 +21,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                                                ActionForm form,
                                                ActionMapping mapping)
         {
-            string FilePath = HttpContext.Current.Session["FilePathname"].ToString();
+            string FilePath = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             FilePath = FilePath.Replace("/", @"\");
             string filePath = ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             if (FilePath != null && FilePath != "")
