@@ -28,7 +28,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             DataTable dtable = new DataTable();
             DataTable oldtable = new DataTable();
             string folderName = request["foldername"];
-            string filePath = HttpContext.Current.Session["FilePathname"].ToString();
+            string filePath = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             filePath = filePath.Replace("/", "\\");
             string FilePathTemp = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
             string importFolder = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\" + filePath;
