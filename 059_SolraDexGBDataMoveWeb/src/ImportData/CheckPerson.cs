@@ -56,7 +56,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
             #region 读取文件
 
             string foldertemp = request["foldername"];
-            string xmlpath1 = HttpContext.Current.Session["FilePathname"].ToString();
+            string xmlpath1 = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             xmlpath1 = xmlpath1.Replace("/", "\\");
             string xmlpath2 = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             string xmlpathtemp = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\" + xmlpath1;
