@@ -33,7 +33,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             string b00sql = "";
             if (TreeType == "1")
             {
-                b00sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in ("+GKStrs+")";
+                b00sql = "select B01_JB02_R.B00 from B01_JB02_R inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where DmCod in ("+(GKStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : GKStrs)+")";
 
                 // 未选的单位
                 string noB00 = UnSelectDWStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : UnSelectDWStrs;
