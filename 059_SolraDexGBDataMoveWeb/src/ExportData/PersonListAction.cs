@@ -48,7 +48,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
             string sql = "";
             if (TreeType == "1")
             {
-                sql = "select b01.b00  from b01 inner join B01_JB02_R on b01.b00 = B01_JB02_R.B00 inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where bjxb0131 in (" + GKStrs + ")";
+                sql = "select b01.b00  from b01 inner join B01_JB02_R on b01.b00 = B01_JB02_R.B00 inner join ( " + uniteRight + " ) as ur on ur.b00=B01_JB02_R.B00 where bjxb0131 in (" + (GKStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : GKStrs) + ")";
                 string UnSelectB00 = UnSelectDWStrs == "" ? "'00000000-0000-0000-0000-000000000000'" : UnSelectDWStrs;
                 UnSelectB00 = UnSelectDwDmcodHaveChild == "" ? UnSelectB00 : UnSelectB00 + "," + UnSelectDwDmcodHaveChild;
                 UnSelectB00 = newb00 == "" ? UnSelectB00 : UnSelectB00 + "," + newb00;
