@@ -63,6 +63,34 @@ namespace DataMove.Tests
             ImportTests.Drop(child, null);
         }
 
+        /// <summary>A member-change count that stops on a broken unit file leaves nothing behind: counting the whole
+        /// package afterwards gives each local member left out of it once.</summary>
+        [Fact]
+        public void MemberChange_AfterACountThatFailedCountsEachMemberLeftOutOnce()
+        {
+            string d00 = Id(), b00 = Id();
+            ImportTests.Organ(d00, "对比党委");
+            ImportTests.Unit(b00, "对比单位");
+            string a00 = ImportTests.PartyMember(d00, "对比包内党员");
+            Site site = new Site(2000);
+            string page = site.Send("/datamove/ExportDown.do", "D01_ids=" + d00 + "&B01_ids=" + b00 + "&A01_ids=" + a00 + "&A_ids=A01&B_ids=B01&D_ids=D01&exportpic=false");
+            byte[] exported = site.Download("/modules/datamove/ZipFolder/DataExport/" + Site.Value(page, "path"));
+            string folder = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "comparepkg.zip", exported), "foldername=([^\"]+)").Groups[1].Value;
+            MemoryStream zip = new MemoryStream();
+            zip.Write(exported, 0, exported.Length);
+            using (ZipArchive a = new ZipArchive(zip, ZipArchiveMode.Update, true))
+            {
+                a.GetEntry("B01.xml").Delete();
+                using (StreamWriter w = new StreamWriter(a.CreateEntry("B01.xml").Open())) w.Write("<NewDataSet><B01>");
+            }
+            string broken = Regex.Match(site.Upload("/datamove/LoadFileAction.do", "brokenpkg.zip", zip.ToArray()), "foldername=([^\"]+)").Groups[1].Value;
+
+            string stayed = ImportTests.PartyMember(d00, "对比包外党员");
+            Assert.Contains("导入数据对比失败", site.Send("/datamove/ImportDataCompareAction.do?filePath=" + broken, null));
+            Assert.Contains("人员：1 名", site.Send("/datamove/ImportDataCompareAction.do?filePath=" + folder, null));
+            ImportTests.Drop(d00, b00, a00, stayed);
+        }
+
         /// <summary>A package whose field list differs from here: the structure check lists each field that differs
         /// (a shorter one, one not here, one not in the package); a folder outside the import folder lists none.</summary>
         [Fact]
