@@ -410,7 +410,7 @@ namespace SolraDex.DataMove.Web.ImportData
             {
                 d.ReadXml(folderData + "\\" + fordername + "\\A01_Agent.xml", XmlReadMode.ReadSchema);
             }
-            catch { }
+            catch { return false; }
             string[] newInfo = null;
             if (byInfo != "" || byInfo != null)
             {
