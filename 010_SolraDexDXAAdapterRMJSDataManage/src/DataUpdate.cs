@@ -573,7 +573,7 @@ namespace SolraDex.DXA.Adapter.RMJSDataManage
                 {
                     File.Delete(path);
                 }
-                string DirPath = path.Substring(0, path.LastIndexOf('/'));
+                string DirPath = path.Substring(0, Math.Max(path.LastIndexOf('/'), path.LastIndexOf('\\')));
 
                 if (DirPath != "" && !Directory.Exists(DirPath))
                 {
