@@ -51,8 +51,8 @@ namespace SolraDex.DXA.Adapter.JalviRex
             {
                 writeFlag = true;
                 // Colons, both ASCII and full-width, are stripped so a time-based name stays a
-                // legal file name; a null name throws here, and the catch turns logging off.
-                FileName=strFileName.Replace(":","").Replace("：","");
+                // legal file name; a null name gets a generated one below.
+                FileName=(strFileName==null)?null:strFileName.Replace(":","").Replace("：","");
                 Path =fullpath;
                 if (FileName == null || FileName == "")
                 {
@@ -91,7 +91,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
         private LogLevel logLevelCurrent = LogLevel.All;
         /// <summary>
         /// Read from the logLevel app setting on every access, which overrides any value set
-        /// earlier; a missing setting means Error, and a name Enum.Parse does not accept throws.
+        /// earlier; the name is matched ignoring case, and a missing or unknown setting means Error.
         /// </summary>
         public WriteLog.LogLevel LogLevelCurrent
         {
@@ -104,7 +104,14 @@ namespace SolraDex.DXA.Adapter.JalviRex
                 }
                 else
                 {
-                    logLevelCurrent = (WriteLog.LogLevel)Enum.Parse(typeof(LogLevel), System.Configuration.ConfigurationSettings.AppSettings["logLevel"].ToString());
+                    try
+                    {
+                        logLevelCurrent = (WriteLog.LogLevel)Enum.Parse(typeof(LogLevel), System.Configuration.ConfigurationSettings.AppSettings["logLevel"].ToString(), true);
+                    }
+                    catch (ArgumentException)
+                    {
+                        logLevelCurrent = LogLevel.Error;
+                    }
 
                     return logLevelCurrent;
                 }
