@@ -48,7 +48,7 @@ namespace SolraDex.DataMoveObbevik.Data
             try
             {
                 writeFlag = true;
-                FileName = strFileName.Replace(":", "").Replace("：", "");
+                FileName = (strFileName == null) ? null : strFileName.Replace(":", "").Replace("：", "");
                 Path = fullpath;
                 if (FileName == null || FileName == "")
                 {
