@@ -52,12 +52,13 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                 {
                     ex1.Data["MyErr"] = "解压缩文件时产生错误,请检查UnZipFile方法";
                 }
+                throw ex1;
             }
             #endregion
 
             #region --备份文件判断（期间）--
             //-------------1、判断期间--------
-            if (ht["Stat_RptPeriodsCatalog_R"] == null)
+            if (ht == null || ht["Stat_RptPeriodsCatalog_R"] == null)
             {
                 ex1.Data["MyErr"] = "解压文件失败,请检查文件[Stat_RptPeriodsCatalog_R]是否正确！";
                 throw ex1;
@@ -712,12 +713,13 @@ namespace SolraDex.DXA.Adapter.StatDataManage
                 {
                     ex1.Data["MyErr"] = "解压缩文件时产生错误,请检查UnZipFile方法";
                 }
+                throw ex1;
             }
             #endregion
 
             #region --备份文件判断（期间）--
             //-------------1、判断期间--------
-            if (ht["Stat_RptPeriodsCatalog_R"] == null)
+            if (ht == null || ht["Stat_RptPeriodsCatalog_R"] == null)
             {
                 ex1.Data["MyErr"] = "解压文件失败,请检查文件[Stat_RptPeriodsCatalog_R]是否正确！";
                 throw ex1;
