@@ -71,6 +71,47 @@ public partial class DxaTests
         }
     }
 
+    // A node message as 051 CreateMessage writes it: one row for Z_NodeTree, an add or edit carrying the node's
+    // row as DataSet XML with its schema (read from this database), sent to the central node, which hands it back.
+    static void SendNodeMessage(string node, string op, string dbType, string physicalNodeId)
+    {
+        var rows = new DataSet();
+        using (var cn = new System.Data.SqlClient.SqlConnection(ConStr))
+        {
+            var cmd = new System.Data.SqlClient.SqlCommand("select * from z_nodetree where nodeid=@p0", cn);
+            cmd.Parameters.AddWithValue("@p0", node);
+            new System.Data.SqlClient.SqlDataAdapter(cmd).Fill(rows);
+        }
+        var rowXml = new StringWriter(); rows.WriteXml(rowXml, XmlWriteMode.WriteSchema);
+        var t = new DataTable("NodeManage");
+        foreach (string c in new[] { "tblName", "opperateType", "systemId", "dbType", "tableXML", "physicalnodeid" }) t.Columns.Add(c);
+        t.Rows.Add("z_nodetree", op, "1", dbType, rowXml.ToString(), physicalNodeId);
+        var text = new StringWriter(); t.WriteXml(text, XmlWriteMode.WriteSchema);
+        string error = "";
+        Assert.True(new NodeUpdate().SengMsgToDXS(text.ToString(), ConStr, "", ref error), error);
+    }
+
+    [Fact]
+    public void NodeAddMessageCreatesANodeWhoseNameHoldsAComma()
+    {
+        string node = Guid.NewGuid().ToString();
+        try
+        {
+            Sql("insert into Z_NodeTree(NodeID,ParentID,FullName,Name,Description,islocal) values(@p0,@p0,'适配器节点','党委,纪委','一处,二处',1)", node);
+            // the node's add message, then the node removed here, as on a node that has not got it yet
+            SendNodeMessage(node, "add", "2", "66666666-6666-6666-6666-666666666666");
+            Sql("delete from Z_NodeTree where NodeID=@p0", node);
+            RunAdapter();
+            Assert.Equal("党委,纪委", Sql("select Name from Z_NodeTree where NodeID=@p0", node));
+            Assert.Equal("一处,二处", Sql("select Description from Z_NodeTree where NodeID=@p0", node));
+        }
+        finally
+        {
+            Sql("delete from Z_NodeTree where NodeID=@p0", node);
+            Sql("delete from Z_ReceiveQueue where MsgText like @p0", "%" + node + "%");
+        }
+    }
+
     [Fact]
     public void StatReplyGoesRoundAndTheStatHandlerSetsTheSubmitState()
     {
