@@ -113,6 +113,27 @@ public partial class DxaTests
     }
 
     [Fact]
+    public void NodeEditMessageFromACombinedLibraryRenamesTheNode()
+    {
+        string node = Guid.NewGuid().ToString(), physical = "66666666-6666-6666-6666-666666666666";
+        try
+        {
+            Sql("insert into Z_NodeTree(NodeID,ParentID,FullName,Name,islocal) values(@p0,@p0,'适配器节点','新名',0)", node);
+            // the combined (cadre and party) library writes its physical node id twice, as 051 does for dbType 3
+            SendNodeMessage(node, "edit", "3", physical + "','" + physical);
+            Sql("update Z_NodeTree set Name='旧名' where NodeID=@p0", node);
+            RunAdapter();
+            Assert.Equal("新名", Sql("select Name from Z_NodeTree where NodeID=@p0", node));
+            Assert.Equal(physical, Convert.ToString(Sql("select PhysicalNodeID from Z_NodeTree where NodeID=@p0", node)));
+        }
+        finally
+        {
+            Sql("delete from Z_NodeTree where NodeID=@p0", node);
+            Sql("delete from Z_ReceiveQueue where MsgText like @p0", "%" + node + "%");
+        }
+    }
+
+    [Fact]
     public void StatReplyGoesRoundAndTheStatHandlerSetsTheSubmitState()
     {
         string node = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), cid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
