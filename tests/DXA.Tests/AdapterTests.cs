@@ -134,6 +134,33 @@ public partial class DxaTests
     }
 
     [Fact]
+    public void CivilServantDataMessageStoresTheRowsAfterARowThatFails()
+    {
+        string msg = Guid.NewGuid().ToString(), r1 = Guid.NewGuid().ToString(), r2 = Guid.NewGuid().ToString();
+        // the civil-servant collection system's data (type 7, gwy_state): rows of A05, the first one already here
+        var ds = new DataSet("gwy");
+        DataTable t = ds.Tables.Add("A05");
+        foreach (string c in new[] { "RecordID", "A00", "A0501B" }) t.Columns.Add(c);
+        t.Rows.Add(rec, a00, "重复");
+        t.Rows.Add(r1, a00, "甲");
+        t.Rows.Add(r2, a00, "乙");
+        var text = new StringWriter(); ds.WriteXml(text);
+        try
+        {
+            Sql("insert into Z_ReceiveQueue(MsgID,MsgType,SourceNodeID,PhysicalNodeID,NodeList,EventType,MsgText,ReceiveTime,MsgState,MsgVersion,MsgLevel) values(@p0,'7',@p1,@p1,'*','gwy_state',@p2,getdate(),1,'1',1)", msg, Node, text.ToString());
+            RunAdapter();
+            Assert.Equal(2, Convert.ToInt32(Sql("select count(*) from A05 where RecordID in (@p0,@p1)", r1, r2)));
+            // a row of the message was not stored, so the message is marked failed
+            Assert.Equal(3, Convert.ToInt32(Sql("select MsgState from Z_ReceiveQueue where MsgID=@p0", msg)));
+        }
+        finally
+        {
+            Sql("delete from A05 where RecordID in (@p0,@p1)", r1, r2);
+            Sql("delete from Z_ReceiveQueue where MsgID=@p0", msg);
+        }
+    }
+
+    [Fact]
     public void StatReplyGoesRoundAndTheStatHandlerSetsTheSubmitState()
     {
         string node = Guid.NewGuid().ToString(), pid = Guid.NewGuid().ToString(), cid = Guid.NewGuid().ToString(), uid = Guid.NewGuid().ToString();
