@@ -28,7 +28,7 @@ namespace SolraDex.DXA.Adapter.JalviRex
             // running on this thread see this connection instead of the default one.
             AppVariable.conn = conn;
             log.WriteLoge("新版本");
-            log.WriteLoge("FunctionTableRelationReceive方法开始，正在获取数据库连接字符串：" + AppVariable.conn.ConnectionString);
+            log.WriteLoge("FunctionTableRelationReceive方法开始，正在获取数据库连接字符串：" + AppVariable.conn.DataSource + "/" + AppVariable.conn.Database);
             
             TextReader tr = new StringReader(MessageText);
             log.WriteLoge("将MeesageText转化为TextReader成功");
