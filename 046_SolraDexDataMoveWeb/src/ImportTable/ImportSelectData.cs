@@ -626,7 +626,7 @@ namespace SolraDex.DataMove.Web.ImportTable
                 if (File.Exists(path))
                 {
                     doc.Load(path);
-                    XmlNode xNode = doc.FirstChild.SelectSingleNode(cnode);
+                    XmlNode xNode = doc.DocumentElement.SelectSingleNode(cnode);
                     connStr = xNode.Attributes["key"].Value;
                 }
             }
