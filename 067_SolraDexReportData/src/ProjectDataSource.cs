@@ -41,7 +41,7 @@ namespace SolraDex.Report.Data
                 if (File.Exists(FILEPATH))
                 {
                     doc.Load(FILEPATH);
-                    XmlNode nodeDb = doc.FirstChild.SelectSingleNode("DBConStr");
+                    XmlNode nodeDb = doc.DocumentElement.SelectSingleNode("DBConStr");
                     strValue = nodeDb.Attributes["key"].Value;
                     if (strValue == "")
                     {
