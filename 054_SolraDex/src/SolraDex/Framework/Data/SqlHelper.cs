@@ -232,8 +232,8 @@ namespace SolraDex.Framework.Data
         {
             if (myConnection == null)
             {
-                // The connection object is created once per instance and reused. CloseConnection
-                // disposes it but keeps the reference, and this method reopens that same object.
+                // A new connection object is created whenever none is held, for example after
+                // CloseConnection.
                 myConnection = myFactory.CreateConnection();
             }
             // Only a Closed connection is opened. An Open, Connecting or Broken connection is left
@@ -295,11 +295,12 @@ namespace SolraDex.Framework.Data
             {
                 if (myConnection != null)
                 {
-                    // This runs even when Close failed. The field still refers to the disposed
-                    // object, and BuildConnection reopens it after setting the connection string
-                    // again.
+                    // This runs even when Close failed. The fields are cleared, so BuildConnection
+                    // and PrepareCommand create new objects on the next call.
                     myConnection.Dispose();
                 }
+                myConnection = null;
+                myCommand = null;
             }
         }
         #endregion
@@ -424,8 +425,8 @@ namespace SolraDex.Framework.Data
         /// <param name="parameters">参数数组</param>
         public void CreateParameters(object[,] parameters)
         {
-            // The command object is shared by every call on this instance and keeps its parameters
-            // between calls, so they are cleared before the new set is added.
+            // The command may already hold parameters, so they are cleared before the new set is
+            // added.
             myCommand.Parameters.Clear();
             // Length of a two-dimensional array counts every element, so halving it gives the row
             // count only for an n×2 array. For example, new object[3, 2] has Length 6 and yields 3
@@ -500,8 +501,8 @@ namespace SolraDex.Framework.Data
                 myConnection.Open();
                 myConnectionState = ConnectionState.Open;
             }
-            // The command is created once and reused by every call. Callers dispose it after each
-            // use, but the reference is kept and reconfigured here.
+            // The command is created when none is held; CloseConnection clears the reference after
+            // each use.
             if (myCommand == null)
             {
                 myCommand = myFactory.CreateCommand();
@@ -665,8 +666,7 @@ namespace SolraDex.Framework.Data
             try
             {
                 // Each call opens the connection, runs the command and closes the connection in
-                // finally, even on success. Nothing carries over between calls except the reused
-                // connection and command objects.
+                // finally, even on success, so nothing carries over between calls.
                 BuildConnection();
                 PrepareCommand(commandText);
                 // This returns the number of affected rows. For statements such as SELECT or DDL,
