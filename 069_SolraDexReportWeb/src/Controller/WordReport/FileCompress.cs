@@ -220,10 +220,14 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 // the instance after this call.
                 _compressDirectorySourceFolder = sourceDirectory;//如果为false
             }
+            else
+            {
+                _compressDirectorySourceFolder = string.Empty;
+            }
 
       
             // Recurses through all subfolders, writing every file into the same stream.
-            CompressByDirectory(sourceDirectory, strmZipOutputStream, destinationPath);
+            CompressByDirectory(sourceDirectory, strmZipOutputStream, sourceDirectory.TrimEnd(Path.DirectorySeparatorChar));
 
             strmZipOutputStream.Finish();
             strmZipOutputStream.Close();
@@ -325,6 +329,10 @@ namespace SolraDex.Report.Web.Controller.WordReport
             try
             {
                 ZipInputStream s = new ZipInputStream(File.OpenRead(sourceFile.Trim()));       //解压出来
+                if (this.password != string.Empty)
+                {
+                    s.Password = this.password;
+                }
 
                 ZipEntry theEntry;
                 string path = destinationDirectory;
