@@ -188,7 +188,8 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
         public void KiCut(string imagePath, string savePath, int StartX, int StartY, int iWidth, int iHeight)
         {
 
-            Image initImage = System.Drawing.Image.FromFile(imagePath);//原始图片
+            using (Image initImage = System.Drawing.Image.FromFile(imagePath))//原始图片
+            {
             //判断原始图片是否存在
             if (initImage == null)
             {
@@ -212,7 +213,8 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
             try
             {
                 //建一个bmp作画布
-                Bitmap bmPhoto = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                using (Bitmap bmPhoto = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+                {
                 //建一个Graphics对像用来作画
                 Graphics grPhoto = Graphics.FromImage(bmPhoto);
                 //开始作图
@@ -220,9 +222,11 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
                 grPhoto.Dispose();
                 //保存图片
                 bmPhoto.Save(savePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
             }
             catch
             {
+            }
             }
         }
 
