@@ -61,7 +61,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
                 D_ids = "";
             }
 
-            if (typeclass.ToLower() == "allgb" && A_ids!="")
+            if (typeclass.ToLower() == "allgb" && A_ids!="" && a00Strs == "")
             {
                 A_ids += ",A01_Node_History";
             }
@@ -116,6 +116,8 @@ namespace SolraDex.GBDataMove.Web.ExportData
             catch (Exception ex)
             {
                 log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
             }
             HttpContext.Current.Session["FilePathname"] = FilePathname + "/" + newFileName;
             log.WriteLoge("返回到页面上的路径FilePath/" + FilePathname + "/" + newFileName);
