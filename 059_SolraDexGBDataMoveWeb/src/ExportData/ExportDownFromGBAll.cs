@@ -123,7 +123,7 @@ namespace SolraDex.GBDataMove.Web.ExportData
 
                     }
 
-                    if (typeclass.ToLower() == "allgb" && A_ids != "")
+                    if (typeclass.ToLower() == "allgb" && A_ids != "" && a00Strs == "")
                     {
                         A_ids = A_ids + ",A01_Node_History";
                     }
