@@ -224,7 +224,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                 D_ids = "";
             }
             //加入节点信息
-            if (typeclass.ToLower() == "allgb" && A_ids != "")
+            if (typeclass.ToLower() == "allgb" && A_ids != "" && a00Strs == "")
             {
                 A_ids = A_ids + ",A01_Node_History";
             }
@@ -299,7 +299,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                 D_ids = "";
             }
             //加入节点信息
-            if (typeclass.ToLower() == "allgb" && A_ids != "")
+            if (typeclass.ToLower() == "allgb" && A_ids != "" && a00Strs == "")
             {
                 A_ids = A_ids + ",A01_Node_History";
             }
@@ -309,7 +309,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             ef.Path = serverPath;
             //这里调用的是项目的导出的方法
             string gz = ef.exportOrganAgent_1("sg");
-            form.Ctx.Put("path", ticks + "/" + ef.exportOrganAgent_1("sg"));
+            form.Ctx.Put("path", ticks + "/" + gz);
             if (Erro != string.Empty)
             {
                 form.Ctx.Put("err", Erro.Replace("\r\n", "<br>"));
@@ -337,8 +337,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             FilesCopy(filepathtmp, serverPath);
             string[] args = { filepathname, filepathtmp + "\\" + gz + "\\" };
             log.WriteLoge("2参数分别为：" + args[0].ToString() + "|" + args[1].ToString());
-            // A failed unpack is only logged. The request goes on and the steps below work on
-            // whatever folder exists.
+            // A failed unpack is logged and ends the request on the error page.
             try
             {
                 //解压文件   
@@ -348,6 +347,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             catch (Exception ex)
             {
                 log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
             }
             //文件上传的路径给页面
             System.Web.HttpContext.Current.Session["FilePathname"] = ticks + "/" + gz;
@@ -399,7 +400,12 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                     return mapping.FindForward("directimport");
                 } 
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
+            }
             // The path is HTML-encoded because it is written into the page.
             form.Ctx.Put("FilePath", System.Web.HttpUtility.HtmlEncode(ticks + "/" + gz));
             //判断该压缩包是否具备数据检查的特性。
@@ -475,7 +481,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                 D_ids = "";
             }
             //加入节点信息
-            if (typeclass.ToLower() == "allgb" && A_ids != "")
+            if (typeclass.ToLower() == "allgb" && A_ids != "" && a00Strs == "")
             {
                 A_ids = A_ids + ",A01_Node_History";
             }
@@ -484,7 +490,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             ef = new ExportFile(A01_ids, B01_ids, D01_ids, A_ids, B_ids, D_ids, "1011", Type, true, "qy");
             ef.Path = serverPath;
             string gz = ef.exportOrganAgent_1();
-            form.Ctx.Put("path", ticks + "/" + ef.exportOrganAgent_1());
+            form.Ctx.Put("path", ticks + "/" + gz);
             if (Erro != string.Empty)
             {
                 form.Ctx.Put("err", Erro.Replace("\r\n", "<br>"));
@@ -515,6 +521,8 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
             catch (Exception ex)
             {
                 log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
             }
             //文件上传的路径给页面
             System.Web.HttpContext.Current.Session["FilePathname"] = ticks + "/" + gz;
@@ -559,7 +567,12 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ExportData
                     return mapping.FindForward("directimport");
                 } 
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                log.WriteLoge(ex.Message);
+                form.Ctx.Put("err", HttpUtility.HtmlEncode(ex.Message));
+                return mapping.FindForward("err");
+            }
             form.Ctx.Put("FilePath", System.Web.HttpUtility.HtmlEncode(ticks + "/" + gz));
             //判断该压缩包是否具备数据检查的特性。
             CheckAgent ca = new CheckAgent(args[1].ToString());
