@@ -43,6 +43,10 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                     return mapping.FindForward("success");
                 }
             }
+            if (ds.Tables.Count == 0)
+            {
+                return mapping.FindForward("success");
+            }
             dtable = ds.Tables[0];
             dtable.Columns.Add("flag", typeof(string));
             dtable.Columns.Add("单位所属管理处室");
