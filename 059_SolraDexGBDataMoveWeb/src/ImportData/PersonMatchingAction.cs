@@ -40,6 +40,10 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             }
 
             form.Ctx.Put("dataSource", new DataSource());
+            if (ds.Tables.Count == 0)
+            {
+                return mapping.FindForward("success");
+            }
             DataTable dt = ds.Tables[0];
             dt.Columns.Add("flag", typeof(string));
             //添加所有可能用到的列名
