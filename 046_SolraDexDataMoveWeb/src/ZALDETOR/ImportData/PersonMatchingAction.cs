@@ -37,6 +37,10 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 ds_person.ReadXml(de_path, XmlReadMode.Auto);
             }
             form.Ctx.Put("dataSource", new DataSource());
+            if (ds_person.Tables.Count == 0)
+            {
+                return mapping.FindForward("success");
+            }
             DataTable dt = ds_person.Tables[0];
 
             dt.Columns.Add("flag", typeof(System.String));
