@@ -101,10 +101,10 @@ namespace SolraDex.DXA.Adapter.JalviRex
 			{
 				for(int i=0;i<ht.Count;i++)
 				{
-					data+=ht[i].ToString()+",";
+					data+=ht[i].ToString()+symbol;
 				}
 			}
-			GetLastSignDelete(ref data,",");
+			GetLastSignDelete(ref data,symbol);
 			return data;
 		}
 
