@@ -173,6 +173,24 @@ namespace DataMove.Tests
             Drop(d00, b00);
         }
 
+        [Fact]
+        public void PartyUnitMatching_ListsOnlyTheChildUnitsThisNodeHolds()
+        {
+            string top = Id(), mine = Id(), other = Id();
+            Unit(top, "本节点上级单位");
+            Unit(mine, "本节点下级单位");
+            Unit(other, "他节点下级单位");
+            Db.Exec("update B01 set BJXB0198 = 1 where B00 in (@p0, @p1, @p2); update ZB02_Hiber set DmParentCod = @p0, DmParentLev = 1 where DmCod in (@p1, @p2);"
+                + " insert into B01_Node_R (B00, NodeID) values (@p0, @p3), (@p1, @p3), (@p2, @p4)", top, mine, other, Db.Root, Id());
+            string page = new Site(2000).Send("/datamove/DanweiMatchingAction.do", null);
+            Drop(null, top);
+            Drop(null, mine);
+            Drop(null, other);
+            Assert.Contains("<td>" + top + "</td>", page);
+            Assert.Contains("<td>" + mine + "</td>", page);
+            Assert.DoesNotContain(other, page);
+        }
+
         /// <summary>A cadre package of one person and unit, exported, dropped here and uploaded through the module's upload.</summary>
         static void CadrePackageUploaded(Site site, string upload, string a00, string b00)
         {
