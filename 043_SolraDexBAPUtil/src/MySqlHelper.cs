@@ -434,7 +434,9 @@ namespace SolraDex.BAP.Util
             string exec = "";
             foreach (string s in sqls)
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch(s, @"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                bool isTop = System.Text.RegularExpressions.Regex.IsMatch(s, @"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                bool isExec = System.Text.RegularExpressions.Regex.IsMatch(s, "exec", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                if (isTop)
                 {
                     System.Text.RegularExpressions.Regex re = new System.Text.RegularExpressions.Regex(@"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     System.Text.RegularExpressions.Match m = re.Match(s);
@@ -445,7 +447,7 @@ namespace SolraDex.BAP.Util
 
                     tmp += exec + "  limit 0," + topn + ";";
                 }
-                if (System.Text.RegularExpressions.Regex.IsMatch(s, "exec", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (isExec)
                 {
                     // "exec p @a=1,@b=2" becomes "call p (1,,2)". Every "exec" in the text becomes
                     // "call". The first "@" splits the procedure name from its arguments, and each
@@ -466,7 +468,7 @@ namespace SolraDex.BAP.Util
                     exec = proc + "(" + paravalues.TrimEnd(',') + ")";
                     tmp += exec + ";";
                 }
-                if (!System.Text.RegularExpressions.Regex.IsMatch(s, @"top\s\d+", System.Text.RegularExpressions.RegexOptions.IgnoreCase) && !System.Text.RegularExpressions.Regex.IsMatch(s, "exec", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (!isTop && !isExec)
                 {
                     tmp += s + ";";
                 }
