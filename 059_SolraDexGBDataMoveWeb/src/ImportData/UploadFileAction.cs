@@ -95,6 +95,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                         {
                             mess = e.Message;      //提示错误信息
                             isExists = false;
+                            return null;
                         }
                         //构造'url'为压缩包解压后的文件夹，作为虚拟路径
                          url = dateFileDirectory +"/"+ fileName;
