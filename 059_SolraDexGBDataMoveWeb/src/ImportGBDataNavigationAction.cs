@@ -26,7 +26,7 @@ namespace SolraDex.GBDataMove.Web
 			DataTable exportXMLUsedDataTableForImportb =new DataTable();//改进的第一个子集
 			
 			//直接使用session读取数据
-			string strFoldername  = (System.Web.HttpContext.Current.Session["FilePathname"]).ToString();
+			string strFoldername  = Convert.ToString(System.Web.HttpContext.Current.Session["FilePathname"]);
 
 			DataSet agentDataSet = new DataSet();	//代理文件数据源
 			DataTable agentDataTable = new DataTable();
