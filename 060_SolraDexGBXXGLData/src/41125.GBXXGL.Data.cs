@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using NHibernate;
 namespace SolraDex.GBXXGL.Data {
 	public class S_SCHEME_RESOURCE_QUERYDAO  {
@@ -32,8 +33,19 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
+			private static string SafeOrderBy(string orderby) {
+				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+					throw new ArgumentException("orderby");
+				return orderby;
+			}
+			private static string SafeIdList(string idArray) {
+				string[] parts = (idArray ?? "").Split(',');
+				for(int i=0;i<parts.Length;i++)
+					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+				return string.Join(",", parts);
+			}
 			public IList GetPageS_SCHEME_RESOURCE_QUERYSort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_QUERY order by "+orderby);
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_QUERY order by "+SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -98,7 +110,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from S_SCHEME_RESOURCE_QUERY where QueryID in (" + idArray + ")");
+					session.Delete("from S_SCHEME_RESOURCE_QUERY where QueryID in (" + SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
@@ -310,8 +322,19 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
+			private static string SafeOrderBy(string orderby) {
+				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+					throw new ArgumentException("orderby");
+				return orderby;
+			}
+			private static string SafeIdList(string idArray) {
+				string[] parts = (idArray ?? "").Split(',');
+				for(int i=0;i<parts.Length;i++)
+					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+				return string.Join(",", parts);
+			}
 			public IList GetPageS_SCHEME_RESOURCE_STATSort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_STAT order by "+orderby);
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_STAT order by "+SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -375,7 +398,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from S_SCHEME_RESOURCE_STAT where StatID in (" + idArray + ")");
+					session.Delete("from S_SCHEME_RESOURCE_STAT where StatID in (" + SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
@@ -510,8 +533,19 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
+			private static string SafeOrderBy(string orderby) {
+				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+					throw new ArgumentException("orderby");
+				return orderby;
+			}
+			private static string SafeIdList(string idArray) {
+				string[] parts = (idArray ?? "").Split(',');
+				for(int i=0;i<parts.Length;i++)
+					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+				return string.Join(",", parts);
+			}
 			public IList GetPageBAP_CT_QUERY_TEMPLATE_TYPESort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_CT_QUERY_TEMPLATE_TYPE order by "+orderby);
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_CT_QUERY_TEMPLATE_TYPE order by "+SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -571,7 +605,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + idArray + ")");
+					session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
