@@ -78,7 +78,18 @@ namespace SolraDex.GBXXGL.Data
 
 		public B01 Update(B01 table,string id)
 		{
-			return  Update(table,int.Parse(id));
+			session = factory.OpenSession();
+			try
+			{
+				ITransaction ts = session.BeginTransaction();
+				session.Update(table,id);
+				ts.Commit();
+			}
+			finally
+			{
+				if( session!=null && session.IsOpen) session.Close();
+			}
+			return table;
 		}
 		
 		public B01 Update(B01 table,int id)
