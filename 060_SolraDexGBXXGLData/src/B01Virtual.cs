@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using NHibernate;
 using NHibernate.Type;
 using MySql.Data.MySqlClient;
@@ -75,6 +76,14 @@ namespace SolraDex.GBXXGL.Data
         public B01VirtualDAO()
         {
             factory = DataSource.GetSessionFactory();
+        }
+
+        private static string SafeOrderBy(string orderby)
+        {
+            string text = (orderby ?? "").Trim();
+            if (!Regex.IsMatch(text, @"^(order\s+by\s+)?[A-Za-z_][\w\.]*(\s+(asc|desc))?(\s*,\s*[A-Za-z_][\w\.]*(\s+(asc|desc))?)*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
+            return text;
         }
 
         public IList GetB01Virtual()
@@ -177,7 +186,7 @@ namespace SolraDex.GBXXGL.Data
 
         public IList GetPageB01VirtualSort(int pageno, int pagesize, ref int total, string orderby,string nodeid)
         {
-            DataTable dt = DataSource.ExecuteQueryDs("SELECT *,Jb01.Dmcpt as JB01Dmcpt,Jb02.Dmcpt as JB02Dmcpt FROM B01Virtual inner join jb02  on jb02.Dmcod=B01Virtual.JB02Dmcod  and JB02.nodeid=B01Virtual.nodeid inner join jb01 on jb01.Dmcod=B01Virtual.JB01Dmcod  and JB01.nodeid=B01Virtual.nodeid where B01Virtual.nodeid=?nodeid  order by " + orderby,
+            DataTable dt = DataSource.ExecuteQueryDs("SELECT *,Jb01.Dmcpt as JB01Dmcpt,Jb02.Dmcpt as JB02Dmcpt FROM B01Virtual inner join jb02  on jb02.Dmcod=B01Virtual.JB02Dmcod  and JB02.nodeid=B01Virtual.nodeid inner join jb01 on jb01.Dmcod=B01Virtual.JB01Dmcod  and JB01.nodeid=B01Virtual.nodeid where B01Virtual.nodeid=?nodeid  order by " + SafeOrderBy(orderby),
                 new MySqlParameter[] { new MySqlParameter("?nodeid", nodeid ?? "") }).Tables[0];
 
             total = dt.Rows.Count;
@@ -319,7 +328,7 @@ namespace SolraDex.GBXXGL.Data
             session = factory.OpenSession();
             IList list;
             if ((orderby ?? "") != "")
-                list = session.Find("from B01Virtual " + orderby);
+                list = session.Find("from B01Virtual " + SafeOrderBy(orderby));
             else
                 list = session.Find("from B01Virtual");
 
