@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using NHibernate;
 using NHibernate.Type;
 using MySql.Data.MySqlClient;
+using System.Text.RegularExpressions;
 using SolraDex.BAP.Util;
 
 namespace SolraDex.GBXXGL.Data
@@ -124,6 +125,14 @@ namespace SolraDex.GBXXGL.Data
             factory = DataSource.GetSessionFactory();
         }
 
+        private static string CheckOrderBy(string orderby)
+        {
+            string item = @"[A-Za-z_][\w.]*(\s+(asc|desc))?\s*";
+            if (!Regex.IsMatch(orderby ?? "", @"^\s*(order\s+by\s+)?" + item + @"(,\s*" + item + @")*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
+            return orderby;
+        }
+
         public IList GetB01Virtual_A00()
         {
 
@@ -204,7 +213,7 @@ namespace SolraDex.GBXXGL.Data
 
         public IList GetPageB01Virtual_A00Sort(int pageno, int pagesize, ref int total, string orderby,string nodeid)
         {
-            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01Virtual_A00 where nodeid=?nodeid order by " + orderby,
+            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01Virtual_A00 where nodeid=?nodeid order by " + CheckOrderBy(orderby),
                 new MySqlParameter[] { new MySqlParameter("?nodeid", nodeid ?? "") }).Tables[0];
 
             total = dt.Rows.Count;
@@ -319,7 +328,17 @@ namespace SolraDex.GBXXGL.Data
                 session = factory.OpenSession();
                 tx = session.BeginTransaction();
 
-                session.Delete("from B01Virtual_A00 where Dmcod in (" + idArray + ")");
+                string[] ids = (idArray ?? "").Split(',');
+                object[] values = new object[ids.Length];
+                IType[] types = new IType[ids.Length];
+                string marks = "";
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    values[i] = ids[i].Trim().Trim('\'', '"').Trim();
+                    types[i] = NHibernateUtil.String;
+                    marks += (i == 0 ? "?" : ",?");
+                }
+                session.Delete("from B01Virtual_A00 where Dmcod in (" + marks + ")", values, types);
 
                 tx.Commit();
                 session.Close();
@@ -344,7 +363,7 @@ namespace SolraDex.GBXXGL.Data
             session = factory.OpenSession();
             IList list;
             if ((orderby ?? "") != "")
-                list = session.Find("from B01Virtual_A00 " + orderby);
+                list = session.Find("from B01Virtual_A00 " + CheckOrderBy(orderby));
             else
                 list = session.Find("from B01Virtual_A00");
 
