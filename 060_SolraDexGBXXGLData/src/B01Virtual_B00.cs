@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using NHibernate;
 using NHibernate.Type;
 using MySql.Data.MySqlClient;
@@ -191,6 +192,8 @@ namespace SolraDex.GBXXGL.Data
 
         public IList GetPageB01Virtual_B00Sort(int pageno, int pagesize, ref int total, string orderby,string nodeid)
         {
+            if (!Regex.IsMatch(orderby ?? "", @"^\s*[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
             DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01Virtual_B00 where nodeid=?nodeid order by " + orderby,
                 new MySqlParameter[] { new MySqlParameter("?nodeid", nodeid ?? "") }).Tables[0];
 
