@@ -26,6 +26,13 @@ namespace SolraDex.GBXXGL.Data
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string SafeOrderBy(string orderby)
+        {
+            if (orderby != null && !System.Text.RegularExpressions.Regex.IsMatch(orderby, @"^[\w\s,\.\[\]]*$"))
+                throw new ArgumentException("orderby");
+            return orderby;
+        }
+
         /// <summary>
         /// 将以,分割的编号列表转为带单引号的SQL值列表
         /// </summary>
@@ -87,7 +94,7 @@ namespace SolraDex.GBXXGL.Data
         /// <param name="orderby">排序参数</param>
         public IList GetPageBAP_DataCheck_ListSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BAP_DataCheck_List order by " + orderby);
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BAP_DataCheck_List order by " + SafeOrderBy(orderby));
 
             total = dt.Rows.Count;
             IList objs = new ArrayList(pagesize);
@@ -228,7 +235,7 @@ namespace SolraDex.GBXXGL.Data
                 {
                     // 判断错误信息是否重复
                     bool isRepat = false;
-                    string selSql = " select * from bap_datacheck_list where objectid = '" + SqlValue(ip[i]) + "'" + "and templateid = '" + SqlValue(tempT[j]) + "' and errRecordid='" + SqlValue(tempE[j]) + "'";
+                    string selSql = " select * from bap_datacheck_list where objectid = '" + SqlValue(ip[i]) + "'" + "and " + (tempT[j] == "empty" ? "templateid is null" : "templateid = '" + SqlValue(tempT[j]) + "'") + " and errRecordid='" + SqlValue(tempE[j]) + "'";
                     DataTable dt = DataSource.ExecuteQuery(selSql);
                     if (dt.Rows.Count > 0)
                     {
@@ -237,7 +244,7 @@ namespace SolraDex.GBXXGL.Data
                     if (!isRepat)
                     {
                         //sql
-                        if (it[i] == "empty")
+                        if (tempT[j] == "empty")
                         {
                             strNull = "null";
                         }
@@ -377,7 +384,7 @@ namespace SolraDex.GBXXGL.Data
             session = factory.OpenSession();
             IList objs;
             if (orderby != null && orderby != "")
-                objs = session.Find("from BAP_DataCheck_List " + orderby);
+                objs = session.Find("from BAP_DataCheck_List " + SafeOrderBy(orderby));
             else
                 objs = session.Find("from BAP_DataCheck_List");
             session.Close();
