@@ -110,7 +110,10 @@ namespace SolraDex.GBXXGL.Data
                         string[] IndexParms = canshu.Split(',');
                         for (int i = 0; i < IndexParms.Length; i++)
                         {
-                            Source = Source.Replace(IndexParms[i], "");
+                            if (IndexParms[i] != "")
+                            {
+                                Source = Source.Replace(IndexParms[i], "");
+                            }
                         }
                     }
                 }
@@ -118,11 +121,14 @@ namespace SolraDex.GBXXGL.Data
             else
             {
                 string[] IndexParms = canshu.Split(',');
-                if (IndexParms.Length > 1)
+                if (IndexParms.Length > 0)
                 {
                     for (int i = 0; i < IndexParms.Length; i++)
                     {
-                        Source = Source.Replace(IndexParms[i], "");
+                        if (IndexParms[i] != "")
+                        {
+                            Source = Source.Replace(IndexParms[i], "");
+                        }
                     }
                 }
             }
