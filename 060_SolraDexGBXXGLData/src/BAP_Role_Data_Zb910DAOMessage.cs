@@ -29,7 +29,7 @@ namespace SolraDex.GBXXGL.Data
 
         public IList GetGBSF(string idArray)
         {
-            DataTable dt = DataSource.ExecuteQuery("select ZB910.DmCpt from ZB910  where Dmcod in (" + idArray + ")");
+            DataTable dt = DataSource.ExecuteQuery("select ZB910.DmCpt from ZB910  where Dmcod in (" + QuoteIdList(idArray) + ")");
             int total = dt.Rows.Count;
            
             IList IRecords = new ArrayList(total);
@@ -38,6 +38,21 @@ namespace SolraDex.GBXXGL.Data
                 IRecords.Add(dt.Rows[i]);
             }
             return IRecords;
+        }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] parts = idArray.Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                string p = parts[i].Trim();
+                if (p.Length >= 2 && p.StartsWith("'") && p.EndsWith("'"))
+                {
+                    p = p.Substring(1, p.Length - 2).Replace("''", "'");
+                }
+                parts[i] = "'" + p.Replace("'", "''") + "'";
+            }
+            return string.Join(",", parts);
         }
 
 		//
