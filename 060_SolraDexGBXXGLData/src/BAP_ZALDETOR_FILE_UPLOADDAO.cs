@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using NHibernate;
 using System.Data;
+using System.Text.RegularExpressions;
 namespace SolraDex.GBXXGL.Data
 {
 	///<summary>
@@ -21,6 +22,23 @@ namespace SolraDex.GBXXGL.Data
 		private static string SqlText(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
+		}
+
+		private static string OrderByText(string value, bool withKeyword)
+		{
+			string field = @"[A-Za-z_][\w\.]*(\s+(asc|desc))?";
+			string pattern = @"^\s*" + (withKeyword ? @"order\s+by\s+" : "") + field + @"(\s*,\s*" + field + @")*\s*$";
+			if (!Regex.IsMatch(value ?? "", pattern, RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
+			return value;
+		}
+
+		private static string GuidListText(string idArray)
+		{
+			string[] parts = idArray.Split(',');
+			for (int i = 0; i < parts.Length; i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+			return string.Join(",", parts);
 		}
 		
 		///<summary>
@@ -297,7 +315,7 @@ namespace SolraDex.GBXXGL.Data
 		///<returns></returns>
 		public IList GetPageBAP_ZALDETOR_FILE_UPLOADSort( int pageno, int pagesize, ref int total, string orderby )
 		{
-            DataTable table = DataSource.ExecuteQuery("SELECT * FROM BAP_ZALDETOR_FILE_UPLOAD order by "+orderby);
+            DataTable table = DataSource.ExecuteQuery("SELECT * FROM BAP_ZALDETOR_FILE_UPLOAD order by "+OrderByText(orderby, false));
             total = table.Rows.Count;
             IList list = new System.Collections.ArrayList(pagesize);
 
@@ -411,7 +429,7 @@ namespace SolraDex.GBXXGL.Data
 			{
 				session=factory.OpenSession();
 				tx=session.BeginTransaction();
-				session.Delete("from BAP_ZALDETOR_FILE_UPLOAD where FileId in ("+idArray+")");
+				session.Delete("from BAP_ZALDETOR_FILE_UPLOAD where FileId in ("+GuidListText(idArray)+")");
                 tx.Commit();
 				session.Close();
 			}
@@ -435,7 +453,7 @@ namespace SolraDex.GBXXGL.Data
 			session=factory.OpenSession();
 			IList list; 
 			if((orderby??"")!="")
-				list = session.Find("from BAP_ZALDETOR_FILE_UPLOAD "+orderby);
+				list = session.Find("from BAP_ZALDETOR_FILE_UPLOAD "+OrderByText(orderby, true));
 			else
 				list = session.Find("from BAP_ZALDETOR_FILE_UPLOAD");
 			session.Close();
