@@ -122,12 +122,30 @@ namespace SolraDex.GBXXGL.Data
 
 		#region 修改数据
 		/// <summary>
-		/// The string id has to parse as an int, otherwise int.Parse throws before any session is
-		/// opened.
+		/// The string id is passed to the session as the Dmcod key.
 		/// </summary>
 		public BJ015 Update(BJ015 table,string id)
 		{
-			return Update(table,int.Parse(id));
+			session=null;
+			ITransaction transaction=null;
+			try
+			{
+				session = factory.OpenSession();
+				transaction=session.BeginTransaction();
+				session.Update(table,id);
+				transaction.Commit();
+				session.Close();
+			}
+			catch(Exception e)
+			{
+				throw e;
+			}
+			finally
+			{
+				if(session!=null&&session.IsOpen)
+					session.Close();
+			}
+			return table;
 		}
 		public BJ015 Update(BJ015 table,int id)
 		{
