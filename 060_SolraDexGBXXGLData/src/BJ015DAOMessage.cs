@@ -3,6 +3,7 @@ using System.Collections;
 using NHibernate;
 using NHibernate.Engine;
 using System.Data;
+using System.Text.RegularExpressions;
 namespace SolraDex.GBXXGL.Data 
 {
 	public class BJ015DAOMessage  
@@ -12,6 +13,26 @@ namespace SolraDex.GBXXGL.Data
 		public BJ015DAOMessage()
 		{
 			factory =  DataSource.GetSessionFactory();
+		}
+
+		private static string QuoteIdList(string idArray)
+		{
+			string[] parts = (idArray ?? "").Split(',');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				string p = parts[i].Trim();
+				if (p.Length >= 2 && p.StartsWith("'") && p.EndsWith("'"))
+					p = p.Substring(1, p.Length - 2);
+				parts[i] = "'" + SqlLiteral.Escape(p) + "'";
+			}
+			return string.Join(",", parts);
+		}
+
+		private static string CheckOrderBy(string orderby)
+		{
+			if (orderby != null && !Regex.IsMatch(orderby, @"^[\w\s,\.\[\]]*$"))
+				throw new ArgumentException("orderby");
+			return orderby;
 		}
 
 		public IList GetBJ015()
@@ -37,7 +58,7 @@ namespace SolraDex.GBXXGL.Data
 
         public IList GetGBLB(string idArray)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT DmCpt  FROM BJ015 where Dmcod in (" + idArray + ")");
+            DataTable dt = DataSource.ExecuteQuery("SELECT DmCpt  FROM BJ015 where Dmcod in (" + QuoteIdList(idArray) + ")");
             int total = dt.Rows.Count;
 
             IList IRecords = new ArrayList(total);
@@ -71,7 +92,7 @@ namespace SolraDex.GBXXGL.Data
 		//
         public IList GetPageBJ015Sort(int pageno, int pagesize, ref int total, String orderby)
         {
-            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BJ015 order by " + orderby);
+            DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BJ015 order by " + CheckOrderBy(orderby));
             total = dt.Rows.Count;
  
             IList IRecords = new ArrayList(pagesize);
@@ -161,7 +182,7 @@ namespace SolraDex.GBXXGL.Data
 				session = factory.OpenSession();
 				ts      = session.BeginTransaction();
 				
-				session.Delete("from BJ015 where Dmcod in (" + idArray + ")");		
+				session.Delete("from BJ015 where Dmcod in (" + QuoteIdList(idArray) + ")");		
 
 				ts.Commit();
 				session.Close();
@@ -180,7 +201,7 @@ namespace SolraDex.GBXXGL.Data
 			session = factory.OpenSession();
 			IList list; 
 			if((orderby??"")!="")
-				list = session.Find("from BJ015 " + orderby);
+				list = session.Find("from BJ015 " + CheckOrderBy(orderby));
 			else
 				list = session.Find("from BJ015");
 			session.Close();
