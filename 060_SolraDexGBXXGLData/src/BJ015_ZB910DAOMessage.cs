@@ -3,6 +3,7 @@ using System.Collections;
 using NHibernate;
 using NHibernate.Engine;
 using System.Data;
+using System.Text.RegularExpressions;
 namespace SolraDex.GBXXGL.Data 
 {
 	public class BJ015_ZB910DAOMessage  
@@ -55,6 +56,8 @@ namespace SolraDex.GBXXGL.Data
         //
         public IList GetPageBJ015_ZB910Sort(int pageno, int pagesize, ref int total, String orderby)
         {
+            if (orderby == null || !Regex.IsMatch(orderby, @"^\s*[\w.\[\]]+(\s+(asc|desc))?\s*(,\s*[\w.\[\]]+(\s+(asc|desc))?\s*)*$", RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
             DataTable dt = DataSource.ExecuteQuery("SELECT * FROM BJ015_ZB910 order by " + orderby);
             total = dt.Rows.Count;
 
