@@ -65,11 +65,11 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                     SubPath = "Message" + i + ".xml";
                     if (ht["Message"].ToString().ToUpper() == "WW")
                     {
-                        strSQL = "select * from (select row_number() over(order by msgorder) as a,s.* from z_sendqueue s inner join Message_Index_R  r on  r.[index]='" + ht["MessageSendIndex"].ToString().Replace("'", "''") + "' and r.msgid = s.msgid) d where d.a between " + (i*500+1) + "  and " + (i+1) * 500 + " and (d.systemid = 1011 or d.systemid = 1 or d.systemid = 2 or d.systemid =3 or d.systemid = 5010)";
+                        strSQL = "select * from (select row_number() over(order by msgorder) as a,s.* from z_sendqueue s inner join Message_Index_R  r on  r.[index]='" + ht["MessageSendIndex"].ToString().Replace("'", "''") + "' and r.msgid = s.msgid where (s.systemid = 1011 or s.systemid = 2 or s.systemid =3 or s.systemid = 5010)) d where d.a between " + (i*500+1) + "  and " + (i+1) * 500;
                     }
                     else
                     {
-                        strSQL = "select * from (select row_number() over(order by msgorder) as a,s.* from Z_ReceiveQueue s inner join Message_Index_R  r on  r.[index]='" + ht["MessageSendIndex"].ToString().Replace("'", "''") + "' and r.msgid = s.msgid) d where d.a between " + (i * 500 + 1) + "  and " + (i + 1) * 500 + " and (d.systemid = 1011 or d.systemid = 1 or d.systemid = 2 or d.systemid =3 or d.systemid = 5010) ";
+                        strSQL = "select * from (select row_number() over(order by msgorder) as a,s.* from Z_ReceiveQueue s inner join Message_Index_R  r on  r.[index]='" + ht["MessageSendIndex"].ToString().Replace("'", "''") + "' and r.msgid = s.msgid where (s.systemid = 1011 or s.systemid = 2 or s.systemid =3 or s.systemid = 5010)) d where d.a between " + (i * 500 + 1) + "  and " + (i + 1) * 500 + " ";
                     }
                     dt = DataSource.ExecuteQuery(strSQL);
                     FullPath = FullPath == "" ? "Message0.xml" : FullPath + "," + SubPath;
