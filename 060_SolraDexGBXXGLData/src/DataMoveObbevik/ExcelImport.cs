@@ -66,8 +66,8 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
 
                     for (int i = 0; i < dt.Columns.Count; i++)
                     {
-                        sql = sql + "[" + dt.Columns[i].ColumnName + "] [nvarchar](256) ";
-                        strArgument1 = strArgument1 + "[" + dt.Columns[i].ColumnName + "]";
+                        sql = sql + "[" + dt.Columns[i].ColumnName.Replace("]", "]]") + "] [nvarchar](256) ";
+                        strArgument1 = strArgument1 + "[" + dt.Columns[i].ColumnName.Replace("]", "]]") + "]";
                         if (i < dt.Columns.Count - 1)
                         {
                             sql = sql + ",";
@@ -149,12 +149,15 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
             {
                 SqlConnection ConnDownComm = new SqlConnection(DBConstr);
                 ConnDownComm.Open();
+                bool adHocWasOn = true;
                 try
                 {
                     #region 从Excel导入数据到表
 
                     SqlCommand dcmd = new SqlCommand();
                     dcmd.Connection = ConnDownComm;
+                    dcmd.CommandText = "select convert(int, value_in_use) from sys.configurations where name = 'Ad Hoc Distributed Queries'";
+                    adHocWasOn = Convert.ToInt32(dcmd.ExecuteScalar()) == 1;
 
                     //打开高级配置
                     //打开Ad Hoc Distributed Queries
@@ -164,7 +167,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                                                       ," sp_configure 'Ad Hoc Distributed Queries', 1; "
                                                       ," RECONFIGURE "
                                                       ," if exists (select * from dbo.sysobjects where id = object_id(N'[dbo].["+ table + "]') and OBJECTPROPERTY(id, N'IsUserTable') = 1) drop table [dbo].["+ table + "]; "
-                                                      ," SELECT * into " + table + " FROM OpenDataSource ('Microsoft.Jet.OLEDB.4.0','Data Source=" + filenameurl + "; Extended properties=Excel 8.0')...[" + sheetname + "$];"};
+                                                      ," SELECT * into " + table + " FROM OpenDataSource ('Microsoft.Jet.OLEDB.4.0','Data Source=" + filenameurl.Replace("'", "''") + "; Extended properties=Excel 8.0')...[" + sheetname.Replace("]", "]]") + "$];"};
 
                     for (int i = 0; i < strSQL.Length; i++)
                     {
@@ -215,6 +218,15 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                 }
                 finally
                 {
+                    if (!adHocWasOn)
+                    {
+                        try
+                        {
+                            SqlCommand rcmd = new SqlCommand(" EXEC sp_configure 'Ad Hoc Distributed Queries', 0; RECONFIGURE ", ConnDownComm);
+                            rcmd.ExecuteNonQuery();
+                        }
+                        catch (System.Exception) { }
+                    }
 
                     ConnDownComm.Close();
                     ConnDownComm.Dispose();
