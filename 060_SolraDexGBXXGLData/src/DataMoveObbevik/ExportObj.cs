@@ -80,8 +80,8 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
         {
             if (!this.disposed)
             {
-                conn.Dispose();
-                dt.Dispose();
+                if (conn != null) conn.Dispose();
+                if (dt != null) dt.Dispose();
 
             }
             this.disposed = true;
