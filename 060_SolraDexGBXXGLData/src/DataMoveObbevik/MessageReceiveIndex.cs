@@ -249,8 +249,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
 
         /// <summary>
         /// Same processing as the parameterless overload, limited to one msgid. It returns true
-        /// when that message is not pending. On the data path a success does not set state 2; only
-        /// the node management path does.
+        /// when that message is not pending. On either path a success sets state 2.
         /// </summary>
         public static bool ReceiveMessage(Guid index) {
 
@@ -263,6 +262,7 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
                     {
                         if (DealData(MessageTab.Rows[0]["msgtext"].ToString(), "2") == true)
                         {
+                            DataSource.ExecuteNonQuery("update message_index_r set state = 2 where msgid=@msgid", CommandType.Text, new SqlParameter[] { new SqlParameter("@msgid", MessageTab.Rows[0]["msgid"].ToString()) });
                             return true;
                         }
                         else
