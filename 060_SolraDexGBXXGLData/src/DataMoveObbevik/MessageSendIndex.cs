@@ -146,9 +146,9 @@ namespace SolraDex.GBXXGL.Data.DataMoveObbevik
             }
             catch (Exception Exc)
             {
-                // The failure path commits rather than rolls back, so statements that succeeded
-                // before the error stay in the database.
-                this.objTransaction.Commit();
+                // The failure path rolls back, so statements that succeeded before the error are
+                // undone.
+                this.objTransaction.Rollback();
                 this.objConnection.Close();
                 throw new Exception("初始化索引失败,错误原因:" + Exc.Message.ToString());
             }
