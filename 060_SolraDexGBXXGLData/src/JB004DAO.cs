@@ -9,6 +9,7 @@ using NHibernate.Cfg;
 using NHibernate.Criterion;
 using NHibernate.Type;
 using SolraDex.ezWeb;
+using System.Text.RegularExpressions;
 
 
 
@@ -27,6 +28,14 @@ namespace SolraDex.GBXXGL.Data
 		public JB004DAO()
 		{
             factory = DataSource.GetSessionFactory();
+		}
+
+		private static void CheckOrderBy(string orderby, bool allowPrefix)
+		{
+			string item = @"[\w.]+(\s+(asc|desc))?";
+			string pattern = @"^\s*" + (allowPrefix ? @"(order\s+by\s+)?" : "") + item + @"(\s*,\s*" + item + @")*\s*$";
+			if (orderby == null || !Regex.IsMatch(orderby, pattern, RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
 		}
 
 		#region 查询指定对象
@@ -180,6 +189,7 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public IList GetPageJB004Sort(int pageno,int pagesize,out int total,string orderby)
 		{
+			CheckOrderBy(orderby, false);
 			string sql="SELECT * FROM JB004 order by "+orderby;
 			DataTable  table=DataSource.ExecuteQuery(sql);
 			total=table.Rows.Count;
@@ -285,7 +295,17 @@ namespace SolraDex.GBXXGL.Data
                 //开始事务
                 tran = session.BeginTransaction();
 
-                session.Delete("from JB004 where Dmcod in (" + idArray + ")");
+                string[] ids = idArray.Split(',');
+                object[] values = new object[ids.Length];
+                IType[] types = new IType[ids.Length];
+                string marks = "";
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    values[i] = ids[i].Trim().Trim('\'').Trim();
+                    types[i] = NHibernateUtil.String;
+                    marks += (i > 0 ? "," : "") + "?";
+                }
+                session.Delete("from JB004 where Dmcod in (" + marks + ")", values, types);
 
                 // Successful: commit the tran.
                 tran.Commit();
@@ -310,7 +330,10 @@ namespace SolraDex.GBXXGL.Data
 			session = factory.OpenSession();
 			IList list;
 			if((orderby ?? "") != "")
+			{
+				CheckOrderBy(orderby, true);
 				list=	session .Find("from JB004 "+orderby);
+			}
 			else list=	session .Find("from JB004");
 			session.Close();
 			return list;
