@@ -3,6 +3,7 @@ using System.Collections;
 using NHibernate;
 using NHibernate.Engine;
 using System.Data;
+using System.Text.RegularExpressions;
 namespace SolraDex.GBXXGL.Data 
 {
 	public class JB01DAO  
@@ -11,6 +12,18 @@ namespace SolraDex.GBXXGL.Data
 		private ISession session;
         private ISession session1;
         private ISession session2;
+
+        private const string OrderByItems = @"[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*";
+        private static readonly Regex SqlOrderBy = new Regex(@"^\s*" + OrderByItems + @"\s*$", RegexOptions.IgnoreCase);
+        private static readonly Regex HqlOrderBy = new Regex(@"^\s*order\s+by\s+" + OrderByItems + @"\s*$", RegexOptions.IgnoreCase);
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] ids = (idArray ?? "").Split(',');
+            for (int i = 0; i < ids.Length; i++)
+                ids[i] = "'" + SqlLiteral.Escape(ids[i].Trim().Trim('\'')) + "'";
+            return string.Join(",", ids);
+        }
 
 		public JB01DAO()
 		{
@@ -55,6 +68,8 @@ namespace SolraDex.GBXXGL.Data
 		//
         public IList GetPageJB01Sort(int pageno, int pagesize, ref int total, String orderby,string nodeid)
         {
+            if (orderby == null || !SqlOrderBy.IsMatch(orderby))
+                throw new ArgumentException("orderby");
             DataTable dt = DataSource.ExecuteQuery("SELECT * FROM JB01 where nodeid ='" + SqlLiteral.Escape(nodeid) + "' order by " + orderby);
             total = dt.Rows.Count;
  
@@ -109,7 +124,7 @@ namespace SolraDex.GBXXGL.Data
                 jb01.InpAbr = dt.Rows[0][7].ToString();
                 jb01.DmHnd = dt.Rows[0][8].ToString();
                 jb01.InpFrq = int.Parse(dt.Rows[0][9].ToString());
-                jb01.YesPrv = 1;
+                jb01.YesPrv = int.Parse(dt.Rows[0][10].ToString());
                 jb01.Attribute = int.Parse(dt.Rows[0][11].ToString());
                 if (dt.Rows[0][12].ToString() == "1")
                     jb01.IsCanUse = true;
@@ -194,7 +209,7 @@ namespace SolraDex.GBXXGL.Data
 				session = factory.OpenSession();
 				ts      = session.BeginTransaction();
 				
-				session.Delete("from JB01 where Dmcod in (" + idArray + ")");		
+				session.Delete("from JB01 where Dmcod in (" + QuoteIdList(idArray) + ")");		
 
 				ts.Commit();
 				session.Close();
@@ -213,7 +228,14 @@ namespace SolraDex.GBXXGL.Data
 			session = factory.OpenSession();
 			IList list; 
 			if((orderby??"")!="")
+			{
+				if (!HqlOrderBy.IsMatch(orderby))
+				{
+					session.Close();
+					throw new ArgumentException("orderby");
+				}
 				list = session.Find("from JB01 " + orderby);
+			}
 			else
 				list = session.Find("from JB01");
 			session.Close();
