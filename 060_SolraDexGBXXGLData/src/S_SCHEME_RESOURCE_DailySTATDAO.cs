@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using SolraDex.BAP.Util;
 using NHibernate;
 using NHibernate.SqlCommand;
@@ -22,6 +23,10 @@ namespace SolraDex.GBXXGL.Data
        
 
 		private ISessionFactory factory;
+
+		private static readonly Regex OrderListPattern = new Regex(@"^\s*[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase);
+
+		private static readonly Regex OrderClausePattern = new Regex(@"^\s*order\s+by\s+[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase);
 		
 		private ISession session;
 
@@ -68,6 +73,8 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public IList GetPageS_SCHEME_RESOURCE_DailySTATSort(int pageno,int pagesize,out int total,string orderby)
 		{
+			if(!OrderListPattern.IsMatch(orderby))
+				throw new ArgumentException("orderby");
 			string sql="SELECT * FROM S_SCHEME_RESOURCE_DailySTAT order by "+orderby;
 			DataTable  table=DataSource.ExecuteQuery(sql);
 			total=table.Rows.Count;
@@ -187,7 +194,10 @@ namespace SolraDex.GBXXGL.Data
 				//开始事务
 				tran=session.BeginTransaction();
 				
-				session.Delete("from S_SCHEME_RESOURCE_DailySTAT where DailyStatID in ("+ idArray + ")");
+				string[] ids = idArray.Split(',');
+				for(int i=0;i<ids.Length;i++)
+					ids[i] = "'" + new Guid(ids[i].Trim().Trim('\'')).ToString() + "'";
+				session.Delete("from S_SCHEME_RESOURCE_DailySTAT where DailyStatID in ("+ string.Join(",", ids) + ")");
 
 				// Successful: commit the tran.
 				tran.Commit();
@@ -209,6 +219,8 @@ namespace SolraDex.GBXXGL.Data
 
 		public IList GetS_SCHEME_RESOURCE_DailySTATSort(string orderby)
 		{
+			if((orderby ?? "") != "" && !OrderClausePattern.IsMatch(orderby))
+				throw new ArgumentException("orderby");
 			session = factory.OpenSession();
 			IList list;
 			if((orderby ?? "") != "")
