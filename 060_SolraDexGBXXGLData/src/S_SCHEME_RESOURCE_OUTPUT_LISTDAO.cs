@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 using SolraDex.BAP.Util;
 using NHibernate;
 using NHibernate.SqlCommand;
@@ -63,7 +64,7 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public IList GetPageS_SCHEME_RESOURCE_OUTPUT_LISTSort(int pageno,int pagesize,out int total,string orderby)
 		{
-			string sql="SELECT * FROM S_SCHEME_RESOURCE_OUTPUT_LIST order by "+orderby;
+			string sql="SELECT * FROM S_SCHEME_RESOURCE_OUTPUT_LIST order by "+CheckSort(orderby, "");
 			DataTable  table=DataSource.ExecuteQuery(sql);
 			total=table.Rows.Count;
 			IList result=new System.Collections.ArrayList(pagesize );
@@ -186,7 +187,7 @@ namespace SolraDex.GBXXGL.Data
 				//开始事务
 				tran=session.BeginTransaction();
 				
-				session.Delete("from S_SCHEME_RESOURCE_OUTPUT_LIST where ListID in ("+ idArray + ")");
+				session.Delete("from S_SCHEME_RESOURCE_OUTPUT_LIST where ListID in ("+ QuoteIds(idArray) + ")");
 
 				// Successful: commit the tran.
 				tran.Commit();
@@ -211,10 +212,30 @@ namespace SolraDex.GBXXGL.Data
 			session = factory.OpenSession();
 			IList list;
 			if((orderby ?? "") != "")
-				list=	session .Find("from S_SCHEME_RESOURCE_OUTPUT_LIST "+orderby);
+				list=	session .Find("from S_SCHEME_RESOURCE_OUTPUT_LIST "+CheckSort(orderby, @"order\s+by\s+"));
 			else list=	session .Find("from S_SCHEME_RESOURCE_OUTPUT_LIST");
 			session.Close();
 			return list;
+		}
+
+		private static string CheckSort(string clause, string prefix)
+		{
+			string item=@"[\w\.]+(\s+(asc|desc))?";
+			if(clause==null || !Regex.IsMatch(clause, @"^\s*"+prefix+item+@"(\s*,\s*"+item+@")*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
+			return clause;
+		}
+
+		private static string QuoteIds(string idArray)
+		{
+			string[] parts=idArray.Split(',');
+			for(int i=0;i<parts.Length;i++)
+			{
+				string s=parts[i].Trim().Trim('\'');
+				new Guid(s);
+				parts[i]="'"+s+"'";
+			}
+			return string.Join(",", parts);
 		}
 
 		#region 插入
