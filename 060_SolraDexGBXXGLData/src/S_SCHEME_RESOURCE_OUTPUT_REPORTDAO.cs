@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 using SolraDex.BAP.Util;
 using NHibernate;
 using NHibernate.SqlCommand;
@@ -27,6 +28,21 @@ namespace SolraDex.GBXXGL.Data
 		public S_SCHEME_RESOURCE_OUTPUT_REPORTDAO()
 		{
 			factory = DataSource.GetSessionFactory();
+		}
+
+		private static string CheckOrderBy(string orderby)
+		{
+			if(orderby!=null && !Regex.IsMatch(orderby,@"^[\w\s.,]*$"))
+				throw new ArgumentException("orderby");
+			return orderby;
+		}
+
+		private static string CheckIdList(string idArray)
+		{
+			string[] parts=idArray.Split(',');
+			for(int i=0;i<parts.Length;i++)
+				parts[i]="'"+new Guid(parts[i].Trim().Trim('\'')).ToString()+"'";
+			return string.Join(",",parts);
 		}
 
 		#region 查询指定对象
@@ -67,7 +83,7 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public IList GetPageS_SCHEME_RESOURCE_OUTPUT_REPORTSort(int pageno,int pagesize,out int total,string orderby)
 		{
-			string sql="SELECT * FROM S_SCHEME_RESOURCE_OUTPUT_REPORT order by "+orderby;
+			string sql="SELECT * FROM S_SCHEME_RESOURCE_OUTPUT_REPORT order by "+CheckOrderBy(orderby);
 			DataTable  table=DataSource.ExecuteQuery(sql);
 			total=table.Rows.Count;
 			IList result=new System.Collections.ArrayList(pagesize );
@@ -190,7 +206,7 @@ namespace SolraDex.GBXXGL.Data
 				//开始事务
 				tran=session.BeginTransaction();
 				
-				session.Delete("from S_SCHEME_RESOURCE_OUTPUT_REPORT where ReportID in ("+ idArray + ")");
+				session.Delete("from S_SCHEME_RESOURCE_OUTPUT_REPORT where ReportID in ("+ CheckIdList(idArray) + ")");
 
 				// Successful: commit the tran.
 				tran.Commit();
@@ -212,6 +228,7 @@ namespace SolraDex.GBXXGL.Data
 
 		public IList GetS_SCHEME_RESOURCE_OUTPUT_REPORTSort(string orderby)
 		{
+			CheckOrderBy(orderby);
 			session = factory.OpenSession();
 			IList list;
 			if((orderby ?? "") != "")
