@@ -54,10 +54,15 @@ namespace SolraDex.GBXXGL
             _cfg = _cfg.SetProperty("hibernate.connection.provider", "NHibernate.Connection.DriverConnectionProvider");
             _cfg = _cfg.SetProperty("hibernate.dialect", "NHibernate.Dialect.MySQL5Dialect");
             _cfg = _cfg.SetProperty("hibernate.connection.driver_class", "NHibernate.Driver.MySqlDataDriver");          
-            _cfg = _cfg.SetProperty("hibernate.connection.connection_string", ConfigurationSettings.AppSettings["DBConStr"]);
+            MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder();
+            csb.Server = server;
+            csb.UserID = user;
+            csb.Password = pwd;
+            csb.Database = db;
+            _cfg = _cfg.SetProperty("hibernate.connection.connection_string", csb.ConnectionString);
 
 
-            _cfg = _cfg.AddAssembly("SolraDex.BDCMS.Data");
+            _cfg = _cfg.AddAssembly("SolraDex.GBXXGL.Data");
             factory = _cfg.BuildSessionFactory();
 		}
 
