@@ -293,7 +293,8 @@ namespace SolraDex.GBXXGL.Data
             string hqlStr = " SELECT MAX(DmOrder) FROM JB02";
             object dmCodeObj = DataSource.ExecuteScalar(hqlStr);//取第一个字段个的第一个
             // Convert.ToInt32 turns a null result into 0, so an empty table gives 1. A DBNull
-            // result cannot be converted and throws.
+            // result is treated as 0 as well.
+            if (dmCodeObj + "" == "") dmCodeObj = 0;
             int dmCode = Convert.ToInt32(dmCodeObj) + 1;
             if (dmCodeObj == null)
                 return 1;
