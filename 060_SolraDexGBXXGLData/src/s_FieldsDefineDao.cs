@@ -246,7 +246,7 @@ namespace SolraDex.GBXXGL.Data
             }
             if (isM == "true")
             {
-                sql = "select " + tableid + ".recordid as recordid,a01.a00 as a00, a01.a0101 as name," + sqlStr + " from A01 left join A01_Function on A01.A00=A01_Function.A00 " + tableJoinSql + joinSql + " where  " + extendStr + "Order by  a01_function.a01_order" + orderStr;
+                sql = "select " + tableid + ".recordid as recordid,a01.a00 as a00, a01.a0101 as name," + sqlStr + " from A01 left join A01_Function on A01.A00=A01_Function.A00 " + tableJoinSql + joinSql + " where  " + (extendStr != "" ? extendStr : "a01.a00  in (" + sql_personId + " ) ") + "Order by  a01_function.a01_order" + orderStr;
 
             }
             else
@@ -674,7 +674,7 @@ namespace SolraDex.GBXXGL.Data
                             string delSql = "delete from  a01_jb03_r  where a00 = '" + SqlText(gp_personId[i]) + "' and nodeid = '" + SqlText(nodeId) + "'";
                             DataSource.ExecuteNonQuery(delSql);
                         }
-                        string[] arrchanger = gp_changeValue[i].Split(','); ;
+                        string[] arrchanger = gp_changeValue[i] == "null" ? new string[0] : gp_changeValue[i].Split(','); ;
                         for (int j = 0; j < arrchanger.Length; j++)
                         {
                             string dmcod = arrchanger[j];
@@ -691,7 +691,7 @@ namespace SolraDex.GBXXGL.Data
                     }
                     catch
                     {
-                        continue;
+                        throw;
                     }
                     SynPerson(tableId, gp_personId[i], ref gh_ninitAdd);//调用同步表的程序
                 }
