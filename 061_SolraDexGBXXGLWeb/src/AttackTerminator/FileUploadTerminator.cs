@@ -28,7 +28,7 @@ namespace SolraDex.GBXXGL.Web.AttackTerminator
         for (int index = 0; index < files.Count; ++index)
         {
           extension = System.IO.Path.GetExtension(files[index].FileName);
-          if (LegalExts.ToLower().IndexOf(extension.ToLower()) < 0)
+          if (extension.Length == 0 || ("|" + LegalExts.ToLower() + "|").IndexOf("|" + extension.ToLower() + "|") < 0)
           {
             flag = false;
             break;
@@ -51,7 +51,7 @@ namespace SolraDex.GBXXGL.Web.AttackTerminator
       foreach (string file in System.IO.Directory.GetFiles(path))
       {
         extension = System.IO.Path.GetExtension(file);
-        if (LegalExts.ToLower().IndexOf(extension.ToLower()) < 0)
+        if (extension.Length == 0 || ("|" + LegalExts.ToLower() + "|").IndexOf("|" + extension.ToLower() + "|") < 0)
         {
           flag1 = false;
           break;
