@@ -240,8 +240,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             IList resultUserconfig = null;
             Bap_UserconfigDAOMessage userConfigDAO = new Bap_UserconfigDAOMessage();
             resultUserconfig = userConfigDAO.GetBap_UserconfigValueDmcod(gbjbValues);
-            // Throws when the user has no config rows, since index 0 is read without a check.
-            DataRow rowUserConfig = resultUserconfig[0] as DataRow;
+            // Null when the user has no config rows yet.
+            DataRow rowUserConfig = resultUserconfig != null && resultUserconfig.Count > 0 ? resultUserconfig[0] as DataRow : null;
             BJ015DAOMessage ByDAOMessage = new BJ015DAOMessage();
             IList ByID = null;
             ByID = ByDAOMessage.GetBJ015Table();
