@@ -116,6 +116,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 A01_JB03_RDAO jb03Dao = new A01_JB03_RDAO();
                 JB03 jb03;
                 string temp1 = "";
+                List<string> deletedCodes = new List<string>();
                 string nodeId = UserRight.GetNodeId();
                 // A comma in the id means several were ticked, so the posted form value is split
                 // into separate codes.
@@ -139,6 +140,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                             if (jb03.Attribute != 0)
                             {
                                 dao.Delete(boxvalue[i], nodeId);
+                                deletedCodes.Add(boxvalue[i]);
                             }
                             else
                                 form.Ctx.Put("temp", '2');
@@ -158,6 +160,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         if (jb03.Attribute != 0)
                         {
                             dao.Delete(bap_sys_id, nodeId);
+                            deletedCodes.Add(bap_sys_id);
                         }
                         else
                             form.Ctx.Put("temp", '2');
@@ -165,13 +168,16 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 try
                 {
-                    // The whole comma list is sent as a single code, and it is sent even when
+                    // Only the deleted codes are sent, as one comma list, and nothing is sent when
                     // nothing was deleted.
-                    string[] codes = { bap_sys_id.Replace("'", "") };
+                    if (deletedCodes.Count > 0)
+                    {
+                    string[] codes = { string.Join(",", deletedCodes.ToArray()).Replace("'", "") };
                     string grp = "JB03";
                     SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes[] handleType = { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.HandleType_Delete
                 };
                     ObbevikCommon.DoObbevik(codes, grp, null, handleType, "删除干部身份:" + grp);
+                    }
                 }
                 catch (Exception ex)
                 {
