@@ -104,19 +104,21 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string strJB01DmCpt = "select Dmcpt from JB01 where dmcod='{0}' and nodeid='{1}'";
                 string strJB02DmCpt = "select Dmcpt from JB02 where dmcod='{0}' and nodeid='{1}'";
 
-                form.Ctx.Put("JB01DmCpt", DataSource.ExecuteScalar(string.Format(strJB01DmCpt, b01Virtual.JB01Dmcod, strNodeID)));
-                form.Ctx.Put("JB02DmCpt", DataSource.ExecuteScalar(string.Format(strJB02DmCpt, b01Virtual.JB02Dmcod, strNodeID)));
+                string sqlJB01Dmcod = (b01Virtual.JB01Dmcod + "").Replace("'", "''");
+                string sqlJB02Dmcod = (b01Virtual.JB02Dmcod + "").Replace("'", "''");
+                form.Ctx.Put("JB01DmCpt", DataSource.ExecuteScalar(string.Format(strJB01DmCpt, sqlJB01Dmcod, strNodeID)));
+                form.Ctx.Put("JB02DmCpt", DataSource.ExecuteScalar(string.Format(strJB02DmCpt, sqlJB02Dmcod, strNodeID)));
                 form.Ctx.Put("object", b01Virtual);
                 form.Ctx.Put("BV_B00Dt", b01Virtual_B00DAO.GetB01Virtual_B00Table(b01Virtual.B00V.ToString()));
-                form.Ctx.Put("DtB01", DataSource.ExecuteQuery(string.Format(strSql, b01Virtual.JB01Dmcod, b01Virtual.JB02Dmcod, strNodeID)));
+                form.Ctx.Put("DtB01", DataSource.ExecuteQuery(string.Format(strSql, sqlJB01Dmcod, sqlJB02Dmcod, strNodeID)));
                 return mapping.FindForward("first");
             }
             else
             {
-                string JB01Dmcod = request["JB01Dmcod"].ToString() ?? "";
-                string JB02Dmcod = request["JB02Dmcod"].ToString() ?? "";
-                string B00 = request["B00"].ToString() ?? "";
-                string Name = request["Name"].ToString() ?? "";
+                string JB01Dmcod = request["JB01Dmcod"] ?? "";
+                string JB02Dmcod = request["JB02Dmcod"] ?? "";
+                string B00 = request["B00"] ?? "";
+                string Name = request["Name"] ?? "";
                 string sqlB00V = B00V.Replace("'", "''");
                 JB01Dmcod = JB01Dmcod.Replace("'", "''");
                 JB02Dmcod = JB02Dmcod.Replace("'", "''");
@@ -160,6 +162,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 catch (Exception)
                 {
+                    form.Ctx.Put("info", "更新虚单位失败!");
+                    return mapping.FindForward("success");
                 }
                 form.Ctx.Put("info", "更新虚单位成功!");
 
