@@ -77,7 +77,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     DataSource.ExecuteNonQuery(SqlAddStr);
                 }
-                catch (Exception ex) { }
+                catch (Exception ex)
+                {
+                    form.Ctx.Put("info", "虚单位人员设置失败!");
+                    return mapping.FindForward("info");
+                }
 
                 form.Ctx.Put("info", "虚单位人员设置成功!");
 
