@@ -72,7 +72,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         DataSource.ExecuteNonQuery(SqlAddStr);
                     }
-                    catch (Exception ex) { }
+                    catch (Exception ex)
+                    {
+                        DataSource.ExecuteSql("delete from B01Virtual where B00V=@B00V", new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@B00V", B00_V.ToString()) });
+                        form.Ctx.Put("info", "添加虚单位失败!");
+                        return mapping.FindForward("success");
+                    }
 
                     form.Ctx.Put("info", "添加虚单位成功!");
                     return mapping.FindForward("success");
