@@ -94,6 +94,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     fieldCodes[i].ToString() == "A00" &&
                     (request.Form[fieldCodes[i]] ?? "") == ""
                     )) continue;
+                if (request.Form[fieldCodes[i] + "_hidden"] == null && request.Form[fieldCodes[i]] == null) continue;
                 ht.Add(fieldCodes[i], request.Form[fieldCodes[i] + "_hidden"] == null ? request.Form[fieldCodes[i]] : request.Form[fieldCodes[i] + "_hidden"]);
             }
 
