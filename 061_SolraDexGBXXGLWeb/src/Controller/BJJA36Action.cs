@@ -220,7 +220,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DT = DataSource.ExecuteQuery(strSQL);                   //一次只导入一个家庭成员
                     if (DT.Rows.Count > 0)
                     {//判断是否已经存在该记录，不存在就添加
-                        strSQL = "if not exists (select * from A36 where A00='" + SqlEscape(strA00) + "' and A3601='" + SqlEscape(DT.Rows[0]["A3601"].ToString()) + "' and A3607='" + SqlEscape(DT.Rows[0]["A3607"].ToString()) + "' and A3611='" + SqlEscape(DT.Rows[0]["A3611"].ToString()) + "') insert into A36 values (" + strID + ",'" + SqlEscape(strA00) + "','" + SqlEscape(DT.Rows[0]["A3699"].ToString()) + "','"
+                        strSQL = "if not exists (select * from A36 where A00='" + SqlEscape(strA00) + "' and A3601='" + SqlEscape(DT.Rows[0]["A3601"].ToString()) + "' and convert(varchar(10),A3607,120)='" + SqlEscape(DT.Rows[0]["A3607F"].ToString()) + "' and isnull(A3611,'')='" + SqlEscape(DT.Rows[0]["A3611"].ToString()) + "') insert into A36 values (" + strID + ",'" + SqlEscape(strA00) + "','" + SqlEscape(DT.Rows[0]["A3699"].ToString()) + "','"
                                                                                                     + SqlEscape(DT.Rows[0]["A3601"].ToString()) + "','"
                                                                                                     + SqlEscape(DT.Rows[0]["BJXA3604C"].ToString()) + "',"
                                                                                                     + "null"
