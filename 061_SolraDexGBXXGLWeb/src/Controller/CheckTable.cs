@@ -108,6 +108,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         foreach(string YearsAndPersons in YearsAndPersonsArrA15)//遍历年份任职信息组
                         {
+                            if(YearsAndPersons.IndexOf(':') < 0) continue;
                             string Year=YearsAndPersons.Replace("'", "''").Split(new char[]{':'})[0];
                             string[] persons=YearsAndPersons.Replace("'", "''").Split(new char[]{':'})[1].Split(new char[]{','});
                             string Personsin=string.Join("','",persons);
