@@ -253,11 +253,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                 sb.Append("name:'");
 
                 sb.Append("<a href=javascript:showWindow(\"");
-                sb.Append(dt.Rows[i]["RID"].ToString());
+                sb.Append(EncodeLinkArg(dt.Rows[i]["RID"].ToString()));
                 sb.Append("\",\"");
-                sb.Append(dt.Rows[i]["a00"].ToString());
+                sb.Append(EncodeLinkArg(dt.Rows[i]["a00"].ToString()));
                 sb.Append("\",\"");
-                sb.Append(dt.Rows[i]["a0101"].ToString());
+                sb.Append(EncodeLinkArg(dt.Rows[i]["a0101"].ToString()));
                 sb.Append("\",\"");
                 if (!string.IsNullOrEmpty(dt.Rows[i]["Error"].ToString()) && dt.Rows[i]["isbzry"].ToString() == "1")
                 {
@@ -268,24 +268,24 @@ namespace SolraDex.GBXXGL.Web.Controller
                     sb.Append("editperson");
                 }
                 sb.Append("\")>");
-                sb.Append(dt.Rows[i]["a0101"].ToString());
+                sb.Append(EncodeJsonText(dt.Rows[i]["a0101"].ToString()));
                 sb.Append("</a>");
 
                 sb.Append("',");
 
                 sb.Append("departmentalism:'");
-                sb.Append(dt.Rows[i]["dmcpt"].ToString());
+                sb.Append(EncodeJsonText(dt.Rows[i]["dmcpt"].ToString()));
                 sb.Append("',");
 
                 sb.Append("bussiness:'");
-                sb.Append(dt.Rows[i]["A02_A0215_All_MingCe"].ToString());
+                sb.Append(EncodeJsonText(dt.Rows[i]["A02_A0215_All_MingCe"].ToString()));
                 sb.Append("',");
 
                 sb.Append("errorInfo:'");
 
                 if (!string.IsNullOrEmpty(dt.Rows[i]["Error"].ToString()))
                 {
-                    sb.Append(dt.Rows[i]["Error"].ToString());
+                    sb.Append(EncodeJsonText(dt.Rows[i]["Error"].ToString()));
                 }
                 else
                 {
@@ -296,20 +296,20 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                     if (!string.IsNullOrEmpty(dt.Rows[i]["A01Error"].ToString()))
                     {
-                        sb.Append(dt.Rows[i]["A01Error"].ToString());
+                        sb.Append(EncodeJsonText(dt.Rows[i]["A01Error"].ToString()));
                         sb.Append("<br />");
                     }
 
                     if (!string.IsNullOrEmpty(dt.Rows[i]["A05Error"].ToString()))
                     {
-                        sb.Append(dt.Rows[i]["A05Error"].ToString());
+                        sb.Append(EncodeJsonText(dt.Rows[i]["A05Error"].ToString()));
                         sb.Append("<br />");
                     }
 
                     if (!string.IsNullOrEmpty(dt.Rows[i]["A02Error"].ToString()))
                     {
                         sb.Append("职务信息:<br />");
-                        sb.Append(dt.Rows[i]["A02Error"].ToString());
+                        sb.Append(EncodeJsonText(dt.Rows[i]["A02Error"].ToString()));
                     }
                 }
 
@@ -334,7 +334,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql = string.Empty;
 
             StringBuilder sb2 = new StringBuilder("select ");
-            StringBuilder sb3 = new StringBuilder("  distinct RID as 信息编号,a01_order as 人员排序编号,Bap_Compare_Info.a00 as 人员编号,a0101 as 姓名,jb01.dmcpt as 处室,a01_function.A02_A0215_All_MingCe as 单位及职务,(case ISNULL(Bap_Compare_Info.A05Error,'') when  '' then ( Bap_Compare_Info.Error) ELSE ('基本信息：'+Bap_Compare_Info.A01Error+Bap_Compare_Info.A05Error)  end)+(case ISNULL(Bap_Compare_Info.A02Error,'') when  '' then ( Bap_Compare_Info.Error) ELSE ('职级信息：'+Bap_Compare_Info.A02Error)  end) as 审核结果  ");
+            StringBuilder sb3 = new StringBuilder("  distinct RID as 信息编号,a01_order as 人员排序编号,Bap_Compare_Info.a00 as 人员编号,a0101 as 姓名,jb01.dmcpt as 处室,a01_function.A02_A0215_All_MingCe as 单位及职务,(case when ISNULL(Bap_Compare_Info.Error,'')<>'' then Bap_Compare_Info.Error ELSE (case when ISNULL(Bap_Compare_Info.A01Error,'')+ISNULL(Bap_Compare_Info.A05Error,'')='' then '' ELSE ('基本信息：'+ISNULL(Bap_Compare_Info.A01Error,'')+ISNULL(Bap_Compare_Info.A05Error,''))  end)+(case ISNULL(Bap_Compare_Info.A02Error,'') when  '' then '' ELSE ('职级信息：'+Bap_Compare_Info.A02Error)  end) end) as 审核结果  ");
 
             StringBuilder sb4 = new StringBuilder(" from Bap_Compare_Info left join a01_function  on a01_function.a00=Bap_Compare_Info.a00 inner join jb01 on jb01.dmcod=Bap_Compare_Info.jb01cod inner join Bap_Compare_Batch on Bap_Compare_Batch.BatchId=Bap_Compare_Info.BatchId ");
 
@@ -481,6 +481,26 @@ namespace SolraDex.GBXXGL.Web.Controller
         private static string EscapeSqlValue(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 编码显示文本
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static string EncodeJsonText(string value)
+        {
+            return HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(value));
+        }
+
+        /// <summary>
+        /// 编码链接参数
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static string EncodeLinkArg(string value)
+        {
+            return HttpUtility.JavaScriptStringEncode(HttpUtility.JavaScriptStringEncode(value).Replace(" ", "\\u0020"));
         }
     }
 }
