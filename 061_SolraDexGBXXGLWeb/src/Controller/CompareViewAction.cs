@@ -43,11 +43,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                         HttpContext.Current.Session["state"] = request["state"].ToString();//状态（表示处理状态）
                     }
                 }
-                GetCompareInfo(form, System.Web.HttpContext.Current.Session["batch"].ToString(), System.Web.HttpContext.Current.Session["departmentalism"].ToString(), System.Web.HttpContext.Current.Session["state"].ToString(), limit, start);
+                GetCompareInfo(form, Convert.ToString(System.Web.HttpContext.Current.Session["batch"]), Convert.ToString(System.Web.HttpContext.Current.Session["departmentalism"]), Convert.ToString(System.Web.HttpContext.Current.Session["state"]), limit, start);
             }
             else if (type == "getCompareInfoSQL")
             {
-                if (!string.IsNullOrEmpty(HttpContext.Current.Session["batch"].ToString()) && !string.IsNullOrEmpty(HttpContext.Current.Session["departmentalism"].ToString()) && !string.IsNullOrEmpty(HttpContext.Current.Session["state"].ToString()))
+                if (!string.IsNullOrEmpty(Convert.ToString(HttpContext.Current.Session["batch"])) && !string.IsNullOrEmpty(Convert.ToString(HttpContext.Current.Session["departmentalism"])) && !string.IsNullOrEmpty(Convert.ToString(HttpContext.Current.Session["state"])))
                 {
                     GetCompareInfoSQL(form, System.Web.HttpContext.Current.Session["batch"].ToString(), System.Web.HttpContext.Current.Session["departmentalism"].ToString(), System.Web.HttpContext.Current.Session["state"].ToString());
                 }
