@@ -85,7 +85,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 //func(记录中没有人名相同时，纳入该人员的调整人员，当有人名相同时，判断替换现任还拟免)
                 dwbiandong.DanWeiName = row[7].ToString();//单位名称
                 dwbiandong.RenMianType = Convert.ToInt32(row[8].ToString());//人免类型 0 现任，1 拟免
-                dwbiandong.BatchID = row[0].ToString();//单位的批次 
+                dwbiandong.BatchID = row[9].ToString();//单位的批次 
                 if (personArr.Count == 0)
                     personArr.Add(dwbiandong);
                 else
