@@ -100,7 +100,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 FunctionTableRelationSend sendMsgA01 = new FunctionTableRelationSend(new string[] { a01_pk.Replace("'", "") }, "A01", null, new EnumCommon.HandleTypes[] { EnumCommon.HandleTypes.add }, 2000, senderId, null, "党员共享人员到干部向党管发送消息", false);
 
                 //添加人员调整
-                string sqll = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join s_infsetdefine c on c.tblcod = a.tblcod where  b.systemid = '1011' and c.grpcod = 'A' or c.grpcod = 'E' order by a.tblcod";
+                string sqll = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join s_infsetdefine c on c.tblcod = a.tblcod where  b.systemid = '1011' and (c.grpcod = 'A' or c.grpcod = 'E') order by a.tblcod";
                 string GB = "";
                 DataTable dtGB = DataSource.ExecuteQuery(sqll);
                 if (dtGB.Rows.Count > 0)
