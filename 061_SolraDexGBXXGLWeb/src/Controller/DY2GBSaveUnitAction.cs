@@ -93,7 +93,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     if (GBSplit[i].ToString() == "zb02_hiber")//zb02_hiber表的数据是 先处理的一级单位 然后是二级单位
                     {
                         string bbb = "";
-                        string sqlZb02_hiber = "select distinct (cast(zb02_hiber.dmcod as varchar(36))+'='+cast(zb02_hiber.dmparentcod as varchar(36))) as tempb00,dbo.[GetUnitLev](zb02_hiber.dmcod) as unitlev,dmparentlev   from zb02_hiber where dmcod in('" + b01_pk + "') and (dmparentlev='0' or dmparentlev='1') order by dmparentlev,unitlev";
+                        string sqlZb02_hiber = "select distinct (cast(zb02_hiber.dmcod as varchar(36))+'='+cast(zb02_hiber.dmparentcod as varchar(36))) as tempb00,dbo.[GetUnitLev](zb02_hiber.dmcod) as unitlev,dmparentlev   from zb02_hiber where dmcod in('" + b01_pk.Replace(",", "','") + "') and (dmparentlev='0' or dmparentlev='1') order by dmparentlev,unitlev";
                         DataTable dtZb02_hiber = DataSource.ExecuteQuery(sqlZb02_hiber);
                         if (dtZb02_hiber.Rows.Count > 0)
                         {
