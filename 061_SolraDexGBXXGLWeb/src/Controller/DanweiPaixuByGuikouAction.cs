@@ -121,7 +121,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                  "(select  b.dmcpt as guikou\r\n" +
                  "\t                        ,b00,b0101,isnull(" + strOrderField + ",'999') as inpfrq \r\n" +
                  "                        from b01 a  \r\n" +
-                 "\t                        left JOIN JB02 b ON a." + strGKField + "=b.Dmcod \r\n" +
+                 "\t                        left JOIN " + (strGKField == "BJXB0121" ? "JB04" : "JB05") + " b ON a." + strGKField + "=b.Dmcod \r\n" +
                  "\t                        left join zb02_hiber h on h.dmcod=a.b00 \r\n" +
                  "                        where " + strGKField + " ='" + strGuikouCod + "' and (dmparentlev=0 or dmparentlev=1) \r\n" +
                  "\t                        and dmparentcod not in (select b00 from b01 where " + strGKField + " ='" + strGuikouCod + "') ) t order by inpfrq";
@@ -223,7 +223,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql1 = GetStrGuiKou1DWChildren(guikou);
             string str = "";
 
-            str = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.BJXB0114 as guikou,zb02.dmlevcod,zb02.InpAbr,b01.bjxb0133 as Inpfrq,\r\n" +
+            str = "select distinct B01.B00 as dmcod ,zb02.dmAbr1 as dmcpt,zb02.dmcpt as titlevalue,b01.BJXB0114 as guikou,zb02.dmlevcod,zb02.InpAbr,b01.BJXB0116 as Inpfrq,\r\n" +
                 "                    (case isnull(ct.subdwcount,0) when 0 then 0 else 1 end) as haschild,\r\n" +
                 "                    (case when b01.BJXB0162=1 then 1 else 0 end) as XvDanWei,\r\n" +
                 "                    (case when b01.BJXB0104='3' then  1  when b01.BJXB0104='2' then  1 else 0 end) as ErJiDanWei,\r\n" +
