@@ -27,7 +27,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 DataSource.ExecuteNonQuery(string.Format(sql, B00V));
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { return mapping.FindForward("error"); }
 
             form.Ctx.Put("info", "删除虚单位成功!");
 
