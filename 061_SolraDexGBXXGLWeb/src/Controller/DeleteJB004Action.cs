@@ -53,7 +53,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
             }
             else
-                DAO.Delete(ids);
+            {
+                JB004 JB004 = DAO.GetJB004(ids);
+                if (JB004.Attribute != 0)
+                    DAO.Delete(ids);
+            }
             //------------------------------------------
             return mapping.FindForward("success");
 		}
