@@ -74,7 +74,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
             
             }
-            form.Ctx.Put("temp",llMg );
+            if (llMg != "1" && (jb == null || jb.Attribute != 0))
+                form.Ctx.Put("temp",llMg );
             
             try
             {
