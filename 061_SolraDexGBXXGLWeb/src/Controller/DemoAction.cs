@@ -100,6 +100,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         string old = dt.Rows[ii]["OP_OLD"].ToString().Replace("女*", "女,");
                         string news = dt.Rows[ii]["OP_NEW"].ToString().Replace("女*", "女,");
+                        if (old.Length == 0 || news.Length == 0)
+                            continue;
                         string oldtemp = old.Substring(1, old.Length - 1);
                         string tempnews = news.Substring(1, news.Length - 1);
                         string[] oldstr = oldtemp.Split(';');
@@ -108,7 +110,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         string newvalue = "";
 
 
-                        for (int k = 0; k < oldstr.Length; k++)
+                        for (int k = 0; k < oldstr.Length && k < newstr.Length; k++)
                         {
                             if (oldstr[k] == newstr[k])
                             {
@@ -479,7 +481,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                             catch (Exception ex)
                             {
                             }
-                            old_resultstr = old_resultstr + keyname + "：" + valueResult + "<BR/>";
+                            old_resultstr = old_resultstr + keyname + "：" + HttpUtility.HtmlEncode(valueResult) + "<BR/>";
                         }
 
                         foreach (LogItem li in li_New_final)
@@ -496,7 +498,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                             catch (Exception ex)
                             {
                             }
-                            news_resultstr = news_resultstr + keyname + "：" + valueResult + "<BR/>";
+                            news_resultstr = news_resultstr + keyname + "：" + HttpUtility.HtmlEncode(valueResult) + "<BR/>";
                         }
 
                         //self::BJXA0106特殊处理
