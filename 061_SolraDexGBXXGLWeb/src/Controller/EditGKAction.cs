@@ -152,7 +152,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 else
                 {
 
-                    response.Write("已存在归口ID为\"" + Dmcod + "\"的归口");
+                    response.Write("已存在归口ID为\"" + HttpUtility.HtmlEncode(Dmcod) + "\"的归口");
                     return mapping.FindForward("success");
                 }
 
@@ -283,7 +283,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             strSql = "SELECT MAX(InpFrq) + 1 AS max FROM {0}";
             strSql = string.Format(strSql, QuoteName(tbl));
             dt = DataSource.ExecuteQuery(strSql);
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && dt.Rows[0][0] != DBNull.Value)
             {
                 result = dt.Rows[0][0].ToString();
             }
