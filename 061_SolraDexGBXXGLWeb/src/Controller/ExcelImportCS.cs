@@ -46,6 +46,13 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     //上传文件的扩展名，服务器物理路径
                     fileEx = Path.GetExtension(file.FileName);
+                    string fileExLower = fileEx.ToLower();
+                    if (!(fileExLower.Equals(".zip") || fileExLower.Equals(".xls") || fileExLower.Equals(".xlsx")))
+                    {
+                        continue;
+                    }
+                    xlsFilePaths.Clear();
+                    jpgAndpngFilePaths.Clear();
                     string uid = Guid.NewGuid().ToString();
                     filePath = string.Format("\\{0}\\{1}{2}", path, uid, fileEx);
                     string physicalPath = serverPath + filePath;
@@ -130,6 +137,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                         {
                             string[] jpgPic = path_t.Split('\\');
                             string[] pic = jpgPic[jpgPic.Length - 1].Split('-');
+                            if (pic.Length < 2)
+                            {
+                                continue;
+                            }
                             string guimin = pic[0];
                             string[] jp = pic[1].Split('.');
                             string id = jp[0];
