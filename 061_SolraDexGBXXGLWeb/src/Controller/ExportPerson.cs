@@ -32,6 +32,13 @@ namespace SolraDex.GBXXGL.Web.Controller
         {
             //方法参数设置   
             string A01_ids = request["A01_ids"] ?? "";//要导出的ID集合
+            if (A01_ids == "")
+            {
+                //未选择人员
+                response.Write("未选择要导出的人员");
+                response.Flush();
+                return mapping.FindForward("success");
+            }
 
 
             //临时文件夹名称
