@@ -46,8 +46,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             form.Ctx.Put("LeftTreeB00", orderDwid);// class L1 跟TID 数据库中B00相对应
             form.Ctx.Put("dataList", dataList); //数据列表dataList 当前文件夹下的文件列表 以表格形式展现
             string unitInfo = GetUnitName(orderDwid, OpType);//优化为直接传id和显示名称,没有转换
-            form.Ctx.Put("UnitID", unitInfo.Split(',')[0]); //页面中建立文件夹
-            form.Ctx.Put("UnitName", unitInfo.Split(',')[1]); //页面中 uploadFile 操作
+            string[] unitParts = unitInfo.Split(',');
+            form.Ctx.Put("UnitID", unitParts[0]); //页面中建立文件夹
+            form.Ctx.Put("UnitName", unitParts.Length > 1 ? unitParts[1] : ""); //页面中 uploadFile 操作
 
             DataTable pathDT = GetFilePath(FRecordID,orderDwid, OpType);
             form.Ctx.Put("pathDT", pathDT);
