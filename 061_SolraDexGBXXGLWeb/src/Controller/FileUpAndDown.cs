@@ -60,7 +60,9 @@ namespace SolraDex.GBXXGL.Web.Controller
                     createFolder(uploadPath);
                 }
             }
-            string uploadPath2 = uploadPath + "\\" + B00;
+            string b00Folder = Path.GetFileName(B00.Replace("\\", "/"));
+            if (b00Folder == "..") b00Folder = "";
+            string uploadPath2 = uploadPath + "\\" + b00Folder;
             if (!CheckFolder(uploadPath2))
             {
                 createFolder(uploadPath2);
