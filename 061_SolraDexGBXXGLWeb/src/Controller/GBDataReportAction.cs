@@ -124,7 +124,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string strSql0 = " select distinct a.tblcod, c.grpcod from s_fieldsdefine a "
                                           + " left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID"
                                           + " left join s_infsetdefine c on c.tblcod = a.tblcod"
-                                          + " where  b.systemid = '" + safesystemid + "' and c.grpcod = 'A' or c.grpcod = 'E'  order by a.tblcod ";
+                                          + " where  b.systemid = '" + safesystemid + "' and (c.grpcod = 'A' or c.grpcod = 'E')  order by a.tblcod ";
                 DataTable dt0 = DataSource.ExecuteQuery(strSql0);
                 if (dt0.Rows.Count > 0)
                 {
@@ -395,7 +395,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         //Hiber标志只发送一二级
                         string strHiberb00s = "";
                         string strSql = "select distinct (cast(zb02_hiber.dmcod as varchar(36))+'='+cast(zb02_hiber.dmparentcod as varchar(36))) as tempb00,dbo.[GetUnitLev](zb02_hiber.dmcod) as unitlev,dmparentlev   from zb02_hiber where dmcod in('"
-                                       + strB00s.Replace("'", "''") + "') and (dmparentlev='0' or dmparentlev='1') order by dmparentlev,unitlev";
+                                       + strB00s.Replace("'", "''").Replace(",", "','") + "') and (dmparentlev='0' or dmparentlev='1') order by dmparentlev,unitlev";
                         DataTable dt = DataSource.ExecuteQuery(strSql);
                         if (dt.Rows.Count > 0)
                         {
