@@ -63,14 +63,15 @@ namespace SolraDex.GBXXGL.Web.Controller
                 + " on b01.b00=b01_node_r.b00 "
                 + " and PK='1' "
                 + " where (b01.b0104 like '%" + depart + "%' or zb02.dmhnd like '%" + depart + "%') and bjxb0199='1' ";
+            clause = UserRight.GetNodeChildren(curUserNodeID, false);
+            clause = "'" + clause.Replace(",", "','") + "'";
             if (nodeid != string.Empty)
             {
                 strSql = strSql + " and b01_node_r.NodeID='" + nodeid + "'";
+                strSql = strSql + " and b01_node_r.nodeid in (" + clause + ")";
             }
             else
             {
-                clause = UserRight.GetNodeChildren(curUserNodeID, false);
-                clause = "'" + clause.Replace(",", "','") + "'";
                 if (clause.Length > 0)
                     strSql = strSql + " and b01_node_r.nodeid in (" + clause + ")";
                 else
