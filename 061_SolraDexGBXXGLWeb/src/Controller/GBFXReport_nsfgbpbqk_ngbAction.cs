@@ -57,8 +57,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                 adoConn.Open();
                 System.Data.SqlClient.SqlCommand sqlComm = adoConn.CreateCommand();
                 sqlComm.CommandType = System.Data.CommandType.Text;
-                // This second command does not set CommandTimeout, so the SqlClient default of 30
-                // seconds applies.
+                // This second command uses the same timeout as the first.
+                sqlComm.CommandTimeout = 50000;
                 sqlComm.CommandText = sql1;
 
                 //获取记录集
