@@ -16,8 +16,8 @@ namespace SolraDex.GBXXGL.Web.Controller
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
 
-            string JB01Dmcod = request["JB01Dmcod"].ToString() ?? "";
-            string JB02Dmcod = request["JB02Dmcod"].ToString() ?? "";
+            string JB01Dmcod = (request["JB01Dmcod"] ?? "").ToString();
+            string JB02Dmcod = (request["JB02Dmcod"] ?? "").ToString();
             string strNodeID = UserRight.GetNodeId();
 
             string strSql = " select distinct B01.B00 as B00,B01.B0101 as DmCpt,B01.B0104 as DmAbr1,JB02.inpFrq,Zb02.InpFrq from b01 " +
