@@ -30,7 +30,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sqlstr = "";
             if (type == "Unit")
             {
-                sqlstr = "SELECT  b.dmcpt AS guikou ,a."+ inpfrq + ",a.b00 ,a.b0101 ,a.BJXB0123 AS inpfrq " +
+                sqlstr = "SELECT  b.dmcpt AS guikou ,a."+ inpfrq + ",a.b00 ,a.b0101 ,a." + inpfrqfield + " AS inpfrq " +
                     "FROM    b01 a " +
                     " LEFT JOIN "+ QuoteName(tbl) + " b ON a."+ inpfrq + " = b.Dmcod " +
                     "LEFT JOIN zb02_hiber h ON h.dmcod = a.b00  " +
