@@ -103,7 +103,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 SaveDate,A01.A01_order 
                                 FROM bap_personlistData_Standard a 
                                 LEFT join A01 on A01.A0157B = a.B00 
-                                WHERE a.B00 = '{0}' AND ifnull(a.mctype,'')=''  ";
+                                WHERE a.B00 IN ('{0}') AND ifnull(a.mctype,'')=''  ";
                 sql = string.Format(sql, b00 );
 
                string sql2 = @"SELECT DISTINCT cdttable.a0201b as B00,
@@ -131,11 +131,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                                     left JOIN  GB4762 GB4762_A3905 on GB4762_A3905.Dmcod = a39.A3905 
                                     left JOIN  GB4762 GB4762_A3921 on GB4762_A3921.Dmcod = a39.A3921 
 			                LEFT JOIN gb3304 a01_a0117_gb3304 ON a01.a0117 = a01_a0117_gb3304.dmcod  
-                            left join a02 on a01.A00 = A02.A00 and A02.a0201b = '{0}'
+                            left join a02 on a01.A00 = A02.A00 and A02.a0201b IN ('{0}')
                             left join ZB64 on ZB64.dmcod = A0801A
                             left join GB6864 on GB6864.dmcod = A0830A 
                             LEFT JOIN (SELECT a00,MAX(A0243) AS A0243 FROM a02 GROUP BY a00)  tzw on A01.a00=tzw.a00
-INNER join (select  distinct a01.a00 as col1,a02.a0201b as a0201b from a01  left join a02 on a02.a00 = a01.a00  where (  a02.a0201b = '{0}' ) ) cdttable  on a01.a00=cdttable.col1 
+INNER join (select  distinct a01.a00 as col1,a02.a0201b as a0201b from a01  left join a02 on a02.a00 = a01.a00  where (  a02.a0201b IN ('{0}') ) ) cdttable  on a01.a00=cdttable.col1 
                             where A01.BJXA0109 = 1 and A02.A0255='1'   ORDER BY a01.A01_Order;";
                 sql2 = string.Format(sql2, b00);
 
