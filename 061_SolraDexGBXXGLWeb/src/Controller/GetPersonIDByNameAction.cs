@@ -31,6 +31,10 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 strName = request["query"] ?? "";
                 string strLimit = request["limit"] ?? "";
+                if (strpagesize == "")
+                {
+                    strpagesize = strLimit;
+                }
                 //处理姓名中带空格的姓名
                 if (strName.IndexOf(" ") != -1)
                 {
