@@ -31,7 +31,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 outTime = request["outTime"].ToString().Replace("'", "''");
                 sql = sql + string.Format(" and datediff(day,'{0}',A1237)>0 ", outTime);
             }
-            if (request["backTime"] != null)
+            if (!string.IsNullOrEmpty(request["backTime"]))
             {
                 backTime = request["backTime"].ToString().Replace("'", "''");
                 sql = sql + string.Format(" and datediff(day,A1237,'{0}')>0 ", backTime);
