@@ -99,7 +99,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     string UnitMemo = PersonListData[b].UnitMemo;
                     string curDr = "A00='{0}' and A0101='{1}' and A0201B ='{2}' and A0107= '{3}' and A0111B='{4}' and BJJA08_BJJA0812_BJJA0830='{5}' and BJJA08_BJJA0806_BJJA0809='{6}' and A0601B='{7}' and A0144B='{8}' and A0134='{9}' and A02_A0243_A0253='{10}' and RenXianZhiJiShiJian='{11}' and UnitMemo='{12}'";
 
-                    curDr = string.Format(curDr, A00, A0101, A0201B, A0107, A0111B, BJJA08_BJJA0812_BJJA0830, BJJA08_BJJA0806_BJJA0809, A0601B, A0144B, A0134, A02_A0243_A0253, RenXianZhiJiShiJian, UnitMemo);
+                    curDr = string.Format(curDr, EscapeFilter(A00), EscapeFilter(A0101), EscapeFilter(A0201B), EscapeFilter(A0107), EscapeFilter(A0111B), EscapeFilter(BJJA08_BJJA0812_BJJA0830), EscapeFilter(BJJA08_BJJA0806_BJJA0809), EscapeFilter(A0601B), EscapeFilter(A0144B), EscapeFilter(A0134), EscapeFilter(A02_A0243_A0253), EscapeFilter(RenXianZhiJiShiJian), EscapeFilter(UnitMemo));
 
                     if (string.IsNullOrEmpty(PersonListData[b].A00))
                     {
@@ -222,7 +222,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                     string curDr = "A00='{0}' and A0101='{1}' and A0201B ='{2}' and A0107= '{3}' and A0111B='{4}' and BJJA08_BJJA0812_BJJA0830='{5}' and BJJA08_BJJA0806_BJJA0809='{6}' and A0601B='{7}' and A0144B='{8}' and A0134='{9}' and A02_A0243_A0253='{10}' and RenXianZhiJiShiJian='{11}' and UnitMemo='{12}'";
 
-                    curDr = string.Format(curDr, A00, A0101, A0201B, A0107, A0111B, BJJA08_BJJA0812_BJJA0830, BJJA08_BJJA0806_BJJA0809, A0601B, A0144B, A0134, A02_A0243_A0253, RenXianZhiJiShiJian, UnitMemo);
+                    curDr = string.Format(curDr, EscapeFilter(A00), EscapeFilter(A0101), EscapeFilter(A0201B), EscapeFilter(A0107), EscapeFilter(A0111B), EscapeFilter(BJJA08_BJJA0812_BJJA0830), EscapeFilter(BJJA08_BJJA0806_BJJA0809), EscapeFilter(A0601B), EscapeFilter(A0144B), EscapeFilter(A0134), EscapeFilter(A02_A0243_A0253), EscapeFilter(RenXianZhiJiShiJian), EscapeFilter(UnitMemo));
 
                     if (string.IsNullOrEmpty(PersonListData[b].A00))
                     {
@@ -336,6 +336,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                 unitName = dt.Rows[0]["Dmcpt"].ToString();
             }
             return unitName;
+        }
+        private static string EscapeFilter(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
     }
 
