@@ -45,7 +45,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             if (cName != "")
             {
-                cName = " and " + _fieldTitle + " like '%" + cName.Replace("'", "''") + "%'";
+                cName = (year == "" ? " where " : " and ") + _fieldTitle + " like '%" + cName.Replace("'", "''") + "%'";
             }
             querySql = "select distinct year(" + _fieldDate + ") as year," + _fieldTitle + " as name from " + tablecod + " " + year + cName + _fOrderBy;
             DataTable dt = DataSource.ExecuteQuery(querySql);
