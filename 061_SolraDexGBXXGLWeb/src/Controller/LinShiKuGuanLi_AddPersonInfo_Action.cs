@@ -26,7 +26,7 @@ namespace SolraDex.GBXXGL.Web.Controller
           SolraDex.ezWeb.Action.ActionForm form,
           SolraDex.ezWeb.Action.ActionMapping mapping)
         {
-            string flag = request["flag"].ToString();
+            string flag = request["flag"] ?? "";
             string strSystem_ID = "";
             if(request["systemID"]!=null)
             {
