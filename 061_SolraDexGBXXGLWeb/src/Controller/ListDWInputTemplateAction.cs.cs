@@ -16,7 +16,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string nodename = request["nodename"];
 
             string dwids = request["dwid"];
-            if (dwids != "" && dwids.IndexOf(",") < 0)
+            if (!string.IsNullOrEmpty(dwids) && dwids.IndexOf(",") < 0)
             {
                 //确定现在维度表选中的人物是否已经有授权的维度
                 string strSql = "SELECT * FROM B01_Infoset_Modify_R where b00 = ('" + dwids.Replace("'", "").Trim() + "') and Nodeid = '" + (nodeid ?? "").Replace("'", "''") + "'";
