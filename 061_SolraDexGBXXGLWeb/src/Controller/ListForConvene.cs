@@ -20,7 +20,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string backId = HttpContext.Current.Session["SYSTEM_ID"] + "";
             if ("" == (personId ?? ""))
             {
-                personId = "5CB7C3DA-A9A6-4AEC-A29D-00029412EAE0,9A7F6AB9-5F06-4A5F-A8BE-0010AA539B92";//测试用的人员ID
+                personId = "";//未选择人员
             }
             s_InfsetDefineDAO infDao = new s_InfsetDefineDAO();//调用子集定义DAO
             string rightStr = UserRight.GetFieldsRight();
