@@ -149,7 +149,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 	                                ('{0}', '{1}', 'paixu', 'update', 'form', 'ZB02', 
                                      '{2}', '{3}','{4}', '{5}', '{6}','SolraDex.GBXXGL.Web.Controller.MoveUpDownAction','{7}','{8}','{9}')";
 
-                strInsert = string.Format(strInsert, System.Guid.NewGuid(), System.DateTime.Now.ToString(), EscapeSql((dwid == "") ? unitsId : dwid), EscapeSql(bsUnit), EscapeSql(Unit), EscapeSql(userName), EscapeSql(user_id), EscapeSql(ipAddress), EscapeSql(nodeID), systemid);
+                strInsert = string.Format(strInsert, System.Guid.NewGuid(), System.DateTime.Now.ToString(), EscapeSql((dwid == "") ? unitsId : dwid), EscapeSql(Unit), EscapeSql(bsUnit), EscapeSql(userName), EscapeSql(user_id), EscapeSql(ipAddress), EscapeSql(nodeID), systemid);
 
                 DataSource.ExecuteNonQuery(strInsert);
             }
