@@ -40,7 +40,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strnodeidJb02Type = "";
             string locateNodeID = loginNodeid;
             FirstExpand = FirstExpand == "" ? "1" : FirstExpand;
-            if (nodeid != "" && nodeid != loginNodeid)
+            if (!string.IsNullOrEmpty(nodeid) && nodeid != loginNodeid)
             {
                 strnodeidJb02Type = GetNodeJb02Type(nodeid);
                 //根据节点定位树位置
