@@ -187,6 +187,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         DataSource.ExecuteNonQueryLst(list_sql); 
                     }
+                    else
+                    {
+                        er.Detail = "数据发送失败。";
+                    }
                     //写入日志【在日志表里加主键】
                     if (isSDataMove)
                     {
@@ -209,7 +213,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     #endregion
                     
                 }
-                er.IsOk = true;
+                er.IsOk = string.IsNullOrEmpty(er.Detail);
             }
             catch(Exception e)
             {
@@ -547,7 +551,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 else if (isInDb && dt.Rows.Count > 1)
                 {
-                    sql = @"select A01.A00 from A01 inner join (" + UserRight.GetPersonEditRight() + ") ur on ur.a00 = a01.a00 inner join (" + UserRight.GetJB01EditRight() + ") JB01_Right on JB01_Right.dmcod=A01_JB01_R.dmcod where A01.A0184='{0}' and replace(A01.A0101,' ','')='{1}' AND A01.BJXA0109='1';";
+                    sql = @"select distinct A01.A00 from A01 inner join A01_JB01_R on A01.A00 = A01_JB01_R.A00 inner join (" + UserRight.GetPersonEditRight() + ") ur on ur.a00 = a01.a00 inner join (" + UserRight.GetJB01EditRight() + ") JB01_Right on JB01_Right.dmcod=A01_JB01_R.dmcod where A01.A0184='{0}' and replace(A01.A0101,' ','')='{1}' AND A01.BJXA0109='1';";
                     DataTable dtRight = DataSource.ExecuteQuery(FormatSql(sql, idcard, name));
                     if (dtRight.Rows.Count == 0)
                     {
