@@ -44,9 +44,9 @@ namespace SolraDex.GBXXGL.Web.Controller
         /// <summary>
         /// 数据库查询语句数组
         /// </summary>
-        static string[] arrInfoset_dmcod;
-        static string[] arrInfoset_dmcpt;
-        static string[] arrInfoset_SQL;
+        string[] arrInfoset_dmcod;
+        string[] arrInfoset_dmcpt;
+        string[] arrInfoset_SQL;
 
         /// <summary>
         /// PDA静态页面下载
@@ -252,7 +252,7 @@ namespace SolraDex.GBXXGL.Web.Controller
         public string INIBaseInfo(string strInfoSet, string strGkId, string strUnitId, string strPersonId, ActionForm form)
         {
             //去掉信息集合字符串末尾的“,” 作为判断人员信息集是否非空的标准
-            if (strInfoSet.Substring(strInfoSet.Length - 1, 1) == ",")
+            if (strInfoSet.EndsWith(","))
                 strInfoSet = strInfoSet.Substring(0, strInfoSet.Length - 1);
             string sql = @"select tblcod,tabledsc from s_infsetdefine where tblcod in ('" + strInfoSet.Replace("'", "").Replace(",", "','") + "') order by tblcod";
             DataTable dtTable = DataSource.ExecuteQuery(sql);
@@ -282,7 +282,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 form.Ctx.Put("downpath", "错误：创建\\photopage\\photo目录失败！");
                 return "success";
             }
-            dtTable = DataSource.ExecuteQuery("select DmAbr1 as dmcpt ,dmcod from zb02 where zb02.dmcod in ('" + strUnitId.Substring(0,strUnitId.Length-1).Replace(",", "','") + "')");
+            dtTable = DataSource.ExecuteQuery("select DmAbr1 as dmcpt ,dmcod from zb02 where zb02.dmcod in ('" + strUnitId.Substring(0, Math.Max(0, strUnitId.Length - 1)).Replace(",", "','") + "')");
             foreach (DataRow dr in dtTable.Rows)
             {
                 if (!CreateFolder(strBackPath + @"\person\" + dr["dmcpt"]+dr["dmcod"]+@"\"))
@@ -492,7 +492,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             try
             {
-                string personIds = strPersonId.Substring(0, strPersonId.Length - 1).Replace(",", "','");
+                string personIds = strPersonId.Substring(0, Math.Max(0, strPersonId.Length - 1)).Replace(",", "','");
                 string strSql = "select dmparentcod from ZB02_Hiber left join b01_jb02_r j1 on j1.b00=ZB02_Hiber.dmcod and j1.nodeid='" + nodeId + "' left join b01_jb02_r j2 on j2.b00=ZB02_Hiber.dmparentcod and j2.nodeid='" + nodeId + "' where cast(ZB02_Hiber.dmcod as varchar(36)) in ('" + personIds.Substring(0, personIds.Length).Replace(":", "','") + "') and j1.dmcod=j2.dmcod";
                DataTable dt = DataSource.ExecuteQuery(strSql);
                string parentIds = strPersonId;
@@ -502,7 +502,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                    parentIds = parentIds + dt.Rows[DtRows]["dmparentcod"] + ",";
                }
                 #region 单位及虚拟单位查询
-               String s = parentIds.Substring(0, parentIds.Length - 1).Replace(",", "','");
+               String s = parentIds.Substring(0, Math.Max(0, parentIds.Length - 1)).Replace(",", "','");
                strSql = @"select distinct *,(case t.type when 'DW_V' then 1  else 2 end) as typeorder from (
    select distinct dbo.ZB02_Hiber.DmCod AS DmCod," +
         @"(case when isnull(bv.b00v,'00000000-0000-0000-0000-000000000000')='00000000-0000-0000-0000-000000000000' then dbo.ZB02_Hiber.DmParentCod else bv.b00v end) AS DmParentCod," +
@@ -673,6 +673,7 @@ group by B01Virtual.b00v ) B01Virtual_inpfrq
                                 unitIDs4 = unitIDs4 == "" ? strVal : unitIDs4 + "," + strVal;
                         }
                     }
+                    cint.Parameters.Clear();
                     cint.Parameters.Add(new SqlParameter("@strUnits1", unitIDs1));
                     cint.Parameters.Add(new SqlParameter("@strUnits2", unitIDs2));
                     cint.Parameters.Add(new SqlParameter("@strUnits3", unitIDs3));
@@ -705,6 +706,7 @@ group by B01Virtual.b00v ) B01Virtual_inpfrq
                     string strb0101 = dr["b0101"] + "";
                     #region 赋值实体及生成静态页面
                     DataRow[] drs09 = dt09.Select("b00 = '" + strb00 + "'");
+                    pzInfo = new PZInfo();
                     pzInfo.B0101 = strb0101;
                     pzInfo.B00 = strb00;
                     if (drs09.Length != 0)
@@ -1587,7 +1589,7 @@ group by B01Virtual.b00v ) B01Virtual_inpfrq
 
 
         }
-        static string strInfoSet_html = "";
+        string strInfoSet_html = "";
 
 
     }
