@@ -46,7 +46,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 if (strpersoninf.IndexOf(",") >= 0 || strpersoninf.IndexOf(";") >= 0)
                 {
-                    strWhere = (strWhere == "") ? " where (replace(a0101,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "') or replace(a0102,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "') " : strWhere + " and (replace(a0101,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "') or replace(a0102,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "')) ";
+                    strWhere = (strWhere == "") ? " where (replace(a0101,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "') or replace(a0102,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "')) " : strWhere + " and (replace(a0101,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "') or replace(a0102,' ','') in ('" + strpersoninf.Replace(",", "','").Replace(";", "','") + "')) ";
                 }
                 else
                 {
