@@ -1421,8 +1421,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                     DateTime a = DateTime.Now;
                     // Age uses the year and month of a0107 ('%Y%m'), which TimeRule pads to the
                     // 1st of the month.
-                    retPerson.NianLing = GetAgeStr_Output(dr["a0107"].ToString(), DateTime.Now.ToString());
-                    retPerson.ChuShengNianYue_Output = TimeRule.GetFormattedStr_Output(dr["a0107"].ToString()) + "\r\n" + GetAgeStr_Output(dr["a0107"].ToString(), a.ToString());
+                    retPerson.NianLing = GetAgeStr_Output(dr["a0107"].ToString(), TimeRule.GetFormattedTimeStr(DateTime.Now, 3));
+                    retPerson.ChuShengNianYue_Output = TimeRule.GetFormattedStr_Output(dr["a0107"].ToString()) + "\r\n" + GetAgeStr_Output(dr["a0107"].ToString(), TimeRule.GetFormattedTimeStr(a, 3));
                     retPerson.ShenFenZheng = dr["A0184"] + "";
                     retPerson.MinZu = dr["a0117"].ToString();
                     retPerson.JiGuan = dr["bjxa0111c"].ToString();
