@@ -215,7 +215,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string tbl = "";
                 string sqlselect = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join  S_FieldDefine_SysID b " +
                                    " on a.id = b.S_FieldDefineID left join s_infsetdefine c on c.tblcod = a.tblcod " +
-                                   " where  b.systemid = '1011' and c.grpcod = 'A' or c.grpcod = 'E' " +
+                                   " where  b.systemid = '1011' and (c.grpcod = 'A' or c.grpcod = 'E') " +
                                    " order by a.tblcod";
                 System.Data.DataTable dtselect = DataSource.ExecuteQuery(sqlselect);
                 if (dtselect.Rows.Count > 0)
