@@ -1199,7 +1199,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     break;
                 case "save":
                     string save_a0201b = WebCommon.GetContextValue(form, request, "a0201b");
-                    bool ss = Save_A0201B(a00, save_a0201b);
+                    bool ss = GetpersonRight(a00) == 1 && Save_A0201B(a00, save_a0201b);
                     form.Ctx.Put("info", ss);                    
                     break;
                 case "get":
