@@ -45,7 +45,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     #region 新方式
                     string[] ids = { b00Str.Replace("'", "") };
                     string tablename = "B01";
-                    string[] key = { proceduncname + " '" + rightvalue + "','" + strInputTemplatesql.Replace("'", "''") + "','" + adminnodeid + "','" + new Guid(nodeid) + "','" + b00Str.Replace("'", "''") + "'" };
+                    string[] key = { proceduncname + " '" + (rightvalue ?? "").Replace("'", "''") + "','" + strInputTemplatesql.Replace("'", "''") + "','" + adminnodeid + "','" + new Guid(nodeid) + "','" + b00Str.Replace("'", "''") + "'" };
                     DXA.Adapter.JalviRex.EnumCommon.HandleTypes[] handleTypes = { DXA.Adapter.JalviRex.EnumCommon.HandleTypes.DELETE };
                     ObbevikCommon.DoObbevik(ids, tablename, key, handleTypes, 1, "保存结点与维护模板的关系:" + tablename);
                     #endregion
