@@ -33,7 +33,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string A00Str = request["A00Str"];
             string procame = request["procname"];
             string[] a00arr = (A00Str ?? "").Split(',');
-            int n = (a00arr.Length) / 10 + 1;
+            int n = (a00arr.Length + 9) / 10;
             if ((A00Str == null) || (A00Str == ""))
             {
                 return mapping.FindForward("success");
