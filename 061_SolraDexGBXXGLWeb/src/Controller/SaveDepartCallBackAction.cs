@@ -52,7 +52,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     continue;
                 }
-                DelId = DataSource.ExecuteScalar(string.Format("select nodeid from B01_node_r where B00={0} and pk='1'", ids[i].ToString())).ToString();
+                object delObj = DataSource.ExecuteScalar(string.Format("select nodeid from B01_node_r where B00={0} and pk='1'", ids[i].ToString()));
+                DelId = delObj == null ? null : delObj.ToString();
                 if (DelId != null)
                 {
                     Outids.Append(ids[i].Replace("'", "") + "=" + DelId + ",");
