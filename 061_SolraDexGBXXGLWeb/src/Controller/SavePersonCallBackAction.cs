@@ -48,12 +48,12 @@ namespace SolraDex.GBXXGL.Web.Controller
             StringBuilder Inids = new StringBuilder();
             for (int i = 0; i < ids.Length; i++)
             {
-                if (!Regex.IsMatch(ids[i], @"^\s*'?[\w\-]+'?\s*$"))
+                if (!Regex.IsMatch(ids[i], @"^\s*('[\w\-]+'|\d+)\s*$"))
                 {
                     continue;
                 }
-                DelId = DataSource.ExecuteScalar(string.Format("select nodeid from a01_node_r where a00={0} and pk='1'", ids[i].ToString())).ToString();
-                if (DelId != null)
+                DelId = Convert.ToString(DataSource.ExecuteScalar(string.Format("select nodeid from a01_node_r where a00={0} and pk='1'", ids[i].ToString())));
+                if (!string.IsNullOrEmpty(DelId))
                 {
                     Outids.Append(ids[i].Replace("'", "") + "=" + DelId + ",");
                 }
