@@ -112,7 +112,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     for (int i = 0; i < counts; i++)
                     {
                         string strRecordID = dt_fieldCode.Rows[i]["RecordID"].ToString();
-                        string fldcpt = fldcptArr[i];
+                        string fldcpt = i < fldcptArr.Length ? fldcptArr[i] : "";
                         //添加键值对
                         ht_fldCpts.Add(strRecordID, fldcpt);
                     }
@@ -188,7 +188,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     for (int i = 0; i < counts; i++)
                     {
                         string strRecordID = dt_fieldCode.Rows[i]["RecordID"].ToString();
-                        string fldcpt = fldcptArr[i];
+                        string fldcpt = i < fldcptArr.Length ? fldcptArr[i] : "";
                         //添加键值对
                         ht_fldCpts.Add(strRecordID, fldcpt);
                     }
