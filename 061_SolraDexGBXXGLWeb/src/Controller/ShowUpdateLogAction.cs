@@ -315,7 +315,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 key = dic_FK_FC[item_new.logItemKey].ToString();
                             }
                             catch (Exception ee4) { }
-                            newValue += key + "：" + item_new.logItemValue + "<BR/>";
+                            newValue += System.Web.HttpUtility.HtmlEncode(key) + "：" + System.Web.HttpUtility.HtmlEncode(item_new.logItemValue) + "<BR/>";
                         }
 
                         foreach (LogItem item_old in OP_NEW_List2)
@@ -326,7 +326,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 key = dic_FK_FC[item_old.logItemKey].ToString();
                             }
                             catch (Exception ee4) { }
-                            oldValue += key + "：" + item_old.logItemValue + "<BR/>";
+                            oldValue += System.Web.HttpUtility.HtmlEncode(key) + "：" + System.Web.HttpUtility.HtmlEncode(item_old.logItemValue) + "<BR/>";
                         }
 
                         if (OP_NEW.IndexOf("BJXA0106=") > -1)
