@@ -262,7 +262,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         range.SetOutlineBorder(Aspose.Cells.BorderType.LeftBorder, Aspose.Cells.CellBorderType.Thin, System.Drawing.Color.Black);
                         range.SetOutlineBorder(Aspose.Cells.BorderType.RightBorder, Aspose.Cells.CellBorderType.Thin, System.Drawing.Color.Black);
                     }
-                    for (int i = addcarh; i < allrowcol; i++)
+                    for (int i = rowhead; i < allrowcol; i++)
                     {
                         ws.Cells.ImportDataRow(contentcol.Rows[i], i + nRow, nCol + addcarh);
                     }
@@ -275,7 +275,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     for (int i = 0; i < m_row; i++)
                     {
                         ws.Cells.ImportDataRow(contentcol.Rows[i], i + 3, 1);
-                        ws.Cells.ImportDataRow(colsaixs.Rows[i], i + 3, 0);
+                        if (i < colsaixs.Rows.Count) ws.Cells.ImportDataRow(colsaixs.Rows[i], i + 3, 0);
                     }
                 }
             }
