@@ -18,7 +18,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             DataTable filetable = GetFileTable(parentid, RID);
             string B00TitleAndB00ID = GetB00Name(parentid, datatype);
             form.Ctx.Put("FileTable", filetable);
-            form.Ctx.Put("B00Title", B00TitleAndB00ID.Split(',')[1]);
+            form.Ctx.Put("B00Title", B00TitleAndB00ID.Split(',').Length > 1 ? B00TitleAndB00ID.Split(',')[1] : "");
             form.Ctx.Put("B00ID", B00TitleAndB00ID.Split(',')[0]);
             return mapping.FindForward("success");
         }
