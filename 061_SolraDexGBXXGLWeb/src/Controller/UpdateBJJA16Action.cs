@@ -109,13 +109,13 @@ namespace SolraDex.GBXXGL.Web.Controller
         /// <param name="changed"></param>
         public void UpdateJianLi(string personId, string values,string dutyValue, string changed)
         {
-            MySqlConnection conn = new MySqlConnection(ReportConstant.DATASOURCE_CONNECTION);
+            SqlConnection conn = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             string sql = "";
             string msg = "";
             string strJJlyBefore = "";
             conn.Open();
-            MySqlCommand cmd = new MySqlCommand();
-            MySqlTransaction tran = conn.BeginTransaction();
+            SqlCommand cmd = new SqlCommand();
+            SqlTransaction tran = conn.BeginTransaction();
             try
             {
                 cmd.Connection = conn;
@@ -170,8 +170,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 }
                                 else
                                 {
-                                    A1601 = A1601.Substring(0, 7);
-                                    A1602 = A1602.Substring(0, 7);
+                                    A1601 = A1601.Length > 7 ? A1601.Substring(0, 7) : A1601;
+                                    A1602 = A1602.Length > 7 ? A1602.Substring(0, 7) : A1602;
                                     string br = "--";
                                     if (A1601 == "1900.01") A1601 = "       ";
                                     if (A1602 == "1900.01") A1602 = "       ";
@@ -199,10 +199,9 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 cmd.Parameters.AddWithValue("@BJJA1603", LiteralValue(str[2]));
                                 cmd.Parameters.AddWithValue("@BJJA1609", LiteralValue(str[str.Length - 1]));
                                 cmd.Parameters.AddWithValue("@A1603", A1603);
-
+                                cmd.CommandText = sql;
+                                cmd.ExecuteNonQuery();
                             }
-                            cmd.CommandText = sql;
-                            cmd.ExecuteNonQuery();
                         }
                     }
 
@@ -219,9 +218,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                 sql = "update BJJA16 set BJJA1601=null where BJJA1601 ='1900-01-01';";
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
-                sql = "update A01 set A1701='" + SqlEscape(strJJlyBefore) + "' where A00 ='" + SqlEscape(personId) + "';";
-                cmd.CommandText = sql;
-                cmd.ExecuteNonQuery();
+                if (changed == "1")
+                {
+                    sql = "update A01 set A1701='" + SqlEscape(strJJlyBefore) + "' where A00 ='" + SqlEscape(personId) + "';";
+                    cmd.CommandText = sql;
+                    cmd.ExecuteNonQuery();
+                }
 
                 tran.Commit();
 
@@ -237,7 +239,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                 //About BAP_OP_Log
                 //修改简历时记录日志
-                if (strJJlyBefore != msg)
+                if (changed == "1" && strJJlyBefore != msg)
                 {
 
                     SolraDex.ezWeb.Log.DataEntity ety = null;
@@ -304,7 +306,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             //得到人员的写权限
             string sql = UserRight.GetPersonEditRight();
             DataTable dt = DataSource.ExecuteQuery(sql);
-            DataRow[] drs = dt.Select("A00='" + personID + "'");
+            DataRow[] drs = dt.Select("A00='" + (personID ?? "").Replace("'", "''") + "'");
             if (drs.Length > 0)
             {
                 result = 1;
