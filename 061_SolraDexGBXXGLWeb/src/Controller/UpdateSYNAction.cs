@@ -57,6 +57,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     cm.ExecuteNonQuery();
                     cm.Parameters.Clear();
                     cnconn.Close();
+                    return mapping.FindForward("success");
                 }
                 catch (Exception ex)
                 {
