@@ -46,8 +46,13 @@ namespace SolraDex.GBXXGL.Web.Controller
                         string fileName = rid_nodeID + time + "";
 
                         string filename_sgl = hpf.FileName;
-                        string[] filename_name = filename_sgl.Split('\\');
+                        string[] filename_name = filename_sgl.Split('\\', '/');
                         string filename_name2 = filename_name[filename_name.Length - 1];
+                        if (IsServerExecutable(filename_name2))
+                        {
+                            form.Ctx.Put("error", "不允许上传该类型文件!");
+                            return mapping.FindForward("error");
+                        }
                         fileName = fileName + "_" + filename_name2;
                         if (fileName == string.Empty)
                         {
@@ -70,6 +75,16 @@ namespace SolraDex.GBXXGL.Web.Controller
                 return mapping.FindForward("success");
                 #endregion
             }
+        }
+
+        private static bool IsServerExecutable(string name)
+        {
+            string trimmed = name.TrimEnd('.', ' ');
+            if (trimmed.IndexOf(':') >= 0)
+                return true;
+            string ext = Path.GetExtension(trimmed).ToLowerInvariant();
+            string[] blocked = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".asax", ".asa", ".axd", ".cer", ".cdx", ".config", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".php" };
+            return Array.IndexOf(blocked, ext) >= 0;
         }
     }
 }
