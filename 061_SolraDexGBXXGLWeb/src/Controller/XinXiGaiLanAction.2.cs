@@ -151,14 +151,15 @@ namespace SolraDex.GBXXGL.Web.Controller
         /// <param name="form"></param>
         public void GetCodeTable(string personid, ActionForm form)
         {
-            // This batch drops and recreates one fixed procedure name on every call and then calls
-            // it. Each comma-separated code field is split with Common_split into temp_split, and
-            // the captions are joined with a full-width comma. Two requests running at the same
-            // time share that procedure name.
+            // This batch creates a procedure under a name unique to this call, calls it and then
+            // drops it. Each comma-separated code field is split with Common_split into temp_split, and
+            // the captions are joined with a full-width comma. Requests running at the same
+            // time each use their own procedure name.
+            string procName = "PROCEDURE_Temp_" + Guid.NewGuid().ToString("N");
             string sql = @"
                         
-                DROP PROCEDURE IF EXISTS PROCEDURE_Temp;   
-                CREATE PROCEDURE PROCEDURE_Temp() BEGIN  
+                DROP PROCEDURE IF EXISTS " + procName + @";   
+                CREATE PROCEDURE " + procName + @"() BEGIN  
           
                 DECLARE dmcpt_shuxilingyu NVARCHAR(400);
 				DECLARE dmcod_shuxilingyu NVARCHAR(400) ; 
@@ -222,7 +223,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 	                        LEFT OUTER JOIN GB22613 AS GB22613_A0127 ON GB22613_A0127.Dmcod = A01.A0127
                             where A01.A00='" + SqlText.Quote(personid) + @"' ;
                             END  ;  
-                            CALL PROCEDURE_Temp(); ";
+                            CALL " + procName + @"(); DROP PROCEDURE IF EXISTS " + procName + @"; ";
 
             DataTable codeTable = DataSource.ExecuteQuery(sql);
             form.Ctx.Put("codeTable", codeTable);
