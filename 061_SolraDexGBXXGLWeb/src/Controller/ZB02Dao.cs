@@ -70,7 +70,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 dt.ImportRow(row);
             }
             //排序
-            DataView dv = new DataView(dt, "", orderby, DataViewRowState.CurrentRows);
+            DataView dv = new DataView(dt, "", dt.Columns.Count == 0 ? "" : orderby, DataViewRowState.CurrentRows);
             IList retnow = new ArrayList(dv.Count);
             for (int i = 0; i < dv.Count; i++)
             {
