@@ -19,7 +19,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string recordIds = request["recordid"];
             string[] arrRecordId = recordIds.Split(',');
             string whText = request["whText"] == null ? "" : request["whText"];
-            string[] strwhArray = whText.Split('◎');
+            string[] strwhArray = (whText == "" ? new string('◎', arrRecordId.Length - 1) : whText).Split('◎');
             string strUserName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='"+UserRight.GetUserId()+"'") + "";
             System.Collections.ArrayList arrayLists = new System.Collections.ArrayList();
 
