@@ -142,7 +142,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             else
             {
                 t = t.Replace("-", ".");
-                rs = t.Substring(0, 7);
+                rs = t.Length > 7 ? t.Substring(0, 7) : t;
             }
             return rs;
         }
