@@ -172,8 +172,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             selunit = AppendList(AppendList(selunit, orgFlagWithPer), orgFlag);
             selunitV = AppendList(AppendList(selunitV, orgVFlag), orgVFlagWithPer);
 
-            string where4 = " where a02f.a0201b in (" + selunit + ")";
-            string sql2 = "select * from zb02 where dmcod in (" + selunit + ") order by InpFrq";
+            string where4 = " where a02f.a0201b in (" + (selunit != "" ? selunit : "NULL") + ")";
+            string sql2 = "select * from zb02 where dmcod in (" + (selunit != "" ? selunit : "NULL") + ") order by InpFrq";
             DataTable dt2 = DataSource.ExecuteQuery(sql2);
             string allunit = "";
             foreach (DataRow row in dt2.Rows)
