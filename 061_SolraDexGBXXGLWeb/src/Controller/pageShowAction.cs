@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 
 using SolraDex.ezWeb.Action;
 
@@ -45,7 +46,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                     strShowSql = "select a00," + strfldCods + " from " + strTableName + " where a00 in(" + strPersonWhere + ")";
                 }
 
-                dt = DataSource.ExecuteQuery(strShowSql);
+                if (IsSqlName(strTableName) && IsSqlNameList(strfldCods) && (strDmgrp == "" || IsSqlName(strDmgrp)))
+                {
+                    dt = DataSource.ExecuteQuery(strShowSql);
+                }
 
 
             }
@@ -56,6 +60,16 @@ namespace SolraDex.GBXXGL.Web.Controller
 
 
             return mapping.FindForward("success");
+        }
+
+        private static bool IsSqlName(string name)
+        {
+            return Regex.IsMatch(name, @"^\w+(\.\w+)*$");
+        }
+
+        private static bool IsSqlNameList(string names)
+        {
+            return Regex.IsMatch(names, @"^\w+(\.\w+)*(\s*,\s*\w+(\.\w+)*)*$");
         }
     }
 }
