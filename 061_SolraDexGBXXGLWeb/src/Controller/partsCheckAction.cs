@@ -34,14 +34,15 @@ namespace SolraDex.GBXXGL.Web.Controller
             string groupid = System.Convert.ToString(DataSource.ExecuteScalar(sqlzb));
 
             string sql = "select distinct bap_groups.*  from bap_groups  inner join (  select bap_user.nodeid ,bap_user.groupid  from bap_user  inner join bap_user_role on bap_user.user_id = bap_user_role.user_id  inner join bap_role_function_r on bap_user_role.role_id =bap_role_function_r.roleid  and bap_role_function_r.functionid ='F29A3D58-D407-49EC-BC46-C3C18768247D'  ) a on a.groupid = bap_groups.groupid and a.nodeid = bap_groups.nodeid";
-            if (groupid.ToUpper() != "543AA8D6-8E20-428F-A7FF-91F20974BBC4"&&groupid.ToUpper()!= "3B0A4F60-2083-4F5A-9C44-87CFC1A24E8B")//超级管理员
+            bool superAdmin = groupid.ToUpper() == "543AA8D6-8E20-428F-A7FF-91F20974BBC4" || groupid.ToUpper() == "3B0A4F60-2083-4F5A-9C44-87CFC1A24E8B";
+            if (!superAdmin)//超级管理员
             {
                 sql = sql + " where bap_groups.groupid = '" + groupid + "'";
             }
             sql += " order by sequence";
             DataTable dt = DataSource.ExecuteQuery(sql);
             form.Ctx.Put("jb01dt", dt);
-            if (dmcod != "")
+            if (dmcod != "" && superAdmin)
             {
                 if (dmcod == "all")
                 {
@@ -242,7 +243,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string otherall = "";
                 string[] rubbish = item["job"].ToString().Split(',');
                 string[] part2 = item["part"].ToString().Split(',');
-                string[] msg = item["errdsc"].ToString().Split(',');
+                string[] msg = item["errdsc"].ToString().Split(new string[] { ",<br>" }, StringSplitOptions.None);
                 if (msg.Length != 0)
                 {
                     for (int j = 0; j < msg.Length; j++)
