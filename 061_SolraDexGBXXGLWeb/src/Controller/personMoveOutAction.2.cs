@@ -164,7 +164,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                    continue;
                if (controls[i].ToString() == "A00" && (request.Form[controls[i]] ?? "") == "")
                    continue;
-               ht.Add(controls[i],request.Form[controls[i]+"_hidden"] == null ? request.Form[controls[i]] : request.Form[controls[i]+"_hidden"]);
+               ht.Add(controls[i],(request.Form[controls[i]+"_hidden"] == null ? request.Form[controls[i]] : request.Form[controls[i]+"_hidden"]) ?? "");
            }
            //判断是否有数据修改，有就写库
            bool isHaveData = false;
@@ -248,8 +248,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                        }
                        else
                        {
-                           sqlfV += (ht[fc].ToString() == string.Empty ? "null" : ht[fc]) + ",";
-                           sqlfUDC += (ht[fc].ToString() == string.Empty ? "null" : ht[fc]) + ",";
+                           sqlfV += (ht[fc].ToString() == string.Empty ? "null" : "'" + ht[fc].ToString().Replace("'", "''") + "'") + ",";
+                           sqlfUDC += (ht[fc].ToString() == string.Empty ? "null" : "'" + ht[fc].ToString().Replace("'", "''") + "'") + ",";
                        }
                    }
                }
