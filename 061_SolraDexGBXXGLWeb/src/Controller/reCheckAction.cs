@@ -90,7 +90,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                 {
                                     if (errorstr == "") errorstr = error_desc;
                                     string message = "insert into BAP_DataCheck_List values( '" + A00 + "',newid(),'" + templateId + "',0 ,0,'"
-                                        + errorstr + "','" + strArray[s] + "','','" + node + "')";
+                                        + errorstr.Replace("'", "''") + "','" + strArray[s] + "','','" + node + "')";
                                     DataSource.ExecuteNonQuery(message);
                                     bdclistDao.WriteToLog(A00, strArray[s], errorstr, "BAP_DataCheck_List", PersonName);
 
