@@ -545,14 +545,15 @@ namespace SolraDex.GBXXGL.Web.DW2Order
             {
                 strWhere = " and isnull(B01.BJXB0126,0)=1 ";
             }
-            // #tempEditright holds the node's units with BJXB0199='1' and drives canEdit through
-            // the LEFT JOIN. It is dropped at the end of the batch, after the select that reads
-            // it.
+            // #tempEditright holds the node's units with BJXB0199='1' that the user may edit and
+            // drives canEdit through the LEFT JOIN. It is dropped at the end of the batch, after
+            // the select that reads it.
             string strSqlCode = "" +
                 "\r\n--临时表\r\nselect * into #tempEditright from \r\n" +
                 "(" +
                 "select distinct b01_node_r.b00 from b01_node_r " +
                 "inner join b01 on b01.b00=b01_node_r.b00 and b01.BJXB0199='1'\r\n" +
+                "inner join (" + UnitEditRight + ") as uer on uer.b00=b01_node_r.b00\r\n" +
                 "where b01_node_r.nodeid='" + strnodeid + "'" +
                 ") tempEditright;  \r\n" +
                 "\r\n" +
@@ -579,6 +580,7 @@ namespace SolraDex.GBXXGL.Web.DW2Order
                 "inner join b01 on b01.b00=b01_node_r.b00 and b01.BJXB0199='1'\r\n" +
                 "where b01_node_r.nodeid='" + strnodeid + "' " +
                 ") as ur on ur.b00=b01.b00 \r\n" +
+                "inner join (" + UnitRight + ") as vr on vr.b00=b01.b00 \r\n" +
                 "inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz \r\n" +
                             "--inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='" + strnodeid + "' \r\n" +
                             "--inner join  b01_jb02_r sb on sb.b00=sz.dmparentcod and b.nodeid='" + strnodeid + "' and sb.dmcod='112' and b.dmcod='112'  \r\n" +
@@ -594,15 +596,15 @@ namespace SolraDex.GBXXGL.Web.DW2Order
                 "inner join zb02 cz on cz.dmcod=b01.b00 " +
                    "inner join zb02_hiber cs on cs.dmcod=cz.dmcod " +
                    "inner join b01_jb02_r br on br.b00=cs.dmparentcod " +
-                   "and br.dmcod='112' and br.nodeid='" + strnodeid + "' " +
+                   "and br.dmcod='" + guikou + "' and br.nodeid='" + strnodeid + "' " +
                    "inner join b01_jb02_r cbr on cbr.b00=cs.dmcod " +
-                   " and cbr.dmcod='112' and cbr.nodeid='" + strnodeid + "' " +
+                   " and cbr.dmcod='" + guikou + "' and cbr.nodeid='" + strnodeid + "' " +
                    " group by cs.dmparentcod ) as ct on ct.fdmcod=b01.b00 \r\n" +
                 "left join s_scheme_point_b01_r pr on pr.b00=b01.b00 " +
                 "and pr.nodeid='" + strnodeid + "' " +
                 "--and pr.gktype='gk1' and pr.gkdmcod='112' \r\n" +
                 "left join #tempEditright er on er.b00=b01.b00 \r\n" +
-                "where s.dmparentcod='" + dwdmcod + "'  \r\n" +
+                "where s.dmparentcod='" + dwdmcod + "' " + strWhere + " \r\n" +
                 "order by zb02.InpFrq; \r\n" +
                 "\r\n" +
                 "--删除临时表\r\ndrop table #tempEditright; \r\n";
@@ -742,6 +744,7 @@ namespace SolraDex.GBXXGL.Web.DW2Order
                          "  inner join (select distinct dmcod from zb02 where dmcod not in (select ZB02_Hiber.dmcod from ZB02_Hiber INNER JOIN b01_jb02_r b1 ON b1.B00 = ZB02_Hiber.DmCod and b1.Nodeid='" + nodeid + "' and b1.dmcod='" + guikou + "' INNER JOIN b01_jb02_r b2 ON b2.B00 = ZB02_Hiber.DmParentCod and b2.Nodeid='" + nodeid + "' and b2.dmcod='" + guikou + "' ))as zut on zut.dmcod=b01.b00" +
                          "  left join (" + guikouChildren + ") as ct on ct.fdmcod=b01.b00" +//筛选
                          "  left join s_scheme_point_b01_r pr on pr.b00=b01.b00" +
+                         "  left join (" + UserRight.GetUnitEditRight() + ") as er on er.b00=b01.b00" +
                          "  where ((s.dmparentlev='0') or (s.dmparentlev='1'))  " +
                          " and  b01.b00 not in (select b00 from B01Virtual_B00 inner join B01Virtual on B01Virtual_B00.b00v=B01Virtual.b00v and B01Virtual.nodeid='" + nodeid + "'  and B01Virtual.jb02dmcod='" + guikou + "' )" +//组织中没有的单位剔除
                          " ) as  dw " +
@@ -956,7 +959,7 @@ namespace SolraDex.GBXXGL.Web.DW2Order
             "inner join b01_node_r bn on b01.b00=bn.b00 " +
             "inner join zb02 on b01.b00=zb02.dmcod " +
             "inner join zb02_hiber s on b01.b00=s.dmcod " +
-            "inner join (" + guikou + ") as ur on ur.b00=b01.b00 " +
+            "inner join (" + UserRight.GetUnitRight() + ") as ur on ur.b00=b01.b00 " +
             "inner join " +
             "(" +
             "select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz " +
