@@ -27,7 +27,7 @@ namespace SolraDex.GBXXGL.Web.DataMoveObbevik
 
             String Foldername = "";
 
-            if (SystemType.ToLower() == "ww")
+            if (SystemType.ToLower() == "ww" || SystemType.Trim().Length == 0)
             {
                 Foldername = Constant.AppPath + @"\modules\gbxxgl\DataMoveObbevik\WW\ExportBag\";
             }
