@@ -42,7 +42,7 @@ namespace SolraDex.GBXXGL.Web.GBCompare
 			try
 			{
 				ShenHeAllPerson();
-				// State becomes 2 even when the procedure failed, because ShenHeAllPerson swallows
+				// State becomes 2 only when the procedure succeeded, because ShenHeAllPerson rethrows
 				// its own exceptions.
 				State = 2;
 			}
@@ -75,13 +75,14 @@ namespace SolraDex.GBXXGL.Web.GBCompare
 			 };
 			try
 			{
-				// Any database error is caught here, so dowork never reaches its error state from
-				// this call.
+				// Any database error is caught and rethrown here, so dowork reaches its error state
+				// from this call.
 				DataTable dataTable = DataSource.ExecuteQuery("proc_ComparePerson", param);
 			}
 			catch (Exception erro)
 			{
 				string ss = erro.Message;
+				throw;
 			}
 		}
 	}
