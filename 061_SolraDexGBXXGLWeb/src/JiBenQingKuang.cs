@@ -185,7 +185,7 @@ namespace SolraDex.GBXXGL.Web
                 sql = string.Format(sql, SqlEscape(jb01), nodeid);
             }
 
-            dt = DataSource.ExecuteQuery(sql);
+            dt = (sql == "") ? new DataTable() : DataSource.ExecuteQuery(sql);
 
             switch (jb01)
             {
@@ -256,12 +256,21 @@ namespace SolraDex.GBXXGL.Web
             string fldtbname2 = "";
 
 
-            if (fldcod == "" || !IsSafeFieldList(fldcod))
+            string deffldcod = "BJJB6001,BJJB6015,BJJB6014,BJXB0271,BJJB6010,BJJB6011,BJJB6012,BJJB6016,BJJB6013,BJJB6017,BJJB6048";
+            string deffldtbname2 = "BJJB6001,BJJB6029,BJJB6014,BJXB0271,BJJB6024,BJJB6025,BJJB6026,BJJB6028,BJJB6027,BJJB6030,BJJB6049";
+            string deffldtbname = "BJJB60,BJJB60,BJJB60,B02,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60";
+            string mapfldtbname = MapFieldList(fldcod, deffldcod, deffldtbname);
+            if (fldcod == "" || !IsSafeFieldList(fldcod) || mapfldtbname == null)
             {
 
-                fldcod = "BJJB6001,BJJB6015,BJJB6014,BJXB0271,BJJB6010,BJJB6011,BJJB6012,BJJB6016,BJJB6013,BJJB6017,BJJB6048";
-                fldtbname2 = "BJJB6001,BJJB6029,BJJB6014,BJXB0271,BJJB6024,BJJB6025,BJJB6026,BJJB6028,BJJB6027,BJJB6030,BJJB6049";
-                fldtbname = "BJJB60,BJJB60,BJJB60,B02,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60,BJJB60";
+                fldcod = deffldcod;
+                fldtbname2 = deffldtbname2;
+                fldtbname = deffldtbname;
+            }
+            else
+            {
+                fldtbname = mapfldtbname;
+                fldtbname2 = MapFieldList(fldcod, deffldcod, deffldtbname2);
             }
 
             string sqlbase = "select top 1 replace({0},char(10),'<br/>'),replace({3},char(10),'<br/>'),{0} from {1} where b00='{2}';";
@@ -680,6 +689,23 @@ namespace SolraDex.GBXXGL.Web
         private static string SqlEscape(string value)
         {
             return value == null ? "" : value.Replace("'", "''");
+        }
+
+        private static string MapFieldList(string fields, string keys, string values)
+        {
+            string[] arrKey = keys.Split(',');
+            string[] arrValue = values.Split(',');
+            string[] arrField = fields.Split(',');
+            for (int i = 0; i < arrField.Length; i++)
+            {
+                int idx = System.Array.IndexOf(arrKey, arrField[i].ToUpper());
+                if (idx < 0)
+                {
+                    return null;
+                }
+                arrField[i] = arrValue[idx];
+            }
+            return string.Join(",", arrField);
         }
 
         private static bool IsSafeFieldList(string value)
