@@ -257,9 +257,9 @@ namespace SolraDex.GBXXGL.Web
 
                 string A00 = OldDr["A00"].ToString();
 
-                DataRow[] NewChekDrs = OldDt.Select("A00='" + A00 + "'");
+                DataRow[] NewChekDrs = NewDt.Select("A00='" + A00 + "'");
 
-                DataRow IDr = NewDt.NewRow();
+                DataRow IDr = dtSum.NewRow();
 
                 if (NewChekDrs.Length == 0)
                 {
@@ -281,6 +281,8 @@ namespace SolraDex.GBXXGL.Web
 
                         IDr[t] = newValue;
                     }
+
+                    dtSum.Rows.Add(IDr);
                 }
             }
 
@@ -489,6 +491,7 @@ namespace SolraDex.GBXXGL.Web
                                 //第一个段落
                                 string[] yuan601 = reg1.Split(userValue);
                                 string[] admin601 = reg1.Split(adminValue);
+                                if (admin601.Length < yuan601.Length) Array.Resize(ref admin601, yuan601.Length);
 
                                 for (int j = 0; j < yuan601.Length; j++)
                                 {
