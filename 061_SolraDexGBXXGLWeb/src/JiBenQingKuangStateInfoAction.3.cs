@@ -11,6 +11,11 @@ namespace SolraDex.GBXXGL.Web
     public partial class JiBenQingKuangStateInfoAction : SolraDex.ezWeb.Controller.Action
     {
 
+        private static string EncodeJsArg(string value)
+        {
+            return HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(value));
+        }
+
         public DataTable getDataTableRDZX(string B00)
         {
             B00 = (B00 ?? "").Replace("'", "''");
@@ -125,20 +130,21 @@ namespace SolraDex.GBXXGL.Web
                                         {
                                             string[] sss1 = reg1.Split(ss1[j]);
                                             string[] sss2 = reg1.Split(ss2[j]);
+                                            if (sss2.Length < 2) sss2 = new string[] { sss2[0], "" };
                                             if (sss1[0] == sss2[0])
                                             {
                                                 newvalue = newvalue + bflag + sss2[0] + "</b>";
                                             }
                                             else
                                             {
-                                                newvalue = newvalue + bflag + "<span deal='no' operate='update'oldValue='" + sss2[0] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + sss1[0] + "','" + sss2[0] + "',this )\">" + sss1[0] + "</span></b>";
+                                                newvalue = newvalue + bflag + "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(sss2[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(sss1[0]) + "','" + EncodeJsArg(sss2[0]) + "',this )\">" + sss1[0] + "</span></b>";
                                                
                                             }
                                             if (sss1[1].Trim() != sss2[1].Trim())
                                             {
                                                 if (sss1[1].Contains("<br>（"))
                                                 {
-                                                    newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + sss2[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + sss1[1] + "','" + sss2[1] + "',this)\">" + sss1[1] + "</span>";
+                                                    newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(sss2[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(sss1[1]) + "','" + EncodeJsArg(sss2[1]) + "',this)\">" + sss1[1] + "</span>";
                                                 }
                                                 else if (sss1[1].Contains("（"))
                                                 {
@@ -146,7 +152,7 @@ namespace SolraDex.GBXXGL.Web
                                                 }
                                                 else
                                                 {
-                                                    newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + sss2[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + sss1[1] + "','" + sss2[1] + "',this )\">" + sss1[1] + "</span>";
+                                                    newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(sss2[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(sss1[1]) + "','" + EncodeJsArg(sss2[1]) + "',this )\">" + sss1[1] + "</span>";
                                                 }
                                             }
                                             else
@@ -164,7 +170,7 @@ namespace SolraDex.GBXXGL.Web
                                             }
                                             else
                                             {
-                                                newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + ss2[j] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + ss1[j] + "','" + ss2[j] + "',this)\">" + ss1[j] + "</span>";
+                                                newvalue = newvalue + "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(ss2[j]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(ss1[j]) + "','" + EncodeJsArg(ss2[j]) + "',this)\">" + ss1[j] + "</span>";
                                             }
                                         }
                                     }
@@ -181,11 +187,15 @@ namespace SolraDex.GBXXGL.Web
                                     }
                                 }
                             }
+                            else
+                            {
+                                newvalue = "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(dt2_info) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(dt1_info) + "','" + EncodeJsArg(dt2_info) + "',this)\">" + dt1_info + "</span>";
+                            }
                             newrow[i] = "<div name='" + dt1.Rows[0]["B00"] + "' id='" + tableid + "' contenteditable='true'   onfocus='beforeEditUnit(this);' onblur='afterEditUnit(this);'>" + newvalue + "</div>";
                         }
                         else
                         {
-                                string info = "<span deal='no' operate='update'oldValue='" + dt2_info + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + dt1_info + "','" + dt2_info + "',this)\">" + dt1_info + "</span>";
+                                string info = "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(dt2_info) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(dt1_info) + "','" + EncodeJsArg(dt2_info) + "',this)\">" + dt1_info + "</span>";
                                 newrow[i] = "<div name='" + dt1.Rows[0]["B00"] + "' id='" + tableid + "' contenteditable='true'   onfocus='beforeEditUnit(this);' onblur='afterEditUnit(this);'>" + info + "</div>";
                         }
                     }
@@ -257,12 +267,12 @@ namespace SolraDex.GBXXGL.Web
             if (dt1.Rows.Count > 0 && dt2.Rows.Count > 0)
             {
                 if (dt1.Rows[0]["BJJB6308"].ToString() != dt2.Rows[0]["BJJB6308"].ToString())
-                    dt1.Rows[0]["BJJB6308"] = "<span deal='no' operate='update'oldValue='" + dt2.Rows[0]["BJJB6308"].ToString() + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + dt1.Rows[0]["BJJB6308"].ToString() + "','" + dt2.Rows[0]["BJJB6308"].ToString() + "',this)\">" + dt1.Rows[0]["BJJB6308"].ToString() + "</span>";
+                    dt1.Rows[0]["BJJB6308"] = "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(dt2.Rows[0]["BJJB6308"].ToString()) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(dt1.Rows[0]["BJJB6308"].ToString()) + "','" + EncodeJsArg(dt2.Rows[0]["BJJB6308"].ToString()) + "',this)\">" + dt1.Rows[0]["BJJB6308"].ToString() + "</span>";
                 else
                     dt1.Rows[0]["BJJB6308"] = "<span id='BJJB6308' name='" + dt1.Rows[0]["B00"] + "' onfocus='beforeEditUnit(this);' onblur='afterEditUnit(this);' contenteditable='true'>" + dt1.Rows[0]["BJJB6308"].ToString() + "</span>";
 
                 if (dt1.Rows[0]["BJJB6311"].ToString() != dt2.Rows[0]["BJJB6311"].ToString())
-                    dt1.Rows[0]["BJJB6311"] = "<span deal='no' operate='update'oldValue='" + dt2.Rows[0]["BJJB6311"].ToString() + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + dt1.Rows[0]["BJJB6311"].ToString() + "','" + dt2.Rows[0]["BJJB6311"].ToString() + "',this)\">" + dt1.Rows[0]["BJJB6311"].ToString() + "</span>";
+                    dt1.Rows[0]["BJJB6311"] = "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlEncode(dt2.Rows[0]["BJJB6311"].ToString()) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + EncodeJsArg(dt1.Rows[0]["BJJB6311"].ToString()) + "','" + EncodeJsArg(dt2.Rows[0]["BJJB6311"].ToString()) + "',this)\">" + dt1.Rows[0]["BJJB6311"].ToString() + "</span>";
                 else
                     dt1.Rows[0]["BJJB6311"] = "<span id='BJJB6311' name='" + dt1.Rows[0]["B00"] + "' onfocus='beforeEditUnit(this);' onblur='afterEditUnit(this);' contenteditable='true'>" + dt1.Rows[0]["BJJB6311"].ToString() + "</span>";
             }
@@ -275,10 +285,10 @@ namespace SolraDex.GBXXGL.Web
         {
             B00 = (B00 ?? "").Replace("'", "''");
             string sql2 = @"SELECT B01.B00,B01.B0104,
-		                '<span id=''BJJB6308'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+BJJB630802+'</span>' AS BJJB6308  ,
+		                '<span id=''BJJB6308'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB630802,' ')+'</span>' AS BJJB6308  ,
 		                '<textarea class=''area'' id=''BJJB6309'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB630901,' ')+'</textarea>' AS BJJB6309 ,
 		                '<textarea class=''area'' id=''BJJB6310'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB631001,' ')+'</textarea>' as BJJB6310 ,
-		                '<span id=''BJJB6311'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+BJJB631102+'</span>' AS BJJB6311 ,
+		                '<span id=''BJJB6311'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB631102,' ')+'</span>' AS BJJB6311 ,
 		                '<textarea class=''area'' id=''BJJB6312'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB631201,' ')+'</textarea>' AS BJJB6312 ,
 		                '<textarea class=''area'' id=''BJJB6313'' name='''+CONVERT(NVARCHAR(200),BJJB63.B00)+''' onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);'' contenteditable=''true''>'+ISNULL(BJJB631301,' ')+'</textarea>' AS BJJB6313                        
                 FROM    B01
