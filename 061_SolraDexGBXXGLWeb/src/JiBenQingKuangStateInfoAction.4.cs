@@ -158,7 +158,7 @@ namespace SolraDex.GBXXGL.Web
                                         }
                                         else
                                         {
-                                            returndata += "<b><span deal='no' operate='update'oldValue='" + arraysb22[0] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[0] + "','" + arraysb22[0] + "',this)\">" + arraysb11[0] + "</span></b>";
+                                            returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[0])) + "',this)\">" + arraysb11[0] + "</span></b>";
                                         }
                                         if (arraysb11[1].Trim() != arraysb22[1].Trim())
                                         {
