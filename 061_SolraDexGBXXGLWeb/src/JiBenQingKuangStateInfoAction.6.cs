@@ -85,7 +85,7 @@ namespace SolraDex.GBXXGL.Web
                         }
                         sql = sql + @"INSERT INTO dbo.BJJB61 SELECT NEWID(),GETDATE(),'" + SqlText(useid) + "','" + SqlText(username) + "',B00,'','" + title + "'," + colunm + ",'" + SqlText(s.value) + "','BJJB60','" + SqlText(historyid) + "' FROM dbo.BJJB60_history WHERE B00='" + SqlText(B00) + "';";
                         sql = sql + @"update BJJB60_history set " + colunm + "='" + SqlText(value) + "'WHERE recordid='" + SqlText(historyid) + "' ;";
-                        sql = sql + " UPDATE BJJB60_history SET tableTitle='" + SqlText(tableTitle) + "' where B00='" + SqlText(B00) + "' ; ";
+                        sql = sql + " UPDATE BJJB60_history SET tableTitle='" + SqlText(tableTitle) + "' where recordid='" + SqlText(historyid) + "' ; ";
                     }
 
                 }
@@ -241,7 +241,7 @@ namespace SolraDex.GBXXGL.Web
                 }
                 else
                 {
-                    sql = sql + @"UPDATE BJJB63_History SET tableTitle='" + SqlText(tabletitleRDZX) + "' where B00 IN ('" + SqlText(RDB00) + "','" + SqlText(ZXB00) + "','" + SqlText(FJLZB00) + "')";
+                    sql = sql + @"UPDATE BJJB63_History SET tableTitle='" + SqlText(tabletitleRDZX) + "' where B00 IN ('" + SqlText(RDB00) + "','" + SqlText(ZXB00) + "','" + SqlText(FJLZB00) + "') and historyid='" + SqlText(historyrdzx) + "'";
                 }
 
             }
@@ -299,7 +299,7 @@ namespace SolraDex.GBXXGL.Web
             string useid = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string username = System.Web.HttpContext.Current.Session["USER_NAME"].ToString();
 
-            string regexstr = "<(?!br|/b|b|/p).*?>";//所有能够进入DataTable显示的数据标签
+            string regexstr = @"<(?!br\b|/b\b|b\b|/p\b).*?>";//所有能够进入DataTable显示的数据标签
             if (list.Count > 0)
             {
                 //循环拼接插入表字段
@@ -348,11 +348,11 @@ namespace SolraDex.GBXXGL.Web
                         }
                         else
                         {
-                            sql = sql + @"INSERT INTO dbo.BJJB61  ( recordid ,  edittime ,  editA00 ,  editA0101 , editB00 , editB0101 ,  editinfo ,  editbefore ,  editafter ,  editTable,isHistoryTable)
-                                 SELECT NEWID(),GETDATE(),'" + SqlText(useid) + "','" + SqlText(username) + "',B00,'','" + editinfo + "'," + colunm + ",'" + SqlText(value) + "','BJJB64_Person','" + SqlText(history) + "' FROM dbo.BJJB64_Person_History WHERE A00='" + SqlText(a00)  + "' AND B00='" + SqlText(b00) + "';";
                             if (colunm != "")
                                 colunm = s.column.Substring(0, s.column.Length - 2);
-                            sql = sql + @"Update BJJB64_Person_History set " + colunm + "='" + SqlText(value) + "' WHERE A00='" + SqlText(a00) + "' AND B00='" + SqlText(b00) + "';";
+                            sql = sql + @"INSERT INTO dbo.BJJB61  ( recordid ,  edittime ,  editA00 ,  editA0101 , editB00 , editB0101 ,  editinfo ,  editbefore ,  editafter ,  editTable,isHistoryTable)
+                                 SELECT NEWID(),GETDATE(),'" + SqlText(useid) + "','" + SqlText(username) + "',B00,'','" + editinfo + "'," + colunm + ",'" + SqlText(value) + "','BJJB64_Person','" + SqlText(history) + "' FROM dbo.BJJB64_Person_History WHERE A00='" + SqlText(a00)  + "' AND B00='" + SqlText(b00) + "';";
+                            sql = sql + @"Update BJJB64_Person_History set " + colunm + "='" + SqlText(value) + "' WHERE A00='" + SqlText(a00) + "' AND B00='" + SqlText(b00) + "' AND historyid='" + SqlText(history) + "';";
                            
                         }
                     }
@@ -411,8 +411,8 @@ namespace SolraDex.GBXXGL.Web
                             colunm = s.column.Substring(0, s.column.Length - 2);
                             sql = sql + @"INSERT INTO dbo.BJJB61  ( recordid ,  edittime ,  editA00 ,  editA0101 , editB00 , editB0101 ,  editinfo ,  editbefore ,  editafter ,  editTable,isHistoryTable)
                                     SELECT NEWID(),GETDATE(),'" + SqlText(useid) + "','" + SqlText(username) + "',B00,'','" + editinfo + "'," + colunm + ",'" + SqlText(value) + "','BJJB64_Unit','" + SqlText(history) + "' FROM dbo.BJJB64_Unit_history WHERE B00='" + SqlText(s.ID) + "';";
-                            sql = sql + @"  UPDATE dbo.BJJB64_Unit_history SET " + colunm + "='" + SqlText(value) + "'WHERE B00='" + SqlText(s.ID) + "' ;";
-                            sql = sql + @"update BJJB64_Unit_history set tableTitle='" + SqlText(title) + "'where B00 IN ('" + SqlText(B00ZF) + "','" + SqlText(B00DW) + "') ;";
+                            sql = sql + @"  UPDATE dbo.BJJB64_Unit_history SET " + colunm + "='" + SqlText(value) + "'WHERE B00='" + SqlText(s.ID) + "' AND historyid='" + SqlText(history) + "' ;";
+                            sql = sql + @"update BJJB64_Unit_history set tableTitle='" + SqlText(title) + "'where B00 IN ('" + SqlText(B00ZF) + "','" + SqlText(B00DW) + "') AND historyid='" + SqlText(history) + "' ;";
 
 
                         }
