@@ -159,10 +159,10 @@ namespace SolraDex.GBXXGL.Web
 							'<span id=''BJJB640701'' name=''{1}'' {3} {4} {5} {6} >'+  isnull(BJJB6407,'') +'</span>' AS BJJB640701 ,
 							'<span id=''BJJB640801'' name=''{1}'' {3} {4} {5} {6} >'+  isnull(BJJB6408,'') +'</span>' AS BJJB640801 ,
 							'<span id=''BJJB640901'' name=''{1}'' {3} {4} {5} {6} >'+  isnull(BJJB6409,'') +'</span>' AS BJJB640901 ,
-							'<textarea id=''BJJB641001''  name=''{0}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6410,'') +'</textarea>'  AS BJJB641001,
-                            '<textarea id=''BJJB6411''  name=''{0}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6411,'') +'</textarea>' AS BJJB6411,
-                            '<textarea id=''BJJB6412''  name=''{0}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6412,'') +'</textarea>' AS BJJB6412,
-                            '<textarea id=''BJJB6413''  name=''{0}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6413,'') +'</textarea>' AS BJJB6413
+							'<textarea id=''BJJB641001''  name=''{1}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6410,'') +'</textarea>'  AS BJJB641001,
+                            '<textarea id=''BJJB6411''  name=''{1}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6411,'') +'</textarea>' AS BJJB6411,
+                            '<textarea id=''BJJB6412''  name=''{1}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6412,'') +'</textarea>' AS BJJB6412,
+                            '<textarea id=''BJJB6413''  name=''{1}''  class=''area''    onfocus=''beforeEditUnit(this);'' onblur=''afterEditUnit(this);''>'+ isnull(BJJB6413,'') +'</textarea>' AS BJJB6413
 					FROM    BJJB64_Unit_History
 							INNER JOIN B01 ON BJJB64_Unit_History.B00 = B01.B00
                             left join bjjb60 ON BJJB60.B00 = BJJB64_Unit_History.B00                                             
@@ -232,11 +232,10 @@ namespace SolraDex.GBXXGL.Web
                             break;
                     }
 
-                    strSql += @"INSERT INTO dbo.BJJB61 SELECT NEWID(),GETDATE(),'{1}','{2}',B00,'','" + column + "'," + values + ",'" + node.value.Replace("'", "''") + "','BJJB60','' FROM dbo.BJJB60 WHERE B00='{0}';";
-                    strSql += "UPDATE dbo.BJJB60 SET " + values + "='" + value + "'WHERE B00='{0}' ;";
-                    strSql += "UPDATE BJJB60 SET BJJB6040='" + tableTitle + "' where B00='{0}'";
+                    strSql += string.Format(@"INSERT INTO dbo.BJJB61 SELECT NEWID(),GETDATE(),'{1}','{2}',B00,'','{3}',{4},'{5}','BJJB60','' FROM dbo.BJJB60 WHERE B00='{0}';", B00, row_userid, row_username, column, values, node.value.Replace("'", "''"));
+                    strSql += string.Format("UPDATE dbo.BJJB60 SET {1}='{2}'WHERE B00='{0}' ;", B00, values, value);
+                    strSql += string.Format("UPDATE BJJB60 SET BJJB6040='{1}' where B00='{0}'", B00, tableTitle);
 
-                    strSql = string.Format(strSql, B00, row_userid, row_username);
                     strSql += " UPDATE BJJB60 SET BJJB6040='" + tableTitle + "' where B00='" + B00 + "' ; ";
                 }
             }
