@@ -26,7 +26,7 @@ namespace SolraDex.GBXXGL.Web
                 HttpPostedFile hpfile = collect[0];
                 string strsavepath = hpfile.FileName;
                 strsavepath = Path.GetFileName(strsavepath);
-                strsavepath = strsavepath.Substring(0, strsavepath.LastIndexOf("."));
+                strsavepath = Path.GetFileNameWithoutExtension(strsavepath);
                 FilePath = strbasepath + strsavepath + ".zip";
                 if (!Directory.Exists(Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\"))
                 {
