@@ -50,9 +50,10 @@ namespace SolraDex.GBXXGL.Web
                 FileName = FileName.Substring(FileName.LastIndexOf("\\") + 1);
                 FileName = FileName.Substring(FileName.LastIndexOf("/") + 1);
 
-                string FileType = FileName.Split(new char[] { '.' })[1];
+                int DotIndex = FileName.LastIndexOf(".");
+                string FileType = DotIndex >= 0 ? FileName.Substring(DotIndex + 1) : "";
 
-                FileName = FileName.Substring(0, FileName.LastIndexOf("."));
+                FileName = DotIndex >= 0 ? FileName.Substring(0, DotIndex) : FileName;
 
                 if (!Directory.Exists(Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\"))
                 {
