@@ -20,7 +20,7 @@ namespace SolraDex.GBXXGL.Web
 				if (arrunitid[i] != "")
 				{
 					pkunitid = getPKDanWei(arrunitid[i]);
-					if (res.IndexOf(pkunitid) == -1)
+					if (pkunitid != "" && ("," + res).IndexOf("," + pkunitid + ",") == -1)
 						res += pkunitid + ",";
 				}
 			}
