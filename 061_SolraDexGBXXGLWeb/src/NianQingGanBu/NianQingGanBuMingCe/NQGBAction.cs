@@ -30,7 +30,10 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
 
             string sqlBJJA2501 = "";
 
-            sqlBJJA2501 = " and bjja25.BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",", "','") + "') ";
+            if (BJJA2501 != "")
+            {
+                sqlBJJA2501 = " and bjja25.BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",", "','") + "') ";
+            }
             string sql = string.Format(@"SELECT DISTINCT
                                 BAP_PersonListData_Standard_History.B00 ,
                                 dbo.BAP_PersonListData_Standard_History.A00 ,
@@ -382,7 +385,7 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
             }
             sql = string.Format(sql, Field, Ftable, UserId, GroupId, "{1}", "{0}", "01");
             string values = "";
-            values = string.Concat(DataSource.ExecuteScalar(sql));
+            values = string.Concat(DataSource.ExecuteScalar(string.Format(sql, A00.Replace("'", "''"), B00.Replace("'", "''"))));
             // 查找人员列表里没有该信息的情况
 
             if (values == "")
@@ -484,7 +487,10 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
 
             string sqlBJJA2501="";
 
-            sqlBJJA2501=" and bjja25.BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",","','") + "') ";
+            if (BJJA2501 != "")
+            {
+                sqlBJJA2501=" and bjja25.BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",","','") + "') ";
+            }
             #region SQL编写
 
             string sql = "";
