@@ -32,6 +32,7 @@ namespace SolraDex.GBXXGL.Web
             int ps = 0;
             if (_pagesize == "all")
             {
+                isShowall = "1";
                 
             }
             else
@@ -81,6 +82,7 @@ namespace SolraDex.GBXXGL.Web
             int ps = 0;
             if (_pagesize == "all")
             {
+                isShowall = "1";
                 
             }
             else
