@@ -153,7 +153,10 @@ namespace SolraDex.GBXXGL.Web.SearchEngine
                 jsonString.Remove(jsonString.Length - 1, 1);
                 jsonString.Append("},");
             }
-            jsonString.Remove(jsonString.Length - 1, 1);
+            if (dt.Rows.Count > 0)
+            {
+                jsonString.Remove(jsonString.Length - 1, 1);
+            }
             jsonString.Append("]");
             return jsonString.ToString();
         }
