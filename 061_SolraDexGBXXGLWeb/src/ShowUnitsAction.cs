@@ -27,6 +27,8 @@ namespace SolraDex.GBXXGL.Web
             }
             SqlConnection conn = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             conn.Open();
+            try
+            {
 
             SqlCommand command = new SqlCommand();
             command.Connection = conn;
@@ -54,6 +56,11 @@ namespace SolraDex.GBXXGL.Web
                 while (reader.Read())
                     UnitName = reader[0].ToString();
                 reader.Close();
+            }
+            }
+            finally
+            {
+                conn.Close();
             }
             form.Ctx.Put("PersonID", PersonId);
             form.Ctx.Put("PersonName", PersonName);
