@@ -110,7 +110,7 @@ namespace SolraDex.GBXXGL.Web
                 System.Collections.IList List1 = new System.Collections.ArrayList(k);
                 for (int q = 0; q < k; q++)
                     List1.Add(objtab1.Rows[q][0].ToString());
-                foreach (string re in List)
+                foreach (string re in new System.Collections.ArrayList(List))
                 {
                     if (List1.IndexOf(re) == -1)
                     {
