@@ -183,6 +183,7 @@ namespace SolraDex.GBXXGL.Web
             }
             catch (Exception e)
             {
+                conn.Close();
                 error = "职务排序失败";
                 form.Ctx.Put("error", error);
                 return mapping.FindForward(forward);
