@@ -194,13 +194,13 @@ namespace SolraDex.GBXXGL.Web {
 	                            + " ,A01.A0101"
                                 + ",(CASE A02_ZaiRenZhiWu WHEN '1' THEN a02_function.a02_a0215_bjxa0202 ELSE  a01_function.a02_a0215_all_mingce end) as A02_A0215"
 	                            + " ,ZB02.Dmcpt"
-                                + " ,isnull( bjja25.BJJA2517,'9999999999-9999999999-9999999999-9999999999')  as  BJJA2517 "
-	                            + " ,BJ251.inpfrq  AS [排序1] "
-                                + " ,dbo.GetNQGBOrder('{0}',a01.a00) as [排序2]\r\n"
+                                + " ,ifnull( bjja25.BJJA2517,'9999999999-9999999999-9999999999-9999999999')  as  BJJA2517 "
+	                            + " ,BJ251.inpfrq  AS `排序1` "
+                                + " ,dbo.GetNQGBOrder('{0}',a01.a00) as `排序2`\r\n"
                                 + " , (case when BJ251.dmcod='300' and (A01_Function.A05_A0501B_Dmcod='0122' or A01_Function.A05_A0501B_Dmcod='QY02')  "
-                                + " THEN A01_Function.a01_order ELSE '9999999999-9999999999-9999999999-9999999999' END) AS [排序3]\r\n"
-                                + " , (case when isnull(zb09.dmcod,'')='' then 9999 else zb09.inpfrq end) as [排序4]\r\n"
-                                + "	,isnull( a01_function.curgradetime,getdate()) AS [排序5]\r\n"
+                                + " THEN A01_Function.a01_order ELSE '9999999999-9999999999-9999999999-9999999999' END) AS `排序3`\r\n"
+                                + " , (case when ifnull(zb09.dmcod,'')='' then 9999 else zb09.inpfrq end) as `排序4`\r\n"
+                                + "	,ifnull( a01_function.curgradetime,now()) AS `排序5`\r\n"
                                 + " from A01"
                                 + "     inner join  (select  * from BJJA25  where	Bjja2599='1' )  bjja25 on bjja25.a00=a01.a00 "
 	                            + " LEFT JOIN A02_Function ON A01.A00 = A02_Function.A00 and  a02_function.a0201b='{0}'   "
@@ -221,7 +221,7 @@ namespace SolraDex.GBXXGL.Web {
 	                            + "    WHERE a02_function.a0201b ='{0}'  and c.recordid is null \r\n"
 	                            + "    ) t ON t.col1=a01.a00\r\n\r\n"
                                 + " inner JOIN  ({1}) as QX on A01.A00 = QX.A00 "
-                                + " WHERE bjja25.BJJA2599=1 and  A01.BJXA0109 = 1  and isnull(bjja25.BJJA2511,'') = ''   order by [排序1] ,[排序2],[排序3],[排序4],[排序5] "
+                                + " WHERE bjja25.BJJA2599=1 and  A01.BJXA0109 = 1  and ifnull(bjja25.BJJA2511,'') = ''   order by `排序1` ,`排序2`,`排序3`,`排序4`,`排序5` "
                                 ,UpDateUnitSortResultAction.EscapeSql(UnitID),strQX, strNodeJb03);
             string sqlQuery = strSql;
             DataTable dt1 = DataSource.ExecuteQuery(strSql);
