@@ -1293,11 +1293,11 @@ namespace SolraDex.GBXXGL.Web
         /// <returns></returns>
         public static bool JudgeChildrenNodeid(string nodeid)
         {
-            // Substring test against the descendant list of the session node, with the node itself
-            // left out. A match at position 0 returns false, because the test is "> 0".
+            // Whole-id test against the descendant list of the session node, with the node itself
+            // included.
             string rNodeid = GetNodeId();
-            string sNodeIDs = GetNodeChildren(rNodeid, false);
-            if (sNodeIDs.IndexOf(nodeid) > 0) return true;
+            string sNodeIDs = GetNodeChildren(rNodeid, true);
+            if (("," + sNodeIDs + ",").IndexOf("," + nodeid + ",") >= 0) return true;
 
             return false;
         }
