@@ -541,13 +541,13 @@ namespace SolraDex.GBXXGL.Web
                         if (objWordDocTable.ColumnID == 6 && objWordDocTable.TableID == 0 && objWordDocTable.RowID == 0)
                         {
                             string fileType = Path.GetExtension(wordPath);
-                            if (fileType.Equals(".docx"))
+                            if (fileType.Equals(".docx", StringComparison.OrdinalIgnoreCase))
                             {
                                 NodeCollection aa = wordTable.GetChildNodes(NodeType.DrawingML, true);
                                 if (aa.Count > 0)
                                 {
                                     Aspose.Words.Drawing.DrawingML gparams = (Aspose.Words.Drawing.DrawingML)aa[0];
-                                    gparams.ImageData.Save(wordPath.Replace(".docx", ".pic"));
+                                    gparams.ImageData.Save(Path.ChangeExtension(wordPath, ".pic"));
                                 }
                             }
                             else
@@ -556,7 +556,7 @@ namespace SolraDex.GBXXGL.Web
                                 if (aa.Count > 0)
                                 {
                                     Aspose.Words.Drawing.Shape shape4 = (Aspose.Words.Drawing.Shape)aa[0];
-                                    shape4.ImageData.Save(wordPath.Replace(".doc", ".pic"));
+                                    shape4.ImageData.Save(Path.ChangeExtension(wordPath, ".pic"));
                                 }
                             }
 
