@@ -109,7 +109,7 @@ namespace SolraDex.GBXXGL.Web.ZZBLDGB
             }
 
             DataTable shows = new DataTable();
-            if (isshowall != "1")
+            if (isshowall != "1" && pagesize != "all")
             {
                 shows = GetCurPageTable(dt, pagesize, curpage);
                 inum = int.Parse(pagesize) * (_curpage - 1);
