@@ -57,7 +57,7 @@ namespace SolraDex.GBXXGL.Web.ZhaoPianGuanLi
                                     INNER JOIN dbo.A01_Function c ON b.A00 = c.A00
                                     WHERE ISNULL(BJXA0106,'')<>''
                                     ORDER BY c.a01_order";
-                            sql = string.Format(sql, userRight, picSize);
+                            sql = string.Format(sql, userRight, Int16.Parse(picSize));
                             DataTable dtTemp = DataSource.ExecuteQuery(sql);
 
                             dtError = dtTemp.Clone();
