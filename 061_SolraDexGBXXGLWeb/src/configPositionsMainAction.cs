@@ -83,18 +83,18 @@ namespace SolraDex.GBXXGL.Web
             string strJobCount = request["Count"] ?? "";
 
             // Template for a configuration of three posts. Placeholders are filled by plain string
-            // Replace, which is case-sensitive. $b00, $porder, $Dmcpt and $dmcod1..3 are replaced
+            // Replace, which is case-sensitive. $b00, $NEWID, $porder, $Dmcpt and $dmcod1..3 are replaced
             // before execution. $B00, $count名 and $renyuan stay as literal text inside the stored
             // strings and are only resolved later by Calculat_PersontionPersons. Because of this,
             // "$b00" and "$B00" must keep their different cases. This template starts by deleting
-            // every B09_PeiZhi row of the unit before it inserts. Inside the stored condition
+            // any B09_PeiZhi row of the unit with the new record id before it inserts. Inside the stored condition
             // strings, quotes are doubled twice. The outer doubling makes them literals here. The
             // REPLACE(@dmcodN,'''','''''') doubling keeps them intact when the stored text is
             // later run with EXEC.
             string strSql = @"
                 DECLARE @b00 UNIQUEIDENTIFIER
                 SET @b00='$b00'	
-                DELETE FROM dbo.B09_PeiZhi WHERE B00=@b00 
+                DELETE FROM dbo.B09_PeiZhi WHERE B00=@b00 AND recordid='$NEWID' 
                 declare @porder int  
                 declare @newID UNIQUEIDENTIFIER 
                 declare @Dmcod nvarchar(100)
@@ -110,7 +110,7 @@ namespace SolraDex.GBXXGL.Web
                 ---select * from zb08 where dmcpt='总编辑' 153Q
                 ---select * from zb08 where dmcpt='副社长' 414B
                 set @porder=$porder
-                set @newID=NEWID() 
+                set @newID='$NEWID' 
                 set @Dmcpt='$Dmcpt'
                 set @dmcod1='$dmcod1'	
                 set @dmcod2='$dmcod2'	
@@ -851,10 +851,10 @@ namespace SolraDex.GBXXGL.Web
                                                 bool blIsHadPosition = false;
                                                 for (int j = 0; j < strarryHadPosition.Length; j++)
                                                 {
-                                                    // This is a plain substring test on the trimmed post
-                                                    // name, without the "、" delimiters. A name contained
-                                                    // inside a longer post name therefore also matches.
-                                                    if (strarryHadPosition[j] != null && strarryHadPosition[j].Contains(listInfo[0].Cpt.Trim()))
+                                                    // The trimmed post name is matched together with its
+                                                    // "、" delimiters, so only a whole post name inside a
+                                                    // combination matches.
+                                                    if (strarryHadPosition[j] != null && strarryHadPosition[j].Contains("、" + listInfo[0].Cpt.Trim() + "、"))
                                                     {
                                                         blIsHadPosition = true ? true : false;
                                                     }
@@ -881,8 +881,7 @@ namespace SolraDex.GBXXGL.Web
                                     break;
                             }
                             string strdel = "";
-                            // When the three-post template is used, the inserted row gets its id
-                            // from NEWID() in SQL, because that template has no $NEWID
+                            // Every template takes the id of the inserted row from the $NEWID
                             // placeholder.
                             string strInsertRecordID = Guid.NewGuid().ToString();
                             int porder;
