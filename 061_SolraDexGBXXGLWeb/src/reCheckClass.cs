@@ -24,9 +24,9 @@ namespace SolraDex.GBXXGL.Web
             ArrayList templet = new ArrayList();
             BAP_QUERY_TEMPLATEDAO dao = new BAP_QUERY_TEMPLATEDAO();
             DataTable dt = dao.Get_SpecialTypeCheck("5B9089C9-C7C1-43F9-B005-F9A688498913");
-            try{
-                foreach (DataRow row in alldt.Rows)
-                {
+            foreach (DataRow row in alldt.Rows)
+            {
+                try{
                     string errrecordID = string.Concat(row["errRecordID"]);
                     string A00 = string.Concat(row["A00"]);
                     string personID = string.Concat(row["NodeID"]);
@@ -89,9 +89,9 @@ namespace SolraDex.GBXXGL.Web
                     sql = " update BAP_DataCheck_List_R set isPass = '" + isPass + "' where A00 = '" + A00 + "' and ErrRecordID = '" + errrecordID + "'";
                     DataSource.ExecuteNonQuery(sql);
 
+                }catch(Exception e){
+                    string msg = e.Message; 
                 }
-            }catch(Exception e){
-                string msg = e.Message; 
             }
 
         }
