@@ -68,7 +68,7 @@ namespace SolraDex.GBXXGL.Web.xinxiweihu
             catch (Exception ex)
             {
                 form.Ctx.Put("result", "failed");
-                form.Ctx.Put("exceptionDesc", ex.Data["erro"].ToString());
+                form.Ctx.Put("exceptionDesc", (ex.Data["erro"] ?? ex.Message).ToString());
             }
         }
 
@@ -119,7 +119,7 @@ namespace SolraDex.GBXXGL.Web.xinxiweihu
             catch (Exception ex)
             {
                 form.Ctx.Put("result", "failed");
-                form.Ctx.Put("exceptionDesc", ex.Data["erro"].ToString());
+                form.Ctx.Put("exceptionDesc", (ex.Data["erro"] ?? ex.Message).ToString());
             }
         }
 
@@ -169,7 +169,7 @@ namespace SolraDex.GBXXGL.Web.xinxiweihu
             catch (Exception ex)
             {
                 form.Ctx.Put("result", "failed");
-                form.Ctx.Put("exceptionDesc", ex.Data["erro"].ToString());
+                form.Ctx.Put("exceptionDesc", (ex.Data["erro"] ?? ex.Message).ToString());
             }
         }
 
