@@ -71,6 +71,7 @@ namespace SolraDex.Portal.Data {
                 MySqlHelper.ExecuteNonQuery(sql);
             } catch (Exception err) {
                 log.Error(err.Message + sql);
+                throw new ApplicationException(sql + err);
             }
         }
 
