@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data ;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using SolraDex.BAP.Util.DB;
 using NHibernate;
 using NHibernate.Cfg;
@@ -51,8 +52,13 @@ namespace SolraDex.Portal.Function.Data
 				}
 				return resultList ;
 			}
+			private static bool IsSafeOrderBy(string orderby)
+			{
+				return Regex.IsMatch(orderby ?? "", @"^\s*(order\s+by\s+)?[\w.]+(\s+(asc|desc))?(\s*,\s*[\w.]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase);
+			}
 			public IList GetPages_Function_GroupSort(int pageno,int pagesize,ref int total,string orderby)
 			{
+				if(!IsSafeOrderBy(orderby)) throw new ArgumentException("orderby");
 				DataTable dt= SolraDex.BAP.Util.DB.DataSource.ExecuteQuery("SELECT * FROM s_Function_Group order by "+orderby);
 				total=dt.Rows.Count;
 				IList resultList=new ArrayList(pagesize);
@@ -206,6 +212,7 @@ namespace SolraDex.Portal.Function.Data
 			///</summary>
 			public IList Gets_Function_GroupSort(string orderby)
 			{
+				if((orderby??"")!="" && !IsSafeOrderBy(orderby)) throw new ArgumentException("orderby");
 				session = factory.OpenSession();
 				System.Collections.IList result;
 				if((orderby??"")!="") result=session.Find("from s_Function_Group "+orderby);
@@ -380,7 +387,7 @@ namespace SolraDex.Portal.Function.Data
 						AGroup.GroupId = new Guid(dr["GroupId"]+"");
 						AGroup.GroupName = dr["GroupName"]+"";
 						AGroup.Description = dr["Description"]+"";
-						AGroup.ParentID = new Guid(dr["ParentID"]+"");
+						AGroup.ParentID = dr["ParentID"] == DBNull.Value ? Guid.Empty : new Guid(dr["ParentID"]+"");
 						AGroup.Porder = int.Parse(dr["Porder"]+"");
 						AGroup.PubStaus = int.Parse(dr["PubStaus"]+"");
 						AGroup.SystemId = int.Parse(dr["SystemId"]+"");
