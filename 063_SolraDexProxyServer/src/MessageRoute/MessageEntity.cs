@@ -258,7 +258,10 @@ namespace SolraDex.ProxyServer.MessageRoute
                     {
                         if (dt.Rows.Count > 0)
                         {
-                            DtInsertToDB(dt, ConnectionString_SG, "delete from A01_JLMark_R where A00 ='" + SqlText(A00_SG) + "'");
+                            if (!DtInsertToDB(dt, ConnectionString_SG, "delete from A01_JLMark_R where A00 ='" + SqlText(A00_SG) + "'"))
+                            {
+                                throw new ApplicationException(dt.TableName + "表数据插入数据库出错");
+                            }
                         }
                         else
                         {
@@ -743,21 +746,25 @@ namespace SolraDex.ProxyServer.MessageRoute
         public void DownloadImage(string url, string path)
         {
             HttpWebRequest http = (HttpWebRequest)HttpWebRequest.Create(url);
-            HttpWebResponse res = (HttpWebResponse)http.GetResponse();
-            if (res.StatusCode == HttpStatusCode.OK)
+            using (HttpWebResponse res = (HttpWebResponse)http.GetResponse())
             {
-                System.Drawing.Image img = System.Drawing.Image.FromStream(res.GetResponseStream());
-                //如果文件存在，删除
-                if (File.Exists(path))
+                if (res.StatusCode == HttpStatusCode.OK)
                 {
-                    File.Delete(path);
+                    using (Stream resStream = res.GetResponseStream())
+                    using (System.Drawing.Image img = System.Drawing.Image.FromStream(resStream))
+                    {
+                        //如果文件存在，删除
+                        if (File.Exists(path))
+                        {
+                            File.Delete(path);
+                        }
+                        img.Save(path);
+                    }
                 }
-                img.Save(path);
-                img.Dispose();
-            }
-            else
-            {
-                ConfigInfo.log.Error("找不到照片文件！！！url:" + url);
+                else
+                {
+                    ConfigInfo.log.Error("找不到照片文件！！！url:" + url);
+                }
             }
         }
         /// <summary>
