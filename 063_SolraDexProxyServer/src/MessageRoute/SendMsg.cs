@@ -94,6 +94,7 @@ namespace SolraDex.ProxyServer.MessageRoute
             int SleepLongTime = ConfigInfo.SleepLongTime;//最短间隔
             while (true)
             {
+                bool waited = false;
                 try
                 {
                     if (SleepLongTime == 24 * 3600 * 1000 )
@@ -117,6 +118,7 @@ namespace SolraDex.ProxyServer.MessageRoute
                         m_messageRoute.ShowMsg("配置为24小时更新时，配置时间点为："+ConfigInfo.StartTime+" 时自动更新数据。请不要关闭程序。");
 
                         Thread.Sleep(sleep);
+                        waited = true;
                     }
 
                     // The steps run in a fixed order: removals and stock-outs first, then ID
@@ -158,8 +160,12 @@ namespace SolraDex.ProxyServer.MessageRoute
                 {
                     m_messageRoute.ShowMsg("数据处理出错，出错信息：" + e.Message.ToString() +"。");
                     ConfigInfo.log.Error("数据处理出错WebServer：" + e.Message.ToString());
-                    // An error skips the interval sleep and starts the next pass at once; in daily
-                    // mode it waits for the next start time first.
+                    // An error waits one interval before the next pass; in daily mode, once the
+                    // start time was reached, the next pass waits for the next start time instead.
+                    if (!waited)
+                    {
+                        Thread.Sleep(SleepLongTime);
+                    }
                     continue;
                 }
             }
