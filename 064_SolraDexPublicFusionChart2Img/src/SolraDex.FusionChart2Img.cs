@@ -14,12 +14,12 @@ namespace SolraDex.Public.FusionChart2Img
         {
             // The whole file is read and its line breaks removed before the text is handed on, so
             // the chart data reaches the renderer as one line.
-            FusionChart2Img.FusionChartToImageFromDataXml(ImageHeight, ImageWidth, InputSWFFile, System.IO.File.OpenText(DataXmlPath).ReadToEnd().Replace("\r", "").Replace("\n", ""), FrameIndex, ImageFile);
+            FusionChart2Img.FusionChartToImageFromDataXml(ImageHeight, ImageWidth, InputSWFFile, System.IO.File.ReadAllText(DataXmlPath).Replace("\r", "").Replace("\n", ""), FrameIndex, ImageFile);
         }
 
         public static void FusionChartToImageFromDataXmlPath(int ImageHeight, int ImageWidth, string InputSWFFile, string DataXmlPath, int FrameIndex, string ImageFile, int WaitingTime)
         {
-            FusionChart2Img.FusionChartToImageFromDataXml(ImageHeight, ImageWidth, InputSWFFile, System.IO.File.OpenText(DataXmlPath).ReadToEnd().Replace("\r", "").Replace("\n", ""), FrameIndex, ImageFile, WaitingTime);
+            FusionChart2Img.FusionChartToImageFromDataXml(ImageHeight, ImageWidth, InputSWFFile, System.IO.File.ReadAllText(DataXmlPath).Replace("\r", "").Replace("\n", ""), FrameIndex, ImageFile, WaitingTime);
         }
 
         public static void FusionChartToImageFromDataXml(int ImageHeight, int ImageWidth, string InputSWFFile, string DataXml, int FrameIndex, string ImageFile)
