@@ -235,7 +235,17 @@ namespace SolraDex.Query.Data
 			{
 				session = factory.OpenSession();
 				tx = session.BeginTransaction();
-				session.Delete("from BAP_QUERY_TEMPLATEDESC where QuerySubID in ("+idArray+")");
+				string[] ids = idArray.Split(',');
+				object[] values = new object[ids.Length];
+				IType[] types = new IType[ids.Length];
+				string marks = "";
+				for(int i=0;i<ids.Length;i++)
+				{
+					values[i] = ids[i].Trim().Trim('\'');
+					types[i] = NHibernateUtil.String;
+					marks += (i==0 ? "?" : ",?");
+				}
+				session.Delete("from BAP_QUERY_TEMPLATEDESC where QuerySubID in ("+marks+")", values, types);
 				tx.Commit();
 				session.Close();
 			}
