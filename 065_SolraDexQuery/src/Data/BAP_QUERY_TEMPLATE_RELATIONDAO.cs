@@ -289,7 +289,17 @@ namespace SolraDex.Query.Data
 			{
 				session = factory.OpenSession();
 				tx = session.BeginTransaction();
-				session.Delete("from BAP_QUERY_TEMPLATE_RELATION where RelationID in ("+idArray+")");
+				string[] ids = (idArray ?? "").Split(',');
+				string marks = "";
+				object[] values = new object[ids.Length];
+				NHibernate.Type.IType[] types = new NHibernate.Type.IType[ids.Length];
+				for (int i = 0; i < ids.Length; i++)
+				{
+					marks += (i == 0 ? "?" : ",?");
+					values[i] = ids[i].Trim().Trim('\'');
+					types[i] = NHibernateUtil.String;
+				}
+				session.Delete("from BAP_QUERY_TEMPLATE_RELATION where RelationID in ("+marks+")", values, types);
 				tx.Commit();
 				session.Close();
 			}
