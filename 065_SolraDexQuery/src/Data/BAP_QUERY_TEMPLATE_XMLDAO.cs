@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections;
+using System.Text.RegularExpressions;
 using log4net;
 using NHibernate;
 namespace SolraDex.Query.Data
@@ -71,6 +72,8 @@ namespace SolraDex.Query.Data
 		public IList GetPageBAP_QUERY_TEMPLATE_XMLSort(int pageno, int pagesize, ref int total, string orderby)
 		{
 			DataTable dt;
+			if (!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
 			dt = DataSource.ExecuteQuery("SELECT * FROM BAP_QUERY_TEMPLATE_XML order by "+ orderby);
 
 			total = dt.Rows.Count;
@@ -172,7 +175,7 @@ namespace SolraDex.Query.Data
 			{
 				session = factory.OpenSession();
 				ts = session.BeginTransaction();
-				session.Delete("from BAP_QUERY_TEMPLATE_XML where TemplateID in ("+ idArray +")");
+				session.Delete("from BAP_QUERY_TEMPLATE_XML where TemplateID in ("+ QuoteIdList(idArray) +")");
 				ts.Commit();
 				session.Close();
 			}
@@ -184,6 +187,17 @@ namespace SolraDex.Query.Data
 				if (session !=null && session.IsOpen)
 					session.Close();
 			}
+		}
+		private static string QuoteIdList(string idArray)
+		{
+			string[] ids = idArray.Split(',');
+			for (int i = 0; i < ids.Length; i++)
+			{
+				string id = ids[i].Trim().Trim('\'');
+				new Guid(id);
+				ids[i] = "'" + id + "'";
+			}
+			return string.Join(",", ids);
 		}
 		public IList GetBAP_QUERY_TEMPLATE_XMLSort(string orderby)
 		{
