@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections;
+using System.Text.RegularExpressions;
 using log4net;
 using NHibernate;
 namespace SolraDex.Query.Data
@@ -24,6 +25,24 @@ namespace SolraDex.Query.Data
 		private static string EscapeSql(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
+		}
+
+		private const string SortItem = @"[\w.\[\]]+(\s+(asc|desc))?";
+
+		private static string CheckSort(string sort, bool withClause)
+		{
+			string pattern = @"^\s*" + (withClause ? @"order\s+by\s+" : "") + SortItem + @"(\s*,\s*" + SortItem + @")*\s*$";
+			if (sort == null || !Regex.IsMatch(sort, pattern, RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
+			return sort;
+		}
+
+		private static string QuoteIdList(string idArray)
+		{
+			string[] ids = idArray.Split(',');
+			for (int i = 0; i < ids.Length; i++)
+				ids[i] = "'" + EscapeSql(ids[i].Trim().Trim('\'')) + "'";
+			return string.Join(",", ids);
 		}
 
 		/// <summary>
@@ -132,7 +151,7 @@ namespace SolraDex.Query.Data
 		public IList GetPageBAP_S_FieldsDefineSort(int pageno, int pagesize, ref int total, string orderby)
 		{
 			DataTable dt;
-			dt = DataSource.ExecuteQuery("SELECT * FROM BAP_S_FieldsDefine order by "+ orderby);
+			dt = DataSource.ExecuteQuery("SELECT * FROM BAP_S_FieldsDefine order by "+ CheckSort(orderby, false));
 
 			total = dt.Rows.Count;
 			IList list = new ArrayList(pagesize);
@@ -274,7 +293,7 @@ namespace SolraDex.Query.Data
 			{
 				session = factory.OpenSession();
 				ts = session.BeginTransaction();
-				session.Delete("from BAP_S_FieldsDefine where ID in ("+ idArray +")");
+				session.Delete("from BAP_S_FieldsDefine where ID in ("+ QuoteIdList(idArray) +")");
 				ts.Commit();
 				session.Close();
 			}
@@ -292,7 +311,7 @@ namespace SolraDex.Query.Data
 			session = factory.OpenSession();
 			IList list;
 			if((orderby??"") !="")
-				list = session.Find("from BAP_S_FieldsDefine "+ orderby);
+				list = session.Find("from BAP_S_FieldsDefine "+ CheckSort(orderby, true));
 			else
 				list = session.Find("from BAP_S_FieldsDefine");
 			session.Close();
