@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using NHibernate;
 using NHibernate.Cfg;
 using System.Data;
+using System.Text.RegularExpressions;
 
 namespace SolraDex.Query.Data
 {
@@ -132,7 +133,7 @@ namespace SolraDex.Query.Data
         /// <returns>QueryOperator表类型数据记录对象的IList类型数据集合</returns>
         public IList GetPageQueryOperatorSort(int pageno, int pagesize, ref int total, string orderby)
         {
-            System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM QueryOperator order by " + orderby);
+            System.Data.DataTable dt = DataSource.ExecuteQuery("SELECT * FROM QueryOperator order by " + CheckOrderBy(orderby, false));
             total = dt.Rows.Count;
             System.Collections.IList goodslist = new System.Collections.ArrayList(pagesize);
             for (int i = pageno * pagesize; i < pageno * pagesize + pagesize && i < total; i++)
@@ -241,7 +242,7 @@ namespace SolraDex.Query.Data
             {
                 session = factory.OpenSession();
                 ts = session.BeginTransaction();
-                session.Delete("from QueryOperator where Id in (" + idArray + ")");
+                session.Delete("from QueryOperator where Id in (" + QuoteIdList(idArray) + ")");
                 ts.Commit();
                 session.Close();
             }
@@ -262,7 +263,7 @@ namespace SolraDex.Query.Data
             session = factory.OpenSession();
             IList i;
             if ((orderby ?? "") != "")
-                i = session.Find("from QueryOperator " + orderby);
+                i = session.Find("from QueryOperator " + CheckOrderBy(orderby, true));
             else
                 i = session.Find("from QueryOperator");
             session.Close();
@@ -298,5 +299,21 @@ namespace SolraDex.Query.Data
             return table;
         }
         #endregion
+
+        private static string CheckOrderBy(string orderby, bool keyword)
+        {
+            string pattern = @"^\s*" + (keyword ? @"order\s+by\s+" : "") + @"[\w\.]+(\s+(asc|desc))?(\s*,\s*[\w\.]+(\s+(asc|desc))?)*\s*$";
+            if (orderby == null || !Regex.IsMatch(orderby, pattern, RegexOptions.IgnoreCase))
+                throw new ArgumentException("orderby");
+            return orderby;
+        }
+
+        private static string QuoteIdList(string idArray)
+        {
+            string[] ids = idArray.Split(',');
+            for (int k = 0; k < ids.Length; k++)
+                ids[k] = "'" + QueryCommon.EscapeSql(ids[k].Trim().Trim('\'')) + "'";
+            return string.Join(",", ids);
+        }
     }
 }
