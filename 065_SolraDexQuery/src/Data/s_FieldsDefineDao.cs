@@ -295,7 +295,7 @@ namespace SolraDex.Query.Data
             }
             else
             {
-                sql = "select a01.a0101 as name," + tableid + "." + strSql + " from " + tableid + " left outer join a01 on a01.a00 = " + tableid + ".a00 " + joinSql + " where " + tableid + ".a00  in (" + strID + " ) Order by  " + tableid + ".a00";
+                sql = "select a01.a0101 as name," + (strSql.Split(',')[0].Contains(".") ? "" : tableid + ".") + strSql + " from " + tableid + " left outer join a01 on a01.a00 = " + tableid + ".a00 " + joinSql + " where " + tableid + ".a00  in (" + strID + " ) Order by  " + tableid + ".a00";
             }
             DataTable dt = DataSource.ExecuteQuery(sql);
 
