@@ -273,10 +273,10 @@ namespace SolraDex.GBDataMove.Web.ImportData {
             string path = Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
 
             DataSet ds = new DataSet();
-            string[] aInfos = null;
+            string[] aInfos = new string[0];
             if (HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1051")
             {
-                if (byInfo != "" || byInfo != null)
+                if (byInfo != null && byInfo != "")
                 {
                     //单位ID的时候是BJXA0117Value_
                     //人员ID的时候是BJXA0118Value_
@@ -367,7 +367,7 @@ namespace SolraDex.GBDataMove.Web.ImportData {
 
                 }
                 catch { return false; }
-                if (byInfo != "" || byInfo != null)
+                if (byInfo != null && byInfo != "")
                 {
                     //单位ID的时候是BJXA0117Value_
                     //人员ID的时候是BJXA0118Value_
@@ -493,8 +493,8 @@ namespace SolraDex.GBDataMove.Web.ImportData {
                 ds.ReadXml(path + "\\" + fordername + "\\B01_Agent.xml", XmlReadMode.ReadSchema);
             }
             catch { return false; }
-            string[] aInfos = null;
-            if (byInfo != "" || byInfo != null)
+            string[] aInfos = new string[0];
+            if (byInfo != null && byInfo != "")
             {
                 //单位ID的时候是BJXA0117Value_
                 //人员ID的时候是BJXA0118Value_
@@ -555,14 +555,14 @@ namespace SolraDex.GBDataMove.Web.ImportData {
 
             }
             catch { return false; }
-            string[] newInfos = null;
-            if (byInfo != "" || byInfo != null)
+            string[] newInfos = new string[0];
+            if (byInfo != null && byInfo != "")
             {
                 string byinfo = byInfo.Replace("XXXX", "");
                 newInfos = byinfo.Split(';');
             }
-            string[] infos = null;
-            if (aInfos != "" || aInfos != null)
+            string[] infos = new string[0];
+            if (aInfos != null && aInfos != "")
             {
                 string anInfos = aInfos.Replace("XXXX", "");
                 infos = anInfos.Split(',');
