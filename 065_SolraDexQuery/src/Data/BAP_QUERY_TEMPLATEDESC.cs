@@ -342,7 +342,7 @@ namespace SolraDex.Query.Data
 			else
 			{
 				if(Operator_Value.ToLower().IndexOf("between")>=0)
-					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " between  '" + op1 + "' AND '" + op2 + "' " + Bracket_Right + " " + And_Or;
+					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " between  '" + (op1 ?? "").Replace("'", "''") + "' AND '" + (op2 ?? "").Replace("'", "''") + "' " + Bracket_Right + " " + And_Or;
 				else if (Operator_Value.ToLower().IndexOf("like")>=0)
 					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '%" + op1 + "%' " + Bracket_Right + " " + And_Or;
 				else if(Operator_Value.ToLower().IndexOf("in")>=0)
@@ -362,7 +362,7 @@ namespace SolraDex.Query.Data
 				}
                 
 				else
-					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '" + op1 + "' " + Bracket_Right + " " + And_Or;
+					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '" + (op1 ?? "").Replace("'", "''") + "' " + Bracket_Right + " " + And_Or;
 			}
 
 
