@@ -344,7 +344,7 @@ namespace SolraDex.Query.Data
 				if(Operator_Value.ToLower().IndexOf("between")>=0)
 					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " between  '" + (op1 ?? "").Replace("'", "''") + "' AND '" + (op2 ?? "").Replace("'", "''") + "' " + Bracket_Right + " " + And_Or;
 				else if (Operator_Value.ToLower().IndexOf("like")>=0)
-					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '%" + op1 + "%' " + Bracket_Right + " " + And_Or;
+					value = " " + NotStr + Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '%" + (op1 ?? "").Replace("'", "''") + "%' " + Bracket_Right + " " + And_Or;
 				else if(Operator_Value.ToLower().IndexOf("in")>=0)
 				{
 					string value1_str = QueryCommon.GetValue_In(op1,char.Parse(","));
@@ -441,9 +441,9 @@ namespace SolraDex.Query.Data
 			else
 			{
 				if(Operator_Value.ToLower().IndexOf("between")>=0)
-					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " between  '" + op1 + "' AND '" + op2 + "' " + Bracket_Right +ss+ " " + And_Or;
+					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " between  '" + (op1 ?? "").Replace("'", "''") + "' AND '" + (op2 ?? "").Replace("'", "''") + "' " + Bracket_Right +ss+ " " + And_Or;
 				else if (Operator_Value.ToLower().IndexOf("like")>=0)
-					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '%" + op1 + "%' " + Bracket_Right + ss+" " + And_Or;
+					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '%" + (op1 ?? "").Replace("'", "''") + "%' " + Bracket_Right + ss+" " + And_Or;
 				else if(Operator_Value.ToLower().IndexOf("in")>=0)
 				{
 					string value1_str = QueryCommon.GetValue_In(op1,char.Parse(","));
@@ -463,7 +463,7 @@ namespace SolraDex.Query.Data
 				}
                 
 				else
-					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '" + op1 + "' " + Bracket_Right + ss + " " + And_Or;
+					value = " " +ss+NotStr+ Bracket_Left + LeftTerm_Value + " " + Operator_Value + " '" + (op1 ?? "").Replace("'", "''") + "' " + Bracket_Right + ss + " " + And_Or;
 				
 			}
 
