@@ -240,7 +240,14 @@ namespace SolraDex.Query.Data
             {
                 session = factory.OpenSession();
                 ts = session.BeginTransaction();
-                session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + idArray + ")");
+                string ids = "";
+                foreach (string part in idArray.Split(','))
+                {
+                    if (ids != "")
+                        ids += ",";
+                    ids += "'" + new Guid(part.Trim().Trim('\'').Trim()).ToString() + "'";
+                }
+                session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + ids + ")");
                 ts.Commit();
                 session.Close();
             }
