@@ -24,7 +24,7 @@ namespace  SolraDex.GBDataMove.Web.ImportData
             ArrayList alResult = new ArrayList();           // 结果集
             string getDanweiCodes = request["danweis"] ?? "";  // 部门名称串，以逗号隔开
           
-            string _filefullpath = HttpContext.Current.Session["FilePathname"].ToString();
+            string _filefullpath = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             _filefullpath = _filefullpath.Replace("/", @"\");
             //获取根目录
             string filepath = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
