@@ -34,7 +34,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
             form.Ctx.Put("glcs", glcs);
             form.Ctx.Put("glcsDmcpt", glcsDmcpt);
 
-            string FilePathname = System.Web.HttpContext.Current.Session["FilePathname"].ToString();
+            string FilePathname = Convert.ToString(System.Web.HttpContext.Current.Session["FilePathname"]);
 
             FilePathname = FilePathname.Replace("/", "\\");
             string file = SolraDex.ezWeb.Constant.AppPath +  "modules\\gbxxgl\\ZipFolder\\DataImport\\";
