@@ -63,6 +63,17 @@ namespace DataMove.Tests
             Assert.DoesNotContain("增加", page);
         }
 
+        /// <summary>Opened before any upload (no package folder in the session), the cadre import's navigation page says
+        /// no package was found, and the unit and person matching pages it links list nothing.</summary>
+        [Fact]
+        public void CadreImport_BeforeAnUpload_SaysNoPackageAndMatchesNothing()
+        {
+            Site site = new Site(1011);
+            Assert.Contains("没有找到压缩包", site.Send("/gbdatamove/ImportGBDataNavigationAction.do", null));
+            Assert.Contains("<h1>DanweiMatchingAction</h1>", site.Send("/gbdatamove/DanweiMatchingAction.do", null));
+            Assert.Contains("<h1>PersonMatchingAction</h1>", site.Send("/gbdatamove/PersonMatchingAction.do", null));
+        }
+
         [Fact]
         public void PartyPackage_ExportThenUpload_ListsItsInfoSets()
         {
