@@ -222,6 +222,20 @@ namespace DataMove.Tests
             Assert.Equal(1, Db.Count("select count(*) from B01 where B00 = @p0", b00));
         }
 
+        /// <summary>An import request without the unit and person supplement fields (danweiStr, bjxa0112Str) imports as one
+        /// with them left empty.</summary>
+        [Fact]
+        public void CadrePackage_ImportWithoutTheSupplementFields_RestoresThePerson()
+        {
+            string a00 = Id(), b00 = Id();
+            Site site = new Site(1011);
+            CadrePackageUploaded(site, "/gbdatamove/LoadFileAction.do", a00, b00);
+            string form = CadreImportForm(a00, b00).Replace("&danweiStr=", "").Replace("&bjxa0112Str=", "");
+            string last = RunStages(site, site.Send("/gbdatamove/ImportDataAction.do", form), "/datamove/zaldetor/ImportShowWindow.do");
+            Assert.DoesNotContain("失败", last);
+            Assert.Equal(1, Db.Count("select count(*) from A01 where A00 = @p0", a00));
+        }
+
         [Fact]
         public void CadrePersonMatching_MarksAPersonThatIsHereForOverwrite()
         {
