@@ -186,6 +186,27 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void Job10_TwoTemplateTypesAndTwoListLinksAreDeletedAtOnce()
+        {
+            CookieContainer jar = Site.LogOn();
+            string name = Name("类别"), a = Db.Key(), b = Db.Key(), t = Db.Key(), r1 = Db.Key(), r2 = Db.Key();
+            Db.Exec("insert into BAP_CT_QUERY_TEMPLATE_TYPE (CodeID, CodeName, CodeValue, PIndex, ParentID, SystemID) values (@p0, @p2, 'QT', 9, @p0, 1011), (@p1, @p2, 'QT', 9, @p1, 1011)", a, b, name);
+            Db.Exec("insert into BAP_QUERY_TEMPLATE_RELATION (RelationID, TemplateID, DisplayTemplateID, IsDefault, PIndex) values (@p0, @p2, @p3, 1, 1), (@p1, @p2, @p3, 0, 2)", r1, r2, t, Db.Display);
+            try
+            {
+                Site.Send("/query/DeleteBAP_CT_QUERY_TEMPLATE_TYPEAction.do?bap_sys_id=" + a + "," + b, null, jar, "/query/ListBAP_CT_QUERY_TEMPLATE_TYPEAction.do");
+                Assert.Equal(0, Convert.ToInt32(Db.Exec("select count(*) from BAP_CT_QUERY_TEMPLATE_TYPE where CodeName = @p0", name)));
+                Site.Send("/query/DeleteBAP_QUERY_TEMPLATE_RELATIONAction.do?bap_sys_id=" + r1 + "," + r2, null, jar, "/query/ListBAP_QUERY_TEMPLATE_RELATIONAction.do");
+                Assert.Equal(0, Convert.ToInt32(Db.Exec("select count(*) from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", t)));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_CT_QUERY_TEMPLATE_TYPE where CodeName = @p0", name);
+                Db.Exec("delete from BAP_QUERY_TEMPLATE_RELATION where TemplateID = @p0", t);
+            }
+        }
+
+        [Fact]
         public void Job11_OrgTreeOpensTheChildUnitsOfTheRoot()
         {
             CookieContainer jar = Site.LogOn();
