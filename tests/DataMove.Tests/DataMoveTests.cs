@@ -74,6 +74,15 @@ namespace DataMove.Tests
             Assert.Contains("<h1>PersonMatchingAction</h1>", site.Send("/gbdatamove/PersonMatchingAction.do", null));
         }
 
+        /// <summary>A damaged zip uploaded on the cadre form upload is answered with the unpacking error, not as uploaded.</summary>
+        [Fact]
+        public void FormUpload_ADamagedZip_IsNotReportedAsUploaded()
+        {
+            Site site = new Site(1011);
+            string page = site.Upload("/gbdatamove/UploadFileAction.do", "rmb.zip", System.Text.Encoding.UTF8.GetBytes("not a zip"), "hidOptType", "rmbeditor");
+            Assert.Equal("False", Site.Value(page, "success"));
+        }
+
         [Fact]
         public void PartyPackage_ExportThenUpload_ListsItsInfoSets()
         {
