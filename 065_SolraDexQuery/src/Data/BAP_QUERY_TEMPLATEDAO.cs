@@ -339,7 +339,10 @@ namespace SolraDex.Query.Data
 				session=factory.OpenSession();
 				transaction=session.BeginTransaction();
 
-				session.Delete("from BAP_QUERY_TEMPLATE where TemplateID in ("+idArray+")");
+				string ids="";
+				foreach(string id in idArray.Split(','))
+					ids+=(ids==""?"":",")+"'"+EscapeSql(id.Trim().Trim('\''))+"'";
+				session.Delete("from BAP_QUERY_TEMPLATE where TemplateID in ("+ids+")");
 				transaction.Commit();
 				session.Close();
 			}
