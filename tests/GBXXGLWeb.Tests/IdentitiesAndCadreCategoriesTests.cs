@@ -47,5 +47,20 @@ namespace GBXXGLWeb.Tests
             }
             finally { Db.Exec("delete from BJ015 where Dmcod = @p0", code); }
         }
+
+        [Fact]
+        public void CadreCategory_ACodeThatIsNoWholeNumberIsEditedToo()
+        {
+            CookieContainer jar = Site.LogOn();
+            string code = "K" + new Random().Next(900, 999);
+            try
+            {
+                Db.Exec("insert into BJ015 (Dmcod, DmGrp, DmCpt, DmLevCod, DmAbr1, InpFrq, YesPrv, Attribute, IsCanUse) values (@p0, 'BJ015', '旧类别', @p0, '旧', 5, 1, 7, 1)", code);
+                Site.Send("/gbxxgl/UpdateBJ015Action.do", "actionUpdate=1&bap_sys_id=" + code + "&Dmcod=" + code + "&DmGrp=BJ015&DmLevCod=" + code
+                    + "&InpFrq=5&Attribute=7&IsCanUse=True&DmCpt=" + Uri.EscapeDataString("新类别") + "&DmAbr1=" + Uri.EscapeDataString("新"), jar);
+                Assert.Equal("新类别", Db.Exec("select DmCpt from BJ015 where Dmcod = @p0", code));
+            }
+            finally { Db.Exec("delete from BJ015 where Dmcod = @p0", code); }
+        }
     }
 }
