@@ -168,6 +168,18 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void SelfDefinedRoster_AColumnIsReadWhenTheParametersEndInAnAmpersand()
+        {
+            string a00 = Db.Key(), name = Name("自");
+            try
+            {
+                AddPerson(a00, name);
+                Assert.Contains("<td>" + name + "</td>", Site.Post("/gbxxgl/AddOneColData.do", "Col", "A0101", "A00", a00 + ",", "params", "year=2020&"));
+            }
+            finally { DropPerson(a00); }
+        }
+
+        [Fact]
         public void HistoryRoster_TheGuidesListOpensItsPeopleByItsUnitAndSavesACopy()
         {
             string list = Db.Key(), row = Db.Key(), a00 = Db.Key(), unit = Db.Key(), name = Name("史");
