@@ -115,12 +115,12 @@ namespace SolraDex.GBXXGL.Data
 				return null;
 		}
 
-		public BJ015 Update(BJ015 table,string id)
+		public BJ015 Update(BJ015 table,int id)
 		{
-			return  Update(table,int.Parse(id));
+			return  Update(table,id.ToString());
 		}
 		
-		public BJ015 Update(BJ015 table,int id)
+		public BJ015 Update(BJ015 table,string id)
 		{
 			session = null;
 			ITransaction ts = null;
