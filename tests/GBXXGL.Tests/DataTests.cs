@@ -10,7 +10,7 @@ using SolraDex.GBXXGL.Data.DataImportTool;
 using Xunit;
 
 // 060 SolraDex.GBXXGL.Data against the started database: DataSource's two routes, one DAO
-// round-trip per mapped entity family, the order and tree rules, the form import. Rows get fresh
+// round-trip per mapped entity family, the order and tree rules, the form import, the message bag. Rows get fresh
 // keys and are removed again.
 public class DataSourceTests
 {
@@ -235,6 +235,40 @@ public class ImportTests
             Assert.Equal(0, Convert.ToInt32(DataSource.ExecuteQuery("select count(*) from A01 where A0101 = '" + name + "'", "DBConStr").Rows[0][0]));
         }
         finally { File.Delete(file); }
+    }
+}
+
+public class BagTests
+{
+    public BagTests() { Host.Init(); }
+
+    [Fact]
+    public void BagOfMoreThan500MessagesHoldsEachOfThem()
+    {
+        string index = Guid.NewGuid().ToString(), dir = Path.Combine(Path.GetTempPath(), Keys.Code()) + "/";
+        // under one index: 500 messages of a system the bag leaves out, then 501 of the cadre system
+        DataSource.ExecuteNonQuery("insert into Z_SendQueue (MsgID, MsgType, SourceNodeID, PhysicalNodeID, NodeList, MsgText, ReceiveTime, MsgVersion, MsgLevel, SystemID)"
+            + " select uuid(), '1', '" + index + "', '" + index + "', '', '', now(), '1', 1, if(seq <= 500, 7, 1011) from seq_1_to_1001 order by seq");
+        DataSource.ExecuteNonQuery("insert into Message_Index_R (MsgID, `Index`) select MsgID, '" + index + "' from Z_SendQueue where SourceNodeID = '" + index + "'");
+        try
+        {
+            new SolraDex.GBXXGL.Data.DataMoveObbevik.BagMessage(new System.Collections.Hashtable { { "Message", "WW" }, { "MessageSendIndex", index },
+                { "MessageReceiveIndex", "select 1 as x" } }, new string[0], dir);
+            int rows = 0;
+            foreach (string f in Directory.GetFiles(dir, "Message?.xml"))
+            {
+                DataSet ds = new DataSet();
+                ds.ReadXml(f);
+                rows += ds.Tables[0].Rows.Count;
+            }
+            Assert.Equal(501, rows);
+        }
+        finally
+        {
+            DataSource.ExecuteNonQuery("delete from Message_Index_R where `Index` = '" + index + "'");
+            DataSource.ExecuteNonQuery("delete from Z_SendQueue where SourceNodeID = '" + index + "'");
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
     }
 }
 
