@@ -209,6 +209,23 @@ namespace GBXXGLWeb.Tests
             finally { foreach (string p in new[] { a, b }) Db.Exec("delete from A01 where A00 = @p0", p); }
         }
         [Fact]
+        public void Batch_ClearingTheIdentitiesLeavesNoIdentityRows()
+        {
+            CookieContainer jar = Site.LogOn();
+            Site.Send("/gbxxgl/GgxxglGuideAction.do", null, jar);
+            string a00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, BJXA0110) values (@p0, @p1, '1')", a00, Name("清"));
+                Db.Exec("insert into A01_JB03_R (RID, A00, Dmcod, NodeID) values (@p0, @p1, '1', @p2)", Db.Key(), a00, Db.Root);
+                Site.Send("/gbxxgl/piliangweihu/saveChangeAction.do", "tableId=A01&type=WH&tempId=false&checkId=&dmgrp=JB03&changeValueCode=&codeId=BJXA0110&personId="
+                    + a00 + "&p_id=" + a00 + "&changeValue=", jar);
+                Assert.Equal("", Db.Exec("select BJXA0110 from A01 where A00 = @p0", a00) + "");
+                Assert.Equal(0, Convert.ToInt32(Db.Exec("select count(*) from A01_JB03_R where A00 = @p0", a00)));
+            }
+            finally { foreach (string t in new[] { "A01", "A01_JB03_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00); }
+        }
+        [Fact]
         public void Exit_RetirementEndsThePostsAndRecordsTheExitOnce()
         {
             CookieContainer jar = Site.LogOn();
