@@ -316,7 +316,7 @@ namespace SolraDex.GBXXGL.Data
             }
             if (isM == "true")
             {
-                sql = "select " + tableid + ".recordid as recordid,a01.a00 as a00, a01.a0101 as name," + sqlStr + " from A01 left join A01_Function on A01.A00=A01_Function.A00 " + tableJoinSql + joinSql + " where  " + extendStr + "Order by a01_function.a01_order" + orderStr;
+                sql = "select " + tableid + ".recordid as recordid,a01.a00 as a00, a01.a0101 as name," + sqlStr + " from A01 left join A01_Function on A01.A00=A01_Function.A00 " + tableJoinSql + joinSql + " where  " + (extendStr != "" ? extendStr : "a01.a00  in (" + sql_personId + " ) ") + "Order by a01_function.a01_order" + orderStr;
 
             }
             else
