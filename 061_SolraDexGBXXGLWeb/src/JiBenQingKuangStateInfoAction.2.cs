@@ -513,6 +513,7 @@ namespace SolraDex.GBXXGL.Web
                             {
                                 string[] yuan701 = reg1.Split(userValue);
                                 string[] admin701 = reg1.Split(adminValue);
+                                if (admin701.Length < yuan701.Length) Array.Resize(ref admin701, yuan701.Length);
 
                                 for (int j = 0; j < yuan701.Length; j++)
                                 {
@@ -545,6 +546,7 @@ namespace SolraDex.GBXXGL.Web
                             {
                                 string[] yuan901 = reg1.Split(userValue);
                                 string[] admin901 = reg1.Split(adminValue);
+                                if (admin901.Length < yuan901.Length) Array.Resize(ref admin901, yuan901.Length);
 
                                 for (int j = 0; j < yuan901.Length; j++)
                                 {
