@@ -47,7 +47,7 @@ namespace SolraDex.GBXXGL.Web.DataMoveObbevik
                 System.Web.HttpPostedFile file = hf[0];
                 string str = file.FileName;
                 str = str.Substring(str.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
-                str = str.Substring(0, str.LastIndexOf("."));
+                str = Path.GetFileNameWithoutExtension(str);
                 loadstate = url + str + ".zip";
 
                 if (SystemType.ToLower() == "ww")
