@@ -328,6 +328,22 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void UnitOrder_TheRosterGridListsOnlyTheRosterUnitsOfACategory()
+        {
+            string onRoster = Db.Key(), offRoster = Db.Key(), gk = Name("G");
+            try
+            {
+                Db.Unit(onRoster, Name("册"), null, gk);
+                Db.Unit(offRoster, Name("序"), null, gk);
+                Db.Exec("update B01 set BJXB0126 = 1 where B00 = @p0", onRoster);
+                string page = Site.Get("/gbxxgl/GridAction.do?GuiKou=00000000-0000-0000-0000-000000000000&isShangMingCe=1&dmcod=" + gk);
+                Assert.Contains(onRoster, page);
+                Assert.DoesNotContain(offRoster, page);
+            }
+            finally { Db.DropUnit(onRoster); Db.DropUnit(offRoster); }
+        }
+
+        [Fact]
         public void OfficeCounts_GiveTransfersAndMembers()
         {
             string a00 = Db.Key(), office = Name("H");
