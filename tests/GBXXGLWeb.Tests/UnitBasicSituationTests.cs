@@ -32,5 +32,24 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from BAP_OP_LOG where OP_PK_VALUE = @p0", key);
             }
         }
+
+        [Fact]
+        public void BasicSituation_TheOfficePageOfAUserWithoutAnOfficeAnswers()
+        {
+            // the seeded administrator's group names no office (jb01), and the request names none
+            Assert.Contains("<table border=\"1\" id=\"list\">", Site.Get("/gbxxgl/JiBenQingKuang.do?OpType=ChuShi"));
+        }
+
+        [Fact]
+        public void BasicSituation_AUnitShowsTheFieldsRequested()
+        {
+            string unit = Db.Key(), now = Name("现"), before = Name("原");
+            try
+            {
+                Db.Exec("insert into BJJB60 (B00, BJJB6015, BJJB6029) values (@p0, @p1, @p2)", unit, now, before);
+                Assert.Contains("<td>" + before + "</td><td>" + now + "</td>", Site.Get("/gbxxgl/JiBenQingKuang.do?OpType=DanWei&fldcod=BJJB6015&orderDwid=" + unit));
+            }
+            finally { Db.Exec("delete from BJJB60 where B00 = @p0", unit); }
+        }
     }
 }
