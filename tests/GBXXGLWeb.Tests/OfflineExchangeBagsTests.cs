@@ -21,6 +21,14 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void Bags_ABagWhoseNameHasNoDotIsUploaded()
+        {
+            CookieContainer jar = Site.LogOn();
+            string page = Site.Upload("/gbxxgl/DataMoveObbevik/LoadFileAction.do", "file", "bag", new byte[] { 1, 2, 3 }, jar, "systemtype", "WW");
+            Assert.Matches("已上传并解开：[0-9]+/bag<", page);
+        }
+
+        [Fact]
         public void Bags_TheDataReportShowsWhatItReported()
         {
             CookieContainer jar = Site.LogOn();
