@@ -98,7 +98,7 @@ namespace SolraDex.GBXXGL.Web
                 }
                 else
                 {
-                    sql = sql + @"UPDATE BJJB60_history SET tableTitle='" + SqlText(tableTitle) + "' where B00='" + SqlText(B00) + "'";
+                    sql = sql + @"UPDATE BJJB60_history SET tableTitle='" + SqlText(tableTitle) + "' where recordid='" + SqlText(historyid) + "'";
                 }
 
             }
@@ -428,7 +428,7 @@ namespace SolraDex.GBXXGL.Web
                             }
                             else
                             {
-                                sql = sql + @"update BJJB64_Unit_history set tableTitle='" + SqlText(title) + "'where B00 IN ('" + SqlText(B00ZF) + "','" + SqlText(B00DW) + "') ;";
+                                sql = sql + @"update BJJB64_Unit_history set tableTitle='" + SqlText(title) + "'where B00 IN ('" + SqlText(B00ZF) + "','" + SqlText(B00DW) + "') AND historyid='" + SqlText(history) + "' ;";
                             }
                         
             }
