@@ -397,6 +397,28 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void Roster_AYoungCadreRosterWithoutACategoryListsThePerson()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), b00 = Db.Key(), name = Name("年轻"), unit = Name("年轻单位");
+            try
+            {
+                Db.Unit(b00, unit, null, null);
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109, BJXA0198, A01_Order) values (@p0, @p1, '1', '1', '1')", a00, name);
+                Db.Exec("insert into A01_Node_R (A00, NodeID) values (@p0, @p1)", a00, Db.Root);
+                Site.Send("/gbxxgl/editXianRenZhiWuAction.do", "type=add&A00=" + a00 + "&A0201B_hidden=" + b00 + "&A0217=" + Enc("科员") + "&A0243=2019.01&A0255=1", jar);
+                Site.Send("/gbxxgl/NianQingGanBuAction.do", "Op_Type=rending&A00s=" + a00 + "&LaiYuans=1&RenDingLeiBies=300&RenDingShiJian=2020.05", jar);
+                Assert.Contains("<td>" + name + "</td>", Site.Send("/gbxxgl/GetNQGBPersonListData.do?templateName=" + Field(Site.Send("/gbxxgl/NQGBMCAction.do", null, jar), "templateName") + "&Unit=" + b00, null, jar));
+            }
+            finally
+            {
+                Drop(a00);
+                foreach (string t in new[] { "A01_Node_R", "BJJA25", "NQGB_LinXuan", "A01_JB03_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+                Db.DropUnit(b00);
+            }
+        }
+
+        [Fact]
         public void Attachment_AFileIsUploadedToThePersonAndDeleted()
         {
             CookieContainer jar = Site.LogOn();
