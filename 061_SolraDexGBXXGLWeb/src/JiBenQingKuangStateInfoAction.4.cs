@@ -164,13 +164,13 @@ namespace SolraDex.GBXXGL.Web
                                         {
                                             if (strcolumncaption == "BJJB6042")
                                             {
-                                                returndata += "<span deal='no' operate='update'oldValue='" + arraysb22[1].Trim() + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[1].Trim() + "','" + arraysb22[1].Trim() + "',this)\">" + arraysb11[1].Trim() + "</span><br>";
+                                                returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1].Trim()) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1].Trim())) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1].Trim())) + "',this)\">" + arraysb11[1].Trim() + "</span><br>";
                                             }
                                             else
                                             {
                                                 if (arraysb11[1].Contains("<br>（"))
                                                 {
-                                                    returndata += "<span deal='no' operate='update'oldValue='" + arraysb22[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[1] + "','" + arraysb22[1] + "',this)\">" + arraysb11[1] + "</span>";
+                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
                                                 }
                                                 else if (arraysb11[1].Contains("（"))
                                                 {
@@ -178,7 +178,7 @@ namespace SolraDex.GBXXGL.Web
                                                 }
                                                 else
                                                 {
-                                                    returndata += "<span deal='no' operate='update'oldValue='" + arraysb22[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[1] + "','" + arraysb22[1] + "',this)\">" + arraysb11[1] + "</span>";
+                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
                                                 }
                                             }
                                         }
@@ -195,7 +195,7 @@ namespace SolraDex.GBXXGL.Web
                                         }
                                         else
                                         {
-                                            returndata += "<span deal='no' operate='update'oldValue='" + array22[l] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + array11[l] + "','" + array22[l] + "',this)\">" + array11[l] + "</span>";
+                                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(array22[l]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(array11[l])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(array22[l])) + "',this)\">" + array11[l] + "</span>";
                                         }
                                     }
                                 }
@@ -214,7 +214,7 @@ namespace SolraDex.GBXXGL.Web
                         }
                         else
                         {
-                            returndata += "<span deal='no' operate='update'oldValue='" + str2indata + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + str1indata + "','" + str2indata + "',this)\">" + str1indata + "</span>";
+                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(str2indata) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(str1indata)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(str2indata)) + "',this)\">" + str1indata + "</span>";
                         }
                         dr[i] = returndata;
                     }
@@ -248,13 +248,13 @@ namespace SolraDex.GBXXGL.Web
                 }
                 else
                 {
-                    returndata += "<b><span deal='no' operate='update'oldValue='" + arraysb22[0] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[0] + "','" + arraysb22[0] + "',this)\">" + arraysb11[0] + "</span></b>";
+                    returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[0])) + "',this)\">" + arraysb11[0] + "</span></b>";
                 }
                 if (arraysb11[1].Trim() != arraysb22[1].Trim())
                 {
                     if (arraysb11[1].Contains("<br>（"))
                     {
-                        returndata += "<span deal='no' operate='update'oldValue='" + arraysb22[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[1] + "','" + arraysb22[1] + "',this)\">" + arraysb11[1] + "</span>";
+                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
                     }
                     else if (arraysb11[1].Contains("（"))
                     {
@@ -262,7 +262,7 @@ namespace SolraDex.GBXXGL.Web
                     }
                     else
                     {
-                        returndata += "<span deal='no' operate='update'oldValue='" + arraysb22[1] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + arraysb11[1] + "','" + arraysb22[1] + "',this)\">" + arraysb11[1] + "</span>";
+                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
                     }
                 }
                 else
@@ -278,7 +278,7 @@ namespace SolraDex.GBXXGL.Web
                 }
                 else
                 {
-                    returndata += "<span deal='no' operate='update'oldValue='" + OldBoldText + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + newBoldText + "','" + OldBoldText + "',this)\">" + newBoldText + "</span>";
+                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(OldBoldText) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldText)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldBoldText)) + "',this)\">" + newBoldText + "</span>";
                 }
             }
             return returndata;
@@ -322,7 +322,7 @@ namespace SolraDex.GBXXGL.Web
                                 {
                                     if (returndata.IndexOf(NewSName) == -1)
                                     {
-                                        returndata += "<span deal='no' operate='update'oldValue='" + OldRowText + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + NewRowText + "','" + OldRowText + "',this)\">" + NewRowText + "</span><br>";
+                                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(OldRowText) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\">" + NewRowText + "</span><br>";
                                     }
                                 }
                                 else
@@ -333,7 +333,7 @@ namespace SolraDex.GBXXGL.Web
                                         NewRowText = GetDataByPersonName(NewArr, NewSName);
                                         if (NewRowText.Trim() != OldRowText.Trim())
                                         {
-                                            returndata += "<span deal='no' operate='update' oldValue='" + OldRowText + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + NewRowText + "','" + OldRowText + "',this)\">" + NewRowText + "</span><br>";
+                                            returndata += "<span deal='no' operate='update' oldValue='" + HttpUtility.HtmlAttributeEncode(OldRowText) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\">" + NewRowText + "</span><br>";
                                         }
                                         else
                                         {
@@ -347,7 +347,7 @@ namespace SolraDex.GBXXGL.Web
                                     {
                                         if (returndata.IndexOf(NewSName) == -1)
                                         {
-                                            returndata += "<span deal='no'operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + NewRowText + "','',this)\">" + NewRowText + "</span><br>";
+                                            returndata += "<span deal='no'operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','',this)\">" + NewRowText + "</span><br>";
                                         }
                                     }
                                     if (newText.IndexOf(OldSName) > -1)
@@ -360,7 +360,7 @@ namespace SolraDex.GBXXGL.Web
                                             {
                                                 if (returndata.IndexOf(NewSName) == -1)
                                                 {
-                                                    returndata += "<span deal='no'operate='update' oldValue='" + OldRowText + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + NewRowText + "','" + OldRowText + "',this)\">" + NewRowText + "</span><br>";
+                                                    returndata += "<span deal='no'operate='update' oldValue='" + HttpUtility.HtmlAttributeEncode(OldRowText) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\">" + NewRowText + "</span><br>";
                                                 }
                                             }
                                         }
@@ -378,7 +378,7 @@ namespace SolraDex.GBXXGL.Web
                                         {
                                             OldRowText = GetDataByPersonName(OldArr, OldSName);
                                             if (returndata != "" && newText.Contains("　　　　") && !OldRowText.Contains("　　　　")) OldRowText = "　　　　" + OldRowText;
-                                            returndata += "<span deal='del' operate='del' style=\"color:Red;cursor:pointer;text-decoration: line-through;\" onclick=\"check('del','','" + OldRowText + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
+                                            returndata += "<span deal='del' operate='del' style=\"color:Red;cursor:pointer;text-decoration: line-through;\" onclick=\"check('del','','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
                                         }
                                     }
                                 }
@@ -388,20 +388,20 @@ namespace SolraDex.GBXXGL.Web
                         {
                             if (returndata.IndexOf(NewRowText) < 0 && !oldText.Contains(NewRowText))
                             {
-                                returndata += "<span deal='no' operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + NewRowText + "','',this)\">" + NewRowText + "</span><br>";
+                                returndata += "<span deal='no' operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','',this)\">" + NewRowText + "</span><br>";
                             }
                         }
                         else if (NewRowText.Trim() == "" && OldRowText.Trim() != "")
                         {
                             if (returndata.IndexOf(OldRowText) < 0 && !newText.Contains(OldRowText))
-                                returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + OldRowText + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
+                                returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
                         }
                     }
                     else
                     {
                         if (returndata.IndexOf(NewRowText) == -1)
                         {
-                            returndata += "<span deal='no' operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + NewRowText + "','',this)\">" + NewRowText + "</span><br>";
+                            returndata += "<span deal='no' operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','',this)\">" + NewRowText + "</span><br>";
                         }
                     }
                 }
@@ -414,7 +414,7 @@ namespace SolraDex.GBXXGL.Web
                         string OldSName = OldRowText.Split('（')[0];
                         if (newText.IndexOf(OldSName) == -1)
                         {
-                            returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + OldRowText + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
+                            returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
                         }
                     }
 
@@ -425,7 +425,7 @@ namespace SolraDex.GBXXGL.Web
                 for (int i = 0; i < OldLength; i++)
                 {
                     string OldRowText = OldArr[i];
-                    returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + OldRowText + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
+                    returndata += "<span deal='no' operate='del' style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(OldRowText)) + "',this)\"><span style=\"color:#000000\">" + OldRowText + "</span></span><br>";
 
                 }
             }
@@ -434,7 +434,7 @@ namespace SolraDex.GBXXGL.Web
                 for (int i = 0; i < NewLength; i++)
                 {
                     string NewRowText = NewArr[i];
-                    returndata += "<span deal='no'  operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + NewRowText + "','',this)\">" + NewRowText + "</span><br>";
+                    returndata += "<span deal='no'  operate='new' style=\"color:Red;cursor:pointer;\" onclick=\"check('new','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(NewRowText)) + "','',this)\">" + NewRowText + "</span><br>";
 
                 }
             }
