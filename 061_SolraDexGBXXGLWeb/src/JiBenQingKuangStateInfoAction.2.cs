@@ -105,7 +105,7 @@ namespace SolraDex.GBXXGL.Web
 
                                 if (PDt.Rows[j]["BJJB640501"].ToString() != "")
                                 {
-                                    drow["BJJB640501"] = "<div name='BJJB640501' id='"+NewDt.Rows[i]["A00"]+"'  signal='" + B00 + "' contenteditable='true' onfocus='beforeEdit(this);' onblur='afterEdit(this);'  style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + PDt.Rows[j]["BJJB640501"].ToString() + "',this)\" >" + PDt.Rows[j]["BJJB640501"].ToString() + "</div>";
+                                    drow["BJJB640501"] = "<div name='BJJB640501' id='"+NewDt.Rows[i]["A00"]+"'  signal='" + B00 + "' contenteditable='true' onfocus='beforeEdit(this);' onblur='afterEdit(this);'  style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(PDt.Rows[j]["BJJB640501"].ToString())) + "',this)\" >" + PDt.Rows[j]["BJJB640501"].ToString() + "</div>";
 
                                 }
                                 else
@@ -144,7 +144,7 @@ namespace SolraDex.GBXXGL.Web
                                     }
                                     else
                                     {
-                                        drow[k] = "<div name='" + NewDt.Columns[k].ColumnName + "' id='" + NewDt.Rows[i]["A00"] + "'  signal='" + B00 + "' contenteditable='true' style=\" color:Red; cursor:pointer;\" onclick=\"check('update','" + NewDt.Rows[i][k].ToString().Replace("<br>","") + "','" + PDt.Rows[j][k].ToString().Replace("<br>", "") + "',this)\" >" + NewDt.Rows[i][k].ToString() + "</div>";
+                                        drow[k] = "<div name='" + NewDt.Columns[k].ColumnName + "' id='" + NewDt.Rows[i]["A00"] + "'  signal='" + B00 + "' contenteditable='true' style=\" color:Red; cursor:pointer;\" onclick=\"check('update','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(NewDt.Rows[i][k].ToString().Replace("<br>",""))) + "','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(PDt.Rows[j][k].ToString().Replace("<br>", ""))) + "',this)\" >" + NewDt.Rows[i][k].ToString() + "</div>";
                                     }
                                     
                                 }
@@ -164,7 +164,7 @@ namespace SolraDex.GBXXGL.Web
                                 }
                             }
 
-                            drow["BJJB640501"] = "<div contenteditable='true'  name='BJJB640501' id='" + NewDt.Rows[i]["A00"] + "'  signal='" + B00 + "' style=\" color:Red;cursor:pointer; \" onclick=\"check('new','" + NewDt.Rows[i]["BJJB640501"].ToString() + "','',this)\" >" + NewDt.Rows[i]["BJJB640501"].ToString() + "</div>";
+                            drow["BJJB640501"] = "<div contenteditable='true'  name='BJJB640501' id='" + NewDt.Rows[i]["A00"] + "'  signal='" + B00 + "' style=\" color:Red;cursor:pointer; \" onclick=\"check('new','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(NewDt.Rows[i]["BJJB640501"].ToString())) + "','',this)\" >" + NewDt.Rows[i]["BJJB640501"].ToString() + "</div>";
                         }
                     }
 
@@ -271,7 +271,7 @@ namespace SolraDex.GBXXGL.Web
                         {
                             if (NewDt.Columns[t].ToString() == "A0101")
                             {
-                                newValue = "<span style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + newValue + "',this)\"><span style=\"color:#000000\">" + newValue + "</span></span>";
+                                newValue = "<span style=\"color:Red;text-decoration: line-through;cursor:pointer;\" onclick=\"check('del','','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(newValue)) + "',this)\"><span style=\"color:#000000\">" + newValue + "</span></span>";
                             }
                             else
                             {
@@ -501,7 +501,7 @@ namespace SolraDex.GBXXGL.Web
                                     }
                                     else
                                     {
-                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + admin601[j] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + yuan601[j] + "','" + admin601[j] + "',this)\">" + yuan601[j] + "</span>";
+                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + System.Web.HttpUtility.HtmlAttributeEncode(admin601[j]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(yuan601[j])) + "','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(admin601[j])) + "',this)\">" + yuan601[j] + "</span>";
                                     }
                                     if (j == 0)
                                     {
@@ -523,7 +523,7 @@ namespace SolraDex.GBXXGL.Web
                                     }
                                     else
                                     {
-                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + admin701[j] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + yuan701[j] + "','" + admin701[j] + "',this)\">" + yuan701[j] + "</span>";
+                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + System.Web.HttpUtility.HtmlAttributeEncode(admin701[j]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(yuan701[j])) + "','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(admin701[j])) + "',this)\">" + yuan701[j] + "</span>";
                                     }
                                     if (j == 0)
                                     {
@@ -539,7 +539,7 @@ namespace SolraDex.GBXXGL.Web
                                 }
                                 else
                                 {
-                                    CtrlStr += "<span deal='no' operate='update'oldValue='" + adminValue + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + userValue + "','" + adminValue + "',this)\">" + userValue + "</span>";
+                                    CtrlStr += "<span deal='no' operate='update'oldValue='" + System.Web.HttpUtility.HtmlAttributeEncode(adminValue) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(userValue)) + "','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(adminValue)) + "',this)\">" + userValue + "</span>";
                                 }
                             }
                             else if (type == "BJJB640901")
@@ -556,7 +556,7 @@ namespace SolraDex.GBXXGL.Web
                                     }
                                     else
                                     {
-                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + admin901[j] + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + yuan901[j] + "','" + admin901[j] + "',this)\">" + yuan901[j] + "</span>";
+                                        CtrlStr += "<span deal='no' operate='update'oldValue='" + System.Web.HttpUtility.HtmlAttributeEncode(admin901[j]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(yuan901[j])) + "','" + System.Web.HttpUtility.HtmlAttributeEncode(System.Web.HttpUtility.JavaScriptStringEncode(admin901[j])) + "',this)\">" + yuan901[j] + "</span>";
                                     }
                                     if (j == 0)
                                     {
