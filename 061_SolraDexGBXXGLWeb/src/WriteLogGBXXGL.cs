@@ -83,7 +83,7 @@ namespace SolraDex.GBXXGL.Web
 			{
 				FileName = strFileName;
 
-                if (HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1011" || HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1014")
+                if (HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1011" || HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1014" || HttpContext.Current.Session["SYSTEM_ID"].ToString() == "1012")
                 {
                     fullpath = ezWeb.Constant.AppPath + @"modules\gbxxgl\MoveLog\";
                 }
