@@ -100,5 +100,26 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from B01 where B00 in (@p0, @p1)", top, sub);
             }
         }
+
+        [Fact]
+        public void Roster_AndTheRecycledList_ShowAllTheirPeopleOnOnePage()
+        {
+            CookieContainer jar = Site.LogOn();
+            string unit = Db.Key(), a00 = Db.Key(), gone = Db.Key(), name = Name("全部"), goneName = Name("回收");
+            try
+            {
+                Db.Exec("insert into B01 (B00, B0101) values (@p0, '单位全部')", unit);
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109) values (@p0, @p1, '1'), (@p2, @p3, '5')", a00, name, gone, goneName);
+                Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255) values (@p0, @p1, @p2, '1')", Db.Key(), a00, unit);
+                Assert.Contains("<td>" + name + "</td>", Site.Send("/gbxxgl/ZZBLDGB/showPersonList.do?B00=" + unit + "&pagesize=all", null, jar));
+                Assert.Contains(goneName, Site.Send("/gbxxgl/ZZBLDGB/showRecyclePersonList.do?pagesize=all", null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from A02 where A00 = @p0", a00);
+                Db.Exec("delete from A01 where A00 in (@p0, @p1)", a00, gone);
+                Db.Exec("delete from B01 where B00 = @p0", unit);
+            }
+        }
     }
 }
