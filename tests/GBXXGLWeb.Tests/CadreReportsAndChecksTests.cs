@@ -115,5 +115,31 @@ namespace GBXXGLWeb.Tests
                 if (a00 != null) foreach (string t in new[] { "A01", "A01_Node_R", "A01_Function", "BAP_OP_LOG" }) Db.Exec("delete from " + t + " where " + (t == "BAP_OP_LOG" ? "OP_PK_VALUE" : "A00") + " = @p0", a00.ToString());
             }
         }
+
+        [Fact]
+        public void Positions_AThreePostConfigurationIsAddedBesideTheOthersAndShownAgain()
+        {
+            CookieContainer jar = Site.LogOn();
+            string b00 = Db.Key(), k = Guid.NewGuid().ToString("N").Substring(0, 3).ToUpper();
+            string[] posts = { "X" + k, "Y" + k, "Z" + k };
+            try
+            {
+                Db.Exec("insert into B01 (B00, B0101) values (@p0, @p1)", b00, Name("配置"));
+                foreach (string p in posts) Db.Exec("insert into ZB08 (DmCod, DmCpt) values (@p0, @p1)", p, Name("职务"));
+                Site.Send("/gbxxgl/configPositionsMainAction.do", "type=save_configrationcontent&B00=" + b00 + "&json="
+                    + Uri.EscapeDataString("[{\"Cpt\":\"局长\",\"Cod\":\"" + Name("J") + "\"},{\"Cpt\":\"副局长\",\"Cod\":\"" + Name("F") + "\"}]"), jar);
+                string page = Site.Send("/gbxxgl/configPositionsMainAction.do", "type=save_configrationcontent&B00=" + b00 + "&json="
+                    + Uri.EscapeDataString("[{\"Cpt\":\"书记\",\"Cod\":\"" + posts[0] + "\"},{\"Cpt\":\"主任\",\"Cod\":\"" + posts[1] + "\"},{\"Cpt\":\"副主任\",\"Cod\":\"" + posts[2] + "\"}]"), jar);
+                Assert.Equal(2L, Convert.ToInt64(Db.Exec("select count(*) from B09_PeiZhi where B00 = @p0", b00)));
+                string content = page.Substring(page.IndexOf("id=\"content\""));
+                foreach (string p in posts) Assert.Contains("<td>" + p + "</td>", content);
+            }
+            finally
+            {
+                Db.Exec("delete from B09_PeiZhi where B00 = @p0", b00);
+                Db.Exec("delete from B01 where B00 = @p0", b00);
+                foreach (string p in posts) Db.Exec("delete from ZB08 where DmCod = @p0", p);
+            }
+        }
     }
 }
