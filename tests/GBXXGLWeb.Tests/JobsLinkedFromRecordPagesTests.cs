@@ -357,5 +357,23 @@ namespace GBXXGLWeb.Tests
             }
             finally { Db.Exec("delete from A01_JB01_R where A00 = @p0", a00); Db.Exec("delete from JB01 where Dmcod = @p0", office); DropPerson(a00); }
         }
+
+        [Fact]
+        public void Overview_AssessmentPageOfAPersonWithYearlyAssessmentsAnswers()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), name = Name("测评");
+            try
+            {
+                AddPerson(a00, name);
+                Db.Exec("insert into Examine_A01 (A00, Niandu, Pingjunfen, Paiming, Renshu, Youxiulv) values (@p0, '2020', 91.5, 3, 20, 0.25)", a00);
+                Assert.Contains(name, Site.Send("/gbxxgl/CePingQingKuangAction.do?personid=" + a00, null, jar));
+            }
+            finally
+            {
+                Db.Exec("delete from Examine_A01 where A00 = @p0", a00);
+                DropPerson(a00);
+            }
+        }
     }
 }
