@@ -27,8 +27,7 @@ namespace SolraDex.GBXXGL.Web
                 command.Parameters.AddWithValue("@val", val);
                 command.Parameters.AddWithValue("@RecordID", RecordID);
                 command.Connection.Open();
-                command.ExecuteNonQuery();
-                command.Connection.Close();
+                try { command.ExecuteNonQuery(); } finally { command.Connection.Close(); }
             }
             else
             {
@@ -38,8 +37,7 @@ namespace SolraDex.GBXXGL.Web
                 command.Parameters.AddWithValue("@val", val);
                 command.Parameters.AddWithValue("@RecordID", RecordID);
                 command.Connection.Open();
-                command.ExecuteNonQuery();
-                command.Connection.Close();
+                try { command.ExecuteNonQuery(); } finally { command.Connection.Close(); }
             }
 
             //发送信息
