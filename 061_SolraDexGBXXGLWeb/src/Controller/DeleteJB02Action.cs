@@ -28,6 +28,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             B01_JB02_RDAO b01_jb02_rDao = new B01_JB02_RDAO();
             JB02 jb = null;
             string llMg = "";
+            string deleted = "";
 
             string strNodeId = UserRight.GetNodeId();
 
@@ -47,6 +48,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     if (jb.Attribute != 0)
                     {
                         doJB02DAO.Delete(strValues[i], strNodeId);
+                        deleted += (deleted == "" ? "" : ",") + strValues[i];
                     }
                     else
                         form.Ctx.Put("temp",'2');
@@ -67,6 +69,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     if (jb.Attribute != 0)
                     {
                         doJB02DAO.Delete(strId, strNodeId);
+                        deleted = strId;
                     }
                     else
                         form.Ctx.Put("temp",'2');
@@ -77,9 +80,10 @@ namespace SolraDex.GBXXGL.Web.Controller
             if (llMg != "1" && (jb == null || jb.Attribute != 0))
                 form.Ctx.Put("temp",llMg );
             
+            if (deleted != "")
             try
             {
-                string[] str = { strId.Replace("'", "") };
+                string[] str = { deleted.Replace("'", "") };
                 string TableNames = "JB02";
                 JalviRex.EnumCommon.HandleTypes[] types = { JalviRex.EnumCommon.HandleTypes.DELET };
                 ObbevikCommon.DoObbevik(str, TableNames, null, types, "删除归口:" + TableNames);
