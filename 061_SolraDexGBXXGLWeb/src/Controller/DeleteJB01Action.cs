@@ -36,6 +36,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             //查看具有“非固有”属性的管理处室时，需判断对应的管理处室是否存在对应的单位（只有需判断对应管理处室是非空的时候）
             JB01 jb01New;
             string temp = "";
+            string deleted = "";
             DataTable dt = null;
             string nodeid = UserRight.GetNodeId();
             if (dmcod.IndexOf(",") >= 0)
@@ -57,6 +58,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         if (jb01New.Attribute != 0)
                         {
                             dao.Delete(strarray[i], nodeid);
+                            deleted += (deleted == "" ? "" : ",") + strarray[i];
                         }
                         else
                             temp = "2";
@@ -78,14 +80,16 @@ namespace SolraDex.GBXXGL.Web.Controller
                     if (jb01New.Attribute != 0)
                     {
                         dao.Delete(dmcod, nodeid);
+                        deleted = dmcod;
                     }
 
                 }
             }
             form.Ctx.Put("temp", temp);
+            if (deleted != "")
             try
             {
-                string[] dmCods ={ dmcod.Replace("\'", "") };
+                string[] dmCods ={ deleted.Replace("\'", "") };
                 string dataset = "JB01";
                 SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes[] types ={ SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.DELETE};
 
