@@ -205,7 +205,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     GBXXGL.Data.ObbevikCommon.DoObbevik(para_a00s1, tablename[i].ToString(), null, hts, "人员调入:" + tablename[i].ToString());
                 }
                 string tableNames1 = "";
-                string sql12 = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join s_infsetdefine c on c.tblcod = a.tblcod where  b.systemid = '1011' and c.grpcod = 'A' or c.grpcod = 'E' order by a.tblcod";
+                string sql12 = "select distinct a.tblcod, c.grpcod from s_fieldsdefine a left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID left join s_infsetdefine c on c.tblcod = a.tblcod where  b.systemid = '1011' and (c.grpcod = 'A' or c.grpcod = 'E') order by a.tblcod";
                 DataTable dtA00 = DataSource.ExecuteQuery(sql12);
                 if (dtA00.Rows.Count > 0)
                 {
