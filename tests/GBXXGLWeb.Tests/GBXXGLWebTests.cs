@@ -43,6 +43,20 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void CodeTables_AFixedReserveBatchDeletedAloneIsKept()
+        {
+            CookieContainer jar = Site.LogOn();
+            string code = "R" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                Db.Exec("insert into JB004 (Dmcod, DmGrp, DmCpt, InpFrq, Attribute) values (@p0, 'JB004', @p1, 9, 0)", code, Name("批次"));
+                Site.Send("/gbxxgl/DeleteJB004Action.do?bap_sys_id=" + code, null, jar);
+                Assert.Equal(code, Db.Exec("select Dmcod from JB004 where Dmcod = @p0", code));
+            }
+            finally { Db.Exec("delete from JB004 where Dmcod = @p0", code); }
+        }
+
+        [Fact]
         public void Trees_AUnitOpensBelowItsParent()
         {
             CookieContainer jar = Site.LogOn();
