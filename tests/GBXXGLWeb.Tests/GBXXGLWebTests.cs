@@ -175,6 +175,24 @@ namespace GBXXGLWeb.Tests
             }
         }
         [Fact]
+        public void PersonRecord_AListedFieldNotPostedIsLeftOutOfTheSave()
+        {
+            CookieContainer jar = Site.LogOn();
+            string page = Site.Send("/gbxxgl/xinxiweihuLiuLan/renmianbiaoweihu.do?type=success", null, jar);
+            int at = page.IndexOf("name=\"A00\" value=\"") + 18;
+            string a00 = page.Substring(at, 36), name = Name("干部");
+            try
+            {
+                Assert.Equal("redirect:/gbxxgl/xinxiweihuLiuLan/renmianbiaoweihu.do?type=success&personid=" + a00, Site.Send("/gbxxgl/AddPersonSaveAction.do",
+                    "A00=" + a00 + "&Table=A01&Fields=A0101|A0104&A0101=" + Enc(name) + "&A2907=2020&A2911_hidden=1", jar));
+                Assert.Equal(name, Db.Exec("select A0101 from A01 where A00 = @p0", a00));
+            }
+            finally
+            {
+                foreach (string t in new[] { "A01", "A01_Node_R", "A01_Function", "A29", "A39" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+            }
+        }
+        [Fact]
         public void Overview_ShowsTheRecordWithAssessmentsByYearAndTheResumeByLine()
         {
             CookieContainer jar = Site.LogOn();
