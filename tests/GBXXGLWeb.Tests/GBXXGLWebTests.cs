@@ -224,6 +224,11 @@ namespace GBXXGLWeb.Tests
             finally { Db.Exec("delete from A01 where A00 = @p0", a00); }
         }
         [Fact]
+        public void Export_WithNoPersonChosenSaysSo()
+        {
+            Assert.Contains("未选择要导出的人员", Site.Send("/gbxxgl/ExportPerson.do", null, Site.LogOn()));
+        }
+        [Fact]
         public void Batch_OneFieldIsChangedForEachPickedPersonInTurn()
         {
             CookieContainer jar = Site.LogOn();
