@@ -26,5 +26,19 @@ namespace GBXXGLWeb.Tests
             }
             finally { Db.DropUnit(u1); Db.DropUnit(u2); }
         }
+
+        [Fact]
+        public void UnitOrderInACategory_ShowsTheCategoryNameOfTheUnits()
+        {
+            string u = Db.Key(), gk = Name("K"), gn = Name("窗口");
+            try
+            {
+                Db.Unit(u, Name("丙"), null, null);
+                Db.Exec("insert into JB04 (Dmcod, DmCpt) values (@p0, @p1)", gk, gn);
+                Db.Exec("update B01 set BJXB0121 = @p0, BJXB0123 = '1' where B00 = @p1", gk, u);
+                Assert.Contains("<td>" + gn + "</td><td>" + u + "</td>", Site.Get("/gbxxgl/DanweiPaixuByGuikouAction.do?doType=list&GKCode=JB04&GuiKou=" + gk));
+            }
+            finally { Db.DropUnit(u); Db.Exec("delete from JB04 where Dmcod = @p0", gk); }
+        }
     }
 }
