@@ -62,5 +62,26 @@ namespace GBXXGLWeb.Tests
             }
             finally { Db.Exec("delete from BJ015 where Dmcod = @p0", code); }
         }
+
+        [Fact]
+        public void DataRange_AUserWithoutOneOpensThePageAndSavesTheFirst()
+        {
+            CookieContainer jar = Site.LogOn();
+            string user = "33333333-3333-3333-3333-333333333333";
+            System.Data.DataTable old = global::Db.Query("select UserConfigID, ConfigValue from Bap_Userconfig where Userid = @p0 and ConfigKey = 'DatabaseSelect'", user);
+            try
+            {
+                Db.Exec("delete from Bap_Userconfig where Userid = @p0 and ConfigKey = 'DatabaseSelect'", user);
+                Assert.Contains("name=\"gblbID\"", Site.Send("/gbxxgl/ListBAP_Role_Data_Zb910Action.do", null, jar));
+                Site.Send("/gbxxgl/ListBAP_Role_Data_Zb910Action.do", "gblbID=2&ClassID=1", jar);
+                Assert.Equal("<root><gblb>2</gblb><gbsf>1</gbsf></root>", Db.Exec("select ConfigValue from Bap_Userconfig where Userid = @p0 and ConfigKey = 'DatabaseSelect'", user));
+            }
+            finally
+            {
+                Db.Exec("delete from Bap_Userconfig where Userid = @p0 and ConfigKey = 'DatabaseSelect'", user);
+                foreach (System.Data.DataRow r in old.Rows)
+                    Db.Exec("insert into Bap_Userconfig (UserConfigID, Userid, ConfigKey, ConfigValue) values (@p0, @p1, 'DatabaseSelect', @p2)", r[0].ToString(), user, r[1]);
+            }
+        }
     }
 }
