@@ -51,7 +51,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     DataSource.ExecuteNonQuery(sql);
                 }
-                catch (Exception ex) { }
+                catch (Exception ex)
+                {
+                    form.Ctx.Put("info", "人员列表排序失败!");
+                    return mapping.FindForward("info");
+                }
 
                 form.Ctx.Put("info", "完成人员列表排序!");
                 return mapping.FindForward("info");
