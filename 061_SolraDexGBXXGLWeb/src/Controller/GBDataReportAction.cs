@@ -321,7 +321,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 string strSql0 = " select distinct a.tblcod, c.grpcod from s_fieldsdefine a "
                                           + " left join  S_FieldDefine_SysID b on a.id = b.S_FieldDefineID"
                                           + " left join s_infsetdefine c on c.tblcod = a.tblcod"
-                                          + " where  b.systemid = '1011' and c.grpcod = 'A' or c.grpcod = 'E'  order by a.tblcod ";
+                                          + " where  b.systemid = '1011' and (c.grpcod = 'A' or c.grpcod = 'E')  order by a.tblcod ";
                 DataTable dt0 = DataSource.ExecuteQuery(strSql0);
                 if (dt0.Rows.Count > 0)
                 {
