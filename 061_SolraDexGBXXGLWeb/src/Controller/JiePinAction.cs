@@ -45,7 +45,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     dt = DataSource.ExecuteQuery("GBXXGL_JYCZ_JiePin", para, 10000);
                     if (dt.Rows[0][0].ToString() != "1")
                     {
-                        falsePersonid = falsePersonid + dt.Rows[0][0].ToString() + ",";
+                        falsePersonid = falsePersonid + str_array[i] + ",";
 
                     }
                     else
