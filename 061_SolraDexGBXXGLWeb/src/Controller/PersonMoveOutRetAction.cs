@@ -20,8 +20,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             #region 调岗撤销
             if (sqlType == "quashPerson")
             {
-                rid = request["rid"].ToString() ?? "";
-                A00 = request["a00"].ToString() ?? "";
+                rid = (request["rid"] ?? "").ToString();
+                A00 = (request["a00"] ?? "").ToString();
                 string sql = " update a01_node_move set state='4',endtime=getdate() where rid='{0}' ;update a01 set bjxa0109=1 where a00='{1}' ";
                 DataSource.ExecuteNonQuery(string.Format(sql, rid.Replace("'", "''"), A00.Replace("'", "''")));
             }
