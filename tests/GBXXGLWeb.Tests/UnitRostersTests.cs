@@ -121,5 +121,30 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from B01 where B00 = @p0", unit);
             }
         }
+
+        [Fact]
+        public void Rosters_TheStandardRosterOfTwoUnitsListsThePeopleOfBoth()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a1 = Db.Key(), a2 = Db.Key(), b1 = Db.Key(), b2 = Db.Key(), n1 = Name("名册甲"), n2 = Name("名册乙");
+            try
+            {
+                Db.Unit(b1, Name("名册单位"), null, null);
+                Db.Unit(b2, Name("名册单位"), null, null);
+                foreach (var p in new[] { new[] { a1, n1, b1 }, new[] { a2, n2, b2 } })
+                {
+                    Db.Exec("insert into A01 (A00, A0101, A0104, BJXA0198, BJXA0109, A0107, A01_Order) values (@p0, @p1, '1', '1', 1, '1980-05-01', '1')", p[0], p[1]);
+                    Db.Exec("insert into A02 (RecordID, A00, A0201B, A0255, A0243) values (@p0, @p1, @p2, '1', '2015-01-01')", Db.Key(), p[0], p[2]);
+                }
+                string roster = Site.Send("/gbxxgl/GetStandardPersonListData.do?Unit=" + b1 + "," + b2, null, jar);
+                Assert.Contains(n1, roster);
+                Assert.Contains(n2, roster);
+            }
+            finally
+            {
+                foreach (string a00 in new[] { a1, a2 }) { DropPerson(a00); Db.Exec("delete from A02 where A00 = @p0", a00); }
+                Db.DropUnit(b1); Db.DropUnit(b2);
+            }
+        }
     }
 }
