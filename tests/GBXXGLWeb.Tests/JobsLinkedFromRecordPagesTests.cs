@@ -375,5 +375,28 @@ namespace GBXXGLWeb.Tests
                 DropPerson(a00);
             }
         }
+
+        [Fact]
+        public void BatchPersons_FindSeveralByNameAmongAllStates()
+        {
+            string a1 = Db.Key(), a2 = Db.Key(), n1 = Name("批甲"), n2 = Name("批乙");
+            try
+            {
+                foreach (var p in new[] { new[] { a1, n1 }, new[] { a2, n2 } })
+                {
+                    AddPerson(p[0], p[1]);
+                    Db.Exec("update A01 set BJXA0198 = '1' where A00 = @p0", p[0]);
+                    Db.Exec("insert into A01_Node_R (A00, NodeID) values (@p0, @p1)", p[0], Db.Root);
+                    Db.Exec("insert into A01_JB03_R (RID, A00, Dmcod, NodeID) values (@p0, @p1, '01', @p2)", Db.Key(), p[0], Db.Root);
+                }
+                string found = Site.Get("/gbxxgl/piliangweihu/PLWHquery.do?pagesize=50&curpage=1&isBjxA0109=0&personinf=" + Uri.EscapeDataString(n1 + "," + n2));
+                Assert.Contains(a1, found);
+                Assert.Contains(a2, found);
+            }
+            finally
+            {
+                foreach (string a00 in new[] { a1, a2 }) { Db.Exec("delete from A01_Node_R where A00 = @p0", a00); Db.Exec("delete from A01_JB03_R where A00 = @p0", a00); DropPerson(a00); }
+            }
+        }
     }
 }
