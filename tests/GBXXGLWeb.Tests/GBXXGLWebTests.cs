@@ -283,5 +283,23 @@ namespace GBXXGLWeb.Tests
             }
             finally { foreach (string t in new[] { "A01", "A01_Node_R", "A02", "A30" }) Db.Exec("delete from " + t + " where A00 = @p0", a00); }
         }
+
+        [Fact]
+        public void PersonSuggest_ReadsTheLimitWhenNoPageSizeIsSent()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), name = Name("提示");
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, BJXA0109, BJXA0198) values (@p0, @p1, '1', '1')", a00, name);
+                Db.Exec("insert into A01_Node_R (A00, NodeID) values (@p0, @p1)", a00, Db.Root);
+                Db.Exec("insert into A01_JB03_R (RID, A00, Dmcod, NodeID) values (@p0, @p1, '01', @p2)", Db.Key(), a00, Db.Root);
+                Assert.Contains(a00, Site.Send("/gbxxgl/GetPersonIDByNameAction.do?useext=1&limit=10&query=" + Enc(name), null, jar));
+            }
+            finally
+            {
+                foreach (string t in new[] { "A01", "A01_Node_R", "A01_JB03_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+            }
+        }
     }
 }
