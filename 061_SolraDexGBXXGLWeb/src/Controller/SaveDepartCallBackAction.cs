@@ -48,7 +48,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             StringBuilder Inids = new StringBuilder();
             for (int i = 0; i < ids.Length; i++)
             {
-                if (!Regex.IsMatch(ids[i], @"^\s*'?[\w\-]+'?\s*$"))
+                if (!Regex.IsMatch(ids[i], @"^\s*('[\w\-]+'|\d+)\s*$"))
                 {
                     continue;
                 }
