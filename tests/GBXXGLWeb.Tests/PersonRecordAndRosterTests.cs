@@ -198,6 +198,22 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void Resume_ATrailingRowSeparatorAddsNoSecondRowAndASaveWithoutResumeChangeKeepsTheSummary()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, Name("简历"));
+                Site.Send("/gbxxgl/UpdateBJJA16Action.do", "personId=" + a00 + "&dutyValue=&change=1&values=" + Enc("1998.09,2002.07,某大学学习,|,"), jar);
+                Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from BJJA16 where A00 = @p0", a00)));
+                Site.Send("/gbxxgl/UpdateBJJA16Action.do", "personId=" + a00 + "&dutyValue=&change=0&values=", jar);
+                Assert.Contains("1998.09--2002.07  某大学学习", Db.Exec("select A1701 from A01 where A00 = @p0", a00).ToString());
+            }
+            finally { Drop(a00); Db.Exec("delete from BJJA16 where A00 = @p0", a00); }
+        }
+
+        [Fact]
         public void Record_ThePersonAndPartyPagesSavedAsShownKeepWhatIsStored()
         {
             CookieContainer jar = Site.LogOn();
