@@ -33,5 +33,28 @@ namespace GBXXGLWeb.Tests
                 Db.Exec("delete from BJQEDutyFlow where RecordID = @p0", rec);
             }
         }
+
+        [Fact]
+        public void DataChecks_SeveralMovesAreCheckedWithoutARemark()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), rec1 = Db.Key(), rec2 = Db.Key(), name = Name("体检");
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, A0104, BJXA0109) values (@p0, @p1, '1', '1')", a00, name);
+                foreach (string rec in new[] { rec1, rec2 })
+                {
+                    Db.Exec("insert into BJQE05 (RecordID, A00, BJQE0557) values (@p0, @p1, 'WH-1')", rec, a00);
+                    Db.Exec("insert into BJQEDutyFlow (RecordID, MType, StartDate) values (@p0, '07', now())", rec);
+                }
+                Assert.Contains(name, Site.Send("/gbxxgl/checkResultAction.do", "personId=" + a00 + "," + a00 + "&recordid=" + rec1 + "," + rec2, jar));
+                Assert.Equal(2L, Convert.ToInt64(Db.Exec("select count(*) from BAP_DataCheck_List_R where A00 = @p0", a00)));
+            }
+            finally
+            {
+                foreach (string t in new[] { "A01", "BAP_DataCheck_List_R" }) Db.Exec("delete from " + t + " where A00 = @p0", a00);
+                foreach (string rec in new[] { rec1, rec2 }) { Db.Exec("delete from BJQE05 where RecordID = @p0", rec); Db.Exec("delete from BJQEDutyFlow where RecordID = @p0", rec); }
+            }
+        }
     }
 }
