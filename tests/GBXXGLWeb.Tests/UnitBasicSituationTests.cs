@@ -51,5 +51,27 @@ namespace GBXXGLWeb.Tests
             }
             finally { Db.Exec("delete from BJJB60 where B00 = @p0", unit); }
         }
+
+        [Fact]
+        public void BasicSituation_TheChangesOfEachOfTheNodesRecordsAreLogged()
+        {
+            CookieContainer jar = Site.LogOn();
+            string[] keys = { Db.Key(), Db.Key() }, texts = { Name("说明"), Name("说明") };
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    Db.Exec("insert into S_BaseStatInfo (RecordID, sType, JB01, NodeID, CValue) values (@p0, 'QS_BaseInfo', '', @p1, 'old')", keys[i], Db.Root);
+                    Db.Exec("insert into BAP_OP_LOG (LOG_ID, LOG_DATE, OP_NAME, OP_TABLE, OP_PK_VALUE, OP_USER_ID, OP_OLD, OP_NEW, OP_DIFF) select @p0, now(), 'update', 'S_BaseStatInfo', @p1, User_ID, 'old', @p2, @p0 from BAP_USER where LOGON_NAME = 'admin'", Db.Key(), keys[i], texts[i]);
+                }
+                string log = Site.Send("/gbxxgl/ShowUpdateLog4S_BaseStatInfoAction.do?tblCod=S_BaseStatInfo&optype=QuanShi", null, jar);
+                Assert.Contains(texts[0], log);
+                Assert.Contains(texts[1], log);
+            }
+            finally
+            {
+                foreach (string key in keys) { Db.Exec("delete from S_BaseStatInfo where RecordID = @p0", key); Db.Exec("delete from BAP_OP_LOG where OP_PK_VALUE = @p0", key); }
+            }
+        }
     }
 }
