@@ -43,5 +43,19 @@ namespace GBXXGLWeb.Tests
             }
             finally { DropPerson(a00); }
         }
+
+        [Fact]
+        public void NodePersons_APersonWithoutANodeIsTakenBackToThisNode()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key();
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101, A0104) values (@p0, @p1, '1')", a00, Name("回收"));
+                Site.Send("/gbxxgl/SavePersonCallBackAction.do", "persons=" + Enc("'" + a00 + "'"), jar);
+                Assert.Equal(Db.Root, Db.Exec("select NodeID from A01_Node_R where A00 = @p0 and pk = '1'", a00).ToString());
+            }
+            finally { DropPerson(a00); }
+        }
     }
 }
