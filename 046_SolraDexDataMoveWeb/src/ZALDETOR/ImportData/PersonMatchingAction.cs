@@ -25,7 +25,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
           
             string danweis = request["danweis"] ?? "";
             //获取Sission中文件名路径
-            string path =HttpContext.Current.Session["FilePathname"].ToString();
+            string path =Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             path = path.Replace("/", "\\");
             string de_path = SolraDex.ezWeb.Constant.AppPath + "modules\\gbxxgl\\ZipFolder\\DataImport\\";
             
