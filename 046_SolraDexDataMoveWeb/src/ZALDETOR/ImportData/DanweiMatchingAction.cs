@@ -27,7 +27,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
             string glcsDmcpt = request["glcsDmcpt"] ?? "";
             form.Ctx.Put("glcs", glcs);
             form.Ctx.Put("glcsDmcpt", glcsDmcpt);
-            string filePath = HttpContext.Current.Session["FilePathname"].ToString();
+            string filePath = Convert.ToString(HttpContext.Current.Session["FilePathname"]);
             filePath = filePath.Replace("/", "\\");
             string FilePathTemp = SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\";
             if (filePath != null && filePath != "")
