@@ -60,7 +60,7 @@ namespace SolraDex.DataMove.Web.ZALDETOR.ImportData
                 HttpPostedFile file = uploadFiles[0];
                 string uploadFileName = file.FileName;
                 uploadFileName = uploadFileName.Substring(uploadFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
-                uploadFileName = uploadFileName.Substring(0, uploadFileName.LastIndexOf("."));
+                uploadFileName = Path.GetFileNameWithoutExtension(uploadFileName);
 
                 path = path1 + uploadFileName + ".zip";
 
