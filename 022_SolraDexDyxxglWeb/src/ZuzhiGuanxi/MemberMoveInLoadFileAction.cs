@@ -27,7 +27,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 HttpPostedFile file = files[0];
                 string filename = file.FileName;
                 filename = Path.GetFileName(filename.Substring(filename.LastIndexOf("\\") + 1));//根据文件名包含后辍的情况下获得纯文件名
-                filename = filename.Substring(0, filename.LastIndexOf("."));
+                filename = Path.GetFileNameWithoutExtension(filename);
                 FilePath = Filepath + filename + ".zip";//要保存的路径名包括文件名
                 datamove_logWriter.WriteLoge("保存文件名为:" + FilePath);
                 if (!Directory.Exists(SolraDex.ezWeb.Constant.AppPath + "modules\\dyxxgl\\view\\Manage\\ZuzhiGuanxi\\ZipFolder\\DataImport\\"))
