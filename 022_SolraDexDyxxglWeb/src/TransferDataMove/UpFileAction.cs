@@ -35,7 +35,7 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
                 //取得文件名
                 filename = filename.Substring(Math.Max(filename.LastIndexOf("\\"), filename.LastIndexOf("/")) + 1);
 
-                filename = filename.Substring(0, filename.LastIndexOf("."));
+                filename = Path.GetFileNameWithoutExtension(filename);
 
                 FileName = appath + filename + ".zip";
                 if (!Directory.Exists(SolraDex.ezWeb.Constant.AppPath + "modules\\datamove\\ZipFolder\\DataImport\\"))
