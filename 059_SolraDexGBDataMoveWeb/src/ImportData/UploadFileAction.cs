@@ -71,7 +71,7 @@ namespace SolraDex.GBDataMove.Web.ImportData
                     string[] serPath = new string[2];      //文件压缩所需的路径
                     string filetempPath = "";      //文件夹的路径
                     string urltemp = "";       //文件夹虚拟路径
-                    string extension = System.IO.Path.GetExtension(fileName);    //文件扩展名
+                    string extension = System.IO.Path.GetExtension(fileName).ToLower();    //文件扩展名
                     if (extension.Equals(".zip"))
                     {
                         fileName = System.IO.Path.GetFileName(fileName);
