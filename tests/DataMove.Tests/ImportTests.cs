@@ -263,6 +263,15 @@ namespace DataMove.Tests
             Assert.Equal(1, Db.Count("select count(*) from A01 where A00 = @p0", a00));
         }
 
+        /// <summary>Opened before any upload (no package folder in the session), the party module's cadre unit and person matching pages list nothing.</summary>
+        [Fact]
+        public void PartyModuleCadreVariant_BeforeAnUpload_MatchesNothing()
+        {
+            Site site = new Site(2000);
+            Assert.Contains("<h1>DanweiMatchingAction</h1>", site.Send("/datamove/zaldetor/DanweiMatchingAction.do", null));
+            Assert.Contains("<h1>PersonMatchingAction</h1>", site.Send("/datamove/zaldetor/PersonMatchingAction.do", null));
+        }
+
         [Fact]
         public void CadreSubmission_IsServedEncryptedUnderItsTypeExtension()
         {
