@@ -272,6 +272,20 @@ namespace DataMove.Tests
             Assert.Contains("<h1>PersonMatchingAction</h1>", site.Send("/datamove/zaldetor/PersonMatchingAction.do", null));
         }
 
+        /// <summary>A cadre package whose file name has no dot is uploaded on the party module's cadre upload and its unit matched.</summary>
+        [Fact]
+        public void PartyModuleCadreVariant_APackageWhoseNameHasNoDot_IsUploaded()
+        {
+            string a00 = Id(), b00 = Id();
+            Site site = new Site(2000);
+            Unit(b00, "干部单位" + b00.Substring(0, 4));
+            Db.Exec("insert into A01 (A00, A0101, A0104) values (@p0, '导入干部', '1')", a00);
+            byte[] zip = site.Download("/modules/gbxxgl/ZipFolder/DataExport/" + Site.Value(site.Send("/gbdatamove/ExportDown.do", "A01_ids=" + a00 + "&B01_ids=" + b00 + "&A_ids=A01&B_ids=B01"), "path"));
+            Drop(null, b00, a00);
+            Assert.Contains("gbpkg", site.Upload("/datamove/zaldetor/LoadFileAction.do", "gbpkg", zip));
+            Assert.Matches(b00 + "</td>.*增加", site.Send("/datamove/zaldetor/DanweiMatchingAction.do", null));
+        }
+
         [Fact]
         public void CadreSubmission_IsServedEncryptedUnderItsTypeExtension()
         {
