@@ -438,7 +438,12 @@ namespace SolraDex.DataMoveObbevik.Data
                         {
 
 
-                            return DealData(dt.Rows[0]["MsgText"].ToString(), dt.Rows[0]["systemid"].ToString());
+                            if (DealData(dt.Rows[0]["MsgText"].ToString(), dt.Rows[0]["systemid"].ToString()))
+                            {
+                                DataSource.ExecuteNonQuery("update message_index_r set state = 2 where msgid=@msgid", CommandType.Text, new SqlParameter[] { new SqlParameter("@msgid", dt.Rows[0]["msgid"].ToString()) });
+                                return true;
+                            }
+                            return false;
                         }
                         else
                         {
