@@ -52,7 +52,10 @@ namespace SolraDex.Report.Web.Controller
             string BJJA2501 = request["BJJA2501"] != null ? request["BJJA2501"] : "";
             string sql_BJJA2501 = "";
 
-            sql_BJJA2501 = " and  BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",", "','") + "') ";
+            if (BJJA2501 != "")
+            {
+                sql_BJJA2501 = " and  BJJA2501 in ('" + BJJA2501.Replace("'", "''").Replace(",", "','") + "') ";
+            }
 
 
             string filename = "";
