@@ -75,7 +75,7 @@ namespace SolraDex.Query.Web.Controller
                 DataRow dr = (DataRow)ret[i];
                 newDt.Rows.Add( dr );
             }
-            DataView dv=new DataView(newDt,"",orderby,DataViewRowState.CurrentRows);
+            DataView dv=new DataView(newDt,"",newDt.Columns.Count == 0 ? "" : orderby,DataViewRowState.CurrentRows);
 
             IList objects = new System.Collections.ArrayList(dv.Count);
             for (int i = 0; i < dv.Count;  i++)
