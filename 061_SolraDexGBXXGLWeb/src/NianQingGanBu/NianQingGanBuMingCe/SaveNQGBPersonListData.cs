@@ -126,7 +126,7 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
                                         "and A06_A0601='{7}' and A01_A0144_2='{8}' and A0134='{9}' and A02_A0243_A0253='{10}' " +
                                         "and RenXianZhiJiShiJian='{11}' and UnitMemo='{12}' and Jiguan='{13}' and Zhengzhimianmao='{14}' " +
                                         "and ShuXiLingYu='{15}' and PeiYangFangXiang='{16}' and PeiYangCuoShi='{17}' and MCType='{18}' and BJJA2501='{19}' ";
-                        where = string.Format(where, A00, A0101, A0201B, A0107, A0111B, BJJA08_BJJA0812_BJJA0830, BJJA08_BJJA0806_BJJA0809, A0601B, A0144B, A0134, A02_A0243_A0253, RenXianZhiJiShiJian, UnitMemo, Jiguan, Zhengzhimianmao, ShuXiLingYu, PeiYangFangXiang, PeiYangCuoShi, MCType, BJJA2501);
+                        where = string.Format(where, EscapeSql(A00), EscapeSql(A0101), EscapeSql(A0201B), EscapeSql(A0107), EscapeSql(A0111B), EscapeSql(BJJA08_BJJA0812_BJJA0830), EscapeSql(BJJA08_BJJA0806_BJJA0809), EscapeSql(A0601B), EscapeSql(A0144B), EscapeSql(A0134), EscapeSql(A02_A0243_A0253), EscapeSql(RenXianZhiJiShiJian), EscapeSql(UnitMemo), EscapeSql(Jiguan), EscapeSql(Zhengzhimianmao), EscapeSql(ShuXiLingYu), EscapeSql(PeiYangFangXiang), EscapeSql(PeiYangCuoShi), MCType, EscapeSql(BJJA2501));
                         // The Replace targets the exact text "col=''". It only works because A00
                         // is formatted with no space before "=". A spacing change in the template
                         // would stop the rewrite silently.
@@ -333,7 +333,7 @@ namespace SolraDex.GBXXGL.Web.NianQingGanBu.NianQingGanBuMingCe
                                 "and A0601B='{7}' and A0144B='{8}' and A0134='{9}' and A02_A0243_A0253='{10}' " +
                                 "and RenXianZhiJiShiJian='{11}' and UnitMemo='{12}' and Jiguan='{13}' and Zhengzhimianmao='{14}' " +
                                 "and ShuXiLingYu='{15}' and PeiYangFangXiang='{16}' and PeiYangCuoShi='{17}' and MCType='{18}' and BJJA2501='{19}' ";
-                where = string.Format(where, A00, A0101, A0201B, A0107, A0111B, BJJA08_BJJA0812_BJJA0830, BJJA08_BJJA0806_BJJA0809, A0601B, A0144B, A0134, A02_A0243_A0253, RenXianZhiJiShiJian, UnitMemo, Jiguan, Zhengzhimianmao, ShuXiLingYu, PeiYangFangXiang, PeiYangCuoShi, MCType, BJJA2501);
+                where = string.Format(where, EscapeSql(A00), EscapeSql(A0101), EscapeSql(A0201B), EscapeSql(A0107), EscapeSql(A0111B), EscapeSql(BJJA08_BJJA0812_BJJA0830), EscapeSql(BJJA08_BJJA0806_BJJA0809), EscapeSql(A0601B), EscapeSql(A0144B), EscapeSql(A0134), EscapeSql(A02_A0243_A0253), EscapeSql(RenXianZhiJiShiJian), EscapeSql(UnitMemo), EscapeSql(Jiguan), EscapeSql(Zhengzhimianmao), EscapeSql(ShuXiLingYu), EscapeSql(PeiYangFangXiang), EscapeSql(PeiYangCuoShi), MCType, EscapeSql(BJJA2501));
                 if (dr.IsNull("A00"))
                 {
                     where = where.Replace("A00=''", "A00 is null");
