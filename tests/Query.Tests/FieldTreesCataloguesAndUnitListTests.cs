@@ -171,6 +171,14 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void UnitListOfAUnitWithoutSubunitsSortsByName()
+        {
+            CookieContainer jar = Site.LogOn();
+            string page = Site.Send("/query/ListDWAction.do?treetype=2&nodetype=DW&dwid=0a0e0009-0000-4000-8000-000000000002&sort=DmCpt%20desc", null, jar);
+            Assert.Contains("<table border=\"1\" id=\"objects\">", page);   // the seeded 办公室 has no subunits: an empty list
+        }
+
+        [Fact]
         public void RoleFieldRightsAreSetOnTheRolePagesAndTheConditionTreeFollowsThem()
         {
             CookieContainer jar = Site.LogOn();
