@@ -142,6 +142,19 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void YoungCadreRosterInWordWithNoYearListsTheCadresOfEveryYear()
+        {
+            Db.Exec("DELETE FROM A02 WHERE A00 IN (@p0, @p1)", A1, A2);
+            Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0243) VALUES (@p2, @p0, @p4, '1', '2020.01'), (@p3, @p1, @p4, '1', '2021.01')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
+            Db.Exec("DELETE FROM BJJA25 WHERE A00 IN (@p0, @p1)", A1, A2);
+            Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501, BJJA2599) VALUES (@p2, @p0, '2093', '1'), (@p3, @p1, '2094', '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
+            string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=&userRight=" + Site.Enc("select A00 from A01") + "&B00s=" + U1);
+            string text = ReportTests.WordText(Site.Bytes(ReportTests.Link(page, ".doc")));
+            Assert.Contains("报表人甲", text);
+            Assert.Contains("报表人乙", text);
+        }
+
+        [Fact]
         public void TeamAnalysisTableFillsTheTemplate()
         {
             Db.Exec("DELETE FROM B09_PeiZhi WHERE B00 = @p0", U1);
