@@ -5,6 +5,20 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using NHibernate;
 namespace SolraDex.GBXXGL.Data {
+	/// <summary>The order-by text and id list checks of the DAOs in this file.</summary>
+	internal static class SqlArguments {
+		internal static string SafeOrderBy(string orderby) {
+			if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
+			return orderby;
+		}
+		internal static string SafeIdList(string idArray) {
+			string[] parts = (idArray ?? "").Split(',');
+			for(int i=0;i<parts.Length;i++)
+				parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
+			return string.Join(",", parts);
+		}
+	}
 	public class S_SCHEME_RESOURCE_QUERYDAO  {
 			private ISessionFactory factory;
 			private ISession session;
@@ -33,19 +47,8 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
-			private static string SafeOrderBy(string orderby) {
-				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
-					throw new ArgumentException("orderby");
-				return orderby;
-			}
-			private static string SafeIdList(string idArray) {
-				string[] parts = (idArray ?? "").Split(',');
-				for(int i=0;i<parts.Length;i++)
-					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
-				return string.Join(",", parts);
-			}
 			public IList GetPageS_SCHEME_RESOURCE_QUERYSort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_QUERY order by "+SafeOrderBy(orderby));
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_QUERY order by "+SqlArguments.SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -110,7 +113,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from S_SCHEME_RESOURCE_QUERY where QueryID in (" + SafeIdList(idArray) + ")");
+					session.Delete("from S_SCHEME_RESOURCE_QUERY where QueryID in (" + SqlArguments.SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
@@ -322,19 +325,8 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
-			private static string SafeOrderBy(string orderby) {
-				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
-					throw new ArgumentException("orderby");
-				return orderby;
-			}
-			private static string SafeIdList(string idArray) {
-				string[] parts = (idArray ?? "").Split(',');
-				for(int i=0;i<parts.Length;i++)
-					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
-				return string.Join(",", parts);
-			}
 			public IList GetPageS_SCHEME_RESOURCE_STATSort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_STAT order by "+SafeOrderBy(orderby));
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM S_SCHEME_RESOURCE_STAT order by "+SqlArguments.SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -398,7 +390,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from S_SCHEME_RESOURCE_STAT where StatID in (" + SafeIdList(idArray) + ")");
+					session.Delete("from S_SCHEME_RESOURCE_STAT where StatID in (" + SqlArguments.SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
@@ -533,19 +525,8 @@ namespace SolraDex.GBXXGL.Data {
 				}
 				return obj; 
 			}
-			private static string SafeOrderBy(string orderby) {
-				if(!Regex.IsMatch(orderby ?? "", @"^\s*[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase))
-					throw new ArgumentException("orderby");
-				return orderby;
-			}
-			private static string SafeIdList(string idArray) {
-				string[] parts = (idArray ?? "").Split(',');
-				for(int i=0;i<parts.Length;i++)
-					parts[i] = "'" + new Guid(parts[i].Trim().Trim('\'').Trim()).ToString() + "'";
-				return string.Join(",", parts);
-			}
 			public IList GetPageBAP_CT_QUERY_TEMPLATE_TYPESort(int pageno , int pagesize , ref int total,string orderby) {
-				DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_CT_QUERY_TEMPLATE_TYPE order by "+SafeOrderBy(orderby));
+				DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_CT_QUERY_TEMPLATE_TYPE order by "+SqlArguments.SafeOrderBy(orderby));
 				total=table.Rows.Count;
 				IList obj=new ArrayList(pagesize);
 				for(int i=pageno*pagesize;i<pageno*pagesize+pagesize&&i<total;i++)
@@ -605,7 +586,7 @@ namespace SolraDex.GBXXGL.Data {
 		      	session = null; ITransaction tx=null;
 		      	try { session = factory.OpenSession();
 		        	tx= session.BeginTransaction();
-					session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + SafeIdList(idArray) + ")");
+					session.Delete("from BAP_CT_QUERY_TEMPLATE_TYPE where CodeID in (" + SqlArguments.SafeIdList(idArray) + ")");
 		        	tx.Commit();
 		        	session.Close();
 		      	} catch(Exception exc) {
