@@ -149,26 +149,7 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public BJ015 Update(BJ015 table,int id)
 		{
-			session=null;
-			ITransaction transaction=null;
-			try
-			{
-                session = factory.OpenSession();
-				transaction=session.BeginTransaction();
-				session.Update(table,id.ToString());
-				transaction.Commit();
-				session.Close();
-			}
-			catch(Exception e)
-			{
-				throw e;
-			}
-			finally
-			{
-				if(session!=null&&session.IsOpen)
-					session.Close();
-			}
-			return table;
+			return Update(table,id.ToString());
 		}
 		#endregion
 
