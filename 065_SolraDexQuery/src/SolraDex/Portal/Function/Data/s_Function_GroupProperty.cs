@@ -471,7 +471,7 @@ namespace SolraDex.Portal.Function.Data
                 model.NodeId = new Guid(dr["NodeId"] + "");
                 model.GroupName = dr["GroupName"] + "";
                 model.Description = dr["Description"] + "";
-                model.ParentID = new Guid(dr["ParentID"] + "");
+                model.ParentID = Convert.IsDBNull(dr["ParentID"]) ? Guid.Empty : new Guid(dr["ParentID"] + "");
                 model.Porder = int.Parse(dr["Porder"] + "");
                 model.PubStaus = int.Parse(dr["PubStaus"] + "");
                 model.SystemId = int.Parse(dr["SystemId"] + "");
