@@ -172,7 +172,7 @@ namespace SolraDex.Query.Web.Controller
                                     if (showType == "showall")
                                     {
                                         tempError0 = "<div id = '" + tempKey + "'> " + tempError0 + "&nbsp;&nbsp;" +
-                                    "<input type = 'text' id='" + tempKey + "_text' value = '" + tempSuggestion + "'/>" +
+                                    "<input type = 'text' id='" + tempKey + "_text' value = '" + HttpUtility.HtmlEncode(tempSuggestion) + "'/>" +
                                     "&nbsp;&nbsp;<input type='button' keyvalue = '" + tempKey + "' remindtype = '1' class = 'button'" +
                                     " onclick='DontRemind(this)' value='提交说明' /></div>";
                                     }
@@ -186,7 +186,7 @@ namespace SolraDex.Query.Web.Controller
                                     {
                                         tempError0 = "<div id = '" + tempKey + "'> " + tempError0 + "&nbsp;&nbsp;" +
                                    "<span style='color:red'>(<span id = '" + tempKey + "_span'>" +
-                                   tempSuggestion +
+                                   HttpUtility.HtmlEncode(tempSuggestion) +
                                    "</span>)</span>" +
                                    "<input type='button' keyvalue = '" + tempKey + "' remindtype = '0' class = 'button'" +
                                    " onclick='DontRemind(this)' value='取消说明'> " +
