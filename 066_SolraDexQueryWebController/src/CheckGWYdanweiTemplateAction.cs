@@ -181,7 +181,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 if (showType == "showall")
                                 {
-                                    curdesc = "<div id = '" + key + "'> " + curdesc + "&nbsp;&nbsp;<input type = 'text' id='" + key + "_text' value = '" + suggestion + "'/>&nbsp;&nbsp;<input type='button' keyvalue = '" + key + "' remindtype = '1' class = 'button' onclick='DontRemind(this)' value='提交说明' /></div>";
+                                    curdesc = "<div id = '" + key + "'> " + curdesc + "&nbsp;&nbsp;<input type = 'text' id='" + key + "_text' value = '" + HttpUtility.HtmlEncode(suggestion) + "'/>&nbsp;&nbsp;<input type='button' keyvalue = '" + key + "' remindtype = '1' class = 'button' onclick='DontRemind(this)' value='提交说明' /></div>";
                                 }
                                 else if (showType == "showbirth")
                                 {
@@ -189,7 +189,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    curdesc = "<div id = '" + key + "'> " + curdesc + "&nbsp;&nbsp;<span style='color:red'>(<span id = '" + key + "_span'>" + suggestion + "</span>)</span><input type='button' keyvalue = '" + key + "' remindtype = '0' class = 'button' onclick='DontRemind(this)' value='取消说明'> </div>";
+                                    curdesc = "<div id = '" + key + "'> " + curdesc + "&nbsp;&nbsp;<span style='color:red'>(<span id = '" + key + "_span'>" + HttpUtility.HtmlEncode(suggestion) + "</span>)</span><input type='button' keyvalue = '" + key + "' remindtype = '0' class = 'button' onclick='DontRemind(this)' value='取消说明'> </div>";
                                     origdesc = origdesc + "(" + suggestion + ")";
                                 }
                             }
@@ -199,7 +199,7 @@ namespace SolraDex.Query.Web.Controller
                             {
                                 if (oldInputTemplateID != "") inputerrorxml += "</Error>";
                                 oldInputTemplateID = InputTemplateID;
-                                inputerrorxml += "<Error id='" + InputTemplateID + "' name='" + inputTemplateName + "' url='" + inputTemplateUrl + "'><Message id = '" + TemplateID + "' isShow = 'true'><![CDATA[" + origdesc + "]]></Message>";
+                                inputerrorxml += "<Error id='" + InputTemplateID + "' name='" + System.Security.SecurityElement.Escape(inputTemplateName) + "' url='" + System.Security.SecurityElement.Escape(inputTemplateUrl) + "'><Message id = '" + TemplateID + "' isShow = 'true'><![CDATA[" + origdesc + "]]></Message>";
                             }
                             else
                             {
