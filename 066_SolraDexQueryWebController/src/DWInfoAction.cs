@@ -86,8 +86,8 @@ namespace SolraDex.Query.Web.Controller
                     form.Ctx.Put("phone", dr[4].ToString());
                     form.Ctx.Put("danweixingzhiType", dr[5].ToString());
                     form.Ctx.Put("jigouzhineng", dr[6].ToString());//机构职能
-                    form.Ctx.Put("guikoudw", dr[7].ToString());//归口单位
-                    form.Ctx.Put("guikou", dr[8].ToString());//归口
+                    form.Ctx.Put("guikoudw", dr[9].ToString());//归口单位
+                    form.Ctx.Put("guikou", dr[11].ToString());//归口
                     form.Ctx.Put("HaveGK", haveGK);//是否有GK权限
                     form.Ctx.Put("HaveCS", haveCS);//是否拥有CS权限
                     form.Ctx.Put("dtresult", dt);
