@@ -16,9 +16,9 @@ namespace SolraDex.Query.Web.Controller
     /// </summary>
     public class DWstatisticAction : SolraDex.ezWeb.Controller.Action
     {
-        static string nodeid = UserRight.GetNodeId();
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
+            string nodeid = UserRight.GetNodeId();
             string forward = "";
 
             //统计类型，班子6统计后备干部7
