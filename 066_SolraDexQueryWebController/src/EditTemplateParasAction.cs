@@ -55,7 +55,7 @@ namespace SolraDex.Query.Web.Controller
                     p = tp.ShowTemplateParas( codeEnumXml, Paraid );
                     break;
             }
-            if(action!="show")
+            if(action=="add" || action=="edit" || action=="delete")
                 DataSource.ExecuteNonQuery(string.Format("update BAP_QUERY_PARAMETER set codeEnumXml='{0}' where paraid='{1}'", result.Replace("'","''"),Pid.Replace("'", "''") ));
             form.Ctx.Put("info","操作成功！");
             if (action == "show")
