@@ -283,7 +283,7 @@ namespace SolraDex.Query.Web.Controller
                         resultstring = resultstring.Replace("${nodeid}", nodeid);
 
                         DataTable temptable = DataSource.ExecuteQuery(resultstring);
-                        dt = temptable;
+                        if (i == 0) dt = temptable; else dt.Merge(temptable);
                     }
                 }
             }
