@@ -970,17 +970,17 @@ namespace SolraDex.Query.Web.Controller
                             }
                             if (array1[0] == "6e253f71-33dc-4319-84e7-f7cad17eb85a" && (array1[1].IndexOf(",") >= 0 || array1[1].IndexOf(";") >= 0))
                             {
-                                resultstring = resultstring.ToLower().Replace("a01.a0101 like '%${" + array1[0].ToLower() + "}%'", "a01.a0101 in ('" + array1[1].Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("a01.a0102 like '%${" + array1[0].ToLower() + "}%'", "a01.a0102 in ('" + array1[1].Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("replace(a01.a0101,' ','') like '%${" + array1[0].ToLower() + "}%'", "replace(a01.a0101,' ','') in ('" + array1[1].Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("${" + array1[0].ToLower() + "}", tmpvalue);
+                                resultstring = resultstring.ToLower().Replace("a01.a0101 like '%${" + array1[0].ToLower() + "}%'", "a01.a0101 in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("a01.a0102 like '%${" + array1[0].ToLower() + "}%'", "a01.a0102 in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("replace(a01.a0101,' ','') like '%${" + array1[0].ToLower() + "}%'", "replace(a01.a0101,' ','') in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("${" + array1[0].ToLower() + "}", tmpvalue.Replace("'", "''"));
                                 string[] XM = array1[1].Replace(";", ",").Split(',');
                                 if (XM.Length > 1)
                                 {
                                     string XM_Order = ", [人员排序] = case  replace(a01.a0101,' ','')  ";
                                     for (int j = 0; j < XM.Length; j++)
                                     {
-                                        XM_Order = XM_Order + " when '" + XM[j] + "' then " + (j + 1);
+                                        XM_Order = XM_Order + " when '" + XM[j].Replace("'", "''") + "' then " + (j + 1);
                                     }
                                     XM_Order = XM_Order + " end ";
                                     resultstring = resultstring.Insert(resultstring.IndexOf(" from"), XM_Order);
@@ -1051,8 +1051,8 @@ namespace SolraDex.Query.Web.Controller
             {
                 string userSystemID = System.Web.HttpContext.Current.Session["System_ID"] + "";
                 int tempstr = SQLStr.ToLower().IndexOf("order by");
-                string _tmpstr = SQLStr.Substring(tempstr);
-                OrderBy = _tmpstr.Replace("order by", "").ToLower();
+                string _tmpstr = tempstr < 0 ? "" : SQLStr.Substring(tempstr).ToLower();
+                OrderBy = _tmpstr.Replace("order by", "");
                 string[] tmpP1 = OrderBy.Split(',');
                 if ("1041" == userSystemID)
                 {
