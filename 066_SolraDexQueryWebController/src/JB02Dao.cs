@@ -5,13 +5,12 @@ using System.Data;
 namespace SolraDex.Query.Web.Controller
 {
     /// <summary>
-    /// The node id and right fields are static, so they are read once when the class is first used,
-    /// not on every request.
+    /// The node id and right values are read from the current user on every access.
     /// </summary>
     public class JB02Dao
     {
-        private static string nodeid = SolraDex.GBXXGL.Web.UserRight.GetNodeId();
-        private static string guikouRight = SolraDex.GBXXGL.Web.UserRight.GetJB02Right();
+        private static string nodeid { get { return SolraDex.GBXXGL.Web.UserRight.GetNodeId(); } }
+        private static string guikouRight { get { return SolraDex.GBXXGL.Web.UserRight.GetJB02Right(); } }
 
         /// <summary>
         /// Returns at most one row: the lowest-inpfrq guikou linked to the login node. The list is
