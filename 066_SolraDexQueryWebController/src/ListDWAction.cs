@@ -39,13 +39,16 @@ namespace SolraDex.Query.Web.Controller
             if (treetype == "1" && unitId == "" && dw == "")
             {
                 // On first entry with no unit chosen, the list starts from the lowest-ordered
-                // guikou. Index 0 throws if the node has no guikou rows.
+                // guikou, when the node has any guikou rows.
                 IList jb02mindmcod = jb02dao.GetMinDmcod();
-                form.Ctx.Put("MinDmcod", jb02mindmcod[0]);
                 nodetype = "GK";
                 form.Ctx.Put("MinNodeType", nodetype);
-                DataRow jb02MinDmcod = jb02mindmcod[0] as DataRow;
-                unitId = jb02MinDmcod["Dmcod"].ToString();
+                if (jb02mindmcod.Count > 0)
+                {
+                    form.Ctx.Put("MinDmcod", jb02mindmcod[0]);
+                    DataRow jb02MinDmcod = jb02mindmcod[0] as DataRow;
+                    unitId = jb02MinDmcod["Dmcod"].ToString();
+                }
             }
             // For the unit tree with no dw given, the list starts from the first top-level unit of
             // the node.
