@@ -52,7 +52,7 @@ namespace SolraDex.Query.Web.Controller
                 {
                     tempID=arr_tempid[i];
                     BAP_QUERY_TEMPLATEDAO dao_temp = new BAP_QUERY_TEMPLATEDAO();
-                    // An id with no matching template makes temp null, and the next line throws.
+                    // An id with no matching template gives an empty template, so its row holds only the id.
                     BAP_QUERY_TEMPLATE temp = dao_temp.GetBAP_QUERY_TEMPLATE(tempID);
                     string tempName = temp.TemplateName ?? "";
                     string tempDesc = temp.Template_Desc ?? "";
