@@ -193,7 +193,7 @@ namespace SolraDex.Query.Web.Controller
                         " FROM B01 inner join b01_jb02_r bn on b01.b00=bn.b00 and bn.Nodeid='"+EscapeSql(nodeid)+"'" +
                         "inner join zb02 on b01.b00=zb02.dmcod  inner join zb02_hiber s on b01.b00=s.dmcod " +
                         "inner join ( " + strRol + " ) as ur on ur.b00=b01.b00 " +
-                        "inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='"+EscapeSql(nodeid)+"' inner join  b01_jb02_r sb on sb.b00=sz.dmparentcod and b.nodeid='"+EscapeSql(nodeid)+"' and sb.dmcod='"+EscapeSql(GuiKou)+"' and b.dmcod='"+EscapeSql(GuiKou)+"' " +
+                        "inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='"+EscapeSql(nodeid)+"' inner join  b01_jb02_r sb on sb.b00=sz.dmparentcod and sb.nodeid='"+EscapeSql(nodeid)+"' and sb.dmcod='"+EscapeSql(GuiKou)+"' and b.dmcod='"+EscapeSql(GuiKou)+"' " +
                         " inner join b01 on sb.b00 = b01.b00 and b01.BJXB0199='1' group by sz.dmcod) as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev " +
                         " left join (" + subdw + ") as ct on ct.fdmcod=b01.b00 where s.dmparentcod='" + EscapeSql(DwDmCode) + "' order by zb02.InpFrq "
                         ;
