@@ -218,7 +218,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                + " inner join #tempUserright as ur on ur.b00=b01.b00 "
 +" inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz"
 +" inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='"+SqlValue(nodeid)+"' "
-+" inner join b01_jb02_r sb on sb.b00=sz.dmparentcod and b.nodeid='"+SqlValue(nodeid)+"' and sb.dmcod='"+SqlValue(GuiKou)+"' and b.dmcod='"+SqlValue(GuiKou)+"' "
++" inner join b01_jb02_r sb on sb.b00=sz.dmparentcod and sb.nodeid='"+SqlValue(nodeid)+"' and sb.dmcod='"+SqlValue(GuiKou)+"' and b.dmcod='"+SqlValue(GuiKou)+"' "
 +" inner join b01 on sb.b00 = b01.b00 and b01.BJXB0199='1'"
 +" group by sz.dmcod) as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev "
                + " left join (" + ListDW_strChildren + ") as ct on ct.fdmcod=b01.b00 "
