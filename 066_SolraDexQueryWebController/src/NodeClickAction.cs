@@ -38,7 +38,7 @@ namespace SolraDex.Query.Web.Controller
             //职务层级条件
             if (zb09grade != "")
             {
-                zb09grade = "'" + zb09grade.Replace(",", "','") + "'";
+                zb09grade = "'" + zb09grade.Replace("'", "''").Replace(",", "','") + "'";
                 zb09para = zb09para + "=" + zb09grade;
                 tpara = tpara == "" ? zb09para : tpara + "^" + zb09para;
             }
