@@ -7,6 +7,7 @@ using SolraDex.ezWeb.Action;
 using SolraDex.ezWeb.Controller;
 using SolraDex.Query.Data;
 using System.Data;
+using System.Text.RegularExpressions;
 
 namespace SolraDex.Query.Web.Controller
 {
@@ -132,9 +133,13 @@ namespace SolraDex.Query.Web.Controller
                 }
                 if ((st_displaywhere ?? "") != "")
                 {
-                    if (st_displaywhere.TrimStart(' ').ToLower().IndexOf("where") < 0)
+                    if (st_displaywhere.TrimStart(' ').ToLower().IndexOf("where") != 0)
                     {
                         st_displaywhere2 = " where (" + st_displaywhere + ")";
+                    }
+                    else
+                    {
+                        st_displaywhere2 = " where (" + st_displaywhere.TrimStart(' ').Substring(5) + ")";
                     }
                     if (strSql != "")
                     {
@@ -157,9 +162,9 @@ namespace SolraDex.Query.Web.Controller
                 }
                 else
                 {
-                    st_displaywhere2 = " where (" + notWhere3.Substring(5)+")";
+                    st_displaywhere2 = notWhere3 != "" ? " where (" + notWhere3.Substring(5)+")" : "";
                 }
-                if (orderColumns == string.Empty)
+                if (orderColumns == string.Empty || !IsSafeOrderColumns(orderColumns))
                 {
                     orderColumns = displayTemp.OrderClause ?? "";
                 }
@@ -277,9 +282,13 @@ namespace SolraDex.Query.Web.Controller
                 }
                 if ((st_displaywhere ?? "") != "")
                 {
-                    if (st_displaywhere.TrimStart(' ').ToLower().IndexOf("where") < 0)
+                    if (st_displaywhere.TrimStart(' ').ToLower().IndexOf("where") != 0)
                     {
                         st_displaywhere2 = " where (" + st_displaywhere + ")";
+                    }
+                    else
+                    {
+                        st_displaywhere2 = " where (" + st_displaywhere.TrimStart(' ').Substring(5) + ")";
                     }
                     if (strSql != "")
                     {
@@ -303,9 +312,9 @@ namespace SolraDex.Query.Web.Controller
                 }
                 else
                 {
-                    st_displaywhere2 = " where (" + notWhere3.Substring(5) + ")";
+                    st_displaywhere2 = notWhere3 != "" ? " where (" + notWhere3.Substring(5) + ")" : "";
                 }
-                if (orderColumns == string.Empty)
+                if (orderColumns == string.Empty || !IsSafeOrderColumns(orderColumns))
                 {
                     orderColumns = displayTemp.OrderClause ?? "";
                 }
@@ -450,9 +459,13 @@ namespace SolraDex.Query.Web.Controller
                 {
                     Join = template.JoinClause;
                 }
-                if (template.WhereClause.Trim().ToLower().IndexOf("where") != 0 || template.WhereClause != "")
+                if (template.WhereClause.Trim().ToLower().IndexOf("where") != 0 && template.WhereClause.Trim() != "")
                 {
                     where = " where ( " + template.WhereClause + " ) ";
+                }
+                else if (template.WhereClause.Trim() != "")
+                {
+                    where = " " + template.WhereClause;
                 }
                 Guid guid = Guid.NewGuid();
                 string aliase = "A" + guid.ToString().Replace("-","_");
@@ -590,6 +603,7 @@ namespace SolraDex.Query.Web.Controller
                     rolelimit = " inner join (" + rolelimit + ") roletable on " + displayTemp.GroupId + "01." + displayTemp.GroupId + "00 =roletable." + displayTemp.GroupId + "00  ";
                 }
                 string st_orderby=displayTemp.OrderClause ?? "";
+                string joinSql = strSql;
                 strSql = displayTemp.SelectClause + " "+rolelimit+" " + displayTemp.JoinClause + strSql + " " + reqWhere + " " + st_orderby;
                 //是否具有备案权限查询
                 string hasright = QueryWebCommon.GetContextValue(form, request, "hasright");
@@ -609,7 +623,7 @@ namespace SolraDex.Query.Web.Controller
                 XmlElement xmlEle_W = xmldoc.CreateElement("Where");
                 XmlElement xmlEle_O = xmldoc.CreateElement("Order");
                 XmlCDataSection xmlCDataSec_S = xmldoc.CreateCDataSection(displayTemp.SelectClause);
-                XmlCDataSection xmlCDataSec_J = xmldoc.CreateCDataSection(displayTemp.JoinClause + rolelimit + strSql);
+                XmlCDataSection xmlCDataSec_J = xmldoc.CreateCDataSection(displayTemp.JoinClause + rolelimit + joinSql);
                 XmlCDataSection xmlCDataSec_W = xmldoc.CreateCDataSection(reqWhere);
                 XmlCDataSection xmlCDataSec_O = xmldoc.CreateCDataSection(st_orderby);
                 xmlEle_S.AppendChild(xmlCDataSec_S);
@@ -726,12 +740,16 @@ namespace SolraDex.Query.Web.Controller
                     string replaceparam = "";
                     if (replaceparamDesc == "")
                     {
-                        replaceparam = request.QueryString[dr[0].ToString().Replace("-","_")] ?? "";
+                        replaceparam = (request.QueryString[dr[0].ToString().Replace("-","_")] ?? "").Replace("'", "''");
                     }
                     else {
                         if (dr[1] + "" != string.Empty)
                         {
                             replaceparamDesc = QueryCommon.GetValue_Dmcod(replaceparamDesc, dr[1] + "");
+                        }
+                        else
+                        {
+                            replaceparamDesc = replaceparamDesc.Replace("'", "''");
                         }
                         replaceparam = replaceparamDesc;
                     }
@@ -744,6 +762,10 @@ namespace SolraDex.Query.Web.Controller
                
             }
             return where;
+        }
+        private static bool IsSafeOrderColumns(string orderColumns)
+        {
+            return Regex.IsMatch(orderColumns, @"^\s*(order\s+by\s+)?[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase);
         }
         private string GetEscapeString(string value)
         {
