@@ -52,7 +52,7 @@ namespace SolraDex.Query.Web.Controller
 						myBAP_QUERY_TEMPLATE.IsAdvanced = TemplateInfo.IsAdvanced;
 						myBAP_QUERY_TEMPLATE.JoinSQL = TemplateInfo.JoinSQL;
 						myBAP_QUERY_TEMPLATE.ParamHtml = TemplateInfo.ParamHtml;
-						myBAP_QUERY_TEMPLATE.ParentBAP_CT_QUERY_TEMPLATE_TYPE = myBAP_QUERY_TEMPLATE.ParentBAP_CT_QUERY_TEMPLATE_TYPE;
+						myBAP_QUERY_TEMPLATE.ParentBAP_CT_QUERY_TEMPLATE_TYPE = TemplateInfo.ParentBAP_CT_QUERY_TEMPLATE_TYPE;
 						myBAP_QUERY_TEMPLATE.TemplateSQL = TemplateInfo.TemplateSQL;
 						myBAP_QUERY_TEMPLATE.WhereSQL = TemplateInfo.WhereSQL;
 						
@@ -70,6 +70,10 @@ namespace SolraDex.Query.Web.Controller
 				{
 					for(int i=0; i<arrTempItemID.Length; i++)
 					{
+						if(arrTempItemID[i].Trim() == "")
+						{
+							continue;
+						}
 						System.Guid displaytemplateid = new System.Guid(arrTempItemID[i]);
 						System.Guid relationid = System.Guid.NewGuid();
 						SolraDex.Query.Data.BAP_QUERY_TEMPLATE_RELATIONDAO tempRelationDAO = new SolraDex.Query.Data.BAP_QUERY_TEMPLATE_RELATIONDAO();
