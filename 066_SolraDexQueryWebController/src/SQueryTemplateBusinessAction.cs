@@ -539,7 +539,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     inneljoin = inneljoin + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -554,7 +554,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     join = join + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -618,7 +618,7 @@ namespace SolraDex.Query.Web.Controller
                                     case "107"://like
                                     case "108"://not like
                                         if (value1 != "")
-                                            tsql = fld + " " + ExpValueCode + " '%" + value1 + "%' ";
+                                            tsql = fld + " " + ExpValueCode + " '%" + value1.Replace("'", "''") + "%' ";
                                         else if (Operator == "107")
                                             tsql = fld + "= " + sign + defaValue + sign + " ";
                                         else
@@ -627,19 +627,19 @@ namespace SolraDex.Query.Web.Controller
                                     case "109"://介于
                                         if (value1 != "" && value2 != "")
                                         {
-                                            tsql = fld + " BETWEEN '" + value1 + "' AND '" + value2 + "' ";
+                                            tsql = fld + " BETWEEN '" + value1.Replace("'", "''") + "' AND '" + value2.Replace("'", "''") + "' ";
                                         }
                                         break;
                                     case "101":
                                     case "106":
                                         if (value1 == "")
                                             value1 = defaValue;
-                                        tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                        tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         break;
                                     default:
                                         if (value1 != "")
                                         {
-                                            tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                            tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         }
                                         break;
                                 }
@@ -765,7 +765,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     tempjoin = tempjoin + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -782,7 +782,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     join = join + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -838,7 +838,7 @@ namespace SolraDex.Query.Web.Controller
                                     case "107"://like
                                     case "108"://not like
                                         if (value1 != "")
-                                            tsql = fld + " " + ExpValueCode + " '%" + value1 + "%' ";   //用于模糊查询
+                                            tsql = fld + " " + ExpValueCode + " '%" + value1.Replace("'", "''") + "%' ";   //用于模糊查询
                                         else if (Operator == "107")
                                             tsql = fld + "= " + sign + defaValue + sign + " ";
                                         else
@@ -847,19 +847,19 @@ namespace SolraDex.Query.Web.Controller
                                     case "109"://介于
                                         if (value1 != "" && value2 != "")
                                         {
-                                            tsql = fld + " BETWEEN '" + value1 + "' AND '" + value2 + "' ";
+                                            tsql = fld + " BETWEEN '" + value1.Replace("'", "''") + "' AND '" + value2.Replace("'", "''") + "' ";
                                         }
                                         break;
                                     case "101":
                                     case "106":
                                         if (value1 == "")
                                             value1 = defaValue;
-                                        tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                        tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         break;
                                     default:
                                         if (value1 != "")
                                         {
-                                            tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                            tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         }
                                         break;
                                 }
@@ -986,7 +986,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     tempjoin = tempjoin + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -1001,7 +1001,7 @@ namespace SolraDex.Query.Web.Controller
                                 }
                                 else
                                 {
-                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl + "'";
+                                    string tck = "select IsSingleRecord from s_infsetdefine where tblcod='" + tbl.Replace("'", "''") + "'";
                                     object tobj = DataSource.ExecuteScalar(tck);
                                     string issing = tobj == null ? "" : !Convert.ToBoolean(tobj) ? " and " + tbl + "99=1" : "";
                                     join = join + "\r\n left join " + tbl + " on " + tKeyname + "=" + tbl + "." + tKey;
@@ -1064,7 +1064,7 @@ namespace SolraDex.Query.Web.Controller
                                     case "107"://like
                                     case "108"://not like
                                         if (value1 != "")
-                                            tsql = fld + " " + ExpValueCode + " '%" + value1 + "%' ";
+                                            tsql = fld + " " + ExpValueCode + " '%" + value1.Replace("'", "''") + "%' ";
                                         else if (Operator == "107")
                                             tsql = fld + "= " + sign + defaValue + sign + " ";
                                         else
@@ -1073,19 +1073,19 @@ namespace SolraDex.Query.Web.Controller
                                     case "109"://介于
                                         if (value1 != "" && value2 != "")
                                         {
-                                            tsql = fld + " BETWEEN '" + value1 + "' AND '" + value2 + "' ";
+                                            tsql = fld + " BETWEEN '" + value1.Replace("'", "''") + "' AND '" + value2.Replace("'", "''") + "' ";
                                         }
                                         break;
                                     case "101":
                                     case "106":
                                         if (value1 == "")
                                             value1 = defaValue;
-                                        tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                        tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         break;
                                     default:
                                         if (value1 != "")
                                         {
-                                            tsql = fld + " " + ExpValueCode + " " + sign + value1 + sign + " ";
+                                            tsql = fld + " " + ExpValueCode + " " + sign + value1.Replace("'", "''") + sign + " ";
                                         }
                                         break;
                                 }
@@ -1321,13 +1321,13 @@ namespace SolraDex.Query.Web.Controller
                     if (keyvalue[1] != "")
                     {
                         if (keyvalue[0].ToLower() == "affdd3c5-4293-48c9-ad73-b29071a59209")//递归起始节点
-                        { unitid = keyvalue[1]; }
+                        { unitid = keyvalue[1].Replace("'", "''"); }
                         if (keyvalue[0].ToLower() == "2cb5c0b4-554e-4b92-9e1d-d4cb53454f6b")//统计串
                         { tunitid = keyvalue[1]; }
                         if (keyvalue[0].ToLower() == "5d278ba1-6384-44c8-8316-a342c71dd20b")//组织节点名称
-                        { nodegroup_ids = keyvalue[1]; }
+                        { nodegroup_ids = keyvalue[1].Replace("'", "''"); }
                         if (keyvalue[0].ToLower() == "80076796-c210-4174-bc3c-4dedab56b0b9")//编制节点名称
-                        { nodetype_ids = keyvalue[1]; }
+                        { nodetype_ids = keyvalue[1].Replace("'", "''"); }
                     }
                 }
             }
@@ -1466,7 +1466,7 @@ namespace SolraDex.Query.Web.Controller
             if (field.IndexOf("A01.BJXA0110") >= 0 && ("107|108".IndexOf(operatorID) >= 0))
             {
                 selec = "A01_JB03_R.DMCOD";
-                string typecod = "'" + value.Replace(",", "','") + "'";
+                string typecod = "'" + value.Replace("'", "''").Replace(",", "','") + "'";
                 string txtoperatorID = (operatorID == "107") ? " in " : " not in ";
                 ste = " {0} {1} ({2}) ";
                 ste = string.Format(ste, selec, txtoperatorID, typecod);
