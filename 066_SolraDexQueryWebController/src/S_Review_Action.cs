@@ -128,7 +128,7 @@ namespace SolraDex.Query.Web.Controller
                             string id = dr["reviewid"] + "";
                             string sid = ss[i];
                             int pindex = int.Parse((dr["pindex"] + "") == ""?"0":dr["pindex"] + "");
-                            if (id != sid)
+                            if (id != sid || pindex != i)
                             {
                                 sql = "update s_review set pindex=" + i + " where reviewid='" + sid.Replace("'", "''") + "'";
                                 DataSource.ExecuteNonQuery(sql);
@@ -216,7 +216,7 @@ namespace SolraDex.Query.Web.Controller
 
                 if(wheresql.Length>5)
                 {
-                    string sTemp4 = wheresql.TrimStart(' ').ToLower().Substring(0, 5);
+                    string sTemp4 = wheresql.TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
                     if(sTemp4 !="where")
                     { 
                         temp3 = @" where ( " + wheresql + @" ) ";
