@@ -405,6 +405,7 @@ namespace SolraDex.Query.Web.Controller
                 for (int ilist = 0; ilist < displayColumnList.Count; ilist++)
                 {
                     dColumn = (BAP_QUERY_DISPLAY_COLUMNS)displayColumnList[ilist];
+                    bool found = false;
                     for (int counter = 1; counter < allTR.Length; counter++)
                     {
                         tr = allTR[counter].ToString();
@@ -415,10 +416,15 @@ namespace SolraDex.Query.Web.Controller
                         else
                             columnId = new Guid(cols[1].ToString());
 
-                        if (columnId != dColumn.ColumnId)
+                        if (columnId == dColumn.ColumnId)
                         {
-                            dColumnDAO.Delete(dColumn.ColumnId.ToString());
+                            found = true;
+                            break;
                         }
+                    }
+                    if (!found)
+                    {
+                        dColumnDAO.Delete(dColumn.ColumnId.ToString());
                     }
                 }
             }
