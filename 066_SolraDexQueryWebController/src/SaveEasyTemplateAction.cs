@@ -109,16 +109,21 @@ namespace SolraDex.Query.Web.Controller
                     for (int i = 0; i < subList.Count; i++)
                     {
                         templateDes = (BAP_QUERY_TEMPLATEDESC)subList[i];
+                        bool exists = false;
                         for (int j = 1; j < trs.Length; j++)
                         {
                             tr = trs[j].ToString();
                             string[] columns = tr.Split(',');
                             //子条件Id
                             subId = new Guid(columns[0].ToString());
-                            if (subId != templateDes.QuerySubID)
+                            if (subId == templateDes.QuerySubID)
                             {
-                                queryDesDao.Delete(templateDes.QuerySubID.ToString());
+                                exists = true;
                             }
+                        }
+                        if (!exists)
+                        {
+                            queryDesDao.Delete(templateDes.QuerySubID.ToString());
                         }
                     }
                 }
@@ -220,7 +225,7 @@ namespace SolraDex.Query.Web.Controller
                             break;
                     }
                     //取下一个TR
-                    if ((counter + 1) < trs.Length)
+                    if ((counter + 1) < trs.Length && !sqlWhere.ToString().EndsWith(" AND "))
                     {
                         td = trs[counter + 1].ToString();
                         string[] columns1 = td.Split(',');
