@@ -25,7 +25,7 @@ namespace SolraDex.Query.Web.Controller
 
 			BAP_QUERY_TEMPLATE TempInfo = SaveTemplate(tempxml, parahtml);
 
-			SaveTemplateXml(TempInfo.TemplateID, tempxml, paraxml);
+			bool result0 = SaveTemplateXml(TempInfo.TemplateID, tempxml, paraxml);
 			
 			bool result1 = SaveTempItems(tempxml, TempInfo.TemplateID);
 			
@@ -33,7 +33,7 @@ namespace SolraDex.Query.Web.Controller
 
 			System.Text.StringBuilder strJS = new System.Text.StringBuilder();
 			
-			if (result1 && result2)
+			if (result0 && result1 && result2)
 			{
 				SQLClause myClause = GetSQL(TempInfo.TemplateID.ToString());
 				TempInfo.TemplateSQL = myClause.SqlClause();
