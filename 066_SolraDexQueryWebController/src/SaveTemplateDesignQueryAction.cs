@@ -58,7 +58,7 @@ namespace SolraDex.Query.Web.Controller
 					strSQL = "insert into BAP_Query_Template_Group_R values(newid(),'"+myBAP_QUERY_TEMPLATE.TemplateID+"','"+SqlEscape(nodeid)+"')";
 					DataSource.ExecuteNonQuery(strSQL);
 						
-					if("1|4".IndexOf(OptionType)>=0)
+					if(OptionType=="1"||OptionType=="4")
 					{
 						string strpoint=OptionType=="1"?"42B07EEA-19B8-441F-8873-DEC8AB786544":"93E39E34-21F3-4CFE-B98B-7281A4A6AA30";
 						string localnodeid= string.Concat(System.Web.HttpContext.Current.Session["NODE_ID"]);
@@ -170,10 +170,9 @@ namespace SolraDex.Query.Web.Controller
 					myBAP_QUERY_TEMPLATE = myDAO.Save(myBAP_QUERY_TEMPLATE);
 					
 					//建立新模板新增/修改的条件 , 不包含在参数里的condition
-					if(querySubIdInParams != "")
 					{
 						strSQL+="insert into BAP_QUERY_TEMPLATEDESC( QuerySubID, TemplateID, ItemID, TblCod, FldCod, FldCpt, DmGrp, DataType, IsNot, LeftTerm_Name, LeftTerm_Value, LeftTerm_DataType, Operator_Id, Operator_Name, Operator_Value, Operator_Element, Value1_IsParameter, Value2_IsParameter, Value1_Name, Value2_Name, Value1_Value, Value2_Value, Value1_DataType, Value2_DataType, And_Or, Bracket_Left, Bracket_Right, SubCondition, SubConDesc, Bracket) ";
-						strSQL = strSQL + "select newid() as QuerySubID,'"+myBAP_QUERY_TEMPLATE.TemplateID.ToString()+"' as TemplateID,ItemID, TblCod, FldCod, FldCpt, DmGrp, DataType, IsNot, LeftTerm_Name, LeftTerm_Value, LeftTerm_DataType, Operator_Id, Operator_Name, Operator_Value, Operator_Element, Value1_IsParameter, Value2_IsParameter, Value1_Name, Value2_Name, Value1_Value, Value2_Value, Value1_DataType, Value2_DataType, And_Or, Bracket_Left, Bracket_Right, SubCondition, SubConDesc, Bracket from BAP_QUERY_TEMPLATEDESC where (templateid='"+myTemplateinfo.TemplateID.ToString()+"' and querysubid not in ("+querySubIdInParams+"));";
+						strSQL = strSQL + "select newid() as QuerySubID,'"+myBAP_QUERY_TEMPLATE.TemplateID.ToString()+"' as TemplateID,ItemID, TblCod, FldCod, FldCpt, DmGrp, DataType, IsNot, LeftTerm_Name, LeftTerm_Value, LeftTerm_DataType, Operator_Id, Operator_Name, Operator_Value, Operator_Element, Value1_IsParameter, Value2_IsParameter, Value1_Name, Value2_Name, Value1_Value, Value2_Value, Value1_DataType, Value2_DataType, And_Or, Bracket_Left, Bracket_Right, SubCondition, SubConDesc, Bracket from BAP_QUERY_TEMPLATEDESC where (templateid='"+myTemplateinfo.TemplateID.ToString()+"'"+(querySubIdInParams=="" ? "" : " and querysubid not in ("+querySubIdInParams+")")+");";
 						
 					}
 					
