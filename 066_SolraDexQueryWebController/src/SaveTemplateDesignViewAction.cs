@@ -15,12 +15,12 @@ namespace SolraDex.Query.Web.Controller
             BAP_QUERY_DISPLAY_TEMPLATE template = new BAP_QUERY_DISPLAY_TEMPLATE();
             BAP_QUERY_DISPLAY_TEMPLATEDAO templatedao = new BAP_QUERY_DISPLAY_TEMPLATEDAO();
 
-            string templateName = request["TemplateName"].ToString().Trim();
-            string templateDesc = request["TemplateDesc"].ToString().Trim();
-            string groupId = request["GroupID"].ToString().Trim();
-            string nodeid = request["nodeid"].ToString().Trim();
-            string templateId = request["TemplateID"].ToString().Trim();
-            string type = request["type"].ToString();
+            string templateName = (request["TemplateName"] ?? "").Trim();
+            string templateDesc = (request["TemplateDesc"] ?? "").Trim();
+            string groupId = (request["GroupID"] ?? "").Trim();
+            string nodeid = (request["nodeid"] ?? "").Trim();
+            string templateId = (request["TemplateID"] ?? "").Trim();
+            string type = request["type"] ?? "";
 
             if (type != "Delete" && type != "Save")
             {
@@ -50,6 +50,9 @@ namespace SolraDex.Query.Web.Controller
                         template.SqlSelect = oldtemplate.SqlSelect;
                         template.SqlWhere = oldtemplate.SqlWhere;
                         template.SqlJoin = oldtemplate.SqlJoin;
+                        template.SqlOrderBy = oldtemplate.SqlOrderBy;
+                        template.IsAdvanced = oldtemplate.IsAdvanced;
+                        template.Sql_Desc = oldtemplate.Sql_Desc;
                         template.TemplateHtml = oldtemplate.TemplateHtml;
                         template.TemplateXML = oldtemplate.TemplateXML;
                         template.KeyCount = oldtemplate.KeyCount;
