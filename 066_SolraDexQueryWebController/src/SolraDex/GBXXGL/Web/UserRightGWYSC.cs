@@ -660,7 +660,7 @@ namespace SolraDex.GBXXGL.Web
             string parentNode = GetNodeId();
             string allChildren = GetNodeChildren(parentNode, false);
             //不含自己,指定结点是否是子结点
-            if (allChildren.IndexOf(nodeid) > 0)
+            if (allChildren.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Contains(nodeid))
                 return true;
 
             return false;
