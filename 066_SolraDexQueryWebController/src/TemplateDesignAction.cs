@@ -14,7 +14,8 @@ namespace SolraDex.Query.Web.Controller
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             String templateId = request.QueryString["templateId"] + "";
-            templateId = "A882BBF6-80FC-463C-9D63-1220FDF5EEA1";
+            if (templateId == "")
+                templateId = "A882BBF6-80FC-463C-9D63-1220FDF5EEA1";
 
             HttpContext.Current.Session["templateId"] = null;
             HttpContext.Current.Session["templateId"] = templateId;
