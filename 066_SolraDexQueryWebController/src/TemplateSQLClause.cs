@@ -52,7 +52,7 @@ namespace SolraDex.Query.Web.Controller
 						string cmpExpr = "" + DataSource.ExecuteScalar("select cmpExpr from s_TableLinkInf where srctbl='"+SqlText(tmp.MainTable)+"' and destbl='"+SqlText(desc.TblCod)+"'");
 						if(cmpExpr != "")
 						{
-							alias += "  " + desc.TblCod;
+							alias += "  " + desc.TblCod + " ";
 						}
 						#endregion
 						JoinItem.Add( desc.TblCod );
