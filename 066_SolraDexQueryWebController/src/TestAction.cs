@@ -266,11 +266,11 @@ namespace SolraDex.Query.Web.Controller
             {
                 DataRow mydatarow = dv.Rows[ii];
                 string strvalue = "";
-                string strwhere = mydatarow[pk] + "";
+                string strwhere = (mydatarow[pk] + "").Replace("'", "''");
 
                 for (int j = 0; j < dv.Columns.Count; j++)
                 {
-                    string value = dv.Columns[j].DataType == Type.GetType("System.Int32") ? mydatarow[j] + "" : ("'" + mydatarow[j] + "'");
+                    string value = mydatarow.IsNull(j) ? "NULL" : dv.Columns[j].DataType == Type.GetType("System.Int32") ? mydatarow[j] + "" : ("'" + (mydatarow[j] + "").Replace("'", "''") + "'");
                     strvalue = strvalue == "" ? value : strvalue + "," + value;
                 }
                 strdelete = strdelete + sqldelete + strwhere + "' \r\n<br/>";
