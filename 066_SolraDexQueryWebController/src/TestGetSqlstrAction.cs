@@ -865,9 +865,10 @@ namespace SolraDex.Query.Web.Controller
                 }
                 for (int i = 0; i < morecolumns.Length; i++)
                 {
-                    if (morecolumns[i] != "" && PhotoStr.ToLower().IndexOf(morecolumns[i]) < 0)
+                    string col = Regex.Replace(morecolumns[i], @"\s+(asc|desc)\s*$", "", RegexOptions.IgnoreCase);
+                    if (col.Trim() != "" && PhotoStr.ToLower().IndexOf(col) < 0)
                     {
-                        PhotoStr = PhotoStr + "," + morecolumns[i];
+                        PhotoStr = PhotoStr + "," + col;
                     }
                 }
                 isCheck = 2;
