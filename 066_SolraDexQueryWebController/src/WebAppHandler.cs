@@ -6,7 +6,7 @@ using System.Web.SessionState;
 
 namespace SolraDex.Query.Web.Controller
 {
-   public class WebAppHandler :IHttpHandler
+   public class WebAppHandler :IHttpHandler, IRequiresSessionState
     {
        /// <summary>
        /// Copies the PageSize app setting into the session on every request; a missing setting
