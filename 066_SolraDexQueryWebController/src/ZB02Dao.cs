@@ -160,7 +160,7 @@ namespace SolraDex.Query.Web.Controller
 
         public void updateInpfrq(ZB02 dw, string id)
         {
-            string sqlString = "update zb02 set inpFrq=" + dw.InpFrq + " where dmcod='" + id + "'";
+            string sqlString = "update zb02 set inpFrq=" + dw.InpFrq + " where dmcod='" + SqlText(id) + "'";
             try
             {
                 DataSource.ExecuteNonQuery(sqlString);
@@ -175,11 +175,11 @@ namespace SolraDex.Query.Web.Controller
         {
             // IsCanUse is stored as 1 or 0.
             string isCanUse = table.IsCanUse.ToString().ToLower() == "true" ? "1" : "0";
-            string sql = "update zb02 set DmGrp='" + table.DmGrp + "',DmCpt='" + table.DmCpt
-               + "',DmLevCod='" + table.DmLevCod + "',DmAbr1='" + table.DmAbr1 + "',DmAbr2='" + table.DmAbr2
-               + "',InpAbr='" + table.InpAbr + "',DmHnd='" + table.DmHnd
+            string sql = "update zb02 set DmGrp='" + SqlText(table.DmGrp) + "',DmCpt='" + SqlText(table.DmCpt)
+               + "',DmLevCod='" + SqlText(table.DmLevCod) + "',DmAbr1='" + SqlText(table.DmAbr1) + "',DmAbr2='" + SqlText(table.DmAbr2)
+               + "',InpAbr='" + SqlText(table.InpAbr) + "',DmHnd='" + SqlText(table.DmHnd)
                + "',inpFrq=" + table.InpFrq + ",YesPrv=" + table.YesPrv + ",Attribute=" + table.Attribute
-               +",IsCanUse="+isCanUse+ " where dmcod='" + id + "'";
+               +",IsCanUse="+isCanUse+ " where dmcod='" + SqlText(id) + "'";
 
             try
             {
