@@ -30,7 +30,7 @@ namespace SolraDex.Query.Web.Controller
                 dmcod = value;
                 if (dmcod != "all")
                 {
-                    string getvalSql = "select dmcpt from jb01 where dmcod = '" + dmcod + "'";
+                    string getvalSql = "select dmcpt from jb01 where dmcod = '" + (dmcod + "").Replace("'", "''") + "'";
                     dmcpt = DataSource.ExecuteScalar(getvalSql) + "";
                 }
                 else
