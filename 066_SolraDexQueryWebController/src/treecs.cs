@@ -157,7 +157,7 @@ namespace SolraDex.Query.Web.Controller
   "(select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz "+
 
    " inner join b01_jb02_r b ON b.B00 = sz.dmcod and b.nodeid='" + nodeid + "' "+
-   " inner join  b01_jb02_r sb ON sb.B00 = sz.dmparentcod and b.nodeid='" + nodeid + "' and sb.dmcod='" + GuiKou + "' and b.dmcod='" + GuiKou + "' "+
+   " inner join  b01_jb02_r sb ON sb.B00 = sz.dmparentcod and sb.nodeid='" + nodeid + "' and sb.dmcod='" + GuiKou + "' and b.dmcod='" + GuiKou + "' "+
 
   " group by sz.dmcod) as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev  " +
 " left join (" + childrendw + ") as ct on ct.fdmcod=b01.b00" +
