@@ -71,7 +71,7 @@ namespace SolraDex.Report.Data
 		/// <returns>输出IList</returns>
 		public IList GetPageBAP_REPORTSort(int pageno, int pagesize, ref int total, string orderby)
 		{		
-			DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_REPORT order by "+orderby);
+			DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_REPORT order by "+CheckOrderBy(orderby));
 			
 			total=table.Rows.Count;
 			IList items=new ArrayList(pagesize);
@@ -154,7 +154,7 @@ namespace SolraDex.Report.Data
 		{
 			if((id??"")=="")
 				return "";
-			return DataSource.ExecuteScalar("Select TAOBIAO_ID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id+"'")+"";
+			return DataSource.ExecuteScalar("Select TAOBIAO_ID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id.Replace("'","''")+"'")+"";
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace SolraDex.Report.Data
 		{
 			if((id??"")=="")
 				return "";
-			return DataSource.ExecuteScalar("Select TEMPLATE_ID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id+"'")+"";
+			return DataSource.ExecuteScalar("Select TEMPLATE_ID from ${field.Pktable.TableName} Where ${field.Pkcolumn.ColumnName}='"+id.Replace("'","''")+"'")+"";
 		}
 
 		/// <summary>
@@ -276,7 +276,7 @@ namespace SolraDex.Report.Data
                IList items;
 			if((orderby??"")!="")
 			{
-				items=session.Find("from BAP_REPORT "+orderby);
+				items=session.Find("from BAP_REPORT "+CheckOrderBy(orderby));
 			}
 			else
 			{
@@ -284,6 +284,16 @@ namespace SolraDex.Report.Data
 			}
 			session.Close();
 			return items;
+		}
+
+		private static string CheckOrderBy(string orderby)
+		{
+			foreach(char c in orderby??"")
+			{
+				if(!(char.IsLetterOrDigit(c)||c=='_'||c=='.'||c==','||c==' '))
+					throw new ArgumentException("orderby");
+			}
+			return orderby;
 		}
 
 		/// <summary>
