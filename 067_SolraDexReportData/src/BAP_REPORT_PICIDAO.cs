@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Collections;
 using NHibernate;
 using NHibernate.Type;
@@ -16,6 +17,15 @@ namespace SolraDex.Report.Data
         {
            factory=DataSource.GetSessionFactory();
         }
+
+		private const string OrderList=@"[A-Za-z_][\w.]*(\s+(asc|desc))?(\s*,\s*[A-Za-z_][\w.]*(\s+(asc|desc))?)*";
+
+		private static string SafeOrder(string orderby, string pattern)
+		{
+			if(!Regex.IsMatch(orderby??"", pattern, RegexOptions.IgnoreCase))
+				throw new ArgumentException("orderby");
+			return orderby;
+		}
 
 		/// <summary>
 		/// 查询BAP_REPORT_PICI表的所有数据
@@ -71,7 +81,7 @@ namespace SolraDex.Report.Data
 		/// <returns>输出IList</returns>
 		public IList GetPageBAP_REPORT_PICISort(int pageno, int pagesize, ref int total, string orderby)
 		{		
-			DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_REPORT_PICI order by "+orderby);
+			DataTable table=DataSource.ExecuteQuery("SELECT * FROM BAP_REPORT_PICI order by "+SafeOrder(orderby, @"^\s*"+OrderList+@"\s*\z"));
 			
 			total=table.Rows.Count;
 			IList items=new ArrayList(pagesize);
@@ -217,7 +227,7 @@ namespace SolraDex.Report.Data
                IList items;
 			if((orderby??"")!="")
 			{
-				items=session.Find("from BAP_REPORT_PICI "+orderby);
+				items=session.Find("from BAP_REPORT_PICI "+SafeOrder(orderby, @"^\s*([A-Za-z_]\w*\s+)?order\s+by\s+"+OrderList+@"\s*\z"));
 			}
 			else
 			{
