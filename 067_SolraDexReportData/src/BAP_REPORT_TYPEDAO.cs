@@ -5,6 +5,7 @@ namespace SolraDex.Report.Data
 	using System.Data;
 	using NHibernate;
 	using SolraDex.BAP.Util;
+	using System.Text.RegularExpressions;
 
 	/// <summary>
 	/// BAP_REPORT_TYPEDAO.
@@ -17,6 +18,17 @@ namespace SolraDex.Report.Data
 		public BAP_REPORT_TYPEDAO()
 		{
 			factory = DataSource.GetSessionFactory();
+		}
+
+		private static bool IsSafeSortList(string s)
+		{
+			return s != null && Regex.IsMatch(s, @"^\s*[\w.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w.\[\]]+(\s+(asc|desc))?)*\s*$", RegexOptions.IgnoreCase);
+		}
+
+		private static bool IsSafeHqlSort(string s)
+		{
+			Match m = Regex.Match(s, @"^\s*(\w+\s+){0,2}order\s+by\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			return m.Success && IsSafeSortList(m.Groups[2].Value);
 		}
 
 		//获取列表数据
@@ -51,6 +63,8 @@ namespace SolraDex.Report.Data
 		//分页排序
 		public IList GetPageBAP_REPORT_TYPESort(int pageno,int pagesize,ref int total,string orderby)
 		{
+			if (!IsSafeSortList(orderby))
+				throw new ArgumentException("orderby");
 			DataTable dt	= DataSource.ExecuteQuery("SELECT * FROM BAP_REPORT_TYPE order by " + orderby);
 			total	= dt.Rows.Count;
 			IList list		= new ArrayList(pagesize);
@@ -135,6 +149,8 @@ namespace SolraDex.Report.Data
 		//批量删除
 		public void DeleteArray(string idArray)
 		{
+			if (idArray == null || !Regex.IsMatch(idArray, @"^\s*'?[0-9A-Fa-f{}-]+'?\s*(,\s*'?[0-9A-Fa-f{}-]+'?\s*)*$"))
+				throw new ArgumentException("idArray");
 			session = null;
 			ITransaction ts = null;
 			try
@@ -160,6 +176,8 @@ namespace SolraDex.Report.Data
 		//获取列表排序数据
 		public IList GetBAP_REPORT_TYPESort(string orderby)
 		{
+			if((orderby??"")!="" && !IsSafeHqlSort(orderby))
+				throw new ArgumentException("orderby");
 			session = factory.OpenSession();
 			IList list;
 			if((orderby??"")!="")
