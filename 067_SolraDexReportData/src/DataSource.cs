@@ -122,7 +122,7 @@ namespace SolraDex.Report.Data
 
 		public static string GetGBCodeDesc(string tablename, string guid)
 		{
-			string result = DataSource.ExecuteScalar("Select codeDesc From " + tablename + " Where codeId='" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(guid ?? "") + "'" ).ToString();
+			string result = Convert.ToString(DataSource.ExecuteScalar("Select codeDesc From " + tablename + " Where codeId='" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(guid ?? "") + "'" ));
 			return result;
 		}
 
@@ -138,7 +138,7 @@ namespace SolraDex.Report.Data
 					object obj = Activator.CreateInstance(t);
 					for(int j=0;j<pps.Length;j++){
 						PropertyInfo pp = pps[j];
-						pp.SetValue(obj, row[pp.Name], null);
+						if (row[pp.Name] != DBNull.Value) pp.SetValue(obj, row[pp.Name], null);
 					}																
 					list.Add(obj);
 				}
