@@ -172,13 +172,12 @@ namespace SolraDex.Report.Data
 								data=synA00(data);
 							}
 							data=data.Replace("'","''");
-							insertData=insertData+data+",";
+							insertData=insertData+"'"+data+"',";
 						}
 						//截掉结尾一个“，”符合
 						insertData=insertData.Substring(0,insertData.Length-1);
-						//insertData（'A','B','C'） split 符合转换为"','"
-						insertData=insertData.Replace(",","','");
-						InsertSql=InsertSql+"('"+insertData+"')";
+						//insertData 形如 'A','B','C'
+						InsertSql=InsertSql+"("+insertData+")";
 						//执行插入
 						DataSource.ExecuteNonQuery(InsertSql);
 					}
