@@ -94,7 +94,7 @@ namespace SolraDex.Report.Data
 
             this.iSumTotalNo = this.iTotalNo + this.iHtotalNo;
             this.iSumPartNo = this.iPartNo + this.iHPartNo;
-            double tmp = this.iSumPartNo * 100 / this.iSumTotalNo;
+            double tmp = this.iSumTotalNo == 0 ? 0 : this.iSumPartNo * 100 / this.iSumTotalNo;
             this.iRate = tmp.ToString() + "%";
         }
     }
