@@ -37,6 +37,11 @@ namespace SolraDex.Report.ExcelReport.Config
         static private Report _report = null;
 
         /// <summary>
+        /// 报表对象同步锁
+        /// </summary>
+        static private readonly object _reportLock = new object();
+
+        /// <summary>
         /// 带参的构造函数，实例化时直接初始化
         /// </summary>
         /// <param name="config">报表配置参数</param>
@@ -135,7 +140,10 @@ namespace SolraDex.Report.ExcelReport.Config
         /// </summary>
         private void InitReportConfigBySql(string sql)
         {
-            _report = new Report();
+            lock (_reportLock)
+            {
+                _report = new Report();
+            }
             ReportDataTable reportDataTable = null;
 
             reportDataTable = new ReportDataTable();
@@ -164,7 +172,10 @@ namespace SolraDex.Report.ExcelReport.Config
 
         private void InitReportConfigByDataTable(DataTable table)
         {
-            _report = new Report();
+            lock (_reportLock)
+            {
+                _report = new Report();
+            }
             ReportDataTable reportDataTable = null;
 
             reportDataTable = new ReportDataTable();
@@ -215,20 +226,23 @@ namespace SolraDex.Report.ExcelReport.Config
                 throw new Exception(strEx);
             }
 
-            try
+            lock (_reportLock)
             {
-                _report = XmlSerializer.Deserialize<Report>(filePath);
-                // Data tables are generated before DataSet and Style are taken, so the returned
-                // set is already filled.
-                InitDataTables();
+                try
+                {
+                    _report = XmlSerializer.Deserialize<Report>(filePath);
+                    // Data tables are generated before DataSet and Style are taken, so the returned
+                    // set is already filled.
+                    InitDataTables();
 
-                _reportDataSet = _report.DataSet;
-                _reportStyle = _report.Style;
-            }
-            catch (Exception ex)
-            {
-                Logger.Instance().Error("序列化配置信息过程中发生错误！错误信息：" + System.Environment.NewLine + ex.ToString());
-                throw ex;
+                    _reportDataSet = _report.DataSet;
+                    _reportStyle = _report.Style;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance().Error("序列化配置信息过程中发生错误！错误信息：" + System.Environment.NewLine + ex.ToString());
+                    throw ex;
+                }
             }
         }
 
