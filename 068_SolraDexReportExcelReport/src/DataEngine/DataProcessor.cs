@@ -65,7 +65,7 @@ namespace SolraDex.Report.ExcelReport.DataEngine
 
                 foreach (DataColumn column in table.Table.Columns)
                 {
-                    if (column.ColumnName.IndexOf("$") > -1 && table.Table.Rows.Count > 0)
+                    if (column.ColumnName.IndexOf("$") > -1 && table.Table.Rows.Count > 0 && !ReportParam.Params.ContainsKey(column.ColumnName))
                     {
                         ReportParam.Params.Add(column.ColumnName, table.Table.Rows[0][column.ColumnName].ToString());
                     }
