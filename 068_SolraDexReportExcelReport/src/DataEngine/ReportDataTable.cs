@@ -42,9 +42,9 @@ namespace SolraDex.Report.ExcelReport.DataEngine
 		{
 			try
 			{
-				sql = AnalysisSql(sql);
+				string evaluatedSql = AnalysisSql(sql);
 
-				table = sqlHelper.GetDataTable(sql);
+				table = sqlHelper.GetDataTable(evaluatedSql);
 				table.TableName = name;
 			}
 			catch (Exception e)
