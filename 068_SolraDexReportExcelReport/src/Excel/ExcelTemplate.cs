@@ -16,7 +16,8 @@ namespace SolraDex.Report.ExcelReport.Excel
         /// <summary>
         /// 类型为ExcelTemplate的静态对象
         /// </summary>
-        private static ExcelTemplate _excelTemplate = null;
+        [ThreadStatic]
+        private static ExcelTemplate _excelTemplate;
 
         /// <summary>
         /// 模板文件全路径
@@ -47,9 +48,8 @@ namespace SolraDex.Report.ExcelReport.Excel
             // 定义同步锁
             lock (_obj)
             {
-                // Only one instance is ever created; the lock makes concurrent first calls share
-                // it. Init on it overwrites FileDirectory and FileName for every caller, so
-                // concurrent reports see each other's template.
+                // One instance is created per thread. Init on it sets FileDirectory and FileName
+                // only for callers on that thread, so concurrent reports keep their own template.
                 if (_excelTemplate == null)
                 {
                     _excelTemplate = new ExcelTemplate();
