@@ -57,8 +57,7 @@ namespace SolraDex.Report.ExcelReport.Excel
             {
                 // 判断是否需要分组
                 bool needGroup = false;
-                // Once set, needGroupName stays true for later grouped tables, even if they have
-                // no GroupName.
+                // Set for each grouped table from its own GroupName.
                 bool needGroupName = false;
 
                 foreach (ReportDataTable itemTable in _reportDataSet.ReportTables)
@@ -78,10 +77,7 @@ namespace SolraDex.Report.ExcelReport.Excel
                         DataView dataView = itemTable.Table.DefaultView;
 
                         DataTable distinctGroup;
-                        if (!string.IsNullOrEmpty(itemTable.GroupName))
-                        {
-                            needGroupName = true;
-                        }
+                        needGroupName = !string.IsNullOrEmpty(itemTable.GroupName);
 
                         if (needGroupName)
                         {
@@ -149,7 +145,7 @@ namespace SolraDex.Report.ExcelReport.Excel
         {
             try
             {
-                if (_toAddDataTable != null)
+                if (_toAddDataTable != null && _toAddDataTable.Count > 0)
                 {
                     foreach (ReportDataTable reportDataTable in _toAddDataTable)
                     {
