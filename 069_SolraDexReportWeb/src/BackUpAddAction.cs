@@ -22,6 +22,7 @@ namespace SolraDex.Report.Web
             string BackTime = request["BackTime"].ToString();
             string username = request["Name"].ToString();
             string fileName = request["fileName"].ToString();
+            fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] { '\\', '/', ':' }) + 1);
             string sql = "insert into Rap_DBbackup(descript,backTime,Name,fileName,dbName)  values('" + descript.Replace("'", "''")
                 + "','" + BackTime.Replace("'", "''") + "','" + username.Replace("'", "''") + "','" + fileName.Replace("'", "''") + "','" + ReportConstant.DATABASE_BACKUP + "') ";
             fileName = ReportConstant.DATABASE_BACKUP + "_" + fileName;
