@@ -42,6 +42,7 @@ namespace SolraDex.Report.Web
                 } 
                 sql = "delete from Rap_DBbackup where Backid=" + backId;
                 DataSource.ExecuteNonQuery(sql);                        //删除数据
+                fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] { '\\', '/', ':' }) + 1);
                 fileName = ReportConstant.BACKUP_PATH + "\\" + fileName + ".bak";
                 SqlConnection MyConn = new SqlConnection(ReportConstant.RestoreDBConStr);
                 string strcmd = "Exec xp_cmdshell @cmd";
