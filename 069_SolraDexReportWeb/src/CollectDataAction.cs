@@ -27,7 +27,8 @@ namespace SolraDex.Report.Web
             {
                 yidType = request["yidType"].ToString();
             }
-            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
+            using (System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(ReportConstant.DATASOURCE_CONNECTION))
+            {
             String sqlCond = "";
             sqlCond = "delete from RptViewDataY" + yid
                       + " where Vid=@vid  and Tid=@tid"
@@ -168,6 +169,7 @@ namespace SolraDex.Report.Web
                 }
             }
             return mapping.FindForward("success");
+            }
         }
         #endregion
     }
