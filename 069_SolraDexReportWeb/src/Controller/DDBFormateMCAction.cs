@@ -207,7 +207,14 @@ namespace SolraDex.Report.Web.Controller
                         catch (Exception ex)
                         {
                             oldShorUnitName = preSinlgeSheetName; 
-                            ws.Name = (oldShorUnitName + sheetIndex.ToString());
+                            try
+                            {
+                                ws.Name = (oldShorUnitName + sheetIndex.ToString());
+                            }
+                            catch (Exception)
+                            {
+                                // The sheet keeps its default name when the full unit name is not usable either.
+                            }
                             errText += ex.Message;
                         }
                     }
@@ -239,7 +246,14 @@ namespace SolraDex.Report.Web.Controller
                     catch (Exception ex)
                     {
                         oldShorUnitName = preSinlgeSheetName;
-                        ws.Name = (oldShorUnitName + rowIndex.ToString());
+                        try
+                        {
+                            ws.Name = (oldShorUnitName + rowIndex.ToString());
+                        }
+                        catch (Exception)
+                        {
+                            // The sheet keeps its default name when the full unit name is not usable either.
+                        }
                         errText += ex.Message;
                     }
                 }
