@@ -35,7 +35,7 @@ namespace SolraDex.Report.Web.Controller.ExcelReport
             foreach (string key in request.Form)
             {
                 if (key != "template")
-                    dict.Add(key, request[key]);
+                    dict[key] = request[key];
             }
             dict.Add("session", HttpContext.Current.Session);
             dict.Add("request", HttpContext.Current.Request);
