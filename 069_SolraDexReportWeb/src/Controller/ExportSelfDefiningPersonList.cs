@@ -63,7 +63,7 @@ namespace SolraDex.Report.Web.Controller
                         // A JSON property is copied only when it is a configured column and also
                         // appears in the selected column list. Any other property would have no
                         // matching DataTable column.
-                        if (columnSet.ContainsKey(p.Name) && ExistColumns.IndexOf(p.Name) > -1)
+                        if (columnSet.ContainsKey(p.Name) && Array.IndexOf(listColumns, p.Name) > -1)
                         {
                             dr[p.Name] = p.Value;
                         }
@@ -85,14 +85,14 @@ namespace SolraDex.Report.Web.Controller
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     string b00 = dt.Rows[i]["B00"].ToString();
-                    if (B00s.IndexOf(b00) == -1)
+                    if (("," + B00s).IndexOf("," + b00 + ",") == -1)
                     {
                         B00s += b00 + ",";
                     }
                 }
                 // Each distinct unit code in B00s becomes one worksheet, in the order it first
                 // appears among the rows.
-                string[] B00Array = B00s.TrimEnd(',').Split(',');
+                string[] B00Array = B00s.Length > 0 ? B00s.Substring(0, B00s.Length - 1).Split(',') : new string[] { "" };
                 for (int i = 0; i < B00Array.Length; i++)
                 {
                     string b00 = B00Array[i];
