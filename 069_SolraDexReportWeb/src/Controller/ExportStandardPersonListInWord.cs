@@ -369,7 +369,7 @@ namespace SolraDex.Report.Web.Controller
                     // Rows are kept only for this unit and sorted by 排序.
                     DataRow[] MCrows = MCdatatab.Select("B00='" + B00CodeTemp + "'", "排序");
                     // Minute resolution. Example format: yyyyMMddHHmm gives 12 digits, so two
-                    // exports of the same units within one minute get the same file name.
+                    // exports of the same units within one minute get the same timestamp.
                     string date000 = DateTime.Now.ToString("yyyyMMddHHmm");
                     if (j == 0)
                     {
@@ -1075,8 +1075,9 @@ namespace SolraDex.Report.Web.Controller
 
                 string date = System.DateTime.Now.ToString("yyyy-MM-dd");
                 string guid = Guid.NewGuid().ToString();
-                // The name is built from unit names, so the file is overwritten when the same
-                // units are exported within the same minute.
+                // The name is built from unit names plus a unique suffix, so exports of the same
+                // units within the same minute are saved to separate files.
+                filename += "_" + guid;
                 document.Save(Constant.AppPath + "modules\\report\\doc\\temp\\" + filename + ".doc");
 
                 #endregion
