@@ -112,7 +112,7 @@ namespace SolraDex.Report.Web.Controller
                 SqlOrder = SqlWhere;
             }
 
-            string StrSql = SqlWhere + SqlInto;
+            string StrSql = SqlOrder + SqlInto;
             DataTable dt_Hz = SolraDex.Report.Data.DataSource.ExecuteQuery(StrSql);
 
             Aspose.Cells.License xllicense = new Aspose.Cells.License();
