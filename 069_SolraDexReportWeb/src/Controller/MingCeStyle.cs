@@ -208,7 +208,6 @@ namespace SolraDex.Report.Web.Controller
                     sheet.PageSetup.SetFooter(1, "— " + "&P" + " —");
                 }
             }
-            cells.SetRowHeight(10, 40);
             sheet.Name = "名册";
         }
 
