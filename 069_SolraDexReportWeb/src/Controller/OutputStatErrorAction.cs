@@ -145,7 +145,7 @@ namespace SolraDex.Report.Web.Controller
                         }
                         else if (col[i] + "" == "错误信息")
                         {
-                            cells[l + h, i].PutValue(msg1[h]);
+                            cells[l + h, i].PutValue(h < msg1.Length ? msg1[h] : "");
                             cells.SetColumnWidth(i, 20);
                         }
                         else
