@@ -124,7 +124,7 @@ namespace SolraDex.Report.Web.Controller
                         {
                             if (j == 0)
                             {
-                                cells[i, 0].PutValue(gName);
+                                cells[count, 0].PutValue(gName);
                                 cells.Columns[byte.Parse(0.ToString())].Style.IsTextWrapped = true;//单元格内容自动换行
                                 cells.Columns[byte.Parse(0.ToString())].Style.ShrinkToFit = true;//单元格内容自动适应大小
                                 cells.Columns[byte.Parse(0.ToString())].Style.Font.Size = 10;//字体大小
@@ -159,7 +159,7 @@ namespace SolraDex.Report.Web.Controller
                         {
                             if (j == 0)
                             {
-                                cells[i, 0].PutValue(gName);
+                                cells[count, 0].PutValue(gName);
                                 cells.Columns[byte.Parse(0.ToString())].Style.IsTextWrapped = true;//单元格内容自动换行
                                 cells.Columns[byte.Parse(0.ToString())].Style.ShrinkToFit = true;//单元格内容自动适应大小
                                 cells.Columns[byte.Parse(0.ToString())].Style.Font.Size = 10;//字体大小
