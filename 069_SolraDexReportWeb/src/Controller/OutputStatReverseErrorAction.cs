@@ -133,7 +133,7 @@ namespace SolraDex.Report.Web.Controller
                         }
                         else if (arrayList[k] + "" == "错误信息")
                         {
-                            cells[rownum + j, k].PutValue(arrres[j]);
+                            cells[rownum + j, k].PutValue(j < arrres.Length ? arrres[j] : "");
                             cells.SetColumnWidth(k, 20);
                         }
                         else
