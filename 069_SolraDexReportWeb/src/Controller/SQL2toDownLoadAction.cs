@@ -85,7 +85,8 @@ namespace SolraDex.Report.Web.Controller
             sheet1.Name = "当前数据";
             sheet1.Cells.ImportDataTable(dt1, true, "A1");
             sheet2.Name = "历史数据";
-            sheet2.Cells.ImportDataTable(dt2, true, "A1");
+            if (dt2 != null)
+                sheet2.Cells.ImportDataTable(dt2, true, "A1");
             for (int i = 0; i < int.Parse(keycount); i++)
             {
                 sheet1.Cells.HideColumn(byte.Parse(i.ToString()));
