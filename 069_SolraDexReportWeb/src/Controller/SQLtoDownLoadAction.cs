@@ -272,7 +272,7 @@ namespace SolraDex.Report.Web.Controller
 
                 for (int j = 0; j < dbData.Rows.Count + 1; j++)
                 {
-                    string name = cells[j, 0].Value.ToString();
+                    string name = cells[j, 0].Value == null ? null : cells[j, 0].Value.ToString();
 
                     if (name != null && name != "姓 名")
                     {
