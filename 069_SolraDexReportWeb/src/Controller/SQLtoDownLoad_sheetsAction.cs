@@ -221,7 +221,7 @@ namespace SolraDex.Report.Web.Controller
                     {
                         if (dt.Columns[j].DataType == typeof(DateTime))
                         {
-                            wk.Cells[index + i, ColumnIndex + j - 1].PutValue(((DateTime)dt.Rows[i][j]).ToString("yyyy-MM-dd hh:mm:ss"));
+                            wk.Cells[index + i, ColumnIndex + j - 1].PutValue(((DateTime)dt.Rows[i][j]).ToString("yyyy-MM-dd HH:mm:ss"));
                         }
                         else
                         {
@@ -265,7 +265,7 @@ namespace SolraDex.Report.Web.Controller
                     {
                         if (dc[j].DataType == typeof(DateTime))
                         {
-                            wk.Cells[index + i, ColumnIndex + j - 1].PutValue(((DateTime)dr[i][field]).ToString("yyyy-MM-dd hh:mm:ss"));
+                            wk.Cells[index + i, ColumnIndex + j - 1].PutValue(((DateTime)dr[i][field]).ToString("yyyy-MM-dd HH:mm:ss"));
                         }
                         else
                         {
