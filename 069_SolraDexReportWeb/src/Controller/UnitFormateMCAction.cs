@@ -33,12 +33,13 @@ namespace SolraDex.Report.Web.Controller
 
             tmpString = tmpString.Replace(",", "','");
             tmpString = "('" + tmpString + "') ";
-            tmpString = tmpString.Replace("''", "'");
+            if (ds.Rows.Count > 0) tmpString = tmpString.Replace("''", "'");
             #endregion
 
             #region 生成文件
             //生成新的文件
             string tempDocType = request["template"].ToString();
+            if (tempDocType.Contains("..")) throw new Exception("模板名称无效" + tempDocType);
 
             string filename = Guid.NewGuid() + "";
             string oldfile = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + filename + ".xls";
