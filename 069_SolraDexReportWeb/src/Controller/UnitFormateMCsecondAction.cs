@@ -66,6 +66,10 @@ namespace SolraDex.Report.Web.Controller
             string tempFile = System.Guid.NewGuid() + "";
             string sourceFile = Constant.AppPath + "modules\\report\\doc\\temp\\" + tempFile + ".xls";
             string templetName = Constant.AppPath + ReportConstant.TEMPLATE_MC_Path + tempName + ".xls";
+            if (tempName.Contains(".."))
+            {
+                throw new Exception("找不到模板文件" + templetName);
+            }
 
             if (!System.IO.File.Exists(templetName))
             {
