@@ -183,6 +183,7 @@ namespace SolraDex.Report.Web.Controller.ViewHtml
             catch (System.Exception)
             {
                 htmlpath = "";
+                throw;
             }
 
             return htmlpath;
