@@ -223,6 +223,10 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 {
                     string sql = "select A0101 from A01 where A00='" + (id ?? "").Replace("'", "''") + "'";
                     returnFileName = DataSource.ExecuteScalar(sql) + "";
+                    if (returnFileName.Trim() == "")
+                        returnFileName = file;
+                    else if (System.IO.File.Exists(Constant.AppPath + ReportConstant.TEMP_FILE_PATH + returnFileName + ".doc"))
+                        returnFileName = returnFileName + "_" + file;
                 }
                 catch
                 {
