@@ -20,10 +20,12 @@ namespace SolraDex.Report.Web.Controller.WordReport
         {
             string template = request["template"];
             if ((template ?? "") == "") throw new ApplicationException("need template name");
+            CheckTemplateName(template);
             string Ismerged = request["Ismerged"] ?? "";
             if (Ismerged == "" || Ismerged == "undefined") Ismerged = "1";
             string mergedHeadFile = request["mergedHeadFile"] ?? "";
-            string AgentFileName = request["AgentFileName"] ?? ""; //获取文件名
+            CheckTemplateName(mergedHeadFile);
+            string AgentFileName = Path.GetFileName(request["AgentFileName"] ?? ""); //获取文件名
             string hasPhoto = request["hasPhoto"] ?? "";
             if (hasPhoto == "" || hasPhoto == "undefined") hasPhoto = "1";
             string isMulti = request["isMulti"] ?? "";
@@ -306,6 +308,14 @@ namespace SolraDex.Report.Web.Controller.WordReport
             return "'" + (value ?? "").Replace("\\", "\\\\").Replace("'", "''") + "'";
         }
 
+        private static void CheckTemplateName(string name)
+        {
+            foreach (string part in (name ?? "").Split('/', '\\'))
+            {
+                if (part == "..") throw new ApplicationException("invalid template name");
+            }
+        }
+
         private string GetFileName(string id)
         {
             string newName = System.Guid.NewGuid() + "";
@@ -450,7 +460,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 }
                                 else
                                 {
-                                    sql_text_ht[dr[mergeTitleField].ToString()] = sql_text_ht[dr[mergeTitleField].ToString()] + "," + QuoteSqlValue(dr["A00"].ToString());
+                                    sql_text_ht[dr[mergeTitleField].ToString()] = sql_text_ht[dr[mergeTitleField].ToString()] + "," + sql_text_title.Substring(0, sql_text_title.Length - 1);
                                 }
                             }
                         }
