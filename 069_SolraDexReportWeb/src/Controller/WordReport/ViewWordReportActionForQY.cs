@@ -52,7 +52,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
                 if (mergedHeadFile != "")
                 {
-                    string templateFile = Constant.AppPath + ReportConstant.TEMPLATE_PATH + mergedHeadFile + ".doc";
+                    string templateFile = Constant.AppPath + ReportConstant.TEMPLATE_PATH + Path.GetFileName(mergedHeadFile) + ".doc";
 
                     string destFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + Guid.NewGuid() + ".doc";
 
@@ -224,6 +224,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 {
                     string sql = "select A0101 from A01 where A00='" + (id + "").Replace("'", "''") + "'";
                     res = DataSource.ExecuteScalar(sql) + "";
+                    if (res == "" || File.Exists(Constant.AppPath + ReportConstant.TEMP_FILE_PATH + res + ".doc"))
+                        res = res + "_" + val;
                 }
                 catch
                 {
@@ -322,7 +324,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 }
                                 else
                                 {
-                                    htUnit[dr["任职机构名称"].ToString()] = htUnit[dr["任职机构名称"].ToString()] + ",'" + dr["A00"].ToString() + "'";
+                                    htUnit[dr["任职机构名称"].ToString()] = htUnit[dr["任职机构名称"].ToString()] + "," + A00Str.Substring(0, A00Str.Length - 1);
                                 }
                             }
 
@@ -444,7 +446,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
         {
             string resourceTempFile = "报表" + Guid.NewGuid() + "";
             string outputFileName = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + resourceTempFile + ".doc";
-            string originalTemplateFile = Constant.AppPath + ReportConstant.TEMPLATE_PATH + template + ".doc"; ;
+            string originalTemplateFile = Constant.AppPath + ReportConstant.TEMPLATE_PATH + Path.GetFileName(template) + ".doc"; ;
             string originaltemplate = FileUtil.GetFile(originalTemplateFile + ReportConstant.DataBindExt);
             originaltemplate = VelocityHelper.EvaluateString(vctx, originaltemplate);
 
