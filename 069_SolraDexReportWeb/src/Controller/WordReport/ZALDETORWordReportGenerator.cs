@@ -486,7 +486,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string templateFileName = tempName1[0];
 
             FillSqlData(doc, bd, ref fontCells, ref havetbl, ref arrSqlDataSource, ref tblTables);
-            EditWordStyle(doc, bd, templateFileName, ref tblTables);
+            EditWordStyle(doc, bd, templateFileName, ref fontCells);
             #endregion
 
             //图片
@@ -1434,7 +1434,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                         m++;
                                         builder.InsertCell();
 
-                                        builder.CellFormat.Width = double.Parse(twidth[m - 1]);
+                                        if (m <= twidth.Length && twidth[m - 1].Trim() != "")
+                                            builder.CellFormat.Width = double.Parse(twidth[m - 1]);
                                         builder.Write(dc.ColumnName);
                                     }
                                     builder.EndRow();
@@ -1449,7 +1450,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                         v++;
                                         builder.InsertCell();
 
-                                        builder.CellFormat.Width = double.Parse(twidth[v - 1]);
+                                        if (v <= twidth.Length && twidth[v - 1].Trim() != "")
+                                            builder.CellFormat.Width = double.Parse(twidth[v - 1]);
                                         builder.Write(dr[dc] + "");
                                     }
                                     builder.EndRow();
