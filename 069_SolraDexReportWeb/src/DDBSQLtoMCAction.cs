@@ -53,7 +53,12 @@ namespace SolraDex.Report.Web
             }
             guid = Guid.NewGuid() + "";
             tempFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls";
-            path = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + template + ".xls";
+            string templateDir = System.IO.Path.GetFullPath(Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\");
+            path = System.IO.Path.GetFullPath(templateDir + template + ".xls");
+            if (!path.StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new HttpException(400, "Invalid template");
+            }
 
             //初始化上下文并增加可能会用到的变量
             VelocityContext ctx = new VelocityContext();
