@@ -91,6 +91,10 @@ namespace SolraDex.Report.Web
                 col_end2 = col_begin2 + int.Parse(myTable2.Rows[0][3].ToString());
             }
 
+            conn.Open();
+            System.Data.SqlClient.SqlTransaction tran = conn.BeginTransaction();
+            try
+            {
             //把前台的数据全部删除再保存
             //RptData
             System.Data.SqlClient.SqlCommand myReq =
@@ -100,9 +104,8 @@ namespace SolraDex.Report.Web
             myReq.Parameters.AddWithValue("@tid", tid);
             myReq.Parameters.AddWithValue("@gid", gid);
             myReq.Parameters.AddWithValue("@yidType", yidType);
-            myReq.Connection.Open();
+            myReq.Transaction = tran;
             myReq.ExecuteNonQuery();
-            myReq.Connection.Close();
 
             //RptComments
 
@@ -114,9 +117,8 @@ namespace SolraDex.Report.Web
             myQuery1.Parameters.AddWithValue("@tid", tid);
             myQuery1.Parameters.AddWithValue("@gid", gid);
             myQuery1.Parameters.AddWithValue("@yidType", yidType);
-            myQuery1.Connection.Open();
+            myQuery1.Transaction = tran;
             myQuery1.ExecuteNonQuery();
-            myQuery1.Connection.Close();
 
             //得到xml行数
             System.Xml.XmlNodeList nodes = xmldoc.SelectSingleNode("Workbook").ChildNodes;
@@ -147,7 +149,7 @@ namespace SolraDex.Report.Web
                                     String stCell = element2.FirstChild.InnerText;
                                     String sql = "";
 
-                                    double tmpr = double.Parse(stCell);
+                                    decimal tmpr = decimal.Parse(stCell, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands);
                                     int v_type = 0;
                                     int val = (int)tmpr;
                                     while (tmpr - val != 0)
@@ -167,9 +169,8 @@ namespace SolraDex.Report.Web
                                     myReq1.Parameters.AddWithValue("@uid", uid);
                                     myReq1.Parameters.AddWithValue("@gid", gid);
                                     myReq1.Parameters.AddWithValue("@tid", tid);
-                                    myReq1.Connection.Open();
+                                    myReq1.Transaction = tran;
                                     myReq1.ExecuteNonQuery();
-                                    myReq1.Connection.Close();
                                 }
                             }
                         }
@@ -194,6 +195,7 @@ namespace SolraDex.Report.Web
                                     System.Data.SqlClient.SqlDataAdapter myEncoders =
                                         new System.Data.SqlClient.SqlDataAdapter(sql, conn);
                                     myEncoders.SelectCommand.Parameters.AddWithValue("@uid", uid);
+                                    myEncoders.SelectCommand.Transaction = tran;
                                     System.Data.DataSet myDataset = new System.Data.DataSet();
                                     myEncoders.Fill(myDataset, "Info");
                                     System.Data.DataTable myTable = myDataset.Tables["Info"];
@@ -212,15 +214,25 @@ namespace SolraDex.Report.Web
                                     myReq1.Parameters.AddWithValue("@tid", tid);
                                     myReq1.Parameters.AddWithValue("@comment", stCell);
                                     myReq1.Parameters.AddWithValue("@yidType", yidType);
-                                    myReq1.Connection.Open();
+                                    myReq1.Transaction = tran;
                                     myReq1.ExecuteNonQuery();
-                                    myReq1.Connection.Close();
                                 }
                             }
                         }
                     }
                     break;
                 }
+            }
+            tran.Commit();
+            }
+            catch
+            {
+                tran.Rollback();
+                throw;
+            }
+            finally
+            {
+                conn.Close();
             }
 
             return mapping.FindForward("success");
