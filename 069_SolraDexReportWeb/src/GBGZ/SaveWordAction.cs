@@ -3,6 +3,7 @@ using SolraDex.ezWeb.Controller;
 using SolraDex.ezWeb.Action;
 using SolraDex.Report.Data;
 using System.Web;
+using System.IO;
 using log4net;
 
 namespace SolraDex.Report.Web.GBGZ
@@ -18,6 +19,7 @@ namespace SolraDex.Report.Web.GBGZ
             bool fw = false;
             try
             {
+                fileName = Path.GetFileName(fileName);
                 if (A00 != "")
                 {
                     A00 = ProjectDataSource.synA00(A00);
