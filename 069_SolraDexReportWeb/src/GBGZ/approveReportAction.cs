@@ -53,7 +53,7 @@ namespace SolraDex.Report.Web.GBGZ
                             if (arrrr[i] != "")
                             {
                                 string[] ttt = arrrr[i].Split('◎');
-                                statusName += ttt[0] + ",";
+                                statusName += "[" + ttt[0].Replace("]", "]]") + "],";
                                 condition += "'" + EscapeSql(ttt[1]) + "',";
                             }
                         }
