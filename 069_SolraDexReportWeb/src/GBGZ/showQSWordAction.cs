@@ -42,6 +42,10 @@ namespace SolraDex.Report.Web.GBGZ
                 try
                 {
                     HttpPostedFile hpf = request.Files[0];
+                    if (batchID != Path.GetFileName(batchID))
+                    {
+                        throw new ArgumentException("batchID");
+                    }
                     string savepath = Path.Combine(fileFolder, batchID + ".doc");
                     hpf.SaveAs(savepath);
                     bool reslut = objw2d.Word2DB(savepath, batchID);
@@ -67,7 +71,7 @@ namespace SolraDex.Report.Web.GBGZ
                 string delsql = "update BJGZ01 set UploadFile = null where batchid = '"+batchID.Replace("'", "''")+"'";
                 try
                 {
-                    if (File.Exists(filename))
+                    if (batchID == Path.GetFileName(batchID) && File.Exists(filename))
                     {
                         File.Delete(filename);
                     }
