@@ -55,6 +55,8 @@ namespace SolraDex.Report.Web
             string guid_GBRM = Guid.NewGuid() + "";
             string tempFile_GBRM = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid_GBRM + ".xls";
             string path_GBRM = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + template + ".xls";
+            if (!System.IO.Path.GetFullPath(path_GBRM).StartsWith(System.IO.Path.GetFullPath(Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\"), StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("template");
 
             //初始化上下文并增加可能会用到的变量
             VelocityContext ctx = new VelocityContext();
@@ -249,9 +251,9 @@ namespace SolraDex.Report.Web
                         if (cells[starRowIndex, i].Value.ToString() == "$order")
                         {
                             mynode = -1;
-                            for (int j = 4; j < sourceData.Rows.Count + 4; j++)
+                            for (int j = starRowIndex; j < sourceData.Rows.Count + starRowIndex; j++)
                             {
-                                cells[j, i].PutValue(j - 3); //序号
+                                cells[j, i].PutValue(j - starRowIndex + 1); //序号
                             }
                         }
                         else
