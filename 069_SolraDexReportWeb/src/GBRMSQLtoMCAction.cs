@@ -53,6 +53,9 @@ namespace SolraDex.Report.Web
             string guid = Guid.NewGuid().ToString(); //每次使用新的随机名称，防止误操作
             string excelPath = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls"; //初始化输出文件路径
             string templatePath = SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\" + templateName + ".xls"; //初始化模板路径
+            string templateDir = Path.GetFullPath(SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\");
+            if (!Path.GetFullPath(templatePath).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("template");
 
             VelocityContext vctx = new VelocityContext(); //得到数据的模板
 
@@ -214,7 +217,7 @@ namespace SolraDex.Report.Web
                     rowcount = GetRownum(dt, "姓名");
                 if (templateName == "ZZFX_ZB")
                     rowcount = GetRownum(dt, "a0101");
-                for (int i = 4; i < count; i = i + rowcount)
+                for (int i = 4; rowcount > 0 && i < count; i = i + rowcount)
                 {
                     //合并
                     book.Worksheets[0].Cells.Merge(i, 0, rowcount, 1);
