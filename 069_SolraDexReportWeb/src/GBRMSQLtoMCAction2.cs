@@ -27,7 +27,7 @@ namespace SolraDex.Report.Web
             if (template != "")//使用预设模板
             {
                 ((VelocityContext)form.Ctx).Put("guid", template == null ? "" : template);
-                string reqESPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + template + ".xls";
+                string reqESPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + Path.GetFileName(template) + ".xls";
                 ((VelocityContext)form.Ctx).Put("file", reqESPath);
                 return mapping.FindForward("success");
 
@@ -133,9 +133,9 @@ namespace SolraDex.Report.Web
                         {
                             getcol = -1;
                             //自动排号
-                            for (int rowNum = 4; rowNum < dt.Rows.Count + 4; rowNum++)
+                            for (int rowNum = rowIndex; rowNum < dt.Rows.Count + rowIndex; rowNum++)
                             {
-                                cells[rowNum, i].PutValue(rowNum-3);
+                                cells[rowNum, i].PutValue(rowNum - rowIndex + 1);
                             }
                         }
                         else
