@@ -45,6 +45,11 @@ namespace SolraDex.Report.Web
             string newGuid = Guid.NewGuid().ToString();//新产生的文件名
             string newPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + newGuid + ".xls";
             string orginalPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
+            string templateDir = Path.GetFullPath(Constant.AppPath + @"modules\report\doc\OutputTemplate\");
+            if (!Path.GetFullPath(orginalPath).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new ArgumentException("template");
+            }
 
             VelocityContext ctx = new VelocityContext();
             foreach (string key in request.QueryString)
@@ -57,15 +62,21 @@ namespace SolraDex.Report.Web
             }
             if (sql == "")//如果没有指定查询sql，使用自动生成的
             {
+                VelocityContext sqlCtx = new VelocityContext();
+                foreach (string key in request.Params)
+                {
+                    string v = request.Params[key];
+                    sqlCtx.Put(key, v == null ? v : v.Replace("'", "''"));
+                }
                 //生成SQL
                 string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);
-                bindDoc = VelocityHelper.EvaluateString(ctx, bindDoc);//解析模板里的变量
+                bindDoc = VelocityHelper.EvaluateString(sqlCtx, bindDoc);//解析模板里的变量
                 SolraDex.Report.Web.Controller.WordReport.BindData bindData = new SolraDex.Report.Web.Controller.WordReport.BindData();
                 bindData.LoadFromString(bindDoc);//解析出绑定文件
                 foreach (string key in bindData.DataSource.Keys)
                 {
                     sql = bindData.DataSource[key] + "";
-                    sql = VelocityHelper.EvaluateString(ctx, sql);//处理SQL里的变量
+                    sql = VelocityHelper.EvaluateString(sqlCtx, sql);//处理SQL里的变量
 
                 }
             }
@@ -114,9 +125,9 @@ namespace SolraDex.Report.Web
                     {
                         getcol = -1;
                         //自动排号
-                        for (int rowNum = 4; rowNum < dt.Rows.Count + 4; rowNum++)
+                        for (int rowNum = rowIndex; rowNum < dt.Rows.Count + rowIndex; rowNum++)
                         {
-                            cells[rowNum, i].PutValue(rowNum-3);
+                            cells[rowNum, i].PutValue(rowNum - rowIndex + 1);
                         }
                     }
                     else
