@@ -24,7 +24,7 @@ namespace SolraDex.Report.Web
             mergecols = ((mergecols != "") ? "," + mergecols : mergecols);
             if (request["template"] != null)
             {
-                template = request["template"].ToString();
+                template = Path.GetFileName(request["template"].ToString());
             }
 
             if (request["SQL"] != null)
@@ -50,15 +50,20 @@ namespace SolraDex.Report.Web
             }
             if (sql == "")//如果没有指定查询sql，使用自动生成的
             {
+                VelocityContext sqlCtx = new VelocityContext();
+                foreach (string key in request.Params)
+                {
+                    sqlCtx.Put(key, SqlEscape(request.Params[key]));
+                }
                 //生成SQL
                 string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);
-                bindDoc = VelocityHelper.EvaluateString(ctx, bindDoc);//解析模板里的变量
+                bindDoc = VelocityHelper.EvaluateString(sqlCtx, bindDoc);//解析模板里的变量
                 SolraDex.Report.Web.Controller.WordReport.BindData bindData = new SolraDex.Report.Web.Controller.WordReport.BindData();
                 bindData.LoadFromString(bindDoc);//解析出绑定文件
                 foreach (string key in bindData.DataSource.Keys)
                 {
                     sql = bindData.DataSource[key] + "";
-                    sql = VelocityHelper.EvaluateString(ctx, sql);//处理SQL里的变量
+                    sql = VelocityHelper.EvaluateString(sqlCtx, sql);//处理SQL里的变量
 
                 }
             }
@@ -213,6 +218,10 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
+        }
+        private static string SqlEscape(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
 
     }
