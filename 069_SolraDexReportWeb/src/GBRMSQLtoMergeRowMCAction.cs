@@ -44,27 +44,35 @@ namespace SolraDex.Report.Web
             string newGuid = Guid.NewGuid().ToString();//新产生的文件名
             string newPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + newGuid + ".xls";
             string orginalPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
+            string templateDir = Path.GetFullPath(Constant.AppPath + @"modules\report\doc\OutputTemplate\");
+            if (!Path.GetFullPath(orginalPath).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new ArgumentException("template");
+            }
 
             VelocityContext ctx = new VelocityContext();
+            VelocityContext sqlCtx = new VelocityContext();
             foreach (string key in request.QueryString)
             {
                 ctx.Put(key, request.QueryString[key]);
+                sqlCtx.Put(key, EscapeSqlValue(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 ctx.Put(key, request.Params[key]);
+                sqlCtx.Put(key, EscapeSqlValue(request.Params[key]));
             }
             if (sql == "")//如果没有指定查询sql，使用自动生成的
             {
                 //生成SQL
                 string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);
-                bindDoc = VelocityHelper.EvaluateString(ctx, bindDoc);//解析模板里的变量
+                bindDoc = VelocityHelper.EvaluateString(sqlCtx, bindDoc);//解析模板里的变量
                 SolraDex.Report.Web.Controller.WordReport.BindData bindData = new SolraDex.Report.Web.Controller.WordReport.BindData();
                 bindData.LoadFromString(bindDoc);//解析出绑定文件
                 foreach (string key in bindData.DataSource.Keys)
                 {
                     sql = bindData.DataSource[key] + "";
-                    sql = VelocityHelper.EvaluateString(ctx, sql);//处理SQL里的变量
+                    sql = VelocityHelper.EvaluateString(sqlCtx, sql);//处理SQL里的变量
 
                 }
             }
@@ -237,6 +245,10 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
+        }
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
 
     }
