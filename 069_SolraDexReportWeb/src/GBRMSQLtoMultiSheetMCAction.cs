@@ -66,23 +66,30 @@ namespace SolraDex.Report.Web
             string outFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls";
             //模板文件路径
             string templateFile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + Template + ".xls";
+            string templateDir = Path.GetFullPath(Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\");
+            if (!Path.GetFullPath(templateFile).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("template");
             //创建模板文件处理对象
             VelocityContext ctx = new VelocityContext();
+            VelocityContext sqlCtx = new VelocityContext();
             //从请求参数读入变量
             foreach (string key in request.QueryString)
             {
                     ctx.Put(key, request.QueryString[key]);
+                    sqlCtx.Put(key, EscapeSql(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 ctx.Put(key, request.Params[key]);
+                sqlCtx.Put(key, EscapeSql(request.Params[key]));
             }
             ctx.Put("dataSource", new DataSource());
+            sqlCtx.Put("dataSource", ctx.Get("dataSource"));
             //自动把模板与对应统计类别对应,取的SQL和表头字段
             if (SQL == "") 
             {
                 string databind = FileUtil.GetFile(templateFile + ReportConstant.DataBindExt);
-                databind = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(ctx, databind);
+                databind = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(sqlCtx, databind);
 
                 BindData bindData = new BindData();
                 bindData.LoadFromString(databind);
@@ -91,22 +98,22 @@ namespace SolraDex.Report.Web
                     if (key.IndexOf("main") >= 0)
                     {
                         SQL = "" + bindData.DataSource[key];
-                        SQL = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(ctx, SQL);
+                        SQL = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(sqlCtx, SQL);
                     }
                     if (key.IndexOf("sqlorder") >= 0) 
                     {
                         SQLOrder = "" + bindData.DataSource[key];
-                        SQLOrder = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(ctx, SQLOrder);
+                        SQLOrder = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(sqlCtx, SQLOrder);
                     }
                     if (key.IndexOf("groupsql") >= 0) 
                     {
                         GroupSQL = "" + bindData.DataSource[key];
-                        GroupSQL = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(ctx, GroupSQL);
+                        GroupSQL = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(sqlCtx, GroupSQL);
                     }
                     if (key.IndexOf("groupwhere") >= 0) 
                     {
                         GroupWhere = "" + bindData.DataSource[key];
-                        GroupWhere = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(ctx, GroupWhere);
+                        GroupWhere = SolraDex.ezWeb.Template.VelocityHelper.EvaluateString(sqlCtx, GroupWhere);
                     }
                 }
             }
@@ -261,6 +268,11 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
 
     }
