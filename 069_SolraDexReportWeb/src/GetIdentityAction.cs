@@ -55,7 +55,7 @@ namespace SolraDex.Report.Web
                     {
                         if (myDataTable.Rows[i][0].ToString() == myDataTable_Selected.Rows[j][0].ToString())
                         {
-                            myDataTable.Rows[i][2] = '1';
+                            myDataTable.Rows[i][2] = 1;
                             break;
                         }
                     }
