@@ -70,7 +70,7 @@ namespace SolraDex.Report.Web
 					 TigName = dt.Rows[i][0].ToString();
 					 
 					 string tigsql = getSql(TigName,_objectId); 
-					stringf.Append("<BindInfo FieldName='"+TigName+"'>"+ tigsql +"</BindInfo>");					
+					stringf.Append("<BindInfo FieldName='"+System.Security.SecurityElement.Escape(TigName)+"'>"+ System.Security.SecurityElement.Escape(tigsql) +"</BindInfo>");					
 				}
 			
 			
@@ -420,7 +420,7 @@ namespace SolraDex.Report.Web
 					else{
 
 						if(table_a1!="")
-							foot2 = " left outer join "  + table_a1 + " on a01.a00 =" + table_a1+".a00 ";  
+							foot2 = foot2 + " left outer join "  + table_a1 + " on a01.a00 =" + table_a1+".a00 ";  
 						
 					}
 
