@@ -78,7 +78,10 @@ namespace SolraDex.Report.Web
         {
             string guid = System.Guid.NewGuid().ToString(); //每次使用新的随机名称，防止误操作
             string excelPath = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls"; //初始化输出文件路径
-            string templatePath = SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\" + templateName + ".xls"; //初始化模板路径
+            string templateDir = Path.GetFullPath(SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\");
+            string templatePath = Path.GetFullPath(templateDir + templateName + ".xls"); //初始化模板路径
+            if (!templatePath.StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("template");
             string sqlString = ""; //sql语句
 
             //初始化上下文数据
@@ -141,9 +144,9 @@ namespace SolraDex.Report.Web
                     {
                         ColumnNo = -1;
                         //名称序号替换
-                        for (int pcount = 4; pcount < dt.Rows.Count + 4; pcount++)
+                        for (int pcount = StartRowIndex; pcount < dt.Rows.Count + StartRowIndex; pcount++)
                         {
-                            cs[pcount, p].PutValue(pcount - 3);
+                            cs[pcount, p].PutValue(pcount - StartRowIndex + 1);
                         }
                     }
                     else
