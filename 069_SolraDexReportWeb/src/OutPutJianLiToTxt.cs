@@ -30,7 +30,7 @@ namespace SolraDex.Report.Web
                 string Sql = "Select dbo.A17_Jianli_GWY('" + keys[i].Replace("'", "''") + "')";
                 string strresult = "" + DataSource.ExecuteScalar(Sql);
                 //生成txt
-                String txtFilePath = Constant.AppPath + "modules\\report\\doc\\temp\\" + filesguid + "\\" + keys[i].ToUpper() + ".txt";
+                String txtFilePath = Constant.AppPath + "modules\\report\\doc\\temp\\" + filesguid + "\\" + Path.GetFileName(keys[i]).ToUpper() + ".txt";
                 FileStream fileStream3 = File.Create(txtFilePath);
                 fileStream3.Close();
                 if (File.Exists(txtFilePath))
@@ -40,7 +40,7 @@ namespace SolraDex.Report.Web
                 Sql = "Select bjxa0106 from a01 where a00='" + keys[i].Replace("'", "''") + "'";
                 strresult = "" + DataSource.ExecuteScalar(Sql);
                 string strfrom = Constant.AppPath + ConfigurationSettings.AppSettings["ZHAOPIAN_PATH"] + "\\" + strresult;
-                txtFilePath = Constant.AppPath + "modules\\report\\doc\\temp\\" + filesguid + "\\" + keys[i].ToUpper() + ".jpg";
+                txtFilePath = Constant.AppPath + "modules\\report\\doc\\temp\\" + filesguid + "\\" + Path.GetFileName(keys[i]).ToUpper() + ".jpg";
                 if (File.Exists(strfrom))
                 {
                     File.Copy(strfrom, txtFilePath);
