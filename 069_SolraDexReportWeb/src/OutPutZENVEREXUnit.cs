@@ -26,7 +26,10 @@ namespace SolraDex.Report.Web
             string xmlPath = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xml"; //初始化xml路径
             string templatePath = SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\zenverexXml\zzbxmldata.xml"; //初始化模板路径
 
-            CreateZZBXML(templatePath, xmlPath);
+            if (!CreateZZBXML(templatePath, xmlPath))
+            {
+                throw new InvalidOperationException("生成XML文件失败");
+            }
 
             //创建压缩子文件夹
             if (!Directory.Exists(SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\temp\" + guid))
@@ -78,7 +81,7 @@ namespace SolraDex.Report.Web
                 //遍历所有子节点
                 foreach (XmlNode xn in EndNodelist)
                 {
-                    if (xn.Attributes["id"].Value != "B01")
+                    if (xn.NodeType == XmlNodeType.Comment || xn.Attributes["id"].Value != "B01")
                         continue;
                     else
                     {
