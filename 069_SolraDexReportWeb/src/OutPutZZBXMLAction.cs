@@ -37,7 +37,10 @@ namespace SolraDex.Report.Web
             string outputGuid = Guid.NewGuid().ToString();//报表文件名
             string destPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + outputGuid + ".xml";
             string sourcePath = Constant.AppPath + "modules\\report\\doc\\zenverexXml\\zzbxmldata.xml";
-            CreateZZBXML(SQL, sourcePath, destPath, ids);
+            if (!CreateZZBXML(SQL, sourcePath, destPath, ids))
+            {
+                throw new System.ApplicationException("CreateZZBXML failed: " + destPath);
+            }
             if (!Directory.Exists(Constant.AppPath + "modules\\report\\doc\\temp\\" + outputGuid))
             {
                 Directory.CreateDirectory(Constant.AppPath + "modules\\report\\doc\\temp\\" + outputGuid);
@@ -83,7 +86,7 @@ namespace SolraDex.Report.Web
                 {
                     File.Delete(destpath);
                 }
-                File.WriteAllText(destpath, "<?xml version='1.0'?>\r\n<xml xmlns:s='表结构标识' xmlns:a='属性标识' xmlns:rs='数据项目' xmlns:z='行记录'>\r\n\t<rs:data>", Encoding.GetEncoding("gb2312"));
+                File.WriteAllText(destpath, "<?xml version='1.0' encoding='gb2312'?>\r\n<xml xmlns:s='表结构标识' xmlns:a='属性标识' xmlns:rs='数据项目' xmlns:z='行记录'>\r\n\t<rs:data>", Encoding.GetEncoding("gb2312"));
 
                 foreach (XmlNode nd in root)   //循环得到的节点（一次一个元素）  
                 {
@@ -150,6 +153,7 @@ namespace SolraDex.Report.Web
                                 }
                                 catch (Exception ex)
                                 {
+                                    throw;
                                 }
                             }
 
@@ -168,6 +172,7 @@ namespace SolraDex.Report.Web
                             }
                             catch (Exception ex)
                             {
+                                throw;
                             }
                         }
                     }
