@@ -45,19 +45,20 @@ namespace SolraDex.Report.Web
 			_objectId = request.QueryString["ObjectID"].ToString();	
 			_dataObjectName = request.QueryString["DataObjectName"].ToString();
 			_objectIdName = request.QueryString["ObjectIDName"].ToString();	
-			fname = request["filename"].ToString();
+			string fileName = request["filename"].ToString();
+			fname = fileName;
 			SqlConnection myConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
 			//得到数据库中文件名对应的文档内容。
 
 			SqlDataAdapter myDataAdapter = new SqlDataAdapter("select FileData from s_System_Files where FileName like @fileName", myConnection);
-			myDataAdapter.SelectCommand.Parameters.AddWithValue("@fileName", fname);
+			myDataAdapter.SelectCommand.Parameters.AddWithValue("@fileName", fileName);
 			DataSet myDataSet = new DataSet();
 			myDataAdapter.Fill(myDataSet,"temdata");
 			DataTable dt = new DataTable();
 			dt = myDataSet.Tables["temdata"];
 			
 			String url = ""; 
-			url  = SolraDex.ezWeb.Constant.AppPath + "modules\\report\\doc\\" + fname + ".doc";
+			url  = SolraDex.ezWeb.Constant.AppPath + "modules\\report\\doc\\" + fileName + ".doc";
 			
 			 byte[] File = (byte[]) dt.Rows[0][0];
 			///如果从数据库取到了模板内容
@@ -72,7 +73,7 @@ namespace SolraDex.Report.Web
 			}
 
 			object fileName2;
-			fileName2 = fname + ".doc";
+			fileName2 = fileName + ".doc";
 
 			((AbstractContext)form.Ctx).Put("fileName",fileName2);
 
