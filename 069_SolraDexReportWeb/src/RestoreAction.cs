@@ -21,7 +21,7 @@ namespace SolraDex.Report.Web
             }
             strBackName2 = ReportConstant.BACKUP_PATH + "\\" + strBackName2 + ".bak";
 
-            KillProcesses(ReportConstant.DATABASE_BACKUP);
+            KillProcesses(dt2.Rows[0][1] != DBNull.Value ? dt2.Rows[0][1].ToString() : ReportConstant.DATABASE_BACKUP);
             
             //恢复指定库
             string strSql = @"RESTORE DATABASE @dbName FROM DISK = @disk";
