@@ -36,7 +36,7 @@ namespace SolraDex.Report.Web
             Workbook swb = new Workbook();
             string outputGuid = Guid.NewGuid().ToString();
             string outFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + outputGuid + ".xls";
-            string templateFile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + templateName + ".xls";
+            string templateFile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + Path.GetFileName(templateName) + ".xls";
             swb.Open(templateFile);
 
             Aspose.Cells.Worksheet worksheet = swb.Worksheets[1];
