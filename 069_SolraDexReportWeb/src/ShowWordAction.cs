@@ -18,7 +18,7 @@ namespace SolraDex.Report.Web
         {
             string ObjectID = request.QueryString["ObjectID"].ToString();
             string mFileType = ".doc";
-            string mFileName = request["filename"].ToString();
+            string mFileName = Path.GetFileName(request["filename"].ToString());
             
             string mFilePath;
             //从服务器数据库中获取模版,存至服务器，再次读取进来
@@ -445,7 +445,7 @@ namespace SolraDex.Report.Web
                         if (strCurTblName != "")
                         {
                             //拼凑SZJoinTables左连接字符串
-                            SZJoinTables = " left outer join " + strCurTblName + " on a01.a00 =" + strCurTblName + ".a00 ";
+                            SZJoinTables = SZJoinTables + " left outer join " + strCurTblName + " on a01.a00 =" + strCurTblName + ".a00 ";
                         }
                     }
                 }
