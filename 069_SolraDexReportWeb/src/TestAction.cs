@@ -18,6 +18,8 @@ namespace SolraDex.Report.Web
 {
     class TestAction : SolraDex.ezWeb.Controller.Action
     {
+        private static readonly object outputFileLock = new object();
+
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string templateID = request["templateID"].ToString();
@@ -26,6 +28,8 @@ namespace SolraDex.Report.Web
             
             string fileName = "Book1";
 
+            lock (outputFileLock)
+            {
             string outputFileName = Constant.AppPath + "modules\\report\\doc\\" + fileName + ".xls";
             //构造输出文件
             
@@ -106,6 +110,7 @@ namespace SolraDex.Report.Web
 
 
             workbook.Save(outputFileName);
+            }
 
 
            form.Ctx.Put("templateName", fileName);
@@ -125,7 +130,7 @@ namespace SolraDex.Report.Web
             Cells c1 = w1.Cells;
             Cells c2 = w2.Cells;
 
-            if (c2[0, 0].Value.ToString() == "")//判断是否含有子标题
+            if (c2[0, 0].Value == null || c2[0, 0].Value.ToString() == "")//判断是否含有子标题
                 NoSubformate(rows, Columns, workbook);
             else
                 Subformate(rows, Columns, workbook);
@@ -170,6 +175,8 @@ namespace SolraDex.Report.Web
             {
 
                 RowHeight += c1.GetRowHeight(i);//获取当前行高
+                if (c1[i, Columns].Value == null)
+                    c1[i, Columns].PutValue("不隶属任何单位");
                 // 当页未满，并且当前界面的相应的子标题没有改变
                 if (RowHeight <= RowHeightLimit && c1[i, Columns].Value.ToString() == Arraycname)
                 {
