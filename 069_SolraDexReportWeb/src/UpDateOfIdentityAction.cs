@@ -131,7 +131,7 @@ namespace SolraDex.Report.Web
                     {
                         if (myDataTable_identitytemp.Rows[i][0].ToString() == myDataTable_Selected.Rows[j][0].ToString())
                         {
-                            myDataTable_identitytemp.Rows[i][2] = '1';
+                            myDataTable_identitytemp.Rows[i][2] = 1;
                             break;
                         }
                     }
