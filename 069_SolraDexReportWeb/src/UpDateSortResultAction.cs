@@ -113,6 +113,7 @@ namespace SolraDex.Report.Web
                     DataTable dt4 = ds4.Tables["Duty"];
                    
                     form.Ctx.Put("DT", dt4);
+                    dt1 = dt4;
                 }
             }
             form.Ctx.Put("PersonName", PersonName);
