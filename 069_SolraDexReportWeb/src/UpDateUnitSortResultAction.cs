@@ -166,6 +166,7 @@ namespace SolraDex.Report.Web
                     for (int i = 0; i < arrDelete4.Count; i++)
                         dt4.Rows.RemoveAt(int.Parse(arrDelete4[i].ToString()) - i);
                     form.Ctx.Put("DT", dt4);
+                    dt1 = dt4;
                 }
             }
             form.Ctx.Put("UnitName", UnitName);
