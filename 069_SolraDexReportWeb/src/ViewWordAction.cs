@@ -15,8 +15,10 @@ namespace SolraDex.Report.Web
         public static String fname;
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            _objectId = request.QueryString["ObjectID"].ToString();
-            fname = request["filename"].ToString();
+            String _objectId = request.QueryString["ObjectID"].ToString();
+            String fname = request["filename"].ToString();
+            ViewWordAction._objectId = _objectId; //供GetXmlAction读取
+            ViewWordAction.fname = fname;
             SqlConnection objConnection = new SqlConnection(ReportConstant.DATASOURCE_CONNECTION);
             SqlDataAdapter da = new SqlDataAdapter("select FileData from s_System_Files where FileName like @fname", objConnection);
             da.SelectCommand.Parameters.AddWithValue("@fname", fname);
