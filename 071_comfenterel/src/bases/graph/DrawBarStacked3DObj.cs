@@ -172,7 +172,7 @@ namespace com.fenterel.bases.graph
 						ValueType element = (ValueType) value;
 						
 						lengthValue = System.Convert.ToDouble(element) - gp.baseValue;
-						length = (int) (tickScaleV * gp.tickNum * (lengthValue - gp.minValue) / (gp.maxValue * gp.coorScale));
+						length = (int) (tickScaleV * gp.tickNum * lengthValue / (gp.maxValue * gp.coorScale));
 						}
 					}
 					if(length==0)
