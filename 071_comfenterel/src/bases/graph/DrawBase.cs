@@ -42,8 +42,8 @@ namespace com.fenterel.bases.graph
 			// 初始化坐标距离和坐标值
 			gp.maxValue = gp.maxPositive;
 			gp.minValue = gp.minNegative;
-			// coorWidth is reset before layout so the inset computations see no 3D depth; it is
-			// read again afterwards to size the 3D faces.
+			// This is the flat stacked bar chart, so coorWidth is set to 0 and the 3D faces below
+			// get no depth (DrawBarStacked3DObj draws the chart with depth).
 			gp.coorWidth = 0;
 			gp.initGraphInset();
 			gp.createCoorValue();
@@ -224,7 +224,7 @@ namespace com.fenterel.bases.graph
 							
 							// 根据序列值计算序列值对应的 X 坐标
 							series_coorValue = System.Convert.ToDouble(sv) - gp.baseValue;
-							maxWidth = (int) ((tick * gp.tickNum * ((double) (series_coorValue - gp.minValue))) / (gp.maxValue * gp.coorScale)); // 计算序列值水平宽度
+							maxWidth = (int) ((tick * gp.tickNum * ((double) (series_coorValue))) / (gp.maxValue * gp.coorScale)); // 计算序列值水平宽度
 						}
 					}
 					
