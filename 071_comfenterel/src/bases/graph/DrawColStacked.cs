@@ -205,9 +205,9 @@ namespace com.fenterel.bases.graph
 						{
 							System.ValueType value_Renamed = (System.ValueType) cvalue;
 							d = System.Convert.ToDouble(value_Renamed);
-							// The sign of the height follows d - minValue. A negative result is
+							// The sign of the height follows d. A negative result is
 							// stacked below the base line.
-							barHeight = (int) ((gp.tickNum * distValue) * (d - gp.minValue) / (gp.maxValue * gp.coorScale));
+							barHeight = (int) ((gp.tickNum * distValue) * d / (gp.maxValue * gp.coorScale));
 						}
 					}
 					
