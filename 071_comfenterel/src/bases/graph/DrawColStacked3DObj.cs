@@ -189,7 +189,7 @@ namespace com.fenterel.bases.graph
 							value_Renamed = Convert.ToDouble(val) - gp.baseValue;
 							// Heights are scaled to the full axis height, height3d * tickNum, and
 							// then truncated; values that round to 0 pixels are skipped.
-							height =(int) (height3d * gp.tickNum * (value_Renamed - gp.minValue) / (gp.maxValue * gp.coorScale));
+							height =(int) (height3d * gp.tickNum * value_Renamed / (gp.maxValue * gp.coorScale));
 						}
 					}
 					
