@@ -233,9 +233,9 @@ namespace com.fenterel.bases.graph
                         textY = point2.Y;
                         gp.GFV_VALUE.outText(textX, textY - DrawBase_Fields.VALUE_RADIUS, value.ToString());
                     }
-                    // Dot squares are painted only when the chart is flat. The back square
-                    // point2_2 then falls on point2, because coorWidth is 0.
-                    if (gp.coorWidth == 0)
+                    // Dot squares are painted at any depth. The back square point2_2 is offset by
+                    // the depth, and falls on point2 when coorWidth is 0.
+                    if (gp.coorWidth >= 0)
                     {
                         // Without series, the colour cycles per category; with series, it cycles
                         // per series index.
