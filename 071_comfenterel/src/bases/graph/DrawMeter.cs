@@ -215,7 +215,7 @@ namespace com.fenterel.bases.graph
             begin = 225 - angle1;
 
             angleBegin = begin;
-            valBegin = minTick;
+            valBegin = beginVal;
 
             for (j = 0; j < vValues.Count; j++)
             {
@@ -349,10 +349,10 @@ namespace com.fenterel.bases.graph
             else if (argb < -8355712)
             {
                 System.Drawing.Color xxc = gp.graphBackColor;
-                // Dividing by 0.7 can give channels above 255, which FromArgb rejects.
-                xxc1 = System.Drawing.Color.FromArgb(Convert.ToInt32(xxc.R / 0.7f), Convert.ToInt32(xxc.G / 0.7f), Convert.ToInt32(xxc.B / 0.7f));
+                // Dividing by 0.7 can give channels above 255, so they are capped at 255.
+                xxc1 = System.Drawing.Color.FromArgb(Math.Min(255, Convert.ToInt32(xxc.R / 0.7f)), Math.Min(255, Convert.ToInt32(xxc.G / 0.7f)), Math.Min(255, Convert.ToInt32(xxc.B / 0.7f)));
                 System.Drawing.Color xxc3 = xxc1;
-                xxc2 = System.Drawing.Color.FromArgb(Convert.ToInt32(xxc3.R / 0.7f), Convert.ToInt32(xxc3.G / 0.7f), Convert.ToInt32(xxc3.B / 0.7f));
+                xxc2 = System.Drawing.Color.FromArgb(Math.Min(255, Convert.ToInt32(xxc3.R / 0.7f)), Math.Min(255, Convert.ToInt32(xxc3.G / 0.7f)), Math.Min(255, Convert.ToInt32(xxc3.B / 0.7f)));
             }
             else
             {
