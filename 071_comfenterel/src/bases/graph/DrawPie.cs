@@ -230,7 +230,7 @@ namespace com.fenterel.bases.graph
         }
         curA += perA;
       }//cat
-      if( gp.dispValueType > 2){
+      if( gp.dispValueType > 2 && gp.series.Count == 1){
         String format;
         if( GraphParam.isValid( gp.dataMarkFormat)) format = gp.dataMarkFormat;
         else format = "{0:p}";
