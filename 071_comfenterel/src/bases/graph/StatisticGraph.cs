@@ -58,7 +58,7 @@ namespace com.fenterel.bases.graph
 				target = "_blank";
 			}
 			paint(sb, link, target);
-			img.Save(out_Renamed, ImageFormat.Jpeg);
+			img.Save(out_Renamed, bmpType.ToUpper().Equals("gif".ToUpper()) ? ImageFormat.Gif : (bmpType.ToUpper().Equals("png".ToUpper()) ? ImageFormat.Png : ImageFormat.Jpeg));
 			return img;
 		}
 		
@@ -1044,7 +1044,7 @@ namespace com.fenterel.bases.graph
 				}
 				else if (rgb < (255 << 24) + 0x808080)
 				{
-					color1 = Color.FromArgb(Convert.ToInt32(red / 0.7f), Convert.ToInt32(grn / 0.7f), Convert.ToInt32(blu / 0.7f));
+					color1 = Color.FromArgb(Math.Min(255, Convert.ToInt32(red / 0.7f)), Math.Min(255, Convert.ToInt32(grn / 0.7f)), Math.Min(255, Convert.ToInt32(blu / 0.7f)));
 					color2 = Color.FromArgb(Convert.ToInt32(red * 0.7f), Convert.ToInt32(grn * 0.7f), Convert.ToInt32(blu * 0.7f));
 				}
 				else
