@@ -66,7 +66,7 @@ namespace com.fenterel.bases.graph
 				return ;
 			// One column per time tick. The check above avoids dividing by zero when the range
 			// gives no ticks.
-			double xGap = gp.graphRect.Width / gp.coorValue.Count;
+			double xGap = (double) gp.graphRect.Width / gp.coorValue.Count;
 			
 		
 		
