@@ -848,11 +848,12 @@ namespace com.fenterel.bases.module
 				indexCols.Add(cs.nextToken());
 			}
 
-			// Both index flags are read but never stored, so parsing leaves indexSorted and
-			// indexIsUnique false.
+			// Both index flags are read as the bool text that ToString writes.
 			indexString = sets.get_Renamed("indexSorted");
+			indexSorted = string.Equals("true", getRealString(indexString), StringComparison.OrdinalIgnoreCase);
 
 			indexString = sets.get_Renamed("indexIsUnique");
+			indexIsUnique = string.Equals("true", getRealString(indexString), StringComparison.OrdinalIgnoreCase);
 
 		}
 
