@@ -94,6 +94,10 @@ namespace com.fenterel.bases.module
 				{
 					nameList.Add(oneConfig.Name);
 				}
+				else
+				{
+					nameList.Add("");
+				}
 				System.String dataSourceName = oneConfig.DataSourceName;
 				if (dataSourceName != null && dataSourceName.Trim().Length
 					> 0)
@@ -133,6 +137,11 @@ namespace com.fenterel.bases.module
 			{
 				configList.Add(config);
 				nameList.Add(dsName);
+				System.String dataSourceName = config == null ? null : config.DataSourceName;
+				if (dataSourceName != null && dataSourceName.Trim().Length > 0)
+				{
+					dataSourceList.Add(dataSourceName);
+				}
 			}
 			return res;
 		}
