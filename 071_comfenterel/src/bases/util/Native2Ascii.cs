@@ -159,9 +159,9 @@ namespace com.fenterel.bases.util
 							outBuffer.Append(toHex((int)(aChar >>  4) & 0xF));
 							outBuffer.Append(toHex((int)aChar        & 0xF));
 						} else {
-							// Chars in specialSaveChars get a backslash before them; encode does
-							// not escape '|' itself.
-							if (specialSaveChars.IndexOf(aChar) != -1)
+							// Chars in specialSaveChars get a backslash before them, and so
+							// does '|'.
+							if (specialSaveChars.IndexOf(aChar) != -1 || aChar == '|')
 								outBuffer.Append('\\');
 							outBuffer.Append(aChar);
 						}
