@@ -80,7 +80,7 @@ namespace com.fenterel.bases.util
                 head[BLOCKSIZE] = head;    // next=head
                 head[BLOCKSIZE + 1] = head;     // previous=head
                 index1 = 0;
-                index2 = 0;
+                index2 = 1;
             }
             else if (index1 == 0)
             {      //the head bucket is filled
