@@ -359,7 +359,8 @@ namespace com.fenterel.bases.util
 					if(sql[i+1]!=quote)
 						return i;
 					i++;
-				}
+				}else
+					return i;
 				i++;
 			}
 
