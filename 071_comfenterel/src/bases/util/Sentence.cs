@@ -362,6 +362,7 @@ namespace com.fenterel.bases.util
 					for (int i = start; i < tail; i++)
 						bffTrimed.Append(str[i]);
 					start = tail;
+					flag = 1;
 				}
 				else if (System.Char.IsWhiteSpace(curChar))
 				{
@@ -726,9 +727,9 @@ namespace com.fenterel.bases.util
 			while (index < len)
 			{
 				char curChar = str[index];
-				// The quote test here is not gated by IGNORE_QUOTE, so quoted text is always
-				// skipped.
-				if ((curChar == '"' || curChar == '\'') && ((index > 0 && str[index - 1] != '\\') || index == 0))
+				// With IGNORE_QUOTE set, quotes are not skipped and text inside them can be
+				// replaced.
+				if ((curChar == '"' || curChar == '\'') && (flag & IGNORE_QUOTE) == 0 && ((index > 0 && str[index - 1] != escapeChar) || index == 0))
 				{
 					int tail = scanQuotation(str, index, escapeChar);
 					if (tail < 0)
