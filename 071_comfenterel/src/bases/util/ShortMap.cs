@@ -178,7 +178,7 @@ namespace com.fenterel.bases.util
 			short[] ks = keys;
 			Object[] os = this.objs;
 			
-			for(int i = 0; i<count; i++){
+			for(int i = count -1; i >= 0; i--){
 				if(ks[i] == key){
 					Object oldValue = os[i];
 					
