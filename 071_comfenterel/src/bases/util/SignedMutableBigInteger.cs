@@ -29,6 +29,8 @@ namespace com.fenterel.bases.util {
         this.add(addend);
       else
         this.sign *= subtract(addend);
+      if (intLen == 0)
+        sign = 1;
     }
 
     /// <summary>
@@ -50,6 +52,8 @@ namespace com.fenterel.bases.util {
         this.sign *= subtract(addend);
       else
         this.add(addend);
+      if (intLen == 0)
+        sign = 1;
     }
 
     protected internal void signedSubtract(MutableBigInteger addend) {
