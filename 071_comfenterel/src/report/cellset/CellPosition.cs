@@ -247,12 +247,12 @@ namespace com.fenterel.report.cellset
         }
 
         /// <summary>
-        /// This hash is the object's identity hash, not derived from row and col. Equal positions
-        /// can therefore hash differently, so hashed lookups will not match by value.
+        /// This hash is derived from row and col, so equal positions hash the same and hashed
+        /// lookups match by value.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return row * 31 + col;
         }
 	}
 }
