@@ -204,7 +204,10 @@ namespace com.fenterel.report.cellset
 			// An out-of-range row, including the header row 0, makes the method remove the last
 			// row instead.
 			if (row < 1 || row > this.Row - 1)
-				removeRow(this.Row - 1);
+			{
+				if (this.Row > 1)
+					removeRow(this.Row - 1);
+			}
 			else
 			{
 				// References must be rewritten before the matrix shrinks. References to the
@@ -369,7 +372,10 @@ namespace com.fenterel.report.cellset
 		{
 			// Column 0 or an out-of-range index makes the method remove the last column.
 			if (column < 1 || column > this.Column - 1)
-				removeColumn(this.Column - 1);
+			{
+				if (this.Column > 1)
+					removeColumn(this.Column - 1);
+			}
 			else
 			{
 				removeColumnRegulate(column);
