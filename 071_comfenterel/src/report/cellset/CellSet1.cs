@@ -272,11 +272,11 @@ namespace com.fenterel.report.cellset
 						if (value_Renamed is String){
 							isSame=value_Renamed.ToString().Equals(colValue.ToString());
 						}else if (value_Renamed is System.Int32){
-							isSame=System.Convert.ToInt32(value_Renamed)==(System.Int32) colValue;
+							isSame=colValue is System.Int32 && System.Convert.ToInt32(value_Renamed)==(System.Int32) colValue;
 						}else if (value_Renamed is System.Single){
-							isSame=System.Convert.ToSingle(value_Renamed)==(System.Single) colValue;
+							isSame=colValue is System.Single && System.Convert.ToSingle(value_Renamed)==(System.Single) colValue;
 						}else if (value_Renamed is System.Boolean){
-							isSame=System.Convert.ToBoolean(value_Renamed)==(System.Boolean) colValue;
+							isSame=colValue is System.Boolean && System.Convert.ToBoolean(value_Renamed)==(System.Boolean) colValue;
 						}
 					}
                     
