@@ -478,7 +478,7 @@ namespace com.fenterel.report.cellset
 				double pw = width * mmToPt;
 				double ph = height * mmToPt;
 				System.Drawing.Printing.PaperSize ps = new System.Drawing.Printing.PaperSize("Letter Size", 850, 1100);
-				int orientation = (int) this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION);
+				int orientation = System.Convert.ToInt32(this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION) ?? CellPropertyDefine.CPO_PORTRAIT);
 				if (orientation == CellPropertyDefine.CPO_PORTRAIT)
 				{
 					ps.Width = (int) (pw * 100 / 72);
@@ -505,7 +505,7 @@ namespace com.fenterel.report.cellset
 			{
 				double mmToPt = 72 / 25.4;
 				double value = 25.000;
-				int orientation = (int) this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION);
+				int orientation = System.Convert.ToInt32(this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION) ?? CellPropertyDefine.CPO_PORTRAIT);
 				
 				System.Object o;
 				if (orientation == CellPropertyDefine.CPO_PORTRAIT)
@@ -534,7 +534,7 @@ namespace com.fenterel.report.cellset
 			{
 				double mmToPt = 72 / 25.4;
 				double value = 25.000;
-				int orientation = (int) this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION);
+				int orientation = System.Convert.ToInt32(this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION) ?? CellPropertyDefine.CPO_PORTRAIT);
 				
 				System.Object o;
 				if (orientation == CellPropertyDefine.CPO_PORTRAIT)
@@ -563,7 +563,7 @@ namespace com.fenterel.report.cellset
 			{
 				double mmToPt = 72 / 25.4;
 				double value = 25.000;
-				int orientation = (int) this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION);
+				int orientation = System.Convert.ToInt32(this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION) ?? CellPropertyDefine.CPO_PORTRAIT);
 				
 				System.Object o;
 				if (orientation == CellPropertyDefine.CPO_PORTRAIT)
@@ -592,7 +592,7 @@ namespace com.fenterel.report.cellset
 			{
 				double mmToPt = 72 / 25.4;
 				double value = 25.000;
-				int orientation = (int) this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION);
+				int orientation = System.Convert.ToInt32(this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_PAPERORIENTATION) ?? CellPropertyDefine.CPO_PORTRAIT);
 				
 				System.Object o;
 				if (orientation == CellPropertyDefine.CPO_PORTRAIT)
@@ -623,7 +623,8 @@ namespace com.fenterel.report.cellset
 				System.Object tmpObj = this.cellset.getPropertyValue(0, 0, CellPropertyDefine.CSP_LAYOUTROWS);
 				try
 				{
-					layoutRow = System.Convert.ToInt32((System.ValueType) tmpObj);
+					if (tmpObj != null)
+						layoutRow = System.Convert.ToInt32((System.ValueType) tmpObj);
 				}
 				catch (System.Exception ex)
 				{
@@ -1051,12 +1052,12 @@ namespace com.fenterel.report.cellset
 				System.Object o = getPropertyValue(row, col, CellPropertyDefine.CDT_AUTOSPLIT);
 				if (realWidth > limitWidth || realHeight > limitHeight)
 				{
-					if (((int) o) == CellPropertyDefine.CAS_EXTEND || contentType == CellPropertyDefine.CDT_BARCODE)
+					if ((o != null && ((int) o) == CellPropertyDefine.CAS_EXTEND) || contentType == CellPropertyDefine.CDT_BARCODE)
 					{
 						width = realWidth;
 						height = realHeight;
 					}
-					else if (((int) o) == CellPropertyDefine.CAS_FIXED)
+					else if (o != null && ((int) o) == CellPropertyDefine.CAS_FIXED)
 					{
 						// 图片应当适当的压缩
 						if (realWidth > limitWidth && realHeight > limitHeight)
@@ -1089,7 +1090,7 @@ namespace com.fenterel.report.cellset
 					height = realHeight;
 				}
 
-                if (((int)o) == CellPropertyDefine.CAS_FILL && contentType != CellPropertyDefine.CDT_BARCODE)
+                if (o != null && ((int)o) == CellPropertyDefine.CAS_FILL && contentType != CellPropertyDefine.CDT_BARCODE)
 				{
 					// 参照单元格的宽和高  
 					width = limitWidth;
