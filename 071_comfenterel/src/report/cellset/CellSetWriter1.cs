@@ -125,9 +125,16 @@ namespace com.fenterel.report.cellset
 			{
 				// Row 0 and column 0 always write their values in full. They are the base that
 				// reference-encoded cells point back to.
+				sb_sub = null;
 				pw.WriteLine(prefix + "<0-" + col + ">");
 				this.writeCell(0, col, false, pw);
 				this.writeCell(0, col, true, pw);
+				if (sb_sub!=null)
+				{
+					pw.WriteLine(prefix + "	<sub>");
+					pw.Write(sb_sub.ToString());
+					pw.WriteLine(prefix + "	</sub>");
+				}
 				pw.WriteLine(prefix + "</>");
 			}
 			
@@ -136,9 +143,16 @@ namespace com.fenterel.report.cellset
 			{
 				//首列
 
+				sb_sub = null;
 				pw.WriteLine(prefix + "<" + row + "-0>");
 				this.writeCell(row, 0, false, pw);
 				this.writeCell(row, 0, true, pw);
+				if (sb_sub!=null)
+				{
+					pw.WriteLine(prefix + "	<sub>");
+					pw.Write(sb_sub.ToString());
+					pw.WriteLine(prefix + "	</sub>");
+				}
 				pw.WriteLine(prefix + "</>");
 				
 				//第二列到最后一列
