@@ -205,14 +205,14 @@ namespace com.fenterel.report.dataset
                             if(dbType == 1){
                                 try
                                 {
-                                    Type type = Type.GetType("oracle.jdbc.driver.OracleTypes");
-                                    FieldInfo field = type.GetField("CURSOR", BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static);
-                                    Object oValue = field.GetValue(null);
-
                                     OleDbParameter param = new OleDbParameter();
                                     param.Direction = ParameterDirection.Output;
                                     param.Size = 100;
                                     command.Parameters.Add(param);
+
+                                    Type type = Type.GetType("oracle.jdbc.driver.OracleTypes");
+                                    FieldInfo field = type.GetField("CURSOR", BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static);
+                                    Object oValue = field.GetValue(null);
                                 }
                                 catch (Exception e)
                                 { }
@@ -279,7 +279,8 @@ namespace com.fenterel.report.dataset
 					// earlier stay on the command.
 					sql = sql.Substring(sql.ToLower().IndexOf("call") + 4);
 					
-					command.CommandText = sql.Substring(0, sql.IndexOf("(")).Trim();
+					int paren = sql.IndexOf("(");
+					command.CommandText = paren >= 0 ? sql.Substring(0, paren).Trim() : sql.Trim().TrimEnd('}').Trim();
 					command.CommandType = System.Data.CommandType.StoredProcedure;
 
 					// 取结果集
@@ -287,7 +288,7 @@ namespace com.fenterel.report.dataset
 					{
 						// For this SQL type and dbType 1 the rows are read from the result output
 						// parameter, and the reader returned by this call is not used.
-						command.ExecuteReader();
+						command.ExecuteReader().Close();
 						reader = (OleDbDataReader)command.Parameters[resultpos-1].Value;
 					}
 					else{
