@@ -82,7 +82,7 @@ namespace com.fenterel.report.dataset
 		
 		public virtual object getData(string colName)
 		{
-			return RowData[ds.getColumnNo(colName)];
+			return RowData[ds.getColumnNo(colName) - 1];
 		}
 		
 		public virtual void  setValue(object theValue)
