@@ -38,7 +38,12 @@ namespace com.fenterel.report.dataset {
 			XmlDataDocument doc = new XmlDataDocument();
 			// No resolver, so external entities and DTDs are not fetched.
 			doc.XmlResolver = null;
-			doc.Load(inStr);
+			try {
+				doc.Load(inStr);
+			}
+			finally {
+				if (prop["stream"] == null && inStr != null) inStr.Close();
+			}
 			DataSet ds = new DataSet();
 			//列类型
 			int[] ct = null;
@@ -68,7 +73,7 @@ namespace com.fenterel.report.dataset {
 					XmlDataDocument itemDoc = new XmlDataDocument();
 					itemDoc.LoadXml(doc.DocumentElement.ChildNodes[i].OuterXml);
 					for (int j = 0; j < itemDoc.DocumentElement.ChildNodes.Count; j++) {
-						Object val = getColValue(itemDoc.DocumentElement.ChildNodes[j].ChildNodes[0].Value, ct[j]);
+						Object val = getColValue(itemDoc.DocumentElement.ChildNodes[j].HasChildNodes ? itemDoc.DocumentElement.ChildNodes[j].ChildNodes[0].Value : null, ct[j]);
 						// Dataset columns are numbered from 1.
 						r.setData(j + 1, val);
 					}
