@@ -47,6 +47,8 @@ namespace com.fenterel.report.engine
 				{
 					try
 					{
+						ArrayList calcKeys = new ArrayList();
+						ArrayList calcValues = new ArrayList();
 						System.Collections.IDictionaryEnumerator ide = macroMap.GetEnumerator();
 						while(ide.MoveNext())
 						{
@@ -59,12 +61,20 @@ namespace com.fenterel.report.engine
 								if (obj != null)
 								{
 									obj = Variant2.getValue(obj);
-									macroMap[key] = obj.ToString();
+									calcKeys.Add(key);
+									calcValues.Add(obj.ToString());
 								}
 							}
 						}
+						for (int k = 0; k < calcKeys.Count; k++)
+						{
+							macroMap[(string)calcKeys[k]] = (string)calcValues[k];
+						}
 					}
-					catch{}
+					catch
+					{
+						throw;
+					}
 				}
 
 				ReportDataSetConfigs reportDsCfg = rDef.DataSetConfigs;
