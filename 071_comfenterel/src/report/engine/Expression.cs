@@ -790,7 +790,10 @@ namespace com.fenterel.report.engine
 			try
 			{
 				create();
-				home = home.optimize();
+				if (home != null)
+				{
+					home = home.optimize();
+				}
 			}
 			catch (ReportError e)
 			{
