@@ -416,6 +416,9 @@ namespace com.fenterel.report.engine
 			NameValueCollection reportParaSet = (NameValueCollection)ConfigurationSettings.GetConfig("bonzerConfig");
 			string reportParaPath=AppDomain.CurrentDomain.BaseDirectory+ "\\"+reportParaSet["reportConfigFile"];
 			string propPath = reportParaPath.ToLower().Replace("reportconfig.xml",string.Empty) + "\\"+functionsProperties;
+			if (!File.Exists(propPath)) {
+				return;
+			}
 			inFile = new FileStream(propPath,
 				FileMode.Open, FileAccess.Read);
 			if (inFile == null) {
