@@ -130,6 +130,10 @@ namespace com.fenterel.report.engine.function
 				{
 					throw new ReportError("从子报表指定目录下的文件创建报表定义时出错：" + e.Message);
 				}
+				finally
+				{
+					if (fileIn != null) fileIn.Close();
+				}
 			}
 			// 相对路径
 			else if ("相对路径".ToUpper().Equals(type.ToUpper()))
@@ -160,6 +164,10 @@ namespace com.fenterel.report.engine.function
 				{
 					throw new ReportError("从子报表指定目录下的文件创建报表定义时出错：" + e.Message);
 				}
+				finally
+				{
+					if (fileIn != null) fileIn.Close();
+				}
 			}
 			else if ("url".ToUpper().Equals(type.ToUpper()))
 			{
@@ -175,7 +183,11 @@ namespace com.fenterel.report.engine.function
 				try
 				{
 					// The whole report definition is read from the web response stream.
-					rd = new ReportDefine(System.Net.WebRequest.Create(f).GetResponse().GetResponseStream());
+					using (System.Net.WebResponse resp = System.Net.WebRequest.Create(f).GetResponse())
+					using (System.IO.Stream rs = resp.GetResponseStream())
+					{
+						rd = new ReportDefine(rs);
+					}
 				}
 				catch (System.IO.IOException)
 				{
