@@ -129,6 +129,16 @@ namespace com.fenterel.report.engine.function {
 								return r;
 							}
 							else {
+								int lo = mid;
+								while (lo > low && equalsAt(data, ds, paramColumn[k], paramValue[k], lo - 1)) {
+									lo--;
+								}
+								int hi = mid;
+								while (hi < high && equalsAt(data, ds, paramColumn[k], paramValue[k], hi + 1)) {
+									hi++;
+								}
+								low = lo;
+								high = hi;
 								break;
 							}
 						}
@@ -140,6 +150,11 @@ namespace com.fenterel.report.engine.function {
 				}
 			}
 			return null;
+		}
+		
+		private static bool equalsAt(IList data, DataSet ds, Expression column, object value, int index) {
+			ds.CurrentRow = (Row)data[index];
+			return Variant2.compare2(value, Variant2.getValue(column.calculate())) == 0;
 		}
 	}
 }
