@@ -322,7 +322,7 @@ namespace com.fenterel.report.engine.function
 			}
 			// 上边的逻辑
 			i = 0;
-			// This mirrors the left-side loop but uses top heads. It does not call testValue on
+			// This mirrors the left-side loop but uses top heads. It also calls testValue on
 			// _source before reading ExtCells.
 			for (; i < topSize; i++)
 			{
@@ -331,6 +331,7 @@ namespace com.fenterel.report.engine.function
 
                 if (move.source == null)
 				{
+					_source.testValue();
 					if (_source.ExtCells != null)
 					{
 						move.source = _source;
