@@ -41,7 +41,7 @@ namespace com.fenterel.report.engine.function
 				throw new ReportError("偏移函数[]左操作数为空");
 			}
 			Object obj = left.calculate();
-			if (!(obj is IList))
+			if (!(Variant2.getValue(obj) is IList))
 				throw new com.fenterel.bases.util.ReportError("偏移函数[]左操作数应为数组");
 			IList list = (IList) Variant2.getValue(obj);
 			// An out-of-range position yields null rather than an error. For example, position 0
