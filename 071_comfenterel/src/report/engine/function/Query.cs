@@ -49,7 +49,8 @@ namespace com.fenterel.report.engine.function
                     cmd.Parameters.Add(oleDbParameter);
                 }
                 
-                OleDbDataReader reader = cmd.ExecuteReader() ;
+                using( OleDbDataReader reader = cmd.ExecuteReader() )
+                {
                 if( reader.HasRows )
                 {
                     ArrayList valList = new ArrayList();
@@ -65,6 +66,7 @@ namespace com.fenterel.report.engine.function
                     return valList;
                 }else
                     return null;
+                }
             }
             catch(System.IO.IOException ex)
             {
