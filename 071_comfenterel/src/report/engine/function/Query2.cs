@@ -18,6 +18,7 @@ namespace com.fenterel.report.engine.function
 		public override System.Object calculate()
 		{
 			OleDbCommand stmt=null;
+			OleDbDataReader rs=null;
 			try
 			{
 				System.Int32 count=paramList.Count;
@@ -75,7 +76,7 @@ namespace com.fenterel.report.engine.function
 					oleVal.Value=val;
 					stmt.Parameters.Add(oleVal);
 				}
-				OleDbDataReader rs=stmt.ExecuteReader();
+				rs=stmt.ExecuteReader();
 				if (rs.HasRows)
 				{
 					ArrayList vals=new ArrayList();
@@ -84,7 +85,7 @@ namespace com.fenterel.report.engine.function
 						// Only the first column of each row is kept.
 						vals.Add(rs.GetValue(0));
 					}
-					// The reader is not closed on the no-rows path or if Read throws.
+					// The reader is also closed in the finally block on every path.
 					rs.Close();
 					
 					// One row returns a bare value, several rows return an ArrayList, and none
@@ -111,6 +112,8 @@ namespace com.fenterel.report.engine.function
 			{
 				try
 				{
+					if (rs != null && !rs.IsClosed)
+						rs.Close();
 					if (stmt != null)
 						stmt.Dispose();
 				}
