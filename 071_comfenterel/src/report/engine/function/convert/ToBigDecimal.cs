@@ -26,8 +26,8 @@ namespace com.fenterel.report.engine.function.convert
 			    // exponents, parsed with the current culture.
 			    return System.Decimal.Parse((string)value,System.Globalization.NumberStyles.Any);      
         } catch(FormatException) {
-    		  // The error is returned as the function's value here, not thrown.
-    		  return new ReportError("decimal函数不能将非法字符串转换成大浮点数");          
+    		  // The error is thrown, not returned as the function's value.
+    		  throw new ReportError("decimal函数不能将非法字符串转换成大浮点数");          
         }
 		  }	else if(NumberUtils.isNumber(value))	{
         // Numeric values are returned as is, without conversion to decimal.
