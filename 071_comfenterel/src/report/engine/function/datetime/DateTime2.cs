@@ -31,12 +31,12 @@ public class DateTime2 : Function{
      }
 
      try{
-        DateTime d;
+        System.DateTime d;
         // TryParseExact reports failure by return value instead of throwing. An unmatched string
         // therefore yields new DateTime(0), not an error.
-        if (DateTime.TryParseExact((string)o1, (string)o2, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) 
+        if (System.DateTime.TryParseExact((string)o1, (string)o2, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) 
           return d;
-        return new DateTime(0);
+        return new System.DateTime(0);
      }catch( FormatException ex){
        throw new ReportError( "datetime2函数执行异常:" + ex.Message);
      }
