@@ -20,12 +20,12 @@ public class DayNumber : Function{
     if( value is string){
       // A string that cannot be parsed throws rather than falling through to the type check.
       value = Variant2.parseDate((string)value);
-      if( !(value is DateTime)){
+      if( !(value is System.DateTime)){
         throw new ReportError( "字符串" + value + "不能转换成日期");
       }
     }
-    if( value is DateTime){
-      return DateFactory.week( (DateTime)value);
+    if( value is System.DateTime){
+      return DateFactory.week( (System.DateTime)value);
     }
     else{
       throw new ReportError("day_number函数参数类型不正确，应为日期型或字符型");
