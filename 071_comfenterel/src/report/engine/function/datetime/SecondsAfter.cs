@@ -54,9 +54,14 @@ namespace com.fenterel.report.engine.function.datetime
 			{
 				System.Int64 date1 = ((System.DateTime) d1).Ticks;
 				System.Int64 date2 = ((System.DateTime) d2).Ticks;
-				// Integer division drops partial seconds toward zero. The cast to Int32 overflows
-				// beyond about 68 years; e.g. 1.5 s gives 1 and -1.5 s gives -1.
-				return (System.Int32)((date2 - date1) / TimeSpan.TicksPerSecond);
+				// Integer division drops partial seconds toward zero. Results beyond the Int32 range
+				// (about 68 years) are returned as Int64; e.g. 1.5 s gives 1 and -1.5 s gives -1.
+				System.Int64 seconds = (date2 - date1) / TimeSpan.TicksPerSecond;
+				if (seconds < System.Int32.MinValue || seconds > System.Int32.MaxValue)
+				{
+					return seconds;
+				}
+				return (System.Int32)seconds;
 			}
 			else
 			{
