@@ -42,7 +42,15 @@ namespace com.fenterel.report.engine.function.math
 					throw new ReportError("ceil函数参数2应该为整数");
 				double ret;
 				double rate = System.Math.Pow(10, (int) param2Obj);
-				ret = System.Math.Ceiling(Variant2.doubleValue(param1Obj) * rate) / rate;
+				double value = Variant2.doubleValue(param1Obj);
+				try
+				{
+					ret = (double) (System.Math.Ceiling((decimal) value * (decimal) rate) / (decimal) rate);
+				}
+				catch (ArithmeticException)
+				{
+					ret = System.Math.Ceiling(value * rate) / rate;
+				}
 				return (double) ret;
 			}
 		}
