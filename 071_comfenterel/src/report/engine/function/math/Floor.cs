@@ -42,7 +42,10 @@ namespace com.fenterel.report.engine.function.math
 
 			double k = (double) System.Math.Pow((double) 10, (double) ((System.Int32) o2));
 
-			return (System.Double) (System.Math.Floor(Variant2.doubleValue(o) * k) / k);
+			double v = Variant2.doubleValue(o);
+			double f = System.Math.Floor(v * k);
+			if ((f + 1) / k <= v) f += 1;
+			return (System.Double) (f / k);
 		}
 	}
 }
