@@ -30,8 +30,8 @@ namespace com.fenterel.report.engine.function.math
 				throw new ReportError("int函数参数1应为数字");
 			}
 			
-			// Returns the full double value, with no rounding or truncation.
-			return (double) Variant2.doubleValue(value_Renamed);
+			// Returns the integer part of the value, truncated toward zero.
+			return (long) Variant2.doubleValue(value_Renamed);
 		}
 	}
 }
