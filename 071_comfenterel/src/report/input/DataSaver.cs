@@ -403,11 +403,14 @@ namespace com.fenterel.report.input
 			{
 				stmt = SupportClass.TransactionManager.manager.CreateStatement(con);
 				stmt.CommandText = sql;
-				DataTable table = stmt.ExecuteReader().GetSchemaTable();
-				
-				for(int i = 1; i <= table.Rows.Count; i++)
+				using (System.Data.OleDb.OleDbDataReader reader = stmt.ExecuteReader())
 				{
-					types[i - 1] = ((System.Int32) table.Rows[i - 1]["ProviderType"]);
+					DataTable table = reader.GetSchemaTable();
+					
+					for(int i = 1; i <= table.Rows.Count; i++)
+					{
+						types[i - 1] = ((System.Int32) table.Rows[i - 1]["ProviderType"]);
+					}
 				}
 			}
 			finally
@@ -523,6 +526,7 @@ namespace com.fenterel.report.input
 			catch (System.Exception ex)
 			{
 				rollbackCon(con);
+				throw;
 			}
 		}
 		
