@@ -57,7 +57,7 @@ namespace com.fenterel.report.input
 			{
 				
 				value_Renamed = com.fenterel.bases.util.StringUtils.replace(value_Renamed, "/", "-");
-				dateStr = "1995-9-9";
+				dateStr = DBTypes.getDBConst(dbType, value_Renamed, type);
 				return dateStr;
 			}
 			return DBTypes.getDBConst(dbType, value_Renamed, type);
