@@ -374,7 +374,7 @@ namespace com.fenterel.report.input {
 				}
 				buf.Append("\t\tif( ! ( " + et.ToString() + " ) ) {\n");
 				if (desc.Trim().Length > 0)
-					buf.Append("\t\t\talert( '" + desc + "' );\n");
+					buf.Append("\t\t\talert( '" + desc.Replace("\\", "\\\\").Replace("'", "\\'") + "' );\n");
 				buf.Append("\t\t\treturn false;\n");
 				buf.Append("\t\t}\n");
 			}
@@ -502,7 +502,7 @@ namespace com.fenterel.report.input {
 				}
 				buf.Append("\t\tif( ! ( " + et.ToString() + " ) ) {\n");
 				if (desc.Trim().Length > 0)
-					buf.Append("\t\t\talert( '" + desc + "' );\n");
+					buf.Append("\t\t\talert( '" + desc.Replace("\\", "\\\\").Replace("'", "\\'") + "' );\n");
 				buf.Append("\t\t\treturn false;\n");
 				buf.Append("\t\t}\n");
 			}
@@ -524,7 +524,7 @@ namespace com.fenterel.report.input {
 				et.replaceParamExcelNotation(formName);
 				buf.Append("\t\tif( ! ( " + et.ToString() + " ) ) {\n");
 				if (desc.Trim().Length > 0)
-					buf.Append("\t\t\talert( '" + desc + "' );\n");
+					buf.Append("\t\t\talert( '" + desc.Replace("\\", "\\\\").Replace("'", "\\'") + "' );\n");
 				buf.Append("\t\t\treturn false;\n");
 				buf.Append("\t\t}\n");
 			}
@@ -545,7 +545,7 @@ namespace com.fenterel.report.input {
 				et.replaceParamExcelNotation(formName);
 				buf.Append("\t\tif( ! ( " + et.ToString() + " ) ) {\n");
 				if (desc.Trim().Length > 0)
-					buf.Append("\t\t\talert( '" + desc + "' );\n");
+					buf.Append("\t\t\talert( '" + desc.Replace("\\", "\\\\").Replace("'", "\\'") + "' );\n");
 				buf.Append("\t\t\treturn false;\n");
 				buf.Append("\t\t}\n");
 			}
