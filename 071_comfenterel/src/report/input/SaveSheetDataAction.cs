@@ -53,7 +53,8 @@ namespace com.fenterel.report.input
 
 				string pageUrl = request["pageUrl"];
 				string backAndRefresh = request["backAndRefresh"];
-				if( promptAfterSave.ToUpper().Equals("yes".ToUpper() ) ) response.Write("<script language=javascript>alert( '数据已保存！' );");
+				response.Write("<script language=javascript>");
+				if( promptAfterSave.ToUpper().Equals("yes".ToUpper() ) ) response.Write("alert( '数据已保存！' );");
 				if( backAndRefresh.ToUpper().Equals("yes".ToUpper())){
 					if( pageUrl.IndexOf("?")>0 )pageUrl+="&";else pageUrl+="?";
 					pageUrl += "t_i_m_e="+DateTime.Now.Ticks;
