@@ -144,9 +144,9 @@ namespace com.fenterel.report.input
 				@out.Write("<HTML> ");
 				@out.Write("<head><title>上传对话框</title></head>\n");
 				@out.Write("<BODY BGCOLOR=\"white\" leftMargin=15 topMargin=10>\n");
-				@out.Write("<FORM name=form1 METHOD=POST onsubmit=\"okbtn.disabled=false;return check();\" ACTION=\"" + curContexts + "/reportHandler.aspx?action=" + 3 + "&report=" + report + "\"   ENCTYPE=\"multipart/form-data\">\n");
+				@out.Write("<FORM name=form1 METHOD=POST onsubmit=\"okbtn.disabled=false;return check();\" ACTION=\"" + curContexts + "/reportHandler.aspx?action=" + 3 + "&report=" + HttpUtility.UrlEncode(report) + "\"   ENCTYPE=\"multipart/form-data\">\n");
 				@out.WriteLine("<DIV style=\"FONT-SIZE: 16px; COLOR: royalblue; FONT-FAMILY: ˎ̥\">请选取上传文件</DIV>");
-				@out.WriteLine(request["file1"]);
+				@out.WriteLine(HttpUtility.HtmlEncode(request["file1"]));
 				if (request.Form["file1"] != null)
 					@out.WriteLine("success");
 
@@ -157,10 +157,10 @@ namespace com.fenterel.report.input
 				@out.WriteLine("<p>");
 				@out.WriteLine("<!--   -->");
 				@out.WriteLine("<div style=\"font-family:ˎ̥;font-size:13px;font-style:italic; color:tomato\">");
-				@out.Write("<input type=hidden name=update value=\"" + update + "\">\n");
-				@out.Write("<input type=hidden name=data value='" + data + "'>\n");
-				@out.Write("<input type=hidden name=originData value='" + originData + "'>\n");
-				@out.Write("<input type=hidden name=ext value='" + ext + "'>\n");
+				@out.Write("<input type=hidden name=update value=\"" + HttpUtility.HtmlEncode(update) + "\">\n");
+				@out.Write("<input type=hidden name=data value='" + HttpUtility.HtmlEncode(data) + "'>\n");
+				@out.Write("<input type=hidden name=originData value='" + HttpUtility.HtmlEncode(originData) + "'>\n");
+				@out.Write("<input type=hidden name=ext value='" + HttpUtility.HtmlEncode(ext) + "'>\n");
 				@out.WriteLine("</div>");
 				@out.Write("</FORM>\n");
 				@out.WriteLine("<script language=javascript>");
