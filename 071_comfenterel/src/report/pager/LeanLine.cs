@@ -83,7 +83,7 @@ namespace com.fenterel.report.pager
                 string t = s[0];
                 this.drawText1(g, x, y, w, h, t);
                 //第二个数据
-                t = s[1];
+                t = s.Length > 1 ? s[1] : "";
                 this.drawText2(g, x, y, w, h, t);
             }
             else
@@ -195,7 +195,7 @@ namespace com.fenterel.report.pager
                 style = FontStyle.Italic;
             }
 
-            font = new Font(name, size - 2, style);
+            font = new Font(name, Math.Max(size - 2, 1), style);
         }
     }
 }
