@@ -987,9 +987,9 @@ namespace com.fenterel.report.pager
                 com.fenterel.report.cellset.CellSetParser pagedParser = new com.fenterel.report.cellset.CellSetParser(pagedCs);
                 Font font = Pager.getFont(pagedParser, pagedRow, pagedCol);
                 int width = pagedParser.getMergedWidth(pagedRow, pagedCol, false);
-                int leftIndent = (int)parser.getPropertyValue(pagedRow, pagedCol, 4203);
+                int leftIndent = (int)pagedParser.getPropertyValue(pagedRow, pagedCol, 4203);
                 // A centered cell loses its indent on both sides, so the indent is doubled.
-                if ((int)parser.getPropertyValue(pagedRow, pagedCol, 4201) == com.fenterel.report.cellset.CellPropertyDefine.CA_CENTER)
+                if ((int)pagedParser.getPropertyValue(pagedRow, pagedCol, 4201) == com.fenterel.report.cellset.CellPropertyDefine.CA_CENTER)
                     leftIndent *= 2;
                 width -= leftIndent;
                 System.Collections.ArrayList list = com.fenterel.bases.util.PagerUtils.wrapString(source, font, width);
