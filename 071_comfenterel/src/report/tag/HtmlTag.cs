@@ -1450,6 +1450,7 @@ namespace com.fenterel.report.tag
 				{
 					if (functionBar.Length > 0)
 						functionBar.Append(separator);
+					functionBar.Append("<a href=\"#\" onclick=\"" + name + "_saveAsWord();return false\">" + wordLabel + "</a>");
 				}
 
 				//.txt
@@ -1483,6 +1484,7 @@ namespace com.fenterel.report.tag
 				{
 					if (functionBar.Length > 0)
 						functionBar.Append(separator);
+					functionBar.Append("<a href=\"#\" onclick=\"" + name + "_saveAsText();return false\">" + textLabel + "</a>");
 				}
 				//print
 				string printUrl = webUrlPrefix + "/reportHandler.aspx?action=" + 8 + "&name=" + name + "&reportFileName=" + Native2Ascii.encode(raqFileName) + "&canModifyBeforePrint=" + canModifyBeforePrint + "&srcType=" + srcType + "&action=print&savePrintSetup=" + savePrintSetup + "&appletJarName=" + System.Web.HttpUtility.UrlEncode(appletJarName);
@@ -1717,7 +1719,7 @@ namespace com.fenterel.report.tag
 				if (offLineExcuteRaq)
 				{
 					String submitForm = "<div style=\"display:none\"><form id=\"" + name + "_submitForm\" method=post action=\"" + webUrlPrefix + "/reportHandler.aspx?action=" + 10 + "\" target=\"" + submitTarget + "\">\n";
-					submitForm += "\t<input type=hidden name=fileName value=\"" + reportFileName + "\">\n";
+					submitForm += "\t<input type=hidden name=fileName value=\"" + System.Web.HttpUtility.HtmlAttributeEncode(reportFileName) + "\">\n";
 					submitForm += "\t<input type=hidden name=srcType value=\"" + srcType + "\">\n";
 					submitForm += "\t<input type=hidden name=cachedId value=\"" + System.Web.HttpUtility.HtmlAttributeEncode(cachedId) + "\">\n";
 					String pageUrlTemp = getCurrURL(request, name, urlPrefix);
