@@ -408,7 +408,7 @@ namespace com.fenterel.report.tag
 				{
 					sb.Append(name);
 					sb.Append("=");
-					sb.Append(values[i]);
+					sb.Append(HttpUtility.UrlEncode(values[i]));
 					sb.Append("&");
 				}
 			}
