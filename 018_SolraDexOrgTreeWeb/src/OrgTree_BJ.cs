@@ -418,7 +418,7 @@ namespace SolraDex.OrgTree.Web
                             "inner join zb02_hiber s on b01.b00=s.dmcod " +
                             "inner join ( " + unitRight + " ) as ur on ur.b00=b01.b00 " +
                             "inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='" + SqlText(nodeid) + "' " +
-                            "inner join  b01_jb02_r sb on sb.b00=sz.dmparentcod and b.nodeid='" + SqlText(nodeid) + "' and sb.dmcod='" + SqlText(GuiKou) + "' and b.dmcod='" + SqlText(GuiKou) + "' " +
+                            "inner join  b01_jb02_r sb on sb.b00=sz.dmparentcod and sb.nodeid='" + SqlText(nodeid) + "' and sb.dmcod='" + SqlText(GuiKou) + "' and b.dmcod='" + SqlText(GuiKou) + "' " +
                             " inner join b01 on sb.b00 = b01.b00 and b01.BJXB0199='1' " +
                             "group by sz.dmcod) as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev " +
                             "left join (" + ChildCount_Str + ") as ct on ct.fdmcod=b01.b00 " +
@@ -839,7 +839,7 @@ namespace SolraDex.OrgTree.Web
                         "inner join zb02_hiber s on b01.b00=s.dmcod  " +
                         "inner join #tempUserright as ur on ur.b00=b01.b00 " +
                         "inner join (select sz.dmcod,min(sz.dmparentlev) as lev from zb02_hiber sz inner join b01_jb02_r b on b.b00=sz.dmcod and b.nodeid='" + SqlText(nodeid) + "'  " +
-                        "inner join b01_jb02_r sb on sb.b00=sz.dmparentcod and b.nodeid='" + SqlText(nodeid) + "' and sb.dmcod='" + SqlText(GuiKou) + "' and b.dmcod='" + SqlText(GuiKou) + "' " +
+                        "inner join b01_jb02_r sb on sb.b00=sz.dmparentcod and sb.nodeid='" + SqlText(nodeid) + "' and sb.dmcod='" + SqlText(GuiKou) + "' and b.dmcod='" + SqlText(GuiKou) + "' " +
                         "inner join b01 on sb.b00 = b01.b00 and b01.BJXB0199='1' " +
                         "group by sz.dmcod) as t on s.dmcod=t.dmcod and s.dmparentlev=t.lev  " +
                         "left join (" + ChildCount_Str + ") as ct on ct.fdmcod=b01.b00 " +
