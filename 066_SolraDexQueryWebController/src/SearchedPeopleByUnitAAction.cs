@@ -165,7 +165,7 @@ namespace SolraDex.Query.Web.Controller
             sqljoin += jbinner;
             if (sqlwhere.Length >5)
             {
-                string tempwhere = sqlwhere.TrimStart(' ').ToLower().Substring(0, 5);
+                string tempwhere = sqlwhere.TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
                 if (tempwhere == "where")
                 {
                     sqlwhere = sqlwhere.TrimStart(' ').Remove(0, 5);
