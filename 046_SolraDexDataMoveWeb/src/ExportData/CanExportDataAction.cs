@@ -564,7 +564,7 @@ namespace SolraDex.DataMove.Web.ExportData
                 //处理where条件，不为空值时用子查询的形式
                 if (wheresql.Length > 5)
                 {
-                    string tempp = wheresql.TrimStart(' ').ToLower().Substring(0, 5);
+                    string tempp = wheresql.TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
                     if (tempp != "where")
                     {
                         wheresql2 = " where ( " + wheresql + " ) ";
