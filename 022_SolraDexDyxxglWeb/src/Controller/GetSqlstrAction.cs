@@ -342,7 +342,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 							sqlstr = sqlselect + " " + rs + " " + resultstring;
 							if (sqlwhere.Length > 5)
 							{
-								string chanum = sqlwhere.TrimStart(' ').ToLower().Substring(0, 5);
+								string chanum = sqlwhere.TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
 								if (chanum != "where")
 								{
 									sqlwhere = " where " + sqlwhere;
