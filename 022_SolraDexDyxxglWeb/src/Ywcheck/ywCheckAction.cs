@@ -299,7 +299,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                 }
                 if (wheresql.Length > 5)
                 {
-                    string w_k = wheresql.TrimStart(' ').ToLower().Substring(0, 5);
+                    string w_k = wheresql.TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
                     if (w_k != "where")
                     {
                         sqlwhere = " where ( " + wheresql + " ) ";
