@@ -467,7 +467,7 @@ namespace SolraDex.Query.Web.Controller
                         finalresultSql = oldresultselect + " " + oldresultjoin + " " + temp;
                         if (oldresultwhere.Length > 5)
                         {
-                            string ss = oldresultwhere.Replace("\r", "").Replace("\n", "").TrimStart(' ').ToLower().Substring(0, 5);
+                            string ss = oldresultwhere.Replace("\r", "").Replace("\n", "").TrimStart(' ').ToLower().PadRight(5).Substring(0, 5);
                             if (ss != "where")
                             {
                                 oldresultwhere = " where " + oldresultwhere;
