@@ -294,6 +294,47 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void DisplayTemplateModifiedKeepsItsOrder()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000003";
+            string id = Db.Key(), name = Name("排序");
+            Db.Exec("insert into BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, GroupId, MainTable, SqlSelect, SqlOrderBy, KeyCount, PIndex) values (@p0, @p1, 'A', 'A01', 'select A01.A00 from A01', 'order by A01.A0101', 1, 1)", id, name);
+            try
+            {
+                Site.Send("/query/SaveTemplateDesignViewAction.do", "type=Modify&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateID=" + id + "&TemplateName=" + name + "改", jar);
+                Assert.Equal(name + "改", Db.Exec("select DisplayTemplateName from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = @p0", id));
+                Assert.Equal("order by A01.A0101", Db.Exec("select SqlOrderBy from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = @p0", id));
+            }
+            finally { Db.Exec("delete from BAP_QUERY_DISPLAY_TEMPLATE where DisplayTemplateID = @p0", id); }
+        }
+
+        [Fact]
+        public void ReviewsAreReorderedAsRequested()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a = Db.Key(), b = Db.Key(), name = Name("序");
+            object seeded = Db.Exec("select Pindex from s_review where Reviewid = @p0", Db.Review);
+            try
+            {
+                foreach (string[] r in new[] { new[] { a, "5" }, new[] { b, "6" } })   // after the seeded review (1), with a gap
+                {
+                    Db.Exec("insert into s_review (Reviewid, NodeID, Name, TemplateId, Pindex, personCheck) values (@p0, @p1, @p2, '0a0e0001-0000-4000-8000-000000000003', @p3, 0)", r[0], Db.Root, name + r[1], int.Parse(r[1]));
+                    Db.Exec("insert into s_Review_Template_R (RID, Reviewid, TemplateId, IsRemind, Porder) values (@p0, @p1, '0a0e0001-0000-4000-8000-000000000002', 0, 1)", Db.Key(), r[0]);
+                }
+                Site.Send("/query/S_Review_Action.do", "option=order&ids=" + b + "," + a + "," + Db.Review, jar);
+                Assert.Equal("0 1 2", Db.Exec("select Pindex from s_review where Reviewid = @p0", b) + " " + Db.Exec("select Pindex from s_review where Reviewid = @p0", a)
+                    + " " + Db.Exec("select Pindex from s_review where Reviewid = @p0", Db.Review));
+            }
+            finally
+            {
+                Db.Exec("delete from s_Review_Template_R where Reviewid in (@p0, @p1)", a, b);
+                Db.Exec("delete from s_review where Reviewid in (@p0, @p1)", a, b);
+                Db.Exec("update s_review set Pindex = @p1 where Reviewid = @p0", Db.Review, seeded);
+            }
+        }
+
+        [Fact]
         public void ReviewIsAddedByPickingItsCheckTemplates()
         {
             CookieContainer jar = Site.LogOn();
