@@ -34,6 +34,28 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void TemplateCopiedInLearningModeKeepsItsConditions()
+        {
+            CookieContainer jar = Site.LogOn();
+            const string type = "0a0e0000-0000-4000-8000-000000000002";
+            string id = Db.Key(), name = "学习" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, GroupId, MainTable, MainField, TemplateSQL, WhereSQL, JoinSQL, PIndex) values (@p0, @p1, 'A', 'A01', 'A00', 'select A01.A00 from A01', 'A01.A0104 = ''1''', '', 1)", id, name);
+            Db.Exec("insert into BAP_QUERY_TEMPLATEDESC (QuerySubID, TemplateID, TblCod, FldCod, FldCpt) values (@p0, @p1, 'A01', 'A0104', '性别')", Db.Key(), id);   // a condition, no parameter
+            try
+            {
+                Assert.Contains("已把查询模板 " + id + " 另存为：" + name + "副本", Site.Send("/query/SaveTemplateDesignQueryAction.do",
+                    "type=Save&TemplateDesc=d&GroupID=A&nodeid=" + type + "&TemplateID=" + id + "&TemplateName=" + name + "副本", jar));
+                Assert.Equal("性别", Db.Exec("select d.FldCpt from BAP_QUERY_TEMPLATEDESC d join BAP_QUERY_TEMPLATE t on t.TemplateID = d.TemplateID where t.TemplateName = @p0", name + "副本"));
+            }
+            finally
+            {
+                Db.Exec("delete from BAP_QUERY_TEMPLATEDESC where TemplateID in (select TemplateID from BAP_QUERY_TEMPLATE where TemplateName like @p0)", name + "%");
+                Db.Exec("delete from BAP_Query_Template_Group_R where QueryTemplateID in (select TemplateID from BAP_QUERY_TEMPLATE where TemplateName like @p0)", name + "%");
+                Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateName like @p0", name + "%");
+            }
+        }
+
+        [Fact]
         public void TemplateSavedWithANotInConditionOfOneValueExcludesThatValue()
         {
             CookieContainer jar = Site.LogOn();
