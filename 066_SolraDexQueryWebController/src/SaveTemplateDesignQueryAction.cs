@@ -89,6 +89,7 @@ namespace SolraDex.Query.Web.Controller
 						myBAP_QUERY_TEMPLATE.WhereSQL = TemplateInfo.WhereSQL;
 						myBAP_QUERY_TEMPLATE.JoinSQL=TemplateInfo.JoinSQL;
 						myBAP_QUERY_TEMPLATE.ParamHtml= TemplateInfo.ParamHtml;
+						myBAP_QUERY_TEMPLATE.IsAdvanced = TemplateInfo.IsAdvanced;
 						myBAP_QUERY_TEMPLATE.PIndex = TemplateInfo.PIndex;
 						myBAP_QUERY_TEMPLATE = myDAO.Update(myBAP_QUERY_TEMPLATE,new System.Guid(templateid));
 					}
