@@ -142,6 +142,16 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void RosterInWordExportedTwiceGetsTwoFiles()
+        {
+            Db.Exec("DELETE FROM BAP_PersonListData_Standard WHERE B00 = @p0", U1);
+            Db.Exec("INSERT INTO BAP_PersonListData_Standard (RecordID, GroupID, B00, A00, A0101) SELECT @p2, GroupID, @p0, @p1, '报表人甲' FROM BAP_USER WHERE LOGON_NAME = 'admin'", U1, A1, Guid.NewGuid().ToString());
+            string form = "plType=0&RecordID=&gkType=&isContent=0&B00s=" + U1;
+            string first = ReportTests.Link(Site.Send("/report/ExportStandardPersonListInWord.do", form), ".doc");
+            Assert.NotEqual(first, ReportTests.Link(Site.Send("/report/ExportStandardPersonListInWord.do", form), ".doc"));
+        }
+
+        [Fact]
         public void YoungCadreRosterInWordWithNoYearListsTheCadresOfEveryYear()
         {
             Db.Exec("DELETE FROM A02 WHERE A00 IN (@p0, @p1)", A1, A2);
