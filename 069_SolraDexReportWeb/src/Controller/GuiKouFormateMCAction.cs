@@ -200,7 +200,8 @@ namespace SolraDex.Report.Web.Controller
                     catch(System.Exception ex)
                     {
                         tempName_2 = tableTitle;
-                        wkst1.Name = tempName_2 +UnitId.ToString();
+                        try { wkst1.Name = tempName_2 +UnitId.ToString(); }
+                        catch (System.Exception) { }   // the sheet keeps its default name
                             tmpStr2 += ex.Message;
                     }                   
                     }
@@ -228,7 +229,8 @@ namespace SolraDex.Report.Web.Controller
                     catch(System.Exception ex)
                     {
                         tempName_2 = tableTitle;
-                        wkst1.Name = tempName_2 + index1.ToString();
+                        try { wkst1.Name = tempName_2 + index1.ToString(); }
+                        catch (System.Exception) { }   // the sheet keeps its default name
                         tmpStr2 += ex.Message;
                     }
                 }
