@@ -152,6 +152,25 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void PartyDelegateRosterListsAUnitWithALongName()
+        {
+            const string A3 = "ffffffff-0000-4000-8000-00000000a0a3";   // after every other person: the last sheet
+            Db.Exec("DELETE FROM ZB02 WHERE DmCod = 'rpt-long'");
+            // 35 characters: longer than a sheet name may be
+            Db.Exec("INSERT INTO ZB02 (DmCod, DmCpt, DmAbr1, InpFrq) VALUES ('rpt-long', '报表长名称单位报表长名称单位报表长名称单位报表长名称单位报表长名称单位', '', 1)");
+            Db.Exec("DELETE FROM A01 WHERE A00 = @p0", A3);
+            Db.Exec("INSERT INTO A01 (A00, A0101, A0104, BJXA0116) VALUES (@p0, '报表人丙', '1', 'rpt-long')", A3);
+            try
+            {
+                Assert.Contains("报表人丙", ReportTests.Cells(ReportTests.Link(Site.Send("/report/DDBFormateMCAction.do", "template=UnitPersonList&NodeID=&JB009DmCod="), ".xls")));
+            }
+            finally
+            {
+                Db.Exec("DELETE FROM A01 WHERE A00 = @p0", A3);
+            }
+        }
+
+        [Fact]
         public void YoungCadreRosterInWordWithNoYearListsTheCadresOfEveryYear()
         {
             Db.Exec("DELETE FROM A02 WHERE A00 IN (@p0, @p1)", A1, A2);
