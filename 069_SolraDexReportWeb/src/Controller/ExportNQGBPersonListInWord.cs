@@ -796,6 +796,7 @@ namespace SolraDex.Report.Web.Controller
 
             string datestr = DateTime.Now.ToString("yyyy-MM-dd");
             string newID = System.Guid.NewGuid().ToString();
+            filename += "_" + newID;
 
             //保存文件。
             wordDoc.Save(ezWeb.Constant.AppPath + "modules\\report\\doc\\temp\\" + filename + ".doc");
