@@ -37,9 +37,9 @@ namespace SolraDex.Report.Web.Controller
             string type = HttpUtility.HtmlDecode(request["dotype"] ?? "");
             string historyID = template;
             string guid = Guid.NewGuid() + "";
-            // The output file name is built from the unit name and the current minute. Two
-            // requests for the same unit within one minute write the same file.
-            string nameofword = GetNameOfWord(B00);
+            // The output file name is built from the unit name, the current minute and a unique
+            // suffix, so two requests for the same unit within one minute write separate files.
+            string nameofword = GetNameOfWord(B00) + "_" + guid;
             try
             {
                 string path = "";
