@@ -167,6 +167,18 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void DutySortMovesTwoAdjacentDutiesUpTogether()
+        {
+            const string R = "eeeeeeee-0000-4000-8000-0000000000a";
+            Db.Exec("DELETE FROM A02 WHERE A00 = @p0", P1);
+            Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0223, A0255) VALUES (@p2, @p0, @p1, 0, '1'), (@p3, @p0, @p1, 1, '1'), (@p4, @p0, @p1, 2, '1')", P1, Unit, R + "1", R + "2", R + "3");
+            Site.Send("/report/UpDateSortResultAction.do", "PersonName=x&Orient=Up&PersonID=" + P1 + "&RecordID=" + R + "2|" + R + "3");
+            Assert.Equal("0", Db.Scalar("SELECT A0223 FROM A02 WHERE RecordID = @p0", R + "2").ToString());
+            Assert.Equal("1", Db.Scalar("SELECT A0223 FROM A02 WHERE RecordID = @p0", R + "3").ToString());
+            Assert.Equal("2", Db.Scalar("SELECT A0223 FROM A02 WHERE RecordID = @p0", R + "1").ToString());
+        }
+
+        [Fact]
         public void IdentitiesAreStoredWithTheClass()
         {
             Db.Exec("DELETE FROM A01_JB03_R WHERE A00 = @p0", P1);
