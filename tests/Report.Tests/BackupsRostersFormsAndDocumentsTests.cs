@@ -118,6 +118,17 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void OrganisationDepartmentXmlReadsWithItsDeclaredEncoding()
+        {
+            using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(Site.Bytes("/report/OutPutZZBXMLAction.do?ids=" + U1))))
+            {
+                var doc = new System.Xml.XmlDocument();
+                doc.Load(zip.Entries[0].Open());
+                Assert.Contains("B0101=\"报表政府\"", doc.OuterXml);
+            }
+        }
+
+        [Fact]
         public void RostersInWordByUnitAndOfYoungCadres()
         {
             Db.Exec("DELETE FROM A02_Function WHERE A00 IN (@p0, @p1)", A1, A2);
