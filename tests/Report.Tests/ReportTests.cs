@@ -157,6 +157,21 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void StoredDocumentBookmarkOverTwoTablesComesBackAsXml()
+        {
+            Db.Exec("DELETE FROM s_System_Files WHERE FileName = 'rt-doc'");
+            Db.Exec("DELETE FROM s_Output_Bookmarks WHERE TmpName = 'rt-doc'");
+            Db.Exec("DELETE FROM BJJA31 WHERE A00 = @p0", P1);
+            Db.Exec("DELETE FROM BJGZ02 WHERE A00 = @p0", P1);
+            Db.Exec("INSERT INTO s_System_Files (FileName, FileData) VALUES ('rt-doc', @p0)", new byte[] { 1, 2, 3 });
+            // a multi-value bookmark over two tables whose names don't start with A: each is joined to A01
+            Db.Exec("INSERT INTO s_Output_Bookmarks VALUES ('rt-doc', 'rt-multi', 'x￡￡0￡￡￡￡ЖBJJA31.A00￡￡-￡ЖBJGZ02.BatchID￡￡;￡')");
+            Db.Exec("INSERT INTO BJGZ02 (A00, BatchID, Status) VALUES (@p0, 'rt-batch2', 0)", P1);
+            Site.Send("/report/ViewWordAction.do?filename=rt-doc&ObjectID=" + P1);
+            Assert.Contains("<BindInfo FieldName=\"rt-multi\">-rt-batch2;</BindInfo>", Site.Send("/report/GetXmlAction.do"));
+        }
+
+        [Fact]
         public void DutySortMovesADutyDown()
         {
             Db.Exec("DELETE FROM A02 WHERE A00 = @p0", P1);
