@@ -51,7 +51,7 @@ namespace SolraDex.Dyxxgl.Web.report
 
             string guid = Guid.NewGuid().ToString();
             string filepath = Constant.AppPath + TEMP_FILE_PATH + guid + ".xls";
-            string templatefile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + templatename + ".xls";
+            string templatefile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + Path.GetFileName(templatename) + ".xls";
 
 
             //Context转换为 VelocityContext
