@@ -66,7 +66,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 string fileName = System.Guid.NewGuid() + "";
                 string reportFileName = Constant.AppPath + TEMP_FILE_PATH + fileName + ".xls";
                 string filePath = Constant.AppPath + TEMP_FILE_PATH +"xxcjb"+ DateTime.Now.ToString("yyyyMMddhhmmss");
-                string reportTemplateFileName = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + reportTemplate + ".xls"; //模板位置
+                string reportTemplateFileName = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + Path.GetFileName(reportTemplate) + ".xls"; //模板位置
                 if (!Directory.Exists(filePath))
                 {
                     Directory.CreateDirectory(filePath);
