@@ -363,9 +363,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
                     if (fileName != " ")        //如果没有子目录
                     {
-                        if (!Directory.Exists(destinationDirectory + @"\" + fileName))            //如果不存在即创建子文件夹
+                        path = destinationDirectory + @"\" + fileName;
+                        if (!Directory.Exists(path))            //如果不存在即创建子文件夹
                         {
-                            path = destinationDirectory + @"\" + fileName;
                             Directory.CreateDirectory(path);
                         }
                     }
