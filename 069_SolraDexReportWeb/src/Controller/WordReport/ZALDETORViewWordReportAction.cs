@@ -540,6 +540,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     string A00 = drDyn["A00"] + "";
                     string templateFileName = GetFileName(A00, Ismerged);
                     fileName = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + templateFileName + ".doc";
+                    if (File.Exists(fileName))
+                        fileName = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + templateFileName + "_" + tempFileName + ".doc";
 
                     //填充数据
 
