@@ -270,5 +270,20 @@ namespace Report.Tests
             Assert.Equal("6|4|12|0", string.Join("|", rows.Rows[0].ItemArray));
             Assert.Equal("6|5|35|1", string.Join("|", rows.Rows[1].ItemArray));
         }
+
+        [Fact]
+        public void CellDataFormKeepsTheSavedValuesWhenASaveFails()
+        {
+            Db.Exec("DELETE FROM RptDataY05 WHERE Uid = 'rpt-unit'");
+            string page = Site.Send("/report/ShowCellDocAction.do?unitType=2&gid=1&tid=7&uid=rpt-unit&yidType=Y");
+            string action = Regex.Match(page, "action=\"(/report/DealCellAction.do[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
+            Func<string, string> save = v => Site.Text(Site.Open(action, System.Text.Encoding.UTF8.GetBytes(
+                "<Workbook v=\"1\"><Worksheet Name=\"统计表\"><Table><Row Index=\"6\"><Cell Index=\"4\"><Data>" + v + "</Data></Cell></Row></Table></Worksheet></Workbook>\r\n"), "text/plain", Site.LogOn()));
+            Assert.Contains("已处理", save("2.01"));   // a decimal that binary floating point holds only nearly
+            Assert.DoesNotContain("已处理", save("无"));   // not a number: the save fails and the stored value stays
+            var rows = Db.Query("SELECT RowId, ColId, Val, v_Type FROM RptDataY05 WHERE Uid = 'rpt-unit'");
+            Assert.Equal(1, rows.Rows.Count);
+            Assert.Equal("6|4|201|2", string.Join("|", rows.Rows[0].ItemArray));
+        }
     }
 }
