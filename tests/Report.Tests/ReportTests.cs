@@ -99,6 +99,17 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void FormattedRosterNumbersTheRowsFromTheTemplatesOrderRow()
+        {
+            // sr's order row is its fourth row (index 3)
+            string page = Site.Send("/report/GBRMSQLtoFormatMCAction.do", "template=sr&RowIndex=3&SQL=" + Site.Enc(Sql));
+            string cells = Cells(Link(page, ".xls"));
+            Assert.Contains("|1|报表甲|1|", cells);
+            Assert.Contains("|2|报表乙|2|", cells);
+            Assert.DoesNotContain("$order", cells);
+        }
+
+        [Fact]
         public void RosterByPersonsListsOnlyThem()
         {
             string page = Site.Send("/report/MingCeShuChuAction.do", "template=PersonList&persons=" + P2);
