@@ -110,6 +110,12 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void UnitRosterOfAUnitWithoutPeopleIsWritten()
+        {
+            Link(Site.Send("/report/UnitFormateMCAction.do", "template=PersonList&Units=rt-empty-unit"), ".xls");
+        }
+
+        [Fact]
         public void RosterByPersonsListsOnlyThem()
         {
             string page = Site.Send("/report/MingCeShuChuAction.do", "template=PersonList&persons=" + P2);
