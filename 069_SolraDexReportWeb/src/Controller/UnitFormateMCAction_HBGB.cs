@@ -86,6 +86,7 @@ namespace SolraDex.Report.Web.Controller
             string CurFile = ConstantValue.AppPath + "modules\\report\\doc\\temp\\" + guid + ".xls";
             //首先查找自定义名册模板，若未找到判断是否是自带模板
             string templateFile = ConstantValue.AppPath + ReportConstant.TEMPLATE_MC_Path + strTemplate+".xls";
+            if (strTemplate.Contains("..")) throw new Exception("找不到模板文件"+templateFile);
             if (!System.IO.File.Exists(templateFile))
             {
                 templateFile = ConstantValue.AppPath + "modules\\report\\"+strTemplate+".xls";
