@@ -200,7 +200,7 @@ namespace SolraDex.Query.Web.Controller
                                     if (tempInputTemplateid != "")
                                         tempError += "</Error>";
                                     tempInputTemplateid = tempInputTemplateid2;
-                                    tempError += "<Error id='" + tempInputTemplateid2 + "' name='" + tempName + "' url='" + tempUrl + "'><Message id = '" + tempTemplateID + "' isShow = 'true'><![CDATA[" + tempError6 + "]]></Message>";
+                                    tempError += "<Error id='" + tempInputTemplateid2 + "' name='" + System.Security.SecurityElement.Escape(tempName) + "' url='" + System.Security.SecurityElement.Escape(tempUrl) + "'><Message id = '" + tempTemplateID + "' isShow = 'true'><![CDATA[" + tempError6 + "]]></Message>";
                                 }
                                 else
                                 {
