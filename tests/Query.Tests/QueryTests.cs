@@ -251,6 +251,21 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void Job13_UnitInfoShowsItsGuikou()
+        {
+            CookieContainer jar = Site.LogOn();
+            string r = Db.Key(), dw = Name("归口单位"), gk = Name("归口");
+            Db.Exec("insert into BJJB60 (RecordID, B00, BJJB6001, BJJB6004, BJJB6007) values (@p0, @p1, @p2, '业务', @p3)", r, Db.RootUnit, dw, gk);
+            try
+            {
+                string page = Site.Send("/query/DWInfoAction.do?dw=" + Db.RootUnit, null, jar);
+                Assert.Equal(dw, Between(page, "guikoudw"));
+                Assert.Equal(gk, Between(page, "guikou"));
+            }
+            finally { Db.Exec("delete from BJJB60 where RecordID = @p0", r); }
+        }
+
+        [Fact]
         public void Job14_ReviewListsThePersonsWithoutABirthDate()
         {
             CookieContainer jar = Site.LogOn();
