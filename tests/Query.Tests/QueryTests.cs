@@ -282,6 +282,22 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void Job14_ReviewListsThePersonsWhenTheInputFormAddressHasSeveralFields()
+        {
+            CookieContainer jar = Site.LogOn();
+            string p = Name("审"), a = Db.Key();
+            const string form = "0a0e000e-0000-4000-8000-000000000001", url = "select URL from s_Input_Template where InputTemplateID = @p0";
+            string old = (string)Db.Exec(url, form);
+            try
+            {
+                Db.Person(a, p + "无生日", null);
+                Db.Exec("update s_Input_Template set URL = @p1 where InputTemplateID = @p0", form, old + "&type=1");
+                Assert.Contains(p + "无生日", Site.Send("/query/CheckAllTemplateAction.do", "showType=show&reviewid=" + Db.Review, jar));
+            }
+            finally { Db.Exec("update s_Input_Template set URL = @p1 where InputTemplateID = @p0", form, old); Db.DropPerson(a); }
+        }
+
+        [Fact]
         public void Job15_ResultMenuNamesThePersonCheckReview()
         {
             CookieContainer jar = Site.LogOn();
