@@ -43,6 +43,21 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void ParameterEnumItemsStayWhenTheFormIsSentWithoutAnAction()
+        {
+            CookieContainer jar = Site.LogOn();
+            string p = Db.Key(), item = Name("项");
+            Db.Exec("insert into BAP_QUERY_PARAMETER (ParaID, TemplateID, PIndex, CName, ParaName, ParaType) values (@p0, @p1, 9, 'x', 'x', 'C')", p, Db.Template);
+            try
+            {
+                Site.Send("/query/EditTemplateParasAction.do", "action=add&Ptype=C&PdmGrp=&Pvalue=1&Pid=" + p + "&Pname=" + Uri.EscapeDataString(item), jar);
+                Site.Send("/query/EditTemplateParasAction.do", "Ptype=C&PdmGrp=&Pvalue=2&Pid=" + p + "&Pname=" + Uri.EscapeDataString(item), jar);
+                Assert.Contains(item, Site.Send("/query/QueryTemplateTreeAction.do?paraid=" + p, null, jar));
+            }
+            finally { Db.Exec("delete from BAP_QUERY_PARAMETER where ParaID = @p0", p); }
+        }
+
+        [Fact]
         public void TemplateIsBrowsedShownAndDeletedWithItsParameters()
         {
             CookieContainer jar = Site.LogOn();
