@@ -67,6 +67,22 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void SuperQueryFindsANameWithAnApostrophe()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a = Db.Key(), p = "O'Neil" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                Db.Person(a, p, "1970-01-01");
+                string made = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Query&GroupID=A&sqlluoji=&DisplayTemplateID=" + Db.Display
+                    + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar);
+                string run = WebUtility.HtmlDecode(Regex.Match(made, "href=\"(/query/GetSqlstrAction.do\\?displaytempid=[^\"]*&amp;sqlstring=[^\"]+)\"").Groups[1].Value);
+                Assert.Contains("<td>" + p + "</td>", Site.Send(run, null, jar));
+            }
+            finally { Db.DropPerson(a); }
+        }
+
+        [Fact]
         public void SuperQuerySavedInThePartySystemKeepsItsDisplayTemplateForThePartyLists()
         {
             CookieContainer jar = Site.LogOn();
