@@ -171,6 +171,14 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void UnitListOpensOnTheGuikouTreeOfANodeWithoutGuikous()
+        {
+            CookieContainer jar = Site.LogOn();
+            Assert.Equal(0L, Convert.ToInt64(Db.Exec("select count(*) from B01_jb02_R where NodeID = @p0", Db.Root)));
+            Assert.Contains("<table border=\"1\" id=\"objects\">", Site.Send("/query/ListDWAction.do?treetype=1", null, jar));
+        }
+
+        [Fact]
         public void UnitListOfAUnitWithoutSubunitsSortsByName()
         {
             CookieContainer jar = Site.LogOn();
