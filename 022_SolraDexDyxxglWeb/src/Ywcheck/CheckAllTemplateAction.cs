@@ -520,7 +520,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                                 {
                                     //自动判断时使用此HTML格式
 
-                                    tempstr1 = "<div id = '" + keyvalue + "'> " + tempstr1 + "&nbsp;&nbsp;<input type = 'text' id='" + keyvalue + "_text' value = '" + suggestion + "'/>&nbsp;&nbsp;<input type='button' keyvalue = '" + keyvalue + "' remindtype = '1' class = 'button' onclick='DontRemind(this)' value='提交说明' /></div>";
+                                    tempstr1 = "<div id = '" + keyvalue + "'> " + tempstr1 + "&nbsp;&nbsp;<input type = 'text' id='" + keyvalue + "_text' value = '" + HttpUtility.HtmlEncode(suggestion).Replace("'", "&#39;") + "'/>&nbsp;&nbsp;<input type='button' keyvalue = '" + keyvalue + "' remindtype = '1' class = 'button' onclick='DontRemind(this)' value='提交说明' /></div>";
                                 }
                                 else if (showType == "showbirth")
                                 {
@@ -529,7 +529,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                                 }
                                 else
                                 {
-                                    tempstr1 = "<div id = '" + keyvalue + "'> " + tempstr1 + "&nbsp;&nbsp;<span style='color:red'>(<span id = '" + keyvalue + "_span'>" + suggestion + "</span>)</span><input type='button' keyvalue = '" + keyvalue + "' remindtype = '0' class = 'button' onclick='DontRemind(this)' value='取消说明'> </div>";
+                                    tempstr1 = "<div id = '" + keyvalue + "'> " + tempstr1 + "&nbsp;&nbsp;<span style='color:red'>(<span id = '" + keyvalue + "_span'>" + HttpUtility.HtmlEncode(suggestion).Replace("'", "&#39;") + "</span>)</span><input type='button' keyvalue = '" + keyvalue + "' remindtype = '0' class = 'button' onclick='DontRemind(this)' value='取消说明'> </div>";
                                 }
 
                             }
