@@ -185,7 +185,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                             {
                                 if (s_I != "") tempstr2 += "</Error>";
                                 s_I = inputtemplateid;
-                                tempstr2 += "<Error id='" + inputtemplateid + "' name='" + name1 + "' url='" + url + "'>"
+                                tempstr2 += "<Error id='" + inputtemplateid + "' name='" + System.Security.SecurityElement.Escape(name1) + "' url='" + System.Security.SecurityElement.Escape(url) + "'>"
                                     + "<Message id = '" + TemplateID + "' isShow = 'true'><![CDATA["
                                     + errstr + "]]></Message>";
                             }
@@ -539,7 +539,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                             {
                                 if (s_I != "") tempstr2 += "</Error>";
                                 s_I = inputtemplateid;
-                                tempstr2 += "<Error id='" + inputtemplateid + "' name='" + name1 + "' url='" + url + "'>"
+                                tempstr2 += "<Error id='" + inputtemplateid + "' name='" + System.Security.SecurityElement.Escape(name1) + "' url='" + System.Security.SecurityElement.Escape(url) + "'>"
                                     + "<Message id = '" + TemplateID + "' isShow = 'true'><![CDATA["
                                     + errstr + "]]></Message>";
                             }
