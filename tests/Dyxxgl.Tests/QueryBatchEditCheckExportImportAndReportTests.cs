@@ -154,6 +154,30 @@ namespace Dyxxgl.Tests
         }
 
         [Fact]
+        public void RecheckListsTheMembersWhenTheInputFormAddressHasSeveralFields()
+        {
+            string branch = Db.Organ("复核支部", "631", "935"), a = Db.Person("复核缺性别", branch);
+            string name = "复核" + Guid.NewGuid().ToString("N").Substring(0, 8), form = "d7000000-0000-4000-8000-000000000051";
+            string url = Db.Scalar("select URL from s_Input_Template where InputTemplateID = @p0", form).ToString();
+            try
+            {
+                Db.Exec("update A01 set A0104 = null where A00 = @p0", a);
+                Db.Exec("update s_Input_Template set URL = @p1 where InputTemplateID = @p0", form, url + "?type=1&part=2");
+                Site.Post(M + "Ywcheck/ywCheck.do", "option", "add", "name", name,
+                    "templateid", "d7000000-0000-4000-8000-000000000011", "xhtemplateid", "d7000000-0000-4000-8000-000000000012");
+                string review = Db.Scalar("select Reviewid from s_review where Name = @p0", name).ToString();
+                Assert.Contains("复核缺性别", Site.Get(M + "Ywcheck/CallBackCheckTemplate.do?reviewid=" + review + "&tsql=1&showType=showall"));
+            }
+            finally
+            {
+                Db.Exec("update s_Input_Template set URL = @p1 where InputTemplateID = @p0", form, url);
+                Db.Exec("delete from s_Review_Template_R where Reviewid in (select Reviewid from s_review where Name = @p0)", name);
+                Db.Exec("delete from s_review where Name = @p0", name);
+                Db.DropPerson(a); Db.DropOrgan(branch);
+            }
+        }
+
+        [Fact]
         public void DataCheckOfChosenMembersNamesTheRuleTheyBreak()
         {
             string branch = Db.Organ("检查支部", "631", "934"), a = Db.Person("检查缺性别", branch), b = Db.Person("检查有性别", branch);
