@@ -63,6 +63,29 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void Job1_DataListKeepsTheDisplayFilterWrittenWithWhere()
+        {
+            CookieContainer jar = Site.LogOn();
+            string p = Name("QW"), a = Db.Key(), b = Db.Key();
+            try
+            {
+                Db.Person(a, p + "甲", "1970-01-01");
+                Db.Person(b, p + "乙", "1971-01-01");
+                Db.Exec("update A01 set A0104 = '2' where A00 = @p0", b);
+                Db.Exec("update BAP_QUERY_DISPLAY_TEMPLATE set SqlWhere = @p1 where DisplayTemplateID = @p0", Db.Display, "where A01.A0104 = '2'");
+                string page = Site.Send("/query/QueryDataListAction.do?tempid=" + Db.Template + "&displaytempid=" + Db.Display
+                    + "&" + Db.NameParam.Replace("-", "_") + "=" + Enc(p), null, jar);
+                Assert.Contains(p + "乙", page);
+                Assert.DoesNotContain(p + "甲", page);
+            }
+            finally
+            {
+                Db.Exec("update BAP_QUERY_DISPLAY_TEMPLATE set SqlWhere = '' where DisplayTemplateID = @p0", Db.Display);
+                Db.DropPerson(a); Db.DropPerson(b);
+            }
+        }
+
+        [Fact]
         public void Job2_ReserveListShowsOnlyTheUnitsReserves()
         {
             CookieContainer jar = Site.LogOn();
