@@ -60,6 +60,13 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
             return strSql;
         }
 
+        private static bool IsOrderClause(string value)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(value,
+                @"^\s*(order\s+by\s+)?[\w\.\[\]]+(\s+(asc|desc))?(\s*,\s*[\w\.\[\]]+(\s+(asc|desc))?)*\s*$",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        }
+
         public string GetSqlString(System.Web.HttpRequest request, ActionForm form, string[] tempids, string displayid)
         {
             string tempid = string.Empty;
@@ -176,7 +183,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                 {
                     queryGroupId = " where (" + rolelimit.Substring(5) + ")";
                 }
-                if (ordercoulmns == string.Empty)
+                if (ordercoulmns == string.Empty || !IsOrderClause(ordercoulmns))
                 {
                     ordercoulmns = string.Concat(displaySQL.OrderClause, "");
                 }
@@ -272,7 +279,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query {
                 {
                     queryGroupId = " where (" + rolelimit.Substring(5) + ")";
                 }
-                if (ordercoulmns == string.Empty)
+                if (ordercoulmns == string.Empty || !IsOrderClause(ordercoulmns))
                 {
                     ordercoulmns = string.Concat(displaySQL.OrderClause, "");
                 }
