@@ -209,5 +209,26 @@ namespace SolraDex.Report.Web
             RestoreDBConStr = System.Configuration.ConfigurationManager.AppSettings["RESTOREDBCONSTR"] == null ? string.Empty : System.Configuration.ConfigurationManager.AppSettings["RESTOREDBCONSTR"];
             EXCELREPORT_TEMPLATE_PATH = SolraDex.ezWeb.Constant.AppPath + "Resource\\OutputTemplate\\";
         }
+
+        /// <summary>
+        /// A request value as the text of a quoted SQL literal: each ' doubled; null stays null.
+        /// </summary>
+        public static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// The path of the output template <paramref name="name"/> (its .xls under TEMPLATE_MD_Path);
+        /// a name that leads out of that folder is refused.
+        /// </summary>
+        public static string OutputTemplateFile(string name)
+        {
+            string folder = SolraDex.ezWeb.Constant.AppPath + TEMPLATE_MD_Path;
+            string path = folder + name + ".xls";
+            if (!System.IO.Path.GetFullPath(path).StartsWith(System.IO.Path.GetFullPath(folder), StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("template");
+            return path;
+        }
     }
 }

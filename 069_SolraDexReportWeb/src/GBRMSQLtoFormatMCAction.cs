@@ -54,9 +54,7 @@ namespace SolraDex.Report.Web
 
             string guid_GBRM = Guid.NewGuid() + "";
             string tempFile_GBRM = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid_GBRM + ".xls";
-            string path_GBRM = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + template + ".xls";
-            if (!System.IO.Path.GetFullPath(path_GBRM).StartsWith(System.IO.Path.GetFullPath(Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\"), StringComparison.OrdinalIgnoreCase))
-                throw new ArgumentException("template");
+            string path_GBRM = ReportConstant.OutputTemplateFile(template);
 
             //初始化上下文并增加可能会用到的变量
             VelocityContext ctx = new VelocityContext();

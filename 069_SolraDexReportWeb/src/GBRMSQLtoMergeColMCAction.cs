@@ -44,12 +44,7 @@ namespace SolraDex.Report.Web
             }
             string newGuid = Guid.NewGuid().ToString();//新产生的文件名
             string newPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + newGuid + ".xls";
-            string orginalPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
-            string templateDir = Path.GetFullPath(Constant.AppPath + @"modules\report\doc\OutputTemplate\");
-            if (!Path.GetFullPath(orginalPath).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
-            {
-                throw new ArgumentException("template");
-            }
+            string orginalPath = ReportConstant.OutputTemplateFile(template);
 
             VelocityContext ctx = new VelocityContext();
             foreach (string key in request.QueryString)
@@ -65,8 +60,7 @@ namespace SolraDex.Report.Web
                 VelocityContext sqlCtx = new VelocityContext();
                 foreach (string key in request.Params)
                 {
-                    string v = request.Params[key];
-                    sqlCtx.Put(key, v == null ? v : v.Replace("'", "''"));
+                    sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 //生成SQL
                 string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);

@@ -53,7 +53,7 @@ namespace SolraDex.Report.Web
                 VelocityContext sqlCtx = new VelocityContext();
                 foreach (string key in request.Params)
                 {
-                    sqlCtx.Put(key, SqlEscape(request.Params[key]));
+                    sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 //生成SQL
                 string bindDoc = FileUtil.GetFile(orginalPath + ReportConstant.DataBindExt);
@@ -218,10 +218,6 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
-        }
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

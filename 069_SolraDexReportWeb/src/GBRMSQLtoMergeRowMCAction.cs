@@ -43,24 +43,19 @@ namespace SolraDex.Report.Web
             }
             string newGuid = Guid.NewGuid().ToString();//新产生的文件名
             string newPath = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + newGuid + ".xls";
-            string orginalPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
-            string templateDir = Path.GetFullPath(Constant.AppPath + @"modules\report\doc\OutputTemplate\");
-            if (!Path.GetFullPath(orginalPath).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
-            {
-                throw new ArgumentException("template");
-            }
+            string orginalPath = ReportConstant.OutputTemplateFile(template);
 
             VelocityContext ctx = new VelocityContext();
             VelocityContext sqlCtx = new VelocityContext();
             foreach (string key in request.QueryString)
             {
                 ctx.Put(key, request.QueryString[key]);
-                sqlCtx.Put(key, EscapeSqlValue(request.QueryString[key]));
+                sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 ctx.Put(key, request.Params[key]);
-                sqlCtx.Put(key, EscapeSqlValue(request.Params[key]));
+                sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
             }
             if (sql == "")//如果没有指定查询sql，使用自动生成的
             {
@@ -245,10 +240,6 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
-        }
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

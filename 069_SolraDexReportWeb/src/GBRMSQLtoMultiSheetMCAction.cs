@@ -65,10 +65,7 @@ namespace SolraDex.Report.Web
             string guid = Guid.NewGuid().ToString();
             string outFile = Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls";
             //模板文件路径
-            string templateFile = Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\" + Template + ".xls";
-            string templateDir = Path.GetFullPath(Constant.AppPath + "modules\\report\\doc\\OutputTemplate\\");
-            if (!Path.GetFullPath(templateFile).StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
-                throw new ArgumentException("template");
+            string templateFile = ReportConstant.OutputTemplateFile(Template);
             //创建模板文件处理对象
             VelocityContext ctx = new VelocityContext();
             VelocityContext sqlCtx = new VelocityContext();
@@ -76,12 +73,12 @@ namespace SolraDex.Report.Web
             foreach (string key in request.QueryString)
             {
                     ctx.Put(key, request.QueryString[key]);
-                    sqlCtx.Put(key, EscapeSql(request.QueryString[key]));
+                    sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 ctx.Put(key, request.Params[key]);
-                sqlCtx.Put(key, EscapeSql(request.Params[key]));
+                sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
             }
             ctx.Put("dataSource", new DataSource());
             sqlCtx.Put("dataSource", ctx.Get("dataSource"));
@@ -268,11 +265,6 @@ namespace SolraDex.Report.Web
                 }
             }
             return true;
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

@@ -78,10 +78,7 @@ namespace SolraDex.Report.Web
         {
             string guid = System.Guid.NewGuid().ToString(); //每次使用新的随机名称，防止误操作
             string excelPath = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls"; //初始化输出文件路径
-            string templateDir = Path.GetFullPath(SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\");
-            string templatePath = Path.GetFullPath(templateDir + templateName + ".xls"); //初始化模板路径
-            if (!templatePath.StartsWith(templateDir, StringComparison.OrdinalIgnoreCase))
-                throw new ArgumentException("template");
+            string templatePath = ReportConstant.OutputTemplateFile(templateName); //初始化模板路径
             string sqlString = ""; //sql语句
 
             //初始化上下文数据

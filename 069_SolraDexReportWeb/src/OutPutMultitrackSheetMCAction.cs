@@ -43,12 +43,7 @@ namespace SolraDex.Report.Web
             //初始化参数
             string guid = Guid.NewGuid().ToString(); //每次使用新的随机名称，防止误操作
             string excelPath = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + guid + ".xls"; //初始化输出文件路径
-            string templateDir = SolraDex.ezWeb.Constant.AppPath + @"modules\report\doc\OutputTemplate\";
-            string templatePath = templateDir + templateName + ".xls"; //初始化模板路径
-            if (!Path.GetFullPath(templatePath).StartsWith(Path.GetFullPath(templateDir), StringComparison.OrdinalIgnoreCase))
-            {
-                throw new ArgumentException("template");
-            }
+            string templatePath = ReportConstant.OutputTemplateFile(templateName); //初始化模板路径
 
             VelocityContext vctx = new VelocityContext(); //得到数据的模板
             foreach (string key in request.QueryString)
