@@ -355,7 +355,7 @@ namespace com.fenterel.report.tag {
 				appletHtml.Append("\twidth=\"" + width + "\" height=\"" + height + "\" id=\"" + name + "\">");
 				appletHtml.Append("\t<param name=\"name\" value=\"" + name + "\">");
 				appletHtml.Append("\t<param name=\"code\" value=\"com.fenterel.report.view.applet.PrintReport.class\">");
-				appletHtml.Append("\t<param name=\"archive\" value=\"" + req.ApplicationPath + "/fenterelReportApplet.jar\">");
+				appletHtml.Append("\t<param name=\"archive\" value=\"" + req.ApplicationPath.TrimEnd('/') + "/fenterelReportApplet.jar\">");
 				appletHtml.Append("\t<param name=\"type\" value=\"application/x-java-applet;version=1.4\">");
 				appletHtml.Append("\t<param name=\"appRoot\" value=\"" + urlPrefix + "\">");
 				appletHtml.Append("\t<param name=\"dataServlet\" value=\"" + dataServlet + "\">");
@@ -383,7 +383,7 @@ namespace com.fenterel.report.tag {
 				appletHtml.Append("\t\t\tid=\"" + name + "\"");
 				appletHtml.Append("\t\t\tname=\"" + name + "\"");
 				appletHtml.Append("\t\t\tcode=\"com.fenterel.report.view.applet.PrintReport.class\"");
-				appletHtml.Append("\t\t\tarchive=\"" + req.ApplicationPath + "/fenterelReportApplet.jar\"");
+				appletHtml.Append("\t\t\tarchive=\"" + req.ApplicationPath.TrimEnd('/') + "/fenterelReportApplet.jar\"");
 				appletHtml.Append("\t\t\tappRoot=\"" + urlPrefix + "\"");
 				appletHtml.Append("\t\t\tdataServlet=\"" + dataServlet + "\"");
 				appletHtml.Append("\t\t\tpostServlet=\"" + postServlet + "\"");
