@@ -420,7 +420,7 @@ namespace com.fenterel.report.tag
 				if (printedRaq != null) fileName = printedRaq;
 				String query = appRoot+"/reportHandler.aspx"
 					+"?action=4"
-					+"?file="+fileName+"&columns=0&srcType="+srcType;
+					+"&file="+fileName+"&columns=0&srcType="+srcType;
 				if (paramsId!=null)
 				{
 					query += "&reportParamsId=" + HttpUtility.UrlEncode(paramsId);
@@ -464,7 +464,7 @@ namespace com.fenterel.report.tag
 						{
 							query = HttpUtility.UrlEncode(query);
 						}
-						response.Write("\t\tvar address = \""+appRoot+"/reportHandler.aspx"+ "?action=5"+"?url="+query+"\";\r\n");
+						response.Write("\t\tvar address = \""+appRoot+"/reportHandler.aspx"+ "?action=5"+"&url="+query+"\";\r\n");
 						response.Write("\t\twindow.open( address + \"&frame="+name+"_saveAs_frame\", null, \"width=300, height=180, left=250, top=200, status=no resizable=yes\" );\r\n");
 					}
 				}
@@ -482,7 +482,7 @@ namespace com.fenterel.report.tag
 
 				query = appRoot+"/reportHandler.aspx"
 					+"?action=6"
-					+"?file="+fileName+"&columns=0&srcType="+srcType;
+					+"&file="+fileName+"&columns=0&srcType="+srcType;
 				if (paramsId!=null)
 				{
 					query += "&reportParamsId=" + HttpUtility.UrlEncode(paramsId);
@@ -518,7 +518,7 @@ namespace com.fenterel.report.tag
 
 				query = appRoot+"/reportHandler.aspx"
 					+"?action=7"
-					+"?file="+fileName+"&srcType="+srcType+"&separator="+HttpUtility.UrlEncode(textDataSeparator);
+					+"&file="+fileName+"&srcType="+srcType+"&separator="+HttpUtility.UrlEncode(textDataSeparator);
 				if (paramsId!=null)
 				{
 					query += "&reportParamsId=" + HttpUtility.UrlEncode(paramsId);
@@ -552,7 +552,7 @@ namespace com.fenterel.report.tag
 				//Print
 				query = appRoot+"/reportHandler.aspx"
 						+"?action=8"
-						+"?name=" + name
+						+"&name=" + name
 						+ "&reportFileName=" + Native2Ascii.encode(fileName)
 						+ "&canModifyBeforePrint=" + canModifyBeforePrint
 						+ "&srcType="+srcType
@@ -630,7 +630,7 @@ namespace com.fenterel.report.tag
 						barElements.Append("<embed type=\"application/x-java-applet;version=1.4\" style=\"vertical-align:middle\"");
 						barElements.Append("\tpluginspage=\""+appRoot +"/reportHandler.aspx"
 							+"?action=8"
-							+"?toDownload=1&action=print\"");
+							+"&toDownload=1&action=print\"");
 						barElements.Append("\twidth=\""+printButtonWidth+"\"");
 						barElements.Append("\theight=\""+printButtonHeight+"\"");
 						barElements.Append("\tid=\""+name+"_directPrintApplet\"");
