@@ -111,7 +111,7 @@ namespace com.fenterel.report.usermodel
             	{
 					lock (BIG_LOCK)
 					{
-		                if (bigCount >= bigMax)
+		                while (bigCount >= bigMax)
 		                {
 		                    if (bigWaitCount >= bigWaitMax)
 		                        throw new SystemException("大报表等待线程超出设定值: " + bigWaitMax);
@@ -157,7 +157,7 @@ namespace com.fenterel.report.usermodel
             	{
 					lock (NORMAL_LOCK)
 					{
-		                if (count >= max)
+		                while (count >= max)
 		                {
 		                    if (waitCount >= waitMax)
 		                        throw new SystemException("普通报表等待线程超出设定值: " + waitMax);
