@@ -44,7 +44,7 @@ namespace com.fenterel.report.usermodel
 		private NStringMap needTransSqlcodeMap = new NStringMap();
         /// <summary>
         /// These maps are null until a constructor or init assigns them. With the ReportDefine
-        /// constructors, a failure inside init can leave them null.
+        /// constructors, a failure inside init leaves them empty.
         /// </summary>
         private NStringMap macroMap;
         private NStringMap paramMap;
@@ -245,9 +245,11 @@ namespace com.fenterel.report.usermodel
 		{
 			try
 			{
+				// The definition's macro map is used directly, so later putMacro calls add to that
+				// same map object.
+				macroMap = rd.Macros;
 				// Each argument value is converted according to its type code, which must parse as
-				// an integer. Any failure is only logged, which can leave paramMap or macroMap
-				// unset.
+				// an integer. Any failure is only logged, which can leave paramMap partly filled.
 				Arguments args = rd.Arguments;
 				System.String[] argsNames = args.ArgumentNames;
 				paramMap = new NStringMap();
@@ -257,15 +259,15 @@ namespace com.fenterel.report.usermodel
 					System.Object argValue = ArgumentDataType.getProperData(System.Int32.Parse(argObj.type), argObj.value_Renamed);
 					paramMap.put(argsNames[i], argValue);
 				}
-				
-				// The definition's macro map is used directly, so later putMacro calls add to that
-				// same map object.
-				macroMap = rd.Macros;
 	
 			}
             catch (System.Exception e)
             {
                 SupportClass.WriteStackTrace(e, Console.Error);
+                if (macroMap == null)
+                    macroMap = new NStringMap();
+                if (paramMap == null)
+                    paramMap = new NStringMap();
 			}
 
 		}
@@ -378,11 +380,11 @@ namespace com.fenterel.report.usermodel
 		/// </summary>
 		public virtual void  setConnection(System.String dsn, OleDbConnection conn, System.String dbCharset, int dbType)
 		{
-			// This overload does not record a needTransSQLcode entry for the dsn, so
-			// getNeedTransSQLcode(dsn) finds nothing for it.
+			// This overload records needTransSQLcode as false for the dsn.
 			connMap.Add(dsn,conn);
 			charsetMap.Add(dsn,dbCharset);
 			dbtypeMap.Add(dsn,dbType);
+			needTransSqlcodeMap.Add(dsn, false);
 		}
 		/// <summary> 通过dsn，查询对应的连接对象<br>
 		/// 传入参数dsn表示连接串，如果dsn等于null或空，将返回null<br>
