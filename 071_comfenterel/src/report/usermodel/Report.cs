@@ -19,7 +19,7 @@ namespace com.fenterel.report.usermodel {
 		protected internal CellSet cs;
 		/// <summary>
 		/// These three fields are not serialized, so after deserialization they are null until
-		/// rebuilt; the CellSet getter skips null ones, but saveTo would fail.
+		/// rebuilt; the CellSet getter and saveTo skip null ones.
 		/// </summary>
 		[NonSerialized] protected internal ReportDataSetConfigs dsc;
 		[NonSerialized] protected internal Arguments args;
@@ -406,11 +406,13 @@ namespace com.fenterel.report.usermodel {
 		* parameter os,output stream to write the report to
 		*/
 		public virtual void saveTo(System.IO.Stream os) {
-			// Unlike the CellSet getter there are no null checks here, so dsc, args and srl must
-			// all be set.
-			cs.setPropertyValue(0,0,1102,dsc.ToString());
-			cs.setPropertyValue(0,0,1105,args.ToString());
-			cs.setPropertyValue(0,0,1108,srl.ToString());
+			// As in the CellSet getter, null ones among dsc, args and srl are skipped.
+			if(dsc!=null)
+				cs.setPropertyValue(0,0,1102,dsc.ToString());
+			if(args!=null)
+				cs.setPropertyValue(0,0,1105,args.ToString());
+			if(srl!=null)
+				cs.setPropertyValue(0,0,1108,srl.ToString());
 			// The template is written as GBK text. The writer is neither flushed nor closed here.
 			StreamWriter tmp=new StreamWriter(os,System.Text.Encoding.GetEncoding("GBK"));
 			new CellSetWriter(cs).write(tmp);
