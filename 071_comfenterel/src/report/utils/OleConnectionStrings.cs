@@ -53,7 +53,7 @@ namespace com.fenterel.report.utils
 
             // An unknown name makes the indexer return null, so reading ConnectionString on it
             // would throw.
-            if (col != null)
+            if (col != null && col[name] != null)
                 return col[name].ConnectionString;
             else
                 return null;
