@@ -63,6 +63,7 @@ namespace com.fenterel.report.view
                 for (int i = 0; i < tmpList.Count; i++)
                 {
                     key = (String)tmpList[i];
+                    ParamsPool.remove(key);
                 }
             }
         }
