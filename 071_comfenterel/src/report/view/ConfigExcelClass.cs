@@ -23,6 +23,21 @@ namespace com.fenterel.report.view
 		private const int LOGON32_LOGON_INTERACTIVE = 2 ;
 		private const int LOGON32_PROVIDER_DEFAULT = 0 ;
 		
+		[ DllImport ( "User32.dll" )]
+		private extern static int GetWindowThreadProcessId( IntPtr hWnd , out int lpdwProcessId );
+		
+		// A url on the request's host or on the host of the report url prefix (which the tags
+		// write into their links) is local.
+		private static bool IsLocalUrl( String url , HttpContext context )
+		{
+			Uri target , prefix;
+			if ( !Uri.TryCreate( context.Request.Url , url , out target ) ) return false;
+			return ( target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps )
+				&& ( String.Equals( target.Host , context.Request.Url.Host , StringComparison.OrdinalIgnoreCase )
+				|| Uri.TryCreate( ReportHandler.getUrlPrefix( context ) , UriKind.Absolute , out prefix )
+				&& String.Equals( target.Host , prefix.Host , StringComparison.OrdinalIgnoreCase ) );
+		}
+		
 		public void  service(HttpContext context)
 		{
 			HttpResponse response = context.Response;
@@ -59,6 +74,8 @@ namespace com.fenterel.report.view
 			if(cachedReportDir == string.Empty || cachedReportDir == null)
 			{
 				response.Write("reportConfig.xml中的cachedReportDir节点不能为空");
+				impolentUserContent.Undo();
+				CloseHandle( zero ) ;
 			}
 			else
 			{
@@ -79,13 +96,15 @@ namespace com.fenterel.report.view
 					Excel.Workbook objBook = objBooks.Add(Missing.Value);
 					((Excel._Workbook)objBook).SaveAs( cachedReportDir,Excel.XlFileFormat.xlWorkbookNormal,Missing.Value,Missing.Value,Missing.Value,Missing.Value,Excel.XlSaveAsAccessMode.xlNoChange,
 						Missing.Value,Missing.Value,Missing.Value,Missing.Value,Missing.Value);
+					int excelPid;
+					GetWindowThreadProcessId( new IntPtr( ((Excel._Application)excelTemp).Hwnd ) , out excelPid );
 					objBooks.Close();
 					((Excel._Application)excelTemp).Quit();
 
 					System.IO.File.Delete( cachedReportDir);
 					System.Diagnostics.Process[] killProcess = System.Diagnostics.Process.GetProcessesByName("EXCEL");
 					foreach (System.Diagnostics.Process kill in killProcess){
-						kill.Kill();
+						if ( kill.Id == excelPid ) kill.Kill();
 					}
 				}
 				catch
@@ -99,6 +118,11 @@ namespace com.fenterel.report.view
 				
 				
 				String url = context.Request["url"] ;
+				if ( url != null && !IsLocalUrl( url , context ) )
+				{
+					response.Write( "url参数不正确" );
+					return;
+				}
 				String frame = context.Request["frame"] ;
 				response.Write( " <script language=javascript>  var pageStyle = 0,formatStyle = 0; function myOk(){ " ); 
 				if ( frame != null )
