@@ -24,6 +24,8 @@ namespace com.fenterel.report.view
 		{
 			
 			System.String key;
+			lock (cfgs.SyncRoot)
+			{
 			//match session store , if exists then return its key.
 			System.Collections.IEnumerator enum_Renamed = cfgs.Keys.GetEnumerator();
 			while (enum_Renamed.MoveNext())
@@ -40,6 +42,7 @@ namespace com.fenterel.report.view
 			key = createConfigsId();
 			cfgs[key] = cfg;
 			return key;
+			}
 		}
 		
 		/// <summary> get ConnectionConfig by key
