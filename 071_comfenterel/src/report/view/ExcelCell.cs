@@ -85,7 +85,7 @@ namespace com.fenterel.report.view {
 		   Excel.XlBorderWeight ltLWeight = Excel.XlBorderWeight.xlMedium;
 		   Excel.XlBorderWeight rtLWeight = Excel.XlBorderWeight.xlMedium;
 
-	   int backColor = Color.White.ToArgb();
+	   int backColor = getColor(Color.White.ToArgb());
 
 	   object pv;
 	   for (int i = 0; i < CellPropertyDefine.prop_keys.Length; i++) {
@@ -369,7 +369,7 @@ namespace com.fenterel.report.view {
 			size = short.Parse(o.ToString());
 
 		o=cs.getPropertyValue(row,col,CellSet.CELL_FONTCOLOR);
-		int FontColor = System.Drawing.Color.Black.ToArgb();
+		int FontColor = getColor(System.Drawing.Color.Black.ToArgb());
 		if (o != null)
 			FontColor = getColor(o);     
       
