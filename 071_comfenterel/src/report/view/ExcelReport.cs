@@ -8,8 +8,8 @@ namespace com.fenterel.report.view
 
 	/// <summary>
 	/// Builds an Excel workbook from a report cell set by driving an Excel instance through COM;
-	/// one instance serves one export, since strPutOut releases the COM objects and ends Excel
-	/// processes.
+	/// one instance serves one export, since strPutOut releases the COM objects and ends its Excel
+	/// process.
 	/// </summary>
 	public class ExcelReport
 	{
@@ -26,12 +26,16 @@ namespace com.fenterel.report.view
 		private string FormatStyle = null;
 		private object missing= System.Reflection.Missing.Value;
 		private int dispRatio=-1;
+		private int excelPid=0;
+		[System.Runtime.InteropServices.DllImport("user32.dll")]
+		private static extern int GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
 		public ExcelReport()
 		{
 			// DisplayAlerts is turned off so that SaveAs over an existing file, and the other
 			// prompts Excel raises, cannot block an automated run waiting for a dialog.
 			MyExcel= new Microsoft.Office.Interop.Excel.ApplicationClass();
 			((Application)MyExcel.Application).DisplayAlerts=false;
+			GetWindowThreadProcessId(new IntPtr(MyExcel.Hwnd), out excelPid);
 
 			wbs=MyExcel.Workbooks;
 			wb=wbs.Add(System.Reflection.Missing.Value);
@@ -55,6 +59,7 @@ namespace com.fenterel.report.view
 			wbs=MyExcel.Workbooks;
 			wb=wbs.Add(System.Reflection.Missing.Value);
 			FormatStyle = formatStyle;
+			GetWindowThreadProcessId(new IntPtr(MyExcel.Hwnd), out excelPid);
 			beforeTime=DateTime.Now;
 			afterTime=DateTime.Now;
 			// Above 65536 rows the sheet row limit is exceeded, so the cell set is paged by rows
@@ -304,6 +309,8 @@ namespace com.fenterel.report.view
 				{
 					int maxrow=-1;
 					int maxcol=-1;
+					if(j+1 > ((Workbook)wb).Worksheets.Count)
+						((Workbook)wb).Worksheets.Add(missing,((Workbook)wb).Worksheets[((Workbook)wb).Worksheets.Count],1,missing);
 					sheet = (Worksheet)((Workbook)wb).Worksheets[j+1];
 					int start = j*(rows*cols);
 					//当前sheet页对应的组织好的cellset
@@ -374,7 +381,7 @@ namespace com.fenterel.report.view
 		
 		/// <summary>
 		/// Writes one page into the sheet and returns {last row, last column}; column widths are
-		/// set only while body row 1 is processed.
+		/// set only while the first processed body row is handled.
 		/// </summary>
 		private int[] createAPage(
 		Worksheet sheet,CellSet cellset,ArrayList fonts
@@ -427,6 +434,7 @@ namespace com.fenterel.report.view
 			//将数据存储到数组
 			object[,] data = new object[rowEnd+1,colCount];
 			string[] bs = new string[8];
+			bool colWidthsSet = false;
 			for(int j=rowStart;j<=rowEnd;j++)//跳过标题和注脚
 			{
 				float rowHeight = (short)csp.getRowHeight(j);
@@ -465,7 +473,7 @@ namespace com.fenterel.report.view
 						}
 					}
 					//调整列宽
-					if(j==1)
+					if(!colWidthsSet)
 						sheet.get_Range(sheet.Cells.get_Item(1,i-invisibleCols),sheet.Cells.get_Item(1,i-invisibleCols)).ColumnWidth = colWidth;
 
 
@@ -546,6 +554,7 @@ namespace com.fenterel.report.view
 					}//end if isvisible
 					col ++;
 				}//end for col
+				colWidthsSet = true;
 				if(row==-1)
 				{
 					break;
@@ -610,9 +619,9 @@ namespace com.fenterel.report.view
 			}catch(Exception e)
 			{
 			}
-			// Margins are stored in millimetres and divided by 25.4 to give inches; the default of
-			// 19 mm becomes about 0.75.
-			double size = basesize/25.4;
+			// Margins are stored in millimetres and converted through inches to points; the default
+			// of 19 mm becomes about 54.
+			double size = basesize/25.4*72;
 			// For landscape pages each stored side is mapped onto the side rotated by a quarter
 			// turn.
 			if(orientation == com.fenterel.report.cellset.CellPropertyDefine.CPO_LANDSCAPE)
@@ -635,10 +644,21 @@ namespace com.fenterel.report.view
 			}
 			else
 			{
-				sheet.PageSetup.BottomMargin = size;
-				sheet.PageSetup.LeftMargin = size;
-				sheet.PageSetup.TopMargin = size;
-				sheet.PageSetup.RightMargin = size;
+				switch(key)
+				{
+					case 1208:
+						sheet.PageSetup.BottomMargin = size;
+						break;
+					case 1205:
+						sheet.PageSetup.LeftMargin = size;
+						break;
+					case 1206:
+						sheet.PageSetup.RightMargin = size;
+						break;
+					case 1207:
+						sheet.PageSetup.TopMargin = size;
+						break;
+				}
 			}
 		}
 
@@ -700,12 +720,11 @@ namespace com.fenterel.report.view
 		
 		public void KillExcelProcess()        
 		{       
-			// Ends every process named EXCEL on the machine, including any not started by this
-			// export.
+			// Ends the process named EXCEL that this export started.
 			System.Diagnostics.Process[] localByName = System.Diagnostics.Process.GetProcessesByName("EXCEL");       
 			foreach (System.Diagnostics.Process p in localByName)       
 			{
-				p.Kill();       
+				if(p.Id == excelPid) p.Kill();
 			}
 		} 
 		#region 获取需要重复的行列
