@@ -167,8 +167,18 @@ namespace com.fenterel.report.view
 
 				WindowsImpersonationContext WindowsIComtest = WindowsIdentity.Impersonate(Token);
 	
-				ExcelReport	er=new ExcelReport(cellSet,LogPass,PanelHeight,ExcUnitColumn,formatStyle);
-				String filePath=er.strPutOut();
+				String filePath;
+				try
+				{
+					ExcelReport	er=new ExcelReport(cellSet,LogPass,PanelHeight,ExcUnitColumn,formatStyle);
+					filePath=er.strPutOut();
+				}
+				catch
+				{
+					WindowsIComtest.Undo();
+					CloseHandle(Token);
+					throw;
+				}
 
 				try
 				{
