@@ -81,8 +81,8 @@ namespace com.fenterel.report.view {
             StringFormat sf = new System.Drawing.StringFormat();
             sf.Alignment = FontAlign();
             sf.LineAlignment = FontValign();
-            // Wraps only when the no-wrap flag is set; Nowrap throws if the property is absent.
-            if (!Nowrap()) sf.FormatFlags = StringFormatFlags.NoWrap;
+            // Wraps unless the no-wrap flag is set; an absent property counts as wrapping.
+            if (Nowrap()) sf.FormatFlags = StringFormatFlags.NoWrap;
             g.CompositingQuality = CompositingQuality.HighQuality;
             g.SmoothingMode = SmoothingMode.AntiAlias;
             g.DrawString(getText(), DrawingFont(), brush, rect, sf);
@@ -279,7 +279,8 @@ namespace com.fenterel.report.view {
         public StringAlignment FontAlign()
         {
             Object align = cs.getPropertyValue(row, col, CELL_H_ALIGN);
-            // Unboxing a missing alignment property throws; unknown values fall back to Near.
+            // A missing alignment property and unknown values fall back to Near.
+            if (align == null) return StringAlignment.Near;
             Int32 ali = (Int32)align;
             if (ali == CellPropertyDefine.CA_LEFT) return StringAlignment.Near;
             else if (ali == CellPropertyDefine.CA_CENTER) return StringAlignment.Center;
@@ -290,6 +291,7 @@ namespace com.fenterel.report.view {
         public StringAlignment FontValign()
         {
             Object valign = cs.getPropertyValue(row, col, CELL_V_ALIGN);
+            if (valign == null) return StringAlignment.Center;
             Int32 vaign = (Int32)valign;
             if (vaign == CellPropertyDefine.CVA_TOP) return StringAlignment.Near;
             else if (vaign == CellPropertyDefine.CVA_MIDDLE) return StringAlignment.Center;
@@ -301,8 +303,8 @@ namespace com.fenterel.report.view {
         {
             Object rap = cs.getPropertyValue(row, col, CELL_NOWRAP);
             bool o = false;
-            // Throws if the property is absent, because a null is unboxed to bool.
-            if ((bool)rap) o = true;
+            // An absent property counts as false.
+            if (rap != null && (bool)rap) o = true;
             return o;
         }
     }
