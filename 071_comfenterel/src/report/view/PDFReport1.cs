@@ -128,6 +128,7 @@ namespace com.fenterel.report.view
             try
             {
                 iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
+                writer.CloseStream = false;
 
                 // Property 1110 holds a settings string with named fields. The user and owner
                 // passwords in it are stored encrypted.
@@ -533,6 +534,7 @@ namespace com.fenterel.report.view
             iTextSharp.text.Document document = new iTextSharp.text.Document();
 
             iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
+            writer.CloseStream = false;
 
             document.Open();
 
