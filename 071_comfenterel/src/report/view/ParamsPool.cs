@@ -18,19 +18,28 @@ namespace com.fenterel.report.view
 		}
 		public static void put(string key,Hashtable param) 
 		{
-			paramsHash[key] = param;
-			paramsAccessTime[key] = System.DateTime.Now;
+			lock(typeof(ParamsPool))
+			{
+				paramsHash[key] = param;
+				paramsAccessTime[key] = System.DateTime.Now;
+			}
 		}
 		public static Hashtable getParams(string key) 
 		{
-			paramsAccessTime[key] = System.DateTime.Now;
+			lock(typeof(ParamsPool))
+			{
+				paramsAccessTime[key] = System.DateTime.Now;
 
-			return (Hashtable)paramsHash[key];
+				return (Hashtable)paramsHash[key];
+			}
 		}
 		public static void remove(string key)
 		{
-			paramsHash.Remove(key);	
-			paramsAccessTime.Remove(key);	
+			lock(typeof(ParamsPool))
+			{
+				paramsHash.Remove(key);	
+				paramsAccessTime.Remove(key);	
+			}
 		}
 		private static int sessionId=100000;
 		public static string createParamsId()
