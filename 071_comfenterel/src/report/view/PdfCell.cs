@@ -73,7 +73,7 @@ namespace com.fenterel.report.view {
 				} else if (vAlign.Equals(CellPropertyDefine.CVA_BOTTOM)) {
 					startY = y + (h - imgH);
 				}
-                g2.AddImage(img, (int)startX, (int)startY, imgW, imgH, 123, 123); 
+                g2.AddImage(img, imgW, 0, 0, imgH, (int)startX, (int)startY); 
         }
 
 		public void drawCell(PdfTemplate g2, int[] xx, int[] yy) {
@@ -130,7 +130,7 @@ namespace com.fenterel.report.view {
         //完成文本绘制
         private void drawText(iTextSharp.text.pdf.PdfTemplate g2, int x1, int y1, int w , int h) {
             iTextSharp.text.pdf.ColumnText ct = new iTextSharp.text.pdf.ColumnText(g2); 
-            ct.SetSimpleColumn(x1, y1, w, h, 15, Element.ALIGN_CENTER);
+            ct.SetSimpleColumn(x1, y1, x1 + w, y1 + h, 15, Element.ALIGN_CENTER);
             Paragraph p = new Paragraph(new Chunk(getText(), getFont()));
             ct.AddText(p);
             ct.Go();
