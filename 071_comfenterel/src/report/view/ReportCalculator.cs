@@ -31,11 +31,13 @@ namespace com.fenterel.report.view
         public static System.Collections.Hashtable sqlEncodes = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
         public static System.Collections.Hashtable olapDss = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
         private CellSet beanCs;
+        private HttpContext requestContext;
 
         /// <summary> Creates new ReportCalculator</summary>
         public ReportCalculator(HttpContext hc)
         {
             httpContext = hc;
+            requestContext = hc;
         }
         /// <summary>
         /// Each pair of counters below is read and changed only while holding the matching lock:
@@ -210,7 +212,7 @@ namespace com.fenterel.report.view
                             try
                             {
                                 //大报表独占资源，bigCalcCount==0表示内存中没有正在做计算的大报表报，最多bigWaitMax个线程等待处理
-                                if (bigCalcCount >= bigCalcMax)
+                                while (bigCalcCount >= bigCalcMax)
                                 {
                                     if (bigWaitCount >= bigWaitMax)
                                         throw new System.SystemException("大报表计算等待线程超出设定值: " + bigWaitMax);
@@ -303,7 +305,7 @@ namespace com.fenterel.report.view
             try
             {
                 Env env = new Env(define);
-                env.HttpContext = httpContext;
+                env.HttpContext = requestContext;
                 env.MainDir = reportFileHome;
                 System.String reportParamsId = getParameter("reportParamsId");
                 System.Collections.Hashtable params_Renamed = null;
@@ -418,7 +420,7 @@ namespace com.fenterel.report.view
                 //组报表定义、计算环境
                 ReportDefine define = new ReportDefine(fileStream);
                 Env env = new Env(define);
-                env.HttpContext = httpContext;
+                env.HttpContext = requestContext;
                 env.MainDir = reportFileHome;
                 System.String reportParamsId = getParameter("reportParamsId");
                 System.Collections.Hashtable params_Renamed = null;
