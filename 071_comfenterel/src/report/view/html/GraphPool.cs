@@ -13,10 +13,9 @@ namespace com.fenterel.report.view.html
 		}
 		
 		/// <summary>
-		/// Hashtable allows one writer with many readers; several concurrent writers need outside
-		/// locking.
+		/// The synchronized wrapper lets several request threads store and remove graphs at once.
 		/// </summary>
-		private static System.Collections.Hashtable graphs = new System.Collections.Hashtable();
+		private static System.Collections.Hashtable graphs = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
 		
 		public static sbyte[] get_Renamed(System.String key)
 		{
