@@ -198,6 +198,7 @@ namespace com.fenterel.report.view.html
 							{
 								prop = cs.getPropertyValue(row, cp.getMergedEndCol(row, col), key);
 							}
+							if(prop == null) break;
 							sb.Append("border-right-style:").Append(getBorderStyle(prop)).Append(";");
 							break;
 						case CellPropertyDefine.R_BORDER_WIDTH :
@@ -220,6 +221,7 @@ namespace com.fenterel.report.view.html
 							{
 								prop = cs.getPropertyValue(row, cp.getMergedEndCol(row, col), key);
 							}
+							if(prop == null) break;
 							sb.Append("border-right-color:");
 							HtmlColor.appendTo(sb, ((System.Int32) prop));
 							sb.Append(";");
@@ -559,7 +561,7 @@ namespace com.fenterel.report.view.html
 				// The wrap width is the merged width minus the indent. The indent is doubled when
 				// the text is centred, since it pads both sides.
 				int width = cp.getMergedWidth(row, col, false);
-				int indent = (int)cp.getPropertyValue(row, col, CellPropertyDefine.INDENT);
+				int indent = (int)(cp.getPropertyValue(row, col, CellPropertyDefine.INDENT) ?? 0);
 				int halign = (int)cp.getPropertyValue(row, col, CellPropertyDefine.H_ALIGN);
 				if(halign == CellPropertyDefine.CA_CENTER)//居中时前缩进相当于后缩进
 					indent *= 2;
