@@ -959,7 +959,7 @@ namespace com.fenterel.report.view.html
 						if (fileType == null || fileType.Trim().Length == 0)
 							fileType = "*.*";
 
-						append(sb, " ondblclick=\"_uploadFile( '" + appRoot + "/reportHandler.aspx?action=" + ACTION_UPLOAD + "&report=" + httpContext.Request["report"] + "', document.getElementById( '" + name + suffixName + "' ), '" + prop + "', '" + keyValue + "', '" + denotation + "', '" + fileType + "' )\"");
+						append(sb, " ondblclick=\"_uploadFile( '" + appRoot + "/reportHandler.aspx?action=" + ACTION_UPLOAD + "&report=" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(httpContext.Request["report"]))) + "', document.getElementById( '" + name + suffixName + "' ), '" + prop + "', '" + keyValue + "', '" + denotation + "', '" + fileType + "' )\"");
 					}
 					else
 					{
@@ -1466,7 +1466,7 @@ namespace com.fenterel.report.view.html
 
 		if (httpContext != null && httpContext.Request != null)
 		{
-			httpContext.Items.Add(variableName, variableValue);
+			httpContext.Items[variableName] = variableValue;
 		}
 	}
 
@@ -1701,6 +1701,8 @@ namespace com.fenterel.report.view.html
 						{
 							lookupSql = System.Text.Encoding.GetEncoding(dbEncode).GetString(SupportClass.ToByteArray(SupportClass.ToSByteArray(System.Text.Encoding.GetEncoding("GBK").GetBytes(lookupSql))));
 						}
+						if (lRs != null)
+							lRs.Close();
 						lStmt.CommandText = lookupSql;
 						System.Data.OleDb.OleDbDataReader oDataR = lStmt.ExecuteReader();
 						while (oDataR.Read())
