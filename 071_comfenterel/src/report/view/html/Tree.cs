@@ -149,7 +149,7 @@ namespace com.fenterel.report.view.html
 			else
 			{
 				System.String loop = segment.get_Renamed( "loop" );
-				if ( !loop.Equals( "1" ) ) return ;
+				if ( !"1".Equals( loop ) ) return ;
 				
 				ds = segment.get_Renamed( "ds" + ( loopCount - 1 ) );
 				table = segment.get_Renamed( "table" + ( loopCount - 1 ) );
