@@ -602,7 +602,7 @@ namespace com.fenterel.report.tag
 						barElements.Append("\twidth=\""+printButtonWidth+"\" height=\""+printButtonHeight+"\" id=\""+name+"_directPrintApplet\" style=\"vertical-align:middle\">");
 						barElements.Append("\t<param name=\"name\" value=\""+name+"_directPrintApplet\">");
 						barElements.Append("\t<param name=\"code\" value=\"com.fenterel.report.view.applet.DirectPrintApplet.class\">");
-						barElements.Append("\t<param name=\"archive\" value=\""+request.ApplicationPath +"/"+ appletJarName + "\">");
+						barElements.Append("\t<param name=\"archive\" value=\""+request.ApplicationPath.TrimEnd('/') +"/"+ appletJarName + "\">");
 						barElements.Append("\t<param name=\"type\" value=\"application/x-java-applet;version=1.4\">");
 						barElements.Append("\t<param name=\"appRoot\" value=\"" + appRoot + "\">");
 						barElements.Append("\t<param name=\"dataServlet\" value=\"/reportHandler.aspx?action=8\">");
@@ -636,7 +636,7 @@ namespace com.fenterel.report.tag
 						barElements.Append("\tid=\""+name+"_directPrintApplet\"");
 						barElements.Append("\tname=\""+name+"_directPrintApplet\"");
 						barElements.Append("\tcode=\"com.fenterel.report.view.applet.DirectPrintApplet.class\"");
-						barElements.Append("\tarchive=\""+request.ApplicationPath +"/"+ appletJarName + "\"");
+						barElements.Append("\tarchive=\""+request.ApplicationPath.TrimEnd('/') +"/"+ appletJarName + "\"");
 						barElements.Append("\tappRoot=\"" + appRoot + "\"");
 						barElements.Append("\tdataServlet=\"/reportHandler.aspx?action=8\"");
 						barElements.Append("\tfileName=\"" + reportFileName + "\"");
