@@ -1530,7 +1530,7 @@ namespace com.fenterel.report.tag
 						functionBar.Append("\t<param name=\"type\" value=\"application/x-java-applet;version=1.4\">");
 						functionBar.Append("\t<param name=\"name\" value=\"" + name + "_directPrintApplet\">");
 						functionBar.Append("\t<param name=\"code\" value=\"com.fenterel.report.view.applet.DirectPrintApplet.class\">");
-						functionBar.Append("\t<param name=\"archive\" value=\"" + request.ApplicationPath + "/" + appletJarName + "\">");
+						functionBar.Append("\t<param name=\"archive\" value=\"" + request.ApplicationPath.TrimEnd('/') + "/" + appletJarName + "\">");
 						functionBar.Append("\t<param name=\"appRoot\" value=\"" + webUrlPrefix + "\">");
 						functionBar.Append("\t<param name=\"dataServlet\" value=\"/reportHandler.aspx?action=" + 8 + "\">");
 						functionBar.Append("\t<param name=\"fileName\" value=\"" + raqFileName + "\">");
@@ -1562,7 +1562,7 @@ namespace com.fenterel.report.tag
 						functionBar.Append("\tid=\"" + name + "_directPrintApplet\"");
 						functionBar.Append("\tname=\"" + name + "_directPrintApplet\"");
 						functionBar.Append("\tcode=\"com.fenterel.report.view.applet.DirectPrintApplet.class\"");
-						functionBar.Append("\tarchive=\"" + request.ApplicationPath + "/" + appletJarName + "\"");
+						functionBar.Append("\tarchive=\"" + request.ApplicationPath.TrimEnd('/') + "/" + appletJarName + "\"");
 						functionBar.Append("\tappRoot=\"" + webUrlPrefix + "\"");
 						functionBar.Append("\tdataServlet=\"/reportHandler.aspx?action=" + 8 + "\"");
 						functionBar.Append("\tfileName=\"" + raqFileName + "\"");
