@@ -108,6 +108,7 @@ namespace com.fenterel.report.view
 			{
 				
 				iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, ms);
+				writer.CloseStream = false;
 				
 				//在此添加文档加密处理
 				System.String pdfPassword = (System.String) (cellSet.getPropertyValue(0, 0, (short) 1110));
