@@ -250,7 +250,7 @@ namespace com.fenterel.report.view
                             {
                                 // The small-report gate works the same way as the big one, with
                                 // limits that default to 9999.
-                                if (calcCount >= calcMax)
+                                while (calcCount >= calcMax)
                                 {
                                     if (waitCount >= waitMax)
                                         throw new System.SystemException("报表计算等待线程超出设定值: " + waitMax);
