@@ -237,6 +237,7 @@ namespace com.fenterel.report.view.html
 							{
 								prop = cs.getPropertyValue(cp.getMergedEndRow(row, col), col, key);
 							}
+							if(prop == null) break;
 							sb.Append("border-bottom-style:").Append(getBorderStyle(prop)).Append(";");
 							break;
 						case CellPropertyDefine.B_BORDER_WIDTH :
@@ -259,6 +260,7 @@ namespace com.fenterel.report.view.html
 							{
 								prop = cs.getPropertyValue(cp.getMergedEndRow(row, col), col, key);
 							}
+							if(prop == null) break;
 							sb.Append("border-bottom-color:");
 							HtmlColor.appendTo(sb, ((System.Int32) prop));
 							sb.Append(";");
