@@ -27,8 +27,8 @@ namespace com.fenterel.report.view
 		private extern static int GetWindowThreadProcessId( IntPtr hWnd , out int lpdwProcessId );
 		
 		// A url on the request's host or on the host of the report url prefix (which the tags
-		// write into their links) is local.
-		private static bool IsLocalUrl( String url , HttpContext context )
+		// write into their links and result pages) is local.
+		internal static bool IsLocalUrl( String url , HttpContext context )
 		{
 			Uri target , prefix;
 			if ( !Uri.TryCreate( context.Request.Url , url , out target ) ) return false;

@@ -29,18 +29,9 @@ namespace com.fenterel.report.view
 				}
 				resultPageRealPath = ReportHandler.getUrlPrefixNoApplicationPath(httpContext) + resultPageRealPath;
 			}
-			else
+			else if (!ConfigExcelClass.IsLocalUrl(resultPageRealPath, httpContext))
 			{
-				// An absolute page must be on the request's host or on the host of the report url
-				// prefix, which the tags write into resultPage.
-				System.Uri resultUri, prefixUri;
-				if (!System.Uri.TryCreate(resultPageRealPath, System.UriKind.Absolute, out resultUri)
-					|| !(System.String.Equals(resultUri.Host, request.Url.Host, System.StringComparison.OrdinalIgnoreCase)
-					|| System.Uri.TryCreate(ReportHandler.getUrlPrefix(httpContext), System.UriKind.Absolute, out prefixUri)
-					&& System.String.Equals(resultUri.Host, prefixUri.Host, System.StringComparison.OrdinalIgnoreCase)))
-				{
-					throw new System.Web.HttpException("显示结果的页面无效!");
-				}
+				throw new System.Web.HttpException("显示结果的页面无效!");
 			}
 			
 			Hashtable reportParams = Hashtable.Synchronized(new System.Collections.Hashtable());
