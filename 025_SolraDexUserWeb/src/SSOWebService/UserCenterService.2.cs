@@ -20,852 +20,852 @@ namespace SolraDex.User.Web.SSOWebService
             // duplicates, so that handler then runs twice per completion.
             add
             {
-                GET_USER_SYSTEMCompletedEventHandler handler;
-                // This is a snapshot only. Another thread may replace ba before the exchange
+                GET_USER_SYSTEMCompletedEventHandler snapshot;
+                // This is a snapshot only. Another thread may replace GET_USER_SYSTEMCompletedHandler before the exchange
                 // below, which is why the work sits inside a loop rather than being a plain
                 // read-modify-write.
-                GET_USER_SYSTEMCompletedEventHandler handler2 = this.ba;
-                // The loop ends only when the value the exchange found in ba equals the snapshot
+                GET_USER_SYSTEMCompletedEventHandler found = this.GET_USER_SYSTEMCompletedHandler;
+                // The loop ends only when the value the exchange found in GET_USER_SYSTEMCompletedHandler equals the snapshot
                 // the new delegate was built from. That proves no concurrent change was
                 // overwritten.
                 do
                 {
                     // The snapshot is re-taken from the value the failed exchange returned, so a
                     // retry builds on the latest list instead of reading the field again.
-                    handler = handler2;
+                    snapshot = found;
                     // Delegate.Combine never changes its arguments; it returns a new invocation
                     // list. If the snapshot is null, the result is just value. If value is null,
                     // the result is the snapshot, so the exchange stores the same reference and
                     // the loop exits on the first pass.
-                    GET_USER_SYSTEMCompletedEventHandler handler3 = (GET_USER_SYSTEMCompletedEventHandler) Delegate.Combine(handler, value);
-                    // CompareExchange writes handler3 only if ba still equals handler, and it
-                    // always returns what ba held before the call. A return equal to handler means
+                    GET_USER_SYSTEMCompletedEventHandler updated = (GET_USER_SYSTEMCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // CompareExchange writes updated only if GET_USER_SYSTEMCompletedHandler still equals snapshot, and it
+                    // always returns what GET_USER_SYSTEMCompletedHandler held before the call. A return equal to snapshot means
                     // the write took effect.
-                    handler2 = Interlocked.CompareExchange<GET_USER_SYSTEMCompletedEventHandler>(ref this.ba, handler3, handler);
+                    found = Interlocked.CompareExchange<GET_USER_SYSTEMCompletedEventHandler>(ref this.GET_USER_SYSTEMCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             // Removal uses the same retry loop, so it cannot undo a subscription made concurrently
             // by another thread.
             remove
             {
-                GET_USER_SYSTEMCompletedEventHandler handler;
+                GET_USER_SYSTEMCompletedEventHandler snapshot;
                 // As in add, this read is only a starting point; the exchange below decides
                 // whether it was still current.
-                GET_USER_SYSTEMCompletedEventHandler handler2 = this.ba;
+                GET_USER_SYSTEMCompletedEventHandler found = this.GET_USER_SYSTEMCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // Delegate.Remove drops only the last occurrence of value. A handler added
                     // twice must be removed twice. Removing a handler that was never added returns
                     // the list unchanged, and removing the only handler yields null.
-                    GET_USER_SYSTEMCompletedEventHandler handler3 = (GET_USER_SYSTEMCompletedEventHandler) Delegate.Remove(handler, value);
+                    GET_USER_SYSTEMCompletedEventHandler updated = (GET_USER_SYSTEMCompletedEventHandler) Delegate.Remove(snapshot, value);
                     // The exchange succeeds only against the exact snapshot used, so the removal
                     // is retried if a subscription slipped in between.
-                    handler2 = Interlocked.CompareExchange<GET_USER_SYSTEMCompletedEventHandler>(ref this.ba, handler3, handler);
+                    found = Interlocked.CompareExchange<GET_USER_SYSTEMCompletedEventHandler>(ref this.GET_USER_SYSTEMCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free compare-and-swap pattern as GET_USER_SYSTEMCompleted, applied to bc.
+        /// Same lock-free compare-and-swap pattern as GET_USER_SYSTEMCompleted, applied to GETUSER_IDAddLocationIDCompletedHandler.
         /// Concurrent add and remove calls never lose each other's changes.
         /// </summary>
         public event GETUSER_IDAddLocationIDCompletedEventHandler GETUSER_IDAddLocationIDCompleted
         {
             add
             {
-                GETUSER_IDAddLocationIDCompletedEventHandler handler;
-                GETUSER_IDAddLocationIDCompletedEventHandler handler2 = this.bc;
+                GETUSER_IDAddLocationIDCompletedEventHandler snapshot;
+                GETUSER_IDAddLocationIDCompletedEventHandler found = this.GETUSER_IDAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // A null value leaves the list unchanged, and a repeated value is appended
                     // again.
-                    GETUSER_IDAddLocationIDCompletedEventHandler handler3 = (GETUSER_IDAddLocationIDCompletedEventHandler) Delegate.Combine(handler, value);
-                    // The loop repeats whenever bc changed after the snapshot was taken.
-                    handler2 = Interlocked.CompareExchange<GETUSER_IDAddLocationIDCompletedEventHandler>(ref this.bc, handler3, handler);
+                    GETUSER_IDAddLocationIDCompletedEventHandler updated = (GETUSER_IDAddLocationIDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // The loop repeats whenever GETUSER_IDAddLocationIDCompletedHandler changed after the snapshot was taken.
+                    found = Interlocked.CompareExchange<GETUSER_IDAddLocationIDCompletedEventHandler>(ref this.GETUSER_IDAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GETUSER_IDAddLocationIDCompletedEventHandler handler;
-                GETUSER_IDAddLocationIDCompletedEventHandler handler2 = this.bc;
+                GETUSER_IDAddLocationIDCompletedEventHandler snapshot;
+                GETUSER_IDAddLocationIDCompletedEventHandler found = this.GETUSER_IDAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // Only the last matching occurrence is removed. An unmatched value changes
                     // nothing.
-                    GETUSER_IDAddLocationIDCompletedEventHandler handler3 = (GETUSER_IDAddLocationIDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GETUSER_IDAddLocationIDCompletedEventHandler>(ref this.bc, handler3, handler);
+                    GETUSER_IDAddLocationIDCompletedEventHandler updated = (GETUSER_IDAddLocationIDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GETUSER_IDAddLocationIDCompletedEventHandler>(ref this.GETUSER_IDAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry-until-unchanged subscription pattern, applied to bd.
+        /// Same retry-until-unchanged subscription pattern, applied to GET_NEXT_WEBSEBSERVICECompletedHandler.
         /// </summary>
         public event GET_NEXT_WEBSEBSERVICECompletedEventHandler GET_NEXT_WEBSEBSERVICECompleted
         {
             add
             {
-                GET_NEXT_WEBSEBSERVICECompletedEventHandler handler;
-                GET_NEXT_WEBSEBSERVICECompletedEventHandler handler2 = this.bd;
+                GET_NEXT_WEBSEBSERVICECompletedEventHandler snapshot;
+                GET_NEXT_WEBSEBSERVICECompletedEventHandler found = this.GET_NEXT_WEBSEBSERVICECompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GET_NEXT_WEBSEBSERVICECompletedEventHandler handler3 = (GET_NEXT_WEBSEBSERVICECompletedEventHandler) Delegate.Combine(handler, value);
-                    // The write to bd happens only if it still holds the snapshot. Otherwise the
+                    snapshot = found;
+                    GET_NEXT_WEBSEBSERVICECompletedEventHandler updated = (GET_NEXT_WEBSEBSERVICECompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // The write to GET_NEXT_WEBSEBSERVICECompletedHandler happens only if it still holds the snapshot. Otherwise the
                     // returned current value seeds the next attempt.
-                    handler2 = Interlocked.CompareExchange<GET_NEXT_WEBSEBSERVICECompletedEventHandler>(ref this.bd, handler3, handler);
+                    found = Interlocked.CompareExchange<GET_NEXT_WEBSEBSERVICECompletedEventHandler>(ref this.GET_NEXT_WEBSEBSERVICECompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GET_NEXT_WEBSEBSERVICECompletedEventHandler handler;
-                GET_NEXT_WEBSEBSERVICECompletedEventHandler handler2 = this.bd;
+                GET_NEXT_WEBSEBSERVICECompletedEventHandler snapshot;
+                GET_NEXT_WEBSEBSERVICECompletedEventHandler found = this.GET_NEXT_WEBSEBSERVICECompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    // Removing the final handler leaves null in bd.
-                    GET_NEXT_WEBSEBSERVICECompletedEventHandler handler3 = (GET_NEXT_WEBSEBSERVICECompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GET_NEXT_WEBSEBSERVICECompletedEventHandler>(ref this.bd, handler3, handler);
+                    snapshot = found;
+                    // Removing the final handler leaves null in GET_NEXT_WEBSEBSERVICECompletedHandler.
+                    GET_NEXT_WEBSEBSERVICECompletedEventHandler updated = (GET_NEXT_WEBSEBSERVICECompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GET_NEXT_WEBSEBSERVICECompletedEventHandler>(ref this.GET_NEXT_WEBSEBSERVICECompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to bg. Each accessor builds a new delegate and never
+        /// Same lock-free pattern, applied to GetChildrenNodesCompletedHandler. Each accessor builds a new delegate and never
         /// edits the existing one in place.
         /// </summary>
         public event GetChildrenNodesCompletedEventHandler GetChildrenNodesCompleted
         {
             add
             {
-                GetChildrenNodesCompletedEventHandler handler;
-                GetChildrenNodesCompletedEventHandler handler2 = this.bg;
+                GetChildrenNodesCompletedEventHandler snapshot;
+                GetChildrenNodesCompletedEventHandler found = this.GetChildrenNodesCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetChildrenNodesCompletedEventHandler handler3 = (GetChildrenNodesCompletedEventHandler) Delegate.Combine(handler, value);
+                    snapshot = found;
+                    GetChildrenNodesCompletedEventHandler updated = (GetChildrenNodesCompletedEventHandler) Delegate.Combine(snapshot, value);
                     // The retry condition compares references. An equal but distinct list still
                     // forces another pass.
-                    handler2 = Interlocked.CompareExchange<GetChildrenNodesCompletedEventHandler>(ref this.bg, handler3, handler);
+                    found = Interlocked.CompareExchange<GetChildrenNodesCompletedEventHandler>(ref this.GetChildrenNodesCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetChildrenNodesCompletedEventHandler handler;
-                GetChildrenNodesCompletedEventHandler handler2 = this.bg;
+                GetChildrenNodesCompletedEventHandler snapshot;
+                GetChildrenNodesCompletedEventHandler found = this.GetChildrenNodesCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // Removal order mirrors addition: the most recently added duplicate goes
                     // first.
-                    GetChildrenNodesCompletedEventHandler handler3 = (GetChildrenNodesCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetChildrenNodesCompletedEventHandler>(ref this.bg, handler3, handler);
+                    GetChildrenNodesCompletedEventHandler updated = (GetChildrenNodesCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetChildrenNodesCompletedEventHandler>(ref this.GetChildrenNodesCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap loop, applied to bl.
+        /// Same compare-and-swap loop, applied to GetLocationIDOfNodeCompletedHandler.
         /// </summary>
         public event GetLocationIDOfNodeCompletedEventHandler GetLocationIDOfNodeCompleted
         {
             add
             {
-                GetLocationIDOfNodeCompletedEventHandler handler;
-                GetLocationIDOfNodeCompletedEventHandler handler2 = this.bl;
+                GetLocationIDOfNodeCompletedEventHandler snapshot;
+                GetLocationIDOfNodeCompletedEventHandler found = this.GetLocationIDOfNodeCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetLocationIDOfNodeCompletedEventHandler handler3 = (GetLocationIDOfNodeCompletedEventHandler) Delegate.Combine(handler, value);
-                    // The write succeeds only if bl is unchanged since the snapshot.
-                    handler2 = Interlocked.CompareExchange<GetLocationIDOfNodeCompletedEventHandler>(ref this.bl, handler3, handler);
+                    snapshot = found;
+                    GetLocationIDOfNodeCompletedEventHandler updated = (GetLocationIDOfNodeCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // The write succeeds only if GetLocationIDOfNodeCompletedHandler is unchanged since the snapshot.
+                    found = Interlocked.CompareExchange<GetLocationIDOfNodeCompletedEventHandler>(ref this.GetLocationIDOfNodeCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetLocationIDOfNodeCompletedEventHandler handler;
-                GetLocationIDOfNodeCompletedEventHandler handler2 = this.bl;
+                GetLocationIDOfNodeCompletedEventHandler snapshot;
+                GetLocationIDOfNodeCompletedEventHandler found = this.GetLocationIDOfNodeCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // An unsubscribe for a handler that is not present is a no-op but still goes
                     // through the exchange.
-                    GetLocationIDOfNodeCompletedEventHandler handler3 = (GetLocationIDOfNodeCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetLocationIDOfNodeCompletedEventHandler>(ref this.bl, handler3, handler);
+                    GetLocationIDOfNodeCompletedEventHandler updated = (GetLocationIDOfNodeCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetLocationIDOfNodeCompletedEventHandler>(ref this.GetLocationIDOfNodeCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free subscription pattern, applied to bf.
+        /// Same lock-free subscription pattern, applied to GetNodeByTypeCompletedHandler.
         /// </summary>
         public event GetNodeByTypeCompletedEventHandler GetNodeByTypeCompleted
         {
             add
             {
-                GetNodeByTypeCompletedEventHandler handler;
-                GetNodeByTypeCompletedEventHandler handler2 = this.bf;
+                GetNodeByTypeCompletedEventHandler snapshot;
+                GetNodeByTypeCompletedEventHandler found = this.GetNodeByTypeCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetNodeByTypeCompletedEventHandler handler3 = (GetNodeByTypeCompletedEventHandler) Delegate.Combine(handler, value);
+                    snapshot = found;
+                    GetNodeByTypeCompletedEventHandler updated = (GetNodeByTypeCompletedEventHandler) Delegate.Combine(snapshot, value);
                     // On a lost race, the value returned here becomes the next snapshot.
-                    handler2 = Interlocked.CompareExchange<GetNodeByTypeCompletedEventHandler>(ref this.bf, handler3, handler);
+                    found = Interlocked.CompareExchange<GetNodeByTypeCompletedEventHandler>(ref this.GetNodeByTypeCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetNodeByTypeCompletedEventHandler handler;
-                GetNodeByTypeCompletedEventHandler handler2 = this.bf;
+                GetNodeByTypeCompletedEventHandler snapshot;
+                GetNodeByTypeCompletedEventHandler found = this.GetNodeByTypeCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    // After the last handler is removed, bf holds null.
-                    GetNodeByTypeCompletedEventHandler handler3 = (GetNodeByTypeCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetNodeByTypeCompletedEventHandler>(ref this.bf, handler3, handler);
+                    snapshot = found;
+                    // After the last handler is removed, GetNodeByTypeCompletedHandler holds null.
+                    GetNodeByTypeCompletedEventHandler updated = (GetNodeByTypeCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetNodeByTypeCompletedEventHandler>(ref this.GetNodeByTypeCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry loop, applied to be.
+        /// Same retry loop, applied to GetNodesCompletedHandler.
         /// </summary>
         public event GetNodesCompletedEventHandler GetNodesCompleted
         {
             add
             {
-                GetNodesCompletedEventHandler handler;
-                GetNodesCompletedEventHandler handler2 = this.be;
+                GetNodesCompletedEventHandler snapshot;
+                GetNodesCompletedEventHandler found = this.GetNodesCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetNodesCompletedEventHandler handler3 = (GetNodesCompletedEventHandler) Delegate.Combine(handler, value);
-                    // The exchange is the only write to be in this accessor, so a failed attempt
+                    snapshot = found;
+                    GetNodesCompletedEventHandler updated = (GetNodesCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // The exchange is the only write to GetNodesCompletedHandler in this accessor, so a failed attempt
                     // leaves the field untouched.
-                    handler2 = Interlocked.CompareExchange<GetNodesCompletedEventHandler>(ref this.be, handler3, handler);
+                    found = Interlocked.CompareExchange<GetNodesCompletedEventHandler>(ref this.GetNodesCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetNodesCompletedEventHandler handler;
-                GetNodesCompletedEventHandler handler2 = this.be;
+                GetNodesCompletedEventHandler snapshot;
+                GetNodesCompletedEventHandler found = this.GetNodesCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetNodesCompletedEventHandler handler3 = (GetNodesCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetNodesCompletedEventHandler>(ref this.be, handler3, handler);
+                    snapshot = found;
+                    GetNodesCompletedEventHandler updated = (GetNodesCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetNodesCompletedEventHandler>(ref this.GetNodesCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to bh.
+        /// Same lock-free pattern, applied to GetPageCompletedHandler.
         /// </summary>
         public event GetPageCompletedEventHandler GetPageCompleted
         {
             add
             {
-                GetPageCompletedEventHandler handler;
-                GetPageCompletedEventHandler handler2 = this.bh;
+                GetPageCompletedEventHandler snapshot;
+                GetPageCompletedEventHandler found = this.GetPageCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageCompletedEventHandler handler3 = (GetPageCompletedEventHandler) Delegate.Combine(handler, value);
-                    // The loop repeats until the exchange confirms bh still held the snapshot.
-                    handler2 = Interlocked.CompareExchange<GetPageCompletedEventHandler>(ref this.bh, handler3, handler);
+                    snapshot = found;
+                    GetPageCompletedEventHandler updated = (GetPageCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // The loop repeats until the exchange confirms GetPageCompletedHandler still held the snapshot.
+                    found = Interlocked.CompareExchange<GetPageCompletedEventHandler>(ref this.GetPageCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetPageCompletedEventHandler handler;
-                GetPageCompletedEventHandler handler2 = this.bh;
+                GetPageCompletedEventHandler snapshot;
+                GetPageCompletedEventHandler found = this.GetPageCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageCompletedEventHandler handler3 = (GetPageCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageCompletedEventHandler>(ref this.bh, handler3, handler);
+                    snapshot = found;
+                    GetPageCompletedEventHandler updated = (GetPageCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageCompletedEventHandler>(ref this.GetPageCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap subscription loop, applied to bi.
+        /// Same compare-and-swap subscription loop, applied to GetPageAddLocationIDCompletedHandler.
         /// </summary>
         public event GetPageAddLocationIDCompletedEventHandler GetPageAddLocationIDCompleted
         {
             add
             {
-                GetPageAddLocationIDCompletedEventHandler handler;
-                GetPageAddLocationIDCompletedEventHandler handler2 = this.bi;
+                GetPageAddLocationIDCompletedEventHandler snapshot;
+                GetPageAddLocationIDCompletedEventHandler found = this.GetPageAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageAddLocationIDCompletedEventHandler handler3 = (GetPageAddLocationIDCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageAddLocationIDCompletedEventHandler>(ref this.bi, handler3, handler);
+                    snapshot = found;
+                    GetPageAddLocationIDCompletedEventHandler updated = (GetPageAddLocationIDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageAddLocationIDCompletedEventHandler>(ref this.GetPageAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetPageAddLocationIDCompletedEventHandler handler;
-                GetPageAddLocationIDCompletedEventHandler handler2 = this.bi;
+                GetPageAddLocationIDCompletedEventHandler snapshot;
+                GetPageAddLocationIDCompletedEventHandler found = this.GetPageAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
+                    snapshot = found;
                     // Duplicates must be removed once per subscription.
-                    GetPageAddLocationIDCompletedEventHandler handler3 = (GetPageAddLocationIDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageAddLocationIDCompletedEventHandler>(ref this.bi, handler3, handler);
+                    GetPageAddLocationIDCompletedEventHandler updated = (GetPageAddLocationIDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageAddLocationIDCompletedEventHandler>(ref this.GetPageAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to br.
+        /// Same lock-free pattern, applied to GetRoleIDListCompletedHandler.
         /// </summary>
         public event GetRoleIDListCompletedEventHandler GetRoleIDListCompleted
         {
             add
             {
-                GetRoleIDListCompletedEventHandler handler;
-                GetRoleIDListCompletedEventHandler handler2 = this.br;
+                GetRoleIDListCompletedEventHandler snapshot;
+                GetRoleIDListCompletedEventHandler found = this.GetRoleIDListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleIDListCompletedEventHandler handler3 = (GetRoleIDListCompletedEventHandler) Delegate.Combine(handler, value);
-                    // A concurrent change to br causes one more pass with the fresh value.
-                    handler2 = Interlocked.CompareExchange<GetRoleIDListCompletedEventHandler>(ref this.br, handler3, handler);
+                    snapshot = found;
+                    GetRoleIDListCompletedEventHandler updated = (GetRoleIDListCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    // A concurrent change to GetRoleIDListCompletedHandler causes one more pass with the fresh value.
+                    found = Interlocked.CompareExchange<GetRoleIDListCompletedEventHandler>(ref this.GetRoleIDListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetRoleIDListCompletedEventHandler handler;
-                GetRoleIDListCompletedEventHandler handler2 = this.br;
+                GetRoleIDListCompletedEventHandler snapshot;
+                GetRoleIDListCompletedEventHandler found = this.GetRoleIDListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleIDListCompletedEventHandler handler3 = (GetRoleIDListCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleIDListCompletedEventHandler>(ref this.br, handler3, handler);
+                    snapshot = found;
+                    GetRoleIDListCompletedEventHandler updated = (GetRoleIDListCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleIDListCompletedEventHandler>(ref this.GetRoleIDListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry loop, applied to bq.
+        /// Same retry loop, applied to GetRoleInfoListCompletedHandler.
         /// </summary>
         public event GetRoleInfoListCompletedEventHandler GetRoleInfoListCompleted
         {
             add
             {
-                GetRoleInfoListCompletedEventHandler handler;
-                GetRoleInfoListCompletedEventHandler handler2 = this.bq;
+                GetRoleInfoListCompletedEventHandler snapshot;
+                GetRoleInfoListCompletedEventHandler found = this.GetRoleInfoListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleInfoListCompletedEventHandler handler3 = (GetRoleInfoListCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleInfoListCompletedEventHandler>(ref this.bq, handler3, handler);
+                    snapshot = found;
+                    GetRoleInfoListCompletedEventHandler updated = (GetRoleInfoListCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleInfoListCompletedEventHandler>(ref this.GetRoleInfoListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetRoleInfoListCompletedEventHandler handler;
-                GetRoleInfoListCompletedEventHandler handler2 = this.bq;
+                GetRoleInfoListCompletedEventHandler snapshot;
+                GetRoleInfoListCompletedEventHandler found = this.GetRoleInfoListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleInfoListCompletedEventHandler handler3 = (GetRoleInfoListCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleInfoListCompletedEventHandler>(ref this.bq, handler3, handler);
+                    snapshot = found;
+                    GetRoleInfoListCompletedEventHandler updated = (GetRoleInfoListCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleInfoListCompletedEventHandler>(ref this.GetRoleInfoListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free subscription pattern, applied to bj.
+        /// Same lock-free subscription pattern, applied to GetRoleListAddtionIDCompletedHandler.
         /// </summary>
         public event GetRoleListAddtionIDCompletedEventHandler GetRoleListAddtionIDCompleted
         {
             add
             {
-                GetRoleListAddtionIDCompletedEventHandler handler;
-                GetRoleListAddtionIDCompletedEventHandler handler2 = this.bj;
+                GetRoleListAddtionIDCompletedEventHandler snapshot;
+                GetRoleListAddtionIDCompletedEventHandler found = this.GetRoleListAddtionIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleListAddtionIDCompletedEventHandler handler3 = (GetRoleListAddtionIDCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleListAddtionIDCompletedEventHandler>(ref this.bj, handler3, handler);
+                    snapshot = found;
+                    GetRoleListAddtionIDCompletedEventHandler updated = (GetRoleListAddtionIDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleListAddtionIDCompletedEventHandler>(ref this.GetRoleListAddtionIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetRoleListAddtionIDCompletedEventHandler handler;
-                GetRoleListAddtionIDCompletedEventHandler handler2 = this.bj;
+                GetRoleListAddtionIDCompletedEventHandler snapshot;
+                GetRoleListAddtionIDCompletedEventHandler found = this.GetRoleListAddtionIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleListAddtionIDCompletedEventHandler handler3 = (GetRoleListAddtionIDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleListAddtionIDCompletedEventHandler>(ref this.bj, handler3, handler);
+                    snapshot = found;
+                    GetRoleListAddtionIDCompletedEventHandler updated = (GetRoleListAddtionIDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleListAddtionIDCompletedEventHandler>(ref this.GetRoleListAddtionIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap loop, applied to bk.
+        /// Same compare-and-swap loop, applied to GetRoleListCompletedHandler.
         /// </summary>
         public event GetRoleListCompletedEventHandler GetRoleListCompleted
         {
             add
             {
-                GetRoleListCompletedEventHandler handler;
-                GetRoleListCompletedEventHandler handler2 = this.bk;
+                GetRoleListCompletedEventHandler snapshot;
+                GetRoleListCompletedEventHandler found = this.GetRoleListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleListCompletedEventHandler handler3 = (GetRoleListCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleListCompletedEventHandler>(ref this.bk, handler3, handler);
+                    snapshot = found;
+                    GetRoleListCompletedEventHandler updated = (GetRoleListCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleListCompletedEventHandler>(ref this.GetRoleListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetRoleListCompletedEventHandler handler;
-                GetRoleListCompletedEventHandler handler2 = this.bk;
+                GetRoleListCompletedEventHandler snapshot;
+                GetRoleListCompletedEventHandler found = this.GetRoleListCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetRoleListCompletedEventHandler handler3 = (GetRoleListCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetRoleListCompletedEventHandler>(ref this.bk, handler3, handler);
+                    snapshot = found;
+                    GetRoleListCompletedEventHandler updated = (GetRoleListCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetRoleListCompletedEventHandler>(ref this.GetRoleListCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to bs.
+        /// Same lock-free pattern, applied to GetNodeRoleNameLstCompletedHandler.
         /// </summary>
         public event GetNodeRoleNameLstCompletedEventHandler GetNodeRoleNameLstCompleted
         {
             add
             {
-                GetNodeRoleNameLstCompletedEventHandler handler;
-                GetNodeRoleNameLstCompletedEventHandler handler2 = this.bs;
+                GetNodeRoleNameLstCompletedEventHandler snapshot;
+                GetNodeRoleNameLstCompletedEventHandler found = this.GetNodeRoleNameLstCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetNodeRoleNameLstCompletedEventHandler handler3 = (GetNodeRoleNameLstCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetNodeRoleNameLstCompletedEventHandler>(ref this.bs, handler3, handler);
+                    snapshot = found;
+                    GetNodeRoleNameLstCompletedEventHandler updated = (GetNodeRoleNameLstCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetNodeRoleNameLstCompletedEventHandler>(ref this.GetNodeRoleNameLstCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetNodeRoleNameLstCompletedEventHandler handler;
-                GetNodeRoleNameLstCompletedEventHandler handler2 = this.bs;
+                GetNodeRoleNameLstCompletedEventHandler snapshot;
+                GetNodeRoleNameLstCompletedEventHandler found = this.GetNodeRoleNameLstCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetNodeRoleNameLstCompletedEventHandler handler3 = (GetNodeRoleNameLstCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetNodeRoleNameLstCompletedEventHandler>(ref this.bs, handler3, handler);
+                    snapshot = found;
+                    GetNodeRoleNameLstCompletedEventHandler updated = (GetNodeRoleNameLstCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetNodeRoleNameLstCompletedEventHandler>(ref this.GetNodeRoleNameLstCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry-until-unchanged pattern, applied to ca.
+        /// Same retry-until-unchanged pattern, applied to GetPageBAP_GROUPSSortAddLocationIDCompletedHandler.
         /// </summary>
         public event GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler GetPageBAP_GROUPSSortAddLocationIDCompleted
         {
             add
             {
-                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler;
-                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler2 = this.ca;
+                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler snapshot;
+                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler found = this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler3 = (GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler>(ref this.ca, handler3, handler);
+                    snapshot = found;
+                    GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler updated = (GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler>(ref this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler;
-                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler2 = this.ca;
+                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler snapshot;
+                GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler found = this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler handler3 = (GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler>(ref this.ca, handler3, handler);
+                    snapshot = found;
+                    GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler updated = (GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageBAP_GROUPSSortAddLocationIDCompletedEventHandler>(ref this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap loop, applied to bz.
+        /// Same compare-and-swap loop, applied to GetPageBAP_GROUPSSortCompletedHandler.
         /// </summary>
         public event GetPageBAP_GROUPSSortCompletedEventHandler GetPageBAP_GROUPSSortCompleted
         {
             add
             {
-                GetPageBAP_GROUPSSortCompletedEventHandler handler;
-                GetPageBAP_GROUPSSortCompletedEventHandler handler2 = this.bz;
+                GetPageBAP_GROUPSSortCompletedEventHandler snapshot;
+                GetPageBAP_GROUPSSortCompletedEventHandler found = this.GetPageBAP_GROUPSSortCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageBAP_GROUPSSortCompletedEventHandler handler3 = (GetPageBAP_GROUPSSortCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageBAP_GROUPSSortCompletedEventHandler>(ref this.bz, handler3, handler);
+                    snapshot = found;
+                    GetPageBAP_GROUPSSortCompletedEventHandler updated = (GetPageBAP_GROUPSSortCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageBAP_GROUPSSortCompletedEventHandler>(ref this.GetPageBAP_GROUPSSortCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetPageBAP_GROUPSSortCompletedEventHandler handler;
-                GetPageBAP_GROUPSSortCompletedEventHandler handler2 = this.bz;
+                GetPageBAP_GROUPSSortCompletedEventHandler snapshot;
+                GetPageBAP_GROUPSSortCompletedEventHandler found = this.GetPageBAP_GROUPSSortCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetPageBAP_GROUPSSortCompletedEventHandler handler3 = (GetPageBAP_GROUPSSortCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetPageBAP_GROUPSSortCompletedEventHandler>(ref this.bz, handler3, handler);
+                    snapshot = found;
+                    GetPageBAP_GROUPSSortCompletedEventHandler updated = (GetPageBAP_GROUPSSortCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetPageBAP_GROUPSSortCompletedEventHandler>(ref this.GetPageBAP_GROUPSSortCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free subscription pattern, applied to bn. Concurrent subscribers are never
+        /// Same lock-free subscription pattern, applied to CACheckUserCompletedHandler. Concurrent subscribers are never
         /// dropped.
         /// </summary>
         public event CACheckUserCompletedEventHandler CACheckUserCompleted
         {
             add
             {
-                CACheckUserCompletedEventHandler handler;
-                CACheckUserCompletedEventHandler handler2 = this.bn;
+                CACheckUserCompletedEventHandler snapshot;
+                CACheckUserCompletedEventHandler found = this.CACheckUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    CACheckUserCompletedEventHandler handler3 = (CACheckUserCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<CACheckUserCompletedEventHandler>(ref this.bn, handler3, handler);
+                    snapshot = found;
+                    CACheckUserCompletedEventHandler updated = (CACheckUserCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<CACheckUserCompletedEventHandler>(ref this.CACheckUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                CACheckUserCompletedEventHandler handler;
-                CACheckUserCompletedEventHandler handler2 = this.bn;
+                CACheckUserCompletedEventHandler snapshot;
+                CACheckUserCompletedEventHandler found = this.CACheckUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    CACheckUserCompletedEventHandler handler3 = (CACheckUserCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<CACheckUserCompletedEventHandler>(ref this.bn, handler3, handler);
+                    snapshot = found;
+                    CACheckUserCompletedEventHandler updated = (CACheckUserCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<CACheckUserCompletedEventHandler>(ref this.CACheckUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry loop, applied to bw.
+        /// Same retry loop, applied to DELETE_BAP_USERCompletedHandler.
         /// </summary>
         public event DELETE_BAP_USERCompletedEventHandler DELETE_BAP_USERCompleted
         {
             add
             {
-                DELETE_BAP_USERCompletedEventHandler handler;
-                DELETE_BAP_USERCompletedEventHandler handler2 = this.bw;
+                DELETE_BAP_USERCompletedEventHandler snapshot;
+                DELETE_BAP_USERCompletedEventHandler found = this.DELETE_BAP_USERCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    DELETE_BAP_USERCompletedEventHandler handler3 = (DELETE_BAP_USERCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<DELETE_BAP_USERCompletedEventHandler>(ref this.bw, handler3, handler);
+                    snapshot = found;
+                    DELETE_BAP_USERCompletedEventHandler updated = (DELETE_BAP_USERCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<DELETE_BAP_USERCompletedEventHandler>(ref this.DELETE_BAP_USERCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                DELETE_BAP_USERCompletedEventHandler handler;
-                DELETE_BAP_USERCompletedEventHandler handler2 = this.bw;
+                DELETE_BAP_USERCompletedEventHandler snapshot;
+                DELETE_BAP_USERCompletedEventHandler found = this.DELETE_BAP_USERCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    DELETE_BAP_USERCompletedEventHandler handler3 = (DELETE_BAP_USERCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<DELETE_BAP_USERCompletedEventHandler>(ref this.bw, handler3, handler);
+                    snapshot = found;
+                    DELETE_BAP_USERCompletedEventHandler updated = (DELETE_BAP_USERCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<DELETE_BAP_USERCompletedEventHandler>(ref this.DELETE_BAP_USERCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to bx.
+        /// Same lock-free pattern, applied to DELETE_BAP_USERAddLocationIDCompletedHandler.
         /// </summary>
         public event DELETE_BAP_USERAddLocationIDCompletedEventHandler DELETE_BAP_USERAddLocationIDCompleted
         {
             add
             {
-                DELETE_BAP_USERAddLocationIDCompletedEventHandler handler;
-                DELETE_BAP_USERAddLocationIDCompletedEventHandler handler2 = this.bx;
+                DELETE_BAP_USERAddLocationIDCompletedEventHandler snapshot;
+                DELETE_BAP_USERAddLocationIDCompletedEventHandler found = this.DELETE_BAP_USERAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    DELETE_BAP_USERAddLocationIDCompletedEventHandler handler3 = (DELETE_BAP_USERAddLocationIDCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<DELETE_BAP_USERAddLocationIDCompletedEventHandler>(ref this.bx, handler3, handler);
+                    snapshot = found;
+                    DELETE_BAP_USERAddLocationIDCompletedEventHandler updated = (DELETE_BAP_USERAddLocationIDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<DELETE_BAP_USERAddLocationIDCompletedEventHandler>(ref this.DELETE_BAP_USERAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                DELETE_BAP_USERAddLocationIDCompletedEventHandler handler;
-                DELETE_BAP_USERAddLocationIDCompletedEventHandler handler2 = this.bx;
+                DELETE_BAP_USERAddLocationIDCompletedEventHandler snapshot;
+                DELETE_BAP_USERAddLocationIDCompletedEventHandler found = this.DELETE_BAP_USERAddLocationIDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    DELETE_BAP_USERAddLocationIDCompletedEventHandler handler3 = (DELETE_BAP_USERAddLocationIDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<DELETE_BAP_USERAddLocationIDCompletedEventHandler>(ref this.bx, handler3, handler);
+                    snapshot = found;
+                    DELETE_BAP_USERAddLocationIDCompletedEventHandler updated = (DELETE_BAP_USERAddLocationIDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<DELETE_BAP_USERAddLocationIDCompletedEventHandler>(ref this.DELETE_BAP_USERAddLocationIDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap loop, applied to bm.
+        /// Same compare-and-swap loop, applied to GetALLUserRelationOfRoleCompletedHandler.
         /// </summary>
         public event GetALLUserRelationOfRoleCompletedEventHandler GetALLUserRelationOfRoleCompleted
         {
             add
             {
-                GetALLUserRelationOfRoleCompletedEventHandler handler;
-                GetALLUserRelationOfRoleCompletedEventHandler handler2 = this.bm;
+                GetALLUserRelationOfRoleCompletedEventHandler snapshot;
+                GetALLUserRelationOfRoleCompletedEventHandler found = this.GetALLUserRelationOfRoleCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetALLUserRelationOfRoleCompletedEventHandler handler3 = (GetALLUserRelationOfRoleCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetALLUserRelationOfRoleCompletedEventHandler>(ref this.bm, handler3, handler);
+                    snapshot = found;
+                    GetALLUserRelationOfRoleCompletedEventHandler updated = (GetALLUserRelationOfRoleCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<GetALLUserRelationOfRoleCompletedEventHandler>(ref this.GetALLUserRelationOfRoleCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                GetALLUserRelationOfRoleCompletedEventHandler handler;
-                GetALLUserRelationOfRoleCompletedEventHandler handler2 = this.bm;
+                GetALLUserRelationOfRoleCompletedEventHandler snapshot;
+                GetALLUserRelationOfRoleCompletedEventHandler found = this.GetALLUserRelationOfRoleCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    GetALLUserRelationOfRoleCompletedEventHandler handler3 = (GetALLUserRelationOfRoleCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<GetALLUserRelationOfRoleCompletedEventHandler>(ref this.bm, handler3, handler);
+                    snapshot = found;
+                    GetALLUserRelationOfRoleCompletedEventHandler updated = (GetALLUserRelationOfRoleCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<GetALLUserRelationOfRoleCompletedEventHandler>(ref this.GetALLUserRelationOfRoleCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free subscription pattern, applied to bt.
+        /// Same lock-free subscription pattern, applied to InsertSSOUserCompletedHandler.
         /// </summary>
         public event InsertSSOUserCompletedEventHandler InsertSSOUserCompleted
         {
             add
             {
-                InsertSSOUserCompletedEventHandler handler;
-                InsertSSOUserCompletedEventHandler handler2 = this.bt;
+                InsertSSOUserCompletedEventHandler snapshot;
+                InsertSSOUserCompletedEventHandler found = this.InsertSSOUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    InsertSSOUserCompletedEventHandler handler3 = (InsertSSOUserCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<InsertSSOUserCompletedEventHandler>(ref this.bt, handler3, handler);
+                    snapshot = found;
+                    InsertSSOUserCompletedEventHandler updated = (InsertSSOUserCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<InsertSSOUserCompletedEventHandler>(ref this.InsertSSOUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                InsertSSOUserCompletedEventHandler handler;
-                InsertSSOUserCompletedEventHandler handler2 = this.bt;
+                InsertSSOUserCompletedEventHandler snapshot;
+                InsertSSOUserCompletedEventHandler found = this.InsertSSOUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    InsertSSOUserCompletedEventHandler handler3 = (InsertSSOUserCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<InsertSSOUserCompletedEventHandler>(ref this.bt, handler3, handler);
+                    snapshot = found;
+                    InsertSSOUserCompletedEventHandler updated = (InsertSSOUserCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<InsertSSOUserCompletedEventHandler>(ref this.InsertSSOUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry loop, applied to bb.
+        /// Same retry loop, applied to SSO_GET_USER_IDCompletedHandler.
         /// </summary>
         public event SSO_GET_USER_IDCompletedEventHandler SSO_GET_USER_IDCompleted
         {
             add
             {
-                SSO_GET_USER_IDCompletedEventHandler handler;
-                SSO_GET_USER_IDCompletedEventHandler handler2 = this.bb;
+                SSO_GET_USER_IDCompletedEventHandler snapshot;
+                SSO_GET_USER_IDCompletedEventHandler found = this.SSO_GET_USER_IDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_GET_USER_IDCompletedEventHandler handler3 = (SSO_GET_USER_IDCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_GET_USER_IDCompletedEventHandler>(ref this.bb, handler3, handler);
+                    snapshot = found;
+                    SSO_GET_USER_IDCompletedEventHandler updated = (SSO_GET_USER_IDCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_GET_USER_IDCompletedEventHandler>(ref this.SSO_GET_USER_IDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                SSO_GET_USER_IDCompletedEventHandler handler;
-                SSO_GET_USER_IDCompletedEventHandler handler2 = this.bb;
+                SSO_GET_USER_IDCompletedEventHandler snapshot;
+                SSO_GET_USER_IDCompletedEventHandler found = this.SSO_GET_USER_IDCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_GET_USER_IDCompletedEventHandler handler3 = (SSO_GET_USER_IDCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_GET_USER_IDCompletedEventHandler>(ref this.bb, handler3, handler);
+                    snapshot = found;
+                    SSO_GET_USER_IDCompletedEventHandler updated = (SSO_GET_USER_IDCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_GET_USER_IDCompletedEventHandler>(ref this.SSO_GET_USER_IDCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free pattern, applied to bp.
+        /// Same lock-free pattern, applied to SSO_User_RelationAddlocationidCompletedHandler.
         /// </summary>
         public event SSO_User_RelationAddlocationidCompletedEventHandler SSO_User_RelationAddlocationidCompleted
         {
             add
             {
-                SSO_User_RelationAddlocationidCompletedEventHandler handler;
-                SSO_User_RelationAddlocationidCompletedEventHandler handler2 = this.bp;
+                SSO_User_RelationAddlocationidCompletedEventHandler snapshot;
+                SSO_User_RelationAddlocationidCompletedEventHandler found = this.SSO_User_RelationAddlocationidCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_User_RelationAddlocationidCompletedEventHandler handler3 = (SSO_User_RelationAddlocationidCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_User_RelationAddlocationidCompletedEventHandler>(ref this.bp, handler3, handler);
+                    snapshot = found;
+                    SSO_User_RelationAddlocationidCompletedEventHandler updated = (SSO_User_RelationAddlocationidCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_User_RelationAddlocationidCompletedEventHandler>(ref this.SSO_User_RelationAddlocationidCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                SSO_User_RelationAddlocationidCompletedEventHandler handler;
-                SSO_User_RelationAddlocationidCompletedEventHandler handler2 = this.bp;
+                SSO_User_RelationAddlocationidCompletedEventHandler snapshot;
+                SSO_User_RelationAddlocationidCompletedEventHandler found = this.SSO_User_RelationAddlocationidCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_User_RelationAddlocationidCompletedEventHandler handler3 = (SSO_User_RelationAddlocationidCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_User_RelationAddlocationidCompletedEventHandler>(ref this.bp, handler3, handler);
+                    snapshot = found;
+                    SSO_User_RelationAddlocationidCompletedEventHandler updated = (SSO_User_RelationAddlocationidCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_User_RelationAddlocationidCompletedEventHandler>(ref this.SSO_User_RelationAddlocationidCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same compare-and-swap loop, applied to bo.
+        /// Same compare-and-swap loop, applied to SSO_User_RelationCompletedHandler.
         /// </summary>
         public event SSO_User_RelationCompletedEventHandler SSO_User_RelationCompleted
         {
             add
             {
-                SSO_User_RelationCompletedEventHandler handler;
-                SSO_User_RelationCompletedEventHandler handler2 = this.bo;
+                SSO_User_RelationCompletedEventHandler snapshot;
+                SSO_User_RelationCompletedEventHandler found = this.SSO_User_RelationCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_User_RelationCompletedEventHandler handler3 = (SSO_User_RelationCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_User_RelationCompletedEventHandler>(ref this.bo, handler3, handler);
+                    snapshot = found;
+                    SSO_User_RelationCompletedEventHandler updated = (SSO_User_RelationCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_User_RelationCompletedEventHandler>(ref this.SSO_User_RelationCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                SSO_User_RelationCompletedEventHandler handler;
-                SSO_User_RelationCompletedEventHandler handler2 = this.bo;
+                SSO_User_RelationCompletedEventHandler snapshot;
+                SSO_User_RelationCompletedEventHandler found = this.SSO_User_RelationCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    SSO_User_RelationCompletedEventHandler handler3 = (SSO_User_RelationCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<SSO_User_RelationCompletedEventHandler>(ref this.bo, handler3, handler);
+                    snapshot = found;
+                    SSO_User_RelationCompletedEventHandler updated = (SSO_User_RelationCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<SSO_User_RelationCompletedEventHandler>(ref this.SSO_User_RelationCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same lock-free subscription pattern, applied to bv.
+        /// Same lock-free subscription pattern, applied to UpdatePasswordCompletedHandler.
         /// </summary>
         public event UpdatePasswordCompletedEventHandler UpdatePasswordCompleted
         {
             add
             {
-                UpdatePasswordCompletedEventHandler handler;
-                UpdatePasswordCompletedEventHandler handler2 = this.bv;
+                UpdatePasswordCompletedEventHandler snapshot;
+                UpdatePasswordCompletedEventHandler found = this.UpdatePasswordCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    UpdatePasswordCompletedEventHandler handler3 = (UpdatePasswordCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<UpdatePasswordCompletedEventHandler>(ref this.bv, handler3, handler);
+                    snapshot = found;
+                    UpdatePasswordCompletedEventHandler updated = (UpdatePasswordCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<UpdatePasswordCompletedEventHandler>(ref this.UpdatePasswordCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                UpdatePasswordCompletedEventHandler handler;
-                UpdatePasswordCompletedEventHandler handler2 = this.bv;
+                UpdatePasswordCompletedEventHandler snapshot;
+                UpdatePasswordCompletedEventHandler found = this.UpdatePasswordCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    UpdatePasswordCompletedEventHandler handler3 = (UpdatePasswordCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<UpdatePasswordCompletedEventHandler>(ref this.bv, handler3, handler);
+                    snapshot = found;
+                    UpdatePasswordCompletedEventHandler updated = (UpdatePasswordCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<UpdatePasswordCompletedEventHandler>(ref this.UpdatePasswordCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
 
         /// <summary>
-        /// Same retry loop, applied to bu. Like every event here, a handler must be removed as many
+        /// Same retry loop, applied to UpdateSSOUserCompletedHandler. Like every event here, a handler must be removed as many
         /// times as it was added before it stops being called.
         /// </summary>
         public event UpdateSSOUserCompletedEventHandler UpdateSSOUserCompleted
         {
             add
             {
-                UpdateSSOUserCompletedEventHandler handler;
-                UpdateSSOUserCompletedEventHandler handler2 = this.bu;
+                UpdateSSOUserCompletedEventHandler snapshot;
+                UpdateSSOUserCompletedEventHandler found = this.UpdateSSOUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    UpdateSSOUserCompletedEventHandler handler3 = (UpdateSSOUserCompletedEventHandler) Delegate.Combine(handler, value);
-                    handler2 = Interlocked.CompareExchange<UpdateSSOUserCompletedEventHandler>(ref this.bu, handler3, handler);
+                    snapshot = found;
+                    UpdateSSOUserCompletedEventHandler updated = (UpdateSSOUserCompletedEventHandler) Delegate.Combine(snapshot, value);
+                    found = Interlocked.CompareExchange<UpdateSSOUserCompletedEventHandler>(ref this.UpdateSSOUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
             remove
             {
-                UpdateSSOUserCompletedEventHandler handler;
-                UpdateSSOUserCompletedEventHandler handler2 = this.bu;
+                UpdateSSOUserCompletedEventHandler snapshot;
+                UpdateSSOUserCompletedEventHandler found = this.UpdateSSOUserCompletedHandler;
                 do
                 {
-                    handler = handler2;
-                    UpdateSSOUserCompletedEventHandler handler3 = (UpdateSSOUserCompletedEventHandler) Delegate.Remove(handler, value);
-                    handler2 = Interlocked.CompareExchange<UpdateSSOUserCompletedEventHandler>(ref this.bu, handler3, handler);
+                    snapshot = found;
+                    UpdateSSOUserCompletedEventHandler updated = (UpdateSSOUserCompletedEventHandler) Delegate.Remove(snapshot, value);
+                    found = Interlocked.CompareExchange<UpdateSSOUserCompletedEventHandler>(ref this.UpdateSSOUserCompletedHandler, updated, snapshot);
                 }
-                while (handler2 != handler);
+                while (found != snapshot);
             }
         }
     }

@@ -53,11 +53,11 @@ namespace SolraDex.User.Web.SSOWebService {
         /// moment, the result and any error are dropped without notice.
         /// </summary>
         private void OnGetRoleIDListOperationCompleted(object arg) {
-            if ((this.br != null)) {
+            if ((this.GetRoleIDListCompletedHandler != null)) {
                 // Failures and cancellation arrive in Error and Cancelled here instead of being
                 // thrown, so a handler must check them before reading the result.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.br(this, new GetRoleIDListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetRoleIDListCompletedHandler(this, new GetRoleIDListCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -89,9 +89,9 @@ namespace SolraDex.User.Web.SSOWebService {
         /// with no subscriber is discarded.
         /// </summary>
         private void OnGetNodeRoleNameLstOperationCompleted(object arg) {
-            if ((this.bs != null)) {
+            if ((this.GetNodeRoleNameLstCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bs(this, new GetNodeRoleNameLstCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetNodeRoleNameLstCompletedHandler(this, new GetNodeRoleNameLstCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -129,9 +129,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnInsertSSOUserOperationCompleted(object arg) {
-            if ((this.bt != null)) {
+            if ((this.InsertSSOUserCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bt(this, new InsertSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.InsertSSOUserCompletedHandler(this, new InsertSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -164,9 +164,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdateSSOUserOperationCompleted(object arg) {
-            if ((this.bu != null)) {
+            if ((this.UpdateSSOUserCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bu(this, new UpdateSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.UpdateSSOUserCompletedHandler(this, new UpdateSSOUserCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -201,9 +201,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnUpdatePasswordOperationCompleted(object arg) {
-            if ((this.bv != null)) {
+            if ((this.UpdatePasswordCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bv(this, new UpdatePasswordCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.UpdatePasswordCompletedHandler(this, new UpdatePasswordCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -236,9 +236,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDELETE_BAP_USEROperationCompleted(object arg) {
-            if ((this.bw != null)) {
+            if ((this.DELETE_BAP_USERCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bw(this, new DELETE_BAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.DELETE_BAP_USERCompletedHandler(this, new DELETE_BAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -274,9 +274,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnDELETE_BAP_USERAddLocationIDOperationCompleted(object arg) {
-            if ((this.bx != null)) {
+            if ((this.DELETE_BAP_USERAddLocationIDCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bx(this, new DELETE_BAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.DELETE_BAP_USERAddLocationIDCompletedHandler(this, new DELETE_BAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -312,9 +312,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetPageBAP_GROUPSSortOperationCompleted(object arg) {
-            if ((this.bz != null)) {
+            if ((this.GetPageBAP_GROUPSSortCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bz(this, new GetPageBAP_GROUPSSortCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetPageBAP_GROUPSSortCompletedHandler(this, new GetPageBAP_GROUPSSortCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -348,9 +348,9 @@ namespace SolraDex.User.Web.SSOWebService {
         }
         
         private void OnGetPageBAP_GROUPSSortAddLocationIDOperationCompleted(object arg) {
-            if ((this.ca != null)) {
+            if ((this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ca(this, new GetPageBAP_GROUPSSortAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetPageBAP_GROUPSSortAddLocationIDCompletedHandler(this, new GetPageBAP_GROUPSSortAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

@@ -5,123 +5,123 @@ namespace SolraDex.User.Data.SSOWebService {
     public partial class UserCenterService : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         public event GetPageBAP_USERAddLocationIDCompletedEventHandler GetPageBAP_USERAddLocationIDCompleted {
-            add { this.aw += value; }
-            remove { this.aw -= value; }
+            add { this.GetPageBAP_USERAddLocationIDCompletedHandler += value; }
+            remove { this.GetPageBAP_USERAddLocationIDCompletedHandler -= value; }
         }
 
         public event GetPageBAP_USERCompletedEventHandler GetPageBAP_USERCompleted {
-            add { this.ax += value; }
-            remove { this.ax -= value; }
+            add { this.GetPageBAP_USERCompletedHandler += value; }
+            remove { this.GetPageBAP_USERCompletedHandler -= value; }
         }
 
         public event GetBAP_GROUPSRootCompletedEventHandler GetBAP_GROUPSRootCompleted {
-            add { this.ay += value; }
-            remove { this.ay -= value; }
+            add { this.GetBAP_GROUPSRootCompletedHandler += value; }
+            remove { this.GetBAP_GROUPSRootCompletedHandler -= value; }
         }
 
         public event GetBAP_GROUPSRootAddLocationIDCompletedEventHandler GetBAP_GROUPSRootAddLocationIDCompleted {
-            add { this.az += value; }
-            remove { this.az -= value; }
+            add { this.GetBAP_GROUPSRootAddLocationIDCompletedHandler += value; }
+            remove { this.GetBAP_GROUPSRootAddLocationIDCompletedHandler -= value; }
         }
 
         public event GetBAP_GroupsChildTableCompletedEventHandler GetBAP_GroupsChildTableCompleted {
-            add { this.ba += value; }
-            remove { this.ba -= value; }
+            add { this.GetBAP_GroupsChildTableCompletedHandler += value; }
+            remove { this.GetBAP_GroupsChildTableCompletedHandler -= value; }
         }
 
         public event GetBAP_GroupsChildTableAddLocationIDCompletedEventHandler GetBAP_GroupsChildTableAddLocationIDCompleted {
-            add { this.bb += value; }
-            remove { this.bb -= value; }
+            add { this.GetBAP_GroupsChildTableAddLocationIDCompletedHandler += value; }
+            remove { this.GetBAP_GroupsChildTableAddLocationIDCompletedHandler -= value; }
         }
 
         public event GetBAP_GROUPSCompletedEventHandler GetBAP_GROUPSCompleted {
-            add { this.bc += value; }
-            remove { this.bc -= value; }
+            add { this.GetBAP_GROUPSCompletedHandler += value; }
+            remove { this.GetBAP_GROUPSCompletedHandler -= value; }
         }
 
         public event GetBAP_USERCompletedEventHandler GetBAP_USERCompleted {
-            add { this.bd += value; }
-            remove { this.bd -= value; }
+            add { this.GetBAP_USERCompletedHandler += value; }
+            remove { this.GetBAP_USERCompletedHandler -= value; }
         }
 
         public event GetBAP_USER_ROLECompletedEventHandler GetBAP_USER_ROLECompleted {
-            add { this.be += value; }
-            remove { this.be -= value; }
+            add { this.GetBAP_USER_ROLECompletedHandler += value; }
+            remove { this.GetBAP_USER_ROLECompletedHandler -= value; }
         }
 
         public event delete_NodesCompletedEventHandler delete_NodesCompleted {
-            add { this.bf += value; }
-            remove { this.bf -= value; }
+            add { this.delete_NodesCompletedHandler += value; }
+            remove { this.delete_NodesCompletedHandler -= value; }
         }
 
         public event Save_NodesCompletedEventHandler Save_NodesCompleted {
-            add { this.bg += value; }
-            remove { this.bg -= value; }
+            add { this.Save_NodesCompletedHandler += value; }
+            remove { this.Save_NodesCompletedHandler -= value; }
         }
 
         public event SaveZ_NodesCompletedEventHandler SaveZ_NodesCompleted {
-            add { this.bh += value; }
-            remove { this.bh -= value; }
+            add { this.SaveZ_NodesCompletedHandler += value; }
+            remove { this.SaveZ_NodesCompletedHandler -= value; }
         }
 
         public event GetParOrChildNodesCompletedEventHandler GetParOrChildNodesCompleted {
-            add { this.bi += value; }
-            remove { this.bi -= value; }
+            add { this.GetParOrChildNodesCompletedHandler += value; }
+            remove { this.GetParOrChildNodesCompletedHandler -= value; }
         }
 
         public event GetAdminCompletedEventHandler GetAdminCompleted {
-            add { this.bj += value; }
-            remove { this.bj -= value; }
+            add { this.GetAdminCompletedHandler += value; }
+            remove { this.GetAdminCompletedHandler -= value; }
         }
 
         public event SynSSOInfoCompletedEventHandler SynSSOInfoCompleted {
-            add { this.bk += value; }
-            remove { this.bk -= value; }
+            add { this.SynSSOInfoCompletedHandler += value; }
+            remove { this.SynSSOInfoCompletedHandler -= value; }
         }
 
         public event SynSSOInfoAddLocationIDCompletedEventHandler SynSSOInfoAddLocationIDCompleted {
-            add { this.bl += value; }
-            remove { this.bl -= value; }
+            add { this.SynSSOInfoAddLocationIDCompletedHandler += value; }
+            remove { this.SynSSOInfoAddLocationIDCompletedHandler -= value; }
         }
 
         public event getAllUsersByNodeIdCompletedEventHandler getAllUsersByNodeIdCompleted {
-            add { this.bm += value; }
-            remove { this.bm -= value; }
+            add { this.getAllUsersByNodeIdCompletedHandler += value; }
+            remove { this.getAllUsersByNodeIdCompletedHandler -= value; }
         }
 
         public event associateUserCompletedEventHandler associateUserCompleted {
-            add { this.bn += value; }
-            remove { this.bn -= value; }
+            add { this.associateUserCompletedHandler += value; }
+            remove { this.associateUserCompletedHandler -= value; }
         }
 
         public event GetUserSCompletedEventHandler GetUserSCompleted {
-            add { this.bo += value; }
-            remove { this.bo -= value; }
+            add { this.GetUserSCompletedHandler += value; }
+            remove { this.GetUserSCompletedHandler -= value; }
         }
 
         public event GetSSOAllNodeNameCompletedEventHandler GetSSOAllNodeNameCompleted {
-            add { this.bp += value; }
-            remove { this.bp -= value; }
+            add { this.GetSSOAllNodeNameCompletedHandler += value; }
+            remove { this.GetSSOAllNodeNameCompletedHandler -= value; }
         }
 
         public event GetSSOAllNodeIDCompletedEventHandler GetSSOAllNodeIDCompleted {
-            add { this.bq += value; }
-            remove { this.bq -= value; }
+            add { this.GetSSOAllNodeIDCompletedHandler += value; }
+            remove { this.GetSSOAllNodeIDCompletedHandler -= value; }
         }
 
         public event UpdateIsRegCompletedEventHandler UpdateIsRegCompleted {
-            add { this.br += value; }
-            remove { this.br -= value; }
+            add { this.UpdateIsRegCompletedHandler += value; }
+            remove { this.UpdateIsRegCompletedHandler -= value; }
         }
 
         public event InsertLocalNodeCompletedEventHandler InsertLocalNodeCompleted {
-            add { this.bs += value; }
-            remove { this.bs -= value; }
+            add { this.InsertLocalNodeCompletedHandler += value; }
+            remove { this.InsertLocalNodeCompletedHandler -= value; }
         }
 
         public event GetSSONodeCompletedEventHandler GetSSONodeCompleted {
-            add { this.bt += value; }
-            remove { this.bt -= value; }
+            add { this.GetSSONodeCompletedHandler += value; }
+            remove { this.GetSSONodeCompletedHandler -= value; }
         }
 
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://192.168.1.159:106/SSOService.asmx/ExecuteSql", RequestNamespace="http://192.168.1.159:106/SSOService.asmx", ResponseNamespace="http://192.168.1.159:106/SSOService.asmx", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]

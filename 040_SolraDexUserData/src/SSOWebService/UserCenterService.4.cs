@@ -376,9 +376,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetPageBAP_USERAddLocationIDOperationCompleted(object arg) {
-            if ((this.aw != null)) {
+            if ((this.GetPageBAP_USERAddLocationIDCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.aw(this, new GetPageBAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetPageBAP_USERAddLocationIDCompletedHandler(this, new GetPageBAP_USERAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -417,9 +417,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetPageBAP_USEROperationCompleted(object arg) {
-            if ((this.ax != null)) {
+            if ((this.GetPageBAP_USERCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ax(this, new GetPageBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetPageBAP_USERCompletedHandler(this, new GetPageBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -448,9 +448,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSRootOperationCompleted(object arg) {
-            if ((this.ay != null)) {
+            if ((this.GetBAP_GROUPSRootCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ay(this, new GetBAP_GROUPSRootCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_GROUPSRootCompletedHandler(this, new GetBAP_GROUPSRootCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -483,9 +483,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSRootAddLocationIDOperationCompleted(object arg) {
-            if ((this.az != null)) {
+            if ((this.GetBAP_GROUPSRootAddLocationIDCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.az(this, new GetBAP_GROUPSRootAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_GROUPSRootAddLocationIDCompletedHandler(this, new GetBAP_GROUPSRootAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -516,9 +516,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GroupsChildTableOperationCompleted(object arg) {
-            if ((this.ba != null)) {
+            if ((this.GetBAP_GroupsChildTableCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ba(this, new GetBAP_GroupsChildTableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_GroupsChildTableCompletedHandler(this, new GetBAP_GroupsChildTableCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -551,9 +551,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GroupsChildTableAddLocationIDOperationCompleted(object arg) {
-            if ((this.bb != null)) {
+            if ((this.GetBAP_GroupsChildTableAddLocationIDCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bb(this, new GetBAP_GroupsChildTableAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_GroupsChildTableAddLocationIDCompletedHandler(this, new GetBAP_GroupsChildTableAddLocationIDCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -582,9 +582,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
         
         private void OnGetBAP_GROUPSOperationCompleted(object arg) {
-            if ((this.bc != null)) {
+            if ((this.GetBAP_GROUPSCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bc(this, new GetBAP_GROUPSCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_GROUPSCompletedHandler(this, new GetBAP_GROUPSCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         

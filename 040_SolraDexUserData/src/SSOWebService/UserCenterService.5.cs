@@ -6,30 +6,30 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SolraDex.SystemManage.Data")]
 namespace SolraDex.User.Data.SSOWebService {
     public partial class UserCenterService {
-        private GetPageBAP_USERAddLocationIDCompletedEventHandler aw;
-        private GetPageBAP_USERCompletedEventHandler ax;
-        private GetBAP_GROUPSRootCompletedEventHandler ay;
-        private GetBAP_GROUPSRootAddLocationIDCompletedEventHandler az;
-        private GetBAP_GroupsChildTableCompletedEventHandler ba;
-        private GetBAP_GroupsChildTableAddLocationIDCompletedEventHandler bb;
-        private GetBAP_GROUPSCompletedEventHandler bc;
-        private GetBAP_USERCompletedEventHandler bd;
-        private GetBAP_USER_ROLECompletedEventHandler be;
-        private delete_NodesCompletedEventHandler bf;
-        private Save_NodesCompletedEventHandler bg;
-        private SaveZ_NodesCompletedEventHandler bh;
-        private GetParOrChildNodesCompletedEventHandler bi;
-        private GetAdminCompletedEventHandler bj;
-        private SynSSOInfoCompletedEventHandler bk;
-        private SynSSOInfoAddLocationIDCompletedEventHandler bl;
-        private getAllUsersByNodeIdCompletedEventHandler bm;
-        private associateUserCompletedEventHandler bn;
-        private GetUserSCompletedEventHandler bo;
-        private GetSSOAllNodeNameCompletedEventHandler bp;
-        private GetSSOAllNodeIDCompletedEventHandler bq;
-        private UpdateIsRegCompletedEventHandler br;
-        private InsertLocalNodeCompletedEventHandler bs;
-        private GetSSONodeCompletedEventHandler bt;
+        private GetPageBAP_USERAddLocationIDCompletedEventHandler GetPageBAP_USERAddLocationIDCompletedHandler;
+        private GetPageBAP_USERCompletedEventHandler GetPageBAP_USERCompletedHandler;
+        private GetBAP_GROUPSRootCompletedEventHandler GetBAP_GROUPSRootCompletedHandler;
+        private GetBAP_GROUPSRootAddLocationIDCompletedEventHandler GetBAP_GROUPSRootAddLocationIDCompletedHandler;
+        private GetBAP_GroupsChildTableCompletedEventHandler GetBAP_GroupsChildTableCompletedHandler;
+        private GetBAP_GroupsChildTableAddLocationIDCompletedEventHandler GetBAP_GroupsChildTableAddLocationIDCompletedHandler;
+        private GetBAP_GROUPSCompletedEventHandler GetBAP_GROUPSCompletedHandler;
+        private GetBAP_USERCompletedEventHandler GetBAP_USERCompletedHandler;
+        private GetBAP_USER_ROLECompletedEventHandler GetBAP_USER_ROLECompletedHandler;
+        private delete_NodesCompletedEventHandler delete_NodesCompletedHandler;
+        private Save_NodesCompletedEventHandler Save_NodesCompletedHandler;
+        private SaveZ_NodesCompletedEventHandler SaveZ_NodesCompletedHandler;
+        private GetParOrChildNodesCompletedEventHandler GetParOrChildNodesCompletedHandler;
+        private GetAdminCompletedEventHandler GetAdminCompletedHandler;
+        private SynSSOInfoCompletedEventHandler SynSSOInfoCompletedHandler;
+        private SynSSOInfoAddLocationIDCompletedEventHandler SynSSOInfoAddLocationIDCompletedHandler;
+        private getAllUsersByNodeIdCompletedEventHandler getAllUsersByNodeIdCompletedHandler;
+        private associateUserCompletedEventHandler associateUserCompletedHandler;
+        private GetUserSCompletedEventHandler GetUserSCompletedHandler;
+        private GetSSOAllNodeNameCompletedEventHandler GetSSOAllNodeNameCompletedHandler;
+        private GetSSOAllNodeIDCompletedEventHandler GetSSOAllNodeIDCompletedHandler;
+        private UpdateIsRegCompletedEventHandler UpdateIsRegCompletedHandler;
+        private InsertLocalNodeCompletedEventHandler InsertLocalNodeCompletedHandler;
+        private GetSSONodeCompletedEventHandler GetSSONodeCompletedHandler;
 
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://192.168.1.159:106/SSOService.asmx/AddGroups", RequestNamespace="http://192.168.1.159:106/SSOService.asmx", ResponseNamespace="http://192.168.1.159:106/SSOService.asmx", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string AddGroups(string groupname, string groupdescript, string nodeid, string parentid, string userid) {
@@ -287,9 +287,9 @@ namespace SolraDex.User.Data.SSOWebService {
         }
 
         private void OnGetBAP_USEROperationCompleted(object arg) {
-            if ((this.bd != null)) {
+            if ((this.GetBAP_USERCompletedHandler != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.bd(this, new GetBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetBAP_USERCompletedHandler(this, new GetBAP_USERCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }
