@@ -81,9 +81,7 @@ namespace SolraDex.Stat.Web.MeldaLin.CompareCell
                                                 int lastRow = lastRelRow + rowOffset;
                                                 int col = relCol + colOffset;
                                                 int lastCol = lastRelCol + colOffset;
-                                                int num40 = relrid;
-                                                int num41 = lastRelrid;
-                                                SolraDex.Stat.Data.RptCompareCell.Common.Set(strTid, row, col, num40, strLastTid, lastRow, lastCol, num41);
+                                                SolraDex.Stat.Data.RptCompareCell.Common.Set(strTid, row, col, relrid, strLastTid, lastRow, lastCol, lastRelrid);
                                                 cellCount++;
                                             }
                                         }
