@@ -63,30 +63,30 @@ namespace SolraDex.Stat.Web.DingZhi
             DataTable MergeDispt = new DataTable();
             string nowTid = "";
             string Tid = "";
-            int num = 0;
-            while (num < str.Length) { 
-                if (str.Substring(num,1) == "[" & targetTable)
+            int pos = 0;
+            while (pos < str.Length) { 
+                if (str.Substring(pos,1) == "[" & targetTable)
                 {
                     count = 1;
-                    for(int i=1;i<str.Length-num;i++){
-                        if(str.Substring(num+i,1).Trim()!=""){
+                    for(int i=1;i<str.Length-pos;i++){
+                        if(str.Substring(pos+i,1).Trim()!=""){
                             break;
                         }
                         count++;
                     }
-                    Tid = str.Substring(num + count,36);
+                    Tid = str.Substring(pos + count,36);
                     desc = getTemDesc(Tid, OGid);
                     Result = Result + "[" + desc;
-                    num = num + count + 35;
+                    pos = pos + count + 35;
                 }
                 else
                 {
-                    if (str.Substring(num,1) == "," & targetTable & oldWord)
+                    if (str.Substring(pos,1) == "," & targetTable & oldWord)
                     {
                         addStr = "行";
                         oldWord = false;
                     }
-                    else if (str.Substring(num,1) == "," & targetTable & !oldWord)
+                    else if (str.Substring(pos,1) == "," & targetTable & !oldWord)
                     {
                         addStr = "列";
                         oldWord = true;
@@ -100,13 +100,13 @@ namespace SolraDex.Stat.Web.DingZhi
                         MergeDispt = GetInfoByTid("stat_cellmerge", nowTid);
                     }
 
-                    if (str.Substring(num,1) == ";")
+                    if (str.Substring(pos,1) == ";")
                     {
-                        if (str.Substring(num + 1,1) == "H")
+                        if (str.Substring(pos + 1,1) == "H")
                         {
                             newAddStr = "行";
                         }
-                        else if (str.Substring(num + 1,1) == "L")
+                        else if (str.Substring(pos + 1,1) == "L")
                         {
                             newAddStr = "列";
                         }
@@ -114,105 +114,105 @@ namespace SolraDex.Stat.Web.DingZhi
                         targetTable = false;
                     }
 
-                    if ((!isNaN(str.Substring(num,1)) || str.Substring(num,1) == "H" || str.Substring(num,1) == "L") & newWord)
+                    if ((!isNaN(str.Substring(pos,1)) || str.Substring(pos,1) == "H" || str.Substring(pos,1) == "L") & newWord)
                     {
-                        int num2 = 0;
+                        int rowColNum = 0;
                         string toDo = "";
                         if (addStr == "列")
                         {
                             string numStr = "";
-                            while (!isNaN(str.Substring(num,1)))
+                            while (!isNaN(str.Substring(pos,1)))
                             {
-                                numStr += str.Substring(num,1);
-                                num++;
-                                if(num ==str.Length){
+                                numStr += str.Substring(pos,1);
+                                pos++;
+                                if(pos ==str.Length){
                                     break;
                                 }
                             }
                             if (numStr != "")
                             {
-                                num--;
-                                num2 = Convert.ToInt32(numStr);
-                                num2 = num2 == 0 ? 1 : num2;
-                                num2 = getDisplayNum(1, num2, 1, AreaDfndt, Displaydt, MergeDispt, "C");
-                                toDo = num2.ToString();
+                                pos--;
+                                rowColNum = Convert.ToInt32(numStr);
+                                rowColNum = rowColNum == 0 ? 1 : rowColNum;
+                                rowColNum = getDisplayNum(1, rowColNum, 1, AreaDfndt, Displaydt, MergeDispt, "C");
+                                toDo = rowColNum.ToString();
                             }
                             else
                             {
-                                toDo = str.Substring(num,1);
+                                toDo = str.Substring(pos,1);
                             }
                         }
                         if (addStr == "行")
                         {
                             string numStr = "";
-                            while (!isNaN(str.Substring(num,1)))
+                            while (!isNaN(str.Substring(pos,1)))
                             {
-                                numStr += str.Substring(num,1);
-                                num++;
-                                if(num ==str.Length){
+                                numStr += str.Substring(pos,1);
+                                pos++;
+                                if(pos ==str.Length){
                                     break;
                                 }
                             }
                             if (numStr != "")
                             {
-                                num--;
-                                num2 = Convert.ToInt32(numStr);
-                                num2 = num2 == 0 ? 1 : num2;
-                                num2 = getDisplayNum(1, 1, num2, AreaDfndt, Displaydt, MergeDispt, "R");
-                                toDo = num2.ToString();
+                                pos--;
+                                rowColNum = Convert.ToInt32(numStr);
+                                rowColNum = rowColNum == 0 ? 1 : rowColNum;
+                                rowColNum = getDisplayNum(1, 1, rowColNum, AreaDfndt, Displaydt, MergeDispt, "R");
+                                toDo = rowColNum.ToString();
                             }
                             else
                             {
-                                toDo = str.Substring(num,1);
+                                toDo = str.Substring(pos,1);
                             }
                         }
                         if (newAddStr == "列")
                         {
                             string numStr = "";
-                            while (!isNaN(str.Substring(num,1)))
+                            while (!isNaN(str.Substring(pos,1)))
                             {
-                                numStr += str.Substring(num,1);
-                                num++;
-                                if(num ==str.Length){
+                                numStr += str.Substring(pos,1);
+                                pos++;
+                                if(pos ==str.Length){
                                     break;
                                 }
                             }
                             if (numStr != "")
                             {
-                                num--;
-                                num2 = Convert.ToInt32(numStr);
-                                num2 = num2 == 0 ? 1 : num2;
-                                num2 = getDisplayNum(1, num2, 1, AreaDfndt, Displaydt, MergeDispt, "C");
-                                toDo = num2.ToString();
+                                pos--;
+                                rowColNum = Convert.ToInt32(numStr);
+                                rowColNum = rowColNum == 0 ? 1 : rowColNum;
+                                rowColNum = getDisplayNum(1, rowColNum, 1, AreaDfndt, Displaydt, MergeDispt, "C");
+                                toDo = rowColNum.ToString();
                             }
                             else
                             {
-                                toDo = str.Substring(num,1);
+                                toDo = str.Substring(pos,1);
                             }
                         }
 
                         if (newAddStr == "行")
                         {
                             string numStr = "";
-                            while (!isNaN(str.Substring(num,1)))
+                            while (!isNaN(str.Substring(pos,1)))
                             {
-                                numStr += str.Substring(num,1);
-                                num++;
-                                if(num ==str.Length){
+                                numStr += str.Substring(pos,1);
+                                pos++;
+                                if(pos ==str.Length){
                                     break;
                                 }
                             }
                             if (numStr != "")
                             {
-                                num--;
-                                num2 = Convert.ToInt32(numStr);
-                                num2 = num2 == 0 ? 1 : num2;
-                                num2 = getDisplayNum(1, 1, num2, AreaDfndt, Displaydt, MergeDispt, "R");
-                                toDo = num2.ToString();
+                                pos--;
+                                rowColNum = Convert.ToInt32(numStr);
+                                rowColNum = rowColNum == 0 ? 1 : rowColNum;
+                                rowColNum = getDisplayNum(1, 1, rowColNum, AreaDfndt, Displaydt, MergeDispt, "R");
+                                toDo = rowColNum.ToString();
                             }
                             else
                             {
-                                toDo = str.Substring(num,1);
+                                toDo = str.Substring(pos,1);
                             }
                         }
 
@@ -221,11 +221,11 @@ namespace SolraDex.Stat.Web.DingZhi
                     }
                     else
                     {
-                        Result += str.Substring(num,1);
+                        Result += str.Substring(pos,1);
                         newWord = true;
                     }
                 }
-                num++;
+                pos++;
             }
             Result=Result.Replace(";", ",");
             return Result;
@@ -413,11 +413,11 @@ namespace SolraDex.Stat.Web.DingZhi
                             sqlCondition = "relrid='" + relrid + "' AND RelRow='" + RelRow + "' AND RelCol='" + RelCol + "'";
                             if (dtAreaDfnDisplay.Select(sqlCondition).Length > 0)
                             {
-                                DataRow dr2 = dtAreaDfnDisplay.Select(sqlCondition)[0];
-                                itemvalue = dr2["displayColNum"].ToString();
+                                DataRow displayRow = dtAreaDfnDisplay.Select(sqlCondition)[0];
+                                itemvalue = displayRow["displayColNum"].ToString();
                                 int displayColNum = int.Parse(itemvalue);
 
-                                itemvalue = dr2["displayRowNum"].ToString();
+                                itemvalue = displayRow["displayRowNum"].ToString();
                                 int displayRowNum = int.Parse(itemvalue);
                                 if (type == "C")
                                 {
