@@ -44,13 +44,13 @@ namespace SolraDex.Stat.Web.MeldaLin
                 else
                 {
                     List<string> inserts = new List<string>();
-                    string[] array = CGTIDs.Split(new char[] { cFenHao }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string item in array)
+                    string[] entries = CGTIDs.Split(new char[] { cFenHao }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (string item in entries)
                     {
-                        string[] array1 = item.Split(cDouHao);
-                        string Cid = array1[0];
-                        string Gid = array1[1];
-                        string Tid = array1[2];
+                        string[] parts = item.Split(cDouHao);
+                        string Cid = parts[0];
+                        string Gid = parts[1];
+                        string Tid = parts[2];
 
                         sql = @"select cmpodr from stat_rptTemplates where tid='{0}'";
                         sql = string.Format(sql, Tid.Replace("'", "''"));
@@ -101,9 +101,9 @@ namespace SolraDex.Stat.Web.MeldaLin
         {
             string result = string.Empty;
             string tids = string.Empty;
-            string val = " Select Tid from Stat_RptUnitRptRelate where Uid='{0}'";
-            val = string.Format(val, uid.Replace("'", "''"));
-            DataTable dtCheck = DataSource.ExecuteQuery(val);
+            string relateSql = " Select Tid from Stat_RptUnitRptRelate where Uid='{0}'";
+            relateSql = string.Format(relateSql, uid.Replace("'", "''"));
+            DataTable dtCheck = DataSource.ExecuteQuery(relateSql);
             if (dtCheck.Rows.Count > 0)
             {
                 foreach (DataRow dr in dtCheck.Rows)
@@ -117,35 +117,35 @@ namespace SolraDex.Stat.Web.MeldaLin
             char cFenHao = ';';
             char cDouHao = ',';
 
-            string[] array = CGTIDs.Split(cFenHao);
-            string tids1 = string.Empty;
+            string[] entries = CGTIDs.Split(cFenHao);
+            string newTids = string.Empty;
             string cid = string.Empty;
 
             
-            foreach (string item in array)
+            foreach (string item in entries)
             {
-                string[] array1 = item.Split(cDouHao);
-                string Cid = array1[0];
-                string Gid = array1[1];
-                string Tid = array1[2];
+                string[] parts = item.Split(cDouHao);
+                string Cid = parts[0];
+                string Gid = parts[1];
+                string Tid = parts[2];
                 cid = Cid;
-                tids1 += "'" + Tid.Replace("'", "''") + "',";
+                newTids += "'" + Tid.Replace("'", "''") + "',";
             }
-            tids1 = tids1.Substring(0, tids1.Length - 1); 
-            string value1 = "Select distinct Tid from [stat_RptData{0}] where Tid in ({1}) and Tid not in ({2})  and Uid = '{3}'";
-            value1 = string.Format(value1, cid.Replace("]", "]]"), tids, tids1, uid.Replace("'", "''"));
+            newTids = newTids.Substring(0, newTids.Length - 1); 
+            string dataSql = "Select distinct Tid from [stat_RptData{0}] where Tid in ({1}) and Tid not in ({2})  and Uid = '{3}'";
+            dataSql = string.Format(dataSql, cid.Replace("]", "]]"), tids, newTids, uid.Replace("'", "''"));
 
             
-            DataTable dtCompare = DataSource.ExecuteQuery(value1);
+            DataTable dtCompare = DataSource.ExecuteQuery(dataSql);
             if (dtCompare.Rows.Count > 0)
             {
-                foreach (DataRow dr1 in dtCompare.Rows)
+                foreach (DataRow drCompare in dtCompare.Rows)
                 {
-                    string tid = dr1["Tid"] + "";
-                    string value2 = "Select Name from Stat_RptTemplates where Tid = '{0}'";
-                    value2 = string.Format(value2, tid);
+                    string tid = drCompare["Tid"] + "";
+                    string nameSql = "Select Name from Stat_RptTemplates where Tid = '{0}'";
+                    nameSql = string.Format(nameSql, tid);
 
-                    string name = DataSource.ExecuteScalar(value2).ToString();                    
+                    string name = DataSource.ExecuteScalar(nameSql).ToString();                    
                     result += "(" + name + ")表中有数据^";
                 }
                 result = result + "请刷新界面后重新保存!";
