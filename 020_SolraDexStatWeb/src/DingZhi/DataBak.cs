@@ -229,15 +229,15 @@ namespace SolraDex.Stat.Web.DingZhi
             EnsureUnderBase(ten_filepath, destPath);
             FileUtil.CreateDirectory(destPath);
             
-            IEnumerator enumerator = sqlHash.Keys.GetEnumerator();
-            IEnumerator enumerator1 = sqlHash.Values.GetEnumerator();
+            IEnumerator keyEnumerator = sqlHash.Keys.GetEnumerator();
+            IEnumerator valueEnumerator = sqlHash.Values.GetEnumerator();
             //执行数据库备份  
-            while (enumerator.MoveNext())
+            while (keyEnumerator.MoveNext())
             {
-                enumerator1.MoveNext();
+                valueEnumerator.MoveNext();
                 try
                 {
-                    DB2XML(enumerator1.Current.ToString(), destPath + enumerator.Current.ToString() + ".xml");
+                    DB2XML(valueEnumerator.Current.ToString(), destPath + keyEnumerator.Current.ToString() + ".xml");
                 }
                 catch (Exception exp)
                 {
@@ -256,9 +256,9 @@ namespace SolraDex.Stat.Web.DingZhi
                 templateZIPIISPath = "\\" + (templateZIPIISPath.Trim('\\', ' ')) + "\\" + XMLName + ".zip";
 
             }
-            catch (Exception exp1)
+            catch (Exception exp)
             {
-                throw exp1;
+                throw exp;
             }
             return destFileName;
         }
@@ -272,16 +272,16 @@ namespace SolraDex.Stat.Web.DingZhi
                         + XMLName + "年数据备份\\";          
             EnsureUnderBase(ten_filepath, destPath);
             FileUtil.CreateDirectory(destPath);
-            IEnumerator enumerator = sqlHash.Keys.GetEnumerator();
-            IEnumerator enumerator1 = sqlHash.Values.GetEnumerator();
+            IEnumerator keyEnumerator = sqlHash.Keys.GetEnumerator();
+            IEnumerator valueEnumerator = sqlHash.Values.GetEnumerator();
 
             //执行数据库备份  
-            while (enumerator.MoveNext())
+            while (keyEnumerator.MoveNext())
             {
-                enumerator1.MoveNext();
+                valueEnumerator.MoveNext();
                 try
                 {
-                    DB2XML(enumerator1.Current.ToString(), destPath + enumerator.Current.ToString() + ".xml", ds);
+                    DB2XML(valueEnumerator.Current.ToString(), destPath + keyEnumerator.Current.ToString() + ".xml", ds);
                 }
                 catch (Exception exp)
                 {
@@ -298,9 +298,9 @@ namespace SolraDex.Stat.Web.DingZhi
                 templateZIPIISPath = "\\" + (templateZIPIISPath.Trim('\\', ' ')) + "\\" + XMLName + "年数据备份.zip";
 
             }
-            catch (Exception exp1)
+            catch (Exception exp)
             {
-                throw exp1;
+                throw exp;
             }
             return templateZIPIISPath;
         }
