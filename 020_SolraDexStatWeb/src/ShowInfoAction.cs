@@ -85,9 +85,9 @@ namespace SolraDex.Stat.Web
                     }
                     finally
                     {
-                        ((AbstractContext)form.Ctx).Put("Uid", Uid);
-                        ((AbstractContext)form.Ctx).Put("Cid", Cid);
-                        ((AbstractContext)form.Ctx).Put("Uname", SysUtil.GetUidName(Uid));
+                        form.Ctx.Put("Uid", Uid);
+                        form.Ctx.Put("Cid", Cid);
+                        form.Ctx.Put("Uname", SysUtil.GetUidName(Uid));
                     }
                 }
             }
@@ -127,7 +127,7 @@ namespace SolraDex.Stat.Web
                     else
                     {
                         string message = "请选择上级" + osCName + "报送数据";
-                        ((AbstractContext)form.Ctx).Put("retmessage", message);
+                        form.Ctx.Put("retmessage", message);
                         return mapping.FindForward("success");
                     }
                 }
@@ -187,30 +187,30 @@ namespace SolraDex.Stat.Web
                     int countvalue = getMessDt.Rows.Count + getCheckPointDt.Rows.Count;
                     if (getMessDt.Rows.Count > 0 || getCheckPointDt.Rows.Count > 0    )
                     {
-                        ((AbstractContext)form.Ctx).Put("notPass", "部分子表没有通过校核");
+                        form.Ctx.Put("notPass", "部分子表没有通过校核");
                     }
 
-                    ((AbstractContext)form.Ctx).Put("countvalue", countvalue);
-                    ((AbstractContext)form.Ctx).Put("getMessDt", getMessDt);
-                    ((AbstractContext)form.Ctx).Put("getCheckPointDt", getCheckPointDt);
+                    form.Ctx.Put("countvalue", countvalue);
+                    form.Ctx.Put("getMessDt", getMessDt);
+                    form.Ctx.Put("getCheckPointDt", getCheckPointDt);
                 }
                 #endregion end 执行校核
 
 
-                ((AbstractContext)form.Ctx).Put("type", selectSendType);
-                ((AbstractContext)form.Ctx).Put("unittype", unitType);
+                form.Ctx.Put("type", selectSendType);
+                form.Ctx.Put("unittype", unitType);
                 if (IsZENVEREX != "1")
                 {
-                    ((AbstractContext)form.Ctx).Put("unitName", unitName);
+                    form.Ctx.Put("unitName", unitName);
                 }
                 else
                 {
-                    ((AbstractContext)form.Ctx).Put("unitName", SysUtil.GetUidName(Uid));
-                    ((AbstractContext)form.Ctx).Put("isCollectUnit", isCollectUnit1);
+                    form.Ctx.Put("unitName", SysUtil.GetUidName(Uid));
+                    form.Ctx.Put("isCollectUnit", isCollectUnit1);
                     result = "2ZENVEREX";
                 }
-                ((AbstractContext)form.Ctx).Put("Uid", Uid);
-                ((AbstractContext)form.Ctx).Put("Cid", Cid);
+                form.Ctx.Put("Uid", Uid);
+                form.Ctx.Put("Cid", Cid);
             }
 
             #endregion end 展示页面

@@ -71,12 +71,12 @@ namespace SolraDex.Stat.Web
                 if (type == "S")
                 {
                     retm = su.Submit(Uid, Cid, isBeiJin, nodeId, systemID, tableName, msource);
-                    ((AbstractContext)form.Ctx).Put("retmessage", retm);//初次提交成功并进行一次自动校核
+                    form.Ctx.Put("retmessage", retm);//初次提交成功并进行一次自动校核
                 }
                 else if (type == "D")
                 {
                     string filePath = su.Download(Uid, Cid, isBeiJin, nodeId, systemID, tableName, msource,uploadType);
-                    ((AbstractContext)form.Ctx).Put("filePath", filePath);
+                    form.Ctx.Put("filePath", filePath);
                 }
                 else//转发到直联单位
                 {
@@ -114,7 +114,7 @@ namespace SolraDex.Stat.Web
                         }
                         retm = smsg;
                     }
-                    ((AbstractContext)form.Ctx).Put("retmessage", retm);
+                    form.Ctx.Put("retmessage", retm);
                 }  
             }
             catch (Exception ex)
@@ -125,7 +125,7 @@ namespace SolraDex.Stat.Web
                     retm = ex.Message;
                 }
           
-                ((AbstractContext)form.Ctx).Put("retmessage", retm);
+                form.Ctx.Put("retmessage", retm);
             }
             return mapping.FindForward(type);
         }

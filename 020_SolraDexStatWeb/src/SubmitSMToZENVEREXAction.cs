@@ -89,7 +89,7 @@ where A.uid='{0}'";
             }
             string _filename = RptName;
             string sql = @"select description from stat_rptNodePeriods where pid in (select pid from stat_rptUnits_Periods_R where uid='" + Quote(Uid) + "')";
-            string description = ((object)ds.ExecuteScalar(sql)) + "说明";
+            string description = ds.ExecuteScalar(sql) + "说明";
 
             string timeNow = System.DateTime.Now.ToString().Replace(':', '-').Replace('/', '-').Replace('\\', '-') + "_";
             timeNow = timeNow + description + "_";
@@ -122,7 +122,7 @@ where r.cid='{0}'";
             sql_tem = string.Format(sql_tem, Quote(Cid));
             DataTable SMDt = DataSource.ExecuteQuery(sql_tem);
             sql = @"SELECT name  FROM dbo.Stat_RptCatalog WHERE cid='" + Quote(Cid) + "'";
-            string Cname = ((object)ds.ExecuteScalar(sql)) + "";
+            string Cname = ds.ExecuteScalar(sql) + "";
             string isHalf = "0";
             string year = "0000";
             if ((!string.IsNullOrEmpty(Cname)) && (Cname.Length >= 4))

@@ -84,7 +84,7 @@ namespace SolraDex.Stat.Web
             {
                 ret = string.Empty + ex.Data["MyErr"] + ex.Message;
             }
-            ((AbstractContext)form.Ctx).Put("result", ret);
+            form.Ctx.Put("result", ret);
             return mapping.FindForward("success");
         }
 

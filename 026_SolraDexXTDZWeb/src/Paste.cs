@@ -21,11 +21,11 @@ namespace SolraDex.XTDZ.Web
         /// </summary>
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            ((AbstractContext)form.Ctx).Put("newLine", Environment.NewLine);
-            ((AbstractContext)form.Ctx).Put("hash", new Hashtable());
-            ((AbstractContext)form.Ctx).Put("guid", System.Guid.NewGuid());
+            form.Ctx.Put("newLine", Environment.NewLine);
+            form.Ctx.Put("hash", new Hashtable());
+            form.Ctx.Put("guid", System.Guid.NewGuid());
 
-            ((AbstractContext)form.Ctx).Put("this", this);
+            form.Ctx.Put("this", this);
 
 
             return mapping.FindForward("success");

@@ -928,7 +928,7 @@ namespace SolraDex.GBXXGL.Web
                             "  inner join BAP_USER_ROLE e on d.roleid = e.role_id and e.User_ID='{1}'";
             sql = string.Format(sql, EscapeSql(sysid), EscapeSql(user_id));
            // count() always returns one row, so the scalar is never null here.
-           string col=((object)DataSource.ExecuteScalar(sql)).ToString();
+           string col=DataSource.ExecuteScalar(sql).ToString();
             string str="";
             if (col=="0") 
             {

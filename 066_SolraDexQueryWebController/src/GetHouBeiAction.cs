@@ -206,8 +206,8 @@ namespace SolraDex.Query.Web.Controller
                         }
                     }
                 }
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("colHt", colHt);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtColumns", dtColumns);
+                form.Ctx.Put("colHt", colHt);
+                form.Ctx.Put("dtColumns", dtColumns);
             }
 
             if (strDataListStyle == "photo" || strDataListStyle == "report")
@@ -219,26 +219,26 @@ namespace SolraDex.Query.Web.Controller
                 DataTable linkDT = DataSource.ExecuteQuery(linkSql);
                 if (linkDT.Rows.Count > 0)
                 {
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("link_url", linkDT.Rows[0][0] + "");
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("link_style", linkDT.Rows[0][1] + "");
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("link_event", linkDT.Rows[0][2] + "");
+                    form.Ctx.Put("link_url", linkDT.Rows[0][0] + "");
+                    form.Ctx.Put("link_style", linkDT.Rows[0][1] + "");
+                    form.Ctx.Put("link_event", linkDT.Rows[0][2] + "");
                 }
             }
 
             //照片显示的路径
             string zhaopianpath = SolraDex.ezWeb.Constant.s_ConstantHashtable["ZHAOPIAN_PATH"].ToString();
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("zhaopianpath", zhaopianpath);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("keycount", tempObject.KeyCount.ToString());
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("tempType", strTempType);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtColumns", dtColumns);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("tempsql", strTempSql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("pageChangeUrl", strPageChange);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("data", RetObjTable);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("strsql", sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("curpage", curpage);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("rowcount", dtData.Rows.Count.ToString());
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("AllCount", dtData.Rows.Count.ToString());
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("pagecount", strpagecount);
+            form.Ctx.Put("zhaopianpath", zhaopianpath);
+            form.Ctx.Put("keycount", tempObject.KeyCount.ToString());
+            form.Ctx.Put("tempType", strTempType);
+            form.Ctx.Put("dtColumns", dtColumns);
+            form.Ctx.Put("tempsql", strTempSql);
+            form.Ctx.Put("pageChangeUrl", strPageChange);
+            form.Ctx.Put("data", RetObjTable);
+            form.Ctx.Put("strsql", sql);
+            form.Ctx.Put("curpage", curpage);
+            form.Ctx.Put("rowcount", dtData.Rows.Count.ToString());
+            form.Ctx.Put("AllCount", dtData.Rows.Count.ToString());
+            form.Ctx.Put("pagecount", strpagecount);
 
             // prepage is set only when the current page is past page 1.
             if (int.Parse(curpage) - 1 > 0)
@@ -251,13 +251,13 @@ namespace SolraDex.Query.Web.Controller
             {
                 strNextPage = "yes";
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("prepage", strPrePage);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("nextpage", strNextPage);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("para", strPara);
+            form.Ctx.Put("prepage", strPrePage);
+            form.Ctx.Put("nextpage", strNextPage);
+            form.Ctx.Put("para", strPara);
             // This is the zero-based offset of the first row on the page, e.g. page 3 of size 20
             // gives 40.
             index = int.Parse(strPageSize) * (int.Parse(curpage) - 1);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("index", index);
+            form.Ctx.Put("index", index);
 
             if (strIsShowAll == "1")
             {
@@ -266,31 +266,31 @@ namespace SolraDex.Query.Web.Controller
                 // shows it.
                 strPageSize = "all";
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("pagesize", strPageSize);
+            form.Ctx.Put("pagesize", strPageSize);
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dataliststyle", strDataListStyle);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("isshowall", strIsShowAll);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("resultxml", strResultXml);
+            form.Ctx.Put("dataliststyle", strDataListStyle);
+            form.Ctx.Put("isshowall", strIsShowAll);
+            form.Ctx.Put("resultxml", strResultXml);
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("showclass", strShowClass);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("forward", strForward);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("displaytempid", strDisplayTempID);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("tempid", strTempID);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("sqlType", strSqlType);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("isWinOpen", strIsWinOpen);
+            form.Ctx.Put("showclass", strShowClass);
+            form.Ctx.Put("forward", strForward);
+            form.Ctx.Put("displaytempid", strDisplayTempID);
+            form.Ctx.Put("tempid", strTempID);
+            form.Ctx.Put("sqlType", strSqlType);
+            form.Ctx.Put("isWinOpen", strIsWinOpen);
 
             string strSql_From = QueryWebCommon.GetContextValue( form, request, "csqlfrom");
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("strsqlfrom", strSql_From);
+            form.Ctx.Put("strsqlfrom", strSql_From);
 
             string multiselect = QueryWebCommon.GetContextValue(form, request, "multiselect");
             multiselect = multiselect == "" ? "1" : multiselect;
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("multiselect", multiselect);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("displaytempid", strDisplayTempID);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("tempid", strTempID);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("sqlType", strSqlType);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("sysName", sysName);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("showclass", strShowClass);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("toolBarStyle", toolBarStyle);
+            form.Ctx.Put("multiselect", multiselect);
+            form.Ctx.Put("displaytempid", strDisplayTempID);
+            form.Ctx.Put("tempid", strTempID);
+            form.Ctx.Put("sqlType", strSqlType);
+            form.Ctx.Put("sysName", sysName);
+            form.Ctx.Put("showclass", strShowClass);
+            form.Ctx.Put("toolBarStyle", toolBarStyle);
 
             
             return mapping.FindForward("success");

@@ -29,9 +29,9 @@ namespace SolraDex.Query.Web.Controller
                     return request[KeyWord] + "";
                 }
                 else
-                    if ((((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "") != "")
+                    if ((form.Ctx.Get(KeyWord) + "") != "")
                     {
-                        return ((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "";
+                        return form.Ctx.Get(KeyWord) + "";
                     }
                     else
                     {
@@ -47,9 +47,9 @@ namespace SolraDex.Query.Web.Controller
         public static string GetContextValue(SolraDex.ezWeb.Action.ActionForm form, System.Web.HttpRequest request, string KeyWord)
         {
 
-            if ((((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "") != "")
+            if ((form.Ctx.Get(KeyWord) + "") != "")
             {
-                return ((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "";
+                return form.Ctx.Get(KeyWord) + "";
             }
             else
                 if ((request.QueryString[KeyWord] + "") != "")
@@ -82,9 +82,9 @@ namespace SolraDex.Query.Web.Controller
             {
                 StrContextValue = request[KeyWord] + "";
             }
-            else if ((((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "") != "")
+            else if ((form.Ctx.Get(KeyWord) + "") != "")
             {
-                StrContextValue = ((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "";
+                StrContextValue = form.Ctx.Get(KeyWord) + "";
             }
             else
             {
@@ -100,9 +100,9 @@ namespace SolraDex.Query.Web.Controller
         public static string GetContextValue_GUID(SolraDex.ezWeb.Action.ActionForm form, System.Web.HttpRequest request, string KeyWord)
         {
             string StrContextValue = "";
-            if ((((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "") != "")
+            if ((form.Ctx.Get(KeyWord) + "") != "")
             {
-                StrContextValue = ((NVelocity.Context.AbstractContext)(form.Ctx)).Get(KeyWord) + "";
+                StrContextValue = form.Ctx.Get(KeyWord) + "";
             }
             else if ((request.QueryString[KeyWord] + "") != "")
             {

@@ -59,13 +59,13 @@ namespace SolraDex.Query.Web.Controller
                         }
                     }
                 }
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("roleright", roleright);
+                form.Ctx.Put("roleright", roleright);
 
                 string bxvariablesql = "select Reviewid from s_review where personcheck=1";
                 // Only the first review with personcheck=1 is used; with none the value is an
                 // empty string.
                 string bxvariable=DataSource.ExecuteScalar(bxvariablesql)+"";
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("pccheck", bxvariable);
+                form.Ctx.Put("pccheck", bxvariable);
                 // This one point ID switches the view to the "reportsuccess" forward.
                 if (strpointid == "D52657EB-3773-4CAA-86C5-B2B6312CB34F")
                 {
@@ -75,19 +75,19 @@ namespace SolraDex.Query.Web.Controller
             else if (strpointIDs != string.Empty && strMenuNames != string.Empty && strpointIDs.Split('|').Length == strMenuNames.Split('|').Length)
             {
                 IList QueryPara = resourceOption.GetQueryParaInfo();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("querypara", QueryPara);
+                form.Ctx.Put("querypara", QueryPara);
             }
             else
             {
                 IList ToolMenu = resourceOption.GetDefaultMenu();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("ToolMenu", ToolMenu);
+                form.Ctx.Put("ToolMenu", ToolMenu);
 
                 IList QueryPara = resourceOption.GetQueryParaInfo();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("querypara", QueryPara);
+                form.Ctx.Put("querypara", QueryPara);
             }
 
             NodeContant nodeConstant = NodeConstantOption.GetCurrentNodeContant();
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodeconstant", nodeConstant);
+            form.Ctx.Put("nodeconstant", nodeConstant);
             return mapping.FindForward(strForward);
         }
         #endregion

@@ -44,7 +44,7 @@ namespace SolraDex.Query.Web.Controller
                 
             }
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("typenodes", AddNeedTypeNodes);
+            form.Ctx.Put("typenodes", AddNeedTypeNodes);
 
 
 

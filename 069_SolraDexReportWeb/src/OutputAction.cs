@@ -75,7 +75,7 @@ namespace SolraDex.Report.Web
 			object fileName2;
 			fileName2 = fileName + ".doc";
 
-			((AbstractContext)form.Ctx).Put("fileName",fileName2);
+			form.Ctx.Put("fileName",fileName2);
 
  			return mapping.FindForward("success");
 		}

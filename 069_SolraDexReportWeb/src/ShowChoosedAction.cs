@@ -52,8 +52,8 @@ namespace SolraDex.Report.Web
 					}
 			}
 			
-			((AbstractContext)form.Ctx).Put("TempsX",ar1);
-			((AbstractContext)form.Ctx).Put("TempsD",ar2);
+			form.Ctx.Put("TempsX",ar1);
+			form.Ctx.Put("TempsD",ar2);
 			return mapping.FindForward("success");
 		
 		}

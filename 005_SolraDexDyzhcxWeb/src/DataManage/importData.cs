@@ -30,7 +30,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 			string receiveNodeID=request["receiveNode"];
             if (XMLtoDB(request, form))
 			{
-				 ((NVelocity.Context.AbstractContext)form.Ctx).Put("success","数据包导入成功！");
+				 form.Ctx.Put("success","数据包导入成功！");
                  return mapping.FindForward("success");
 			}
 			else
@@ -78,7 +78,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 		{
 			if(request.Files.Count<1)
 			{
-				((NVelocity.Context.AbstractContext)form.Ctx).Put("fileWrong", "上传数据包失败！");
+				form.Ctx.Put("fileWrong", "上传数据包失败！");
 				return false;
 			}
 
@@ -91,7 +91,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 
 			if(!fullname.EndsWith(".zip"))
 			{
-				((NVelocity.Context.AbstractContext)form.Ctx).Put("fileWrong", "上传数据包解压失败！请检查文件是否正确！");
+				form.Ctx.Put("fileWrong", "上传数据包解压失败！请检查文件是否正确！");
 				return false;
 			}
 			request.Files[0].SaveAs(fullname);
@@ -107,7 +107,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 			Object obj=SolraDex.Dyzhcx.Data.DataSource.ExecuteScalar(sql);
 			if(obj!=null)
 			{
-				((NVelocity.Context.AbstractContext)form.Ctx).Put("fileWrong", "目前数据库中已经存在有数据包中对应的组织（人员）详细信息。该包不能导入！");
+				form.Ctx.Put("fileWrong", "目前数据库中已经存在有数据包中对应的组织（人员）详细信息。该包不能导入！");
 				return false;
 			}
 			string nodename=dbtnode.dt.Rows[0][2].ToString();
@@ -115,7 +115,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 
 			if(localNodeID==receivenodeid)
 			{
-				((NVelocity.Context.AbstractContext)form.Ctx).Put("fileWrong", "上传数据包中的节点和当前节点相同，请您请核实数据包！");
+				form.Ctx.Put("fileWrong", "上传数据包中的节点和当前节点相同，请您请核实数据包！");
 				return false;
 			}
 

@@ -48,7 +48,7 @@ namespace SolraDex.DataShare.Web.Person
             string firstPerson = request["firstid"] + "";
             if (firstPerson == "")
             {
-                firstPerson = (((AbstractContext)form.Ctx).Get("firstid") + "");
+                firstPerson = (form.Ctx.Get("firstid") + "");
                 if (firstPerson == "")
                     flag = false;
             }
@@ -56,7 +56,7 @@ namespace SolraDex.DataShare.Web.Person
             string secondPerson = request["secondid"] + "";
             if (secondPerson == "")
             {
-                secondPerson = (((AbstractContext)form.Ctx).Get("secondid") + "");
+                secondPerson = (form.Ctx.Get("secondid") + "");
                 if (secondPerson == "")
                     flag = false;
             }
@@ -64,7 +64,7 @@ namespace SolraDex.DataShare.Web.Person
             string firstType = request["firsttype"] + "";
             if (firstType == "")
             {
-                firstType = (((AbstractContext)form.Ctx).Get("firsttype") + "");
+                firstType = (form.Ctx.Get("firsttype") + "");
                 if (firstType == "")
                     flag = false;
             }
@@ -72,7 +72,7 @@ namespace SolraDex.DataShare.Web.Person
             string secondType = request["secondtype"] + "";
             if (secondType == "")
             {
-                secondType = (((AbstractContext)form.Ctx).Get("secondtype") + "");
+                secondType = (form.Ctx.Get("secondtype") + "");
                 if (secondType == "")
                     flag = false;
             }
@@ -291,7 +291,7 @@ namespace SolraDex.DataShare.Web.Person
                         // Chosen by the kept record's type. "1" only flags the record for update,
                         // "2" only reports it, and "3" does both.
                         case "1"://源人员删除
-                            ((AbstractContext)form.Ctx).Put("updateOne", a00.ToString());
+                            form.Ctx.Put("updateOne", a00.ToString());
                             break;
                         case "2"://目的备案人员删除    如果是备案人员保留目的库的人员主键                           
                             if (IsObbevikSysUserCheckRule)
@@ -305,7 +305,7 @@ namespace SolraDex.DataShare.Web.Person
                             {
                                 ReportConditions.ReportPerson(a00);
                             }
-                            ((AbstractContext)form.Ctx).Put("updateOne", a00);
+                            form.Ctx.Put("updateOne", a00);
                             break;
                     }
 
@@ -313,7 +313,7 @@ namespace SolraDex.DataShare.Web.Person
                     #endregion
 
 
-                    ((AbstractContext)form.Ctx).Put("result", "1");
+                    form.Ctx.Put("result", "1");
                     // Both log entries are written only after every step above has succeeded. A
                     // failure leaves only the text log.
                     IevLog logger = LogManage.getLogger(typeof(SharePersonAction));
@@ -323,7 +323,7 @@ namespace SolraDex.DataShare.Web.Person
                 catch (Exception err)
                 {
                     logErr.WriteLoge("发生错误：" + err.Message.ToString());
-                    ((AbstractContext)form.Ctx).Put("result", "0");
+                    form.Ctx.Put("result", "0");
                 }
             }
             return mapping.FindForward("success");

@@ -38,7 +38,7 @@ namespace SolraDex.DataShare.Web.Unit
             string firstPerson = request["firstid"] + "";
             if (firstPerson == "")
             {
-                firstPerson = (((AbstractContext)form.Ctx).Get("firstid") + "");
+                firstPerson = (form.Ctx.Get("firstid") + "");
                 if (firstPerson == "")
                     flag = false;
             }
@@ -46,7 +46,7 @@ namespace SolraDex.DataShare.Web.Unit
             string secondPerson = request["secondid"] + "";
             if (secondPerson == "")
             {
-                secondPerson = (((AbstractContext)form.Ctx).Get("secondid") + "");
+                secondPerson = (form.Ctx.Get("secondid") + "");
                 if (secondPerson == "")
                     flag = false;
             }
@@ -54,7 +54,7 @@ namespace SolraDex.DataShare.Web.Unit
             string firstType = request["firsttype"] + "";
             if (firstType == "")
             {
-                firstType = (((AbstractContext)form.Ctx).Get("firsttype") + "");
+                firstType = (form.Ctx.Get("firsttype") + "");
                 if (firstType == "")
                     flag = false;
             }
@@ -62,7 +62,7 @@ namespace SolraDex.DataShare.Web.Unit
             string secondType = request["secondtype"] + "";
             if (secondType == "")
             {
-                secondType = (((AbstractContext)form.Ctx).Get("secondtype") + "");
+                secondType = (form.Ctx.Get("secondtype") + "");
                 if (secondType == "")
                     flag = false;
             }
@@ -120,7 +120,7 @@ namespace SolraDex.DataShare.Web.Unit
                     // The early return leaves a "*"-prefixed message as the result.
                     if (obj.ToString() != "0")
                     {
-                        ((AbstractContext)form.Ctx).Put("result", "*不能合并有上下级关系的两个单位!");
+                        form.Ctx.Put("result", "*不能合并有上下级关系的两个单位!");
                         return mapping.FindForward("success");
                     }
 
@@ -294,7 +294,7 @@ namespace SolraDex.DataShare.Web.Unit
                             systemType = "1011";
                             break;
                         case "2"://目的备案单位删除    如果是备案单位保留目的库的单位主键
-                            ((AbstractContext)form.Ctx).Put("updateOne", new_b00.ToString());
+                            form.Ctx.Put("updateOne", new_b00.ToString());
                             systemType = "2000";
                             break;
 
@@ -303,7 +303,7 @@ namespace SolraDex.DataShare.Web.Unit
                             {
                                 ReportConditions.ReportUnit(new_b00.ToString());
                             }
-                            ((AbstractContext)form.Ctx).Put("updateOne", new_b00.ToString());
+                            form.Ctx.Put("updateOne", new_b00.ToString());
                             systemType = "10112000";
                             break;
                     }
@@ -335,7 +335,7 @@ namespace SolraDex.DataShare.Web.Unit
                     }
 
 
-                    ((AbstractContext)form.Ctx).Put("result", "1");
+                    form.Ctx.Put("result", "1");
                     // Entries are logged only once all forwarding has finished without an
                     // exception.
                     IevLog logger = LogManage.getLogger(typeof(ShareUnitAction));
@@ -347,7 +347,7 @@ namespace SolraDex.DataShare.Web.Unit
                 catch (Exception err)
                 {
                     logErr.WriteLoge("发生错误：" + err.Message.ToString());
-                    ((AbstractContext)form.Ctx).Put("result", "0");
+                    form.Ctx.Put("result", "0");
                 }
             }
 

@@ -24,7 +24,7 @@ namespace SolraDex.DataShare.Web.Unit
             string checkid = request["checkid"] + "";
             if (checkid == "")
             {
-                checkid = (((AbstractContext)form.Ctx).Get("checkid") + "");
+                checkid = (form.Ctx.Get("checkid") + "");
             };
 
             if (checkid != "")
@@ -54,7 +54,7 @@ namespace SolraDex.DataShare.Web.Unit
             }
 
 
-            ((AbstractContext)form.Ctx).Put("result", str);
+            form.Ctx.Put("result", str);
 
             return mapping.FindForward("success");
         }

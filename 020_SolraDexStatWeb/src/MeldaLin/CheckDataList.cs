@@ -33,13 +33,13 @@ namespace SolraDex.Stat.Web.MeldaLin
 
             if (start != "0")
             {
-                ((AbstractContext)form.Ctx).Put("dtresult", System.Web.HttpContext.Current.Session["dtresult"]);
+                form.Ctx.Put("dtresult", System.Web.HttpContext.Current.Session["dtresult"]);
                 return mapping.FindForward(forward);
             }
 
             if (TemplateIDs == "")
             { 
-                ((AbstractContext)form.Ctx).Put("dtresult", System.Web.HttpContext.Current.Session["dtresult"]);
+                form.Ctx.Put("dtresult", System.Web.HttpContext.Current.Session["dtresult"]);
                 return mapping.FindForward(forward);
             }
 
@@ -82,7 +82,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                 }
             }
 
-            ((AbstractContext)form.Ctx).Put("dtresult", dtT);
+            form.Ctx.Put("dtresult", dtT);
             System.Web.HttpContext.Current.Session["dtresult"] = dtT;
 
             return mapping.FindForward(forward);

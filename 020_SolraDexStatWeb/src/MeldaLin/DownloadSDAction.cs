@@ -44,7 +44,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                         if (dr["State"] + "" != "4")
                         {
                             retpath = "false";
-                            ((AbstractContext)form.Ctx).Put("filePath", retpath);
+                            form.Ctx.Put("filePath", retpath);
                             return mapping.FindForward("success");
                         }
                     }
@@ -73,8 +73,8 @@ namespace SolraDex.Stat.Web.MeldaLin
                 int len = strFilePath.Length - 1;
                 // The last part of the server path becomes a URL under /modules/stat/doc/.
                 filepath = "/modules/stat/doc/" + strFilePath[len];
-                ((AbstractContext)form.Ctx).Put("retmessage", retpath);
-                ((AbstractContext)form.Ctx).Put("filePath", filepath);
+                form.Ctx.Put("retmessage", retpath);
+                form.Ctx.Put("filePath", filepath);
             return mapping.FindForward("success");
 
 

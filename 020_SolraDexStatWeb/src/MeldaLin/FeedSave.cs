@@ -138,7 +138,7 @@ namespace SolraDex.Stat.Web.MeldaLin
 				result = "unsuccess";
 			}
 			
-			((AbstractContext)form.Ctx).Put("result", result);
+			form.Ctx.Put("result", result);
   
 
 			return mapping.FindForward(forward);

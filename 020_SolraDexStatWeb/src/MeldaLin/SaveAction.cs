@@ -102,12 +102,12 @@ namespace SolraDex.Stat.Web.MeldaLin
                 }
                 SysUtil.log(strLogMsg);
 
-                ((AbstractContext)form.Ctx).Put("result", "success");               
+                form.Ctx.Put("result", "success");               
             }
             catch (System.Exception e)
             {
-                ((AbstractContext)form.Ctx).Put("result", "failed");
-                ((AbstractContext)form.Ctx).Put("SaveException", e.Message);
+                form.Ctx.Put("result", "failed");
+                form.Ctx.Put("SaveException", e.Message);
 
             }
             return mapping.FindForward("success");

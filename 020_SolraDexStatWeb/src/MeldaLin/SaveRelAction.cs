@@ -61,7 +61,7 @@ namespace SolraDex.Stat.Web.MeldaLin{
                 DataTable dt2 = DataSource.ExecuteQuery(sql3);
                 if (dt2.Rows.Count > 0)
                 {
-                    ((AbstractContext)form.Ctx).Put("ds", dt2);
+                    form.Ctx.Put("ds", dt2);
                 }
             }
             string parentid = request["parentid"] ?? "";
@@ -74,15 +74,15 @@ namespace SolraDex.Stat.Web.MeldaLin{
             {
                 //子节点
                 DataTable childnodes = unitdao.GetChildUnitRel(parentid);
-                ((AbstractContext)form.Ctx).Put("nodes", childnodes);
+                form.Ctx.Put("nodes", childnodes);
             }
             else
             {
                 //一级节点
                 DataTable nodes = unitdao.GetUnitRel(nodeid, systemid);
-                ((AbstractContext)form.Ctx).Put("nodes", nodes);
+                form.Ctx.Put("nodes", nodes);
             }
-            ((AbstractContext)form.Ctx).Put("dao", unitdao);
+            form.Ctx.Put("dao", unitdao);
             return mapping.FindForward("success");
         }
     }

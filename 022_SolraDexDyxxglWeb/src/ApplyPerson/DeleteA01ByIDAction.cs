@@ -28,7 +28,7 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
             string personid = request["personid"] ?? "";
             if (personid=="")
             {
-                personid = ((AbstractContext)form.Ctx).Get("personid")+"";
+                personid = form.Ctx.Get("personid")+"";
             }
             if (personid == "")
             {
@@ -39,14 +39,14 @@ namespace SolraDex.Dyxxgl.Web.ApplyPerson
             {
                 if (DataSource.ExecuteQuery("select * from a01 where a00='" + sqlPersonid + "' and bjxa0198=2").Rows.Count!=1)
                 {
-                    ((AbstractContext)form.Ctx).Put("errInfo", "不能删除共享人员");
+                    form.Ctx.Put("errInfo", "不能删除共享人员");
                     return mapping.FindForward("error");
                 }
                 //判断是否是本节点创建
                 Object otjct = DataSource.ExecuteScalar("select PK from a01_node_r where a00='" + sqlPersonid + "' and nodeid='" + HttpContext.Current.Session["node_id"].ToString() + "'");
                 if (otjct.ToString() != "True")
                 {
-                    ((AbstractContext)form.Ctx).Put("errInfo", "不是本节点创建！");
+                    form.Ctx.Put("errInfo", "不是本节点创建！");
                     return mapping.FindForward("error");
                 }
 

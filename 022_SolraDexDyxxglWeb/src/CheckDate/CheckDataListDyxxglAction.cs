@@ -297,8 +297,8 @@ namespace SolraDex.Dyxxgl.Web.CheckDate
                     CodeValue = "dyxxgl_RenYuanXinXiJiaoHe_A";
                 }
                
-                ((AbstractContext)form.Ctx).Put("dtresult", dtByA00);
-                ((AbstractContext)form.Ctx).Put("CodeValue", CodeValue);
+                form.Ctx.Put("dtresult", dtByA00);
+                form.Ctx.Put("CodeValue", CodeValue);
       
             }
             //dyxxgl_ZuZhiXinXiJiaoHe
@@ -325,9 +325,9 @@ namespace SolraDex.Dyxxgl.Web.CheckDate
                     }
 
                 }
-                ((AbstractContext)form.Ctx).Put("dtresult", dtByA00);
-                ((AbstractContext)form.Ctx).Put("dt_temp", dt_temp);
-                ((AbstractContext)form.Ctx).Put("CodeValue", CodeValue);
+                form.Ctx.Put("dtresult", dtByA00);
+                form.Ctx.Put("dt_temp", dt_temp);
+                form.Ctx.Put("CodeValue", CodeValue);
  
             }
             //dyxxgl_DanWeiXinXiJiaoHe
@@ -354,8 +354,8 @@ namespace SolraDex.Dyxxgl.Web.CheckDate
                     }
 
                 }
-                ((AbstractContext)form.Ctx).Put("dtresult", dtByA00);
-                ((AbstractContext)form.Ctx).Put("CodeValue", CodeValue);
+                form.Ctx.Put("dtresult", dtByA00);
+                form.Ctx.Put("CodeValue", CodeValue);
  
             }
            

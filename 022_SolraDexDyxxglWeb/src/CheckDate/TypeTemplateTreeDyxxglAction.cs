@@ -52,7 +52,7 @@ namespace SolraDex.Dyxxgl.Web.CheckDate
                 nodes = bctqtdao.GetBAP_CT_QUERY_TEMPLATE_TYPE_PARENT(pidstr);
             }
           
-            ((AbstractContext)form.Ctx).Put("typenodes", nodes);
+            form.Ctx.Put("typenodes", nodes);
             return mapping.FindForward(forward);
         }
     }

@@ -19,9 +19,9 @@ namespace SolraDex.Dyxxgl.Web.Organ
             string parentid = request["parentid"] ?? "";
             string underall = request["underall"] ?? "";
             if (underall == "")
-            { underall = ((NVelocity.Context.AbstractContext)form.Ctx).Get("underall") + ""; }
+            { underall = form.Ctx.Get("underall") + ""; }
             if (NodeID == "" || NodeID == null)
-            { NodeID = ((NVelocity.Context.AbstractContext)form.Ctx).Get("NodeID") + ""; }
+            { NodeID = form.Ctx.Get("NodeID") + ""; }
 
             if (NodeID == "" || NodeID == null)
             {
@@ -34,16 +34,16 @@ namespace SolraDex.Dyxxgl.Web.Organ
                     HttpContext.Current.Session["phrestore"]=1;
                 }
                 if(underall!="1")
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrgan(NodeID));
+                    form.Ctx.Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrgan(NodeID));
                 else
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrganUnderAll(NodeID));
+                    form.Ctx.Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetTopOrganUnderAll(NodeID));
 
             }
             else
             {
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetChildOrgan(NodeID, parentid));
+                form.Ctx.Put("Organs", SolraDex.Dyxxgl.Data.Organ.GetChildOrgan(NodeID, parentid));
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("newLine", Environment.NewLine);
+            form.Ctx.Put("newLine", Environment.NewLine);
             return mapping.FindForward("success");
         }
     }

@@ -23,10 +23,10 @@ namespace SolraDex.Dyxxgl.Web.Unit
             string unitids = request["selectedid"] ?? "";
             string nodeid = request["nodeid"]==null?"":request["nodeid"];
             if (unitids == "") {
-                unitids = string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get("selectedid"));
+                unitids = string.Concat(form.Ctx.Get("selectedid"));
             }
             if (nodeid == "") {
-                nodeid = string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get("nodeid"));
+                nodeid = string.Concat(form.Ctx.Get("nodeid"));
             }
             if (unitids == "" || nodeid == "") {
                 return mapping.FindForward("success");
@@ -49,7 +49,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     {
                         if (isOtherNodeData)
                         {
-                            ((NVelocity.Context.AbstractContext)form.Ctx).Put("haveNotInCurNodeData", true);
+                            form.Ctx.Put("haveNotInCurNodeData", true);
                             isOtherNodeData = false;
                         }
                         temp = DataSource.ExecuteQuery("select dmcpt from zb02 where dmcod='" + strGuid.Replace("'", "''") + "'");
@@ -61,14 +61,14 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     }
                 }
 
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("unitRemind", remind);//返回删除失败信息
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodeleteunitids", nodeleteunitids);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("bsuccess", true);
+                form.Ctx.Put("unitRemind", remind);//返回删除失败信息
+                form.Ctx.Put("nodeleteunitids", nodeleteunitids);
+                form.Ctx.Put("bsuccess", true);
                 return mapping.FindForward("success");
             }
             catch (Exception ex)
             {
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("bsuccess", false);
+                form.Ctx.Put("bsuccess", false);
                 return mapping.FindForward("success");
             }
         }

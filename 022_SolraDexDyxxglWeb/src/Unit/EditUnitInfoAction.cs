@@ -17,7 +17,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
             }
 
             string utype = request["utype"];
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("utype", utype);
+            form.Ctx.Put("utype", utype);
             return mapping.FindForward("success");
         }
     }

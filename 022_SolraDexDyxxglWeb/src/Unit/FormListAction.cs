@@ -14,21 +14,21 @@ namespace SolraDex.Dyxxgl.Web.Unit
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             Input_Template input = new Input_Template();
-            string userId = (((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("userid"))).ToString();
-            string node = (((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("nodeid"))).ToString();
+            string userId = form.Ctx.Get("userid").ToString();
+            string node = form.Ctx.Get("nodeid").ToString();
             string sysId = "2000";
-            string objecttype = (((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("objecttype"))).ToString();
-            string objectclass = (((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("objectclass"))).ToString();
-            string groupName = (((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("groupname"))).ToString();
+            string objecttype = form.Ctx.Get("objecttype").ToString();
+            string objectclass = form.Ctx.Get("objectclass").ToString();
+            string groupName = form.Ctx.Get("groupname").ToString();
             string sql = "select Groupid from s_input_template_group where SysTemID = '" + sysId + "' and groupname = '" + groupName.Replace("'", "''") + "'";
             System.Data.DataTable dt = DataSource.ExecuteQuery(sql);
             string groupId = dt.Rows[0].ItemArray[0].ToString();
             System.Data.DataTable Template_dt = input.GetAllPartyTemplateOfUser(node, userId, sysId, objecttype, objectclass, groupId);
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", Template_dt);
+            form.Ctx.Put("dt", Template_dt);
             string typename = Data.s_Input_Template.s_Input_Template.GetTypeDescByTypeID("unit", objectclass);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("typename", typename);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("utype", objectclass);
+            form.Ctx.Put("typename", typename);
+            form.Ctx.Put("utype", objectclass);
             return mapping.FindForward("success");
         }
     }

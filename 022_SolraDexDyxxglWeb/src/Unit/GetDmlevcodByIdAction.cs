@@ -17,7 +17,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
             if (dt.Rows.Count > 0)
             {
                 string dmLevcod = dt.Rows[0].ItemArray[0].ToString();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("dmLevcod", dmLevcod);
+                form.Ctx.Put("dmLevcod", dmLevcod);
                 sql = "select dmlevcod from zb02 where dmlevcod like '" + dmLevcod.Replace("'", "''") + "%' and len(dmlevcod)=" + (dmLevcod.Length + 3);
                 dt = DataSource.ExecuteQuery(sql);
                 if (dt.Rows.Count > 0)
@@ -43,16 +43,16 @@ namespace SolraDex.Dyxxgl.Web.Unit
 						}else if((maxCodOfLast3+1).ToString().Length==3){
 							strAutoLast3=(maxCodOfLast3+1).ToString();
 						}
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("autoLast3", strAutoLast3);
+                        form.Ctx.Put("autoLast3", strAutoLast3);
                     }
                     catch (Exception ex)
                     {
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("autoLast3", "");
+                        form.Ctx.Put("autoLast3", "");
                     }
                 }
                 else
                 {
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("autoLast3", "001");
+                    form.Ctx.Put("autoLast3", "001");
                 }
             }
             return mapping.FindForward("success");

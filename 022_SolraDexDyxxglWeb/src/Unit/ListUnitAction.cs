@@ -15,12 +15,12 @@ namespace SolraDex.Dyxxgl.Web.Unit
             string node = (WebCommon.GetContextValue(request, form, "fd_nodeid"));
             string parentid = (WebCommon.GetContextValue(request, form, "fd_parentid"));
             string vtype = (WebCommon.GetContextValue(request, form, "type"));
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodeid", node);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("parentid", parentid);
+            form.Ctx.Put("nodeid", node);
+            form.Ctx.Put("parentid", parentid);
             Data.Organ Org = new Data.Organ();
             System.Data.DataTable odt = Data.Unit.GetChildUnitInNodes2(node, parentid);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("objects", odt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("fd_nodeid", node);
+            form.Ctx.Put("objects", odt);
+            form.Ctx.Put("fd_nodeid", node);
             return mapping.FindForward("success");
         }
     }

@@ -32,12 +32,12 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     string oldUnitCodeforward = dtOld.Rows[0].ItemArray[3].ToString();
                     string oldUnitCodeback = dtOld.Rows[0].ItemArray[4].ToString();
                     //选择的单位
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("unitid", dmcod);
+                    form.Ctx.Put("unitid", dmcod);
                     //旧的单位信息
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitid", oldUnitid);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnit", oldUnit);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitCodeforward", oldUnitCodeforward);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitCodeback", oldUnitCodeback);
+                    form.Ctx.Put("oldUnitid", oldUnitid);
+                    form.Ctx.Put("oldUnit", oldUnit);
+                    form.Ctx.Put("oldUnitCodeforward", oldUnitCodeforward);
+                    form.Ctx.Put("oldUnitCodeback", oldUnitCodeback);
                 }
                 else//顶级单位
                 {
@@ -53,11 +53,11 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     string oldUnit = dtOld.Rows[0].ItemArray[1].ToString();
                     string oldUnitCodeforward = dtOld.Rows[0].ItemArray[3].ToString();
                     string oldUnitCodeback = dtOld.Rows[0].ItemArray[4].ToString();
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("unitid", dmcod);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitid", oldUnitid);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnit", oldUnit);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitCodeforward", oldUnitCodeforward);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("oldUnitCodeback", oldUnitCodeback);
+                    form.Ctx.Put("unitid", dmcod);
+                    form.Ctx.Put("oldUnitid", oldUnitid);
+                    form.Ctx.Put("oldUnit", oldUnit);
+                    form.Ctx.Put("oldUnitCodeforward", oldUnitCodeforward);
+                    form.Ctx.Put("oldUnitCodeback", oldUnitCodeback);
                 }
             }
             catch (Exception ex)

@@ -73,7 +73,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     }
                     myTrans.Commit();
                     myConnection.Close();
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("result", "successed");
+                    form.Ctx.Put("result", "successed");
 
                     try
                     {

@@ -47,7 +47,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
             {
                 return mapping.FindForward("error");
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("isCurNodeData", isCurNodeData);
+            form.Ctx.Put("isCurNodeData", isCurNodeData);
             return mapping.FindForward("success");
         }
     }

@@ -21,15 +21,15 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 string node = request["nodeid"]==null?"":request["nodeid"];
                 if (strUnitName == "")
                 {
-                    strUnitName = string.Concat((((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("unitname"))));
+                    strUnitName = string.Concat(form.Ctx.Get("unitname"));
                 }
                 if (node == "")
                 {
-                    node = string.Concat((((object)((NVelocity.Context.AbstractContext)form.Ctx).Get("nodeid"))));
+                    node = string.Concat(form.Ctx.Get("nodeid"));
                 }
                 if (strUnitName == "" || node == "")
                 {
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("Units", null);
+                    form.Ctx.Put("Units", null);
                     return mapping.FindForward("success");
                 }
                 DataTable unitdt = Data.Unit.GetUnitByName(strUnitName, node);
@@ -37,7 +37,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                 {
                     //先通过unitdt得到单位id
                     string unitid = unitdt.Rows[0].ItemArray[0].ToString();
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("unitid", unitid);
+                    form.Ctx.Put("unitid", unitid);
                     //再通过unitid得到utype
                     sql = "select dbo.GetUnitTypeOfJB005('"+unitid.Replace("'", "''") +"') as utype";
                     unitdt = DataSource.ExecuteQuery(sql);
@@ -45,7 +45,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
                     {
                         strUtype = unitdt.Rows[0].ItemArray[0].ToString();
                     }
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("suc", "/Dyxxgl/Manage/Unit/EditUnitInfo.do?unitid=" + unitid + "&nodeid=" + node + "&utype=" + strUtype);
+                    form.Ctx.Put("suc", "/Dyxxgl/Manage/Unit/EditUnitInfo.do?unitid=" + unitid + "&nodeid=" + node + "&utype=" + strUtype);
                     return mapping.FindForward("success");
                 }
                 else

@@ -11,7 +11,7 @@ namespace SolraDex.Dyxxgl.Web.Unit
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("utype", request["utype"] ?? string.Empty);
+            form.Ctx.Put("utype", request["utype"] ?? string.Empty);
             return mapping.FindForward("success");
         }
     }

@@ -35,7 +35,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                 }
                 IList all = new ArrayList();
                 all.Add(test);
-                ((AbstractContext)form.Ctx).Put("all", all);
+                form.Ctx.Put("all", all);
             }
             else
             {
@@ -49,7 +49,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                 }
                 IList all2 = new ArrayList();
                 all2.Add(test2);
-                ((AbstractContext)form.Ctx).Put("all", all2);
+                form.Ctx.Put("all", all2);
 
             }
             return mapping.FindForward("success");

@@ -26,14 +26,14 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
             IList templateArray = new ArrayList(); //存储wftemplate 中对应的template对应关系。
             if (ccode == "")
             {
-                ccode = ((AbstractContext)form.Ctx).Get("CodeType") + "";
+                ccode = form.Ctx.Get("CodeType") + "";
             }
             if (ccode != "")
             {
                 string sql = "select * from bap_ct_query_template_type as a where a.parentid in" +
                              "(select CodeID from bap_ct_query_template_type as b where systemid='2000' and codevalue ='{0}') ORDER BY PIndex";
                 DataTable dt_type = DataSource.ExecuteQuery(string.Format(sql, ccode.Replace("'", "''")));
-                ((AbstractContext)form.Ctx).Put("type", dt_type);
+                form.Ctx.Put("type", dt_type);
                 foreach (DataRow dr in dt_type.Rows)
                 {
                     string id = dr[0] + "";
@@ -46,10 +46,10 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                     
                 }
             }
-            ((AbstractContext)form.Ctx).Put("templateArray", templateArray);
-            ((AbstractContext)form.Ctx).Put("dataSource", new DataSource());
-            ((AbstractContext)form.Ctx).Put("reviewid", request["reviewid"]);
-            ((AbstractContext)form.Ctx).Put("option", request["option"]);
+            form.Ctx.Put("templateArray", templateArray);
+            form.Ctx.Put("dataSource", new DataSource());
+            form.Ctx.Put("reviewid", request["reviewid"]);
+            form.Ctx.Put("option", request["option"]);
             return mapping.FindForward(s_action);
         }
 	}

@@ -24,7 +24,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
         public override ActionForward Execute(System.Web.HttpRequest request,System.Web.HttpResponse response,ActionForm form,ActionMapping mapping)
 		{
             string ReviewType = QueryWebCommon.GetContextValue(request, form, "ReviewType"); 
-            ((AbstractContext)form.Ctx).Put("ReviewType", ReviewType);
+            form.Ctx.Put("ReviewType", ReviewType);
             string option = QueryWebCommon.GetContextValue(request, form, "option");
             string reviewid = QueryWebCommon.GetContextValue(request, form, "reviewid");
             string name = QueryWebCommon.GetContextValue(request, form, "name");
@@ -63,13 +63,13 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                         int pagecount = 1;
 
                         if (total > rowpage) pagecount = total%rowpage == 0?total/rowpage:total/rowpage + 1;
-                        ((AbstractContext)form.Ctx).Put("currentPageno", pageno + 1);
-                        if (pageno > 0) ((AbstractContext) form.Ctx).Put("prePageno", pageno - 1);
-                        if (pageno < pagecount - 1) ((AbstractContext) form.Ctx).Put("nextPageno", pageno + 1);
-                        ((AbstractContext)form.Ctx).Put("pageCount", pagecount);
-                        ((AbstractContext)form.Ctx).Put("pageLast", pagecount - 1);
-                        ((AbstractContext) form.Ctx).Put("pageno", pageno);
-                        ((AbstractContext) form.Ctx).Put("menuList", "true");
+                        form.Ctx.Put("currentPageno", pageno + 1);
+                        if (pageno > 0) form.Ctx.Put("prePageno", pageno - 1);
+                        if (pageno < pagecount - 1) form.Ctx.Put("nextPageno", pageno + 1);
+                        form.Ctx.Put("pageCount", pagecount);
+                        form.Ctx.Put("pageLast", pagecount - 1);
+                        form.Ctx.Put("pageno", pageno);
+                        form.Ctx.Put("menuList", "true");
                     }
                     else
                     {
@@ -82,18 +82,18 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                             lisObject = GetListNoPageByReviewType(ReviewType);
                         }
                     }
-                    ((AbstractContext) form.Ctx).Put("objects", lisObject);
+                    form.Ctx.Put("objects", lisObject);
 
                     //下拉列表
                     if (string.IsNullOrEmpty(ReviewType))
                     {
-                        ((AbstractContext)form.Ctx).Put("selectObjects", GetListNoPage(""));
+                        form.Ctx.Put("selectObjects", GetListNoPage(""));
                     }
                     else
                     {
-                        ((AbstractContext)form.Ctx).Put("selectObjects", GetListNoPageByReviewType(ReviewType));
+                        form.Ctx.Put("selectObjects", GetListNoPageByReviewType(ReviewType));
                     }
-                    ((AbstractContext) form.Ctx).Put("haspage", haspage);
+                    form.Ctx.Put("haspage", haspage);
                 }
                 else if (option == "add" || option == "edit")
                 {
@@ -108,7 +108,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                         if (dt.Rows.Count > 0)
                         {
                             message = "存在名称相同的审核类型，请更换其他名称";
-                            ((AbstractContext) form.Ctx).Put("error", message);
+                            form.Ctx.Put("error", message);
                            
                             return mapping.FindForward("failure");
                         }
@@ -123,7 +123,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                             if (dt.Rows.Count > 0)
                             {
                                 message = "存在名称相同的审核类型，请更换其他名称";
-                                ((AbstractContext)form.Ctx).Put("error", message);
+                                form.Ctx.Put("error", message);
                                 return mapping.FindForward("failure");
                             }
                         }
@@ -154,7 +154,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                                 message = message + "审核类型失败";
                                 break;
                         }
-                        ((AbstractContext)form.Ctx).Put("error", message);
+                        form.Ctx.Put("error", message);
                     }
                 }
                 else if (option == "del")
@@ -201,9 +201,9 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
                 s_action = "failure";
                 message = e.Message;
             }
-			((AbstractContext)form.Ctx).Put("nodehavejb01","1");
+			form.Ctx.Put("nodehavejb01","1");
 			
-			((AbstractContext)form.Ctx).Put("daytime",System.DateTime.Today.ToString().Replace("0:00:00",""));
+			form.Ctx.Put("daytime",System.DateTime.Today.ToString().Replace("0:00:00",""));
 			return mapping.FindForward(s_action);	
 		}
 

@@ -111,15 +111,15 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                     selectedids = selecteds.TrimEnd(':');
                     HttpContext.Current.Session["baoflag"] = "1";
 
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("prc", sele);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("names", names);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("FilePath", flag);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("selectedids", selectedids);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("dwxxs", tb);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("dddate", dddate);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("bdlb", bdlb);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("bdlb_value", bdlb_value);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("zwzz", zwzz);
+                    form.Ctx.Put("prc", sele);
+                    form.Ctx.Put("names", names);
+                    form.Ctx.Put("FilePath", flag);
+                    form.Ctx.Put("selectedids", selectedids);
+                    form.Ctx.Put("dwxxs", tb);
+                    form.Ctx.Put("dddate", dddate);
+                    form.Ctx.Put("bdlb", bdlb);
+                    form.Ctx.Put("bdlb_value", bdlb_value);
+                    form.Ctx.Put("zwzz", zwzz);
                 }
                 else if (outFlag =="out")
                 {
@@ -156,15 +156,15 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 DataTable header = defineDao.Gets_s_FieldsDefineTableByID(communications);
                 
                 
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("header", header);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("FilePath", flag);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("persons", aaa);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("dwxxs", tb);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("dddate", dddate);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("bdlb", bdlb);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("bdlb_value", bdlb_value);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("zwzz", zwzz);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("selectedids", selectedids);
+                form.Ctx.Put("header", header);
+                form.Ctx.Put("FilePath", flag);
+                form.Ctx.Put("persons", aaa);
+                form.Ctx.Put("dwxxs", tb);
+                form.Ctx.Put("dddate", dddate);
+                form.Ctx.Put("bdlb", bdlb);
+                form.Ctx.Put("bdlb_value", bdlb_value);
+                form.Ctx.Put("zwzz", zwzz);
+                form.Ctx.Put("selectedids", selectedids);
                 return mapping.FindForward("success");
            
         }

@@ -18,8 +18,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
             string shiftOrgId = request["nodeid"].ToString();
             bool flag = Data.Organ.FlagOfOrgan(shiftOrgId, tagID);
 
-            // Boxed so the template context holds it as an object.
-            form.Ctx.Put("flag", (object)flag);
+            form.Ctx.Put("flag", flag);
 
             return mapping.FindForward("success");
         }

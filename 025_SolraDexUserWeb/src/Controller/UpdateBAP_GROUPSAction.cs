@@ -26,10 +26,10 @@ namespace SolraDex.User.Web.Controller
             {
                 BAP_GROUPS bap_groups = new BAP_GROUPS();
                 SSOBAP_GROUPSDAO bap_groupsdao = new SSOBAP_GROUPSDAO();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("ssoFlag", "true");
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("action", "actionUpdate");
+                form.Ctx.Put("ssoFlag", "true");
+                form.Ctx.Put("action", "actionUpdate");
 
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("datasource", new DataSource());
+                form.Ctx.Put("datasource", new DataSource());
 
                 if (request.Params["actionUpdate"] == null)
                 {
@@ -39,9 +39,9 @@ namespace SolraDex.User.Web.Controller
                     BAP_GROUPS gp = bap_groupsdao.GetBAP_GROUPS(request.QueryString["id"]);
                     HttpContext.Current.Session["OPP_NODE"] = gp.NodeID.ToString();
                     HttpContext.Current.Session["OPP_LOCATIONID"] = gp.LocationID.ToString();
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", gp);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("groups", ListBAP_USERAction.NodeGroups(gp.NodeID));
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("locationid", request["locationid"].ToString());
+                    form.Ctx.Put("object", gp);
+                    form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(gp.NodeID));
+                    form.Ctx.Put("locationid", request["locationid"].ToString());
                     return mapping.FindForward("first");
                 }
 
@@ -71,8 +71,8 @@ namespace SolraDex.User.Web.Controller
                     BAP_GROUPS bgp = bap_groupsdao.UpdateSSOGroups(bap_groups, opername);
                     if (bgp == null)
                     {
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", bap_groups);
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("error", string.Format("已存在名称为{0}的组", bap_groups.GroupName));
+                        form.Ctx.Put("object", bap_groups);
+                        form.Ctx.Put("error", string.Format("已存在名称为{0}的组", bap_groups.GroupName));
                         return mapping.FindForward("error");
                     }
                     string param = "BAP_Groups," + "GroupID=" + bap_groups.GroupID.ToString() + "&NodeID=" + bap_groups.NodeID.ToString() + "&GroupName=" + bap_groups.GroupName.ToString() + "&Description=" + bap_groups.Description.ToString() + "&ParentID=" + bap_groups.ParentID.ToString();
@@ -87,18 +87,18 @@ namespace SolraDex.User.Web.Controller
                 BAP_GROUPS bap_groups = new BAP_GROUPS();
                 bap_groups.NodeID = new Guid(HttpContext.Current.Session["NODE_ID"].ToString());
                 BAP_GROUPSDAO bap_groupsdao = new BAP_GROUPSDAO();
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("ssoFlag", "false");
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("action", "actionUpdate");
+                form.Ctx.Put("ssoFlag", "false");
+                form.Ctx.Put("action", "actionUpdate");
 
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("datasource", new DataSource());
+                form.Ctx.Put("datasource", new DataSource());
 
                 if (request.Params["actionUpdate"] == null)
                 {
                     if ((request.QueryString["id"] ?? "") == "")
                         return mapping.FindForward("error");
                     BAP_GROUPS gp = bap_groupsdao.GetBAP_GROUPS(request.QueryString["id"]);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", gp);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("groups", ListBAP_USERAction.NodeGroups(gp?.NodeID));
+                    form.Ctx.Put("object", gp);
+                    form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(gp?.NodeID));
                     return mapping.FindForward("first");
                 }
 
@@ -118,8 +118,8 @@ namespace SolraDex.User.Web.Controller
                 isExist = bap_groupsdao.IsExist(bap_groups.GroupName, bap_groups.GroupID);
                 if (isExist)
                 {
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", bap_groups);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("error", string.Format("已存在名称为{0}的角色", bap_groups.GroupName));
+                    form.Ctx.Put("object", bap_groups);
+                    form.Ctx.Put("error", string.Format("已存在名称为{0}的角色", bap_groups.GroupName));
                     return mapping.FindForward("error");
                 }
 

@@ -25,8 +25,8 @@ namespace SolraDex.User.Web.Controller
 			BAP_ROLE bap_role = new BAP_ROLE();
             bap_role.NodeID = new Guid(HttpContext.Current.Session["NODE_ID"].ToString());
             BAP_ROLEDAO bap_roledao = new BAP_ROLEDAO();
-			((NVelocity.Context.AbstractContext)form.Ctx).Put("action", "actionUpdate");
-			((NVelocity.Context.AbstractContext)form.Ctx).Put("datasource", new DataSource());
+			form.Ctx.Put("action", "actionUpdate");
+			form.Ctx.Put("datasource", new DataSource());
             string SSOFlag = "";
             if (new LogonAction().CheckIsSSOMode())
             {
@@ -36,14 +36,14 @@ namespace SolraDex.User.Web.Controller
             {
                 SSOFlag = "false";
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("SSOFlag", SSOFlag);
+            form.Ctx.Put("SSOFlag", SSOFlag);
 			if (request.Params["actionUpdate"] == null)
 			{
 				if ((request.QueryString["id"] ?? "") == "")
 					return mapping.FindForward("error");
                 BAP_ROLEDAO bap_roledao1 = new BAP_ROLEDAO();
                 BAP_ROLE bap_role1 = bap_roledao1.GetBAP_ROLE(request.QueryString["id"]);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("object",bap_role1);
+                form.Ctx.Put("object",bap_role1);
 				return mapping.FindForward("first");
 			}
 			
@@ -58,8 +58,8 @@ namespace SolraDex.User.Web.Controller
 			{
                 if (bap_roledao.IsExist(bap_role.NAME, bap_role.ROLE_ID))
 				{
-					((NVelocity.Context.AbstractContext)form.Ctx).Put("object", bap_role);
-                    ((NVelocity.Context.AbstractContext)form.Ctx).Put("error", string.Format("已存在名称为{0}的角色", bap_role.NAME));
+					form.Ctx.Put("object", bap_role);
+                    form.Ctx.Put("error", string.Format("已存在名称为{0}的角色", bap_role.NAME));
 					return mapping.FindForward("error");
 				}
 
@@ -74,8 +74,8 @@ namespace SolraDex.User.Web.Controller
                     bool result = SSOService.UpdateRole(bap_role.ROLE_ID, bap_role.NAME, bap_role.ROLE_DESC, bap_role.NodeID);
                     if (!result)
                     {
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("object", bap_role);
-                        ((NVelocity.Context.AbstractContext)form.Ctx).Put("error", string.Format("已存在名称为{0}的角色", bap_role.NAME));
+                        form.Ctx.Put("object", bap_role);
+                        form.Ctx.Put("error", string.Format("已存在名称为{0}的角色", bap_role.NAME));
                         return mapping.FindForward("error");
                     }
                     bap_roledao.Update(bap_role, request["ROLE_ID"].ToString());

@@ -125,7 +125,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             catch (Exception ex)
             {
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("err", ex.Message);
+                form.Ctx.Put("err", ex.Message);
             }
 
             return mapping.FindForward(forward);

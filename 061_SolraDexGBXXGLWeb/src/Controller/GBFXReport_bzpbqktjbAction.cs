@@ -161,12 +161,12 @@ namespace SolraDex.GBXXGL.Web.Controller
                 adoConn.Close();
             }
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("ConnectionString", (object)strDBcon);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtt", (object)dtt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtbz", (object)dtbz);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtcjbz", (object)dtcjbz);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtqxbz", (object)dtqxbz);
+            form.Ctx.Put("ConnectionString", strDBcon);
+            form.Ctx.Put("dt", dt);
+            form.Ctx.Put("dtt", dtt);
+            form.Ctx.Put("dtbz", dtbz);
+            form.Ctx.Put("dtcjbz", dtcjbz);
+            form.Ctx.Put("dtqxbz", dtqxbz);
            
            
             // The keys put into the context are the names the template reads. Renaming one breaks

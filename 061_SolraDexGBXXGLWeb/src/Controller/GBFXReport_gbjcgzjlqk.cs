@@ -58,8 +58,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             // The same query is run again through DataSource. The template receives both results,
             // as "dt" and "dtt".
             DataTable dt = DataSource.ExecuteQuery(sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtt", (object)dtt);
+            form.Ctx.Put("dt", dt);
+            form.Ctx.Put("dtt", dtt);
             return mapping.FindForward("success");
         }
     }

@@ -57,9 +57,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             // The same query through DataSource. It is passed as "dt" beside the ADO.NET result
             // "dtt".
             DataTable dt=DataSource.ExecuteQuery(sql);
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtt", (object)dtt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("Conn", (object)strDBcon);
+                form.Ctx.Put("dt", dt);
+            form.Ctx.Put("dtt", dtt);
+            form.Ctx.Put("Conn", strDBcon);
             return mapping.FindForward("success");
 
         }

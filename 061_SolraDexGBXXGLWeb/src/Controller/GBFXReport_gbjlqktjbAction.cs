@@ -19,7 +19,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                            A0209 AS [单位性质类别],BJXA0204 as [班子成员标识] FROM dbo.A01
                            INNER JOIN a02 ON dbo.A01.A00 = dbo.A02.A00  LEFT OUTER JOIN b01 ON a02.A0201B=b01.b00 where 1=1";
             DataTable dt = DataSource.ExecuteQuery(sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
+            form.Ctx.Put("dt", dt);
             return mapping.FindForward("success");
 
         }

@@ -30,7 +30,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                          LEFT OUTER JOIN BJ555 ON BJ555.Dmcod=BJJA16.BJJA1615
                          where a02.a0255='1' ";
             DataTable dt = DataSource.ExecuteQuery(sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
+            form.Ctx.Put("dt", dt);
             return mapping.FindForward("success");
         }
     }

@@ -59,9 +59,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             // The same batch through DataSource. Note the key names: the DataSource result goes to
             // "dtsggbbz" and the ADO.NET result goes to "dtcjbz".
             DataTable dt=DataSource.ExecuteQuery(sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtsggbbz", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtcjbz", (object)dtt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("ConnectionString", (object)strDBcon);
+            form.Ctx.Put("dtsggbbz", dt);
+            form.Ctx.Put("dtcjbz", dtt);
+            form.Ctx.Put("ConnectionString", strDBcon);
             return mapping.FindForward("success");
         }
      

@@ -40,7 +40,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         LEFT OUTER JOIN zb08 zb08_a0215b ON zb08_a0215b.DmCod = a02.A0215B
                         ";
             DataTable dt = DataSource.ExecuteQuery(sql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
+            form.Ctx.Put("dt", dt);
 
 
             return mapping.FindForward("success");

@@ -56,9 +56,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 adoConn.Close();
             }
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("ConnectionString", (object)strDBcon);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtt", (object)dtt);
+            form.Ctx.Put("ConnectionString", strDBcon);
+            form.Ctx.Put("dt", dt);
+            form.Ctx.Put("dtt", dtt);
            
            
             return mapping.FindForward("success");

@@ -75,11 +75,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strsql1= sql1;
             DataTable dtsggbbz = DataSource.ExecuteQuery(strsql);
             DataTable dtsggbbzcy = DataSource.ExecuteQuery(strsql1);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtcjbz", (object)dtcjbz);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtcjbzcy", (object)dtcjbzcy);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtsggbbz", (object)dtsggbbz);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtsggbbzcy", (object)dtsggbbzcy);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("ConnectionString", (object)strDBcon);
+            form.Ctx.Put("dtcjbz", dtcjbz);
+            form.Ctx.Put("dtcjbzcy", dtcjbzcy);
+            form.Ctx.Put("dtsggbbz", dtsggbbz);
+            form.Ctx.Put("dtsggbbzcy", dtsggbbzcy);
+            form.Ctx.Put("ConnectionString", strDBcon);
             return mapping.FindForward("success");
 	
 

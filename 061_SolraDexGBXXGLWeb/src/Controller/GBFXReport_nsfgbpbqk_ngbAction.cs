@@ -83,11 +83,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             // The DataSource results go to "dt" and "dtt". The ADO.NET results go to "dtbz" and
             // "dtbzcy", so "dtt" here is not the local variable dtt.
             DataTable dtt2 = DataSource.ExecuteQuery(strsql1);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("connStr", (object)strDBcon);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dt", (object)dt);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtt", (object)dtt2);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtbz", (object)dtcjbz);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtbzcy", (object)dtt);
+            form.Ctx.Put("connStr", strDBcon);
+            form.Ctx.Put("dt", dt);
+            form.Ctx.Put("dtt", dtt2);
+            form.Ctx.Put("dtbz", dtcjbz);
+            form.Ctx.Put("dtbzcy", dtt);
             return mapping.FindForward("success");
 	
        }

@@ -50,10 +50,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                               "INNER JOIN dbo.S_SCHEME_NODE_R snr ON snr.POINT_RESOURCE = sprr.RID "+
                               "WHERE  sit.TblCod IN ('A11','BJJA62') AND snr.Nodeid='"+node_id +"' ORDER BY sit.TblCod";
             DataTable sourceDt = DataSource.ExecuteQuery(rightclsql);
-            ((AbstractContext)form.Ctx).Put("sourceDt", sourceDt);
-            ((AbstractContext)form.Ctx).Put("getclassdt", getclassdt);
-            ((AbstractContext)form.Ctx).Put("tablename", tablecod);
-            ((AbstractContext)form.Ctx).Put("headdl", headlist);
+            form.Ctx.Put("sourceDt", sourceDt);
+            form.Ctx.Put("getclassdt", getclassdt);
+            form.Ctx.Put("tablename", tablecod);
+            form.Ctx.Put("headdl", headlist);
 
             return mapping.FindForward("success");
         }

@@ -49,8 +49,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             querySql = "select distinct year(" + _fieldDate + ") as year," + _fieldTitle + " as name from " + tablecod + " " + year + cName + _fOrderBy;
             DataTable dt = DataSource.ExecuteQuery(querySql);
-            ((AbstractContext)form.Ctx).Put("tablename", tablecod);
-            ((AbstractContext)form.Ctx).Put("classnamedt", dt);
+            form.Ctx.Put("tablename", tablecod);
+            form.Ctx.Put("classnamedt", dt);
             return mapping.FindForward("success");
         }
     }

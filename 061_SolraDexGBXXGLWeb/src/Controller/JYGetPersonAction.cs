@@ -22,17 +22,17 @@ namespace SolraDex.GBXXGL.Web.Controller
             string personname = request["personname"] ?? "";
             if (personname == "")
             {
-                personname = ((AbstractContext)form.Ctx).Get("personname") + string.Empty;
+                personname = form.Ctx.Get("personname") + string.Empty;
             }
             string classyear = request["classyear"] ?? "";
             if (classyear == "")
             {
-                classyear = ((AbstractContext)form.Ctx).Get("classyear") + string.Empty;
+                classyear = form.Ctx.Get("classyear") + string.Empty;
             }
             string classname = request["classname"] ?? "";
             if (classname == "")
             {
-                classname = ((AbstractContext)form.Ctx).Get("classname") + string.Empty;
+                classname = form.Ctx.Get("classname") + string.Empty;
             }
             string tableid = request["tableid"] ?? "";
 
@@ -43,7 +43,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
             if (tableid == "")
             {
-                tableid = ((AbstractContext)form.Ctx).Get("tableid") + string.Empty;
+                tableid = form.Ctx.Get("tableid") + string.Empty;
             }
 
             personname = personname.Replace("'", "''");
@@ -129,8 +129,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             sql = "select top 200 " + tableid + ".recordid as recordid,a01.a00 as a00, a01.a0101 as name," + col + " from A01 " + fromsql + colValue + " where 1=1 " + personNameExpression + classyear + classname + " Order by " + orderbysql;
             DataTable contentdt = DataSource.ExecuteQuery(sql);
 
-            ((AbstractContext)form.Ctx).Put("headdl", head);
-            ((AbstractContext)form.Ctx).Put("contentdt", contentdt);
+            form.Ctx.Put("headdl", head);
+            form.Ctx.Put("contentdt", contentdt);
             return mapping.FindForward("success");
         }
 

@@ -47,10 +47,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                 changeValue, classyear, nodeId);
             }
             JYGetPersonAction jy = new JYGetPersonAction();
-            ((AbstractContext)form.Ctx).Put("personname", personName);
-            ((AbstractContext)form.Ctx).Put("classyear", queryYear);
-            ((AbstractContext)form.Ctx).Put("classname", className);
-            ((AbstractContext)form.Ctx).Put("tableid", tableId);
+            form.Ctx.Put("personname", personName);
+            form.Ctx.Put("classyear", queryYear);
+            form.Ctx.Put("classname", className);
+            form.Ctx.Put("tableid", tableId);
             jy.Execute(request, response, form, mapping);
             return mapping.FindForward("success");
 

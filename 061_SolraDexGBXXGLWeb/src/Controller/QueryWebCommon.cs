@@ -32,9 +32,9 @@ namespace SolraDex.GBXXGL.Web.Controller
         }
         public static string GetContextValue(SolraDex.ezWeb.Action.ActionForm form, System.Web.HttpRequest request, string KeyWord)
         {
-            if (string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord)) != "")
+            if (string.Concat(form.Ctx.Get(KeyWord)) != "")
             {
-                return string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord));
+                return string.Concat(form.Ctx.Get(KeyWord));
             }
             else if ((request.QueryString[KeyWord] ?? "") != "")
             {
@@ -61,9 +61,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 strtemp = request[KeyWord] ?? "";
             }
-            else if (string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord)) != "")
+            else if (string.Concat(form.Ctx.Get(KeyWord)) != "")
             {
-                strtemp = string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord));
+                strtemp = string.Concat(form.Ctx.Get(KeyWord));
             }
             else
             {
@@ -83,9 +83,9 @@ namespace SolraDex.GBXXGL.Web.Controller
         public static string GetContextValue_GUID(ActionForm form, System.Web.HttpRequest request, string KeyWord)
         {
             string strtemp = "";
-            if (string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord)) != "")
+            if (string.Concat(form.Ctx.Get(KeyWord)) != "")
             {
-                strtemp = string.Concat(((NVelocity.Context.AbstractContext)form.Ctx).Get(KeyWord));
+                strtemp = string.Concat(form.Ctx.Get(KeyWord));
             }
             else if ((request.QueryString[KeyWord] ?? "") != "")
             {

@@ -935,21 +935,21 @@ namespace SolraDex.GBXXGL.Web.Controller
         {
             string strSQL = @"select dmcpt from {0} where dmcod='{1}'";
             string strZZMM = "";
-            object zzmmValue = (object)DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", drJTCYInfo["A3627"].ToString()));
+            object zzmmValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", drJTCYInfo["A3627"].ToString()));
             if (zzmmValue != null)
             {
                 strZZMM = zzmmValue.ToString();
             }
 
             string strCHENGWEI = "";
-            object chenghweiValue = (object)DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", drJTCYInfo["A3604C"].ToString()));
+            object chenghweiValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", drJTCYInfo["A3604C"].ToString()));
             if (chenghweiValue != null)
             {
                 strCHENGWEI = chenghweiValue.ToString();
             }
 
             string strA3641 = "";
-            object suiqianValue = (object)DataSource.ExecuteScalar(string.Format(strSQL, "ZB56", drJTCYInfo["A3641"].ToString()));
+            object suiqianValue = DataSource.ExecuteScalar(string.Format(strSQL, "ZB56", drJTCYInfo["A3641"].ToString()));
             if (suiqianValue != null)
             {
                 strA3641 = suiqianValue.ToString();
@@ -991,14 +991,14 @@ namespace SolraDex.GBXXGL.Web.Controller
         {
             string strSQL = @"select dmcpt from {0} where dmcod='{1}'";
             string strZZMM = "";
-            object zzmmValue = (object)DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", jtcyInfo.zhengzhimianmao));
+            object zzmmValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", jtcyInfo.zhengzhimianmao));
             if (zzmmValue != null)
             {
                 strZZMM = zzmmValue.ToString();
             }
 
             string strCHENGWEI = jtcyInfo.chengwei;
-            object chenghweiValue = (object)DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", jtcyInfo.chengwei));
+            object chenghweiValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", jtcyInfo.chengwei));
             if (chenghweiValue != null)
             {
                 strCHENGWEI = chenghweiValue.ToString();

@@ -75,7 +75,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             catch (Exception ex)
             {
-                ((AbstractContext)form.Ctx).Put("info", ex.Message);
+                form.Ctx.Put("info", ex.Message);
                 return mapping.FindForward("success");
             }
             return mapping.FindForward("success");

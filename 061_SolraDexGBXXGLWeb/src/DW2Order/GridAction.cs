@@ -42,8 +42,8 @@ namespace SolraDex.GBXXGL.Web.DW2Order
             // getTableBySql returns null instead of throwing when the query fails, so the template
             // can receive a null dtData and has to handle it.
             System.Data.DataTable dt = getTableBySql(strSql);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dataSource", new DataSource());
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("dtData", dt);
+            form.Ctx.Put("dataSource", new DataSource());
+            form.Ctx.Put("dtData", dt);
             // The "success" mapping is always used here. The forward field set by the getAll_GK*
             // switches does not affect this return.
             ActionForward forward = mapping.FindForward("success");

@@ -18,8 +18,8 @@ namespace SolraDex.Query.Web.Controller.ReView
             string nodetype = SolraDex.GBXXGL.Web.UserRight.GetNodeType();
             string currentnodeid = SolraDex.GBXXGL.Web.UserRight.GetNodeId();
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("nodetype", nodetype);
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("currentnodeid", currentnodeid);
+            form.Ctx.Put("nodetype", nodetype);
+            form.Ctx.Put("currentnodeid", currentnodeid);
 
             return mapping.FindForward("success");
         }

@@ -21,7 +21,7 @@ namespace SolraDex.Query.Web.Controller.TemplateDesign
             {
                 string a00 = request["personA00"];
                 string templateId = request["templateId"];
-                ((NVelocity.Context.AbstractContext)form.Ctx).Put("TemplateCheck", QueryInclude.personCheck(a00, templateId));
+                form.Ctx.Put("TemplateCheck", QueryInclude.personCheck(a00, templateId));
             } 
             else if (action == "init")
             {

@@ -46,26 +46,26 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             DataTable dt = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(sql);
             if (dt == null || dt.Rows.Count == 0)
             {
-                ((AbstractContext)form.Ctx).Put("classFlag", classFlag);
+                form.Ctx.Put("classFlag", classFlag);
                 return mapping.FindForward("success");
             }
             string TemplateWhereSQL = dt.Rows[0][0].ToString();
 			if(classFlag=="1")
 			{
                 IList listYP = GetYPpositionByOrgId(strOrgID, TemplateWhereSQL);
-				((AbstractContext)form.Ctx).Put("objects",listYP);
+				form.Ctx.Put("objects",listYP);
 			}
 			if(classFlag=="2")
 			{
                 IList listSP = GetSPpositionByOrgId(strOrgID, TemplateWhereSQL);
-                ((AbstractContext)form.Ctx).Put("objects", listSP);
+                form.Ctx.Put("objects", listSP);
 			}
 			if(classFlag=="3")
 			{
                 IList listWP = GetWPpositionByOrgId(strOrgID, TemplateWhereSQL);
-                ((AbstractContext)form.Ctx).Put("objects", listWP);
+                form.Ctx.Put("objects", listWP);
 			}
-            ((AbstractContext)form.Ctx).Put("classFlag", classFlag);
+            form.Ctx.Put("classFlag", classFlag);
 			return mapping.FindForward("success");
 		}
 

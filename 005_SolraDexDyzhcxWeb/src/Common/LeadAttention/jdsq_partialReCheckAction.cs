@@ -50,12 +50,12 @@ namespace SolraDex.Dyzhcx.Web.Common.LeadAttention
             if (classFlag == "1")
             {
                 IList listYHTJ = GetXTWYHByOrgId(strOrgID, TemplateWhereSQL);
-                ((AbstractContext)form.Ctx).Put("objects", listYHTJ);
+                form.Ctx.Put("objects", listYHTJ);
             }
             if (classFlag == "2")
             {
                 IList listYHTJFH = GetXTWYHFHByOrgId(strOrgID, TemplateWhereSQL);
-                ((AbstractContext)form.Ctx).Put("objects", listYHTJFH);
+                form.Ctx.Put("objects", listYHTJFH);
             }
 
             return mapping.FindForward("success");

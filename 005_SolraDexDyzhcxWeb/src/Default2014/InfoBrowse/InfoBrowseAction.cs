@@ -57,13 +57,13 @@ namespace SolraDex.Dyzhcx.Web.Default2014.InfoBrowse
 			}
 			#endregion
 
-			((AbstractContext)form.Ctx).Put("functionNum",finalCount+".gif");
-			((AbstractContext)form.Ctx).Put("flagPM", functionPartyManage);
-			((AbstractContext)form.Ctx).Put("flagZZ", functionOrganizationBuild);
-			((AbstractContext)form.Ctx).Put("flagLX", functionIdeologyBuild);
-			((AbstractContext)form.Ctx).Put("imgUrl", "/modules/dyzhcx/images/tab-"+finalCount+".gif");
-			((AbstractContext)form.Ctx).Put("dataSource", new SolraDex.Dyzhcx.Data.DataSource());
-			((AbstractContext)form.Ctx).Put("organs", SolraDex.Dyzhcx.Web.Common.Query.InfoQueryAction.NodeOrgans());
+			form.Ctx.Put("functionNum",finalCount+".gif");
+			form.Ctx.Put("flagPM", functionPartyManage);
+			form.Ctx.Put("flagZZ", functionOrganizationBuild);
+			form.Ctx.Put("flagLX", functionIdeologyBuild);
+			form.Ctx.Put("imgUrl", "/modules/dyzhcx/images/tab-"+finalCount+".gif");
+			form.Ctx.Put("dataSource", new SolraDex.Dyzhcx.Data.DataSource());
+			form.Ctx.Put("organs", SolraDex.Dyzhcx.Web.Common.Query.InfoQueryAction.NodeOrgans());
 
 			return mapping.FindForward("success");
 		}

@@ -38,7 +38,7 @@ namespace SolraDex.Stat.Web.MeldaLin.FileManageInCell
                         continue;
                     //防止问题:按照单位统计，不关联单位时，发布到是当前登录人所在的单位
                     string getunitsql = "select name from [Stat_RptUnits] where Uid = '" + SqlText(request["Uid"]) + "'";
-                    string unitname = ((object)DataSource.ExecuteScalar(getunitsql)).ToString();
+                    string unitname = DataSource.ExecuteScalar(getunitsql).ToString();
                     filePath = Path.Combine(StatWebConstant.Instance.TemplateTLJCIISPath, unitname);
                     filePath = Path.Combine(filePath, fileName);
                     filePath = filePath.Replace('\\', '/');

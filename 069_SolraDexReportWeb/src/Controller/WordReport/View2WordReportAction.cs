@@ -266,7 +266,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             }
             arrA00Str = arrA00Str.Substring(0, arrA00Str.Length - 1);
             vtx.Put("A00", arrA00Str);//不管是否指定了unitid都先设置一遍A00
-            if (unitB00 == "" || (object)unitB00 == null)
+            if (unitB00 == "" || unitB00 == null)
             {
                 //先查询出数据与单位的对应情况
                 file_content = VelocityHelper.EvaluateString(vtx, file_content);

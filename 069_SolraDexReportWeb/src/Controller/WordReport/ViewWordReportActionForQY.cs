@@ -174,9 +174,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
             }
 
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("guid", resultFile);
+            form.Ctx.Put("guid", resultFile);
             /**在导出时文件名加入人名**/
-            ((NVelocity.Context.AbstractContext)form.Ctx).Put("file", resultFile);
+            form.Ctx.Put("file", resultFile);
             return mapping.FindForward(forwardName);
         }
         public string getNowdateTimeString()
