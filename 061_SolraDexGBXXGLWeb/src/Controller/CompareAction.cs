@@ -80,168 +80,168 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void RMShenHe(string personId, string recordid, string whText)
         {
-            string[] array = personId.Split(',');
-            string[] array2 = recordid.Split(',');
-            string[] array3 = whText.Split('◎');
-            string text = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + UserRight.GetUserId() + "'") + "";
+            string[] personIds = personId.Split(',');
+            string[] errRecordIds = recordid.Split(',');
+            string[] whTexts = whText.Split('◎');
+            string userName = DataSource.ExecuteScalar("select NAME from bap_user where user_id='" + UserRight.GetUserId() + "'") + "";
             ArrayList arrayList = new ArrayList();
-            BAP_QUERY_TEMPLATEDAO bAP_QUERY_TEMPLATEDAO = new BAP_QUERY_TEMPLATEDAO();
-            DataTable dataTable = bAP_QUERY_TEMPLATEDAO.Get_SpecialTypeCheck("5B9089C9-C7C1-43F9-B005-F9A688498913");
-            BAP_DataCheck_ListDAO bAP_DataCheck_ListDAO = new BAP_DataCheck_ListDAO();
-            string text2 = "1";
+            BAP_QUERY_TEMPLATEDAO templateDao = new BAP_QUERY_TEMPLATEDAO();
+            DataTable templates = templateDao.Get_SpecialTypeCheck("5B9089C9-C7C1-43F9-B005-F9A688498913");
+            BAP_DataCheck_ListDAO checkListDao = new BAP_DataCheck_ListDAO();
+            string isPass = "1";
             string nodeId = UserRight.GetNodeId();
             string text3 = "";
-            DataTable dataTable2 = null;
-            for (int i = 0; i < array2.Length; i++)
+            DataTable checkResults = null;
+            for (int i = 0; i < errRecordIds.Length; i++)
             {
-                if ((array2[i] ?? "") != "")
+                if ((errRecordIds[i] ?? "") != "")
                 {
-                    DataTable dataTable3 = DataSource.ExecuteQuery("select * from BAP_DataCheck_List_R");
-                    DataRow[] array4 = dataTable3.Select("ErrRecordID = '" + array2[i] + "'");
-                    if (array4.Length == 0)
+                    DataTable checkListTable = DataSource.ExecuteQuery("select * from BAP_DataCheck_List_R");
+                    DataRow[] existingRows = checkListTable.Select("ErrRecordID = '" + errRecordIds[i] + "'");
+                    if (existingRows.Length == 0)
                     {
-                        string sql = "insert into BAP_DataCheck_List_R values( newid(),'" + array[i] + "','" + array2[i] + "',null,'" + text2 + "','" + nodeId + "','" + array3[i] + "')";
+                        string sql = "insert into BAP_DataCheck_List_R values( newid(),'" + personIds[i] + "','" + errRecordIds[i] + "',null,'" + isPass + "','" + nodeId + "','" + whTexts[i] + "')";
                         DataSource.ExecuteNonQuery(sql);
-                        bAP_DataCheck_ListDAO.WriteToLog(array[i], array2[i], "", "BAP_DataCheck_List_R", text);
+                        checkListDao.WriteToLog(personIds[i], errRecordIds[i], "", "BAP_DataCheck_List_R", userName);
                     }
                     else
                     {
-                        string sql = "update BAP_DataCheck_List_R set temWH = '" + array3[i] + "' where A00='" + array[i] + "' and ErrRecordID = '" + array2[i] + "'";
+                        string sql = "update BAP_DataCheck_List_R set temWH = '" + whTexts[i] + "' where A00='" + personIds[i] + "' and ErrRecordID = '" + errRecordIds[i] + "'";
                         DataSource.ExecuteNonQuery(sql);
                     }
                 }
             }
-            foreach (DataRow dataRow in dataTable.Rows)
+            foreach (DataRow templateRow in templates.Rows)
             {
-                string strWhere = dataRow["WhereSQL"].ToString();
-                string str = dataRow["TemplateSQL"] + "";
-                string str2 = dataRow["JoinSQL"] + "";
-                string sql2 = str + " " + str2 + " " + strWhere;
-                DataTable dataTable4 = DataSource.ExecuteQuery(sql2);
-                for (int j = 0; j < array2.Length; j++)
+                string strWhere = templateRow["WhereSQL"].ToString();
+                string templateSql = templateRow["TemplateSQL"] + "";
+                string joinSql = templateRow["JoinSQL"] + "";
+                string sql2 = templateSql + " " + joinSql + " " + strWhere;
+                DataTable checkRows = DataSource.ExecuteQuery(sql2);
+                for (int j = 0; j < errRecordIds.Length; j++)
                 {
-                    if (array2[j] != "")
+                    if (errRecordIds[j] != "")
                     {
-                        DataRow dataRow2 = null;
-                        string sql3 = "select bjqe05.a00 from bjqe05 where bjqe05.recordid = '" + array2[j] + "'";
-                        string text4 = DataSource.ExecuteScalar(sql3) + "";
-                        DataRow[] array5 = dataTable4.Select("recordid = '" + array2[j] + "'");
-                        if (array5.Length != 0)
+                        DataRow checkResult = null;
+                        string sql3 = "select bjqe05.a00 from bjqe05 where bjqe05.recordid = '" + errRecordIds[j] + "'";
+                        string recordA00 = DataSource.ExecuteScalar(sql3) + "";
+                        DataRow[] recordRows = checkRows.Select("recordid = '" + errRecordIds[j] + "'");
+                        if (recordRows.Length != 0)
                         {
-                            string str3 = "";
-                            for (int k = 0; k < array5.Length; k++)
+                            string checkValues = "";
+                            for (int k = 0; k < recordRows.Length; k++)
                             {
-                                if (array5[k].ItemArray.Length > 1)
+                                if (recordRows[k].ItemArray.Length > 1)
                                 {
-                                    for (int l = 1; l < array5[k].ItemArray.Length; l++)
+                                    for (int l = 1; l < recordRows[k].ItemArray.Length; l++)
                                     {
-                                        str3 += array5[k].ItemArray.GetValue(l);
+                                        checkValues += recordRows[k].ItemArray.GetValue(l);
                                     }
                                 }
-                                dataRow2 = bAP_QUERY_TEMPLATEDAO.get_CheckResult(text4, array2[j], dataRow["TemplateID"].ToString(), str3);
-                                if (dataTable2 == null)
+                                checkResult = templateDao.get_CheckResult(recordA00, errRecordIds[j], templateRow["TemplateID"].ToString(), checkValues);
+                                if (checkResults == null)
                                 {
-                                    dataTable2 = dataRow2.Table;
+                                    checkResults = checkResult.Table;
                                 }
                                 else
                                 {
-                                    dataTable2.ImportRow(dataRow2);
+                                    checkResults.ImportRow(checkResult);
                                 }
                             }
-                            text2 = "0";
+                            isPass = "0";
                         }
-                        if (text2 == "0")
+                        if (isPass == "0")
                         {
-                            string sql4 = "update BAP_DataCheck_List_R set IsPass = '" + text2 + "' where ErrRecordID = '" + array2[j] + "'";
+                            string sql4 = "update BAP_DataCheck_List_R set IsPass = '" + isPass + "' where ErrRecordID = '" + errRecordIds[j] + "'";
                             DataSource.ExecuteNonQuery(sql4);
                         }
-                        text2 = "1";
+                        isPass = "1";
                     }
                 }
             }
-            DataTable dataTable5 = new DataTable();
+            DataTable resultTable = new DataTable();
             DataColumn column = new DataColumn("A00");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("name");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("sex");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("birth");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("etype");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("job");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("errdsc");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("checktype");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("recordid");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("wh");
-            dataTable5.Columns.Add(column);
+            resultTable.Columns.Add(column);
             column = new DataColumn("startDate");
-            dataTable5.Columns.Add(column);
-            for (int m = 0; m < array2.Length; m++)
+            resultTable.Columns.Add(column);
+            for (int m = 0; m < errRecordIds.Length; m++)
             {
-                string text5 = "";
+                string a00 = "";
                 string text6 = "";
-                string text7 = "";
+                string errDesc = "";
                 string text8 = "";
-                string text9 = "";
-                string text10 = "";
-                string text11 = "";
-                string text12 = "";
-                string text13 = "";
-                string text14 = "";
-                string text15 = "";
-                string text16 = "";
-                bool flag = false;
-                if (array2[m] != "")
+                string errType = "";
+                string jobs = "";
+                string sex = "";
+                string personName = "";
+                string birthday = "";
+                string wh = "";
+                string etype = "";
+                string startDate = "";
+                bool noCheckResult = false;
+                if (errRecordIds[m] != "")
                 {
-                    text5 = array[m];
-                    text14 = array3[m];
-                    DataRow[] array6 = null;
-                    if (dataTable2 != null)
+                    a00 = personIds[m];
+                    wh = whTexts[m];
+                    DataRow[] resultRows = null;
+                    if (checkResults != null)
                     {
-                        array6 = dataTable2.Select("recordid='" + array2[m] + "'");
+                        resultRows = checkResults.Select("recordid='" + errRecordIds[m] + "'");
                     }
                     else
                     {
-                        flag = true;
+                        noCheckResult = true;
                     }
-                    if (array6 != null)
+                    if (resultRows != null)
                     {
-                        if (array6.Length != 0)
+                        if (resultRows.Length != 0)
                         {
-                            for (int n = 0; n < array6.Length; n++)
+                            for (int n = 0; n < resultRows.Length; n++)
                             {
-                                text12 = array6[n]["name"] + "";
-                                text5 = array6[n]["A00"] + "";
-                                text11 = array6[n]["sex"] + "";
-                                text15 = array6[n]["etype"] + "";
-                                text16 = array6[n]["startDate"] + "";
-                                string text17 = array6[n]["job"] + "";
-                                if (text17 == "")
+                                personName = resultRows[n]["name"] + "";
+                                a00 = resultRows[n]["A00"] + "";
+                                sex = resultRows[n]["sex"] + "";
+                                etype = resultRows[n]["etype"] + "";
+                                startDate = resultRows[n]["startDate"] + "";
+                                string job = resultRows[n]["job"] + "";
+                                if (job == "")
                                 {
-                                    text17 = "人员离退";
+                                    job = "人员离退";
                                 }
-                                text13 = array6[n]["birthday"].ToString().Replace("0:00:00", "");
-                                if (array6[n]["template_desc"] + "" != "")
+                                birthday = resultRows[n]["birthday"].ToString().Replace("0:00:00", "");
+                                if (resultRows[n]["template_desc"] + "" != "")
                                 {
-                                    text9 = "0";
-                                    text7 = text7 + array6[n]["template_desc"] + "<br>";
-                                    if (text10.IndexOf(array6[n]["part"] + text17 + "") < 0)
+                                    errType = "0";
+                                    errDesc = errDesc + resultRows[n]["template_desc"] + "<br>";
+                                    if (jobs.IndexOf(resultRows[n]["part"] + job + "") < 0)
                                     {
-                                        text10 = text10 + array6[n]["part"] + text17 + "<br>";
+                                        jobs = jobs + resultRows[n]["part"] + job + "<br>";
                                     }
                                     try
                                     {
-                                        bAP_DataCheck_ListDAO.SaveCheckResult(text5, array6[n]["templateid"] + "", array6[n]["recordid"] + "", array6[n]["template_desc"] + "", nodeId, "", text);
+                                        checkListDao.SaveCheckResult(a00, resultRows[n]["templateid"] + "", resultRows[n]["recordid"] + "", resultRows[n]["template_desc"] + "", nodeId, "", userName);
                                     }
                                     catch (Exception)
                                     {
-                                        string sql5 = "delete from bap_datacheck_list_r where A00 = '" + text5 + "' and errrecordid = '" + array6[n]["recordid"] + "' and nodeid = '" + nodeId + "'";
+                                        string sql5 = "delete from bap_datacheck_list_r where A00 = '" + a00 + "' and errrecordid = '" + resultRows[n]["recordid"] + "' and nodeid = '" + nodeId + "'";
                                         DataSource.ExecuteNonQuery(sql5);
                                     }
                                 }
@@ -249,46 +249,46 @@ namespace SolraDex.GBXXGL.Web.Controller
                         }
                         else
                         {
-                            flag = true;
+                            noCheckResult = true;
                         }
                     }
                     else
                     {
-                        flag = true;
+                        noCheckResult = true;
                     }
-                    if (flag)
+                    if (noCheckResult)
                     {
-                        DataRow dataRow3 = bAP_QUERY_TEMPLATEDAO.get_CheckResult(text5, array2[m], "", "");
-                        text12 = dataRow3["name"] + "";
-                        text11 = dataRow3["sex"] + "";
-                        text16 = dataRow3["startDate"] + "";
-                        text15 = dataRow3["etype"] + "";
-                        text13 = dataRow3["birthday"].ToString().Replace("0:00:00", "");
-                        string text18 = dataRow3["job"] + "";
-                        if (text18 == "")
+                        DataRow personRow = templateDao.get_CheckResult(a00, errRecordIds[m], "", "");
+                        personName = personRow["name"] + "";
+                        sex = personRow["sex"] + "";
+                        startDate = personRow["startDate"] + "";
+                        etype = personRow["etype"] + "";
+                        birthday = personRow["birthday"].ToString().Replace("0:00:00", "");
+                        string job = personRow["job"] + "";
+                        if (job == "")
                         {
-                            text18 = "人员离退";
+                            job = "人员离退";
                         }
-                        text10 = dataRow3["part"] + text18 + "<br>";
-                        text7 = "";
-                        text9 = "1";
+                        jobs = personRow["part"] + job + "<br>";
+                        errDesc = "";
+                        errType = "1";
                     }
-                    DataRow dataRow4 = dataTable5.NewRow();
-                    dataRow4.ItemArray = new object[]
+                    DataRow newRow = resultTable.NewRow();
+                    newRow.ItemArray = new object[]
                     {
-                        text5,
-                        text12,
-                        text11,
-                        text13,
-                        text15,
-                        text10,
-                        text7,
-                        text9,
-                        array2[m],
-                        text14,
-                        text16
+                        a00,
+                        personName,
+                        sex,
+                        birthday,
+                        etype,
+                        jobs,
+                        errDesc,
+                        errType,
+                        errRecordIds[m],
+                        wh,
+                        startDate
                     };
-                    dataTable5.Rows.Add(dataRow4);
+                    resultTable.Rows.Add(newRow);
                 }
             }
         }
