@@ -15,30 +15,30 @@ namespace SolraDex.GBXXGL.Web.Controller
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string contextValue = WebCommon.GetContextValue(form, request, "type");
+            string actionType = WebCommon.GetContextValue(form, request, "type");
             string forwardStr = WebCommon.GetContextValue(form, request, "forward");
             forwardStr = ((forwardStr == "") ? "success" : forwardStr);
-            if (contextValue == "")
+            if (actionType == "")
             {
                 this.GetCompareJb01(form);
             }
-            else if (contextValue == "Query")
+            else if (actionType == "Query")
             {
                 this.GetcomparePerson(request, form);
             }
-            else if (contextValue == "Compare")
+            else if (actionType == "Compare")
             {
                 this.ComparePerson(request, form);
             }
-            else if (contextValue == "Result")
+            else if (actionType == "Result")
             {
                 this.GetCompareResult(request, form);
             }
-            else if (contextValue == "SaveBatch")
+            else if (actionType == "SaveBatch")
             {
                 this.SaveCompareBatch(request, form);
             }
-            else if (contextValue == "AllPersonShenhe")
+            else if (actionType == "AllPersonShenhe")
             {
                 this.GetAllPersonCompareResult(request, form);
             }
@@ -66,10 +66,10 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 else
                 {
-                    string str = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 order by jb01.inpfrq,a01_order ";
-                    DataTable dataTable = DataSource.ExecuteQuery(str);
+                    string sql = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 order by jb01.inpfrq,a01_order ";
+                    DataTable compareTable = DataSource.ExecuteQuery(sql);
                     HttpContext.Current.Session["thdShenHe"] = null;
-                    form.Ctx.Put("dtcompare", dataTable);
+                    form.Ctx.Put("dtcompare", compareTable);
                 }
             }
             else
@@ -309,17 +309,17 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void GetcomparePerson(HttpRequest request, ActionForm form)
         {
-            string contextValue = WebCommon.GetContextValue(form, request, "sqlinner");
-            string contextValue2 = WebCommon.GetContextValue(form, request, "sqlwhere");
-            string text = WebCommon.GetContextValue(form, request, "pagesize");
-            string text2 = WebCommon.GetContextValue(form, request, "isshowall");
-            string text3 = WebCommon.GetContextValue(form, request, "curpage");
-            text = ((text == "") ? "50" : text);
-            text3 = ((text3 == "") ? "1" : text3);
-            text2 = ((text2 == "") ? "0" : text2);
-            string text4 = WebCommon.GetContextValue(form, request, "isbz");
+            string sqlInner = WebCommon.GetContextValue(form, request, "sqlinner");
+            string sqlWhere = WebCommon.GetContextValue(form, request, "sqlwhere");
+            string pageSize = WebCommon.GetContextValue(form, request, "pagesize");
+            string isShowAll = WebCommon.GetContextValue(form, request, "isshowall");
+            string curPage = WebCommon.GetContextValue(form, request, "curpage");
+            pageSize = ((pageSize == "") ? "50" : pageSize);
+            curPage = ((curPage == "") ? "1" : curPage);
+            isShowAll = ((isShowAll == "") ? "0" : isShowAll);
+            string isBz = WebCommon.GetContextValue(form, request, "isbz");
             string sql;
-            if (text4 == "1")
+            if (isBz == "1")
             {
                 string bZDataBasePersonRight = CompareQueryAction.GetBZDataBasePersonRight();
                 sql = string.Concat(new string[]
@@ -327,52 +327,52 @@ namespace SolraDex.GBXXGL.Web.Controller
                     "select distinct a01.A00,a01.A0101,dbo.ComparePersonDWZW(a01.A00) as dwzw,zb09.dmcpt as zj,a01.curGradeTime zjtime,zb02.dmcpt as DeptName,(case isnull(iszairenshiguan,0) when 1 then '是' else '否' end) as isShiGuan,a01.bjxa0118 from bap_compare_a01 a01 inner join (",
                     bZDataBasePersonRight,
                     ") rt on rt.a00=a01.a00 left join zb09 on a01.A0501B=zb09.dmcod left join zb02 on a01.BJXA0118=zb02.dmcod ",
-                    contextValue,
+                    sqlInner,
                     "where 1=1  ",
-                    contextValue2,
+                    sqlWhere,
                     " order by a01.bjxa0118 "
                 });
             }
             else
             {
                 string personRight = UserRight.GetPersonRight();
-                string text5 = (contextValue.IndexOf("a02_function") >= 0) ? " af2.a02_order " : " af.a01_order ";
+                string orderBy = (sqlInner.IndexOf("a02_function") >= 0) ? " af2.a02_order " : " af.a01_order ";
                 sql = string.Concat(new string[]
                 {
                     "select distinct a01.A00,a01.A0101,af.A02_A0215_All_MingCe as dwzw,af.A05_A0501B as zj,af.curGradeTime as zjtime,zb02.dmcpt as DeptName,(case when bjxa0109='1' and bjxa0110 like '%01%' then '是' else '否' end) as isShiGuan, ",
-                    text5,
+                    orderBy,
                     "from a01 left join a01_function af on af.a00=a01.a00 inner join (",
                     personRight,
                     ") rt on rt.a00=a01.a00 left join zb02 on a01.BJXA0118=zb02.dmcod ",
-                    contextValue,
+                    sqlInner,
                     "where a01.bjxa0110 like '%01%' ",
-                    contextValue2,
+                    sqlWhere,
                     " order by  ",
-                    text5
+                    orderBy
                 });
             }
-            DataTable dataTable3 = null;
+            DataTable personTable = null;
             try
             {
-                dataTable3 = DataSource.ExecuteQuery(sql);
-                int num = (int.Parse(text3) - 1) * int.Parse(text) + 1;
+                personTable = DataSource.ExecuteQuery(sql);
+                int curIndex = (int.Parse(curPage) - 1) * int.Parse(pageSize) + 1;
                 PageCtrl pageCtrl = new PageCtrl();
-                string pagecount2 = pageCtrl.GetPageCount_c(text, dataTable3.Rows.Count, "0").ToString();
-                DataTable dataTable4 = pageCtrl.Get_ShowTable_c(dataTable3, text, text3, text2);
-                string prepage2 = pageCtrl.IsHavePrePage(text3);
-                string nextpage2 = pageCtrl.IsHaveNextPage(text3, pagecount2);
-                form.Ctx.Put("AllCount", dataTable3.Rows.Count);
+                string pageCount = pageCtrl.GetPageCount_c(pageSize, personTable.Rows.Count, "0").ToString();
+                DataTable pageTable = pageCtrl.Get_ShowTable_c(personTable, pageSize, curPage, isShowAll);
+                string prePage = pageCtrl.IsHavePrePage(curPage);
+                string nextPage = pageCtrl.IsHaveNextPage(curPage, pageCount);
+                form.Ctx.Put("AllCount", personTable.Rows.Count);
                 form.Ctx.Put("pagesize", pageCtrl._pagesize);
-                form.Ctx.Put("isshowall", text2);
-                form.Ctx.Put("curpage", text3);
-                form.Ctx.Put("pagecount", pagecount2);
-                form.Ctx.Put("prepage", prepage2);
-                form.Ctx.Put("nextpage", nextpage2);
-                form.Ctx.Put("dt", dataTable4);
-                form.Ctx.Put("curIndex", num);
-                form.Ctx.Put("sqlinner", contextValue);
-                form.Ctx.Put("sqlwhere", contextValue2);
-                form.Ctx.Put("pageChangeUrl", "/gbxxgl/GBCompare/Compare.do?forward=list&type=Query&isbz=" + text4);
+                form.Ctx.Put("isshowall", isShowAll);
+                form.Ctx.Put("curpage", curPage);
+                form.Ctx.Put("pagecount", pageCount);
+                form.Ctx.Put("prepage", prePage);
+                form.Ctx.Put("nextpage", nextPage);
+                form.Ctx.Put("dt", pageTable);
+                form.Ctx.Put("curIndex", curIndex);
+                form.Ctx.Put("sqlinner", sqlInner);
+                form.Ctx.Put("sqlwhere", sqlWhere);
+                form.Ctx.Put("pageChangeUrl", "/gbxxgl/GBCompare/Compare.do?forward=list&type=Query&isbz=" + isBz);
             }
             catch (Exception)
             {
@@ -393,10 +393,10 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             if (asyncWorker.State == 2)
             {
-                string str = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 order by jb01.inpfrq,a01_order ";
-                DataTable dataTable = DataSource.ExecuteQuery(str);
+                string sql = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 order by jb01.inpfrq,a01_order ";
+                DataTable compareTable = DataSource.ExecuteQuery(sql);
                 HttpContext.Current.Session["thdShenHe"] = null;
-                form.Ctx.Put("dtcompare", dataTable);
+                form.Ctx.Put("dtcompare", compareTable);
                 form.Ctx.Put("mess", "OK");
                 return;
             }
@@ -408,26 +408,26 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void ComparePerson(HttpRequest request, ActionForm form)
         {
-            string contextValue = WebCommon.GetContextValue(form, request, "ctype");
-            string contextValue2 = WebCommon.GetContextValue(form, request, "isbz");
-            string contextValue3 = WebCommon.GetContextValue(form, request, "sqljoin");
-            string contextValue4 = WebCommon.GetContextValue(form, request, "sqlwhere");
-            string text = WebCommon.GetContextValue(form, request, "persons");
-            text = "'" + text.Replace("'", "''").Replace(",", "','") + "'";
+            string compareType = WebCommon.GetContextValue(form, request, "ctype");
+            string isBz = WebCommon.GetContextValue(form, request, "isbz");
+            string sqlJoin = WebCommon.GetContextValue(form, request, "sqljoin");
+            string sqlWhere = WebCommon.GetContextValue(form, request, "sqlwhere");
+            string personIds = WebCommon.GetContextValue(form, request, "persons");
+            personIds = "'" + personIds.Replace("'", "''").Replace(",", "','") + "'";
             SqlParameter[] parameters = new SqlParameter[]
             {
-                new SqlParameter("@type", contextValue),
-                new SqlParameter("@personidstr", text),
-                new SqlParameter("@sqljoin", contextValue3),
-                new SqlParameter("@sqlwhere", contextValue4),
-                new SqlParameter("@isbz", contextValue2),
+                new SqlParameter("@type", compareType),
+                new SqlParameter("@personidstr", personIds),
+                new SqlParameter("@sqljoin", sqlJoin),
+                new SqlParameter("@sqlwhere", sqlWhere),
+                new SqlParameter("@isbz", isBz),
                 new SqlParameter("@isReBulit", 1)
             };
             try
             {
-                if (contextValue == "2")
+                if (compareType == "2")
                 {
-                    DataTable dataTable = DataSource.ExecuteQuery("proc_ComparePerson", parameters, 50000);
+                    DataTable procResult = DataSource.ExecuteQuery("proc_ComparePerson", parameters, 50000);
                     string sql = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 where isnull(error,'')<>'' order by jb01.inpfrq,a01_order ";
                     DataTable dataTable2 = DataSource.ExecuteQuery(sql);
                     form.Ctx.Put("dtcompare", dataTable2);
@@ -435,28 +435,28 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 else
                 {
-                    DataTable dataTable3 = DataSource.ExecuteQuery("proc_ComparePerson", parameters);
-                    string sql2 = "select distinct BJQE05.A00 as a00,bjqe05.bjqe0557 as wh,bjqe05.RECORDID from bjQE05 inner join  bjqedutyflow bdf on bjqe05.RECORDID=bdf.RECORDID and bdf.mtype='07' left join a01 on a01.a00 = bjqe05.A00 where bjqe05.BJQE0547 in ('1','0') and a01.a00 in (" + text + ")  order by bjqe05.a00";
-                    string str = "";
-                    string str2 = "";
-                    string str3 = "";
-                    DataTable dataTable4 = DataSource.ExecuteQuery(sql2);
-                    foreach (DataRow dataRow in dataTable4.Rows)
+                    DataTable procResult = DataSource.ExecuteQuery("proc_ComparePerson", parameters);
+                    string sql2 = "select distinct BJQE05.A00 as a00,bjqe05.bjqe0557 as wh,bjqe05.RECORDID from bjQE05 inner join  bjqedutyflow bdf on bjqe05.RECORDID=bdf.RECORDID and bdf.mtype='07' left join a01 on a01.a00 = bjqe05.A00 where bjqe05.BJQE0547 in ('1','0') and a01.a00 in (" + personIds + ")  order by bjqe05.a00";
+                    string a00List = "";
+                    string recordIdList = "";
+                    string whList = "";
+                    DataTable dutyRecords = DataSource.ExecuteQuery(sql2);
+                    foreach (DataRow dataRow in dutyRecords.Rows)
                     {
-                        str = str + dataRow["a00"] + ",";
-                        str2 = str2 + dataRow["RECORDID"] + ",";
-                        str3 = str3 + dataRow["wh"] + "◎";
+                        a00List = a00List + dataRow["a00"] + ",";
+                        recordIdList = recordIdList + dataRow["RECORDID"] + ",";
+                        whList = whList + dataRow["wh"] + "◎";
                     }
-                    string sql3 = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 where bi.a00 in (" + text + ")  order by jb01.inpfrq,a01_order ";
-                    DataTable dataTable5 = DataSource.ExecuteQuery(sql3);
-                    DataTable dataTable6 = dataTable5.Clone();
-                    object[] objArray = new object[dataTable6.Columns.Count];
-                    for (int i = 0; i < dataTable5.Rows.Count; i++)
+                    string sql3 = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 where bi.a00 in (" + personIds + ")  order by jb01.inpfrq,a01_order ";
+                    DataTable compareTable = DataSource.ExecuteQuery(sql3);
+                    DataTable resultTable = compareTable.Clone();
+                    object[] objArray = new object[resultTable.Columns.Count];
+                    for (int i = 0; i < compareTable.Rows.Count; i++)
                     {
-                        dataTable5.Rows[i].ItemArray.CopyTo(objArray, 0);
-                        dataTable6.Rows.Add(objArray);
+                        compareTable.Rows[i].ItemArray.CopyTo(objArray, 0);
+                        resultTable.Rows.Add(objArray);
                     }
-                    form.Ctx.Put("dtcompare", dataTable6);
+                    form.Ctx.Put("dtcompare", resultTable);
                 }
             }
             catch (Exception)
@@ -466,58 +466,58 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void GetCompareResult(HttpRequest request, ActionForm form)
         {
-            string contextValue = WebCommon.GetContextValue(form, request, "status");
-            string str = (contextValue != "") ? (" and  bi.status='" + contextValue.Replace("'", "''") + "' ") : " ";
-            string sql = "select distinct bi.rid,bi.a00,bi.a0101,bi.status,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00  where (a01error  <> '' OR a02error <> '' OR error <> '') " + str + "order by jb01.inpfrq,a01_order ";
-            DataTable dataTable = DataSource.ExecuteQuery(sql);
-            DataTable dataTable2 = dataTable.Clone();
-            object[] objArray = new object[dataTable2.Columns.Count];
-            for (int i = 0; i < dataTable.Rows.Count; i++)
+            string status = WebCommon.GetContextValue(form, request, "status");
+            string statusWhere = (status != "") ? (" and  bi.status='" + status.Replace("'", "''") + "' ") : " ";
+            string sql = "select distinct bi.rid,bi.a00,bi.a0101,bi.status,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00  where (a01error  <> '' OR a02error <> '' OR error <> '') " + statusWhere + "order by jb01.inpfrq,a01_order ";
+            DataTable compareTable = DataSource.ExecuteQuery(sql);
+            DataTable resultTable = compareTable.Clone();
+            object[] objArray = new object[resultTable.Columns.Count];
+            for (int i = 0; i < compareTable.Rows.Count; i++)
             {
-                dataTable.Rows[i].ItemArray.CopyTo(objArray, 0);
-                dataTable2.Rows.Add(objArray);
+                compareTable.Rows[i].ItemArray.CopyTo(objArray, 0);
+                resultTable.Rows.Add(objArray);
             }
-            form.Ctx.Put("dtcompare", dataTable2);
+            form.Ctx.Put("dtcompare", resultTable);
             form.Ctx.Put("isnow", "0");
         }
 
         public DataTable GetRMShenHe(string strType, string pids)
         {
-            string str = "";
-            string text = "order by jb01.inpfrq,a01_order";
+            string whereStr = "";
+            string orderBy = "order by jb01.inpfrq,a01_order";
             if (strType == "1")
             {
-                str = " and bclr.ispass = 1 ";
+                whereStr = " and bclr.ispass = 1 ";
             }
             else if (strType == "0")
             {
-                str = " and bclr.ispass = 0 ";
+                whereStr = " and bclr.ispass = 0 ";
             }
             if (pids != "")
             {
-                str = str + " and a01.a00 in (" + pids + ")";
+                whereStr = whereStr + " and a01.a00 in (" + pids + ")";
             }
             string sql = " select distinct bclr.errRecordId as rid ,bclr.a00 as a00,a01.a0101,isnull(bcl.errRecorddesc,'') as error,jb01.dmcpt,( isnull(b01.b0101,'') +isnull(bjqe05.bjqe0508,'')+isnull(zb08.dmcpt,'')+isnull(BJQE05.BJQE0514,'')) as a02_a0215_all , jb01.inpfrq,af.a01_order,'任免审核' as  shenheType from bap_datacheck_list_r bclr left join a01 on a01.a00 = bclr.a00 left join a01_jb01_r on a01.a00 = a01_jb01_r.a00 left join jb01 on a01_jb01_r.dmcod=jb01.dmcod   left join a01_function af on af.a00=a01.a00 left join bjqe05 on bjqe05.recordid = bclr.errrecordid left join b01 on b01.b00=bjqe05.b00 left join zb08 on zb08.dmcod = bjqe05.bjqe0511 left join bap_datacheck_list bcl on bcl.objectid = bclr.a00 and bcl.errrecordid = bclr.errrecordid  inner join  bjqedutyflow bdf on bjqe05.RECORDID=bdf.RECORDID and mtype='07' where isnull(bclr.checkdate,'')='' and  isnull(bcl.errRecorddesc, '') <>'' ";
-            sql = sql + str + text;
+            sql = sql + whereStr + orderBy;
             DataTable dataTable = DataSource.ExecuteQuery(sql);
             int count = dataTable.Rows.Count;
             if (count > 0)
             {
-                string str2 = "";
-                string str3 = "";
+                string prevA00 = "";
+                string prevRid = "";
                 for (int i = count - 1; i >= 0; i--)
                 {
                     if (i > 0)
                     {
-                        str2 = dataTable.Rows[i - 1]["a00"] + "";
-                        str3 = dataTable.Rows[i - 1]["rid"] + "";
+                        prevA00 = dataTable.Rows[i - 1]["a00"] + "";
+                        prevRid = dataTable.Rows[i - 1]["rid"] + "";
                     }
-                    if (!(str2 != dataTable.Rows[i]["a00"] + "") && !(str3 != dataTable.Rows[i]["rid"] + "") && i != 0)
+                    if (!(prevA00 != dataTable.Rows[i]["a00"] + "") && !(prevRid != dataTable.Rows[i]["rid"] + "") && i != 0)
                     {
-                        string text2 = "";
-                        text2 = ("<br>" + dataTable.Rows[i]["error"] + "") ?? "";
+                        string errorText = "";
+                        errorText = ("<br>" + dataTable.Rows[i]["error"] + "") ?? "";
                         DataRow dataRow = dataTable.Rows[i - 1];
-                        dataRow["error"] = dataRow["error"] + text2;
+                        dataRow["error"] = dataRow["error"] + errorText;
                         dataTable.Rows[i].Delete();
                     }
                 }
@@ -528,35 +528,35 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void SaveCompareBatch(HttpRequest request, ActionForm form)
         {
-            string text = WebCommon.GetContextValue(form, request, "batchdate");
-            text = DateTime.Parse(text).ToString("yyyy-MM-dd");
-            string commandText = "select top 1 batchid from bap_compare_batch where dbo.DateFmt4(batchdate)='" + text + "' and iscanuse=0 ";
-            string text2 = "审核批次保存失败！";
-            bool flag = false;
+            string batchDate = WebCommon.GetContextValue(form, request, "batchdate");
+            batchDate = DateTime.Parse(batchDate).ToString("yyyy-MM-dd");
+            string commandText = "select top 1 batchid from bap_compare_batch where dbo.DateFmt4(batchdate)='" + batchDate + "' and iscanuse=0 ";
+            string message = "审核批次保存失败！";
+            bool isSuccess = false;
             try
             {
-                string text3 = DataSource.ExecuteScalar(commandText) + "";
-                if (text3 == "")
+                string batchId = DataSource.ExecuteScalar(commandText) + "";
+                if (batchId == "")
                 {
                     commandText = "delete from bap_compare_batch where batchdate=''";
-                    commandText = commandText + " update bap_compare_batch set batchdate='" + text + "',iscanuse=0 where iscanuse=1 ";
+                    commandText = commandText + " update bap_compare_batch set batchdate='" + batchDate + "',iscanuse=0 where iscanuse=1 ";
                     DataSource.ExecuteNonQuery(commandText);
                     commandText = "delete from bap_datacheck_list_r where checkdate=''";
-                    commandText = commandText + "update bap_datacheck_list_r set checkdate='" + text + "' where checkdate='1900-01-01' or isnull(checkdate,'')=''";
+                    commandText = commandText + "update bap_datacheck_list_r set checkdate='" + batchDate + "' where checkdate='1900-01-01' or isnull(checkdate,'')=''";
                     DataSource.ExecuteNonQuery(commandText);
-                    text2 = "审核批次保存成功！";
-                    flag = true;
+                    message = "审核批次保存成功！";
+                    isSuccess = true;
                 }
                 else
                 {
-                    text2 = "已存在相同日期的审核批次！";
+                    message = "已存在相同日期的审核批次！";
                 }
             }
             catch (Exception)
             {
             }
-            form.Ctx.Put("issuccess", flag);
-            form.Ctx.Put("mess", text2);
+            form.Ctx.Put("issuccess", isSuccess);
+            form.Ctx.Put("mess", message);
         }
     }
 }
