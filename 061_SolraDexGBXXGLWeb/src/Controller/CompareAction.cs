@@ -303,8 +303,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 UserRight.GetNodeId(),
                 "' order by jb01.inpfrq "
             });
-            DataTable dataTable = DataSource.ExecuteQuery(sql);
-            form.Ctx.Put("dtjb01", dataTable);
+            form.Ctx.Put("dtjb01", DataSource.ExecuteQuery(sql));
         }
 
         private void GetcomparePerson(HttpRequest request, ActionForm form)
@@ -321,11 +320,10 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql;
             if (isBz == "1")
             {
-                string bZDataBasePersonRight = CompareQueryAction.GetBZDataBasePersonRight();
                 sql = string.Concat(new string[]
                 {
                     "select distinct a01.A00,a01.A0101,dbo.ComparePersonDWZW(a01.A00) as dwzw,zb09.dmcpt as zj,a01.curGradeTime zjtime,zb02.dmcpt as DeptName,(case isnull(iszairenshiguan,0) when 1 then '是' else '否' end) as isShiGuan,a01.bjxa0118 from bap_compare_a01 a01 inner join (",
-                    bZDataBasePersonRight,
+                    CompareQueryAction.GetBZDataBasePersonRight(),
                     ") rt on rt.a00=a01.a00 left join zb09 on a01.A0501B=zb09.dmcod left join zb02 on a01.BJXA0118=zb02.dmcod ",
                     sqlInner,
                     "where 1=1  ",
@@ -429,8 +427,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     DataTable procResult = DataSource.ExecuteQuery("proc_ComparePerson", parameters, 50000);
                     string sql = "select distinct bi.rid,bi.a00,bi.a0101,(case when error<>'' then error else '' end)+(case when a01error<>'' or a05error<>'' then '基本信息<br/>'+a01error+a05error else '' end)+(case when a02error<>'' and a01error+a05error<>'' then '<br/>' else '' end)+(case when a02error<>'' then '职务信息<br/>'+a02error else '' end) as error,jb01.dmcpt,af.a02_a0215_all,jb01.inpfrq,af.a01_order,'比对审核' as shenheType from bap_compare_info bi inner join bap_compare_batch bb on bb.batchid=bi.batchid and bb.iscanuse=1 left join jb01 on jb01.dmcod=bi.jb01cod left join a01_function af on af.a00=bi.a00 where isnull(error,'')<>'' order by jb01.inpfrq,a01_order ";
-                    DataTable dataTable2 = DataSource.ExecuteQuery(sql);
-                    form.Ctx.Put("dtcompare", dataTable2);
+                    form.Ctx.Put("dtcompare", DataSource.ExecuteQuery(sql));
                     form.Ctx.Put("mess", "00");
                 }
                 else
@@ -512,7 +509,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         prevA00 = dataTable.Rows[i - 1]["a00"] + "";
                         prevRid = dataTable.Rows[i - 1]["rid"] + "";
                     }
-                    if (!(prevA00 != dataTable.Rows[i]["a00"] + "") && !(prevRid != dataTable.Rows[i]["rid"] + "") && i != 0)
+                    if (prevA00 == dataTable.Rows[i]["a00"] + "" && prevRid == dataTable.Rows[i]["rid"] + "" && i != 0)
                     {
                         string errorText = "";
                         errorText = ("<br>" + dataTable.Rows[i]["error"] + "") ?? "";
