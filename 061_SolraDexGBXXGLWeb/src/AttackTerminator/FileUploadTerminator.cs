@@ -21,7 +21,7 @@ namespace SolraDex.GBXXGL.Web.AttackTerminator
 
     public static bool UploadFileCheck(HttpFileCollection files, string LegalExts)
     {
-      bool flag = true;
+      bool allLegal = true;
       string extension = "";
       if (files.Count > 0)
       {
@@ -30,12 +30,12 @@ namespace SolraDex.GBXXGL.Web.AttackTerminator
           extension = System.IO.Path.GetExtension(files[index].FileName);
           if (extension.Length == 0 || ("|" + LegalExts.ToLower() + "|").IndexOf("|" + extension.ToLower() + "|") < 0)
           {
-            flag = false;
+            allLegal = false;
             break;
           }
         }
       }
-      return flag;
+      return allLegal;
     }
 
     public static bool ZipFileCheck(string folderPath)
@@ -45,30 +45,29 @@ namespace SolraDex.GBXXGL.Web.AttackTerminator
 
     public static bool ZipFileCheck(string folderPath, string LegalExts)
     {
-      bool flag1 = true;
+      bool allLegal = true;
       string extension = "";
-      string path = folderPath;
-      foreach (string file in System.IO.Directory.GetFiles(path))
+      foreach (string file in System.IO.Directory.GetFiles(folderPath))
       {
         extension = System.IO.Path.GetExtension(file);
         if (extension.Length == 0 || ("|" + LegalExts.ToLower() + "|").IndexOf("|" + extension.ToLower() + "|") < 0)
         {
-          flag1 = false;
+          allLegal = false;
           break;
         }
       }
-      if (flag1)
+      if (allLegal)
       {
         foreach (string directory in System.IO.Directory.GetDirectories(folderPath))
         {
-          flag1 = FileUploadTerminator.ZipFileCheck(directory, LegalExts);
-          if (!flag1)
+          allLegal = FileUploadTerminator.ZipFileCheck(directory, LegalExts);
+          if (!allLegal)
             break;
         }
       }
-      if (!flag1)
+      if (!allLegal)
         System.IO.Directory.Delete(folderPath, true);
-      return flag1;
+      return allLegal;
     }
   }
 }
