@@ -77,15 +77,15 @@ namespace SolraDex.GBXXGL.Web.Controller
                     JB01Form actionForm = form as JB01Form;
                     // The reference is taken before ParseRequest; the checks below read the same
                     // object after the request has filled it in.
-                    JB01 object1 = actionForm.Data;
+                    JB01 office = actionForm.Data;
 
                     actionForm.ParseRequest(request);
                     //判重名称和代码
-                    if (dao.IsExist(object1.DmCpt, object1.Dmcod,nodeId))
+                    if (dao.IsExist(office.DmCpt, office.Dmcod,nodeId))
                     {
-                        form.Ctx.Put("object", object1);
+                        form.Ctx.Put("object", office);
                         form.Ctx.Put("id", bap_sys_id);
-                        form.Ctx.Put("error", string.Format("已存在名称为{0}的管理处室!",object1.DmCpt));
+                        form.Ctx.Put("error", string.Format("已存在名称为{0}的管理处室!",office.DmCpt));
                         return mapping.FindForward("error");
                     }
 
@@ -99,7 +99,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         // The code is sent on to the data-exchange service with quotes removed, so
                         // "A'1" goes out as "A1".
-                        string[] codes = { object1.Dmcod.Replace("'", "") };
+                        string[] codes = { office.Dmcod.Replace("'", "") };
                         string grp = "JB01";
                         SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes[] handleType = { SolraDex.DXA.Adapter.JalviRex.EnumCommon.HandleTypes.HandleType_Update
                 };
@@ -172,12 +172,12 @@ namespace SolraDex.GBXXGL.Web.Controller
             // Turns a comma list into a quoted SQL list, e.g. 01,02 becomes '01','02'; quotes
             // inside codes are doubled first.
             Dmcod = "'" + Dmcod.Replace("'", "''").Replace(",", "','") + "'";
-            string sqlStr = "select  count(a01.a00) from A01_JB01_HuaZhuan_R ajhr inner join a01 on a01.a00 = ajhr.a00 inner join JB01 on ajhr.Dmcod = JB01.Dmcod where jb01.nodeid='" + nodeid + "' and jb01.dmcod in (" + Dmcod + ") and ajhr.status in ('0','1');";
-            string sqlStr1 = "select  count(a01.a00) from A01_JB01_R ar inner join a01 on a01.a00 = ar.a00 inner join JB01 on ar.Dmcod = JB01.Dmcod  and ar.nodeid=jb01.nodeid where jb01.nodeid='" + nodeid + "' and jb01.dmcod in (" + Dmcod + ")";
+            string transferSql = "select  count(a01.a00) from A01_JB01_HuaZhuan_R ajhr inner join a01 on a01.a00 = ajhr.a00 inner join JB01 on ajhr.Dmcod = JB01.Dmcod where jb01.nodeid='" + nodeid + "' and jb01.dmcod in (" + Dmcod + ") and ajhr.status in ('0','1');";
+            string linkedSql = "select  count(a01.a00) from A01_JB01_R ar inner join a01 on a01.a00 = ar.a00 inner join JB01 on ar.Dmcod = JB01.Dmcod  and ar.nodeid=jb01.nodeid where jb01.nodeid='" + nodeid + "' and jb01.dmcod in (" + Dmcod + ")";
             // ExecuteScalar returns null when there is no row, so ToString here would throw.
-            int num = int.Parse((DataSource.ExecuteScalar(sqlStr)).ToString());
-            int num1 = int.Parse((DataSource.ExecuteScalar(sqlStr1)).ToString());
-            string num2 = num.ToString() + "|" + num1.ToString();
+            int transferCount = int.Parse((DataSource.ExecuteScalar(transferSql)).ToString());
+            int linkedCount = int.Parse((DataSource.ExecuteScalar(linkedSql)).ToString());
+            string num2 = transferCount.ToString() + "|" + linkedCount.ToString();
             // The result goes out under the "error" key, and the page reads the "3|12" text from
             // it.
             form.Ctx.Put("error", num2);
@@ -252,23 +252,23 @@ namespace SolraDex.GBXXGL.Web.Controller
             // " both give " ".
             if (request.Form["ClassID"] + " " != " ")
             {
-                string[] str1 = request.Form["ClassID"].ToString().Split(',');
-                string str2 = "";
-                for (int i = 0; i < str1.Length; i++)
-                    str2 = str2 + str1[i] + ",";
+                string[] classIds = request.Form["ClassID"].ToString().Split(',');
+                string classIdText = "";
+                for (int i = 0; i < classIds.Length; i++)
+                    classIdText = classIdText + classIds[i] + ",";
                 // Removes the trailing comma, so the result matches the posted ClassID text.
-                str2 = str2.Substring(0, str2.Length - 1);
+                classIdText = classIdText.Substring(0, classIdText.Length - 1);
                 // Values are placed into the XML unescaped, e.g. gblb 1 and ClassID 2,3 give
                 // <root><gblb>1</gblb><gbsf>2,3</gbsf></root>.
-                string orgids = "<root><gblb>" + request.Form["gblbID"] + "</gblb><gbsf>" + str2 + "</gbsf></root>";
+                string orgids = "<root><gblb>" + request.Form["gblbID"] + "</gblb><gbsf>" + classIdText + "</gbsf></root>";
 
                 Bap_Userconfig bp_u = new Bap_Userconfig();
                 Bap_UserconfigDAOMessage bp = new Bap_UserconfigDAOMessage();
-                IList list = null;
-                list = bp.GetBap_UserUserConfigID(gbjbValues);
+                IList userConfigRows = null;
+                userConfigRows = bp.GetBap_UserUserConfigID(gbjbValues);
                 // Inserts the first config row for this user, or else overwrites the existing one
                 // by its UserConfigID.
-                if (list.Count == 0)
+                if (userConfigRows.Count == 0)
                 {
                     // USER_ID must parse as a Guid here, or the constructor throws.
                     bp_u.Userid = new Guid(gbjbValues);
@@ -278,19 +278,19 @@ namespace SolraDex.GBXXGL.Web.Controller
                 }
                 else
                 {
-                    DataRow row2 = list[0] as DataRow;
+                    DataRow configRow = userConfigRows[0] as DataRow;
                     bp_u.Userid = new Guid(gbjbValues);
                     bp_u.ConfigKey = "DatabaseSelect";
                     bp_u.ConfigValue = orgids;
-                    bp.Update(bp_u, new Guid(row2["UserConfigID"].ToString()));
+                    bp.Update(bp_u, new Guid(configRow["UserConfigID"].ToString()));
                 }
             }
             //从数据库中读取条件
             Bap_UserconfigDAOMessage pp = new Bap_UserconfigDAOMessage();
-            IList list1 = pp.GetBap_UserconfigValue(gbjbValues);
-            if (list1.Count > 0)
+            IList userConfigValues = pp.GetBap_UserconfigValue(gbjbValues);
+            if (userConfigValues.Count > 0)
             {
-                form.Ctx.Put("content", list1[0]);
+                form.Ctx.Put("content", userConfigValues[0]);
             }
             form.Ctx.Put("objectsOne", objectsOne);
             // Throws when the BJ015 table returns no rows.
