@@ -68,8 +68,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 // is loaded and the edit form is shown.
                 if (null == request["actionUpdate"])
                 {
-                    JB01 object1 = dao.GetJB01(bap_sys_id, nodeId);
-                    form.Ctx.Put("object", object1);
+                    form.Ctx.Put("object", dao.GetJB01(bap_sys_id, nodeId));
                     return mapping.FindForward("first");
                 }
                 else
@@ -148,8 +147,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 JB01DAO dao = new JB01DAO();
                 form.Ctx.Put("dao", dao);
-                JB01 object1 = dao.GetJB01(id, nodeId);
-                form.Ctx.Put("object", object1);
+                form.Ctx.Put("object", dao.GetJB01(id, nodeId));
                 return mapping.FindForward("success");
             }
 
@@ -177,10 +175,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             // ExecuteScalar returns null when there is no row, so ToString here would throw.
             int transferCount = int.Parse((DataSource.ExecuteScalar(transferSql)).ToString());
             int linkedCount = int.Parse((DataSource.ExecuteScalar(linkedSql)).ToString());
-            string num2 = transferCount.ToString() + "|" + linkedCount.ToString();
             // The result goes out under the "error" key, and the page reads the "3|12" text from
             // it.
-            form.Ctx.Put("error", num2);
+            form.Ctx.Put("error", transferCount.ToString() + "|" + linkedCount.ToString());
             return mapping.FindForward("success");
         }
     }
