@@ -32,7 +32,7 @@ namespace SolraDex.GBXXGL.Web
 							";
             stryz = string.Format(stryz, SqlText(B00));
             DataSource.ExecuteNonQuery(stryz);
-            String str1 = @"
+            String newSql = @"
                     DECLARE @INFO NVARCHAR(1000)
                                 SET @INFO='' 
                                 DECLARE @fenshu NVARCHAR(100)
@@ -77,7 +77,7 @@ namespace SolraDex.GBXXGL.Web
                                     @tb1 on [@tb1].B00='{0}'
                            where B01.B00 = '{0}' 
             ";
-            String str2 = @"
+            String oldSql = @"
                             DECLARE @INFO NVARCHAR(1000)
                                 SET @INFO='' 
                                 DECLARE @fenshu NVARCHAR(100)
@@ -121,106 +121,106 @@ namespace SolraDex.GBXXGL.Web
                                    @tb1 on [@tb1].B00='{0}'
                             where B01.B00 = '{0}' 
             ";
-            str1 = string.Format(str1, SqlText(B00));
-            str2 = string.Format(str2, SqlText(B00));
+            newSql = string.Format(newSql, SqlText(B00));
+            oldSql = string.Format(oldSql, SqlText(B00));
             DataTable dt = new DataTable();
-            DataTable dt1 = DataSource.ExecuteQuery(str1);
-            DataTable dt2 = DataSource.ExecuteQuery(str2);
-            dt = dt2.Clone();
+            DataTable newTable = DataSource.ExecuteQuery(newSql);
+            DataTable oldTable = DataSource.ExecuteQuery(oldSql);
+            dt = oldTable.Clone();
             DataRow dr = dt.NewRow();
-            if (dt1.Rows.Count > 0 && dt2.Rows.Count > 0)
+            if (newTable.Rows.Count > 0 && oldTable.Rows.Count > 0)
             {
                 Regex rboldtag = new Regex("<b>");
                 Regex rsboldtag = new Regex("</b>");
-                for (int i = 0; i < dt1.Columns.Count; i++)
+                for (int i = 0; i < newTable.Columns.Count; i++)
                 {
-                    string strcolumncaption = dt1.Columns[i].Caption;
-                    string str1indata = dt1.Rows[0][i].ToString();
-                    string str2indata = dt2.Rows[0][i].ToString();
-                    if (str1indata.ToLower() != str2indata.ToLower())
+                    string strcolumncaption = newTable.Columns[i].Caption;
+                    string newData = newTable.Rows[0][i].ToString();
+                    string oldData = oldTable.Rows[0][i].ToString();
+                    if (newData.ToLower() != oldData.ToLower())
                     {
                         string returndata = "";
-                        string[] array11 = rboldtag.Split(str1indata);
-                        string[] array22 = rboldtag.Split(str2indata);
-                        if (array11.Length == array22.Length)
+                        string[] newParts = rboldtag.Split(newData);
+                        string[] oldParts = rboldtag.Split(oldData);
+                        if (newParts.Length == oldParts.Length)
                         {
-                            for (int l = 0; l < array11.Length; l++)
+                            for (int l = 0; l < newParts.Length; l++)
                             {
-                                if (array11[l] != array22[l])
+                                if (newParts[l] != oldParts[l])
                                 {
-                                    if (array11[l].Contains("</b>"))
+                                    if (newParts[l].Contains("</b>"))
                                     {
-                                        string[] arraysb11 = rsboldtag.Split(array11[l]);
-                                        string[] arraysb22 = rsboldtag.Split(array22[l]);
-                                        if (arraysb11[0] == arraysb22[0])
+                                        string[] newBoldParts = rsboldtag.Split(newParts[l]);
+                                        string[] oldBoldParts = rsboldtag.Split(oldParts[l]);
+                                        if (newBoldParts[0] == oldBoldParts[0])
                                         {
-                                            returndata += "<b>" + arraysb22[0] + "</b>";
+                                            returndata += "<b>" + oldBoldParts[0] + "</b>";
                                         }
                                         else
                                         {
-                                            returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[0])) + "',this)\">" + arraysb11[0] + "</span></b>";
+                                            returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[0])) + "',this)\">" + newBoldParts[0] + "</span></b>";
                                         }
-                                        if (arraysb11[1].Trim() != arraysb22[1].Trim())
+                                        if (newBoldParts[1].Trim() != oldBoldParts[1].Trim())
                                         {
                                             if (strcolumncaption == "BJJB6042")
                                             {
-                                                returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1].Trim()) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1].Trim())) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1].Trim())) + "',this)\">" + arraysb11[1].Trim() + "</span><br>";
+                                                returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[1].Trim()) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[1].Trim())) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[1].Trim())) + "',this)\">" + newBoldParts[1].Trim() + "</span><br>";
                                             }
                                             else
                                             {
-                                                if (arraysb11[1].Contains("<br>（"))
+                                                if (newBoldParts[1].Contains("<br>（"))
                                                 {
-                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
+                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[1])) + "',this)\">" + newBoldParts[1] + "</span>";
                                                 }
-                                                else if (arraysb11[1].Contains("（"))
+                                                else if (newBoldParts[1].Contains("（"))
                                                 {
-                                                    returndata += "<br>" + DifferentText(arraysb11[1], arraysb22[1]) + "<br>";
+                                                    returndata += "<br>" + DifferentText(newBoldParts[1], oldBoldParts[1]) + "<br>";
                                                 }
                                                 else
                                                 {
-                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
+                                                    returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[1])) + "',this)\">" + newBoldParts[1] + "</span>";
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            returndata += arraysb11[1];
+                                            returndata += newBoldParts[1];
                                         }
                                     }
                                     else
                                     {
-                                        if (array11[l].Contains("（"))
+                                        if (newParts[l].Contains("（"))
                                         {
-                                            returndata += "<br>" + DifferentText(array11[l], array22[l]) + "<br>";
+                                            returndata += "<br>" + DifferentText(newParts[l], oldParts[l]) + "<br>";
                                         }
                                         else
                                         {
-                                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(array22[l]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(array11[l])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(array22[l])) + "',this)\">" + array11[l] + "</span>";
+                                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldParts[l]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newParts[l])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldParts[l])) + "',this)\">" + newParts[l] + "</span>";
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (array22[l].Contains("</b>"))
+                                    if (oldParts[l].Contains("</b>"))
                                     {
-                                        returndata += "<b>" + array22[l];
+                                        returndata += "<b>" + oldParts[l];
                                     }
                                     else
                                     {
-                                        returndata += array22[l];
+                                        returndata += oldParts[l];
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(str2indata) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(str1indata)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(str2indata)) + "',this)\">" + str1indata + "</span>";
+                            returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldData) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newData)) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldData)) + "',this)\">" + newData + "</span>";
                         }
                         dr[i] = returndata;
                     }
                     else
                     {
-                        dr[i] = dt2.Rows[0][i];
+                        dr[i] = oldTable.Rows[0][i];
                     }
                 }
             }
@@ -240,34 +240,34 @@ namespace SolraDex.GBXXGL.Web
             string returndata = "";
             if (newBoldText.Contains("</b>"))
             {
-                string[] arraysb11 = rsboldtag.Split(newBoldText);
-                string[] arraysb22 = rsboldtag.Split(OldBoldText);
-                if (arraysb11[0] == arraysb22[0])
+                string[] newBoldParts = rsboldtag.Split(newBoldText);
+                string[] oldBoldParts = rsboldtag.Split(OldBoldText);
+                if (newBoldParts[0] == oldBoldParts[0])
                 {
-                    returndata += "<b>" + arraysb22[0] + "</b>";
+                    returndata += "<b>" + oldBoldParts[0] + "</b>";
                 }
                 else
                 {
-                    returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[0])) + "',this)\">" + arraysb11[0] + "</span></b>";
+                    returndata += "<b><span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[0]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[0])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[0])) + "',this)\">" + newBoldParts[0] + "</span></b>";
                 }
-                if (arraysb11[1].Trim() != arraysb22[1].Trim())
+                if (newBoldParts[1].Trim() != oldBoldParts[1].Trim())
                 {
-                    if (arraysb11[1].Contains("<br>（"))
+                    if (newBoldParts[1].Contains("<br>（"))
                     {
-                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
+                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[1])) + "',this)\">" + newBoldParts[1] + "</span>";
                     }
-                    else if (arraysb11[1].Contains("（"))
+                    else if (newBoldParts[1].Contains("（"))
                     {
-                        returndata += "<br>" + DifferentText(arraysb11[1], arraysb22[1]) + "<br>";
+                        returndata += "<br>" + DifferentText(newBoldParts[1], oldBoldParts[1]) + "<br>";
                     }
                     else
                     {
-                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(arraysb22[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb11[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(arraysb22[1])) + "',this)\">" + arraysb11[1] + "</span>";
+                        returndata += "<span deal='no' operate='update'oldValue='" + HttpUtility.HtmlAttributeEncode(oldBoldParts[1]) + "' style=\"color:Red;cursor:pointer;\" onclick=\"check('update','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(newBoldParts[1])) + "','" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(oldBoldParts[1])) + "',this)\">" + newBoldParts[1] + "</span>";
                     }
                 }
                 else
                 {
-                    returndata += arraysb11[1];
+                    returndata += newBoldParts[1];
                 }
             }
             else
@@ -824,9 +824,9 @@ namespace SolraDex.GBXXGL.Web
             else
             {
                 string[] strArr = B00.Split(',');
-                foreach (string id1 in strArr)
+                foreach (string unitId in strArr)
                 {
-                    string sql1 = @"
+                    string unitSql = @"
                     UPDATE  BJJB63
                     SET     BJJB630102 = BJJB630101 ,
                             BJJB630202 = BJJB630201 ,
@@ -840,8 +840,8 @@ namespace SolraDex.GBXXGL.Web
                             tableTitle = '{1}'
                     WHERE   B00 = '{0}';
                 ";
-                    sql1 = string.Format(sql1, SqlText(id1), nowTime);
-                    sql += sql1;
+                    unitSql = string.Format(unitSql, SqlText(unitId), nowTime);
+                    sql += unitSql;
                 }
             }
             DataSource.ExecuteNonQuery(sql);
