@@ -512,11 +512,9 @@ namespace SolraDex.GBXXGL.Web
             {
                 sql += HistorywhereStr;
             }
-            string Hisstr = " ORDER BY t1.edittime DESC ";
-            sql += Hisstr;
+            sql += " ORDER BY t1.edittime DESC ";
             sql = string.Format(sql, SqlText(B00), Table);
-            DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            return DataSource.ExecuteQuery(sql);
         }
         /// <summary>
         /// 获取同步历史轨迹信息
@@ -525,8 +523,7 @@ namespace SolraDex.GBXXGL.Web
         /// <returns></returns>
         public DataTable GetHistoryInfoRDZX(string B00)
         {
-            DataTable dt = new DataTable();
-            return dt;
+            return new DataTable();
         }
         /// <summary>
         /// 获得基本情况状况变化轨迹的表格数据
@@ -574,8 +571,7 @@ namespace SolraDex.GBXXGL.Web
                 select   B00, '{0}' as title,{1} as before,{2} as after,'{4}'as id from bjjb60 where b00 ='{3}'
             ";
             sql = string.Format(sql, strTitle, strbefore, strafter, SqlText(B00), ID);
-            DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            return DataSource.ExecuteQuery(sql);
         }
 
         public DataTable GetRDZXChangeInfo(string B00, string ID)
@@ -639,14 +635,11 @@ namespace SolraDex.GBXXGL.Web
                     ID = "BJJB631101";
                     break;
             }
-            string strbefore = ID;
-            string strafter = strAfter;
             string sql = @"
                 select   B00, '{0}' as title,{1} as before,{2} as after,'{4}'as id from bjjb63 where b00 ='{3}'
             ";
-            sql = string.Format(sql, strTitle, strbefore, strafter, SqlText(B00), SqlText(ID));
-            DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            sql = string.Format(sql, strTitle, ID, strAfter, SqlText(B00), SqlText(ID));
+            return DataSource.ExecuteQuery(sql);
         }
         /// <summary>
         /// 获得其他请详述变化轨迹的表格数据
@@ -686,14 +679,11 @@ namespace SolraDex.GBXXGL.Web
                     strAfter = "BJJB640402";
                     break;
             }
-            string strbefore = ID;
-            string strafter = strAfter;
             string sql = @"
                 select   CONVERT(NVARCHAR(200), A00)+'|'+CONVERT(NVARCHAR(200), B00) AS B00, '{0}' as title,{1} as before,{2} as after,'{4}'as id from BJJB64_Person where a00 ='{3}' AND B00='{5}'
             ";
-            sql = string.Format(sql, strTitle, strbefore, strafter, SqlText(A00), SqlText(ID), SqlText(B00));
-            DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            sql = string.Format(sql, strTitle, ID, strAfter, SqlText(A00), SqlText(ID), SqlText(B00));
+            return DataSource.ExecuteQuery(sql);
         }
         /// <summary>
         /// 获得其他情况变化轨迹的表格数据
@@ -744,14 +734,11 @@ namespace SolraDex.GBXXGL.Web
                     strTitle = "备注";
                     break;
             }
-            string strbefore = ID;
-            string strafter = strAfter;
             string sql = @"
                 select   B00, '{0}' as title,{1} as before,{2} as after,'{4}'as id from BJJB64_Unit where B00 ='{3}'
             ";
-            sql = string.Format(sql, strTitle, strbefore, strafter, SqlText(B00), SqlText(ID));
-            DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            sql = string.Format(sql, strTitle, ID, strAfter, SqlText(B00), SqlText(ID));
+            return DataSource.ExecuteQuery(sql);
         }
         /// <summary>
         /// 人大政协确认修改
@@ -823,8 +810,7 @@ namespace SolraDex.GBXXGL.Web
             }
             else
             {
-                string[] strArr = B00.Split(',');
-                foreach (string unitId in strArr)
+                foreach (string unitId in B00.Split(','))
                 {
                     string unitSql = @"
                     UPDATE  BJJB63
