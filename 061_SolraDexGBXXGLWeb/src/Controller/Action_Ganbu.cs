@@ -233,10 +233,10 @@ namespace SolraDex.GBXXGL.Web.Controller
 
             // Throws when ROLE_ID is missing or is not a whole number.
 
-            string gbjbValues = HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = HttpContext.Current.Session["USER_ID"].ToString();
             IList resultUserconfig = null;
             Bap_UserconfigDAOMessage userConfigDAO = new Bap_UserconfigDAOMessage();
-            resultUserconfig = userConfigDAO.GetBap_UserconfigValueDmcod(gbjbValues);
+            resultUserconfig = userConfigDAO.GetBap_UserconfigValueDmcod(userId);
             // Null when the user has no config rows yet.
             DataRow rowUserConfig = resultUserconfig != null && resultUserconfig.Count > 0 ? resultUserconfig[0] as DataRow : null;
             BJ015DAOMessage ByDAOMessage = new BJ015DAOMessage();
@@ -262,13 +262,13 @@ namespace SolraDex.GBXXGL.Web.Controller
                 Bap_Userconfig bp_u = new Bap_Userconfig();
                 Bap_UserconfigDAOMessage bp = new Bap_UserconfigDAOMessage();
                 IList userConfigRows = null;
-                userConfigRows = bp.GetBap_UserUserConfigID(gbjbValues);
+                userConfigRows = bp.GetBap_UserUserConfigID(userId);
                 // Inserts the first config row for this user, or else overwrites the existing one
                 // by its UserConfigID.
                 if (userConfigRows.Count == 0)
                 {
                     // USER_ID must parse as a Guid here, or the constructor throws.
-                    bp_u.Userid = new Guid(gbjbValues);
+                    bp_u.Userid = new Guid(userId);
                     bp_u.ConfigKey = "DatabaseSelect";
                     bp_u.ConfigValue = orgids;
                     bp.Save(bp_u);
@@ -276,7 +276,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 else
                 {
                     DataRow configRow = userConfigRows[0] as DataRow;
-                    bp_u.Userid = new Guid(gbjbValues);
+                    bp_u.Userid = new Guid(userId);
                     bp_u.ConfigKey = "DatabaseSelect";
                     bp_u.ConfigValue = orgids;
                     bp.Update(bp_u, new Guid(configRow["UserConfigID"].ToString()));
@@ -284,7 +284,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             //从数据库中读取条件
             Bap_UserconfigDAOMessage pp = new Bap_UserconfigDAOMessage();
-            IList userConfigValues = pp.GetBap_UserconfigValue(gbjbValues);
+            IList userConfigValues = pp.GetBap_UserconfigValue(userId);
             if (userConfigValues.Count > 0)
             {
                 form.Ctx.Put("content", userConfigValues[0]);
