@@ -120,8 +120,8 @@ namespace SolraDex.Query.Web.Controller
             pagesize = pagesize == "all" ? "100000" : pagesize;
 
             #region
-            BAP_QUERY_DISPLAY_TEMPLATEDAO temp1DAO = new BAP_QUERY_DISPLAY_TEMPLATEDAO();
-            BAP_QUERY_DISPLAY_TEMPLATE temp1 = new BAP_QUERY_DISPLAY_TEMPLATE();
+            BAP_QUERY_DISPLAY_TEMPLATEDAO displayTemplateDAO = new BAP_QUERY_DISPLAY_TEMPLATEDAO();
+            BAP_QUERY_DISPLAY_TEMPLATE displayTemplate = new BAP_QUERY_DISPLAY_TEMPLATE();
             if (tempid == "52e71074-b14e-434a-bfcb-0ab22aced914")
             {
                 displaytempid = "{4dc11224-5e4a-49ce-98be-f6a3d6638958}";
@@ -146,12 +146,12 @@ namespace SolraDex.Query.Web.Controller
                     B00B01ColName = "a01";
                     displaytempid = "64880636-8C5D-4AD1-9E32-BE670BB20AAD";
                 }
-                temp1 = temp1DAO.GetBAP_QUERY_DISPLAY_TEMPLATE(displaytempid);
+                displayTemplate = displayTemplateDAO.GetBAP_QUERY_DISPLAY_TEMPLATE(displaytempid);
             }
             else
             {
-                temp1 = temp1DAO.GetBAP_QUERY_DISPLAY_TEMPLATE(displaytempid);
-                sqlType = temp1.GroupId.Substring(0, 1);
+                displayTemplate = displayTemplateDAO.GetBAP_QUERY_DISPLAY_TEMPLATE(displaytempid);
+                sqlType = displayTemplate.GroupId.Substring(0, 1);
                 A00A01ColName = sqlType + "00";
                 B00B01ColName = sqlType + "01";
             }
@@ -189,7 +189,7 @@ namespace SolraDex.Query.Web.Controller
 
                         TemplateTypeListAction templatetype = new TemplateTypeListAction();
                         str = templatetype.GetCodeIDByCodeValue(codevalue);
-                        sqlType = temp1.GroupId.Substring(0, 1);
+                        sqlType = displayTemplate.GroupId.Substring(0, 1);
                         A00A01ColName = sqlType + "00";
 
                         string sqlstr3 = " select distinct " +
@@ -276,11 +276,11 @@ namespace SolraDex.Query.Web.Controller
 
             if (A00orB00Sql != "")
             {
-                string sqlstrother = temp1.SqlSelect +
-                             " inner join (" + A00orB00Sql + ") r1 on r1." + A00A01ColName + "=" + sqlType + "01." + A00A01ColName + " " + temp1.SqlJoin;
-                if (temp1.SqlWhere != "")
+                string sqlstrother = displayTemplate.SqlSelect +
+                             " inner join (" + A00orB00Sql + ") r1 on r1." + A00A01ColName + "=" + sqlType + "01." + A00A01ColName + " " + displayTemplate.SqlJoin;
+                if (displayTemplate.SqlWhere != "")
                 {
-                    sqlstrother = sqlstrother + " where " + temp1.SqlWhere;
+                    sqlstrother = sqlstrother + " where " + displayTemplate.SqlWhere;
                 }
                 sqlstr = sqlstrother;
             }
@@ -503,10 +503,10 @@ namespace SolraDex.Query.Web.Controller
                         {
                             _TempSqlClause = " inner join ( " + _TempSqlClause + " ) as sencondT on sencondT." + innerjoinidName + "=" + innerjointableName + "." + innerjoinidName;
                         }
-                        string RSQLSELECT = temp1.SqlSelect;
-                        string RSQLWHERE = temp1.SqlWhere;
-                        string RSQLORDERBY = temp1.SqlOrderBy;
-                        string RSQLJOIN = temp1.SqlJoin;
+                        string RSQLSELECT = displayTemplate.SqlSelect;
+                        string RSQLWHERE = displayTemplate.SqlWhere;
+                        string RSQLORDERBY = displayTemplate.SqlOrderBy;
+                        string RSQLJOIN = displayTemplate.SqlJoin;
                         if (RSQLSELECT.ToLower().IndexOf("distinct") < 0)
                         {
                             RSQLSELECT = "select  distinct " + RSQLSELECT.Substring(7);
@@ -726,10 +726,10 @@ namespace SolraDex.Query.Web.Controller
                 form.Ctx.Put("dtColumns", dtColumn);
             }
             #endregion
-            if (temp1.KeyCount + "" != "")
+            if (displayTemplate.KeyCount + "" != "")
             {
 
-                form.Ctx.Put("keycount", temp1.KeyCount.ToString());
+                form.Ctx.Put("keycount", displayTemplate.KeyCount.ToString());
             }
 
 
