@@ -183,12 +183,12 @@ namespace SolraDex.Query.Web.Controller
 
                 if (dt == null)
                 {
-                    string str = "";
+                    string templateTypeCodeId = "";
                     if (codevalue != "")
                     {
 
                         TemplateTypeListAction templatetype = new TemplateTypeListAction();
-                        str = templatetype.GetCodeIDByCodeValue(codevalue);
+                        templateTypeCodeId = templatetype.GetCodeIDByCodeValue(codevalue);
                         sqlType = displayTemplate.GroupId.Substring(0, 1);
                         A00A01ColName = sqlType + "00";
 
@@ -199,7 +199,7 @@ namespace SolraDex.Query.Web.Controller
                                          "  inner join BAP_CT_QUERY_TEMPLATE_TYPE as ttype on ttype.codeid=gr.groupid " +
                                          "  inner join BAP_QUERY_TEMPLATE_RELATION as br  " +
                                          "  on br.DisplayTemplateID=gr.DisplayTemplateID " +
-                                         " where codeid='" + (str ?? "").Replace("'", "''") + "' " +
+                                         " where codeid='" + (templateTypeCodeId ?? "").Replace("'", "''") + "' " +
                                          " union " +
                                          " select  distinct bd.displaytemplateid,bd.DisplayTemplateName,bd.displaytemplatedesc from " +
                                          " bap_query_display_template as bd ,bap_user_grp_displaytemplate_r as br where " +
@@ -799,20 +799,20 @@ namespace SolraDex.Query.Web.Controller
                                 {
                                     if (arrayParam[i].Contains("="))
                                     {
-                                        string[] array1 = arrayParam[i].Trim().Split(new char[] { '=' });
-                                        string paraid = array1[0].Trim();
+                                        string[] paramPair = arrayParam[i].Trim().Split(new char[] { '=' });
+                                        string paraid = paramPair[0].Trim();
                                         string strsql1 = string.Format("select CName,CodeTableName from BAP_QUERY_PARAMETER where ParaID='{0}'", paraid.Replace('_', '-').Replace("'", "''"));
-                                        DataTable dt1 = DataSource.ExecuteQuery(strsql1);
-                                        string paraname = dt1.Rows[0]["CName"].ToString();
+                                        DataTable paraInfo = DataSource.ExecuteQuery(strsql1);
+                                        string paraname = paraInfo.Rows[0]["CName"].ToString();
                                         string paravalue = "";
 
-                                        if (dt1.Rows[0]["CodeTableName"].ToString() == "")
+                                        if (paraInfo.Rows[0]["CodeTableName"].ToString() == "")
                                         {
-                                            paravalue = array1[1].Trim();
+                                            paravalue = paramPair[1].Trim();
                                         }
                                         else
                                         {
-                                            string strsql2 = string.Format("select DmCpt from {0} where Dmcod = '{1}'", dt1.Rows[0]["CodeTableName"].ToString(), array1[1].Trim().Replace("'", "''"));
+                                            string strsql2 = string.Format("select DmCpt from {0} where Dmcod = '{1}'", paraInfo.Rows[0]["CodeTableName"].ToString(), paramPair[1].Trim().Replace("'", "''"));
                                             paravalue = DataSource.ExecuteScalar(strsql2) + "";
                                         }
                                         strparameter += paraname + ":" + paravalue + "</br>";
@@ -823,20 +823,20 @@ namespace SolraDex.Query.Web.Controller
                             {
                                 if (parastr.Contains("="))
                                 {
-                                    string[] array1 = parastr.Trim().Split(new char[] { '=' });
-                                    string paraid = array1[0].Trim();
+                                    string[] paramPair = parastr.Trim().Split(new char[] { '=' });
+                                    string paraid = paramPair[0].Trim();
                                     string strsql1 = string.Format("select CName,CodeTableName from BAP_QUERY_PARAMETER where ParaID='{0}'", paraid.Replace('_', '-').Replace("'", "''"));
-                                    DataTable dt1 = DataSource.ExecuteQuery(strsql1);
-                                    string paraname = dt1.Rows[0]["CName"].ToString();
+                                    DataTable paraInfo = DataSource.ExecuteQuery(strsql1);
+                                    string paraname = paraInfo.Rows[0]["CName"].ToString();
                                     string paravalue = "";
 
-                                    if (dt1.Rows[0]["CodeTableName"].ToString() == "")
+                                    if (paraInfo.Rows[0]["CodeTableName"].ToString() == "")
                                     {
-                                        paravalue = array1[1].Trim();
+                                        paravalue = paramPair[1].Trim();
                                     }
                                     else
                                     {
-                                        string strsql2 = string.Format("select DmCpt from {0} where Dmcod = '{1}'", dt1.Rows[0]["CodeTableName"].ToString(), array1[1].Trim().Replace("'", "''"));
+                                        string strsql2 = string.Format("select DmCpt from {0} where Dmcod = '{1}'", paraInfo.Rows[0]["CodeTableName"].ToString(), paramPair[1].Trim().Replace("'", "''"));
                                         paravalue = DataSource.ExecuteScalar(strsql2) + "";
                                     }
                                     strparameter += paraname + ":" + paravalue;
@@ -933,15 +933,15 @@ namespace SolraDex.Query.Web.Controller
                 {
                     if (paramarray[i] != "")
                     {
-                        string[] array1 = new string[2] { "", "" };
-                        array1[0] = paramarray[i].Substring(0, paramarray[i].IndexOf('='));
-                        array1[1] = paramarray[i].Substring(paramarray[i].IndexOf('=') + 1);
-                        array1[0] = array1[0].Replace(" ", "");
-                        array1[0] = array1[0].Replace("_", "-");
-                        int startindex = resultstring.ToLower().IndexOf(array1[0].ToLower());
+                        string[] paramPair = new string[2] { "", "" };
+                        paramPair[0] = paramarray[i].Substring(0, paramarray[i].IndexOf('='));
+                        paramPair[1] = paramarray[i].Substring(paramarray[i].IndexOf('=') + 1);
+                        paramPair[0] = paramPair[0].Replace(" ", "");
+                        paramPair[0] = paramPair[0].Replace("_", "-");
+                        int startindex = resultstring.ToLower().IndexOf(paramPair[0].ToLower());
                         if (startindex > 0)
                         {
-                            DataTable dt = GetCodeTableInfo(array1[0]);
+                            DataTable dt = GetCodeTableInfo(paramPair[0]);
                             string cbdmtableName = "";
                             string codetableDealType = "";
 
@@ -951,30 +951,30 @@ namespace SolraDex.Query.Web.Controller
                                 if (dt.Rows[0]["CodeTableDealType"] != null)
                                     codetableDealType = dt.Rows[0]["CodeTableDealType"] + "";
                             }
-                            string tmpvalue = array1[1];
+                            string tmpvalue = paramPair[1];
                             if (cbdmtableName != "")
                             {
                                 if (codetableDealType == "1")
                                 {
-                                    tmpvalue = array1[1];
+                                    tmpvalue = paramPair[1];
 
                                 }
                                 else
                                 {
-                                    tmpvalue = QueryCommon.GetValue_Dmcod(array1[1], cbdmtableName, '|');
+                                    tmpvalue = QueryCommon.GetValue_Dmcod(paramPair[1], cbdmtableName, '|');
                                 }
                             }
                             else
                             {
 
                             }
-                            if (array1[0] == "6e253f71-33dc-4319-84e7-f7cad17eb85a" && (array1[1].IndexOf(",") >= 0 || array1[1].IndexOf(";") >= 0))
+                            if (paramPair[0] == "6e253f71-33dc-4319-84e7-f7cad17eb85a" && (paramPair[1].IndexOf(",") >= 0 || paramPair[1].IndexOf(";") >= 0))
                             {
-                                resultstring = resultstring.ToLower().Replace("a01.a0101 like '%${" + array1[0].ToLower() + "}%'", "a01.a0101 in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("a01.a0102 like '%${" + array1[0].ToLower() + "}%'", "a01.a0102 in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("replace(a01.a0101,' ','') like '%${" + array1[0].ToLower() + "}%'", "replace(a01.a0101,' ','') in ('" + array1[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
-                                resultstring = resultstring.ToLower().Replace("${" + array1[0].ToLower() + "}", tmpvalue.Replace("'", "''"));
-                                string[] XM = array1[1].Replace(";", ",").Split(',');
+                                resultstring = resultstring.ToLower().Replace("a01.a0101 like '%${" + paramPair[0].ToLower() + "}%'", "a01.a0101 in ('" + paramPair[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("a01.a0102 like '%${" + paramPair[0].ToLower() + "}%'", "a01.a0102 in ('" + paramPair[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("replace(a01.a0101,' ','') like '%${" + paramPair[0].ToLower() + "}%'", "replace(a01.a0101,' ','') in ('" + paramPair[1].Replace("'", "''").Replace(",", "','").Replace(";", "','") + "') ");
+                                resultstring = resultstring.ToLower().Replace("${" + paramPair[0].ToLower() + "}", tmpvalue.Replace("'", "''"));
+                                string[] XM = paramPair[1].Replace(";", ",").Split(',');
                                 if (XM.Length > 1)
                                 {
                                     string XM_Order = ", [人员排序] = case  replace(a01.a0101,' ','')  ";
@@ -990,7 +990,7 @@ namespace SolraDex.Query.Web.Controller
                             }
                             else
                             {
-                                resultstring = resultstring.ToLower().Replace("${" + array1[0].ToLower() + "}", tmpvalue);
+                                resultstring = resultstring.ToLower().Replace("${" + paramPair[0].ToLower() + "}", tmpvalue);
                             }
                             if (i < 3)
                             {
@@ -1004,8 +1004,8 @@ namespace SolraDex.Query.Web.Controller
 
             while (resultstring.IndexOf('$') > 0)
             {
-                Regex reg1 = new Regex(@"\|[^|]*\$+[^|]*\|");
-                Match match = reg1.Match(resultstring);
+                Regex unresolvedConditionRegex = new Regex(@"\|[^|]*\$+[^|]*\|");
+                Match match = unresolvedConditionRegex.Match(resultstring);
                 if (match.Success)
                 {
                     string tmp_val = match.Value;
@@ -1176,8 +1176,8 @@ namespace SolraDex.Query.Web.Controller
             {
                 string curA00 = dr[A00ColumnName].ToString();
 
-                DataRow[] ddrs = dscdt.Select("A00='" + curA00 + "'");
-                if (ddrs.Length == 0) continue;
+                DataRow[] lookupMatches = dscdt.Select("A00='" + curA00 + "'");
+                if (lookupMatches.Length == 0) continue;
 
                 DataRow[] browForOut = dt.Select("A00='" + curA00 + "'");
                 if (browForOut.Length == 0)
@@ -1185,10 +1185,10 @@ namespace SolraDex.Query.Web.Controller
                     DataRow[] datarows = dscdt.Select("A00='" + curA00 + "'");
                     if (datarows.Length > 0)
                     {
-                        DataRow tmpDr = datarows[0];
-                        DataRow dr1 = dt.NewRow();
-                        dr1.ItemArray = new object[] { tmpDr["A00"] + "", tmpDr["A0101"] + "", tmpDr["BJXa0106"] + "", tmpDr["PersonBaseInf"] + "" };
-                        dt.Rows.Add(dr1);
+                        DataRow lookupRow = datarows[0];
+                        DataRow newRow = dt.NewRow();
+                        newRow.ItemArray = new object[] { lookupRow["A00"] + "", lookupRow["A0101"] + "", lookupRow["BJXa0106"] + "", lookupRow["PersonBaseInf"] + "" };
+                        dt.Rows.Add(newRow);
                     }
 
                 }
