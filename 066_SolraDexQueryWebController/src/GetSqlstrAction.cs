@@ -474,8 +474,8 @@ namespace SolraDex.Query.Web.Controller
 
                         if (A_WHERECLAUSE.Length > 5)
                         {
-                            string _tmpstr = A_WHERECLAUSE.Replace("\r", "").Replace("\n", "").TrimStart(new char[] { ' ' }).ToLower().Substring(0, 5);
-                            if (_tmpstr != "where")
+                            string clauseStart = A_WHERECLAUSE.Replace("\r", "").Replace("\n", "").TrimStart(new char[] { ' ' }).ToLower().Substring(0, 5);
+                            if (clauseStart != "where")
                             {
                                 A_WHERECLAUSE = " where " + A_WHERECLAUSE;
                             }
@@ -1050,10 +1050,10 @@ namespace SolraDex.Query.Web.Controller
             else
             {
                 string userSystemID = System.Web.HttpContext.Current.Session["System_ID"] + "";
-                int tempstr = SQLStr.ToLower().IndexOf("order by");
-                string _tmpstr = tempstr < 0 ? "" : SQLStr.Substring(tempstr).ToLower();
-                OrderBy = _tmpstr.Replace("order by", "");
-                string[] tmpP1 = OrderBy.Split(',');
+                int orderByIndex = SQLStr.ToLower().IndexOf("order by");
+                string orderByClause = orderByIndex < 0 ? "" : SQLStr.Substring(orderByIndex).ToLower();
+                OrderBy = orderByClause.Replace("order by", "");
+                string[] orderByColumns = OrderBy.Split(',');
                 if ("1041" == userSystemID)
                 {
                     PhotoStr += ",A01_Function.A02_A0215_All as zwmc ";
@@ -1062,11 +1062,11 @@ namespace SolraDex.Query.Web.Controller
                 {
                     PhotoStr += ",'' as zwmc ";
                 }
-                for (int i = 0; i < tmpP1.Length; i++)
+                for (int i = 0; i < orderByColumns.Length; i++)
                 {
-                    if (tmpP1[i] != "" && PhotoStr.ToLower().IndexOf(tmpP1[i]) < 0)
+                    if (orderByColumns[i] != "" && PhotoStr.ToLower().IndexOf(orderByColumns[i]) < 0)
                     {
-                        PhotoStr = PhotoStr + "," + tmpP1[i];
+                        PhotoStr = PhotoStr + "," + orderByColumns[i];
                     }
                 }
                 orgTemp = 2;
