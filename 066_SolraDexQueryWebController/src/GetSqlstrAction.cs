@@ -910,8 +910,7 @@ namespace SolraDex.Query.Web.Controller
             int _startIndex = _pageCount * (_curPageNo - 1);
             for (int i = _startIndex; i < _maxRowCount; i++)
             {
-                DataRow tmpRow = _dt.Rows[i];
-                _dtRetutn.ImportRow(tmpRow);
+                _dtRetutn.ImportRow(_dt.Rows[i]);
 
             }
 
@@ -1008,8 +1007,7 @@ namespace SolraDex.Query.Web.Controller
                 Match match = unresolvedConditionRegex.Match(resultstring);
                 if (match.Success)
                 {
-                    string tmp_val = match.Value;
-                    resultstring = resultstring.Replace(tmp_val, "1=1");
+                    resultstring = resultstring.Replace(match.Value, "1=1");
                 }
                 else
                 {
@@ -1209,8 +1207,7 @@ namespace SolraDex.Query.Web.Controller
             substr = substr.TrimEnd(new char[] { ',' });
             if (tempdt.Rows.Count > 0)
             {
-                string str = "select distinct a01.a00,a01.a0101 from a01 where a01.a00 in ( " + substr + " ) ";
-                _dtPersonSelect = DataSource.ExecuteQuery(str);
+                _dtPersonSelect = DataSource.ExecuteQuery("select distinct a01.a00,a01.a0101 from a01 where a01.a00 in ( " + substr + " ) ");
             }
             return _dtPersonSelect;
         }
@@ -1223,15 +1220,13 @@ namespace SolraDex.Query.Web.Controller
         public string GetCodeTableName(string paraid)
         {
             string sql = "Select CodeTableName from BAP_QUERY_PARAMETER where paraID='" + (paraid ?? "").Replace("'", "''") + "'";
-            string tablename = DataSource.ExecuteScalar(sql) + "";
-            return tablename;
+            return DataSource.ExecuteScalar(sql) + "";
         }
 
         public System.Data.DataTable GetCodeTableInfo(string paraid)
         {
             string sql = "Select CodeTableName,CodeType,CodeTableDealType from BAP_QUERY_PARAMETER where paraID='" + (paraid ?? "").Replace("'", "''") + "'";
-            System.Data.DataTable dt = DataSource.ExecuteQuery(sql);
-            return dt;
+            return DataSource.ExecuteQuery(sql);
         }
 
         public void GetSqlFromResultXml(string resultxml, ref string disid, ref string sqlselect, ref string sqlwhere, ref string sqljoin, ref string sqlorder)
