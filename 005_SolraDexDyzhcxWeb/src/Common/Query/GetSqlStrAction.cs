@@ -393,18 +393,18 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
         public int GetPageCount(string _pagesize, int rowcount)
         {
             //一页显示的记录数
-            int result = int.Parse(_pagesize);
+            int pageSize = int.Parse(_pagesize);
             int intPageCount;
             if (rowcount > 0)
             {
                 //计算总页数
-                intPageCount = rowcount / result;
-                int tt = rowcount % result;
-                if (tt > 0)
+                intPageCount = rowcount / pageSize;
+                int remainder = rowcount % pageSize;
+                if (remainder > 0)
                 {
                     intPageCount++;
                 }
-                else if (tt == 0)
+                else if (remainder == 0)
                 {
                     intPageCount = intPageCount;
                 }
@@ -473,13 +473,13 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             int pageindex = int.Parse(_pageno);
             string strOrder = sql.Substring(sql.IndexOf("by") + 2);
             sql = sql.Substring(0, sql.IndexOf("order"));
-            bool flag1 = false;
+            bool multiColumnOrder = false;
             if (strOrder.IndexOf(",") > 0)
             {
-                flag1 = true;
+                multiColumnOrder = true;
                 string strTemp = string.Empty;
-                char[] split1 = { ',' };
-                string[] arrorder = strOrder.Split(split1);
+                char[] commaSeparator = { ',' };
+                string[] arrorder = strOrder.Split(commaSeparator);
                 for (int n = 0; n < arrorder.Length; n++)
                 {
                     if ((arrorder[n].IndexOf("asc") < 0) && (arrorder[n].IndexOf("desc") < 0))
@@ -488,11 +488,11 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                     }
                     strTemp = strTemp + arrorder[n] + ",";
                 }
-                strOrder = strTemp.TrimEnd(split1);
+                strOrder = strTemp.TrimEnd(commaSeparator);
             }
             else
             {
-                flag1 = false;
+                multiColumnOrder = false;
                 strOrder = strOrder.Trim();
                 strOrder = strOrder.Substring(0, strOrder.IndexOf(" "));
             }
@@ -542,7 +542,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                         }
                     }
                 }
-                if (!flag1)
+                if (!multiColumnOrder)
                 {
                     string tmpsql1 = "select top {3} * from ({0} ) tb1 order by {1} {2}";
                     return DataSource.ExecuteQuery(string.Format(tmpsql1, sql, strOrder, strASC, pagesize));
@@ -560,7 +560,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             }
             if (pageindex == intPageSize)
             {
-                int fromIndex1 = 0;
+                int fromIndex = 0;
                 //是则显示剩余的全部记录数
                 int iPageSize = total % pagesize;
                 if (iPageSize == 0) iPageSize = pagesize;
@@ -568,30 +568,30 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 {
                     if (sql.IndexOf("from") > 0)
                     {
-                        fromIndex1 = sql.IndexOf("from") + 13;
-                        if (sql.Substring(0, fromIndex1).Trim().IndexOf("from partymana") > 0)
+                        fromIndex = sql.IndexOf("from") + 13;
+                        if (sql.Substring(0, fromIndex).Trim().IndexOf("from partymana") > 0)
                         {
                             sql = "select distinct top " + pagesize + " a." + sql.Substring(sql.IndexOf("dmcod"));
                         }
-                        else if (sql.Substring(0, fromIndex1).Trim().IndexOf("from a01") > 0)
+                        else if (sql.Substring(0, fromIndex).Trim().IndexOf("from a01") > 0)
                         {
                             sql = "select distinct top " + pagesize + " a01." + sql.Substring(sql.IndexOf("a00"));
                         }
-                        else if (sql.Substring(0, fromIndex1).Trim().IndexOf("from zb02") > 0)
+                        else if (sql.Substring(0, fromIndex).Trim().IndexOf("from zb02") > 0)
                         {
                             sql = "select distinct top " + pagesize + " a." + sql.Substring(sql.IndexOf("dmcod"));
                         }
-                        else if (sql.Substring(0, fromIndex1).Trim().IndexOf("from d01") > 0)
+                        else if (sql.Substring(0, fromIndex).Trim().IndexOf("from d01") > 0)
                         {
                             sql = "select distinct top " + pagesize + " d01." + sql.Substring(sql.IndexOf("d00"));
                         }
-                        else if (sql.Substring(0, fromIndex1).Trim().IndexOf("from b01") > 0)
+                        else if (sql.Substring(0, fromIndex).Trim().IndexOf("from b01") > 0)
                         {
                             sql = "select distinct top " + pagesize + " b01." + sql.Substring(sql.IndexOf("b00"));
                         }
                     }
                 }
-                if (!flag1)
+                if (!multiColumnOrder)
                 {
                     string tmpsql2 = "select * from ( select top {3} * from ({0}) tb1  order by {1} {2}) tb2  order by {1} {4}";
                     return DataSource.ExecuteQuery(string.Format(tmpsql2, sql, strOrder, strDESC, iPageSize, strASC));
@@ -609,35 +609,35 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 int cal = total - iPageSize;
                 if (iPageSize < cal)
                 {
-                    int fromIndex2 = 0;
+                    int fromIndex = 0;
                     if (sql.IndexOf("top 0") < 0)
                     {
                         if (sql.IndexOf("from") > 0)
                         {
-                            fromIndex2 = sql.IndexOf("from") + 13;
-                            if (sql.Substring(0, fromIndex2).Trim().IndexOf("from a01") > 0)
+                            fromIndex = sql.IndexOf("from") + 13;
+                            if (sql.Substring(0, fromIndex).Trim().IndexOf("from a01") > 0)
                             {
                                 sql = "select distinct top " + iPageSize + " a01." + sql.Substring(sql.IndexOf("a00"));
                             }
-                            else if (sql.Substring(0, fromIndex2).Trim().IndexOf("from zb02") > 0)
+                            else if (sql.Substring(0, fromIndex).Trim().IndexOf("from zb02") > 0)
                             {
                                 sql = "select distinct top " + iPageSize + " a." + sql.Substring(sql.IndexOf("dmcod"));
                             }
-                            else if (sql.Substring(0, fromIndex2).Trim().IndexOf("from partymana") > 0)
+                            else if (sql.Substring(0, fromIndex).Trim().IndexOf("from partymana") > 0)
                             {
                                 sql = "select distinct top " + iPageSize + " a." + sql.Substring(sql.IndexOf("dmcod"));
                             }
-                            else if (sql.Substring(0, fromIndex2).Trim().IndexOf("from b01") > 0)
+                            else if (sql.Substring(0, fromIndex).Trim().IndexOf("from b01") > 0)
                             {
                                 sql = "select distinct top " + iPageSize + " b01." + sql.Substring(sql.IndexOf("b00"));
                             }
-                            else if (sql.Substring(0, fromIndex2).Trim().IndexOf("from d01") > 0)
+                            else if (sql.Substring(0, fromIndex).Trim().IndexOf("from d01") > 0)
                             {
                                 sql = "select distinct top " + iPageSize + " d01." + sql.Substring(sql.IndexOf("d00"));
                             }
                         }
                     }
-                    if (!flag1)
+                    if (!multiColumnOrder)
                     {
                         string tmpsql3 = "select * from ( select top {0} * from ( select top {1} * from ({2}) tb1 order by {3} {4} ) tb2 order by {3} {5} ) tb3 order by {3} {4}";
                         return DataSource.ExecuteQuery(string.Format(tmpsql3, pagesize, iPageSize, sql, strOrder, strASC, strDESC));
@@ -652,7 +652,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 else
                 {
                     //是则显示剩余的全部记录数
-                    if (!flag1)
+                    if (!multiColumnOrder)
                     {
                         string tmpsql4 = "select top {0} * from ( select top {1} * from ({2}) tb1 order by {3} {4}) tb2 order by {3} {5}";
                         return DataSource.ExecuteQuery(string.Format(tmpsql4, pagesize, cal + pagesize, sql, strOrder, strDESC, strASC));
