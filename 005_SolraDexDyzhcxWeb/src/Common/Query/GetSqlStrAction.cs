@@ -209,15 +209,15 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 string secondQuery = Common.GetContextValue(form, request, "secondQuery");
                 if (secondQuery != "")
                 {
-                    string resultSql1 = Common.GetContextValue(form, request, "resultsql");
-                    InfoQueryResultAction resultAction1 = new InfoQueryResultAction();
-                    string secondSql = resultAction1.GetSql_subString(request, form, templateId, displayTempId);
+                    string previousSql = Common.GetContextValue(form, request, "resultsql");
+                    InfoQueryResultAction secondQueryAction = new InfoQueryResultAction();
+                    string secondSql = secondQueryAction.GetSql_subString(request, form, templateId, displayTempId);
                     secondSql = SetParamValue(secondSql, paraValue);
-                    resultSql1 = HttpUtility.UrlDecode(resultSql1);
-                    string secondSql1 = resultSql1.Substring(resultSql1.ToLower().IndexOf(" from "), resultSql1.Length - resultSql1.ToLower().IndexOf(" from "));
-                    secondSql1 = secondSql1.Substring(secondSql1.ToLower().IndexOf(" a01 ") + 4, secondSql1.Length - secondSql1.ToLower().IndexOf(" a01 ") - 4);
-                    resultSql1 = resultSql1.Substring(0, resultSql1.ToLower().IndexOf(" from ")) + " from A01 " + secondSql + secondSql1;
-                    strSql = resultSql1;
+                    previousSql = HttpUtility.UrlDecode(previousSql);
+                    string previousSqlTail = previousSql.Substring(previousSql.ToLower().IndexOf(" from "), previousSql.Length - previousSql.ToLower().IndexOf(" from "));
+                    previousSqlTail = previousSqlTail.Substring(previousSqlTail.ToLower().IndexOf(" a01 ") + 4, previousSqlTail.Length - previousSqlTail.ToLower().IndexOf(" a01 ") - 4);
+                    previousSql = previousSql.Substring(0, previousSql.ToLower().IndexOf(" from ")) + " from A01 " + secondSql + previousSqlTail;
+                    strSql = previousSql;
                 }
                 strSql = strSql.Replace('\t', ' ');
             }
@@ -755,14 +755,14 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                     index++;
                     if (index >= mixRec && index <= maxRec)
                     {
-                        DataTable otherdt = DataSource.ExecuteQuery("select  a01.a00 ,A01.A0101 ,A01.BJXa0106,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00='" + A00 + "'");
-                        if (otherdt.Rows.Count > 0)
+                        DataTable personInfo = DataSource.ExecuteQuery("select  a01.a00 ,A01.A0101 ,A01.BJXa0106,dbo.GetPersonBaseInf(A01.A00) as PersonBaseInf from A01 where A01.A00='" + A00 + "'");
+                        if (personInfo.Rows.Count > 0)
                         {
                             DataRow newdr = dt.NewRow();
-                            newdr[0] = otherdt.Rows[0]["A00"] + "";
-                            newdr[1] = otherdt.Rows[0]["A0101"] + "";
-                            newdr[2] = otherdt.Rows[0]["BJXa0106"] + "";
-                            newdr[3] = otherdt.Rows[0]["PersonBaseInf"] + "";
+                            newdr[0] = personInfo.Rows[0]["A00"] + "";
+                            newdr[1] = personInfo.Rows[0]["A0101"] + "";
+                            newdr[2] = personInfo.Rows[0]["BJXa0106"] + "";
+                            newdr[3] = personInfo.Rows[0]["PersonBaseInf"] + "";
                             dt.Rows.Add(newdr);
                         }
                     }
@@ -789,18 +789,18 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             foreach (DataRow dr in srcdt.Rows)
             {
                 string A00 = dr[A00ColumnName].ToString();
-                DataRow[] otherdr1 = dscdt.Select("A00='" + A00 + "'");
-                if (otherdr1.Length > 0)
+                DataRow[] lookupMatches = dscdt.Select("A00='" + A00 + "'");
+                if (lookupMatches.Length > 0)
                 {
-                    DataRow[] otherdr2 = dt.Select("A00='" + A00 + "'");
-                    if (otherdr2.Length == 0)
+                    DataRow[] outputMatches = dt.Select("A00='" + A00 + "'");
+                    if (outputMatches.Length == 0)
                     {
-                        DataRow[] otherdr = dscdt.Select("A00='" + A00 + "'");
-                        if (otherdr.Length > 0)
+                        DataRow[] lookupRows = dscdt.Select("A00='" + A00 + "'");
+                        if (lookupRows.Length > 0)
                         {
-                            DataRow otherdr3 = otherdr[0];
+                            DataRow lookupRow = lookupRows[0];
                             DataRow newdr = dt.NewRow();
-                            newdr.ItemArray = new object[] { otherdr3["A00"] + "", otherdr3["A0101"] + "", otherdr3["BJXa0106"] + "", otherdr3["PersonBaseInf"] + "" };
+                            newdr.ItemArray = new object[] { lookupRow["A00"] + "", lookupRow["A0101"] + "", lookupRow["BJXa0106"] + "", lookupRow["PersonBaseInf"] + "" };
                             dt.Rows.Add(newdr);
                         }
                     }
