@@ -445,8 +445,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             for (; i < iPageSize; i++)
             {
                 //循环生成该页记录的表格并添加数据
-                System.Data.DataRow dr = _dt.Rows[i];
-                resultdt.ImportRow(dr);
+                resultdt.ImportRow(_dt.Rows[i]);
             }
             return resultdt;
         }
@@ -463,8 +462,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 else p = p + " desc";
                 parts[n] = p;
             }
-            string strR = string.Join(",", parts);
-            return strR;
+            return string.Join(",", parts);
         }
 
         public DataTable GetCurPageTableDY(int total, string sql, string _pagesize, string _pageno)
@@ -553,7 +551,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                     return DataSource.ExecuteQuery(string.Format(tmpsql1, sql, strOrder, "", pagesize));
                 }
             }
-            int intPageSize = (int)total / pagesize;
+            int intPageSize = total / pagesize;
             if (total % pagesize > 0)
             {
                 intPageSize++;
@@ -817,8 +815,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
         public string GetCodeTableName(string paraid)
         {
             string querysql = "Select CodeTableName from BAP_QUERY_PARAMETER where paraID='" + paraid.Replace("'", "''") + "'";
-            string codetablename = DataSource.ExecuteScalar(querysql) + "";
-            return codetablename;
+            return DataSource.ExecuteScalar(querysql) + "";
         }
     }
 }
