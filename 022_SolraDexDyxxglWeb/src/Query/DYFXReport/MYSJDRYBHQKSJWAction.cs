@@ -37,7 +37,7 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             string sql = "";
             // The total from this first query is reused later in the C1501 sentence. If the query
             // fails, it stays 0 there.
-            int num = 0;
+            int memberTotal = 0;
 
             // A member counts when the BJJA60 row matches the fixed organisation and post codes,
             // BJJA6004 = 1, and BJJA6005 (as a date string) is on or before the end date.
@@ -45,8 +45,8 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                num = int.Parse(dt.Rows[0]["wyNum"].ToString());
-                form.Ctx.Put("C301", "截至" + endTime + "，市纪委委员共" + num.ToString() + "人。");
+                memberTotal = int.Parse(dt.Rows[0]["wyNum"].ToString());
+                form.Ctx.Put("C301", "截至" + endTime + "，市纪委委员共" + memberTotal.ToString() + "人。");
             }
             catch (Exception e2)
             {
@@ -63,32 +63,32 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                int num2 = int.Parse(dt.Rows[0]["wyNum"].ToString());
-                int num3 = int.Parse(dt.Rows[0]["40wyNum"].ToString());
-                int num4 = int.Parse(dt.Rows[0]["50wyNum"].ToString());
-                int num5 = int.Parse(dt.Rows[0]["A50wyNum"].ToString());
-                double pro1 = 0.0;
-                double pro2 = 0.0;
-                double pro3 = 0.0;
+                int memberCount = int.Parse(dt.Rows[0]["wyNum"].ToString());
+                int under40Count = int.Parse(dt.Rows[0]["40wyNum"].ToString());
+                int age40To49Count = int.Parse(dt.Rows[0]["50wyNum"].ToString());
+                int age50PlusCount = int.Parse(dt.Rows[0]["A50wyNum"].ToString());
+                double under40Share = 0.0;
+                double age40To49Share = 0.0;
+                double age50PlusShare = 0.0;
 
                 // With no members, every share is reported as 0 rather than dividing by zero.
-                if (num2 == 0)
+                if (memberCount == 0)
                 {
-                    pro1 = 0;
-                    pro2 = 0;
-                    pro3 = 0;
+                    under40Share = 0;
+                    age40To49Share = 0;
+                    age50PlusShare = 0;
                 }
                 else
                 {
                     // Rounding to 4 places before multiplying by 100 gives a percentage with two
                     // decimals. For example, 3 of 7 gives 0.4286, shown as about 42.86. Shares may
                     // not add up to 100 because of rounding and members who fall in no band.
-                    pro1 = Math.Round((double)num3 / (double)num2, 4) * 100;
-                    pro2 = Math.Round((double)num4 / (double)num2, 4) * 100;
-                    pro3 = Math.Round((double)num5 / (double)num2, 4) * 100;
+                    under40Share = Math.Round((double)under40Count / (double)memberCount, 4) * 100;
+                    age40To49Share = Math.Round((double)age40To49Count / (double)memberCount, 4) * 100;
+                    age50PlusShare = Math.Round((double)age50PlusCount / (double)memberCount, 4) * 100;
                 }
 
-                form.Ctx.Put("C501", "市纪委委员中40岁以下" + num3.ToString() + "人，占" + pro1.ToString() + "%；40岁（含）至50岁（不含）" + num4.ToString() + "人，占" + pro2.ToString()+"%；50岁（含）以上"+num5+"人，占"+pro3.ToString()+"%。");
+                form.Ctx.Put("C501", "市纪委委员中40岁以下" + under40Count.ToString() + "人，占" + under40Share.ToString() + "%；40岁（含）至50岁（不含）" + age40To49Count.ToString() + "人，占" + age40To49Share.ToString()+"%；50岁（含）以上"+age50PlusCount+"人，占"+age50PlusShare.ToString()+"%。");
             }
             catch (Exception e2)
             {
@@ -100,24 +100,24 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                int num2 = int.Parse(dt.Rows[0]["wyNum"].ToString());
-                int num3 = int.Parse(dt.Rows[0]["nwyNum"].ToString());
-                int num4 = int.Parse(dt.Rows[0]["nvwyNum"].ToString());
-                double pro1 = 0.0;
-                double pro2 = 0.0;
+                int memberCount = int.Parse(dt.Rows[0]["wyNum"].ToString());
+                int maleCount = int.Parse(dt.Rows[0]["nwyNum"].ToString());
+                int femaleCount = int.Parse(dt.Rows[0]["nvwyNum"].ToString());
+                double maleShare = 0.0;
+                double femaleShare = 0.0;
 
-                if (num2 == 0)
+                if (memberCount == 0)
                 {
-                    pro1 = 0;
-                    pro2 = 0;
+                    maleShare = 0;
+                    femaleShare = 0;
                 }
                 else
                 {
-                    pro1 = Math.Round((double)num3 / (double)num2, 4) * 100;
-                    pro2 = Math.Round((double)num4 / (double)num2, 4) * 100;
+                    maleShare = Math.Round((double)maleCount / (double)memberCount, 4) * 100;
+                    femaleShare = Math.Round((double)femaleCount / (double)memberCount, 4) * 100;
                 }
 
-                form.Ctx.Put("C701", "市纪委委员中男性" + num3.ToString() + "人，占" + pro1.ToString() + "%；女性" + num4.ToString() + "人，占" + pro2.ToString() + "%。");
+                form.Ctx.Put("C701", "市纪委委员中男性" + maleCount.ToString() + "人，占" + maleShare.ToString() + "%；女性" + femaleCount.ToString() + "人，占" + femaleShare.ToString() + "%。");
             }
             catch (Exception e2)
             {
@@ -131,28 +131,28 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                int num2 = int.Parse(dt.Rows[0]["wyNum"].ToString());
-                int num3 = int.Parse(dt.Rows[0]["bkwyNum"].ToString());
-                int num4 = int.Parse(dt.Rows[0]["dzwyNum"].ToString());
-                int num5 = int.Parse(dt.Rows[0]["gzwyNum"].ToString());
-                double pro1 = 0.0;
-                double pro2 = 0.0;
-                double pro3 = 0.0;
+                int memberCount = int.Parse(dt.Rows[0]["wyNum"].ToString());
+                int bachelorPlusCount = int.Parse(dt.Rows[0]["bkwyNum"].ToString());
+                int juniorCollegeCount = int.Parse(dt.Rows[0]["dzwyNum"].ToString());
+                int highSchoolOrLessCount = int.Parse(dt.Rows[0]["gzwyNum"].ToString());
+                double bachelorPlusShare = 0.0;
+                double juniorCollegeShare = 0.0;
+                double highSchoolOrLessShare = 0.0;
 
-                if (num2 == 0)
+                if (memberCount == 0)
                 {
-                    pro1 = 0;
-                    pro2 = 0;
-                    pro3 = 0;
+                    bachelorPlusShare = 0;
+                    juniorCollegeShare = 0;
+                    highSchoolOrLessShare = 0;
                 }
                 else
                 {
-                    pro1 = Math.Round((double)num3 / (double)num2, 4) * 100;
-                    pro2 = Math.Round((double)num4 / (double)num2, 4) * 100;
-                    pro3 = Math.Round((double)num5 / (double)num2, 4) * 100;
+                    bachelorPlusShare = Math.Round((double)bachelorPlusCount / (double)memberCount, 4) * 100;
+                    juniorCollegeShare = Math.Round((double)juniorCollegeCount / (double)memberCount, 4) * 100;
+                    highSchoolOrLessShare = Math.Round((double)highSchoolOrLessCount / (double)memberCount, 4) * 100;
                 }
 
-                form.Ctx.Put("C901", "市纪委委员中大学本科（含）以上" + num3.ToString() + "人，占" + pro1.ToString() + "%；大专" + num4.ToString()+ "人，占"+pro2.ToString()+"%；高中及以下"+num5.ToString()+"人，占"+pro3.ToString()+"%。");
+                form.Ctx.Put("C901", "市纪委委员中大学本科（含）以上" + bachelorPlusCount.ToString() + "人，占" + bachelorPlusShare.ToString() + "%；大专" + juniorCollegeCount.ToString()+ "人，占"+juniorCollegeShare.ToString()+"%；高中及以下"+highSchoolOrLessCount.ToString()+"人，占"+highSchoolOrLessShare.ToString()+"%。");
             }
             catch (Exception e2)
             {
@@ -164,33 +164,33 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                int num2 = int.Parse(dt.Rows[0]["wyNum"].ToString());
-                int num3 = int.Parse(dt.Rows[0]["bjwyNum"].ToString());
-                int num4 = int.Parse(dt.Rows[0]["zjwyNum"].ToString());
-                int num5 = int.Parse(dt.Rows[0]["fjwyNum"].ToString());
-                int num6 = int.Parse(dt.Rows[0]["cjwyNum"].ToString());
+                int memberCount = int.Parse(dt.Rows[0]["wyNum"].ToString());
+                int viceMinisterialPlusCount = int.Parse(dt.Rows[0]["bjwyNum"].ToString());
+                int bureauChiefCount = int.Parse(dt.Rows[0]["zjwyNum"].ToString());
+                int deputyBureauChiefCount = int.Parse(dt.Rows[0]["fjwyNum"].ToString());
+                int divisionOrLowerCount = int.Parse(dt.Rows[0]["cjwyNum"].ToString());
 
-                double pro1 = 0.0;
-                double pro2 = 0.0;
-                double pro3 = 0.0;
-                double pro4 = 0.0;
+                double viceMinisterialPlusShare = 0.0;
+                double bureauChiefShare = 0.0;
+                double deputyBureauChiefShare = 0.0;
+                double divisionOrLowerShare = 0.0;
                 // Four shares share one denominator, and all four are zeroed together when there
                 // are no members.
-                if (num2 == 0)
+                if (memberCount == 0)
                 {
-                    pro1 = 0;
-                    pro2 = 0;
-                    pro3 = 0;
-                    pro4 = 0;
+                    viceMinisterialPlusShare = 0;
+                    bureauChiefShare = 0;
+                    deputyBureauChiefShare = 0;
+                    divisionOrLowerShare = 0;
                 }
                 else
                 {
-                    pro1 = Math.Round((double)num3 / (double)num2, 4) * 100;
-                    pro2 = Math.Round((double)num4 / (double)num2, 4) * 100;
-                    pro3 = Math.Round((double)num5 / (double)num2, 4) * 100;
-                    pro4 = Math.Round((double)num6 / (double)num2, 4) * 100;
+                    viceMinisterialPlusShare = Math.Round((double)viceMinisterialPlusCount / (double)memberCount, 4) * 100;
+                    bureauChiefShare = Math.Round((double)bureauChiefCount / (double)memberCount, 4) * 100;
+                    deputyBureauChiefShare = Math.Round((double)deputyBureauChiefCount / (double)memberCount, 4) * 100;
+                    divisionOrLowerShare = Math.Round((double)divisionOrLowerCount / (double)memberCount, 4) * 100;
                 }
-                form.Ctx.Put("C1101", "市委委员中副部级（含）以上" + num3.ToString()+ "人，占" + pro1.ToString() + "%；正局级" + num4.ToString() + "人，占" + pro2.ToString() + "%；副局级" + num5.ToString()+ "人，占" + pro3.ToString() + "%；处级及以下" + num6.ToString()+ "人，占" + pro4.ToString() + "%。");
+                form.Ctx.Put("C1101", "市委委员中副部级（含）以上" + viceMinisterialPlusCount.ToString()+ "人，占" + viceMinisterialPlusShare.ToString() + "%；正局级" + bureauChiefCount.ToString() + "人，占" + bureauChiefShare.ToString() + "%；副局级" + deputyBureauChiefCount.ToString()+ "人，占" + deputyBureauChiefShare.ToString() + "%；处级及以下" + divisionOrLowerCount.ToString()+ "人，占" + divisionOrLowerShare.ToString() + "%。");
             }
             catch (Exception e2)
             {
@@ -222,22 +222,22 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             // Each departure group below filters on BJJA6004 = 0, one BJJA6014 code and BJJA6006
             // in range. The group's count is the number of distinct (A00, A0101) rows, and its
             // names are listed in query order.
-            int count1 = 0;
-            string per1 = "";
+            int removedCount = 0;
+            string removedNames = "";
             sql = "SELECT distinct A01.A00,A01.A0101 FROM  dbo.A01 INNER JOIN bjjA60 ON A01.A00 = BJJA60.A00 AND dbo.BJJA60.bjja6001B = '897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B = '002A' AND bjja60.BJJA6004=0 AND bjja60.BJJA6014='02' AND CONVERT(VARCHAR(10),bjja60.BJJA6006,120) BETWEEN '" + startTime + "' and '" + endTime + "' ";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                count1 = dt.Rows.Count;
+                removedCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // Each name is followed by "、". The trailing separator is cut off below, and
                     // the list is wrapped in parentheses. An empty result leaves the string empty,
                     // so no "()" appears.
-                    per1 = per1 + dt.Rows[i]["A0101"].ToString() + "、";
+                    removedNames = removedNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per1.Length > 0)
-                    per1 = "(" + per1.Substring(0, per1.Length - 1) + ")";
+                if (removedNames.Length > 0)
+                    removedNames = "(" + removedNames.Substring(0, removedNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
@@ -246,77 +246,77 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
 
 
 
-            int count2 = 0;
-            string per2 = "";
+            int transferredOutCount = 0;
+            string transferredOutNames = "";
             sql = "SELECT distinct A01.A00,A01.A0101 FROM  dbo.A01 INNER JOIN bjjA60 ON A01.A00 = BJJA60.A00 AND dbo.BJJA60.bjja6001B = '897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B = '002A' AND bjja60.BJJA6004=0 AND bjja60.BJJA6014='06' AND CONVERT(VARCHAR(10),bjja60.BJJA6006,120) BETWEEN '" + startTime + "' and '" + endTime + "' ";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                count2 = dt.Rows.Count;
+                transferredOutCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    per2 = per2 + dt.Rows[i]["A0101"].ToString() + "、";
+                    transferredOutNames = transferredOutNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per2.Length > 0)
-                    per2 = "(" + per2.Substring(0, per2.Length - 1) + ")";
+                if (transferredOutNames.Length > 0)
+                    transferredOutNames = "(" + transferredOutNames.Substring(0, transferredOutNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
                 string s = e2.Message;
             }
 
-            int count3 = 0;
-            string per3 = "";
+            int resignedCount = 0;
+            string resignedNames = "";
             sql = "SELECT distinct A01.A00,A01.A0101 FROM  dbo.A01 INNER JOIN bjjA60 ON A01.A00 = BJJA60.A00 AND dbo.BJJA60.bjja6001B = '897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B = '002A' AND bjja60.BJJA6004=0 AND bjja60.BJJA6014='03' AND CONVERT(VARCHAR(10),bjja60.BJJA6006,120) BETWEEN '" + startTime + "' and '" + endTime + "' ";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                count3 = dt.Rows.Count;
+                resignedCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    per3 = per3 + dt.Rows[i]["A0101"].ToString() + "、";
+                    resignedNames = resignedNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per3.Length > 0)
-                    per3 = "(" + per3.Substring(0, per3.Length - 1) + ")";
+                if (resignedNames.Length > 0)
+                    resignedNames = "(" + resignedNames.Substring(0, resignedNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
                 string s = e2.Message;
             }
-            int count4 = 0;
-            string per4 = "";
+            int expelledCount = 0;
+            string expelledNames = "";
             sql = "SELECT distinct A01.A00,A01.A0101 FROM  dbo.A01 INNER JOIN bjjA60 ON A01.A00 = BJJA60.A00 AND dbo.BJJA60.bjja6001B = '897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B = '002A' AND bjja60.BJJA6004=0 AND bjja60.BJJA6014='04' AND CONVERT(VARCHAR(10),bjja60.BJJA6006,120) BETWEEN '" + startTime + "' and '" + endTime + "' ";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                count4 = dt.Rows.Count;
+                expelledCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    per4 = per4 + dt.Rows[i]["A0101"].ToString() + "、";
+                    expelledNames = expelledNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per4.Length > 0)
-                    per4 = "(" + per4.Substring(0, per4.Length - 1) + ")";
+                if (expelledNames.Length > 0)
+                    expelledNames = "(" + expelledNames.Substring(0, expelledNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
                 string s = e2.Message;
             }
 
-            int count5 = 0;
-            string per5 = "";
+            int transferredInCount = 0;
+            string transferredInNames = "";
             // Arrivals use BJJA6004 = 1 with BJJA6005 in range, and accept two post codes instead
             // of the one used elsewhere.
             sql = "SELECT distinct A01.A00,A01.A0101 FROM  dbo.A01 INNER JOIN bjjA60 ON A01.A00 = BJJA60.A00 AND dbo.BJJA60.bjja6001B = '897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B in ('002A','T01K') AND bjja60.BJJA6004=1 AND bjja60.BJJA6014='06' AND CONVERT(VARCHAR(10),bjja60.BJJA6005,120) BETWEEN '" + startTime + "' and '" + endTime + "' ";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                count5 = dt.Rows.Count;
+                transferredInCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    per5 = per5 + dt.Rows[i]["A0101"].ToString() + "、";
+                    transferredInNames = transferredInNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per5.Length > 0)
-                    per5 = "(" + per5.Substring(0, per5.Length - 1) + ")";
+                if (transferredInNames.Length > 0)
+                    transferredInNames = "(" + transferredInNames.Substring(0, transferredInNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
@@ -324,12 +324,12 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             }
             // This sentence is always emitted. Any group whose query failed shows 0 with no name
             // list.
-            form.Ctx.Put("C1301", startTime + "至" + endTime + "，" + periodNum.ToString() + "名市纪委委员中有" + count1.ToString() + "名" + per1 + "由中央免去市纪委委员职务，有" + count2.ToString() + "名" + per2 + "因工作需要调离北京市，有" + count3.ToString() + "名" + per3 + "主动辞去市纪委委员职务，有" + count4.ToString() + "名" + per4 + "因受开除党籍处分自动丧失市纪委委员资格。" + count5.ToString() + "名同志"+per5+"因工作需要调入北京市任市纪委委员。");
+            form.Ctx.Put("C1301", startTime + "至" + endTime + "，" + periodNum.ToString() + "名市纪委委员中有" + removedCount.ToString() + "名" + removedNames + "由中央免去市纪委委员职务，有" + transferredOutCount.ToString() + "名" + transferredOutNames + "因工作需要调离北京市，有" + resignedCount.ToString() + "名" + resignedNames + "主动辞去市纪委委员职务，有" + expelledCount.ToString() + "名" + expelledNames + "因受开除党籍处分自动丧失市纪委委员资格。" + transferredInCount.ToString() + "名同志"+transferredInNames+"因工作需要调入北京市任市纪委委员。");
 
 
 
 
-            int num7 = 0;
+            int postChangedCount = 0;
 
             // This counts members holding an A02 row with A0255 = 1 and an A0243 date in range,
             // together with a row with A0255 = 0 and an A0265 date in range. Because it joins A02
@@ -338,36 +338,36 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                // With no row returned, num7 stays 0.
+                // With no row returned, postChangedCount stays 0.
                 if (dt.Rows.Count > 0)
-                    num7 = int.Parse(dt.Rows[0]["Num"].ToString());
+                    postChangedCount = int.Parse(dt.Rows[0]["Num"].ToString());
             }
             catch (Exception e2)
             {
                 string s = e2.Message;
             }
 
-            int num8 = 0;
-            string per6 = "";
+            int retiredCount = 0;
+            string retiredNames = "";
             sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='897D64E0-4DEB-4673-B463-80B1E3982F54' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "' and A022.BJXA0271 in ('13','1E')";
             try
             {
                 DataTable dt = DataSource.ExecuteQuery(sql);
-                // num8 is taken from the number of rows returned, not from the Num column.
-                num8 = dt.Rows.Count;
+                // retiredCount is taken from the number of rows returned, not from the Num column.
+                retiredCount = dt.Rows.Count;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    per6 = per6 + dt.Rows[i]["A0101"].ToString() + "、";
+                    retiredNames = retiredNames + dt.Rows[i]["A0101"].ToString() + "、";
                 }
-                if (per6.Length > 0)
-                    per6 = "(" + per6.Substring(0, per6.Length - 1) + ")";
+                if (retiredNames.Length > 0)
+                    retiredNames = "(" + retiredNames.Substring(0, retiredNames.Length - 1) + ")";
             }
             catch (Exception e2)
             {
                 string s = e2.Message;
             }
-            // The total shown here is num from the first query, not periodNum.
-            form.Ctx.Put("C1501", startTime + "至" + endTime + "，"+num.ToString() + "名市纪委委员中有" + num7.ToString() + "名工作职务发生变化。其中，退休" + num8.ToString() + "名" + per6 + "；。");
+            // The total shown here is memberTotal from the first query, not periodNum.
+            form.Ctx.Put("C1501", startTime + "至" + endTime + "，"+memberTotal.ToString() + "名市纪委委员中有" + postChangedCount.ToString() + "名工作职务发生变化。其中，退休" + retiredCount.ToString() + "名" + retiredNames + "；。");
 
             return mapping.FindForward("success");
         }
