@@ -644,9 +644,9 @@ namespace SolraDex.Dyxxgl.Web.Query.DYFXReport
                 form.Ctx.Put("C2301", "按照有关规定，市委委员出缺后由市委候补委员依次递补。");
 
             }
-            int number1 = swwyNum + num60;
-            int number2 = swhbwyNum - num60;
-            form.Ctx.Put("C2401", "递补后，实有市委委员、候补委员" + sumNum.ToString() + "名，其中市委委员" + number1.ToString() + "名，市委候补委员" + number2.ToString() + "名。");
+            int swwyNumAfterFill = swwyNum + num60;
+            int swhbwyNumAfterFill = swhbwyNum - num60;
+            form.Ctx.Put("C2401", "递补后，实有市委委员、候补委员" + sumNum.ToString() + "名，其中市委委员" + swwyNumAfterFill.ToString() + "名，市委候补委员" + swhbwyNumAfterFill.ToString() + "名。");
 
             int num601 = 0;
             sql = "SELECT COUNT(A01.A00) as Num FROM dbo.A01 INNER JOIN bjjA60 ON A01.A00=BJJA60.A00 AND dbo.BJJA60.bjja6001B='DC692105-BF14-4494-9045-2514B8B8C31E' AND dbo.BJJA60.bjja6003B='002A' AND dbo.BJJA60.BJJA6004=1 and convert(varchar(10),dbo.BJJA60.BJJA6005,120)<= '" + endTime + "' INNER JOIN A02 A021 ON A01.A00=A021.A00 AND A021.A0255=1 AND CONVERT(VARCHAR(10),A021.A0243,120) BETWEEN '" + startTime + "' AND '" + endTime + "' INNER JOIN A02 A022 ON A01.A00=A022.A00 AND A022.A0255=0 AND CONVERT(VARCHAR(10),A022.A0265,120) BETWEEN '" + startTime + "' AND '" + endTime + "'";
