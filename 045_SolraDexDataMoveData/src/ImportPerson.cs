@@ -253,31 +253,31 @@ namespace SolraDex.DataMove.Data
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
-                string text2 = "";
+                string updateSql = "";
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.UpdateRule;
+                    updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                updateSql = updateSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
+                    arrayList.Add(updateSql);
                     if (systemID == "2000")
                     {
                         arrayList.Add("update a01 set bjxa0198='2' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
@@ -286,7 +286,7 @@ namespace SolraDex.DataMove.Data
                     {
                         arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
                     }
-                    log.WriteLoge("SQL=:" + text2);
+                    log.WriteLoge("SQL=:" + updateSql);
                 }
             }
             else
@@ -410,25 +410,25 @@ namespace SolraDex.DataMove.Data
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
                             log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
-                            string text2 = "";
+                            string updateSql = "";
                             string sPersons = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
-                                text2 = importNewRuleInfo.UpdateRule;
+                                updateSql = importNewRuleInfo.UpdateRule;
                                 bool iscc2 = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (iscc2)
                                 {
-                                    text2 = text2.Replace("newid()", "''" + id + "''");
+                                    updateSql = updateSql.Replace("newid()", "''" + id + "''");
                                     sPersons = sPersons + id + ",";
                                 }
                                 else
@@ -436,7 +436,7 @@ namespace SolraDex.DataMove.Data
                                     sPersons = sPersons + dataRow[j2]["a00"] + ",";
                                 }
 
-                                arrayList.Add(text2);
+                                arrayList.Add(updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
@@ -555,25 +555,25 @@ namespace SolraDex.DataMove.Data
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
                             log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
-                            string text2 = "";
+                            string updateSql = "";
                             string sPersons = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
-                                text2 = importNewRuleInfo.UpdateRule;
+                                updateSql = importNewRuleInfo.UpdateRule;
                                 bool iscc2 = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (iscc2)
                                 {
-                                    text2 = text2.Replace("newid()", "''" + id + "''");
+                                    updateSql = updateSql.Replace("newid()", "''" + id + "''");
                                     sPersons = sPersons + id + ",";
                                 }
                                 else
@@ -581,7 +581,7 @@ namespace SolraDex.DataMove.Data
                                     sPersons = sPersons + dataRow[j2]["a00"] + ",";
                                 }
 
-                                arrayList.Add(text2);
+                                arrayList.Add(updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
@@ -642,32 +642,32 @@ namespace SolraDex.DataMove.Data
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
-                string text2 = "";
+                string updateSql = "";
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.UpdateRule;
+                    updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                updateSql = updateSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(updateSql);
+                    log.WriteLoge("SQL=:" + updateSql);
                 }
             }
             else
@@ -715,20 +715,20 @@ namespace SolraDex.DataMove.Data
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
                             log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
-                            string text2 = "";
+                            string updateSql = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
-                                text2 = importNewRuleInfo.UpdateRule;
+                                updateSql = importNewRuleInfo.UpdateRule;
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(text2);
+                                arrayList.Add(updateSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
@@ -788,33 +788,33 @@ namespace SolraDex.DataMove.Data
                 DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
-                string text2 = "";
+                string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.InsertRule;
+                    insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(insertSql);
+                    log.WriteLoge("SQL=:" + insertSql);
                 }
             }
             else
@@ -862,16 +862,16 @@ namespace SolraDex.DataMove.Data
                             DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
-                            string text3 = "";
+                            string recordIds = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
@@ -879,19 +879,19 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (iscc)
                                 {
-                                    text2 = text2.Replace("newid()", "''" + id + "''");
-                                    text3 = text3 + id + ",";
+                                    insertSql = insertSql.Replace("newid()", "''" + id + "''");
+                                    recordIds = recordIds + id + ",";
                                 }
                                 else
                                 {
-                                    text3 = dataRow[j2]["a00"] + ",";
+                                    recordIds = dataRow[j2]["a00"] + ",";
                                 }
-                                arrayList.Add(text2);
+                                arrayList.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
                             if (iscc)
                             {
@@ -978,34 +978,34 @@ namespace SolraDex.DataMove.Data
                 DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
-                string text2 = "";
+                string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.InsertRule;
+                    insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
 
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(insertSql);
+                    log.WriteLoge("SQL=:" + insertSql);
                 }
             }
             else
@@ -1052,26 +1052,26 @@ namespace SolraDex.DataMove.Data
                             DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(text2);
+                                arrayList.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
                         }
                         else
@@ -1154,37 +1154,37 @@ namespace SolraDex.DataMove.Data
                     }
                     rulehash.Add("A01", importNewRuleInfo.InsertRule);
                     rulesort.Add("A01", GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
-                    string text2 = "";
+                    string insertSql = "";
                     log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                     for (int j = 0; j < dataRow.Length; j++)
                     {
-                        text2 = importNewRuleInfo.InsertRule;
+                        insertSql = importNewRuleInfo.InsertRule;
                         for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                         {
                             if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                             {
                                 if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                                 {
-                                    string text3 = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                    if (!(text3.IndexOf("\\") == -1))
+                                    string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                    if (!(photoFileName.IndexOf("\\") == -1))
                                     {
-                                        text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                        photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                     }
-                                    if (!(text3.IndexOf("/") == -1))
+                                    if (!(photoFileName.IndexOf("/") == -1))
                                     {
-                                        text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                        photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                     }
-                                    text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                    insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                                 }
                             }
                             if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0198")
                             {
-                                text2 = text2.Replace("{BJXA0198}", "2");
+                                insertSql = insertSql.Replace("{BJXA0198}", "2");
                             }
-                            ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                            ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                         }
-                        arrayList.Add(text2);
-                        log.WriteLoge("SQL=:" + text2);
+                        arrayList.Add(insertSql);
+                        log.WriteLoge("SQL=:" + insertSql);
                     }
                 }
                 else
@@ -1231,7 +1231,7 @@ namespace SolraDex.DataMove.Data
                             }
                             rulehash.Add(array2[j].ToUpper(), importNewRuleInfo.InsertRule);
                             rulesort.Add(array2[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
 
                             if (new ImportNewRule().checkMoreTable(array2[j].ToUpper()))
@@ -1249,22 +1249,22 @@ namespace SolraDex.DataMove.Data
 
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
-                                arrayList.Add(text2);
+                                arrayList.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
                         }
                         else
@@ -1353,37 +1353,37 @@ namespace SolraDex.DataMove.Data
                 }
                 rulehash.Add("A01", importNewRuleInfo.InsertRule);
                 rulesort.Add("A01", GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
-                string text2 = "";
+                string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.InsertRule;
+                    insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0198")
                         {
-                            text2 = text2.Replace("{BJXA0198}", "2");
+                            insertSql = insertSql.Replace("{BJXA0198}", "2");
                         }
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(insertSql);
+                    log.WriteLoge("SQL=:" + insertSql);
                 }
             }
             else
@@ -1431,29 +1431,29 @@ namespace SolraDex.DataMove.Data
                             }
                             rulehash.Add(array2[j].ToUpper(), importNewRuleInfo.InsertRule);
                             rulesort.Add(array2[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
 
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
-                                arrayList.Add(text2);
+                                arrayList.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
 
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
 
                         }
@@ -1520,33 +1520,33 @@ namespace SolraDex.DataMove.Data
                 DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
-                string text2 = "";
+                string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.InsertRule;
+                    insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
                             if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string text3 = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(text3.IndexOf("\\") == -1))
+                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                if (!(photoFileName.IndexOf("\\") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("\\") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(text3.IndexOf("/") == -1))
+                                if (!(photoFileName.IndexOf("/") == -1))
                                 {
-                                    text3 = text3.Substring(text3.LastIndexOf("/") + 1);
+                                    photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
-                                text2 = text2.Replace("{BJXA0106}", "'" + EscapeSql(text3) + "'");
+                                insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(insertSql);
+                    log.WriteLoge("SQL=:" + insertSql);
                 }
             }
             else
@@ -1583,26 +1583,26 @@ namespace SolraDex.DataMove.Data
                             DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                             ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
                             ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(text2);
+                                arrayList.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
                         }
                         else
@@ -2120,19 +2120,19 @@ namespace SolraDex.DataMove.Data
                 DataRow[] dataRow = a01Table.Select("A00 in (" + text + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
-                string text2 = "";
+                string updateSql = "";
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.UpdateRule;
+                    updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
 
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
 
                     }
-                    arrayList.Add(text2);
+                    arrayList.Add(updateSql);
                     arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
-                    log.WriteLoge("SQL=:" + text2);
+                    log.WriteLoge("SQL=:" + updateSql);
                 }
             }
             else
@@ -2181,17 +2181,17 @@ namespace SolraDex.DataMove.Data
 
                 DataRow[] dataRow = a01Table.Select("A00 in (" + text + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
-                string text2 = "";
+                string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
                 for (int j = 0; j < dataRow.Length; j++)
                 {
-                    text2 = importNewRuleInfo.InsertRule;
+                    insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
-                        ImportRule.ReplaceSql(ref text2, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(text2);
-                    log.WriteLoge("SQL=:" + text2);
+                    arrayList.Add(insertSql);
+                    log.WriteLoge("SQL=:" + insertSql);
                 }
             }
             else
@@ -2352,16 +2352,16 @@ namespace SolraDex.DataMove.Data
                             }
                             DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                             ImportNewRule importNewRuleInfo = (ImportNewRule)htRule[tblname];
-                            string text2 = "";
+                            string insertSql = "";
                             log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
-                            string text3 = "";
+                            string recordIds = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
                                 if (array2[j].ToUpper() == "A02")
                                 {
@@ -2369,8 +2369,8 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (iscc)
                                 {
-                                    text2 = text2.Replace("newid()", "''" + id + "''");
-                                    text3 = text3 + id + ",";
+                                    insertSql = insertSql.Replace("newid()", "''" + id + "''");
+                                    recordIds = recordIds + id + ",";
                                 }
                                 else
                                 {
@@ -2381,16 +2381,16 @@ namespace SolraDex.DataMove.Data
                                     {
                                         ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                     }
-                                    upsertSql = string.Format(upsertSql, dataRow[j2]["a00"].ToString(), tblname, updateSql, text2);
-                                    text3 = dataRow[j2]["a00"] + ",";
-                                    text2 = upsertSql;
+                                    upsertSql = string.Format(upsertSql, dataRow[j2]["a00"].ToString(), tblname, updateSql, insertSql);
+                                    recordIds = dataRow[j2]["a00"] + ",";
+                                    insertSql = upsertSql;
                                 }
-                                al.Add(text2);
+                                al.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                             }
                             if (iscc)
                             {
@@ -2459,32 +2459,32 @@ namespace SolraDex.DataMove.Data
                             DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
                             ImportNewRule importNewRuleInfo = (ImportNewRule)htRule[tblname];
                             log.WriteLoge("更新语句规则:" + tblname + " SQL:" + importNewRuleInfo.UpdateRule);
-                            string text2 = "";
+                            string insertSql = "";
                             string sPersons = "";
                             for (int j2 = 0; j2 < dataRow.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
-                                text2 = importNewRuleInfo.InsertRule;
+                                insertSql = importNewRuleInfo.InsertRule;
                                 bool isCm = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref text2, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
-                                log.WriteLoge("SQL=:" + text2);
+                                log.WriteLoge("SQL=:" + insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (isCm)
                                 {
-                                    text2 = text2.Replace("newid()", "''" + id + "''");
+                                    insertSql = insertSql.Replace("newid()", "''" + id + "''");
                                     sPersons = sPersons + id + ",";
                                 }
                                 else
                                 {
                                     sPersons = dataRow[j2]["a00"] + ",";
                                 }
-                                al.Add(text2);
+                                al.Add(insertSql);
                                 if (array2[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
