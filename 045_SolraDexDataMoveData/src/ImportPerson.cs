@@ -232,38 +232,38 @@ namespace SolraDex.DataMove.Data
                 dataSet = new DataSet();
                 dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                 dataTable = dataSet.Tables[0];
-                string[] array = Persons.Split(',');
-                string text = "";
+                string[] personIds = Persons.Split(',');
+                string personGuids = "";
                 if (Persons != null && Persons != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
                 tableSendObj obj = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
                 spo.Addtable(obj);
                 obj = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
                 spo.Addtable(obj);
-                DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
                 string updateSql = "";
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -275,16 +275,16 @@ namespace SolraDex.DataMove.Data
                                 updateSql = updateSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(updateSql);
                     if (systemID == "2000")
                     {
-                        arrayList.Add("update a01 set bjxa0198='2' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
+                        arrayList.Add("update a01 set bjxa0198='2' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     }
                     else
                     {
-                        arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
+                        arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     }
                     log.WriteLoge("SQL=:" + updateSql);
                 }
@@ -293,7 +293,7 @@ namespace SolraDex.DataMove.Data
             {
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
             }
-            string[] array2 = tblName.Split(',');
+            string[] tableNames = tblName.Split(',');
             Hashtable hashtable = new Hashtable();
             DataSet dataSet2 = new DataSet();
             string acFile = this.forderPath.Replace("/", "\\") + "\\A01_Agent.xml";
@@ -315,40 +315,40 @@ namespace SolraDex.DataMove.Data
                     }
                 }
             }
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                string[] array = Persons.Split(',');
+                bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                string[] personIds = Persons.Split(',');
                 dataSet = new DataSet();
                 dataTable = new DataTable();
-                if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                 {
                     dataSet = new DataSet();
-                    dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                    dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                     if (dataSet.Tables.Count > 0)
                         dataTable = dataSet.Tables[0];
                 }
                 log.WriteLoge("产生消息");
                 if (iscc)
                 {
-                    string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, array2[j].ToString());
+                    string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(Persons, array2[j].ToString(), EnumCommon.HandleTypes.清除);
+                        tableSendObj obj = new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
                         spo.Addtable(obj);
                     }
                 }
                 log.WriteLoge("产生消息完");
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < personIds.Length; i++)
                 {
-                    if (array[i].ToString().Trim().Length > 0)
+                    if (personIds[i].ToString().Trim().Length > 0)
                     {
                         if (iscc)
                         {
                             if (hashtable.Count > 0)
                             {
-                                string peopleId = toString(array[i]).ToUpper();
-                                string infsetCode = toString(array2[j]).ToUpper();
+                                string peopleId = toString(personIds[i]).ToUpper();
+                                string infsetCode = toString(tableNames[j]).ToUpper();
                                 string infsets = toString(hashtable[peopleId]).ToUpper() + ",";
                                 if (infsets != "" && infsets.IndexOf(infsetCode + ",") >= 0)
                                 {
@@ -360,69 +360,69 @@ namespace SolraDex.DataMove.Data
                             else {
                                 if (dataTable.Rows.Count > 0)
                                 {
-                                    DataRow[] dr = dataTable.Select("A00='" + array[i].ToString() + "'");
+                                    DataRow[] dr = dataTable.Select("A00='" + personIds[i].ToString() + "'");
                                     if (dr.Length > 0)
                                     {
                                         string sql = "";
-                                        if (a12_A1237 != "" && array2[j].ToString().ToUpper() == "A12")
+                                        if (a12_A1237 != "" && tableNames[j].ToString().ToUpper() == "A12")
                                         {
-                                            sql = " delete from " + array2[j].ToString().ToUpper() + " where a00 ='" + array[i].ToString() + "' and cast(DATEPART(year,a1237) as varchar(10))+cast(DATEPART(month,a1237) as varchar(10))='" + a12_A1237 + "'";
+                                            sql = " delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "' and cast(DATEPART(year,a1237) as varchar(10))+cast(DATEPART(month,a1237) as varchar(10))='" + a12_A1237 + "'";
                                             arrayList.Add(sql);
                                         }
                                         else
                                         {
-                                            if (a12_A1237.IndexOf('=') > 0 && (array2[j].ToString().ToUpper() == "A11" || array2[j].ToString().ToUpper() == "BJJA62"))
+                                            if (a12_A1237.IndexOf('=') > 0 && (tableNames[j].ToString().ToUpper() == "A11" || tableNames[j].ToString().ToUpper() == "BJJA62"))
                                             {
 
                                             }
                                             else
                                             {
-                                                sql = " delete from " + array2[j].ToString().ToUpper() + " where a00 ='" + array[i].ToString() + "'";
+                                                sql = " delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'";
                                                 arrayList.Add(sql);
                                             }
                                         }
-                                        log.WriteLoge("处理多记录信息集的规则为先删后增:" + array2[j].ToUpper() + " SQL:" + sql);
+                                        log.WriteLoge("处理多记录信息集的规则为先删后增:" + tableNames[j].ToUpper() + " SQL:" + sql);
                                     }
                                 }
                             }
                         }
                     }
                 }
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
                     try
                     {
                         if (dataTable.Rows.Count > 0)
                         {
-                            string text = "";
+                            string personGuids = "";
                             if (Persons != null && Persons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
+                            log.WriteLoge("更新语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
                             string updateSql = "";
                             string sPersons = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
                                 updateSql = importNewRuleInfo.UpdateRule;
-                                bool iscc2 = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
+                                bool iscc2 = importNewRuleInfo.checkMoreTable(tableNames[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, personRows[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
                                 log.WriteLoge("SQL=:" + updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
@@ -433,16 +433,16 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    sPersons = sPersons + dataRow[j2]["a00"] + ",";
+                                    sPersons = sPersons + personRows[j2]["a00"] + ",";
                                 }
 
                                 arrayList.Add(updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, array2[j].ToString(), EnumCommon.HandleTypes.增加);
+                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
                             spo.Addtable(obj);
                         }
                         else
@@ -453,11 +453,11 @@ namespace SolraDex.DataMove.Data
                                 string[] PersonIDs = Persons.Split(',');
                                 for (int i = 0; i < PersonIDs.Length; i++)
                                 {
-                                    string sql = "delete from " + array2[j].ToUpper() + " where a00 = '" + array[i].ToString() + "'";
-                                    log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + sql);
+                                    string sql = "delete from " + tableNames[j].ToUpper() + " where a00 = '" + personIds[i].ToString() + "'";
+                                    log.WriteLoge("更新语句规则:" + tableNames[j].ToUpper() + " SQL:" + sql);
                                     arrayList.Add(sql);
                                 }
-                                log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                                log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                             }
                         }
 
@@ -465,7 +465,7 @@ namespace SolraDex.DataMove.Data
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -501,73 +501,73 @@ namespace SolraDex.DataMove.Data
             ArrayList arrayList = new ArrayList();
             DataSet dataSet = null;
             DataTable dataTable = null;
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                InfsetDefine dTable = new InfsetDefine(array2[j].ToString().ToUpper());
+                InfsetDefine dTable = new InfsetDefine(tableNames[j].ToString().ToUpper());
                 if (dTable.GrpCod != "C")
                     continue;
 
-                bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                string[] array = Persons.Split(',');
+                bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                string[] personIds = Persons.Split(',');
 
                 if (iscc)
                 {
-                    string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, array2[j].ToString());
+                    string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(Persons, array2[j].ToString(), EnumCommon.HandleTypes.清除);
+                        tableSendObj obj = new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
                         spo.Addtable(obj);
                     }
                 }
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < personIds.Length; i++)
                 {
-                    if (array[i].ToString().Trim().Length > 0)
+                    if (personIds[i].ToString().Trim().Length > 0)
                     {
                         if (iscc)
                         {
-                            arrayList.Add(" delete from " + array2[j].ToString().ToUpper() + " where a00 ='" + array[i].ToString() + "'");
+                            arrayList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
                         }
                     }
                 }
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (Persons != null && Persons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
+                            log.WriteLoge("更新语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
                             string updateSql = "";
                             string sPersons = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
                                 updateSql = importNewRuleInfo.UpdateRule;
-                                bool iscc2 = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
+                                bool iscc2 = importNewRuleInfo.checkMoreTable(tableNames[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, personRows[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
                                 log.WriteLoge("SQL=:" + updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
@@ -578,27 +578,27 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    sPersons = sPersons + dataRow[j2]["a00"] + ",";
+                                    sPersons = sPersons + personRows[j2]["a00"] + ",";
                                 }
 
                                 arrayList.Add(updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, array2[j].ToString(), EnumCommon.HandleTypes.增加);
+                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
                             spo.Addtable(obj);
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
 
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -625,34 +625,34 @@ namespace SolraDex.DataMove.Data
                 dataSet = new DataSet();
                 dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                 dataTable = dataSet.Tables[0];
-                string[] array = Persons.Split(',');
-                string text = "";
+                string[] personIds = Persons.Split(',');
+                string personGuids = "";
                 if (Persons != null && Persons != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
                 string updateSql = "";
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -664,7 +664,7 @@ namespace SolraDex.DataMove.Data
                                 updateSql = updateSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(updateSql);
                     log.WriteLoge("SQL=:" + updateSql);
@@ -675,61 +675,61 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
                 throw new Exception("没有找到信息集A01对应的文件");
             }
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                string[] array = Persons.Split(',');
-                for (int i = 0; i < array.Length; i++)
+                bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                string[] personIds = Persons.Split(',');
+                for (int i = 0; i < personIds.Length; i++)
                 {
-                    if (array[i].ToString().Trim().Length > 0)
+                    if (personIds[i].ToString().Trim().Length > 0)
                     {
                         if (iscc)
                         {
-                            arrayList.Add(" delete from " + array2[j].ToString().ToUpper() + " where a00 ='" + array[i].ToString() + "'");
+                            arrayList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
                         }
                     }
                 }
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (Persons != null && Persons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
-                            log.WriteLoge("更新语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
+                            log.WriteLoge("更新语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.UpdateRule);
                             string updateSql = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 updateSql = importNewRuleInfo.UpdateRule;
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref updateSql, personRows[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
                                 log.WriteLoge("SQL=:" + updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 arrayList.Add(updateSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -737,12 +737,12 @@ namespace SolraDex.DataMove.Data
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -769,37 +769,37 @@ namespace SolraDex.DataMove.Data
                 dataSet = new DataSet();
                 dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                 dataTable = dataSet.Tables[0];
-                string[] array = InsertPersons.Split(',');
-                string text = "";
+                string[] personIds = InsertPersons.Split(',');
+                string personGuids = "";
                 if (InsertPersons != null && InsertPersons != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
                 tableSendObj obj = new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改);
                 spo.Addtable(obj);
 
-                DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -811,7 +811,7 @@ namespace SolraDex.DataMove.Data
                                 insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
@@ -822,58 +822,58 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
                 throw new Exception("没有找到信息集A01对应的文件");
             }
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
-                    bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                    string[] array = InsertPersons.Split(',');
-                    for (int i = 0; i < array.Length; i++)
+                    bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                    string[] personIds = InsertPersons.Split(',');
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        if (array[i].ToString().Trim().Length > 0)
+                        if (personIds[i].ToString().Trim().Length > 0)
                         {
                             if (iscc)
                             {
-                                arrayList.Add(" exec sp_executesql N' delete from " + array2[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + array[i].ToString() + "'");
+                                arrayList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
                               
                             }
                         }
                     }
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (InsertPersons != null && InsertPersons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
                             string recordIds = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
@@ -884,10 +884,10 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    recordIds = dataRow[j2]["a00"] + ",";
+                                    recordIds = personRows[j2]["a00"] + ",";
                                 }
                                 arrayList.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -895,23 +895,23 @@ namespace SolraDex.DataMove.Data
                             }
                             if (iscc)
                             {
-                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), array2[j].ToString(), EnumCommon.HandleTypes.更新);
+                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
                                 spo.Addtable(obj2);
                             }
                             else
                             {
-                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), array2[j].ToString(), EnumCommon.HandleTypes.增加);
+                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
                                 spo.Addtable(obj2);
                             }
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
 
                 }
@@ -962,34 +962,34 @@ namespace SolraDex.DataMove.Data
                 dataSet = new DataSet();
                 dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                 dataTable = dataSet.Tables[0];
-                string[] array = InsertPersons.Split(',');
-                string text = "";
+                string[] personIds = InsertPersons.Split(',');
+                string personGuids = "";
                 if (InsertPersons != null && InsertPersons != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -1002,7 +1002,7 @@ namespace SolraDex.DataMove.Data
                             }
                         }
 
-                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
@@ -1013,61 +1013,61 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
                 throw new Exception("没有找到信息集A01对应的文件");
             }
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
-                    bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                    string[] array = InsertPersons.Split(',');
-                    for (int i = 0; i < array.Length; i++)
+                    bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                    string[] personIds = InsertPersons.Split(',');
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        if (array[i].ToString().Trim().Length > 0)
+                        if (personIds[i].ToString().Trim().Length > 0)
                         {
                             if (iscc)
                             {
-                                arrayList.Add(" exec sp_executesql N' delete from " + array2[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + array[i].ToString() + "'");
+                                arrayList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
                             }
                         }
                     }
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (InsertPersons != null && InsertPersons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 arrayList.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -1076,12 +1076,12 @@ namespace SolraDex.DataMove.Data
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
 
                 }
@@ -1141,7 +1141,7 @@ namespace SolraDex.DataMove.Data
                     DataTable dataTable = dataSet.Tables[0];
                     tableSendObj obj = new tableSendObj(sids, "a01", EnumCommon.HandleTypes.增加);
                     spo.Addtable(obj);
-                    DataRow[] dataRow = dataTable.Select("A00 in (" + pids + ")");
+                    DataRow[] personRows = dataTable.Select("A00 in (" + pids + ")");
                     ImportNewRule importNewRuleInfo;
                     if (ruleflag)
                     {
@@ -1156,16 +1156,16 @@ namespace SolraDex.DataMove.Data
                     rulesort.Add("A01", GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
                     string insertSql = "";
                     log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                    for (int j = 0; j < dataRow.Length; j++)
+                    for (int j = 0; j < personRows.Length; j++)
                     {
                         insertSql = importNewRuleInfo.InsertRule;
                         for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                         {
                             if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                             {
-                                if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                                if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                                 {
-                                    string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                    string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
                                     if (!(photoFileName.IndexOf("\\") == -1))
                                     {
                                         photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -1181,7 +1181,7 @@ namespace SolraDex.DataMove.Data
                             {
                                 insertSql = insertSql.Replace("{BJXA0198}", "2");
                             }
-                            ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                            ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                         }
                         arrayList.Add(insertSql);
                         log.WriteLoge("SQL=:" + insertSql);
@@ -1193,74 +1193,74 @@ namespace SolraDex.DataMove.Data
                     throw new Exception("没有找到信息集A01对应的文件");
                 }
             }
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
                     //热点人员不需要处理
                     if (flagShare)
                     {
-                        InfsetDefine dTable = new InfsetDefine(array2[j].ToString());
+                        InfsetDefine dTable = new InfsetDefine(tableNames[j].ToString());
                         if (dTable.GrpCod != "C")
                             continue;
                         //集中需要删除先删后增的
                         if (sids.Trim().Length > 0)
                         {
-                            arrayList.Add("delete from " + array2[j].ToString() + " where a00  in ('" + sids.Replace(",", "','") + "')");
+                            arrayList.Add("delete from " + tableNames[j].ToString() + " where a00  in ('" + sids.Replace(",", "','") + "')");
                         }
                     }
-                    bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
+                    bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             DataSet dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             DataTable dataTable = dataSet.Tables[0];
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + pids + ")");
+                            DataRow[] personRows = dataTable.Select("A00 in (" + pids + ")");
                             ImportNewRule importNewRuleInfo;
                             if (ruleflag)
                             {
-                                ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                                importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
+                                ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                                importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
                             }
                             else
                             {
-                                importNewRuleInfo = new ImportNewRule(this.RuleHash, this.RuleSort, this.typeHash, array2[j].ToUpper());
+                                importNewRuleInfo = new ImportNewRule(this.RuleHash, this.RuleSort, this.typeHash, tableNames[j].ToUpper());
                             }
-                            rulehash.Add(array2[j].ToUpper(), importNewRuleInfo.InsertRule);
-                            rulesort.Add(array2[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
+                            rulehash.Add(tableNames[j].ToUpper(), importNewRuleInfo.InsertRule);
+                            rulesort.Add(tableNames[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
 
-                            if (new ImportNewRule().checkMoreTable(array2[j].ToUpper()))
+                            if (new ImportNewRule().checkMoreTable(tableNames[j].ToUpper()))
                             {
-                                tableSendObj obj = new tableSendObj(sids, array2[j].ToString(), EnumCommon.HandleTypes.更新);
+                                tableSendObj obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
                                 spo.Addtable(obj);
                             }
                             else
                             {
-                                tableSendObj obj = new tableSendObj(sids, array2[j].ToString(), EnumCommon.HandleTypes.删除);
+                                tableSendObj obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.删除);
                                 spo.Addtable(obj);
-                                obj = new tableSendObj(sids, array2[j].ToString(), EnumCommon.HandleTypes.修改);
+                                obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.修改);
                                 spo.Addtable(obj);
                             }
 
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
                                 arrayList.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -1269,12 +1269,12 @@ namespace SolraDex.DataMove.Data
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -1340,7 +1340,7 @@ namespace SolraDex.DataMove.Data
                         allPersons = allPersons.Substring(0, allPersons.Length - 1);
                 }
                 tableSendObj obj = new tableSendObj(allPersons, "a01", EnumCommon.HandleTypes.增加);
-                System.Data.DataRow[] dataRow = d01Table.Select("A00 in (" + pids + ")");
+                System.Data.DataRow[] personRows = d01Table.Select("A00 in (" + pids + ")");
                 ImportNewRule importNewRuleInfo;
                 if (ruleflag)
                 {
@@ -1355,16 +1355,16 @@ namespace SolraDex.DataMove.Data
                 rulesort.Add("A01", GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
                 string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -1380,7 +1380,7 @@ namespace SolraDex.DataMove.Data
                         {
                             insertSql = insertSql.Replace("{BJXA0198}", "2");
                         }
-                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
@@ -1392,63 +1392,63 @@ namespace SolraDex.DataMove.Data
                 throw new Exception("没有找到信息集A01对应的文件");
             }
 
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
-                    bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                    string[] array = InsertPersons.Split(',');
+                    bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                    string[] personIds = InsertPersons.Split(',');
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             DataSet dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             DataTable dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (InsertPersons != null && InsertPersons != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                             ImportNewRule importNewRuleInfo;
                             if (ruleflag)
                             {
-                                ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                                importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
+                                ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                                importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
                             }
                             else
                             {
-                                importNewRuleInfo = new ImportNewRule(this.RuleHash, this.RuleSort, this.typeHash, array2[j].ToUpper());
+                                importNewRuleInfo = new ImportNewRule(this.RuleHash, this.RuleSort, this.typeHash, tableNames[j].ToUpper());
                             }
-                            rulehash.Add(array2[j].ToUpper(), importNewRuleInfo.InsertRule);
-                            rulesort.Add(array2[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
+                            rulehash.Add(tableNames[j].ToUpper(), importNewRuleInfo.InsertRule);
+                            rulesort.Add(tableNames[j].ToUpper(), GetArraySerialization(importNewRuleInfo.InsertSort, importNewRuleInfo.SortType));
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
 
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
                                 arrayList.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -1459,12 +1459,12 @@ namespace SolraDex.DataMove.Data
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -1504,34 +1504,34 @@ namespace SolraDex.DataMove.Data
                 dataSet = new DataSet();
                 dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                 dataTable = dataSet.Tables[0];
-                string[] array = InsertPerson.Split(',');
-                string text = "";
+                string[] personIds = InsertPerson.Split(',');
+                string personGuids = "";
                 if (InsertPerson != null && InsertPerson != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
                 string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
                         if (importNewRuleInfo.InsertSort[k].ToString().ToUpper() == "BJXA0106")
                         {
-                            if (dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
+                            if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
-                                string photoFileName = dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
+                                string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
                                 if (!(photoFileName.IndexOf("\\") == -1))
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
@@ -1543,7 +1543,7 @@ namespace SolraDex.DataMove.Data
                                 insertSql = insertSql.Replace("{BJXA0106}", "'" + EscapeSql(photoFileName) + "'");
                             }
                         }
-                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
@@ -1554,51 +1554,51 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
                 throw new Exception("没有找到信息集A01对应的文件");
             }
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
-                    bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                    string[] array = InsertPerson.Split(',');
+                    bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                    string[] personIds = InsertPerson.Split(',');
                     try
                     {
-                        if (File.Exists(forderPath + "\\" + array2[j].ToUpper() + ".xml"))
+                        if (File.Exists(forderPath + "\\" + tableNames[j].ToUpper() + ".xml"))
                         {
                             dataSet = new DataSet();
-                            dataSet.ReadXml(forderPath + "\\" + array2[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
+                            dataSet.ReadXml(forderPath + "\\" + tableNames[j].ToUpper() + ".xml", XmlReadMode.ReadSchema);
                             dataTable = dataSet.Tables[0];
-                            string text = "";
+                            string personGuids = "";
                             if (InsertPerson != null && InsertPerson != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
-                            ImportRule importRuleInfo = new ImportRule(this.forderPath, array2[j].ToUpper());
-                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, array2[j].ToUpper());
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
+                            ImportRule importRuleInfo = new ImportRule(this.forderPath, tableNames[j].ToUpper());
+                            ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, tableNames[j].ToUpper());
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
 
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 arrayList.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -1607,12 +1607,12 @@ namespace SolraDex.DataMove.Data
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
 
                 }
@@ -1656,34 +1656,34 @@ namespace SolraDex.DataMove.Data
                     Persons = Persons.Substring(0, Persons.Length - 1);
                 }
                 {
-                    string[] array = Persons.Split(',');
-                    string text = "";
+                    string[] personIds = Persons.Split(',');
+                    string personGuids = "";
                     if (Persons != null && Persons != "")
                     {
-                        for (int l = 0; l < array.Length; l++)
+                        for (int l = 0; l < personIds.Length; l++)
                         {
-                            text = text + "Convert('" + array[l].ToString() + "', 'System.Guid'),";
+                            personGuids = personGuids + "Convert('" + personIds[l].ToString() + "', 'System.Guid'),";
                         }
-                        if (text.IndexOf(',') > -1)
+                        if (personGuids.IndexOf(',') > -1)
                         {
-                            text = text.Substring(0, text.Length - 1);
+                            personGuids = personGuids.Substring(0, personGuids.Length - 1);
                         }
                     }
-                    DataRow[] dataRow = dataTable.Select("[编码] in (" + text + ")");
-                    int num = dataRow.Length;
+                    DataRow[] personRows = dataTable.Select("[编码] in (" + personGuids + ")");
+                    int personCount = personRows.Length;
                     log.WriteLoge("A01_JB01_R数据插入开始");
                     string sql = "";
                     string sql3 = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        string nompa = dataRow[i]["人员所属管理处室代码"].ToString();
+                        string nompa = personRows[i]["人员所属管理处室代码"].ToString();
                         string[] arr = nompa.Split('|');
-                        sql3 = "delete from A01_JB01_R where a00 ='" + dataRow[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
+                        sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
                         arrayList.Add(sql3);
                         for (int j = 0; j < arr.Length; j++)
                         {
-                            sql = "if Not EXISTS (select * from A01_JB01_R where dmcod='" + EscapeSql(arr[j]) + "' and a00 ='" + dataRow[i]["编码"].ToString() + "' and nodeid='" + nodeid + "')  begin insert into A01_JB01_R(RID,a00,dmcod,nodeid) values (newid(),'" + dataRow[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "'  ,'" + nodeid + "') end";
+                            sql = "if Not EXISTS (select * from A01_JB01_R where dmcod='" + EscapeSql(arr[j]) + "' and a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "')  begin insert into A01_JB01_R(RID,a00,dmcod,nodeid) values (newid(),'" + personRows[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "'  ,'" + nodeid + "') end";
                             if (haveglcs == "true")
                             {
                                 log.WriteLoge("A01_jb01_r_sql:" + sql);
@@ -1700,16 +1700,16 @@ namespace SolraDex.DataMove.Data
                     log.WriteLoge("A01_JB03_R数据插入开始");
                     string sqa12 = "";
                     string sqa03 = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        sqa12 = "delete from A01_JB03_R where a00 ='" + dataRow[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
+                        sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa12);
-                        string dm = dataRow[i]["人员管理分类代码"] + "";
+                        string dm = personRows[i]["人员管理分类代码"] + "";
                         string[] arr = dm.Split('|');
                         for (int j = 0; j < arr.Length; j++)
                         {
-                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + dataRow[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
+                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + personRows[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
                             if (havegbsf == "true")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
@@ -1718,7 +1718,7 @@ namespace SolraDex.DataMove.Data
                         }
                         //新增需要同步更新a01_jb03_r后更新a01的bjxa0110
                         dm = dm.Replace("|", ",");
-                        sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + dataRow[i]["编码"].ToString() + "'";
+                        sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + personRows[i]["编码"].ToString() + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa03);
                     }
@@ -1758,38 +1758,38 @@ namespace SolraDex.DataMove.Data
                     Persons = Persons.Substring(0, Persons.Length - 1);
                 }
                 {
-                    string[] array = Persons.Split(',');
-                    string text = "";
+                    string[] personIds = Persons.Split(',');
+                    string personGuids = "";
                     if (Persons != null && Persons != "")
                     {
-                        for (int l = 0; l < array.Length; l++)
+                        for (int l = 0; l < personIds.Length; l++)
                         {
-                            text = text + "Convert('" + array[l].ToString() + "', 'System.Guid'),";
+                            personGuids = personGuids + "Convert('" + personIds[l].ToString() + "', 'System.Guid'),";
                         }
-                        if (text.IndexOf(',') > -1)
+                        if (personGuids.IndexOf(',') > -1)
                         {
-                            text = text.Substring(0, text.Length - 1);
+                            personGuids = personGuids.Substring(0, personGuids.Length - 1);
                         }
                     }
-                    DataRow[] dataRow = dataTable.Select("[编码] in (" + text + ")");
-                    int num = dataRow.Length;
+                    DataRow[] personRows = dataTable.Select("[编码] in (" + personGuids + ")");
+                    int personCount = personRows.Length;
                     log.WriteLoge("A01_JB01_R数据插入开始");
                     string sql = "";
                     string sql3 = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        string nompa = dataRow[i]["人员所属管理处室代码"].ToString();
+                        string nompa = personRows[i]["人员所属管理处室代码"].ToString();
                         string[] arr = nompa.Split('|');
-                        sql3 = "delete from A01_JB01_R where a00 ='" + dataRow[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
+                        sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
                         arrayList.Add(sql3);
                         for (int j = 0; j < arr.Length; j++)
                         {
                             string wei_ge = EscapeSql(arr[j]);//机构岗位代码
-                            string a00 = dataRow[i]["编码"] + "";//人员编码
+                            string a00 = personRows[i]["编码"] + "";//人员编码
                             sql = "if Not EXISTS (select * from A01_JB01_R where dmcod='" + wei_ge + "' and a00 ='" + a00 + "' and nodeid='" + nodeid + "') " +
                                 " begin " +
-                                " insert into A01_JB01_R(RID,a00,dmcod,nodeid) values (newid(),'" + dataRow[i]["编码"].ToString() +"','"+ wei_ge + "'  ,'" + nodeid + "')"+
+                                " insert into A01_JB01_R(RID,a00,dmcod,nodeid) values (newid(),'" + personRows[i]["编码"].ToString() +"','"+ wei_ge + "'  ,'" + nodeid + "')"+
                                 " end ";
                             log.WriteLoge("A01_jb01_r_sql:" + sql);
                             if (haveglcs == "true")
@@ -1802,16 +1802,16 @@ namespace SolraDex.DataMove.Data
                     log.WriteLoge("A01_JB03_R数据插入开始");
                     string sqa12 = "";
                     string sqa03 = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        sqa12 = "delete from A01_JB03_R where a00 ='" + dataRow[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
+                        sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa12);
-                        string dm = dataRow[i]["人员管理分类代码"] + "";
+                        string dm = personRows[i]["人员管理分类代码"] + "";
                         string[] arr = dm.Split('|');
                         for (int j = 0; j < arr.Length; j++)
                         {
-                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + dataRow[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
+                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + personRows[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
                             if (havegbsf == "true")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
@@ -1820,7 +1820,7 @@ namespace SolraDex.DataMove.Data
                         }
                         //新增需要同步更新a01_jb03_r后更新a01的bjxa0110
                         dm = dm.Replace("|", ",");
-                        sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + dataRow[i]["编码"].ToString() + "'";
+                        sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + personRows[i]["编码"].ToString() + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa03);
                     }
@@ -1965,17 +1965,17 @@ namespace SolraDex.DataMove.Data
                             }
                         }
                     }
-                    DataRow[] dataRow = a01.Select("A00 in (" + personsTemp + ")");
-                    for (int i = 0; i < dataRow.Length; i++)
+                    DataRow[] personRows = a01.Select("A00 in (" + personsTemp + ")");
+                    for (int i = 0; i < personRows.Length; i++)
                     {
-                        if (dataRow[i]["BJXA0106"].ToString().Trim().Length > 0)
+                        if (personRows[i]["BJXA0106"].ToString().Trim().Length > 0)
                         {
-                            if (Path.GetFullPath(forderPathTemp + dataRow[i]["BJXA0106"].ToString()).StartsWith(Path.GetFullPath(forderPathTemp), StringComparison.OrdinalIgnoreCase) && File.Exists(forderPathTemp + dataRow[i]["BJXA0106"].ToString()))
+                            if (Path.GetFullPath(forderPathTemp + personRows[i]["BJXA0106"].ToString()).StartsWith(Path.GetFullPath(forderPathTemp), StringComparison.OrdinalIgnoreCase) && File.Exists(forderPathTemp + personRows[i]["BJXA0106"].ToString()))
                             {
-                                log.WriteLoge("正在导入照片：" + forderPathTemp + dataRow[i]["BJXA0106"].ToString());
-                                FileInfo infoTemp = new FileInfo(forderPathTemp + dataRow[i]["BJXA0106"].ToString());
+                                log.WriteLoge("正在导入照片：" + forderPathTemp + personRows[i]["BJXA0106"].ToString());
+                                FileInfo infoTemp = new FileInfo(forderPathTemp + personRows[i]["BJXA0106"].ToString());
 
-                                File.Copy(forderPathTemp + dataRow[i]["BJXA0106"].ToString(), allPicPath + "\\" + infoTemp.Name, true);
+                                File.Copy(forderPathTemp + personRows[i]["BJXA0106"].ToString(), allPicPath + "\\" + infoTemp.Name, true);
                                 list.Add(allPicPath + "\\" + infoTemp.Name);
                             }
                         }
@@ -2099,39 +2099,39 @@ namespace SolraDex.DataMove.Data
             {
                 System.Data.DataTable a01Table = ds.Tables["A01"];
                 string textTemp = Persons;
-                string[] textTemps = textTemp.Split(',');
+                string[] personIds = textTemp.Split(',');
 
-                string text = "";
+                string personGuids = "";
                 if (Persons != null && Persons != "")
                 {
-                    for (int i = 0; i < textTemps.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + textTemps[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
                 tableSendObj obj = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
                 spo.Addtable(obj);
                 obj = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
                 spo.Addtable(obj);
-                DataRow[] dataRow = a01Table.Select("A00 in (" + text + ")");
+                DataRow[] personRows = a01Table.Select("A00 in (" + personGuids + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
                 string updateSql = "";
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     updateSql = importNewRuleInfo.UpdateRule;
                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                     {
 
-                        ImportRule.ReplaceSql(ref updateSql, dataRow[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
 
                     }
                     arrayList.Add(updateSql);
-                    arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + dataRow[j]["A00"].ToString() + "'");
+                    arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     log.WriteLoge("SQL=:" + updateSql);
                 }
             }
@@ -2163,32 +2163,32 @@ namespace SolraDex.DataMove.Data
             if (ds.Tables["A01"] != null)
             {
                 System.Data.DataTable a01Table = ds.Tables["A01"];
-                string[] array = InsertPersons.Split(',');
-                string text = "";
+                string[] personIds = InsertPersons.Split(',');
+                string personGuids = "";
                 if (InsertPersons != null && InsertPersons != "")
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < personIds.Length; i++)
                     {
-                        text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                        personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                     }
-                    if (text.IndexOf(',') > -1)
+                    if (personGuids.IndexOf(',') > -1)
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
                 tableSendObj obj = new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改);
                 spo.Addtable(obj);
 
-                DataRow[] dataRow = a01Table.Select("A00 in (" + text + ")");
+                DataRow[] personRows = a01Table.Select("A00 in (" + personGuids + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
                 string insertSql = "";
                 log.WriteLoge("插入语句规则:A01 ； SQL:" + importNewRuleInfo.InsertRule);
-                for (int j = 0; j < dataRow.Length; j++)
+                for (int j = 0; j < personRows.Length; j++)
                 {
                     insertSql = importNewRuleInfo.InsertRule;
                     for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                     {
-                        ImportRule.ReplaceSql(ref insertSql, dataRow[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                        ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
                     arrayList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
@@ -2238,27 +2238,27 @@ namespace SolraDex.DataMove.Data
                     Persons = Persons.Substring(0, Persons.Length - 1);
                 }
                 {
-                    string[] array = Persons.Split(',');
-                    string text = "";
+                    string[] personIds = Persons.Split(',');
+                    string personGuids = "";
                     if (Persons != null && Persons != "")
                     {
-                        for (int l = 0; l < array.Length; l++)
+                        for (int l = 0; l < personIds.Length; l++)
                         {
-                            text = text + "Convert('" + array[l].ToString() + "', 'System.Guid'),";
+                            personGuids = personGuids + "Convert('" + personIds[l].ToString() + "', 'System.Guid'),";
                         }
-                        if (text.IndexOf(',') > -1)
+                        if (personGuids.IndexOf(',') > -1)
                         {
-                            text = text.Substring(0, text.Length - 1);
+                            personGuids = personGuids.Substring(0, personGuids.Length - 1);
                         }
                     }
-                    DataRow[] dataRow = a01Table.Select("[A00] in (" + text + ")");
-                    int num = dataRow.Length;
+                    DataRow[] personRows = a01Table.Select("[A00] in (" + personGuids + ")");
+                    int personCount = personRows.Length;
                     log.WriteLoge("A01_JB01_R数据插入开始");
 
                     string sql = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        string rzb00 = EscapeSql(dataRow[i]["BJXA0118"]);
+                        string rzb00 = EscapeSql(personRows[i]["BJXA0118"]);
                         if (haveglcs == "true" || haveglcs == "1")
                         {
                             sql = @"IF NOT EXISTS(SELECT * FROM dbo.A01_JB01_R WHERE A00 ='{0}' AND Dmcod IN 
@@ -2271,7 +2271,7 @@ namespace SolraDex.DataMove.Data
                                                     INNER JOIN dbo.HBGBUNIT_B01_R ON dbo.B01_JB01_R.B00 = dbo.HBGBUNIT_B01_R.B00
                                                     WHERE UID='{1}' AND NodeID='{2}'
                                                     ";
-                            sql = string.Format(sql, dataRow[i]["A00"].ToString(), rzb00, this.nodeid);
+                            sql = string.Format(sql, personRows[i]["A00"].ToString(), rzb00, this.nodeid);
                             log.WriteLoge("A01_jb01_r_insert_sql:" + sql);
                             arrayList.Add(sql);
                         }
@@ -2280,16 +2280,16 @@ namespace SolraDex.DataMove.Data
                     log.WriteLoge("A01_JB03_R数据插入开始");
                     string sqa12 = "";
                     string sqa03 = "";
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < personCount; i++)
                     {
-                        sqa12 = "delete from A01_JB03_R where a00 ='" + dataRow[i]["A00"].ToString() + "' and nodeid='" + nodeid + "'";
+                        sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["A00"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa12);
-                        string nompa = dataRow[i]["BJXA0110"].ToString();
+                        string nompa = personRows[i]["BJXA0110"].ToString();
                         string[] arr = nompa.Split(',');
                         for (int j = 0; j < arr.Length; j++)
                         {
-                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + EscapeSql(dataRow[i]["A00"]) + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
+                            sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + EscapeSql(personRows[i]["A00"]) + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
                             if (havegbsf == "true" || havegbsf == "1")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
@@ -2314,21 +2314,21 @@ namespace SolraDex.DataMove.Data
         public void DealTableMethodByDeleteInsert(DataSet ds, string strPersonIDs, ref SendParaObj spo, ref ArrayList al)
         {
             Hashtable htRule = (Hashtable)HttpContext.Current.Session["htSQLRule"];
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
-                    string tblname = array2[j].ToUpper();
+                    string tblname = tableNames[j].ToUpper();
                     bool iscc = new ImportRule().checkMoreTable(tblname);
-                    string[] array = strPersonIDs.Split(',');
+                    string[] personIds = strPersonIDs.Split(',');
                     if (iscc)
                     {
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < personIds.Length; i++)
                         {
-                            if (array[i].ToString().Trim().Length > 0)
+                            if (personIds[i].ToString().Trim().Length > 0)
                             {
-                                al.Add(" exec sp_executesql N' delete from " + tblname + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + array[i].ToString() + "'");
+                                al.Add(" exec sp_executesql N' delete from " + tblname + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
                                 
                             }
                         }
@@ -2338,32 +2338,32 @@ namespace SolraDex.DataMove.Data
                         if (ds.Tables[tblname] != null)
                         {
                             DataTable dataTable = ds.Tables[tblname];
-                            string text = "";
+                            string personGuids = "";
                             if (strPersonIDs != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                             ImportNewRule importNewRuleInfo = (ImportNewRule)htRule[tblname];
                             string insertSql = "";
-                            log.WriteLoge("插入语句规则:" + array2[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
+                            log.WriteLoge("插入语句规则:" + tableNames[j].ToUpper() + " SQL:" + importNewRuleInfo.InsertRule);
                             string recordIds = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
                                 insertSql = importNewRuleInfo.InsertRule;
                                 for (int k = 0; k < importNewRuleInfo.InsertSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                                 }
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
@@ -2379,14 +2379,14 @@ namespace SolraDex.DataMove.Data
                                     string updateSql = importNewRuleInfo.UpdateRule;
                                     for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                     {
-                                        ImportRule.ReplaceSql(ref updateSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                        ImportRule.ReplaceSql(ref updateSql, personRows[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                     }
-                                    upsertSql = string.Format(upsertSql, dataRow[j2]["a00"].ToString(), tblname, updateSql, insertSql);
-                                    recordIds = dataRow[j2]["a00"] + ",";
+                                    upsertSql = string.Format(upsertSql, personRows[j2]["a00"].ToString(), tblname, updateSql, insertSql);
+                                    recordIds = personRows[j2]["a00"] + ",";
                                     insertSql = upsertSql;
                                 }
                                 al.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
@@ -2394,24 +2394,24 @@ namespace SolraDex.DataMove.Data
                             }
                             if (iscc)
                             {
-                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), array2[j].ToString(), EnumCommon.HandleTypes.更新);
+                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
                                 spo.Addtable(obj2);
                                 
                             }
                             else
                             {
-                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), array2[j].ToString(), EnumCommon.HandleTypes.增加);
+                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
                                 spo.Addtable(obj2);
                             }
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")对应的文件");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                         }
                     }
                     catch
                     {
-                        log.WriteLoge("not find file-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("not find file-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
 
                 }
@@ -2420,58 +2420,58 @@ namespace SolraDex.DataMove.Data
         public void DealTableMethodByUpdate(DataSet ds, string strPersonIDs, ref SendParaObj spo, ref ArrayList al)
         {
             Hashtable htRule = (Hashtable)HttpContext.Current.Session["htSQLRule"];
-            string[] array2 = tblName.Split(',');
-            for (int j = 0; j < array2.Length; j++)
+            string[] tableNames = tblName.Split(',');
+            for (int j = 0; j < tableNames.Length; j++)
             {
-                bool iscc = new ImportRule().checkMoreTable(array2[j].ToString().ToUpper());
-                string[] array = strPersonIDs.Split(',');
+                bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
+                string[] personIds = strPersonIDs.Split(',');
                 log.WriteLoge("产生消息");
                 if (iscc)
                 {
-                    string hRecordIDsInDataBase = spo.getRecordID("a00", strPersonIDs, array2[j].ToString());
+                    string hRecordIDsInDataBase = spo.getRecordID("a00", strPersonIDs, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(strPersonIDs, array2[j].ToString(), EnumCommon.HandleTypes.清除);
+                        tableSendObj obj = new tableSendObj(strPersonIDs, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
                         spo.Addtable(obj);
                     }
                 }
                 log.WriteLoge("产生消息完");
-                if (array2[j].ToString().ToUpper() != "A01")
+                if (tableNames[j].ToString().ToUpper() != "A01")
                 {
                     try
                     {
-                        string tblname = array2[j].ToString().ToUpper();
+                        string tblname = tableNames[j].ToString().ToUpper();
                         if (ds.Tables[tblname] != null)
                         {
                             DataTable dataTable = ds.Tables[tblname];
-                            string text = "";
+                            string personGuids = "";
                             if (strPersonIDs != "")
                             {
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < personIds.Length; i++)
                                 {
-                                    text = text + "Convert('" + array[i].ToString() + "', 'System.Guid'),";
+                                    personGuids = personGuids + "Convert('" + personIds[i].ToString() + "', 'System.Guid'),";
                                 }
-                                if (text.IndexOf(',') > -1)
+                                if (personGuids.IndexOf(',') > -1)
                                 {
-                                    text = text.Substring(0, text.Length - 1);
+                                    personGuids = personGuids.Substring(0, personGuids.Length - 1);
                                 }
                             }
-                            DataRow[] dataRow = dataTable.Select("A00 in (" + text + ")");
+                            DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                             ImportNewRule importNewRuleInfo = (ImportNewRule)htRule[tblname];
                             log.WriteLoge("更新语句规则:" + tblname + " SQL:" + importNewRuleInfo.UpdateRule);
                             string insertSql = "";
                             string sPersons = "";
-                            for (int j2 = 0; j2 < dataRow.Length; j2++)
+                            for (int j2 = 0; j2 < personRows.Length; j2++)
                             {
                                 Guid id = Guid.NewGuid();
                                 insertSql = importNewRuleInfo.InsertRule;
-                                bool isCm = importNewRuleInfo.checkMoreTable(array2[j].ToString().ToUpper());
+                                bool isCm = importNewRuleInfo.checkMoreTable(tableNames[j].ToString().ToUpper());
                                 for (int k = 0; k < importNewRuleInfo.UpdateSort.Count; k++)
                                 {
-                                    ImportRule.ReplaceSql(ref insertSql, dataRow[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
+                                    ImportRule.ReplaceSql(ref insertSql, personRows[j2][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                                 }
                                 log.WriteLoge("SQL=:" + insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
@@ -2482,26 +2482,26 @@ namespace SolraDex.DataMove.Data
                                 }
                                 else
                                 {
-                                    sPersons = dataRow[j2]["a00"] + ",";
+                                    sPersons = personRows[j2]["a00"] + ",";
                                 }
                                 al.Add(insertSql);
-                                if (array2[j].ToUpper() == "A02")
+                                if (tableNames[j].ToUpper() == "A02")
                                 {
                                     al.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, array2[j].ToString(), EnumCommon.HandleTypes.增加);
+                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
                             spo.Addtable(obj);
                         }
                         else
                         {
-                            log.WriteLoge("没有找到信息集(" + array2[j] + ")");
+                            log.WriteLoge("没有找到信息集(" + tableNames[j] + ")");
                         }
 
                     }
                     catch
                     {
-                        log.WriteLoge("没有找到信息集-------------------------------------------------------------" + array2[j].ToString().ToUpper());
+                        log.WriteLoge("没有找到信息集-------------------------------------------------------------" + tableNames[j].ToString().ToUpper());
                     }
                 }
             }
@@ -2546,20 +2546,20 @@ namespace SolraDex.DataMove.Data
                         }
                     }
 
-                    DataRow[] dataRow = dtA01.Select("A00 in (" + personsTemp + ")");
+                    DataRow[] personRows = dtA01.Select("A00 in (" + personsTemp + ")");
 
-                    for (int i = 0; i < dataRow.Length; i++)
+                    for (int i = 0; i < personRows.Length; i++)
                     {
                         if (dtA01.Columns.Contains("picPath"))
                         {
-                            string strPicPath = dataRow[i]["picPath"].ToString();
+                            string strPicPath = personRows[i]["picPath"].ToString();
                             if (strPicPath.Trim().Length > 0)
                             {
                                 if (File.Exists(strPicPath))
                                 {
                                     log.WriteLoge("正在导入照片：" + strPicPath);
                                     FileInfo infoTemp = new FileInfo(strPicPath);
-                                    string strPic = "{" + dataRow[i]["A00"].ToString() + "}.jpg";
+                                    string strPic = "{" + personRows[i]["A00"].ToString() + "}.jpg";
                                     File.Copy(strPicPath, allPicPath + "\\" + strPic, true);
                                     list.Add(allPicPath + "\\" + strPic);
                                 }
