@@ -264,11 +264,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -334,8 +334,7 @@ namespace SolraDex.DataMove.Data
                     string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
-                        spo.Addtable(obj);
+                        spo.Addtable(new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除));
                     }
                 }
                 log.WriteLoge("产生消息完");
@@ -442,8 +441,7 @@ namespace SolraDex.DataMove.Data
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
-                            spo.Addtable(obj);
+                            spo.Addtable(new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
                         }
                         else
                         {
@@ -516,8 +514,7 @@ namespace SolraDex.DataMove.Data
                     string hRecordIDsInDataBase = spo.getRecordID("a00", this.Persons, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
-                        spo.Addtable(obj);
+                        spo.Addtable(new tableSendObj(Persons, tableNames[j].ToString(), EnumCommon.HandleTypes.清除));
                     }
                 }
                 for (int i = 0; i < personIds.Length; i++)
@@ -587,8 +584,7 @@ namespace SolraDex.DataMove.Data
                                     arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
-                            spo.Addtable(obj);
+                            spo.Addtable(new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
                         }
                         else
                         {
@@ -653,11 +649,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -782,8 +778,7 @@ namespace SolraDex.DataMove.Data
                         personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                tableSendObj obj = new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改);
-                spo.Addtable(obj);
+                spo.Addtable(new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改));
 
                 DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
@@ -800,11 +795,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -895,13 +890,11 @@ namespace SolraDex.DataMove.Data
                             }
                             if (iscc)
                             {
-                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
-                                spo.Addtable(obj2);
+                                spo.Addtable(new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新));
                             }
                             else
                             {
-                                tableSendObj obj2 = new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
-                                spo.Addtable(obj2);
+                                spo.Addtable(new tableSendObj(this.InsertPersons.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
                             }
                         }
                         else
@@ -990,11 +983,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -1139,8 +1132,7 @@ namespace SolraDex.DataMove.Data
                     DataSet dataSet = new DataSet();
                     dataSet.ReadXml(this.forderPath + "\\A01.xml", System.Data.XmlReadMode.ReadSchema);
                     DataTable dataTable = dataSet.Tables[0];
-                    tableSendObj obj = new tableSendObj(sids, "a01", EnumCommon.HandleTypes.增加);
-                    spo.Addtable(obj);
+                    spo.Addtable(new tableSendObj(sids, "a01", EnumCommon.HandleTypes.增加));
                     DataRow[] personRows = dataTable.Select("A00 in (" + pids + ")");
                     ImportNewRule importNewRuleInfo;
                     if (ruleflag)
@@ -1166,11 +1158,11 @@ namespace SolraDex.DataMove.Data
                                 if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                                 {
                                     string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                    if (!(photoFileName.IndexOf("\\") == -1))
+                                    if (photoFileName.IndexOf("\\") != -1)
                                     {
                                         photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                     }
-                                    if (!(photoFileName.IndexOf("/") == -1))
+                                    if (photoFileName.IndexOf("/") != -1)
                                     {
                                         photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                     }
@@ -1236,8 +1228,7 @@ namespace SolraDex.DataMove.Data
 
                             if (new ImportNewRule().checkMoreTable(tableNames[j].ToUpper()))
                             {
-                                tableSendObj obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
-                                spo.Addtable(obj);
+                                spo.Addtable(new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.更新));
                             }
                             else
                             {
@@ -1365,11 +1356,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -1532,11 +1523,11 @@ namespace SolraDex.DataMove.Data
                             if (personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim().Length != 0)
                             {
                                 string photoFileName = personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString().Trim();
-                                if (!(photoFileName.IndexOf("\\") == -1))
+                                if (photoFileName.IndexOf("\\") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("\\") + 1);
                                 }
-                                if (!(photoFileName.IndexOf("/") == -1))
+                                if (photoFileName.IndexOf("/") != -1)
                                 {
                                     photoFileName = photoFileName.Substring(photoFileName.LastIndexOf("/") + 1);
                                 }
@@ -1676,8 +1667,7 @@ namespace SolraDex.DataMove.Data
                     string sql3 = "";
                     for (int i = 0; i < personCount; i++)
                     {
-                        string nompa = personRows[i]["人员所属管理处室代码"].ToString();
-                        string[] arr = nompa.Split('|');
+                        string[] arr = personRows[i]["人员所属管理处室代码"].ToString().Split('|');
                         sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
                         arrayList.Add(sql3);
@@ -1778,8 +1768,7 @@ namespace SolraDex.DataMove.Data
                     string sql3 = "";
                     for (int i = 0; i < personCount; i++)
                     {
-                        string nompa = personRows[i]["人员所属管理处室代码"].ToString();
-                        string[] arr = nompa.Split('|');
+                        string[] arr = personRows[i]["人员所属管理处室代码"].ToString().Split('|');
                         sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
                         arrayList.Add(sql3);
@@ -2098,8 +2087,7 @@ namespace SolraDex.DataMove.Data
             if (ds.Tables["A01"] != null)
             {
                 System.Data.DataTable a01Table = ds.Tables["A01"];
-                string textTemp = Persons;
-                string[] personIds = textTemp.Split(',');
+                string[] personIds = Persons.Split(',');
 
                 string personGuids = "";
                 if (Persons != null && Persons != "")
@@ -2176,8 +2164,7 @@ namespace SolraDex.DataMove.Data
                         personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                tableSendObj obj = new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改);
-                spo.Addtable(obj);
+                spo.Addtable(new tableSendObj(InsertPersons, "A01", EnumCommon.HandleTypes.修改));
 
                 DataRow[] personRows = a01Table.Select("A00 in (" + personGuids + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
@@ -2285,8 +2272,7 @@ namespace SolraDex.DataMove.Data
                         sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["A00"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
                         arrayList.Add(sqa12);
-                        string nompa = personRows[i]["BJXA0110"].ToString();
-                        string[] arr = nompa.Split(',');
+                        string[] arr = personRows[i]["BJXA0110"].ToString().Split(',');
                         for (int j = 0; j < arr.Length; j++)
                         {
                             sqa03 = "insert into A01_JB03_R(RID,a00,dmcod,nodeid) values (newid(),'" + EscapeSql(personRows[i]["A00"]) + "','" + EscapeSql(arr[j]) + "' ,'" + nodeid + "')";
@@ -2394,14 +2380,12 @@ namespace SolraDex.DataMove.Data
                             }
                             if (iscc)
                             {
-                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新);
-                                spo.Addtable(obj2);
+                                spo.Addtable(new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.更新));
                                 
                             }
                             else
                             {
-                                tableSendObj obj2 = new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
-                                spo.Addtable(obj2);
+                                spo.Addtable(new tableSendObj(strPersonIDs.Replace("'", ""), tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
                             }
                         }
                         else
@@ -2431,8 +2415,7 @@ namespace SolraDex.DataMove.Data
                     string hRecordIDsInDataBase = spo.getRecordID("a00", strPersonIDs, tableNames[j].ToString());
                     if (hRecordIDsInDataBase != "")
                     {
-                        tableSendObj obj = new tableSendObj(strPersonIDs, tableNames[j].ToString(), EnumCommon.HandleTypes.清除);
-                        spo.Addtable(obj);
+                        spo.Addtable(new tableSendObj(strPersonIDs, tableNames[j].ToString(), EnumCommon.HandleTypes.清除));
                     }
                 }
                 log.WriteLoge("产生消息完");
@@ -2490,8 +2473,7 @@ namespace SolraDex.DataMove.Data
                                     al.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
-                            tableSendObj obj = new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加);
-                            spo.Addtable(obj);
+                            spo.Addtable(new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
                         }
                         else
                         {
