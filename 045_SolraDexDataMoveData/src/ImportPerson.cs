@@ -224,7 +224,7 @@ namespace SolraDex.DataMove.Data
 				log.WriteLoge(@"GetPersonUpdateSql方法得不到需要更新的人员，方法结束");
 				return new ArrayList();
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
 			DataSet dataSet = null;
 			DataTable dataTable = null;
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -245,10 +245,10 @@ namespace SolraDex.DataMove.Data
                         personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                tableSendObj obj = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
-                spo.Addtable(obj);
-                obj = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
-                spo.Addtable(obj);
+                tableSendObj sendTable = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
+                spo.Addtable(sendTable);
+                sendTable = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
+                spo.Addtable(sendTable);
                 DataRow[] personRows = dataTable.Select("A00 in (" + personGuids + ")");
                 ImportRule importRuleInfo = new ImportRule(this.forderPath, "A01");
                 ImportNewRule importNewRuleInfo = new ImportNewRule(importRuleInfo.RuleTable, "A01");
@@ -277,14 +277,14 @@ namespace SolraDex.DataMove.Data
                         }
                         ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(updateSql);
+                    sqlList.Add(updateSql);
                     if (systemID == "2000")
                     {
-                        arrayList.Add("update a01 set bjxa0198='2' where a00 ='" + personRows[j]["A00"].ToString() + "'");
+                        sqlList.Add("update a01 set bjxa0198='2' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     }
                     else
                     {
-                        arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
+                        sqlList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     }
                     log.WriteLoge("SQL=:" + updateSql);
                 }
@@ -294,23 +294,23 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)对应的文件");
             }
             string[] tableNames = tblName.Split(',');
-            Hashtable hashtable = new Hashtable();
-            DataSet dataSet2 = new DataSet();
+            Hashtable personImportTables = new Hashtable();
+            DataSet agentDataSet = new DataSet();
             string acFile = this.forderPath.Replace("/", "\\") + "\\A01_Agent.xml";
             if (System.IO.File.Exists(acFile))
             {
-                dataSet2.ReadXml(acFile);
+                agentDataSet.ReadXml(acFile);
             }
-            if (dataSet2.Tables.Count > 0 && dataSet2.Tables[0].Columns.Contains("importTables"))
+            if (agentDataSet.Tables.Count > 0 && agentDataSet.Tables[0].Columns.Contains("importTables"))
             {
-                foreach (DataRow drAc in dataSet2.Tables[0].Rows)
+                foreach (DataRow drAc in agentDataSet.Tables[0].Rows)
                 {
                     string importTables = drAc["importTables"] + "";
                     importTables = importTables.ToUpper();
                     if (importTables.Length > 0)
                     {
                         string acCode = drAc["编码"] + "";
-                        hashtable.Add(acCode.ToUpper(), importTables);
+                        personImportTables.Add(acCode.ToUpper(), importTables);
                         log.WriteLoge("人员待处理的表信息，" + acCode + ":" + importTables);
                     }
                 }
@@ -344,16 +344,16 @@ namespace SolraDex.DataMove.Data
                     {
                         if (iscc)
                         {
-                            if (hashtable.Count > 0)
+                            if (personImportTables.Count > 0)
                             {
                                 string peopleId = toString(personIds[i]).ToUpper();
                                 string infsetCode = toString(tableNames[j]).ToUpper();
-                                string infsets = toString(hashtable[peopleId]).ToUpper() + ",";
+                                string infsets = toString(personImportTables[peopleId]).ToUpper() + ",";
                                 if (infsets != "" && infsets.IndexOf(infsetCode + ",") >= 0)
                                 {
                                     string sql = "delete from " + infsetCode + " where a00 = '" + peopleId + "'";
                                     log.WriteLoge("(数据比对)处理多记录信息集，先做删除操作:" + peopleId + " SQL:" + sql);
-                                    arrayList.Add(sql);
+                                    sqlList.Add(sql);
                                 }
                             }
                             else {
@@ -366,7 +366,7 @@ namespace SolraDex.DataMove.Data
                                         if (a12_A1237 != "" && tableNames[j].ToString().ToUpper() == "A12")
                                         {
                                             sql = " delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "' and cast(DATEPART(year,a1237) as varchar(10))+cast(DATEPART(month,a1237) as varchar(10))='" + a12_A1237 + "'";
-                                            arrayList.Add(sql);
+                                            sqlList.Add(sql);
                                         }
                                         else
                                         {
@@ -377,7 +377,7 @@ namespace SolraDex.DataMove.Data
                                             else
                                             {
                                                 sql = " delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'";
-                                                arrayList.Add(sql);
+                                                sqlList.Add(sql);
                                             }
                                         }
                                         log.WriteLoge("处理多记录信息集的规则为先删后增:" + tableNames[j].ToUpper() + " SQL:" + sql);
@@ -423,7 +423,7 @@ namespace SolraDex.DataMove.Data
                                 log.WriteLoge("SQL=:" + updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (iscc2)
                                 {
@@ -435,10 +435,10 @@ namespace SolraDex.DataMove.Data
                                     sPersons = sPersons + personRows[j2]["a00"] + ",";
                                 }
 
-                                arrayList.Add(updateSql);
+                                sqlList.Add(updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
                             spo.Addtable(new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
@@ -453,7 +453,7 @@ namespace SolraDex.DataMove.Data
                                 {
                                     string sql = "delete from " + tableNames[j].ToUpper() + " where a00 = '" + personIds[i].ToString() + "'";
                                     log.WriteLoge("更新语句规则:" + tableNames[j].ToUpper() + " SQL:" + sql);
-                                    arrayList.Add(sql);
+                                    sqlList.Add(sql);
                                 }
                                 log.WriteLoge("没有找到信息集(" + tableNames[j] + ")对应的文件");
                             }
@@ -478,11 +478,11 @@ namespace SolraDex.DataMove.Data
                 a01_node_r_sql = "if exists(select a00 from a01 where a00='{0}')\r\n                                       begin\r\n                                           if not EXISTS (select * from a01_node_r where a00 ='{0}' and nodeid='{1}' ) \r\n                                           begin\r\n                                            insert into a01_node_r(a00,nodeid,pk) values ('{0}','{1}',1);\r\n                                           end \r\n                                       end";
                 a01_node_r_sql = string.Format(a01_node_r_sql, personIdList[j].ToString(), this.nodeid);
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
+                sqlList.Add(a01_node_r_sql);
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsUpdateSql方法结束:");
-            return arrayList;
+            return sqlList;
 		}
         /// <summary>
         /// 得到人员更新的SQL语句
@@ -496,7 +496,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonUpdateSql方法得不到需要更新的人员，方法结束");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             DataSet dataSet = null;
             DataTable dataTable = null;
             string[] tableNames = tblName.Split(',');
@@ -523,7 +523,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if (iscc)
                         {
-                            arrayList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
+                            sqlList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
                         }
                     }
                 }
@@ -566,7 +566,7 @@ namespace SolraDex.DataMove.Data
                                 log.WriteLoge("SQL=:" + updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (iscc2)
                                 {
@@ -578,10 +578,10 @@ namespace SolraDex.DataMove.Data
                                     sPersons = sPersons + personRows[j2]["a00"] + ",";
                                 }
 
-                                arrayList.Add(updateSql);
+                                sqlList.Add(updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
                             spo.Addtable(new tableSendObj(sPersons, tableNames[j].ToString(), EnumCommon.HandleTypes.增加));
@@ -599,7 +599,7 @@ namespace SolraDex.DataMove.Data
                 }
             }
             log.WriteLoge(@"GetPersonsUpdateSql方法结束:");
-            return arrayList;
+            return sqlList;
         }
 		/// <summary>
 		/// 得到人员更新的SQL语句
@@ -613,7 +613,7 @@ namespace SolraDex.DataMove.Data
 				log.WriteLoge(@"GetPersonUpdateSql方法得不到需要更新的人员，方法结束");
 				return new ArrayList();
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
 			DataSet dataSet = null;
 			DataTable dataTable = null;
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -662,7 +662,7 @@ namespace SolraDex.DataMove.Data
                         }
                         ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(updateSql);
+                    sqlList.Add(updateSql);
                     log.WriteLoge("SQL=:" + updateSql);
                 }
             }
@@ -682,7 +682,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if (iscc)
                         {
-                            arrayList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
+                            sqlList.Add(" delete from " + tableNames[j].ToString().ToUpper() + " where a00 ='" + personIds[i].ToString() + "'");
                         }
                     }
                 }
@@ -722,12 +722,12 @@ namespace SolraDex.DataMove.Data
                                 log.WriteLoge("SQL=:" + updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(updateSql);
+                                sqlList.Add(updateSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                             }
                         }
@@ -743,7 +743,7 @@ namespace SolraDex.DataMove.Data
                 }
             }
             log.WriteLoge(@"GetPersonsUpdateSql方法结束:");
-            return arrayList;
+            return sqlList;
 		}
 		/// <summary>
 		/// 得到人员插入的SQL语句
@@ -757,7 +757,7 @@ namespace SolraDex.DataMove.Data
 				log.WriteLoge(@"GetPersonsInsertSql方法得不到需要插入的人员，方法结束:");
 				return new ArrayList();
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
 			DataSet dataSet = null;
 			DataTable dataTable = null;
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -808,7 +808,7 @@ namespace SolraDex.DataMove.Data
                         }
                         ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(insertSql);
+                    sqlList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
                 }
             }
@@ -830,7 +830,7 @@ namespace SolraDex.DataMove.Data
                         {
                             if (iscc)
                             {
-                                arrayList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
+                                sqlList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
                               
                             }
                         }
@@ -870,7 +870,7 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
                                 if (iscc)
                                 {
@@ -881,10 +881,10 @@ namespace SolraDex.DataMove.Data
                                 {
                                     recordIds = personRows[j2]["a00"] + ",";
                                 }
-                                arrayList.Add(insertSql);
+                                sqlList.Add(insertSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                                 log.WriteLoge("SQL=:" + insertSql);
                             }
@@ -920,19 +920,19 @@ namespace SolraDex.DataMove.Data
                 a01_node_r_sql = "if exists(select a00 from a01 where a00='{0}')\r\n                                       begin\r\n                                           if not EXISTS (select * from a01_node_r where a00 ='{0}' and nodeid='{1}' ) \r\n                                           begin\r\n                                            insert into a01_node_r(a00,nodeid,pk) values ('{0}','{1}',1);\r\n                                           end \r\n                                       end";
                 a01_node_r_sql = string.Format(a01_node_r_sql, personIdList[j].ToString(), this.nodeid);
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
+                sqlList.Add(a01_node_r_sql);
                 if (systemID == "1011")
                 {
-                    arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personIdList[j].ToString() + "'");
+                    sqlList.Add("update a01 set bjxa0198='1' where a00 ='" + personIdList[j].ToString() + "'");
                 }
                 else
                 {
-                    arrayList.Add("update a01 set bjxa0198='2' where a00 ='" + personIdList[j].ToString() + "'");
+                    sqlList.Add("update a01 set bjxa0198='2' where a00 ='" + personIdList[j].ToString() + "'");
                 }
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
 		}
 		/// <summary>
 		/// 得到人员插入的SQL语句
@@ -947,7 +947,7 @@ namespace SolraDex.DataMove.Data
 				log.WriteLoge(@"GetPersonsInsertSql方法得不到需要插入的人员，方法结束:");
 				return new ArrayList();
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
 			DataSet dataSet = null;
 			DataTable dataTable = null;
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -997,7 +997,7 @@ namespace SolraDex.DataMove.Data
 
                         ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(insertSql);
+                    sqlList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
                 }
             }
@@ -1019,7 +1019,7 @@ namespace SolraDex.DataMove.Data
                         {
                             if (iscc)
                             {
-                                arrayList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
+                                sqlList.Add(" exec sp_executesql N' delete from " + tableNames[j].ToString().ToUpper() + " where a00 =@p1',N'@p1  uniqueidentifier',@p1='" + personIds[i].ToString() + "'");
                             }
                         }
                     }
@@ -1057,12 +1057,12 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(insertSql);
+                                sqlList.Add(insertSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                                 log.WriteLoge("SQL=:" + insertSql);
                             }
@@ -1086,12 +1086,12 @@ namespace SolraDex.DataMove.Data
             {
                 a01_node_r_sql = "if not EXISTS (select * from a01_node_r where a00 ='" + personIdList[j].ToString() + "'  )  insert into a01_node_r(a00,nodeid,pk) values ('" + personIdList[j].ToString() + "' ,'" + this.nodeid + "',1)";
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
+                sqlList.Add(a01_node_r_sql);
             }
 
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
 		}
         /// <summary>
         /// 得到人员插入的SQL语句(先删后增)
@@ -1124,7 +1124,7 @@ namespace SolraDex.DataMove.Data
                 if(sids.IndexOf(',')>-1)
                     sids=sids.Substring(0,sids.Length-1);
             }
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
             if (!flagShare)
             {
                 if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -1175,7 +1175,7 @@ namespace SolraDex.DataMove.Data
                             }
                             ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                         }
-                        arrayList.Add(insertSql);
+                        sqlList.Add(insertSql);
                         log.WriteLoge("SQL=:" + insertSql);
                     }
                 }
@@ -1199,7 +1199,7 @@ namespace SolraDex.DataMove.Data
                         //集中需要删除先删后增的
                         if (sids.Trim().Length > 0)
                         {
-                            arrayList.Add("delete from " + tableNames[j].ToString() + " where a00  in ('" + sids.Replace(",", "','") + "')");
+                            sqlList.Add("delete from " + tableNames[j].ToString() + " where a00  in ('" + sids.Replace(",", "','") + "')");
                         }
                     }
                     bool iscc = new ImportRule().checkMoreTable(tableNames[j].ToString().ToUpper());
@@ -1232,10 +1232,10 @@ namespace SolraDex.DataMove.Data
                             }
                             else
                             {
-                                tableSendObj obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.删除);
-                                spo.Addtable(obj);
-                                obj = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.修改);
-                                spo.Addtable(obj);
+                                tableSendObj sendTable = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.删除);
+                                spo.Addtable(sendTable);
+                                sendTable = new tableSendObj(sids, tableNames[j].ToString(), EnumCommon.HandleTypes.修改);
+                                spo.Addtable(sendTable);
                             }
 
                             for (int j2 = 0; j2 < personRows.Length; j2++)
@@ -1247,13 +1247,13 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
-                                arrayList.Add(insertSql);
+                                sqlList.Add(insertSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                                 log.WriteLoge("SQL=:" + insertSql);
                             }
@@ -1282,7 +1282,7 @@ namespace SolraDex.DataMove.Data
                 {
                     a01_node_r_sql = "if not EXISTS (select * from a01_node_r where a00 ='" + personIdList[j].ToString() + "'  )  insert into a01_node_r(a00,nodeid,pk) values ('" + personIdList[j].ToString() + "' ,'" + this.nodeid + "',1)";
                     log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                    arrayList.Add(a01_node_r_sql);
+                    sqlList.Add(a01_node_r_sql);
                 }
             }
             else
@@ -1291,7 +1291,7 @@ namespace SolraDex.DataMove.Data
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         /// <summary>
         /// 得到人员插入的SQL语句(先删后增)
@@ -1308,7 +1308,7 @@ namespace SolraDex.DataMove.Data
                 return new ArrayList();
             }
             string allPersons = "";
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
             {
                 DataSet dataSet = new DataSet();
@@ -1330,7 +1330,7 @@ namespace SolraDex.DataMove.Data
                     if (allPersons.IndexOf(',') > -1)
                         allPersons = allPersons.Substring(0, allPersons.Length - 1);
                 }
-                tableSendObj obj = new tableSendObj(allPersons, "a01", EnumCommon.HandleTypes.增加);
+                tableSendObj sendTable = new tableSendObj(allPersons, "a01", EnumCommon.HandleTypes.增加);
                 System.Data.DataRow[] personRows = d01Table.Select("A00 in (" + pids + ")");
                 ImportNewRule importNewRuleInfo;
                 if (ruleflag)
@@ -1373,7 +1373,7 @@ namespace SolraDex.DataMove.Data
                         }
                         ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(insertSql);
+                    sqlList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
                 }
             }
@@ -1435,13 +1435,13 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
 
-                                arrayList.Add(insertSql);
+                                sqlList.Add(insertSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
 
                                 log.WriteLoge("SQL=:" + insertSql);
@@ -1469,11 +1469,11 @@ namespace SolraDex.DataMove.Data
             {
                 a01_node_r_sql = "if not EXISTS (select * from a01_node_r where a00 ='" + personIdList[j].ToString() + "'  )  insert into a01_node_r(a00,nodeid,pk) values ('" + personIdList[j].ToString() + "' ,'" + this.nodeid + "',1)";
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
+                sqlList.Add(a01_node_r_sql);
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         /// <summary>
 		/// 得到人员插入的SQL语句
@@ -1487,7 +1487,7 @@ namespace SolraDex.DataMove.Data
 				log.WriteLoge(@"GetPersonsInsertSql方法得不到需要插入的人员，方法结束:");
 				return new ArrayList();
 			}
-			ArrayList arrayList = new ArrayList();
+			ArrayList sqlList = new ArrayList();
 			DataSet dataSet = null;
 			DataTable dataTable = null;
             if (System.IO.File.Exists(this.forderPath + "\\A01.xml"))
@@ -1536,7 +1536,7 @@ namespace SolraDex.DataMove.Data
                         }
                         ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(insertSql);
+                    sqlList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
                 }
             }
@@ -1586,12 +1586,12 @@ namespace SolraDex.DataMove.Data
                                 }
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
+                                    sqlList.Add("ALTER  TABLE  A02 DISABLE TRIGGER A02_Insert ");
                                 }
-                                arrayList.Add(insertSql);
+                                sqlList.Add(insertSql);
                                 if (tableNames[j].ToUpper() == "A02")
                                 {
-                                    arrayList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
+                                    sqlList.Add("ALTER  TABLE  A02 ENABLE TRIGGER A02_Insert");
                                 }
                                 log.WriteLoge("SQL=:" + insertSql);
                             }
@@ -1615,11 +1615,11 @@ namespace SolraDex.DataMove.Data
             {
                 a01_node_r_sql = "if not EXISTS (select * from a01_node_r where a00 ='" + personIdList[j].ToString() + "'  )  insert into a01_node_r(a00,nodeid,pk) values ('" + personIdList[j].ToString() + "' ,'" + this.nodeid + "',1)";
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
+                sqlList.Add(a01_node_r_sql);
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
 		}
 		/// <summary>
 		/// 处理授权人员干部身份信息
@@ -1635,7 +1635,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonJB01JB03Sql方法得不到需要更新的人员，方法结束");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             if (System.IO.File.Exists(this.forderPath + "\\A01_Agent.xml"))
             {
                 DataSet dataSet = new DataSet();
@@ -1670,14 +1670,14 @@ namespace SolraDex.DataMove.Data
                         string[] arr = personRows[i]["人员所属管理处室代码"].ToString().Split('|');
                         sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
-                        arrayList.Add(sql3);
+                        sqlList.Add(sql3);
                         for (int j = 0; j < arr.Length; j++)
                         {
                             sql = "if Not EXISTS (select * from A01_JB01_R where dmcod='" + EscapeSql(arr[j]) + "' and a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "')  begin insert into A01_JB01_R(RID,a00,dmcod,nodeid) values (newid(),'" + personRows[i]["编码"].ToString() + "','" + EscapeSql(arr[j]) + "'  ,'" + nodeid + "') end";
                             if (haveglcs == "true")
                             {
                                 log.WriteLoge("A01_jb01_r_sql:" + sql);
-                                arrayList.Add(sql);
+                                sqlList.Add(sql);
                             }
                         }
                     }
@@ -1694,7 +1694,7 @@ namespace SolraDex.DataMove.Data
                     {
                         sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
-                        arrayList.Add(sqa12);
+                        sqlList.Add(sqa12);
                         string dm = personRows[i]["人员管理分类代码"] + "";
                         string[] arr = dm.Split('|');
                         for (int j = 0; j < arr.Length; j++)
@@ -1703,14 +1703,14 @@ namespace SolraDex.DataMove.Data
                             if (havegbsf == "true")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
-                                arrayList.Add(sqa03);
+                                sqlList.Add(sqa03);
                             }
                         }
                         //新增需要同步更新a01_jb03_r后更新a01的bjxa0110
                         dm = dm.Replace("|", ",");
                         sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + personRows[i]["编码"].ToString() + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
-                        arrayList.Add(sqa03);
+                        sqlList.Add(sqa03);
                     }
                     log.WriteLoge("A01_JB03_R数据插入结束");
 
@@ -1724,7 +1724,7 @@ namespace SolraDex.DataMove.Data
                 }
             }
             log.WriteLoge(@"GetPersonJB01JB03Sql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         public ArrayList GetPersonJB01JB03Sql(string haveglcs, string havegbsf)
         {
@@ -1736,7 +1736,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonJB01JB03Sql方法得不到需要更新的人员，方法结束");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             if (System.IO.File.Exists(this.forderPath + "\\A01_Agent.xml"))
             {
                 DataSet dataSet = new DataSet();
@@ -1771,7 +1771,7 @@ namespace SolraDex.DataMove.Data
                         string[] arr = personRows[i]["人员所属管理处室代码"].ToString().Split('|');
                         sql3 = "delete from A01_JB01_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb01_r_delete_sql:" + sql3);
-                        arrayList.Add(sql3);
+                        sqlList.Add(sql3);
                         for (int j = 0; j < arr.Length; j++)
                         {
                             string wei_ge = EscapeSql(arr[j]);//机构岗位代码
@@ -1783,7 +1783,7 @@ namespace SolraDex.DataMove.Data
                             log.WriteLoge("A01_jb01_r_sql:" + sql);
                             if (haveglcs == "true")
                             {
-                                arrayList.Add(sql);
+                                sqlList.Add(sql);
                             }
                         }
                     }
@@ -1795,7 +1795,7 @@ namespace SolraDex.DataMove.Data
                     {
                         sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["编码"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
-                        arrayList.Add(sqa12);
+                        sqlList.Add(sqa12);
                         string dm = personRows[i]["人员管理分类代码"] + "";
                         string[] arr = dm.Split('|');
                         for (int j = 0; j < arr.Length; j++)
@@ -1804,20 +1804,20 @@ namespace SolraDex.DataMove.Data
                             if (havegbsf == "true")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
-                                arrayList.Add(sqa03);
+                                sqlList.Add(sqa03);
                             }
                         }
                         //新增需要同步更新a01_jb03_r后更新a01的bjxa0110
                         dm = dm.Replace("|", ",");
                         sqa03 = "update a01 set bjxa0110='" + EscapeSql(dm) + "' where a00 ='" + personRows[i]["编码"].ToString() + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
-                        arrayList.Add(sqa03);
+                        sqlList.Add(sqa03);
                     }
                     log.WriteLoge("A01_JB03_R数据插入结束");
                 }
             }
             log.WriteLoge(@"GetPersonJB01JB03Sql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         
         /// <summary>
@@ -1828,13 +1828,13 @@ namespace SolraDex.DataMove.Data
         /// <returns></returns>
         private string GetArraySerialization(ArrayList insertarr, Hashtable typesort)
         {
-            string j = "";
+            string serialized = "";
             for (int i = 0; i < insertarr.Count; i++)
             {
-                j = j + insertarr[i].ToString() + "=" + typesort[insertarr[i].ToString().ToUpper()].ToString() + ",";
+                serialized = serialized + insertarr[i].ToString() + "=" + typesort[insertarr[i].ToString().ToUpper()].ToString() + ",";
             }
-            j = CommonsMethod.GetLastSignDelete(j, ",");
-            return j;
+            serialized = CommonsMethod.GetLastSignDelete(serialized, ",");
+            return serialized;
         }
 		/// <summary>
 		/// 照片导入
@@ -1848,7 +1848,7 @@ namespace SolraDex.DataMove.Data
 				return true;
 			}
 			log.WriteLoge("照片导入开始");
-			ArrayList list = new ArrayList();
+			ArrayList copiedPicPaths = new ArrayList();
 			try
 			{
 				if (persons.Trim().Length == 0)
@@ -1965,7 +1965,7 @@ namespace SolraDex.DataMove.Data
                                 FileInfo infoTemp = new FileInfo(forderPathTemp + personRows[i]["BJXA0106"].ToString());
 
                                 File.Copy(forderPathTemp + personRows[i]["BJXA0106"].ToString(), allPicPath + "\\" + infoTemp.Name, true);
-                                list.Add(allPicPath + "\\" + infoTemp.Name);
+                                copiedPicPaths.Add(allPicPath + "\\" + infoTemp.Name);
                             }
                         }
                     }
@@ -1975,9 +1975,9 @@ namespace SolraDex.DataMove.Data
 			catch (Exception exc)
 			{
 				log.WriteLoge("照片导入出错:" + exc.Message);
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < copiedPicPaths.Count; i++)
 				{
-					File.Delete(list[i].ToString());
+					File.Delete(copiedPicPaths[i].ToString());
 				}
 				return true;
 			}
@@ -2019,9 +2019,9 @@ namespace SolraDex.DataMove.Data
 					{
                         if (!File.Exists(allPicPath+"\\OldPic"))
                             Directory.CreateDirectory(allPicPath+"\\OldPic");
-						string str= System.DateTime.Now.Ticks.ToString();
-                        log.WriteLoge("将本地文件：" + persontemp.ToUpper() + "}.jpg重命名为{" + persontemp.ToUpper() + "}_" + str + ".jpg");
-                        File.Move(Path.Combine(allPicPath, "{" + persontemp.ToUpper() + "}.jpg"), Path.Combine(allPicPath + "\\OldPic", "{" + persontemp.ToUpper() + "}_" + str + ".jpg"));
+						string ticks= System.DateTime.Now.Ticks.ToString();
+                        log.WriteLoge("将本地文件：" + persontemp.ToUpper() + "}.jpg重命名为{" + persontemp.ToUpper() + "}_" + ticks + ".jpg");
+                        File.Move(Path.Combine(allPicPath, "{" + persontemp.ToUpper() + "}.jpg"), Path.Combine(allPicPath + "\\OldPic", "{" + persontemp.ToUpper() + "}_" + ticks + ".jpg"));
                         log.WriteLoge("将数据包文件：" + strBjxa0106 + "移动到本地文件");
                         File.Move(Path.Combine(forderPathTemp, strBjxa0106), Path.Combine(allPicPath, "{" + persontemp.ToUpper() + "}.jpg"));
 						strSQL = @"UPDATE dbo.A01 SET BJXA0106='{" + personKey.ToUpper() + @"}.jpg' WHERE A00='" + personKey + "'";
@@ -2081,7 +2081,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonUpdateSql4Excel方法得不到需要更新的人员，方法结束");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             Hashtable htRule = (Hashtable)HttpContext.Current.Session["htSQLRule"];
 
             if (ds.Tables["A01"] != null)
@@ -2101,10 +2101,10 @@ namespace SolraDex.DataMove.Data
                         personGuids = personGuids.Substring(0, personGuids.Length - 1);
                     }
                 }
-                tableSendObj obj = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
-                spo.Addtable(obj);
-                obj = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
-                spo.Addtable(obj);
+                tableSendObj sendTable = new tableSendObj(Persons, "A01", EnumCommon.HandleTypes.修改);
+                spo.Addtable(sendTable);
+                sendTable = new tableSendObj(Persons, "a01_node_r", EnumCommon.HandleTypes.增加);
+                spo.Addtable(sendTable);
                 DataRow[] personRows = a01Table.Select("A00 in (" + personGuids + ")");
                 ImportNewRule importNewRuleInfo = (ImportNewRule)htRule["A01"];
                 log.WriteLoge("更新语句规则:A01 ； SQL:" + importNewRuleInfo.UpdateRule);
@@ -2118,8 +2118,8 @@ namespace SolraDex.DataMove.Data
                         ImportRule.ReplaceSql(ref updateSql, personRows[j][importNewRuleInfo.UpdateSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.UpdateSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.UpdateSort[k].ToString().ToUpper());
 
                     }
-                    arrayList.Add(updateSql);
-                    arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
+                    sqlList.Add(updateSql);
+                    sqlList.Add("update a01 set bjxa0198='1' where a00 ='" + personRows[j]["A00"].ToString() + "'");
                     log.WriteLoge("SQL=:" + updateSql);
                 }
             }
@@ -2128,10 +2128,10 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge("没有找到信息集(A01)");
             }
 
-            DealTableMethodByDeleteInsert(ds, Persons, ref spo, ref arrayList);
+            DealTableMethodByDeleteInsert(ds, Persons, ref spo, ref sqlList);
 
             log.WriteLoge(@"GetPersonsUpdateSql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         /// <summary>
         /// 得到人员插入的SQL语句
@@ -2145,7 +2145,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonsInsertSql4Excel方法得不到需要插入的人员，方法结束:");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             Hashtable htRule = (Hashtable)HttpContext.Current.Session["htSQLRule"];
 
             if (ds.Tables["A01"] != null)
@@ -2177,7 +2177,7 @@ namespace SolraDex.DataMove.Data
                     {
                         ImportRule.ReplaceSql(ref insertSql, personRows[j][importNewRuleInfo.InsertSort[k].ToString().ToUpper()], importNewRuleInfo.SortType[importNewRuleInfo.InsertSort[k].ToString().ToUpper()].ToString(), importNewRuleInfo.InsertSort[k].ToString().ToUpper());
                     }
-                    arrayList.Add(insertSql);
+                    sqlList.Add(insertSql);
                     log.WriteLoge("SQL=:" + insertSql);
                 }
             }
@@ -2187,7 +2187,7 @@ namespace SolraDex.DataMove.Data
                 throw new Exception("没有找到信息集A01");
             }
 
-            DealTableMethodByDeleteInsert(ds, InsertPersons, ref spo, ref arrayList);
+            DealTableMethodByDeleteInsert(ds, InsertPersons, ref spo, ref sqlList);
 
             log.WriteLoge("A01_node_r数据插入开始");
             tableSendObj tbl_a01 = new tableSendObj(InsertPersons, "a01_node_r", EnumCommon.HandleTypes.增加);
@@ -2198,12 +2198,12 @@ namespace SolraDex.DataMove.Data
             {
                 a01_node_r_sql = "if not EXISTS (select * from a01_node_r where a00 ='" + personIdList[j].ToString() + "'  )  insert into a01_node_r(a00,nodeid,pk) values ('" + personIdList[j].ToString() + "' ,'" + this.nodeid + "',1)";
                 log.WriteLoge("A01_node_r_sql:" + a01_node_r_sql);
-                arrayList.Add(a01_node_r_sql);
-                arrayList.Add("update a01 set bjxa0198='1' where a00 ='" + personIdList[j].ToString() + "'");
+                sqlList.Add(a01_node_r_sql);
+                sqlList.Add("update a01 set bjxa0198='1' where a00 ='" + personIdList[j].ToString() + "'");
             }
             log.WriteLoge("A01_node_r_sql数据插入结束");
             log.WriteLoge(@"GetPersonsInsertSql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         public ArrayList GetPersonJB01JB03Sql4Excel(DataSet dsFromExcel, string havegbsf, string haveglcs, ref SendParaObj spo)
         {
@@ -2215,7 +2215,7 @@ namespace SolraDex.DataMove.Data
                 log.WriteLoge(@"GetPersonJB01JB03Sql4Excel方法得不到需要更新的人员，方法结束");
                 return new ArrayList();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList sqlList = new ArrayList();
             if (dsFromExcel.Tables["A01"] != null)
             {
                 DataTable a01Table = dsFromExcel.Tables["A01"];
@@ -2260,7 +2260,7 @@ namespace SolraDex.DataMove.Data
                                                     ";
                             sql = string.Format(sql, personRows[i]["A00"].ToString(), rzb00, this.nodeid);
                             log.WriteLoge("A01_jb01_r_insert_sql:" + sql);
-                            arrayList.Add(sql);
+                            sqlList.Add(sql);
                         }
                     }
                     log.WriteLoge("A01_JB01_R数据插入结束");
@@ -2271,7 +2271,7 @@ namespace SolraDex.DataMove.Data
                     {
                         sqa12 = "delete from A01_JB03_R where a00 ='" + personRows[i]["A00"].ToString() + "' and nodeid='" + nodeid + "'";
                         log.WriteLoge("A01_jb03_r_delete_sql:" + sqa12);
-                        arrayList.Add(sqa12);
+                        sqlList.Add(sqa12);
                         string[] arr = personRows[i]["BJXA0110"].ToString().Split(',');
                         for (int j = 0; j < arr.Length; j++)
                         {
@@ -2279,7 +2279,7 @@ namespace SolraDex.DataMove.Data
                             if (havegbsf == "true" || havegbsf == "1")
                             {
                                 log.WriteLoge("A01_jb03_r_insert_sql:" + sqa03);
-                                arrayList.Add(sqa03);
+                                sqlList.Add(sqa03);
                             }
                         }
                     }
@@ -2295,7 +2295,7 @@ namespace SolraDex.DataMove.Data
             }
 
             log.WriteLoge(@"GetPersonJB01JB03Sql方法结束:");
-            return arrayList;
+            return sqlList;
         }
         public void DealTableMethodByDeleteInsert(DataSet ds, string strPersonIDs, ref SendParaObj spo, ref ArrayList al)
         {
@@ -2496,7 +2496,7 @@ namespace SolraDex.DataMove.Data
         {
             log.WriteLoge("照片导入开始");
             DataSet ds = (DataSet)System.Web.HttpContext.Current.Session["DsFromExcel"];
-            ArrayList list = new ArrayList();
+            ArrayList copiedPicPaths = new ArrayList();
             try
             {
                 if (persons.Trim().Length == 0)
@@ -2543,7 +2543,7 @@ namespace SolraDex.DataMove.Data
                                     FileInfo infoTemp = new FileInfo(strPicPath);
                                     string strPic = "{" + personRows[i]["A00"].ToString() + "}.jpg";
                                     File.Copy(strPicPath, allPicPath + "\\" + strPic, true);
-                                    list.Add(allPicPath + "\\" + strPic);
+                                    copiedPicPaths.Add(allPicPath + "\\" + strPic);
                                 }
                             }
                         }
@@ -2553,9 +2553,9 @@ namespace SolraDex.DataMove.Data
             }
             catch (Exception)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < copiedPicPaths.Count; i++)
                 {
-                    File.Delete(list[i].ToString());
+                    File.Delete(copiedPicPaths[i].ToString());
                 }
                 return true;
             }
