@@ -1034,8 +1034,7 @@ namespace SolraDex.DataMove.Data
                                     ChangeD00 = ChangeD00 + dataRow_D01[i]["d00"].ToString() + "=" + dataRow_D01[i]["单位ID"].ToString() + ",";
                                     string unitId = SqlText(dataRow_D01[i]["单位ID"].ToString());
                                     string organId = SqlText(dataRow_D01[i]["d00"].ToString());
-                                    string str = " if exists (select * from b01 where   b00='" + unitId + "')   begin       if exists (select * from d01 where d00='" + organId + "')     begin   if not exists (select * from d01_b01_r where d00='" + organId + "' and b00='" + unitId + "')   insert into d01_b01_r values(newid(),'" + organId + "','" + unitId + "')  end  end  ";
-                                    arr.Add(str);
+                                    arr.Add(" if exists (select * from b01 where   b00='" + unitId + "')   begin       if exists (select * from d01 where d00='" + organId + "')     begin   if not exists (select * from d01_b01_r where d00='" + organId + "' and b00='" + unitId + "')   insert into d01_b01_r values(newid(),'" + organId + "','" + unitId + "')  end  end  ");
 
                                 }
                             }
@@ -1100,7 +1099,7 @@ namespace SolraDex.DataMove.Data
 
                 // 获得单位名称
                 string[] pers = organs.Split(',');
-                string ceobugge = "";
+                string organFilter = "";
 
                 string personDataRow = "";
 
@@ -1124,11 +1123,11 @@ namespace SolraDex.DataMove.Data
                 {
                     if (i % 10 == 0)
                     {
-                        al.Add(ceobugge);
-                        ceobugge = "";
+                        al.Add(organFilter);
+                        organFilter = "";
                         if (pers[i].ToString().Trim().Length > 0)
                         {
-                            ceobugge = ceobugge + "bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
+                            organFilter = organFilter + "bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
                             personDataRow = personDataRow + "'" + pers[i].ToString() + "'";
                         }
                     }
@@ -1136,16 +1135,16 @@ namespace SolraDex.DataMove.Data
                     {
                         if (pers[i].ToString().Trim().Length > 0)
                         {
-                            ceobugge = ceobugge + " or bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
+                            organFilter = organFilter + " or bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
                             personDataRow = personDataRow + ",'" + pers[i].ToString() + "'";
                         }
 
                     }
                 }
-                al.Add(ceobugge);
+                al.Add(organFilter);
 
                 log.WriteLoge("拼人员串结束");
-                log.WriteLoge(ceobugge);
+                log.WriteLoge(organFilter);
 
                 String orgIds = "";
                 string retStr = ""; // 储存本次导入的人员编码
@@ -1170,18 +1169,18 @@ namespace SolraDex.DataMove.Data
                 {
                     if (al[i].ToString().Trim().Length > 0)
                     {
-                        DataRow[] dataRow1 = dt.Select(al[i].ToString());
-                        for (int j = 0; j < dataRow1.Length; j++)
+                        DataRow[] personRows = dt.Select(al[i].ToString());
+                        for (int j = 0; j < personRows.Length; j++)
                         {
-                            if (dataRow1[j]["编码"].ToString().Trim().Length > 0)
+                            if (personRows[j]["编码"].ToString().Trim().Length > 0)
                             {
-                                if (Staffid.Contains(dataRow1[j]["编码"].ToString().Trim())==false)
+                                if (Staffid.Contains(personRows[j]["编码"].ToString().Trim())==false)
                                 {
-                                    Staffid.Add(dataRow1[j]["编码"].ToString().Trim());
+                                    Staffid.Add(personRows[j]["编码"].ToString().Trim());
                                     DataRow drIdTable = importPersonIdTable.NewRow();
-                                    drIdTable["A00"] = dataRow1[j]["编码"].ToString();
+                                    drIdTable["A00"] = personRows[j]["编码"].ToString();
                                     drIdTable["userID"] = System.Web.HttpContext.Current.Session["User_ID"].ToString();
-                                    retStr = retStr + dataRow1[j]["编码"].ToString() + ",";
+                                    retStr = retStr + personRows[j]["编码"].ToString() + ",";
                                     importPersonIdTable.Rows.Add(drIdTable); // 增加人员编码
                                 }
                             }
@@ -1321,7 +1320,7 @@ namespace SolraDex.DataMove.Data
 
                 // 获得单位名称
                 string[] pers = organs.Split(',');
-                string ceobugge = "";
+                string organFilter = "";
 
                 string personDataRow = "";
 
@@ -1342,11 +1341,11 @@ namespace SolraDex.DataMove.Data
                 {
                     if (i % 10 == 0)
                     {
-                        al.Add(ceobugge);
-                        ceobugge = "";
+                        al.Add(organFilter);
+                        organFilter = "";
                         if (pers[i].ToString().Trim().Length > 0)
                         {
-                            ceobugge = ceobugge + "bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
+                            organFilter = organFilter + "bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
                             personDataRow = personDataRow + "'" + pers[i].ToString() + "'";
                         }
                     }
@@ -1354,14 +1353,14 @@ namespace SolraDex.DataMove.Data
                     {
                         if (pers[i].ToString().Trim().Length > 0)
                         {
-                            ceobugge = ceobugge + " or bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
+                            organFilter = organFilter + " or bjxa0112    in (Convert('" + pers[i].ToString().Split('>')[0] + "', 'System.Guid'))";
                             personDataRow = personDataRow + ",'" + pers[i].ToString() + "'";
                         }
                     }
                 }
-                al.Add(ceobugge);
+                al.Add(organFilter);
                 log.WriteLoge("拼人员串结束");
-                log.WriteLoge(ceobugge);
+                log.WriteLoge(organFilter);
 
                 String orgIds = "";
                 string retStr = ""; // 储存本次导入的人员编码
@@ -1386,18 +1385,18 @@ namespace SolraDex.DataMove.Data
                 {
                     if (al[i].ToString().Trim().Length > 0)
                     {
-                        DataRow[] dataRow1 = dt.Select(al[i].ToString());
-                        for (int j = 0; j < dataRow1.Length; j++)
+                        DataRow[] personRows = dt.Select(al[i].ToString());
+                        for (int j = 0; j < personRows.Length; j++)
                         {
-                            if (dataRow1[j]["编码"].ToString().Trim().Length > 0)
+                            if (personRows[j]["编码"].ToString().Trim().Length > 0)
                             {
-                                if (Staffid.Contains(dataRow1[j]["编码"].ToString().Trim()) == false)
+                                if (Staffid.Contains(personRows[j]["编码"].ToString().Trim()) == false)
                                 {
-                                    Staffid.Add(dataRow1[j]["编码"].ToString().Trim());
+                                    Staffid.Add(personRows[j]["编码"].ToString().Trim());
                                     DataRow drIdTable = importPersonIdTable.NewRow();
-                                    drIdTable["A00"] = dataRow1[j]["编码"].ToString();
+                                    drIdTable["A00"] = personRows[j]["编码"].ToString();
                                     drIdTable["userID"] = System.Web.HttpContext.Current.Session["User_ID"].ToString();
-                                    retStr = retStr + dataRow1[j]["编码"].ToString() + ",";
+                                    retStr = retStr + personRows[j]["编码"].ToString() + ",";
                                     importPersonIdTable.Rows.Add(drIdTable); // 增加人员编码
                                 }
                             }
@@ -1569,7 +1568,7 @@ namespace SolraDex.DataMove.Data
         {
             // 确定人员过滤条件
             string organs = ""; // 机构的koid
-            string personDataRow1 = "";// 导入的人员
+            string personIds = "";// 导入的人员
 
             DataTable importPersonIdTable = new DataTable();
             importPersonIdTable.TableName = "A01_DataImport_Temp";
@@ -1599,15 +1598,15 @@ namespace SolraDex.DataMove.Data
                         DataRow drIdTable = importPersonIdTable.NewRow();
                         drIdTable["A00"] = personDataRow[i]["A00"].ToString();
                         drIdTable["userID"] = System.Web.HttpContext.Current.Session["User_ID"].ToString();
-                        personDataRow1 = personDataRow1 + personDataRow[i]["A00"].ToString() + ",";
+                        personIds = personIds + personDataRow[i]["A00"].ToString() + ",";
                         importPersonIdTable.Rows.Add(drIdTable); // 增加人员编码
                     }
                 }
             }
-            allPersonFromOrgan = CommonsMethod.GetLastSignDelete(personDataRow1, ",");
+            allPersonFromOrgan = CommonsMethod.GetLastSignDelete(personIds, ",");
             this.tempTable = importPersonIdTable;
 
-            ImportPerson ip = new ImportPerson(forderPath, a_InfoIds, CommonsMethod.GetLastSignDelete(organs, ",")/* 该值为空*/, CommonsMethod.GetLastSignDelete(personDataRow1, ",")/* "不为空" */, log, null, null, null);
+            ImportPerson ip = new ImportPerson(forderPath, a_InfoIds, CommonsMethod.GetLastSignDelete(organs, ",")/* 该值为空*/, CommonsMethod.GetLastSignDelete(personIds, ",")/* "不为空" */, log, null, null, null);
             ArrayList retlist;
             retlist = ip.GetPersonsInsertSqlForBeforeDelete(true);
 
@@ -1630,7 +1629,7 @@ namespace SolraDex.DataMove.Data
         {
             // 确定人员过滤条件
             string organs = ""; // 机构的koid
-            string personDataRow1 = "";// 导入的人员
+            string personIds = "";// 导入的人员
 
             DataTable importPersonIdTable = new DataTable();
             importPersonIdTable.TableName = "A01_DataImport_Temp";
@@ -1660,15 +1659,15 @@ namespace SolraDex.DataMove.Data
                         DataRow drIdTable = importPersonIdTable.NewRow();
                         drIdTable["A00"] = personDataRow[i]["A00"].ToString();
                         drIdTable["userID"] = System.Web.HttpContext.Current.Session["User_ID"].ToString();
-                        personDataRow1 = personDataRow1 + personDataRow[i]["A00"].ToString() + ",";
+                        personIds = personIds + personDataRow[i]["A00"].ToString() + ",";
                         importPersonIdTable.Rows.Add(drIdTable); // 增加人员编码
                     }
                 }
             }
-            allPersonFromOrgan = CommonsMethod.GetLastSignDelete(personDataRow1, ",");
+            allPersonFromOrgan = CommonsMethod.GetLastSignDelete(personIds, ",");
             this.tempTable = importPersonIdTable;
 
-            ImportPerson ip = new ImportPerson(forderPath, a_InfoIds, CommonsMethod.GetLastSignDelete(organs, ",")/* 该值为空*/, CommonsMethod.GetLastSignDelete(personDataRow1, ",")/* "不为空" */, log,null,null,null  );
+            ImportPerson ip = new ImportPerson(forderPath, a_InfoIds, CommonsMethod.GetLastSignDelete(organs, ",")/* 该值为空*/, CommonsMethod.GetLastSignDelete(personIds, ",")/* "不为空" */, log,null,null,null  );
             ArrayList retlist;
             retlist = ip.GetPersonsInsertSqlForBeforeDelete(true, ref spo);
 
