@@ -109,7 +109,7 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
 
                 // 信息项校核
                 Guid nullid = Guid.Empty;
-                string Stream = nullid.ToString();
+                string emptyGuidText = nullid.ToString();
                 for (int index = 0; index < tableXXX.Rows.Count; index++)
                 {
                     DataTable thistable = new DataTable();
@@ -128,8 +128,8 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
                     {
                         if (tableXXX.Rows[index]["IsMust"].ToString() == "1")
                         {
-                            string iisgich = tablecaption + "(" + tablecode + ")——" + tableXXX.Rows[index]["FldCpt"].ToString() + "(" + tableXXX.Rows[index]["FldCod"].ToString() + ")：";
-                            string iisgichuse = "";
+                            string mustFieldResult = tablecaption + "(" + tablecode + ")——" + tableXXX.Rows[index]["FldCpt"].ToString() + "(" + tableXXX.Rows[index]["FldCod"].ToString() + ")：";
+                            string mustFieldResultUse = "";
                             for (int i = 0; i < thistable.Rows.Count; i++)
                             {
                                 for (int k = 0; k < listIDs.Count; k++)
@@ -138,24 +138,24 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
                                     {
                                         if (thistable.Rows[i]["A00"].ToString() == listIDs[k].ToString())
                                         {
-                                            if (thistable.Rows[i][fldcode].ToString() == "" || thistable.Rows[i][fldcode].ToString() == Stream)
+                                            if (thistable.Rows[i][fldcode].ToString() == "" || thistable.Rows[i][fldcode].ToString() == emptyGuidText)
                                             {
                                                 DataRow[] tablerow = tableA01.Select("A00='" + thistable.Rows[i]["A00"].ToString() + "'");
                                                 for (int q = 0; q < tablerow.Length; q++)
                                                 {
-                                                    if (iisgichuse.IndexOf(tablerow[0]["A0101"].ToString()) < 0)
-                                                        iisgichuse = iisgichuse == "" ? tablerow[0]["A0101"].ToString() : iisgichuse + "、" + tablerow[0]["A0101"].ToString();
+                                                    if (mustFieldResultUse.IndexOf(tablerow[0]["A0101"].ToString()) < 0)
+                                                        mustFieldResultUse = mustFieldResultUse == "" ? tablerow[0]["A0101"].ToString() : mustFieldResultUse + "、" + tablerow[0]["A0101"].ToString();
                                                 }
                                             }
                                         }
                                     }
                                 }
                             }
-                            if (iisgichuse != "")
+                            if (mustFieldResultUse != "")
                             {
-                                iisgich += iisgichuse;
-                                if (TableResultData.IndexOf(iisgich) < 0)
-                                    TableResultData = TableResultData + "</br>" + iisgich;
+                                mustFieldResult += mustFieldResultUse;
+                                if (TableResultData.IndexOf(mustFieldResult) < 0)
+                                    TableResultData = TableResultData + "</br>" + mustFieldResult;
                             }
                         }
                         DataRow[] JHDataRow;
@@ -176,13 +176,13 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
                                         {
                                             if (thistable.Rows[i]["A00"].ToString() == listIDs[k].ToString())
                                             {
-                                                bool flag = false;
-                                                bool flag2 = false;
-                                                if (thistable.Rows[i][FldCodJHA].ToString() == "" || thistable.Rows[i][FldCodJHA].ToString() == Stream)
-                                                    flag = true;
-                                                if (thistable.Rows[i][fldcode].ToString() == "" || thistable.Rows[i][fldcode].ToString() == Stream)
-                                                    flag2 = true;
-                                                if (flag && flag2)
+                                                bool jhFieldEmpty = false;
+                                                bool fieldEmpty = false;
+                                                if (thistable.Rows[i][FldCodJHA].ToString() == "" || thistable.Rows[i][FldCodJHA].ToString() == emptyGuidText)
+                                                    jhFieldEmpty = true;
+                                                if (thistable.Rows[i][fldcode].ToString() == "" || thistable.Rows[i][fldcode].ToString() == emptyGuidText)
+                                                    fieldEmpty = true;
+                                                if (jhFieldEmpty && fieldEmpty)
                                                 {
                                                     DataRow[] tablerow = tableA01.Select("A00='" + thistable.Rows[i]["A00"].ToString() + "'");
                                                     for (int p = 0; p < tablerow.Length; p++)
@@ -254,7 +254,7 @@ namespace SolraDex.GBDataMove.Web.ImportData.DataJH
                                             {
                                                 string fldCodJH2 = thistable.Rows[i][FldCodJHA5].ToString();
                                                 string thisfldCod = string.Concat(thistable.Rows[i][FldCodJHfldCod2]);
-                                                if (fldCodJH2 != "" && (thisfldCod == "" || thisfldCod == Stream))
+                                                if (fldCodJH2 != "" && (thisfldCod == "" || thisfldCod == emptyGuidText))
                                                 {
                                                     DataRow[] tablerow = tableA01.Select("A00='" + thistable.Rows[i]["A00"].ToString() + "'");
                                                     for (int p = 0; p < tablerow.Length; p++)
