@@ -21,38 +21,38 @@ namespace SolraDex.User.Web.Controller
 
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string str = HttpContext.Current.Session["NODE_ID"].ToString();
-            bool flag = false;
+            string nodeId = HttpContext.Current.Session["NODE_ID"].ToString();
+            bool isSuccess = false;
             HttpSessionState session = HttpContext.Current.Session;
             if (session["User"] as BAP_USER == null)
             {
                 return mapping.FindForward("error");
             }
-            string str2 = "10000";
+            string systemId = "10000";
             if (request["systemid"] != null)
             {
-                str2 = request["systemid"].ToString();
+                systemId = request["systemid"].ToString();
             }
-            string[] g = new string[] { "NodeID=", str, "&Role_ID=", request["id"], "&SystemID=", str2, "&FunctionID=" };
+            string[] g = new string[] { "NodeID=", nodeId, "&Role_ID=", request["id"], "&SystemID=", systemId, "&FunctionID=" };
             string msg = string.Concat(g);
-            string[] textArray2 = new string[] { "NodeID=", str, "&Role_ID=", request["id"], "&SystemID=", str2, "&FunctionID=" };
+            string[] textArray2 = new string[] { "NodeID=", nodeId, "&Role_ID=", request["id"], "&SystemID=", systemId, "&FunctionID=" };
             string desc = string.Concat(textArray2);
-            form.Ctx.Put("systemid", str2);
-            IList list = this.GetRoot(str.ToString(), str2);
+            form.Ctx.Put("systemid", systemId);
+            IList list = this.GetRoot(nodeId.ToString(), systemId);
             form.Ctx.Put("all", list);
             if (request["id"] != null)
             {
-                string str4 = request["id"].ToString();
-                DataTable functionOfRole = new Function().GetFunctionOfRole(str.ToString(), str4.ToString(), str2);
-                string str5 = "";
+                string roleId = request["id"].ToString();
+                DataTable functionOfRole = new Function().GetFunctionOfRole(nodeId.ToString(), roleId.ToString(), systemId);
+                string functionIds = "";
                 if (functionOfRole.Rows.Count > 0)
                 {
                     for (int j = 0; j < functionOfRole.Rows.Count; j++)
                     {
-                        str5 = str5 + functionOfRole.Rows[j]["FunctionID"].ToString() + ",";
+                        functionIds = functionIds + functionOfRole.Rows[j]["FunctionID"].ToString() + ",";
                     }
-                    str5 = str5.Substring(0, str5.Length - 1);
-                    form.Ctx.Put("HidenData", str5);
+                    functionIds = functionIds.Substring(0, functionIds.Length - 1);
+                    form.Ctx.Put("HidenData", functionIds);
                 }
                 if (new LogonAction().CheckIsSSOMode())
                 {
@@ -62,61 +62,61 @@ namespace SolraDex.User.Web.Controller
                     service.Url = url;
                     if (request["function"] != null || request["oldfunction"] != null)
                     {
-                        string str7 = "";
-                        string str8 = "";
-                        ArrayList list2 = new ArrayList();
-                        string item = "";
-                        str7 = request["function"] ?? "";
-                        str8 = request["oldfunction"] ?? "";
-                        desc = desc + str8;
-                        msg = msg + str7;
-                        item = service.RoleAuthenty(str4, str8, str7);
-                        if (item.IndexOf("error") > 0)
+                        string newFunctions = "";
+                        string oldFunctions = "";
+                        ArrayList sqlList = new ArrayList();
+                        string authResult = "";
+                        newFunctions = request["function"] ?? "";
+                        oldFunctions = request["oldfunction"] ?? "";
+                        desc = desc + oldFunctions;
+                        msg = msg + newFunctions;
+                        authResult = service.RoleAuthenty(roleId, oldFunctions, newFunctions);
+                        if (authResult.IndexOf("error") > 0)
                         {
-                            flag = false;
-                            form.Ctx.Put("flag_seccess", flag);
+                            isSuccess = false;
+                            form.Ctx.Put("flag_seccess", isSuccess);
                             ezlogger.DataModify("save error", desc, "BAP_Role_Function_R", DataOpType.Update, request["id"] ?? "");
                             return mapping.FindForward("success");
                         }
-                        string[] statements = item.Split(new char[] { '!' });
+                        string[] statements = authResult.Split(new char[] { '!' });
                         for (int m = 0; m < statements.Length - 1; m++)
                         {
-                            list2.Add(statements[m]);
+                            sqlList.Add(statements[m]);
                         }
                         try
                         {
-                            if (list2.Count > 0)
+                            if (sqlList.Count > 0)
                             {
-                                DataSource.ExecuteNonQueryLst(ref list2);
-                                flag = true;
+                                DataSource.ExecuteNonQueryLst(ref sqlList);
+                                isSuccess = true;
                             }
                             else
                             {
-                                flag = false;
-                                form.Ctx.Put("flag_seccess", flag);
+                                isSuccess = false;
+                                form.Ctx.Put("flag_seccess", isSuccess);
                                 ezlogger.DataModify(msg, desc, "BAP_Role_Function_R", DataOpType.Update, request["id"] ?? "");
                                 return mapping.FindForward("success");
                             }
                         }
                         catch (Exception exception)
                         {
-                            flag = false;
-                            form.Ctx.Put("flag_seccess", flag);
+                            isSuccess = false;
+                            form.Ctx.Put("flag_seccess", isSuccess);
                             ezlogger.DataModify("save error", desc, "BAP_Role_Function_R", DataOpType.Update, request["id"] ?? "");
                             return mapping.FindForward("success");
                         }
-                        form.Ctx.Put("flag_seccess", flag);
-                        str5 = "";
-                        functionOfRole = new Function().GetFunctionOfRole(str.ToString(), str4.ToString(), str2);
+                        form.Ctx.Put("flag_seccess", isSuccess);
+                        functionIds = "";
+                        functionOfRole = new Function().GetFunctionOfRole(nodeId.ToString(), roleId.ToString(), systemId);
                         if (functionOfRole.Rows.Count > 0)
                         {
                             for (int k = 0; k < functionOfRole.Rows.Count; k++)
                             {
-                                str5 = str5 + functionOfRole.Rows[k]["FunctionID"].ToString() + ",";
+                                functionIds = functionIds + functionOfRole.Rows[k]["FunctionID"].ToString() + ",";
                             }
-                            str5 = str5.Substring(0, str5.Length - 1);
+                            functionIds = functionIds.Substring(0, functionIds.Length - 1);
                         }
-                        form.Ctx.Put("HidenData", str5);
+                        form.Ctx.Put("HidenData", functionIds);
                     }
                     return mapping.FindForward("success");
                 }
@@ -126,68 +126,68 @@ namespace SolraDex.User.Web.Controller
                 }
                 try
                 {
-                    ArrayList list4 = new ArrayList();
+                    ArrayList functionList = new ArrayList();
                     if (request["function"] != null)
                     {
-                        string[] strArray3 = request.Form["function"].ToString().Split(new char[] { ',' });
+                        string[] selectedFunctions = request.Form["function"].ToString().Split(new char[] { ',' });
                         msg = msg + request["function"].ToString();
-                        list4 = new ArrayList();
-                        for (int i = 0; i < strArray3.Length; i++)
+                        functionList = new ArrayList();
+                        for (int i = 0; i < selectedFunctions.Length; i++)
                         {
-                            list4.Add(strArray3[i].ToString() + "=1");
+                            functionList.Add(selectedFunctions[i].ToString() + "=1");
                         }
-                        new Function().SaveFunctionOfRole(str4.ToString(), ref list4);
+                        new Function().SaveFunctionOfRole(roleId.ToString(), ref functionList);
                         if (request["oldfunction"] != null)
                         {
                             desc = desc + request.Form["oldfunction"].ToString();
-                            list4 = new ArrayList();
-                            foreach (string str11 in request.Form["oldfunction"].ToString().Split(new char[] { ',' }))
+                            functionList = new ArrayList();
+                            foreach (string oldFunction in request.Form["oldfunction"].ToString().Split(new char[] { ',' }))
                             {
-                                if (request.Form["function"].ToString().IndexOf(str11.ToString()) == -1)
+                                if (request.Form["function"].ToString().IndexOf(oldFunction.ToString()) == -1)
                                 {
-                                    list4.Add(str11.ToString());
+                                    functionList.Add(oldFunction.ToString());
                                 }
                             }
-                            new Function().DeleteFunctionOfRole(str4.ToString(), ref list4);
+                            new Function().DeleteFunctionOfRole(roleId.ToString(), ref functionList);
                             ezlogger.DataModify(msg, desc, "BAP_Role_Function_R", DataOpType.Update, request["id"] ?? "");
                         }
                     }
                     else if (request["oldfunction"] != null)
                     {
                         desc = desc + request.Form["oldfunction"].ToString();
-                        list4 = new ArrayList();
-                        foreach (string str11 in request.Form["oldfunction"].ToString().Split(new char[] { ',' }))
+                        functionList = new ArrayList();
+                        foreach (string oldFunction in request.Form["oldfunction"].ToString().Split(new char[] { ',' }))
                         {
-                            list4.Add(str11.ToString());
+                            functionList.Add(oldFunction.ToString());
                         }
-                        new Function().DeleteFunctionOfRole(str4.ToString(), ref list4);
+                        new Function().DeleteFunctionOfRole(roleId.ToString(), ref functionList);
                         ezlogger.DataModify(msg, desc, "BAP_Role_Function_R", DataOpType.Update, request["id"] ?? "");
                     }
-                    flag = true;
+                    isSuccess = true;
                 }
                 catch (Exception exception2)
                 {
-                    flag = false;
+                    isSuccess = false;
                 }
-                form.Ctx.Put("flag_seccess", flag);
-                str5 = "";
-                functionOfRole = new Function().GetFunctionOfRole(str.ToString(), str4.ToString(), str2);
+                form.Ctx.Put("flag_seccess", isSuccess);
+                functionIds = "";
+                functionOfRole = new Function().GetFunctionOfRole(nodeId.ToString(), roleId.ToString(), systemId);
                 if (functionOfRole.Rows.Count > 0)
                 {
                     for (int j = 0; j < functionOfRole.Rows.Count; j++)
                     {
-                        str5 = str5 + functionOfRole.Rows[j]["FunctionID"].ToString() + ",";
+                        functionIds = functionIds + functionOfRole.Rows[j]["FunctionID"].ToString() + ",";
                     }
-                    str5 = str5.Substring(0, str5.Length - 1);
+                    functionIds = functionIds.Substring(0, functionIds.Length - 1);
                 }
-                form.Ctx.Put("HidenData", str5);
+                form.Ctx.Put("HidenData", functionIds);
             }
             return mapping.FindForward("success");
         }
 
         private IList GetRoot(string nodeid, string systemid)
         {
-            IList list = new ArrayList();
+            IList groups = new ArrayList();
             DataTable functionGroupRoot = new Function().GetFunction_GroupRoot(nodeid, Convert.ToInt32(systemid));
             for (int i = 0; i < functionGroupRoot.Rows.Count; i++)
             {
@@ -197,9 +197,9 @@ namespace SolraDex.User.Web.Controller
                     NodeId = new Guid(nodeid),
                     SystemId = Convert.ToInt32(systemid)
                 };
-                list.Add(group);
+                groups.Add(group);
             }
-            return list;
+            return groups;
         }
     }
 }
