@@ -33,13 +33,10 @@ namespace SolraDex.User.Web.Controller
             {
                 systemId = request["systemid"].ToString();
             }
-            string[] g = new string[] { "NodeID=", nodeId, "&Role_ID=", request["id"], "&SystemID=", systemId, "&FunctionID=" };
-            string msg = string.Concat(g);
-            string[] textArray2 = new string[] { "NodeID=", nodeId, "&Role_ID=", request["id"], "&SystemID=", systemId, "&FunctionID=" };
-            string desc = string.Concat(textArray2);
+            string msg = "NodeID=" + nodeId + "&Role_ID=" + request["id"] + "&SystemID=" + systemId + "&FunctionID=";
+            string desc = "NodeID=" + nodeId + "&Role_ID=" + request["id"] + "&SystemID=" + systemId + "&FunctionID=";
             form.Ctx.Put("systemid", systemId);
-            IList list = this.GetRoot(nodeId.ToString(), systemId);
-            form.Ctx.Put("all", list);
+            form.Ctx.Put("all", this.GetRoot(nodeId.ToString(), systemId));
             if (request["id"] != null)
             {
                 string roleId = request["id"].ToString();
