@@ -112,15 +112,15 @@ namespace SolraDex.User.Web.Controller
                     {
                         bap_user.LocationID = new Guid(request.Params["LocationID"]);
                     }
-                    string str5 = string.Concat(new object[] { HttpContext.Current.Session["USER_ID"] });
+                    string currentUserId = string.Concat(new object[] { HttpContext.Current.Session["USER_ID"] });
                     UserOption option = new UserOption {
                         IsSuccess = true
                     };
-                    string str6 = "0";
+                    string hasError = "0";
                     try
                     {
-                        BAP_USER bap_user2 = ssobap_userdao.AddSSOUser(bap_user, role_guid, str5);
-                        if (bap_user2 == null)
+                        BAP_USER addedUser = ssobap_userdao.AddSSOUser(bap_user, role_guid, currentUserId);
+                        if (addedUser == null)
                         {
                             option.IsSuccess = false;
                             option.OpMess = "CAKey或者用户名重复";
@@ -133,26 +133,26 @@ namespace SolraDex.User.Web.Controller
                     }
                     if (!option.IsSuccess)
                     {
-                        str6 = "1";
+                        hasError = "1";
                         form.Ctx.Put("error", string.Format("新建用户出错，错误信息为：{0}", option.OpMess));
                     }
                     str = "BAP_USER,USER_ID=" + bap_user.User_ID + "&NodeID=" + bap_user.NodeID + "&GroupID=" + bap_user.GroupID + "&NAME=" + bap_user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + bap_user.LOGON_NAME + "&TelePhone=" + bap_user.TelePhone + "&RelationPerson=" + bap_user.RelationPerson + "&url=" + bap_user.Url + "&userKey=" + bap_user.UserKey + "&Sex=" + bap_user.Sex + "&RTXNumber=" + bap_user.RTXNumber;
                     ezlogger.DataModify(str, "", "BAP_USER", DataOpType.Create, bap_user.User_ID.ToString());
-                    form.Ctx.Put("haserror", str6);
+                    form.Ctx.Put("haserror", hasError);
                     return mapping.FindForward("back");
                 }
-                BAP_USER o = new BAP_USER {
+                BAP_USER user = new BAP_USER {
                     NodeID = new Guid(HttpContext.Current.Session["NODE_ID"].ToString())
                 };
                 BAP_USERDAO bapuserdao = new BAP_USERDAO();
                 if ((request["CurrentGroupID"] ?? "") != "")
                 {
-                    o.GroupID = new Guid(request["CurrentGroupID"] ?? "");
+                    user.GroupID = new Guid(request["CurrentGroupID"] ?? "");
                 }
-                form.Ctx.Put("object", o);
+                form.Ctx.Put("object", user);
                 form.Ctx.Put("action", "actionAdd");
                 form.Ctx.Put("datasource", new SolraDex.User.DataSource());
-                form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(o.NodeID));
+                form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(user.NodeID));
                 IList list = new BAP_ROLEDAO().GetBAP_ROLE();
                 form.Ctx.Put("roles", list);
                 form.Ctx.Put("ssoFlag", "false");
@@ -162,79 +162,79 @@ namespace SolraDex.User.Web.Controller
                 }
                 if (request.Params["NAME"] != null)
                 {
-                    o.NAME = request.Params["NAME"];
+                    user.NAME = request.Params["NAME"];
                 }
                 if (request.Params["LOGON_NAME"] != null)
                 {
-                    o.LOGON_NAME = request.Params["LOGON_NAME"];
+                    user.LOGON_NAME = request.Params["LOGON_NAME"];
                 }
                 if (request.Params["RelationPerson"] != null)
                 {
-                    o.RelationPerson = request.Params["RelationPerson"];
+                    user.RelationPerson = request.Params["RelationPerson"];
                 }
                 if (request.Params["TELEPHONE"] != null)
                 {
-                    o.TelePhone = request.Params["TELEPHONE"];
+                    user.TelePhone = request.Params["TELEPHONE"];
                 }
                 if (request.Params["GroupID"] != null)
                 {
-                    o.GroupID = new Guid(request.Params["GroupID"]);
+                    user.GroupID = new Guid(request.Params["GroupID"]);
                 }
                 if (request.Params["userkey"] != null)
                 {
-                    o.UserKey = request.Params["userkey"].ToString();
+                    user.UserKey = request.Params["userkey"].ToString();
                 }
                 if (request.Params["userurl"] != null)
                 {
-                    o.Url = request.Params["userurl"].ToString();
+                    user.Url = request.Params["userurl"].ToString();
                 }
                 if (request.Params["userSex"] != null)
                 {
-                    o.Sex = request.Params["userSex"].ToString();
+                    user.Sex = request.Params["userSex"].ToString();
                 }
                 if (!string.IsNullOrEmpty(request.Params["RTXNumber"]))
                 {
-                    o.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
+                    user.RTXNumber = int.Parse(request.Params["RTXNumber"].ToString());
                 }
                 if (request.Params["isMustUseKey"] != null)
                 {
-                    o.isMustUseKey = int.Parse(request.Params["isMustUseKey"].ToString());
+                    user.isMustUseKey = int.Parse(request.Params["isMustUseKey"].ToString());
                 }
                 else
                 {
-                    o.isMustUseKey = 0;
+                    user.isMustUseKey = 0;
                 }
-                if (bapuserdao.IsExist(o.LOGON_NAME))
+                if (bapuserdao.IsExist(user.LOGON_NAME))
                 {
-                    form.Ctx.Put("error", string.Format("已存在登陆名为{0}的用户", o.LOGON_NAME));
+                    form.Ctx.Put("error", string.Format("已存在登陆名为{0}的用户", user.LOGON_NAME));
                     form.Ctx.Put("haserror", "1");
                     return mapping.FindForward("back");
                 }
                 if (request.Params["user_pass"] != null)
                 {
-                    o.PASSWORD = CryptoString.Encrypt(request.Params["user_pass"]);
+                    user.PASSWORD = CryptoString.Encrypt(request.Params["user_pass"]);
                 }
-                if (bapuserdao.CheckUserKey(o.User_ID, o.UserKey))
+                if (bapuserdao.CheckUserKey(user.User_ID, user.UserKey))
                 {
-                    bapuserdao.Save(o);
+                    bapuserdao.Save(user);
                 }
                 else
                 {
-                    form.Ctx.Put("error", string.Format("此key已经注册给其他用户", o.LOGON_NAME));
+                    form.Ctx.Put("error", string.Format("此key已经注册给其他用户", user.LOGON_NAME));
                     form.Ctx.Put("haserror", "1");
                     return mapping.FindForward("back");
                 }
                 if (request.Params["roleids"] != null)
                 {
-                    string str4 = "";
-                    str4 = request.Params["roleids"].ToString();
-                    if (str4 != "")
+                    string roleIds = "";
+                    roleIds = request.Params["roleids"].ToString();
+                    if (roleIds != "")
                     {
-                        new BAP_USER_ROLEDAO().Update(1, o.User_ID.ToString(), str4);
+                        new BAP_USER_ROLEDAO().Update(1, user.User_ID.ToString(), roleIds);
                     }
                 }
-                str2 = "BAP_USER,USER_ID=" + o.User_ID + "&NodeID=" + o.NodeID + "&GroupID=" + o.GroupID + "&NAME=" + o.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + o.LOGON_NAME + "&TelePhone=" + o.TelePhone + "&RelationPerson=" + o.RelationPerson + "&url=" + o.Url + "&userKey=" + o.UserKey + "&Sex=" + o.Sex + "&RTXNumber=" + o.RTXNumber + "&user_rolelist=" + request.Params["roleids"];
-                ezlogger.DataModify(str2, "", "BAP_USER", DataOpType.Create, o.User_ID.ToString());
+                str2 = "BAP_USER,USER_ID=" + user.User_ID + "&NodeID=" + user.NodeID + "&GroupID=" + user.GroupID + "&NAME=" + user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + user.LOGON_NAME + "&TelePhone=" + user.TelePhone + "&RelationPerson=" + user.RelationPerson + "&url=" + user.Url + "&userKey=" + user.UserKey + "&Sex=" + user.Sex + "&RTXNumber=" + user.RTXNumber + "&user_rolelist=" + request.Params["roleids"];
+                ezlogger.DataModify(str2, "", "BAP_USER", DataOpType.Create, user.User_ID.ToString());
                 form.Ctx.Put("haserror", "0");
                 return mapping.FindForward("back");
             }
