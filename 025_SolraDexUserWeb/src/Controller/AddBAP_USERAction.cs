@@ -25,8 +25,6 @@ namespace SolraDex.User.Web.Controller
         {
             if (SecurityHelper.CanCreateUser())
             {
-                string str;
-                string str2;
                 if (new LogonAction().CheckIsSSOMode())
                 {
                     BAP_USER bap_user = new BAP_USER {
@@ -136,8 +134,7 @@ namespace SolraDex.User.Web.Controller
                         hasError = "1";
                         form.Ctx.Put("error", string.Format("新建用户出错，错误信息为：{0}", option.OpMess));
                     }
-                    str = "BAP_USER,USER_ID=" + bap_user.User_ID + "&NodeID=" + bap_user.NodeID + "&GroupID=" + bap_user.GroupID + "&NAME=" + bap_user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + bap_user.LOGON_NAME + "&TelePhone=" + bap_user.TelePhone + "&RelationPerson=" + bap_user.RelationPerson + "&url=" + bap_user.Url + "&userKey=" + bap_user.UserKey + "&Sex=" + bap_user.Sex + "&RTXNumber=" + bap_user.RTXNumber;
-                    ezlogger.DataModify(str, "", "BAP_USER", DataOpType.Create, bap_user.User_ID.ToString());
+                    ezlogger.DataModify("BAP_USER,USER_ID=" + bap_user.User_ID + "&NodeID=" + bap_user.NodeID + "&GroupID=" + bap_user.GroupID + "&NAME=" + bap_user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + bap_user.LOGON_NAME + "&TelePhone=" + bap_user.TelePhone + "&RelationPerson=" + bap_user.RelationPerson + "&url=" + bap_user.Url + "&userKey=" + bap_user.UserKey + "&Sex=" + bap_user.Sex + "&RTXNumber=" + bap_user.RTXNumber, "", "BAP_USER", DataOpType.Create, bap_user.User_ID.ToString());
                     form.Ctx.Put("haserror", hasError);
                     return mapping.FindForward("back");
                 }
@@ -153,8 +150,7 @@ namespace SolraDex.User.Web.Controller
                 form.Ctx.Put("action", "actionAdd");
                 form.Ctx.Put("datasource", new SolraDex.User.DataSource());
                 form.Ctx.Put("groups", ListBAP_USERAction.NodeGroups(user.NodeID));
-                IList list = new BAP_ROLEDAO().GetBAP_ROLE();
-                form.Ctx.Put("roles", list);
+                form.Ctx.Put("roles", new BAP_ROLEDAO().GetBAP_ROLE());
                 form.Ctx.Put("ssoFlag", "false");
                 if (request.Params["actionAdd"] == null)
                 {
@@ -233,8 +229,7 @@ namespace SolraDex.User.Web.Controller
                         new BAP_USER_ROLEDAO().Update(1, user.User_ID.ToString(), roleIds);
                     }
                 }
-                str2 = "BAP_USER,USER_ID=" + user.User_ID + "&NodeID=" + user.NodeID + "&GroupID=" + user.GroupID + "&NAME=" + user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + user.LOGON_NAME + "&TelePhone=" + user.TelePhone + "&RelationPerson=" + user.RelationPerson + "&url=" + user.Url + "&userKey=" + user.UserKey + "&Sex=" + user.Sex + "&RTXNumber=" + user.RTXNumber + "&user_rolelist=" + request.Params["roleids"];
-                ezlogger.DataModify(str2, "", "BAP_USER", DataOpType.Create, user.User_ID.ToString());
+                ezlogger.DataModify("BAP_USER,USER_ID=" + user.User_ID + "&NodeID=" + user.NodeID + "&GroupID=" + user.GroupID + "&NAME=" + user.NAME + "&PASSWORD=******" + "&LOGON_NAME=" + user.LOGON_NAME + "&TelePhone=" + user.TelePhone + "&RelationPerson=" + user.RelationPerson + "&url=" + user.Url + "&userKey=" + user.UserKey + "&Sex=" + user.Sex + "&RTXNumber=" + user.RTXNumber + "&user_rolelist=" + request.Params["roleids"], "", "BAP_USER", DataOpType.Create, user.User_ID.ToString());
                 form.Ctx.Put("haserror", "0");
                 return mapping.FindForward("back");
             }
