@@ -127,7 +127,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 if (urlparms != null && urlparms != "")
                 {
                     string[] parms = urlparms.Split(':');
-                    string str = "";
+                    string failedNames = "";
                     string ids = "";
                     if (urlparms.IndexOf("Reseiveflag=1") != -1)      //父级同意
                     {
@@ -142,11 +142,11 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             Person.strLogNewdydr += @"党员调入:人员ID," + personid + ";调入时间," + reseivetime + ";";
                             try
                             {
-                                string str1 = "";
+                                string failedName = "";
                                 ZuzhiGuanxiData.MoveInOrganSucess_kqx(personid, personid2, receive_H7z01, reseivetime);
-                                if (str1 != "" && str1 != null)
+                                if (failedName != "" && failedName != null)
                                 {
-                                    str += str1 + ",";
+                                    failedNames += failedName + ",";
                                 }
                                 form.Ctx.Put("result", "successed");
                             }
@@ -179,10 +179,10 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             bool flag = true;
                             try
                             {
-                                string str1 = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid, flag);
-                                if (str1 != "" && str1 != null)
+                                string failedName = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid, flag);
+                                if (failedName != "" && failedName != null)
                                 {
-                                    str += str1 + ",";
+                                    failedNames += failedName + ",";
                                 }
                                 form.Ctx.Put("result", "successed");
                             }
@@ -192,13 +192,13 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.EndsWith(","))
+                    if (failedNames.EndsWith(","))
                     {
-                        str = str.Substring(0, str.Length - 1);
+                        failedNames = failedNames.Substring(0, failedNames.Length - 1);
                     }
-                    if (str != "")
+                    if (failedNames != "")
                     {
-                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                        response.Write("<script>alert('如下人员调出出错：" + failedNames + "')</script>");//返回需要
                     }
                     return mapping.FindForward("success");
                 }
@@ -212,7 +212,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 if (urlparms != null && urlparms != "")
                 {
                     string[] parms = urlparms.Split(':');
-                    string str = "";
+                    string failedNames = "";
                     string ids = "";
                     if (urlparms.IndexOf("Reseiveflag=1") != -1)      //父级同意
                     {
@@ -232,11 +232,11 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             {
                                 try
                                 {
-                                    string str1 = "";
+                                    string failedName = "";
                                     ZuzhiGuanxiData.MoveInOrganSucess_kqx(personid, personid2, receive_H7z01, reseivetime);
-                                    if (str1 != "" && str1 != null)
+                                    if (failedName != "" && failedName != null)
                                     {
-                                        str += str1 + ",";
+                                        failedNames += failedName + ",";
                                     }
                                     form.Ctx.Put("result", "successed");
                                 }
@@ -249,11 +249,11 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             {
                                 try
                                 {
-                                    string str1 = "";
+                                    string failedName = "";
                                     ZuzhiGuanxiData.MoveInOrganSucess(personid, personid2, receive_H7z01, reseivetime);
-                                    if (str1 != "" && str1 != null)
+                                    if (failedName != "" && failedName != null)
                                     {
-                                        str += str1 + ",";
+                                        failedNames += failedName + ",";
                                     }
                                     form.Ctx.Put("result", "successed");
                                 }
@@ -292,10 +292,10 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                                 bool flag = true;
                                 try
                                 {
-                                    string str1 = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid,flag);
-                                    if (str1 != "" && str1 != null)
+                                    string failedName = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid,flag);
+                                    if (failedName != "" && failedName != null)
                                     {
-                                        str += str1 + ",";
+                                        failedNames += failedName + ",";
                                     }
                                     form.Ctx.Put("result", "successed");
                                 }
@@ -308,10 +308,10 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             {
                                 try
                                 {
-                                    string str1 = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid);
-                                    if (str1 != "" && str1 != null)
+                                    string failedName = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid);
+                                    if (failedName != "" && failedName != null)
                                     {
-                                        str += str1 + ",";
+                                        failedNames += failedName + ",";
                                     }
                                     form.Ctx.Put("result", "successed");
                                 }
@@ -322,13 +322,13 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.EndsWith(","))
+                    if (failedNames.EndsWith(","))
                     {
-                        str = str.Substring(0, str.Length - 1);
+                        failedNames = failedNames.Substring(0, failedNames.Length - 1);
                     }
-                    if (str != "")
+                    if (failedNames != "")
                     {
-                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                        response.Write("<script>alert('如下人员调出出错：" + failedNames + "')</script>");//返回需要
                     }
                     return mapping.FindForward("success");
                 }
@@ -342,7 +342,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 if (urlparms != null && urlparms != "")
                 {
                     string[] parms = urlparms.Split(':');
-                    string str = "";
+                    string failedNames = "";
                     string ids = "";
                     if (urlparms.IndexOf("Reseiveflag=1") != -1)      //父级同意
                     {
@@ -357,11 +357,11 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             Person.strLogNewdydr += @"党员调入:人员ID," + personid + ";调入时间," + reseivetime + ";";
                             try
                             {
-                                string str1 = "";
+                                string failedName = "";
                                 ZuzhiGuanxiData.MoveInOrganSucess(personid, personid2, receive_H7z01, reseivetime);
-                                if (str1 != "" && str1 != null)
+                                if (failedName != "" && failedName != null)
                                 {
-                                    str += str1 + ",";
+                                    failedNames += failedName + ",";
                                 }
                                 form.Ctx.Put("result", "successed");
                             }
@@ -393,10 +393,10 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             string opinion = oneparms[2].Split('=')[1];
                             try
                             {
-                                string str1 = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid);
-                                if (str1 != "" && str1 != null)
+                                string failedName = ZuzhiGuanxiData.MoveInOrganFail(personid, applyid);
+                                if (failedName != "" && failedName != null)
                                 {
-                                    str += str1 + ",";
+                                    failedNames += failedName + ",";
                                 }
                                 form.Ctx.Put("result", "successed");
                             }
@@ -406,13 +406,13 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             }
                         }
                     }
-                    if (str.EndsWith(","))
+                    if (failedNames.EndsWith(","))
                     {
-                        str = str.Substring(0, str.Length - 1);
+                        failedNames = failedNames.Substring(0, failedNames.Length - 1);
                     }
-                    if (str != "")
+                    if (failedNames != "")
                     {
-                        response.Write("<script>alert('如下人员调出出错：" + str + "')</script>");//返回需要
+                        response.Write("<script>alert('如下人员调出出错：" + failedNames + "')</script>");//返回需要
                     }
                     return mapping.FindForward("success");
                 }
@@ -655,8 +655,8 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 newA003 = newA003.TrimEnd(',');
                 list.Add(newA003);
                 string str11 = "select * from s_infsetdefine where tblcod = '" + newA003.Replace("'", "''") + "'";
-                DataTable temptable11 = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str11);
-                if (temptable11.Rows.Count == 0)
+                DataTable infsetTable = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str11);
+                if (infsetTable.Rows.Count == 0)
                 {
                     list.Remove(newA003);
                 }
