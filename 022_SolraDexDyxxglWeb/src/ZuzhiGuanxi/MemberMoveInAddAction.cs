@@ -226,8 +226,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             string receive_H7z01 = oneparms[3].Split('=')[1];
                             Person.strLogNewdydr += @"党员调入:人员ID," + personid + ";调入时间," + reseivetime + ";";
                             //拿当前的人员试一下能不能查出来   
-                            string str15 = "select isNotObbevik from T_TransferPerson where applyid = '" + personid.Replace("'", "''") + "'";
-                            DataTable isNotObbeVik = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str15);
+                            DataTable isNotObbeVik = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select isNotObbevik from T_TransferPerson where applyid = '" + personid.Replace("'", "''") + "'");
                             if (isNotObbeVik.Rows[0].ItemArray[0].ToString() == "1")
                             {
                                 try
@@ -285,8 +284,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                             string applyid = oneparms[1].Split('=')[1];
                             string opinion = oneparms[2].Split('=')[1];
                             //拿当前的人员试一下能不能查出来   
-                            string str15 = "select isNotObbevik from T_TransferPerson where applyid = '" + personid.Replace("'", "''") + "'";
-                            DataTable isNotObbeVik = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str15);
+                            DataTable isNotObbeVik = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select isNotObbevik from T_TransferPerson where applyid = '" + personid.Replace("'", "''") + "'");
                             if (isNotObbeVik.Rows[0].ItemArray[0].ToString() == "1")
                             {
                                 bool flag = true;
@@ -654,8 +652,7 @@ namespace SolraDex.Dyxxgl.Web.ZuzhiGuanxi
                 newA003 = files1[i].Name.Replace(".xml", "") + ",";
                 newA003 = newA003.TrimEnd(',');
                 list.Add(newA003);
-                string str11 = "select * from s_infsetdefine where tblcod = '" + newA003.Replace("'", "''") + "'";
-                DataTable infsetTable = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery(str11);
+                DataTable infsetTable = SolraDex.Dyxxgl.Data.DataSource.ExecuteQuery("select * from s_infsetdefine where tblcod = '" + newA003.Replace("'", "''") + "'");
                 if (infsetTable.Rows.Count == 0)
                 {
                     list.Remove(newA003);
