@@ -9,24 +9,24 @@ namespace SolraDex.GBXXGL.Web.Controller
     {
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string str = (request["personinf"] != null) ? request["personinf"] : "";
-            string str2 = (request["unitinf"] != null) ? request["unitinf"] : "";
-            string str3 = (request["pagesize"] != null) ? request["pagesize"] : "";
-            string str4 = (request["curpage"] != null) ? request["curpage"] : "";
-            string str5 = (request["pagecount"] != null) ? request["pagecount"] : "";
-            string str6 = (request["isshowall"] != null) ? request["isshowall"] : "";
-            string str7 = (request["sqlstring"] != null) ? request["sqlstring"] : "";
-            string str8 = "";
-            if (str4 == "")
+            string personInfo = (request["personinf"] != null) ? request["personinf"] : "";
+            string unitInfo = (request["unitinf"] != null) ? request["unitinf"] : "";
+            string pageSize = (request["pagesize"] != null) ? request["pagesize"] : "";
+            string curPage = (request["curpage"] != null) ? request["curpage"] : "";
+            string pageCount = (request["pagecount"] != null) ? request["pagecount"] : "";
+            string isShowAll = (request["isshowall"] != null) ? request["isshowall"] : "";
+            string sqlString = (request["sqlstring"] != null) ? request["sqlstring"] : "";
+            string sql = "";
+            if (curPage == "")
             {
-                str4 = "1";
+                curPage = "1";
             }
             PageCtrl ctrl = new PageCtrl();
-            string str9 = "";
-            if (str2 != "")
+            string condition = "";
+            if (unitInfo != "")
             {
                 DataTable table;
-                string str10 = "";
+                string oldUnitCode = "";
                 string cmdText = "select oldcode from B00_convertTable20 where newcode=@newcode";
                 table = null;
                 SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStrGZW"]);
@@ -36,82 +36,82 @@ namespace SolraDex.GBXXGL.Web.Controller
                     SqlCommand selectCommand = conn.CreateCommand();
                     selectCommand.CommandType = CommandType.Text;
                     selectCommand.CommandText = cmdText;
-                    selectCommand.Parameters.AddWithValue("@newcode", str2);
+                    selectCommand.Parameters.AddWithValue("@newcode", unitInfo);
                     SqlDataAdapter adapter = new SqlDataAdapter(selectCommand);
                     DataSet dataSet = new DataSet();
                     adapter.Fill(dataSet);
                     table = dataSet.Tables[0];
                     if (table.Rows.Count > 0)
                     {
-                        str10 = table.Rows[0]["oldcode"].ToString();
+                        oldUnitCode = table.Rows[0]["oldcode"].ToString();
                     }
                     else
                     {
                         cmdText = "select oldcode from B00_convertTable49 where newcode=@newcode";
-                        SqlCommand command2 = conn.CreateCommand();
-                        command2.CommandType = CommandType.Text;
-                        command2.CommandText = cmdText;
-                        command2.Parameters.AddWithValue("@newcode", str2);
-                        SqlDataAdapter adapter2 = new SqlDataAdapter(command2);
-                        adapter2.Fill(dataSet);
+                        SqlCommand fallbackCommand = conn.CreateCommand();
+                        fallbackCommand.CommandType = CommandType.Text;
+                        fallbackCommand.CommandText = cmdText;
+                        fallbackCommand.Parameters.AddWithValue("@newcode", unitInfo);
+                        SqlDataAdapter fallbackAdapter = new SqlDataAdapter(fallbackCommand);
+                        fallbackAdapter.Fill(dataSet);
                         table = dataSet.Tables[0];
                         if (table.Rows.Count > 0)
                         {
-                            str10 = table.Rows[0]["oldcode"].ToString();
+                            oldUnitCode = table.Rows[0]["oldcode"].ToString();
                         }
                     }
                 }
                 catch (Exception exception)
                 {
-                    throw new ApplicationException(str8 + exception);
+                    throw new ApplicationException(sql + exception);
                 }
                 finally
                 {
                     conn.Close();
                 }
-                str9 = "and a02.a0201B = '" + str10.Replace("'", "''") + "'  ";
+                condition = "and a02.a0201B = '" + oldUnitCode.Replace("'", "''") + "'  ";
             }
-            if (str != "")
+            if (personInfo != "")
             {
-                str = str.Replace("'", "''");
-                str9 = str9 + "and (a0101 like '%" + str + "%' or P0119 like '%" + str + "%') ";
+                personInfo = personInfo.Replace("'", "''");
+                condition = condition + "and (a0101 like '%" + personInfo + "%' or P0119 like '%" + personInfo + "%') ";
             }
-            str8 = "select  distinct a01.a00,a0101 as name ,a0107 as birthday, gb2261.dmcpt as sex,g099.dmcpt as job from a01  inner join a02 on a02.a00 = a01.a00 left join gb2261 on a01.a0104 = gb2261.DmCod  left join g099 on a02.a0201b=g099.dmcod where   a01.P0109 = '1' and A02.A0255=1 " + str9;
-            str7 = str8;
-            DataTable table2 = null;
-            SqlConnection connection2 = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStrGZW"]);
+            sql = "select  distinct a01.a00,a0101 as name ,a0107 as birthday, gb2261.dmcpt as sex,g099.dmcpt as job from a01  inner join a02 on a02.a00 = a01.a00 left join gb2261 on a01.a0104 = gb2261.DmCod  left join g099 on a02.a0201b=g099.dmcod where   a01.P0109 = '1' and A02.A0255=1 " + condition;
+            sqlString = sql;
+            DataTable personTable = null;
+            SqlConnection connection = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStrGZW"]);
             try
             {
-                connection2.Open();
-                SqlCommand command3 = connection2.CreateCommand();
-                command3.CommandType = CommandType.Text;
-                command3.CommandText = str8;
-                SqlDataAdapter adapter3 = new SqlDataAdapter(command3);
-                DataSet set2 = new DataSet();
-                adapter3.Fill(set2);
-                table2 = set2.Tables[0];
+                connection.Open();
+                SqlCommand selectCommand = connection.CreateCommand();
+                selectCommand.CommandType = CommandType.Text;
+                selectCommand.CommandText = sql;
+                SqlDataAdapter adapter = new SqlDataAdapter(selectCommand);
+                DataSet dataSet = new DataSet();
+                adapter.Fill(dataSet);
+                personTable = dataSet.Tables[0];
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                throw new ApplicationException(str8 + exception2);
+                throw new ApplicationException(sql + exception);
             }
             finally
             {
-                connection2.Close();
+                connection.Close();
             }
-            str5 = ctrl.GetPageCount(str3, table2.Rows.Count, str6).ToString();
-            DataTable table3 = ctrl.Get_ShowTable(table2, str3, str4, str6);
-            string str11 = ctrl.IsHavePrePage(str4);
-            string str12 = ctrl.IsHaveNextPage(str4, str5);
-            form.Ctx.Put("AllCount", table2.Rows.Count);
-            form.Ctx.Put("strsql", str8);
+            pageCount = ctrl.GetPageCount(pageSize, personTable.Rows.Count, isShowAll).ToString();
+            DataTable pageTable = ctrl.Get_ShowTable(personTable, pageSize, curPage, isShowAll);
+            string prePage = ctrl.IsHavePrePage(curPage);
+            string nextPage = ctrl.IsHaveNextPage(curPage, pageCount);
+            form.Ctx.Put("AllCount", personTable.Rows.Count);
+            form.Ctx.Put("strsql", sql);
             form.Ctx.Put("pagesize", ctrl._pagesize);
-            form.Ctx.Put("curpage", str4);
-            form.Ctx.Put("pagecount", str5);
-            form.Ctx.Put("prepage", str11);
-            form.Ctx.Put("nextpage", str12);
-            form.Ctx.Put("persondt", table3);
-            form.Ctx.Put("isshowall", str6);
+            form.Ctx.Put("curpage", curPage);
+            form.Ctx.Put("pagecount", pageCount);
+            form.Ctx.Put("prepage", prePage);
+            form.Ctx.Put("nextpage", nextPage);
+            form.Ctx.Put("persondt", pageTable);
+            form.Ctx.Put("isshowall", isShowAll);
             form.Ctx.Put("pageChangeUrl", "/gbxxgl/piliangweihu/PLWHGetGBInfoFromGZW.do");
             return mapping.FindForward("success");
         }
