@@ -9,78 +9,78 @@ namespace SolraDex.GBXXGL.Web.Controller
     {
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string str = (request["personinf"] != null) ? request["personinf"] : "";
-            string str2 = (request["unitinf"] != null) ? request["unitinf"] : "";
-            string str3 = (request["pagesize"] != null) ? request["pagesize"] : "";
-            string str4 = (request["curpage"] != null) ? request["curpage"] : "";
-            string str5 = (request["pagecount"] != null) ? request["pagecount"] : "";
-            string str6 = (request["isshowall"] != null) ? request["isshowall"] : "";
-            string str7 = (request["sqlstring"] != null) ? request["sqlstring"] : "";
-            str = str.Replace("'", "''");
-            str2 = str2.Replace("'", "''");
-            string str8 = "";
+            string personInfo = (request["personinf"] != null) ? request["personinf"] : "";
+            string unitInfo = (request["unitinf"] != null) ? request["unitinf"] : "";
+            string pageSize = (request["pagesize"] != null) ? request["pagesize"] : "";
+            string curPage = (request["curpage"] != null) ? request["curpage"] : "";
+            string pageCount = (request["pagecount"] != null) ? request["pagecount"] : "";
+            string isShowAll = (request["isshowall"] != null) ? request["isshowall"] : "";
+            string sqlString = (request["sqlstring"] != null) ? request["sqlstring"] : "";
+            personInfo = personInfo.Replace("'", "''");
+            unitInfo = unitInfo.Replace("'", "''");
+            string forward = "";
             if (request["Forward"] != null)
             {
-                str8 = request["Forward"].ToString();
+                forward = request["Forward"].ToString();
             }
-            string str9 = "";
-            if (str4 == "")
+            string sql = "";
+            if (curPage == "")
             {
-                str4 = "1";
+                curPage = "1";
             }
             PageCtrl ctrl = new PageCtrl();
-            string str10 = "";
-            if (str2 != "")
+            string condition = "";
+            if (unitInfo != "")
             {
-                str10 = "and a01_node_r.nodeid = '" + str2 + "'  ";
+                condition = "and a01_node_r.nodeid = '" + unitInfo + "'  ";
             }
-            if (str != "")
+            if (personInfo != "")
             {
-                str10 = str10 + "and (replace(a01.a0101,' ','') like '%" + str + "%' or a01.a0101 like '%" + str + "%' or a0102 like '%" + str + "%') ";
+                condition = condition + "and (replace(a01.a0101,' ','') like '%" + personInfo + "%' or a01.a0101 like '%" + personInfo + "%' or a0102 like '%" + personInfo + "%') ";
             }
-            str9 = "select  distinct a01.a00,a0101 as name ,a0107 as birthday, gb22611.dmcpt as sex ,a01f.A02_A0215_all as job,a01f.A01_Order from a01  left join gb22611 on a01.a0104 = gb22611.DmCod  left join A01_Function a01f on a01f.a00 = a01.a00 inner join a01_node_r on a01.a00=a01_node_r.a00 where   a01.BJXA0109 = '1'" + str10 + " order by a01f.A01_Order";
-            str7 = str9;
-            DataTable table = null;
+            sql = "select  distinct a01.a00,a0101 as name ,a0107 as birthday, gb22611.dmcpt as sex ,a01f.A02_A0215_all as job,a01f.A01_Order from a01  left join gb22611 on a01.a0104 = gb22611.DmCod  left join A01_Function a01f on a01f.a00 = a01.a00 inner join a01_node_r on a01.a00=a01_node_r.a00 where   a01.BJXA0109 = '1'" + condition + " order by a01f.A01_Order";
+            sqlString = sql;
+            DataTable personTable = null;
             SqlConnection conn = new SqlConnection(System.Configuration.ConfigurationSettings.AppSettings["DBConStrQY"]);
             try
             {
                 conn.Open();
                 SqlCommand selectCommand = conn.CreateCommand();
                 selectCommand.CommandType = CommandType.Text;
-                selectCommand.CommandText = str9;
+                selectCommand.CommandText = sql;
                 SqlDataAdapter adapter = new SqlDataAdapter(selectCommand);
                 DataSet dataSet = new DataSet();
                 adapter.Fill(dataSet);
-                table = dataSet.Tables[0];
+                personTable = dataSet.Tables[0];
             }
             catch (Exception exception)
             {
-                throw new ApplicationException(str9 + exception);
+                throw new ApplicationException(sql + exception);
             }
             finally
             {
                 conn.Close();
             }
-            str5 = ctrl.GetPageCount(str3, table.Rows.Count, str6).ToString();
-            DataTable table2 = ctrl.Get_ShowTable(table, str3, str4, str6);
-            string str11 = ctrl.IsHavePrePage(str4);
-            string str12 = ctrl.IsHaveNextPage(str4, str5);
-            form.Ctx.Put("Dt_All", table);
-            form.Ctx.Put("AllCount", table.Rows.Count);
-            form.Ctx.Put("strsql", str9);
+            pageCount = ctrl.GetPageCount(pageSize, personTable.Rows.Count, isShowAll).ToString();
+            DataTable pageTable = ctrl.Get_ShowTable(personTable, pageSize, curPage, isShowAll);
+            string prePage = ctrl.IsHavePrePage(curPage);
+            string nextPage = ctrl.IsHaveNextPage(curPage, pageCount);
+            form.Ctx.Put("Dt_All", personTable);
+            form.Ctx.Put("AllCount", personTable.Rows.Count);
+            form.Ctx.Put("strsql", sql);
             form.Ctx.Put("pagesize", ctrl._pagesize);
-            form.Ctx.Put("curpage", str4);
-            form.Ctx.Put("pagecount", str5);
-            form.Ctx.Put("prepage", str11);
-            form.Ctx.Put("nextpage", str12);
-            form.Ctx.Put("persondt", table2);
-            form.Ctx.Put("isshowall", str6);
+            form.Ctx.Put("curpage", curPage);
+            form.Ctx.Put("pagecount", pageCount);
+            form.Ctx.Put("prepage", prePage);
+            form.Ctx.Put("nextpage", nextPage);
+            form.Ctx.Put("persondt", pageTable);
+            form.Ctx.Put("isshowall", isShowAll);
             form.Ctx.Put("pageChangeUrl", "/gbxxgl/piliangweihu/PLWHGetGBInfoFromGBAll.do");
-            if ("" == str8)
+            if ("" == forward)
             {
-                str8 = "success";
+                forward = "success";
             }
-            return mapping.FindForward(str8);
+            return mapping.FindForward(forward);
         }
     }
 }
