@@ -181,21 +181,21 @@ INNER join (select  distinct a01.a00 as col1,a02.a0201b as a0201b from a01  left
                             string biangeng = "";
                             for (int i = 0; i < ColsName.Length; i++)
                             {
-                                string str1 = PersonTable.Rows[PersonTableIndex][ColsName[i]].ToString();//找到第A00标识的那一行，取出对应字段的值
-                                string str2 = dr[ColsName[i]].ToString();
+                                string historyValue = PersonTable.Rows[PersonTableIndex][ColsName[i]].ToString();//找到第A00标识的那一行，取出对应字段的值
+                                string currentValue = dr[ColsName[i]].ToString();
 
                                 if (ColsName[i] == "BJJA08_BJJA0812_BJJA0830")
                                 {
-                                    str1 = str1.Replace("</br>", "");
+                                    historyValue = historyValue.Replace("</br>", "");
                                 }
-                                if (str2 != str1)
+                                if (currentValue != historyValue)
                                 {
                                     if (ColsName[i] == "BJJA08_BJJA0812_BJJA0830")
                                     {
-                                        str2 = str2.Replace("（", "（</br>");
+                                        currentValue = currentValue.Replace("（", "（</br>");
                                     }
-                                    biangeng = biangeng + ColsName[i] + ":" + str2 + ";";
-                                    dr[ColsName[i]] = str1;
+                                    biangeng = biangeng + ColsName[i] + ":" + currentValue + ";";
+                                    dr[ColsName[i]] = historyValue;
                                 }
                             }
                             dr["DiffState"] = biangeng;
