@@ -25,44 +25,44 @@ namespace SolraDex.GBXXGL.Web
             string[] ID = PersonIds.Split('|');
             int Length = ID.Length;
             string StrID = "";
-            string str = "select A01_JB03_R.Dmcod,0 as temp from A01_JB03_R  inner join (" + right0 + ")qx on qx.Dmcod=A01_JB03_R.Dmcod where A00='" + ID[0].Replace("'", "''") + "'";
-            DataTable objtab = DataSource.ExecuteQuery(str);
-            int TabRow= objtab.Rows.Count;
-            System.Collections.IList List = new System.Collections.ArrayList(objtab.Rows.Count);
+            string firstPersonSql = "select A01_JB03_R.Dmcod,0 as temp from A01_JB03_R  inner join (" + right0 + ")qx on qx.Dmcod=A01_JB03_R.Dmcod where A00='" + ID[0].Replace("'", "''") + "'";
+            DataTable firstPersonTable = DataSource.ExecuteQuery(firstPersonSql);
+            int TabRow= firstPersonTable.Rows.Count;
+            System.Collections.IList List = new System.Collections.ArrayList(firstPersonTable.Rows.Count);
             for (int i = 0; i < TabRow; i++)
             {
-                List.Add(objtab.Rows[i][0].ToString());
+                List.Add(firstPersonTable.Rows[i][0].ToString());
             }
           
             int k = 0;
             for (int j = 1; j < Length; j++)
             {
                 StrID = ID[j].Replace("'", "''");
-                string str1 = "select A01_JB03_R.Dmcod from A01_JB03_R  inner join (" + right0 + ")qx on qx.Dmcod=A01_JB03_R.Dmcod where A00='" + StrID + "'";
-                DataTable objtab1 = DataSource.ExecuteQuery(str1);
-                k = objtab1.Rows.Count;
-                System.Collections.IList List1 = new System.Collections.ArrayList(k);
+                string personSql = "select A01_JB03_R.Dmcod from A01_JB03_R  inner join (" + right0 + ")qx on qx.Dmcod=A01_JB03_R.Dmcod where A00='" + StrID + "'";
+                DataTable personTable = DataSource.ExecuteQuery(personSql);
+                k = personTable.Rows.Count;
+                System.Collections.IList personDmcods = new System.Collections.ArrayList(k);
                 for (int q = 0; q < k; q++)
-                    List1.Add(objtab1.Rows[q][0].ToString());
-                System.Collections.IList List2 = new System.Collections.ArrayList(k);
+                    personDmcods.Add(personTable.Rows[q][0].ToString());
+                System.Collections.IList missingDmcods = new System.Collections.ArrayList(k);
                 foreach (string re in List)
                 {
-                    if (List1.IndexOf(re) == -1)
+                    if (personDmcods.IndexOf(re) == -1)
                     {
-                        List2.Add(re);
+                        missingDmcods.Add(re);
                     }
                 }
-                if (List2.Count > 0)
+                if (missingDmcods.Count > 0)
                 {
-                    foreach (string re in List2)
+                    foreach (string re in missingDmcods)
                         List.Remove(re);
                 }
             }
-            string str2 = "";
+            string commonDmcods = "";
             foreach (string st in List)
-                str2 = str2 + st +",";
-            str2 = str2.TrimEnd(',');
-         string[] StrArr=   str2.Split(',');
+                commonDmcods = commonDmcods + st +",";
+            commonDmcods = commonDmcods.TrimEnd(',');
+         string[] StrArr=   commonDmcods.Split(',');
             for (int i = 0; i < objjb03.Rows.Count; i++)
             {
                 int p = 0;
