@@ -67,7 +67,7 @@ namespace SolraDex.GBXXGL.Web
             {
                 int p = 0;
                 for (; p < StrArr.Length; p++)
-                    if (StrArr[p].ToString() == objjb03.Rows[i][0].ToString())
+                    if (StrArr[p] == objjb03.Rows[i][0].ToString())
                         objjb03.Rows[i][2] = "1";
             }
            
