@@ -962,7 +962,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 // Education is packed as
                 // "fulltime_degree#fulltime_title@inservice_degree#inservice_title", the same
-                // layout ObjectToString builds in str14. If a '@' or '#' is missing, the indexing
+                // layout ObjectToString builds in xueLiXueWei. If a '@' or '#' is missing, the indexing
                 // throws and none of the four fields are set.
                 string tmpQuanRiZhiJiaoYu_XueLiWeiAndZaiZhiJiaoYu_XueLiWei = ResultArr[9];
                 string[] tmpQuanZaiArr = tmpQuanRiZhiJiaoYu_XueLiWeiAndZaiZhiJiaoYu_XueLiWei.Split(new char[] { '@' });
@@ -1057,39 +1057,39 @@ namespace SolraDex.GBXXGL.Web.Controller
             // Inside a field, '#' separates degree from title and '@' separates full-time from
             // in-service. DataTableToObject splits on the same characters, so values containing
             // them would not round-trip.
-            string str14 = this.QuanRiZhiJiaoYu_XueLi + "#" + this.QuanRiZhiJiaoYu_XueWei + "@" + this.ZaiZhiJiaoYu_XueLi + "#" + this.ZaiZhiJiaoYu_XueWei;
-            string str15 = this.QuanRiZhiJiaoYu_XueLi_BiYeYuanXiaoXi + "#" + this.QuanRiZhiJiaoYu_XueWei_BiYeYuanXiaoXi + "@" + this.ZaiZhiJiaoYu_XueLi_BiYeYuanXiaoXi + "#" + this.ZaiZhiJiaoYu_XueWei_BiYeYuanXiaoXi;
-            string str16 = "";
-            string str17 = "";
-            string str18 = "";
-            string str19 = "";
-            string str20 = "";
-            // Example with 2 members: str16 becomes "a@b@@@@@@@@@@@", which is 13 slots.
+            string xueLiXueWei = this.QuanRiZhiJiaoYu_XueLi + "#" + this.QuanRiZhiJiaoYu_XueWei + "@" + this.ZaiZhiJiaoYu_XueLi + "#" + this.ZaiZhiJiaoYu_XueWei;
+            string biYeYuanXiaoXi = this.QuanRiZhiJiaoYu_XueLi_BiYeYuanXiaoXi + "#" + this.QuanRiZhiJiaoYu_XueWei_BiYeYuanXiaoXi + "@" + this.ZaiZhiJiaoYu_XueLi_BiYeYuanXiaoXi + "#" + this.ZaiZhiJiaoYu_XueWei_BiYeYuanXiaoXi;
+            string chengWeiList = "";
+            string xingMingList = "";
+            string chuShengRiQiList = "";
+            string zhengZhiMianMaoList = "";
+            string gongZuoDanWeiJiZhiWuList = "";
+            // Example with 2 members: chengWeiList becomes "a@b@@@@@@@@@@@", which is 13 slots.
             for (int i = 0; i <= _MaxCount_JiaTingZhuYaoChengYuanJiZhongYaoSheHuiGuanXi - 1; i++)
             {
                 if (i != 0)
                 {
-                    str16 += "@";
-                    str17 += "@";
-                    str18 += "@";
-                    str19 += "@";
-                    str20 += "@";
+                    chengWeiList += "@";
+                    xingMingList += "@";
+                    chuShengRiQiList += "@";
+                    zhengZhiMianMaoList += "@";
+                    gongZuoDanWeiJiZhiWuList += "@";
                 }
                 if (i <= List_JiaTingChengYuan.Count - 1)
                 {
-                    str16 += List_JiaTingChengYuan[i].ChengWei;
-                    str17 += List_JiaTingChengYuan[i].XingMing;
-                    str18 += List_JiaTingChengYuan[i].ChuShengRiQi;
-                    str19 += List_JiaTingChengYuan[i].ZhengZhiMianMao;
-                    str20 += List_JiaTingChengYuan[i].GongZuoDanWeiJiZhiWu;
+                    chengWeiList += List_JiaTingChengYuan[i].ChengWei;
+                    xingMingList += List_JiaTingChengYuan[i].XingMing;
+                    chuShengRiQiList += List_JiaTingChengYuan[i].ChuShengRiQi;
+                    zhengZhiMianMaoList += List_JiaTingChengYuan[i].ZhengZhiMianMao;
+                    gongZuoDanWeiJiZhiWuList += List_JiaTingChengYuan[i].GongZuoDanWeiJiZhiWu;
                 }
                 else
                 {
-                    str16 = str16 == null ? "" : str16;
-                    str17 = str17 == null ? "" : str17;
-                    str18 = str18 == null ? "" : str18;
-                    str19 = str19 == null ? "" : str19;
-                    str20 = str20 == null ? "" : str20;
+                    chengWeiList = chengWeiList == null ? "" : chengWeiList;
+                    xingMingList = xingMingList == null ? "" : xingMingList;
+                    chuShengRiQiList = chuShengRiQiList == null ? "" : chuShengRiQiList;
+                    zhengZhiMianMaoList = zhengZhiMianMaoList == null ? "" : zhengZhiMianMaoList;
+                    gongZuoDanWeiJiZhiWuList = gongZuoDanWeiJiZhiWuList == null ? "" : gongZuoDanWeiJiZhiWuList;
                 }
             }
 
@@ -1111,9 +1111,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             strPerson += ",";
             strPerson += "\"" + this.CanJiaGongZuoShiJian + "\"";
             strPerson += ",";
-            strPerson += "\"" + str14 + "\"";
+            strPerson += "\"" + xueLiXueWei + "\"";
             strPerson += ",";
-            strPerson += "\"" + str15 + "\"";
+            strPerson += "\"" + biYeYuanXiaoXi + "\"";
             strPerson += ",";
             strPerson += "\"" + this.ZhuanYeJiShuZhiWu + "\"";
             strPerson += ",";
@@ -1135,15 +1135,15 @@ namespace SolraDex.GBXXGL.Web.Controller
             strPerson += ",";
             strPerson += "\"" + this.NianDuKaoHeJieGuo + "\"";
             strPerson += ",";
-            strPerson += "\"" + str16 + "\"";
+            strPerson += "\"" + chengWeiList + "\"";
             strPerson += ",";
-            strPerson += "\"" + str17 + "\"";
+            strPerson += "\"" + xingMingList + "\"";
             strPerson += ",";
-            strPerson += "\"" + str18 + "\"";
+            strPerson += "\"" + chuShengRiQiList + "\"";
             strPerson += ",";
-            strPerson += "\"" + str19 + "\"";
+            strPerson += "\"" + zhengZhiMianMaoList + "\"";
             strPerson += ",";
-            strPerson += "\"" + str20 + "\"";
+            strPerson += "\"" + gongZuoDanWeiJiZhiWuList + "\"";
             strPerson += ",";
             strPerson += "\"" + this.XianRenZhiWu + "\"";
             strPerson += ",";
@@ -1418,11 +1418,11 @@ namespace SolraDex.GBXXGL.Web.Controller
                     retPerson.XingMing = dr["A0101"].ToString();
                     retPerson.XingBie = dr["sex"].ToString();
                     retPerson.ChuShengNianYue = dr["a0107"].ToString();
-                    DateTime a = DateTime.Now;
+                    DateTime nowDateTime = DateTime.Now;
                     // Age uses the year and month of a0107 ('%Y%m'), which TimeRule pads to the
                     // 1st of the month.
                     retPerson.NianLing = GetAgeStr_Output(dr["a0107"].ToString(), TimeRule.GetFormattedTimeStr(DateTime.Now, 3));
-                    retPerson.ChuShengNianYue_Output = TimeRule.GetFormattedStr_Output(dr["a0107"].ToString()) + "\r\n" + GetAgeStr_Output(dr["a0107"].ToString(), TimeRule.GetFormattedTimeStr(a, 3));
+                    retPerson.ChuShengNianYue_Output = TimeRule.GetFormattedStr_Output(dr["a0107"].ToString()) + "\r\n" + GetAgeStr_Output(dr["a0107"].ToString(), TimeRule.GetFormattedTimeStr(nowDateTime, 3));
                     retPerson.ShenFenZheng = dr["A0184"] + "";
                     retPerson.MinZu = dr["a0117"].ToString();
                     retPerson.JiGuan = dr["bjxa0111c"].ToString();
