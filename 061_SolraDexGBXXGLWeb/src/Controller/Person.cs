@@ -1010,16 +1010,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             // added stay in the list.
             try
             {
-                string tmpStr14 = ResultArr[20];
-                string[] tmpArr_ChengWei = tmpStr14.Split(new char[] { '@' });
-                string tmpStr15 = ResultArr[21];
-                string[] tmpArr_XingMing = tmpStr15.Split(new char[] { '@' });
-                string tmpStr16 = ResultArr[22];
-                string[] tmpArr_ChuShengRiQi = tmpStr16.Split(new char[] { '@' });
-                string tmpStr17 = ResultArr[23];
-                string[] tmpArr_ZhengZhiMianMao = tmpStr17.Split(new char[] { '@' });
-                string tmpStr18 = ResultArr[24];
-                string[] tmpArr_GongZuoDanWeiJiZhiWu = tmpStr18.Split(new char[] { '@' });
+                string[] tmpArr_ChengWei = ResultArr[20].Split(new char[] { '@' });
+                string[] tmpArr_XingMing = ResultArr[21].Split(new char[] { '@' });
+                string[] tmpArr_ChuShengRiQi = ResultArr[22].Split(new char[] { '@' });
+                string[] tmpArr_ZhengZhiMianMao = ResultArr[23].Split(new char[] { '@' });
+                string[] tmpArr_GongZuoDanWeiJiZhiWu = ResultArr[24].Split(new char[] { '@' });
 
                 for (int j = 0; j < tmpArr_ChengWei.Length; j++)
                 {
