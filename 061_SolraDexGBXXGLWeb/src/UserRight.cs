@@ -929,10 +929,10 @@ namespace SolraDex.GBXXGL.Web
             sql = string.Format(sql, EscapeSql(sysid), EscapeSql(user_id));
            // count() always returns one row, so the scalar is never null here.
            string col=DataSource.ExecuteScalar(sql).ToString();
-            string str="";
+            string b00List="";
             if (col=="0") 
             {
-                return str;
+                return b00List;
             }
             
             // Only units that every counted role restricts are kept, because the per-unit row
@@ -954,13 +954,13 @@ namespace SolraDex.GBXXGL.Web
 
             for (int i = 0; i < dataTable.Rows.Count; i++)
             {
-                if (str == "")
+                if (b00List == "")
                 {
                     // An empty first value is skipped, so the list never starts with "''". This
                     // check runs only while nothing has been collected yet.
                     if (dataTable.Rows[i][0].ToString()!= "")
                     {
-                        str = "'" + dataTable.Rows[i][0].ToString() + "'";
+                        b00List = "'" + dataTable.Rows[i][0].ToString() + "'";
                     }
                 }
                 else
@@ -968,12 +968,12 @@ namespace SolraDex.GBXXGL.Web
 
                     if (dataTable.Rows[i] != null)
                     {
-                        str = str + ",'" + dataTable.Rows[i][0].ToString() + "'";
+                        b00List = b00List + ",'" + dataTable.Rows[i][0].ToString() + "'";
                     }
                 }
             }
-            str = str.TrimStart(',');
-            return str;
+            b00List = b00List.TrimStart(',');
+            return b00List;
         }
 
         /// <summary>
@@ -1245,7 +1245,7 @@ namespace SolraDex.GBXXGL.Web
         /// <returns></returns>
         public static string GetNodeChildren(string nodeid, bool isIncludeParent)
         {
-            string str = nodeid;
+            string nodeIds = nodeid;
             string sql = "select * from Z_Node_ZENVEREX_R where parentid = '" + EscapeSql(nodeid) + "'";
             DataTable dtResult = DataSource.ExecuteQuery(sql);
             if (dtResult.Rows.Count > 0)
@@ -1256,15 +1256,15 @@ namespace SolraDex.GBXXGL.Web
                     string subAllNodes = GetNodeChildren(dr["NodeID"].ToString(), true);
                     // Children always include themselves (true), so the list is built depth-first
                     // as parent,child,grandchild,...
-                    str = subAllNodes != "" ? str + "," + subAllNodes : str;
+                    nodeIds = subAllNodes != "" ? nodeIds + "," + subAllNodes : nodeIds;
                 }
             }
-            string temp = str + ",";
+            string temp = nodeIds + ",";
             // The parent is removed by plain text replacement of "id,". Example: "A,B,C" becomes
             // "A,B,C," and then "B,C". Every occurrence of that text is removed, including
             // occurrences inside longer ids that end the same way.
-            str = isIncludeParent ? str : temp.Replace(nodeid + ",", "").TrimEnd(new char[] { ',' });
-            return str;
+            nodeIds = isIncludeParent ? nodeIds : temp.Replace(nodeid + ",", "").TrimEnd(new char[] { ',' });
+            return nodeIds;
         }
 
         /// <summary>
@@ -1368,7 +1368,7 @@ namespace SolraDex.GBXXGL.Web
             // Returns the viewable JB01 codes as a quoted list such as "'01','02'", ready for IN
             // (...). Returns an empty string when there is no user or no code.
             string str = "";
-            string str2 = "";
+            string dmcodList = "";
             if (userid != "")
             {
                 // Unlike GetJB01Right, there is no RightValue filter on role grants, so a role
@@ -1395,25 +1395,25 @@ namespace SolraDex.GBXXGL.Web
                     foreach (System.Data.DataRow dr in dt.Rows)
                     {
                         string dmcod = dr[0].ToString();
-                        if (str2 == "")
+                        if (dmcodList == "")
                         {
-                            str2 = dmcod;
+                            dmcodList = dmcod;
                         }
                         else
                         {
                             // The codes are joined with "','" and wrapped in outer quotes
                             // afterwards. Two codes a and b give "'a','b'".
-                            str2 = str2 + "','" + dmcod;
+                            dmcodList = dmcodList + "','" + dmcod;
                         }
                     }
                 }
-                if (str2 != "")
+                if (dmcodList != "")
                 {
-                    str2 = "'" + str2 + "'";
+                    dmcodList = "'" + dmcodList + "'";
                 }
             }
            
-            return str2;
+            return dmcodList;
         }
         /// <summary>
         /// 获取当前用户有权限的JB02
@@ -1549,17 +1549,17 @@ namespace SolraDex.GBXXGL.Web
             if (sysid == "1012" || sysid == "1040" || sysid == "1041") sysid_t = "1011";
 
             string str="select  s_Input_Template.InputTemplateID from s_Input_Template where 1<>1";
-            string str1 = "";
+            string jb03TemplateSql = "";
                 if (userid != "")
                 {
             // This checks whether the person's JB03 codes are linked to any input template for
             // this node. The outcome decides which of the two queries below is built.
-            str1="select distinct s_Input_Temlate_JB03_R.InputTemplateID from s_Input_Temlate_JB03_R "+
+            jb03TemplateSql="select distinct s_Input_Temlate_JB03_R.InputTemplateID from s_Input_Temlate_JB03_R "+
                 " inner join a01_jb03_r  "+
                  " on s_Input_Temlate_JB03_R.dmcod = a01_jb03_r.dmcod  "+
                 "and a01_jb03_r.A00='" + EscapeSql(A00) + "' and s_Input_Temlate_JB03_R.NodeID='" + nodeid + "' ";
 
-            if (DataSource.ExecuteQuery(str1).Rows.Count > 0)
+            if (DataSource.ExecuteQuery(jb03TemplateSql).Rows.Count > 0)
             {
                 // When such links exist, templates must be granted by a role, linked to one of the
                 // person's JB03 codes and in a group of the mapped system. Personal grants and
