@@ -103,7 +103,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             //创建DocumentBuilder 
             DocumentBuilder builder = new DocumentBuilder(doc);
             //这两个ArrayList分别用于数据替换和图片替换
-            ArrayList list1 = new ArrayList();
+            ArrayList fieldValues = new ArrayList();
             ArrayList pictureList = new ArrayList();
 
             //主体数据
@@ -112,31 +112,31 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string[] fieldNames = doc.MailMerge.GetFieldNames();
             foreach (string str in fieldNames)
             {
-                string str1 = str;
+                string qualifiedName = str;
 
-                if (!str1.StartsWith(ReportConstant.DATASOURCE_PREFIX))
+                if (!qualifiedName.StartsWith(ReportConstant.DATASOURCE_PREFIX))
                 {
                     string _dsptemp = ReportConstant.DATASOURCE_PREFIX + "main.";
-                    str1 = str1.Replace(",", ".");
+                    qualifiedName = qualifiedName.Replace(",", ".");
                     if (_dsptemp.IndexOf("-") < 0)
                     {
-                        str1 = _dsptemp + "0-" + str1;
+                        qualifiedName = _dsptemp + "0-" + qualifiedName;
                     }
 
                     else
                     {
-                        str1 = _dsptemp + str1;
+                        qualifiedName = _dsptemp + qualifiedName;
                     }
                 }
-                int index = str1.IndexOf(".", 4);
+                int index = qualifiedName.IndexOf(".", 4);
                 if (index > 0)
                 {
-                    string tablename = str1.Substring(3, index - 3);
-                    int index1 = str1.Substring(index + 1).IndexOf("-");
-                    if (index1 > 0)
+                    string tablename = qualifiedName.Substring(3, index - 3);
+                    int dashIndex = qualifiedName.Substring(index + 1).IndexOf("-");
+                    if (dashIndex > 0)
                     {
-                        string rowindex = str1.Substring(index + 1).Substring(0, index1);
-                        string colindex = str1.Substring(index + 1).Substring(index1 + 1);
+                        string rowindex = qualifiedName.Substring(index + 1).Substring(0, dashIndex);
+                        string colindex = qualifiedName.Substring(index + 1).Substring(dashIndex + 1);
 
                         int ri = int.Parse(rowindex);
                         int ci = -1;
@@ -155,16 +155,16 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 {
                                     if (isFirst)
                                     {
-                                        list1.Add(renmdr[colindex].ToString());
+                                        fieldValues.Add(renmdr[colindex].ToString());
                                     }
                                     else
                                     {
-                                        list1.Add(" ");
+                                        fieldValues.Add(" ");
                                     }
                                 }
                                 else
                                 {
-                                    list1.Add(personData[colindex]);
+                                    fieldValues.Add(personData[colindex]);
                                 }
                             }
                             catch
@@ -178,50 +178,50 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                         {
                                             if (isFirst)
                                             {
-                                                list1.Add(renmdr[colindex].ToString());
+                                                fieldValues.Add(renmdr[colindex].ToString());
                                             }
                                             else
                                             {
-                                                list1.Add(" ");
+                                                fieldValues.Add(" ");
                                             }
                                         }
                                         else
                                         {
-                                            list1.Add(personData[colindex].ToString());
+                                            fieldValues.Add(personData[colindex].ToString());
                                         }
                                     }
                                     catch
                                     {
-                                        list1.Add(renmdr[colindex].ToString());
+                                        fieldValues.Add(renmdr[colindex].ToString());
                                     }
                                 }
                                 else
                                 {
-                                    list1.Add(renmdr[colindex].ToString());
+                                    fieldValues.Add(renmdr[colindex].ToString());
                                 }
                             }
                         }
                         else
                         {
-                            list1.Add("max column:");
+                            fieldValues.Add("max column:");
                         }
 
                     }
                     else
                     {
-                        list1.Add("error no row col split");
+                        fieldValues.Add("error no row col split");
                     }
                 }
                 else
                 {
-                    list1.Add("name error:" + str1);
+                    fieldValues.Add("name error:" + qualifiedName);
                 }
             }
             //方法执行后参数Str中将成为Word中的字段名，参数value中成为Dao中的值，数据替换正式开始
-            doc.MailMerge.Execute(fieldNames, list1.ToArray());
+            doc.MailMerge.Execute(fieldNames, fieldValues.ToArray());
 
             //清空ArrayList，以备下次循环之用
-            list1.Clear();
+            fieldValues.Clear();
             //保存临时文件，临时文件名为随机Guid
             string rnd = System.Guid.NewGuid() + "";
             string tempFile = SolraDex.ezWeb.Constant.AppPath + ReportConstant.TEMP_FILE_PATH + rnd + ".doc";
@@ -257,7 +257,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             //创建DocumentBuilder 
             DocumentBuilder builder = new DocumentBuilder(doc);
             //这两个ArrayList分别用于数据替换和图片替换
-            ArrayList list1 = new ArrayList();
+            ArrayList fieldValues = new ArrayList();
             ArrayList pictureList = new ArrayList();
             //主体数据
             //首先从模板的列头中获取所需信息的列头信息,注意只有此信息是必需的
@@ -265,31 +265,31 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string[] fieldNames = doc.MailMerge.GetFieldNames();
             foreach (string str in fieldNames)
             {
-                string str1 = str;
+                string qualifiedName = str;
 
-                if (!str1.StartsWith(ReportConstant.DATASOURCE_PREFIX))
+                if (!qualifiedName.StartsWith(ReportConstant.DATASOURCE_PREFIX))
                 {
                     string _dsptemp = ReportConstant.DATASOURCE_PREFIX + "main.";
-                    str1 = str1.Replace(",", ".");
+                    qualifiedName = qualifiedName.Replace(",", ".");
                     if (_dsptemp.IndexOf("-") < 0)
                     {
-                        str1 = _dsptemp + "0-" + str1;
+                        qualifiedName = _dsptemp + "0-" + qualifiedName;
                     }
 
                     else
                     {
-                        str1 = _dsptemp + str1;
+                        qualifiedName = _dsptemp + qualifiedName;
                     }
                 }
-                int index = str1.IndexOf(".", 4);
+                int index = qualifiedName.IndexOf(".", 4);
                 if (index > 0)
                 {
-                    string tablename = str1.Substring(3, index - 3);
-                    int index1 = str1.Substring(index + 1).IndexOf("-");
-                    if (index1 > 0)
+                    string tablename = qualifiedName.Substring(3, index - 3);
+                    int dashIndex = qualifiedName.Substring(index + 1).IndexOf("-");
+                    if (dashIndex > 0)
                     {
-                        string rowindex = str1.Substring(index + 1).Substring(0, index1);
-                        string colindex = str1.Substring(index + 1).Substring(index1 + 1);
+                        string rowindex = qualifiedName.Substring(index + 1).Substring(0, dashIndex);
+                        string colindex = qualifiedName.Substring(index + 1).Substring(dashIndex + 1);
                         int ri = int.Parse(rowindex);
                         int ci = -1;
                         try
@@ -307,16 +307,16 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 {
                                     if (isFirst)
                                     {
-                                        list1.Add(renmdr[colindex].ToString());
+                                        fieldValues.Add(renmdr[colindex].ToString());
                                     }
                                     else
                                     {
-                                        list1.Add("");
+                                        fieldValues.Add("");
                                     }
                                 }
                                 else
                                 {
-                                    list1.Add(personData[colindex]);
+                                    fieldValues.Add(personData[colindex]);
                                 }
                             }
                             catch
@@ -330,50 +330,50 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                         {
                                             if (isFirst)
                                             {
-                                                list1.Add(renmdr[colindex].ToString());
+                                                fieldValues.Add(renmdr[colindex].ToString());
                                             }
                                             else
                                             {
-                                                list1.Add("");
+                                                fieldValues.Add("");
                                             }
                                         }
                                         else
                                         {
-                                            list1.Add(personData[colindex].ToString());
+                                            fieldValues.Add(personData[colindex].ToString());
                                         }
                                     }
                                     catch
                                     {
-                                        list1.Add(renmdr[colindex].ToString());
+                                        fieldValues.Add(renmdr[colindex].ToString());
                                     }
                                 }
                                 else
                                 {
-                                    list1.Add(renmdr[colindex].ToString());
+                                    fieldValues.Add(renmdr[colindex].ToString());
                                 }
                             }
                         }
                         else
                         {
-                            list1.Add("max column:");
+                            fieldValues.Add("max column:");
                         }
 
                     }
                     else
                     {
-                        list1.Add("error no row col split");
+                        fieldValues.Add("error no row col split");
                     }
                 }
                 else
                 {
-                    list1.Add("name error:" + str1);
+                    fieldValues.Add("name error:" + qualifiedName);
                 }
             }
             //方法执行后参数Str中将成为Word中的字段名，参数value中成为Dao中的值，数据替换正式开始
-            doc.MailMerge.Execute(fieldNames, list1.ToArray());
+            doc.MailMerge.Execute(fieldNames, fieldValues.ToArray());
 
             //清空ArrayList，以备下次循环之用
-            list1.Clear();
+            fieldValues.Clear();
             if (templatePath.Contains("gbrm_jbcl_rmly") ||
                 templatePath.Contains("gbrm_rmd_bwh_ydj") ||
                 templatePath.Contains("gbrm_rmd_cwh") ||
@@ -457,9 +457,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
             Document doc = new Document(templateStream);
             BindData bd = new BindData();
             bd.LoadFromString(dataSource);
-            ArrayList list1 = new ArrayList(); // ☆这里是所有的所有的数据元素的结果集合
+            ArrayList fontText = new ArrayList(); // ☆这里是所有的所有的数据元素的结果集合
             bool havetbl = false;
-            ArrayList list2 = new ArrayList();
+            ArrayList tableSqls = new ArrayList();
             ArrayList arrsql = new ArrayList();
 
 
@@ -467,7 +467,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
             String temppath = fullpath[fullpath.Length - 1].Split('.')[0];
 
-            FillSqlData(doc, bd, ref list1, ref havetbl, ref list2, ref arrsql);
+            FillSqlData(doc, bd, ref fontText, ref havetbl, ref tableSqls, ref arrsql);
 
             EditWordStyle(doc, bd, temppath, ref arrsql); // ★⊙╠word 编辑处理模块▲∵∴
             string rnd = System.Guid.NewGuid() + "";
@@ -481,10 +481,10 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 A00 = System.Guid.NewGuid() + "";
             }
 
-            FillPicture(newFile, A00, tempFile, temppath, ref list1); // ★⊙╠word 编辑处理模块▲∵∴
+            FillPicture(newFile, A00, tempFile, temppath, ref fontText); // ★⊙╠word 编辑处理模块▲∵∴
             if (havetbl)
             {
-                FillDataTable(newFile, tempFile, ref list2, ref arrsql);
+                FillDataTable(newFile, tempFile, ref tableSqls, ref arrsql);
             }
             File.Delete(tempFile);
         }
@@ -507,12 +507,12 @@ namespace SolraDex.Report.Web.Controller.WordReport
             BindData bd = new BindData();
             bd.LoadFromString(dataSource);
 
-            ArrayList list1 = new ArrayList();
+            ArrayList fontText = new ArrayList();
             bool havetbl = false;
-            ArrayList list2 = new ArrayList();
+            ArrayList tableSqls = new ArrayList();
             ArrayList arrsql = new ArrayList();
 
-            FillSqlData(doc, bd, ref list1, ref havetbl, ref list2, ref arrsql);
+            FillSqlData(doc, bd, ref fontText, ref havetbl, ref tableSqls, ref arrsql);
 
             string[] fullpath = templatePath.Split('\\');
 
@@ -521,7 +521,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             if (bd.FieldStyleItems.Count > 0)
                 EditWordStyleByXML(doc, bd);
             else
-                EditWordStyle(doc, bd, temppath, ref list1); // ★⊙╠word 编辑处理模块▲∵∴ 
+                EditWordStyle(doc, bd, temppath, ref fontText); // ★⊙╠word 编辑处理模块▲∵∴ 
 
             if (statictblcod.Trim().Length > 0)
                 FillDatsSet(doc, staticsql, statictblcod, A00);
@@ -591,15 +591,15 @@ namespace SolraDex.Report.Web.Controller.WordReport
             }
             if (hasPhoto == "1")
             {
-                FillPicture(newFile, A00, tempFile, temppath, ref list1); // ★⊙╠word 编辑处理模块▲∵∴ 
+                FillPicture(newFile, A00, tempFile, temppath, ref fontText); // ★⊙╠word 编辑处理模块▲∵∴ 
             }
             else
             {
-                FillNoPicture(newFile, A00, tempFile, temppath, ref list1); // ★⊙╠word 编辑处理模块5▲∵∴
+                FillNoPicture(newFile, A00, tempFile, temppath, ref fontText); // ★⊙╠word 编辑处理模块5▲∵∴
             }
             if (havetbl)
             {
-                FillDataTable(newFile, tempFile, ref list2, ref arrsql);
+                FillDataTable(newFile, tempFile, ref tableSqls, ref arrsql);
             }
             File.Delete(tempFile);
         }
@@ -857,8 +857,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
             {
                 for (int i = 0; i < runs.Count; i++)
                 {
-                    string str1 = runs[i].GetText();
-                    if (str1.Contains(imageReplace))
+                    string runText = runs[i].GetText();
+                    if (runText.Contains(imageReplace))
                     {
                         builder.MoveTo(runs[i]);
                         if (File.Exists(imageFilePath))
@@ -969,33 +969,33 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string[] fieldNames = doc.MailMerge.GetFieldNames();
 
             List<string> strName = new List<string>();
-            ArrayList list1 = new ArrayList();
+            ArrayList fieldValues = new ArrayList();
 
             foreach (string str in fieldNames)
             {
-                string str1 = str;
+                string qualifiedName = str;
                 
-                if (str1.IndexOf("ds.main") == -1)
+                if (qualifiedName.IndexOf("ds.main") == -1)
                     continue;
-                strName.Add(str1);
-                if (!str1.StartsWith(ReportConstant.DATASOURCE_PREFIX))
+                strName.Add(qualifiedName);
+                if (!qualifiedName.StartsWith(ReportConstant.DATASOURCE_PREFIX))
                 {
                     string _dsptemp = ReportConstant.DATASOURCE_PREFIX + "main.";
-                    str1 = str1.Replace(",", ".");
+                    qualifiedName = qualifiedName.Replace(",", ".");
                     if (_dsptemp.IndexOf("-") < 0)
                     {
-                        str1 = _dsptemp + "0-" + str1;
+                        qualifiedName = _dsptemp + "0-" + qualifiedName;
                     }
                     else
                     {
-                        str1 = _dsptemp + str1;
+                        qualifiedName = _dsptemp + qualifiedName;
                     }
                 }
-                if (str1.IndexOf("maintbl") > 0)
+                if (qualifiedName.IndexOf("maintbl") > 0)
                 {
 
-                    string tablename = str1.Substring(3, str1.Length - 3);
-                    list1.Add("this is " + tablename);
+                    string tablename = qualifiedName.Substring(3, qualifiedName.Length - 3);
+                    fieldValues.Add("this is " + tablename);
                     tblText.Add(tablename);
                     arrsql.Add(bd.DataSource[tablename].ToString());
 
@@ -1004,30 +1004,30 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 else
                 {
                     
-                    int index = str1.IndexOf(".", 4);
+                    int index = qualifiedName.IndexOf(".", 4);
 
                     if (index > 0)
                     {
-                        string tablename = str1.Substring(3, index - 3); //数据源名称显示
+                        string tablename = qualifiedName.Substring(3, index - 3); //数据源名称显示
                         if (htSql[tablename] == null)
                         {
-                            list1.Add("not found ds:" + tablename);
+                            fieldValues.Add("not found ds:" + tablename);
                             fontText.Add("not found ds:" + tablename);
                         }
                         else if (GetDataSourceItems2(bd, tablename).IsTable == "1")
                         {
                             string strsql = tablename + "☆\r\n" + GetDataSourceItems2(bd, tablename).SQL;
-                            list1.Add(strsql);
+                            fieldValues.Add(strsql);
                         }
                         else
                         {
                             DataTable dt = htSql[tablename] as DataTable; //具体数据源的查询 
-                            int colindex = str1.Substring(index + 1).IndexOf("-"); //判断是否含有'-'作为列置为参数传送
+                            int colindex = qualifiedName.Substring(index + 1).IndexOf("-"); //判断是否含有'-'作为列置为参数传送
 
                             if (colindex > 0)
                             {
-                                string rowindex = str1.Substring(index + 1).Substring(0, colindex);
-                                string colstr = str1.Substring(index + 1).Substring(colindex + 1);
+                                string rowindex = qualifiedName.Substring(index + 1).Substring(0, colindex);
+                                string colstr = qualifiedName.Substring(index + 1).Substring(colindex + 1);
 
                                 int ri = int.Parse(rowindex); //判断 是否是列数字格式的提交值
                                 int ci = -1;
@@ -1047,11 +1047,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                         {
                                             if (dt.Rows[ri][colstr] + "" == "data not Exist")
                                             {
-                                                list1.Add("");
+                                                fieldValues.Add("");
                                             }
                                             else
                                             {
-                                                list1.Add(dt.Rows[ri][colstr]);
+                                                fieldValues.Add(dt.Rows[ri][colstr]);
                                             }
                                         }
                                         catch
@@ -1063,21 +1063,21 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                                 {
                                                     if (dt.Rows[ri][colstr] + "" == "data not Exist")
                                                     {
-                                                        list1.Add("");
+                                                        fieldValues.Add("");
                                                     }
                                                     else
                                                     {
-                                                        list1.Add(dt.Rows[ri][colstr]);
+                                                        fieldValues.Add(dt.Rows[ri][colstr]);
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    list1.Add("not found column " + colstr);
+                                                    fieldValues.Add("not found column " + colstr);
                                                 }
                                             }
                                             else
                                             {
-                                                list1.Add("not found column " + colstr);
+                                                fieldValues.Add("not found column " + colstr);
                                             }
                                         }
                                     }
@@ -1085,38 +1085,38 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                     {
                                         if (dt.Rows[ri][ci] + "" == "data not Exist")
                                         {
-                                            list1.Add("");
+                                            fieldValues.Add("");
                                         }
                                         else
                                         {
-                                            list1.Add(dt.Rows[ri][ci]);
+                                            fieldValues.Add(dt.Rows[ri][ci]);
                                         }
                                     }
                                     else
                                     {
-                                        list1.Add("max column:" + dt.Columns.Count);
+                                        fieldValues.Add("max column:" + dt.Columns.Count);
                                     }
                                 }
                                 else
                                 { 
-                                    list1.Add(""); 
+                                    fieldValues.Add(""); 
                                 }
                             }
                             else
                             {
-                                list1.Add("error no row col split");
+                                fieldValues.Add("error no row col split");
                             }
                         }
                     }
                     else
                     {
-                        list1.Add("name error:" + str1);
+                        fieldValues.Add("name error:" + qualifiedName);
                     }
                 }
             }
 
             //方法执行后参数Str中将成为Word中的域名，参数value中成为数据源数据中的值，数据替换正式开始
-            doc.MailMerge.Execute(strName.ToArray(), list1.ToArray());
+            doc.MailMerge.Execute(strName.ToArray(), fieldValues.ToArray());
         }
 
         public static void FillDatsSet(Document doc, string sql, string tblcod, string A00)
@@ -1197,12 +1197,12 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
             for (int i = 0; i < runs.Count; i++)
             {
-                string str1 = runs[i].GetText();
+                string runText = runs[i].GetText();
                 if (tbltext.Count > 0)
                 {
                     for (int tblIndex = 0; tblIndex < tbltext.Count; tblIndex++)
                     {
-                        if (str1.Contains(tbltext[tblIndex] + ""))
+                        if (runText.Contains(tbltext[tblIndex] + ""))
                         {
                             Paragraph p = (Paragraph)runs[i].ParentNode;
                             builder.MoveTo(p);
@@ -1304,7 +1304,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 }
                 DataRow mainRow = mainTable.Rows[0];
                 string[] fieldNames = doc.MailMerge.GetFieldNames();
-                ArrayList list1 = new ArrayList();
+                ArrayList fieldValues = new ArrayList();
                 foreach (string str in fieldNames)
                 {
                     if (str.StartsWith("ds."))
@@ -1315,7 +1315,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                             string tablename = str.Substring(3, index - 3);
                             if (htSql[tablename] == null)
                             {
-                                list1.Add("not found ds:" + tablename);
+                                fieldValues.Add("not found ds:" + tablename);
                             }
                             else
                             {
@@ -1330,26 +1330,26 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                     if (dt.Rows.Count > ri)
                                     {
                                         if (dt.Columns.Count > ci)
-                                            list1.Add(dt.Rows[ri][ci]);
+                                            fieldValues.Add(dt.Rows[ri][ci]);
                                         else
                                         {
-                                            list1.Add("max column:" + dt.Columns.Count);
+                                            fieldValues.Add("max column:" + dt.Columns.Count);
                                         }
                                     }
                                     else
                                     {
-                                        list1.Add("");
+                                        fieldValues.Add("");
                                     }
                                 }
                                 else
                                 {
-                                    list1.Add("error no row col split");
+                                    fieldValues.Add("error no row col split");
                                 }
                             }
                         }
                         else
                         {
-                            list1.Add("name error:" + str);
+                            fieldValues.Add("name error:" + str);
                         }
                     }
                     else
@@ -1357,7 +1357,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         string colName = str.Replace(",", ".");
                         if (columnNames.Contains(colName))
                         {
-                            list1.Add(mainRow[colName]);
+                            fieldValues.Add(mainRow[colName]);
                         }
                         else
                         {
@@ -1366,18 +1366,18 @@ namespace SolraDex.Report.Web.Controller.WordReport
                             {
                                 string shortName = colName.Substring(dot + 1);
                                 if (columnNames.Contains(shortName))
-                                    list1.Add(mainRow[shortName]);
+                                    fieldValues.Add(mainRow[shortName]);
                                 else
-                                    list1.Add("not found column " + shortName);
+                                    fieldValues.Add("not found column " + shortName);
                             }
                             else
                             {
-                                list1.Add("not found column " + colName);
+                                fieldValues.Add("not found column " + colName);
                             }
                         }
                     }
                 }
-                doc.MailMerge.Execute(fieldNames, list1.ToArray());
+                doc.MailMerge.Execute(fieldNames, fieldValues.ToArray());
             }
         }
 
