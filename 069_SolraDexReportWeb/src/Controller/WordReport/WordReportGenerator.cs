@@ -391,35 +391,35 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         switch (v)
                         {
                             case "任免理由：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "下一步工作：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "民主推荐情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "民主测评情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "考察谈话情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "任前公示情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "纪委意见：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "主要不足：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
                         }
                     }
@@ -542,35 +542,35 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         switch (v)
                         {
                             case "任免理由：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "下一步工作：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "民主推荐情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "民主测评情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "考察谈话情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "任前公示情况：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "纪委意见：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
 
                             case "主要不足：":
-                                ((Node)allparas[i]).Remove();
+                                allparas[i].Remove();
                                 break;
                         }
                     }
@@ -610,8 +610,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
         /// <returns></returns>
         private static string ReplaceWordSign(string str)
         {
-            string Copertstr = str.Replace("\r", "").Replace("\n", "").Replace("\a", "");
-            return Copertstr;
+            return str.Replace("\r", "").Replace("\n", "").Replace("\a", "");
         }
         /// <summary>
         /// 可以编辑Word的样式操作方法
@@ -716,7 +715,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 string tblname = v[1];
                                 Paragraph pTbl = (Paragraph)runs[j].ParentNode;
                                 builder.MoveTo(pTbl);
-                                Row rTbl = (Row)((CompositeNode)(pTbl.ParentNode)).ParentNode;
+                                Row rTbl = (Row)pTbl.ParentNode.ParentNode;
                                 Cell ceTbl = (Cell)((CompositeNode)(pTbl)).ParentNode;
                                 double rowHeight = rTbl.RowFormat.Height;
                                 double cellWidth = ceTbl.CellFormat.Width;
@@ -941,7 +940,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         lineNum += a;
                     }
                     string line = dt.Rows[j]["LineNum"] + "";
-                    if (!(lineNum > int.Parse(line)))
+                    if (lineNum <= int.Parse(line))
                     {
                         _fonsize = double.Parse(dt.Rows[j]["FontSize"] + "");
                         string lineSpace = dt.Rows[j]["LineSpace"] + "";
@@ -1441,7 +1440,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
             DocumentBuilder builder = new DocumentBuilder(doc);
             Body body1 = ((Section)doc.Sections[0]).Body;
             System.Collections.Generic.List<Aspose.Word.Table> tblLst = new System.Collections.Generic.List<Aspose.Word.Table>();
-            tblLst.Capacity = (int)body1.Tables.Count;
+            tblLst.Capacity = body1.Tables.Count;
             for (int i = 0; i < body1.Tables.Count; i++)
             {
                 Aspose.Word.Table tbl = (Aspose.Word.Table)((CompositeNode)doc).GetChild(NodeType.Table, i, true);
@@ -1636,7 +1635,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 if (j != texttempValueReal.Length - 1)
                                 {
 
-                                    if ((tempLengthstartA + (double)0.5) % curRowMaxLengthBak == 0
+                                    if ((tempLengthstartA + 0.5) % curRowMaxLengthBak == 0
                                         && GetTextShowLength(texttempValueReal[j + 1].ToString()) == 1)
                                     {
                                         //当该字为一行的最后一个字且下一个字符为半角字符时
