@@ -811,17 +811,17 @@ namespace SolraDex.Stat.Web.Template
             if (rpt == null) return false;
 
             var sql = string.Empty;
-            var list1 = new List<string>();
-            list1.Add(rpt.MainTable);
+            var tableNames = new List<string>();
+            tableNames.Add(rpt.MainTable);
 
-            var list2 = new List<string>(); //存放join条件
+            var conditions = new List<string>(); //存放join条件
             var relB00Sql = string.Format("SELECT RelB00 FROM STAT_RPTUNITREL WHERE UID='{0}'", EscapeSql(uID));
 
             if (!string.IsNullOrEmpty(rpt.JoinId + string.Empty))
             {
                 sql = string.Format("SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID='{0}'", rpt.JoinId);
                 var s = DataSource.ExecuteScalar(sql) + string.Empty;
-                SplitJoinstrIntoTablenameListAndConditionList(s, list1, list2);
+                SplitJoinstrIntoTablenameListAndConditionList(s, tableNames, conditions);
             }
 
 
@@ -837,9 +837,9 @@ namespace SolraDex.Stat.Web.Template
                 if (string.IsNullOrEmpty(s.Trim())) continue;
                 s = s.Replace("`StartDate()`", "'" + statData.StartTime.ToString() + "'");
                 s = s.Replace("`EndDate()`", "'" + statData.EndTime.ToString() + "'");
-                list2.Add(s);
+                conditions.Add(s);
                 var joinstr = row["JoinStr"] + string.Empty;
-                SplitJoinstrIntoTablenameListAndConditionList(joinstr, list1, list2);
+                SplitJoinstrIntoTablenameListAndConditionList(joinstr, tableNames, conditions);
             }
 
 
@@ -883,11 +883,11 @@ namespace SolraDex.Stat.Web.Template
                             var drrc2 = dtrc.Select(s);
                             if (drrc2.Length == 0) continue;
                             //获取最终的join信息   字段，函数内需要重新拷贝而不是引用，因为进行了操作。
-                            var list3 = new List<string>();
-                            Concat(list3, list1);
+                            var cellTableNames = new List<string>();
+                            Concat(cellTableNames, tableNames);
                             //获取最终的条件信息
-                            var list4 = new List<string>();
-                            Concat(list4, list2);
+                            var cellConditions = new List<string>();
+                            Concat(cellConditions, conditions);
                             var strSelectFld =
                                 string.Format("SELECT COUNT(distinct cast({0}.{1} as varchar(36))) FROM ",
                                     rpt.MainTable, rpt.MainColumn);
@@ -897,16 +897,16 @@ namespace SolraDex.Stat.Web.Template
                                 if (string.IsNullOrEmpty(s2.Trim())) continue;
                                 s2 = s2.Replace("`StartDate()`", "'" + statData.StartTime.ToString() + "'");
                                 s2 = s2.Replace("`EndDate()`", "'" + statData.EndTime.ToString() + "'");
-                                list4.Add(s2);
+                                cellConditions.Add(s2);
                                 var joinstr = row["JoinStr"] + string.Empty;
-                                SplitJoinstrIntoTablenameListAndConditionList(joinstr, list3, list4);
+                                SplitJoinstrIntoTablenameListAndConditionList(joinstr, cellTableNames, cellConditions);
 
                                 var joinid = row["JoinID"] + string.Empty;
                                 if (!string.IsNullOrEmpty(joinid))
                                 {
                                     sql = string.Format("SELECT JOINSTR FROM STAT_RPTJOINTBL WHERE ID='{0}'", joinid);
                                     joinstr = DataSource.ExecuteScalar(sql) + string.Empty;
-                                    SplitJoinstrIntoTablenameListAndConditionList(joinstr, list3, list4);
+                                    SplitJoinstrIntoTablenameListAndConditionList(joinstr, cellTableNames, cellConditions);
                                 }
 
                                 var sqlTj = row["FldTjFnt"] + string.Empty;
@@ -918,9 +918,9 @@ namespace SolraDex.Stat.Web.Template
                             //第四步：单元格取数的真正数据操作
                             var sb = new StringBuilder();
                             sb.Append(strSelectFld);
-                            sb.Append(Join(list3, ","));
+                            sb.Append(Join(cellTableNames, ","));
                             sb.Append(" WHERE ");
-                            sb.Append(JoinWithAnd(list4));
+                            sb.Append(JoinWithAnd(cellConditions));
                             sql = sb.ToString();
                             try
                             {
