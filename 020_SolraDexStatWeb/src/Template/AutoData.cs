@@ -30,8 +30,7 @@ namespace SolraDex.Stat.Web.Template
         private String TrimTableName(String input)
         {
             var regex = new Regex(@"\w+\.");
-            var s = regex.Replace(input, string.Empty);
-            return s;
+            return regex.Replace(input, string.Empty);
         }
         
         private IList<Compt> GetCompt(string strCompt)
@@ -949,8 +948,7 @@ namespace SolraDex.Stat.Web.Template
 
         private void Concat(List<string> listStringTarget, List<string> listStringSource)
         {
-            var addList = listStringSource.ToArray();
-            listStringTarget.AddRange(addList);
+            listStringTarget.AddRange(listStringSource.ToArray());
         }
 
         /// <summary>
