@@ -48,12 +48,12 @@ namespace SolraDex.Query.Data
         /// <returns>返回一个以','分隔的字符串; IN条件的子查询, 例如: "select dmcod from 表名 where dmcod in ('aa','bb') "</returns>
         public static string GetValue_Dmcod(string value, string dmgrp)
         {
-            string[] arr1 = value.Split(','); return GetValue_Dmcod(arr1, dmgrp);
+            return GetValue_Dmcod(value.Split(','), dmgrp);
         }
 
         public static string GetValue_Dmcod(string value, string dmgrp, char splitstr)
         {
-            string[] arr1 = value.Split(splitstr); return GetValue_Dmcod(arr1, dmgrp);
+            return GetValue_Dmcod(value.Split(splitstr), dmgrp);
         }
 
         public static string GetValue_Dmcod(string[] arr1, string dmgrp)
@@ -227,17 +227,17 @@ namespace SolraDex.Query.Data
                 {
                     if (str != string.Empty)
                     {
-                        string str1 = str;
-                        if (str1.StartsWith("'")) { str1 = str1.Substring(1); }
-                        if (str1.EndsWith("'")) { str1 = str1.Substring(0, str1.Length - 1); }
-                        str1 = "'" + EscapeSql(str1) + "'";
+                        string item = str;
+                        if (item.StartsWith("'")) { item = item.Substring(1); }
+                        if (item.EndsWith("'")) { item = item.Substring(0, item.Length - 1); }
+                        item = "'" + EscapeSql(item) + "'";
                         if (str_Where == string.Empty)
                         {
-                            str_Where = str1;
+                            str_Where = item;
                         }
                         else
                         {
-                            str_Where += "," + str1;
+                            str_Where += "," + item;
                         }
                     }
                 }
