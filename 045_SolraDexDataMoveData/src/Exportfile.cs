@@ -264,12 +264,9 @@ namespace SolraDex.DataMove.Data
             {
                 this.ForderName = "导出数据(" + fordername + ")" + this.getNowdateTimeString();
             }
-            ExportFile file = this;
-            file.DanweiIDs = " select b01.b00 from b01 inner join b01_node_r on  b01_node_r.b00=b01.b00 and  BJXB0198=1  inner join  z_nodetree  on z_nodetree.nodeid =b01_node_r .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
-            ExportFile file2 = this;
-            file2.PersonIDs = "  inner join A01_Node_R on A01_Node_R.a00=A01.a00 and A01.bjxa0111 in ('P1','P2','P3','P4')  inner join  z_nodetree  on z_nodetree.nodeid =A01_Node_R .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
-            ExportFile file3 = this;
-            file3.OrganIDs = " select d01.d00 from d01 inner join D01_node_r on D01_node_r.d00=d01.d00 inner join  z_nodetree  on z_nodetree.nodeid =D01_node_r .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
+            this.DanweiIDs = " select b01.b00 from b01 inner join b01_node_r on  b01_node_r.b00=b01.b00 and  BJXB0198=1  inner join  z_nodetree  on z_nodetree.nodeid =b01_node_r .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
+            this.PersonIDs = "  inner join A01_Node_R on A01_Node_R.a00=A01.a00 and A01.bjxa0111 in ('P1','P2','P3','P4')  inner join  z_nodetree  on z_nodetree.nodeid =A01_Node_R .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
+            this.OrganIDs = " select d01.d00 from d01 inner join D01_node_r on D01_node_r.d00=d01.d00 inner join  z_nodetree  on z_nodetree.nodeid =D01_node_r .nodeid and (z_nodetree. nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'  or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',z_nodetree.nodeid)=1 )";
             DataTable table = InfsetDefineDao.GetInfSets("A");
             this.PersonInfos = "";
             for (int i = 0; i < table.Rows.Count; i++)
@@ -655,8 +652,7 @@ namespace SolraDex.DataMove.Data
             this.exportPersonInfoAgent(str);
             this.exportOrganInfoAgent(str);
             this.exportOrganAgentForPinkunAll(str);
-            ExportFile file = this;
-            file.PersonIDs = "  Select distinct A01.A00   From A01      inner join BJJA90 on BJJA90.a00=a01.a00    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' and BJJA90.BJJA9014 = 1  and BJJA90.BJJA9017 = " + this.OrganIDs;
+            this.PersonIDs = "  Select distinct A01.A00   From A01      inner join BJJA90 on BJJA90.a00=a01.a00    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' and BJJA90.BJJA9014 = 1  and BJJA90.BJJA9017 = " + this.OrganIDs;
             this.exportOrganDetailWithoutPersonAll(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
             this.exportOrganDetailWithoutPersonAll(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
             this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
@@ -745,17 +741,14 @@ namespace SolraDex.DataMove.Data
             this.ForderName = "导出数据(" + this.nodeName + "节点流入党员)" + this.getNowdateTimeString();
             string str = this.path + @"\" + this.ForderName;
             Directory.CreateDirectory(str);
-            ExportFile file = this;
-            file.PersonIDs = "select a01.a00 from a01 inner join bjja98  on  bjja98.a00=a01.a00 inner join a01_node_r r  on r.a00=a01.a00 where a01.BJXA0111 = 'P4' and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',r.NodeID) = 1) ";
+            this.PersonIDs = "select a01.a00 from a01 inner join bjja98  on  bjja98.a00=a01.a00 inner join a01_node_r r  on r.a00=a01.a00 where a01.BJXA0111 = 'P4' and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',r.NodeID) = 1) ";
             Directory.CreateDirectory(str + @"\pic");
             this.ExportA01NodeR(str);
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            ExportFile file2 = this;
-            file2.OrganIDs = "select dmparentcod from (select dmparentcod from partymana_hiber inner join d01_node_r on partymana_hiber.dmparentcod=d01_node_r.d00 and  (d01_node_r.NodeID ='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'   or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)\twhere dmcod in (select BJXA0112  from a01 where a00 in (" + this.PersonIDs + "))  union select BJXA0112  as dmparentcod from a01 where a00 in (" + this.PersonIDs + ")) a ";
-            ExportFile file3 = this;
-            file3.OrganIDs = " select d01.d00      from d01      inner join (     select a.D00    from D01_node_r as r,    (select distinct a01.BJXA0112 as D00    from A01    where a01.BJXA0111 = 'P4'     and Not a01.BJXA0112 Is Null     UNION    select distinct D01.D00    from D01    inner join partymana_hiber c on c.DmParentCod = D01.D00    inner join (select distinct a01.BJXA0112   from A01    where a01.BJXA0111 = 'P4'    and Not a01.BJXA0112 Is Null   ) as d on c.DmCod = d.BJXA0112   ) as a    where r.D00 = a.D00   and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + @"',r.NodeID) = 1)    ) as org_D01 on d01.D00 = org_D01.D00";
+            this.OrganIDs = "select dmparentcod from (select dmparentcod from partymana_hiber inner join d01_node_r on partymana_hiber.dmparentcod=d01_node_r.d00 and  (d01_node_r.NodeID ='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'   or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)\twhere dmcod in (select BJXA0112  from a01 where a00 in (" + this.PersonIDs + "))  union select BJXA0112  as dmparentcod from a01 where a00 in (" + this.PersonIDs + ")) a ";
+            this.OrganIDs = " select d01.d00      from d01      inner join (     select a.D00    from D01_node_r as r,    (select distinct a01.BJXA0112 as D00    from A01    where a01.BJXA0111 = 'P4'     and Not a01.BJXA0112 Is Null     UNION    select distinct D01.D00    from D01    inner join partymana_hiber c on c.DmParentCod = D01.D00    inner join (select distinct a01.BJXA0112   from A01    where a01.BJXA0111 = 'P4'    and Not a01.BJXA0112 Is Null   ) as d on c.DmCod = d.BJXA0112   ) as a    where r.D00 = a.D00   and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + @"',r.NodeID) = 1)    ) as org_D01 on d01.D00 = org_D01.D00";
             this.exportDanweiAgent(str);
             this.exportPersonAgent(str);
             this.exportDanweiInfoAgent(str);
@@ -794,8 +787,7 @@ namespace SolraDex.DataMove.Data
             this.exportPersonInfoAgent(str);
             this.exportOrganInfoAgent(str);
             this.exportOrganAgentForPinkunAll(str);
-            ExportFile file = this;
-            file.PersonIDs = "   Select distinct A01.A00  From A01    inner join bjja95  on a01.A00 = bjja95.A00   and bjja9521 is  null    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' ";
+            this.PersonIDs = "   Select distinct A01.A00  From A01    inner join bjja95  on a01.A00 = bjja95.A00   and bjja9521 is  null    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' ";
             this.exportOrganDetailWithoutPersonAll(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
             this.exportOrganDetailWithoutPersonAll(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
             this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
@@ -899,12 +891,11 @@ namespace SolraDex.DataMove.Data
         public void exportAllInfoStruct(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -915,7 +906,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -926,7 +917,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -997,12 +988,11 @@ namespace SolraDex.DataMove.Data
         public void exportOrganAgent(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1013,7 +1003,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1024,7 +1014,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1070,12 +1060,11 @@ namespace SolraDex.DataMove.Data
         public void exportOrganInfoAgent(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1086,7 +1075,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1097,7 +1086,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1319,12 +1308,11 @@ namespace SolraDex.DataMove.Data
         public void exportDanweiAgent(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1335,7 +1323,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1346,7 +1334,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1400,12 +1388,11 @@ namespace SolraDex.DataMove.Data
         public void exportDanweiInfoAgent(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1416,7 +1403,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1427,7 +1414,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1505,12 +1492,11 @@ namespace SolraDex.DataMove.Data
         {
             bool flag = true;
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1521,7 +1507,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1533,7 +1519,7 @@ namespace SolraDex.DataMove.Data
                         }
                         flag = false;
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1628,12 +1614,11 @@ namespace SolraDex.DataMove.Data
         {
             bool flag = true;
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1644,7 +1629,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1656,7 +1641,7 @@ namespace SolraDex.DataMove.Data
                         }
                         flag = false;
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1768,12 +1753,11 @@ namespace SolraDex.DataMove.Data
         public void exportPersonInfoAgent(string path, string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -1784,7 +1768,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -1795,7 +1779,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -1871,12 +1855,11 @@ namespace SolraDex.DataMove.Data
             if (Codes.Trim().Length != 0)
             {
                 SqlConnection selectConnection;
-                string str = strDbType;
-                if (str != null)
+                if (strDbType != null)
                 {
-                    if (str != "qy")
+                    if (strDbType != "qy")
                     {
-                        if (str == "sg")
+                        if (strDbType == "sg")
                         {
                             if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                             {
@@ -1887,7 +1870,7 @@ namespace SolraDex.DataMove.Data
                                 selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                             }
                         }
-                        else if (str == "gzw")
+                        else if (strDbType == "gzw")
                         {
                             if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                             {
@@ -1898,7 +1881,7 @@ namespace SolraDex.DataMove.Data
                                 selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                             }
                         }
-                        else if (str == "Remote")
+                        else if (strDbType == "Remote")
                         {
                             if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                             {
@@ -1980,14 +1963,12 @@ namespace SolraDex.DataMove.Data
                         if (File.Exists(path + dt.Rows[i]["BJXA0106"].ToString()))
                         {
                             string sourceFileName = path + dt.Rows[i]["BJXA0106"].ToString();
-                            string[] textArray2 = new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() };
-                            File.Copy(sourceFileName, string.Concat(textArray2), true);
+                            File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() }), true);
                         }
                         else if (File.Exists(path + str))
                         {
                             string str3 = path + str;
-                            string[] textArray3 = new string[] { this.path, @"\", this.ForderName, @"\pic\", str };
-                            File.Copy(str3, string.Concat(textArray3), true);
+                            File.Copy(str3, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", str }), true);
                         }
                     }
                     catch
@@ -2018,14 +1999,12 @@ namespace SolraDex.DataMove.Data
                         if (File.Exists(path + dt.Rows[i]["BJXA0106"].ToString()))
                         {
                             string sourceFileName = path + dt.Rows[i]["BJXA0106"].ToString();
-                            string[] textArray2 = new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() };
-                            File.Copy(sourceFileName, string.Concat(textArray2), true);
+                            File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() }), true);
                         }
                         else if (File.Exists(path + str))
                         {
                             string str3 = path + str;
-                            string[] textArray3 = new string[] { this.path, @"\", this.ForderName, @"\pic\", str };
-                            File.Copy(str3, string.Concat(textArray3), true);
+                            File.Copy(str3, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", str }), true);
                         }
                     }
                     catch
@@ -2038,12 +2017,11 @@ namespace SolraDex.DataMove.Data
         public void exportPhone4OtherDB(string strDbType)
         {
             SqlConnection selectConnection;
-            string str = strDbType;
-            if (str != null)
+            if (strDbType != null)
             {
-                if (str != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBCONSTRSG"))
                         {
@@ -2054,7 +2032,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrSG"]);
                         }
                     }
-                    else if (str == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrGZW"))
                         {
@@ -2065,7 +2043,7 @@ namespace SolraDex.DataMove.Data
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
                     }
-                    else if (str == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("DBConStrRemote"))
                         {
@@ -2091,12 +2069,11 @@ namespace SolraDex.DataMove.Data
                 selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrQY"]);
             }
             string str2 = string.Empty;
-            string str3 = str;
-            if (str3 != null)
+            if (strDbType != null)
             {
-                if (str3 != "qy")
+                if (strDbType != "qy")
                 {
-                    if (str3 == "sg")
+                    if (strDbType == "sg")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("SGPICPATH"))
                         {
@@ -2107,7 +2084,7 @@ namespace SolraDex.DataMove.Data
                             str2 = ConfigurationSettings.AppSettings["SGPicPath"] ?? "";
                         }
                     }
-                    else if (str3 == "gzw")
+                    else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("GZWPICPATH"))
                         {
@@ -2118,7 +2095,7 @@ namespace SolraDex.DataMove.Data
                             str2 = ConfigurationSettings.AppSettings["GZWPICPATH"] ?? "";
                         }
                     }
-                    else if (str3 == "Remote")
+                    else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("RemotePICPATH"))
                         {
@@ -2159,8 +2136,7 @@ namespace SolraDex.DataMove.Data
                 {
                     string fileName = table.Rows[i]["BJXA0106"].ToString();
                     string address = str2 + fileName;
-                    string[] textArray1 = new string[] { this.path, @"\", this.ForderName, @"\pic\", fileName };
-                    string fileSave = string.Concat(textArray1);
+                    string fileSave = string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", fileName });
                     try
                     {
                         webClient.DownloadFile(address, fileSave);
@@ -2205,8 +2181,7 @@ namespace SolraDex.DataMove.Data
 
         public static string getPersonAgentSqlForMove(string per)
         {
-            string str = per;
-            return ("Select distinct A01.A00 as [编码], A01.A0101 as [姓名], GB22611_A0104.DmCpt as [性别], CONVERT(varchar(10),A0107, 20) as [出生日期]  From A01    Left Outer Join GB22611 as GB22611_A0104 on GB22611_A0104.Dmcod=A01.A0104   where a01.a00 in (" + str + ") Order By [姓名]");
+            return ("Select distinct A01.A00 as [编码], A01.A0101 as [姓名], GB22611_A0104.DmCpt as [性别], CONVERT(varchar(10),A0107, 20) as [出生日期]  From A01    Left Outer Join GB22611 as GB22611_A0104 on GB22611_A0104.Dmcod=A01.A0104   where a01.a00 in (" + per + ") Order By [姓名]");
         }
 
         private void exportRymd(string path, string PersonIDs)
