@@ -1465,7 +1465,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (!(str2 == ""))
+                            if (str2 != "")
                             {
                                 str2 = str2 + "," + row["A0201B"].ToString();
                             }
@@ -1568,7 +1568,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (!(str2 == ""))
+                            if (str2 != "")
                             {
                                 str2 = str2 + "," + row["A0201B"].ToString();
                             }
@@ -1690,7 +1690,7 @@ namespace SolraDex.DataMove.Data
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (!(str2 == ""))
+                            if (str2 != "")
                             {
                                 str2 = str2 + "," + row["A0201B"].ToString();
                             }
@@ -2201,7 +2201,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row["BJJA0801"].ToString() ?? "") != "")
                     {
-                        if (!(str3 == ""))
+                        if (str3 != "")
                         {
                             str3 = str3 + "," + row["BJJA0801"].ToString();
                         }
@@ -2223,7 +2223,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row2["BJJA0830"].ToString() ?? "") != "")
                     {
-                        if (!(str5 == ""))
+                        if (str5 != "")
                         {
                             str5 = str5 + "," + row2["BJJA0830"].ToString();
                         }
@@ -2245,7 +2245,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row3["C0411"].ToString() ?? "") != "")
                     {
-                        if (!(str7 == ""))
+                        if (str7 != "")
                         {
                             str7 = str7 + "," + row3["C0411"].ToString();
                         }
@@ -2267,7 +2267,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row4["A0117"].ToString() ?? "") != "")
                     {
-                        if (!(str9 == ""))
+                        if (str9 != "")
                         {
                             str9 = str9 + "," + row4["A0117"].ToString();
                         }
@@ -2289,7 +2289,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row5["C0317"].ToString() ?? "") != "")
                     {
-                        if (!(str11 == ""))
+                        if (str11 != "")
                         {
                             str11 = str11 + "," + row5["C0317"].ToString();
                         }
@@ -2311,7 +2311,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row6["BJXA0112"].ToString() ?? "") != "")
                     {
-                        if (!(str13 == ""))
+                        if (str13 != "")
                         {
                             str13 = str13 + "," + row6["BJXA0112"].ToString();
                         }
@@ -2333,7 +2333,7 @@ namespace SolraDex.DataMove.Data
                 {
                     if ((row7["contactphone"].ToString() ?? "") != "")
                     {
-                        if (!(str15 == ""))
+                        if (str15 != "")
                         {
                             str15 = str15 + "," + row7["contactphone"].ToString();
                         }
