@@ -292,24 +292,24 @@ namespace SolraDex.DataMove.Data
 
         public string exportAll()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             this.exportPhone(Constant.AppPath + @"\照片\");
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -317,24 +317,24 @@ namespace SolraDex.DataMove.Data
 
         public string exportAllForDy()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str);
-            this.exportPersonAgentForDyAll(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetailForDyAll(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgentForDyAll(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetailForDyAll(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             this.exportPhoneForOrgan(Constant.AppPath + @"\照片\");
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -342,24 +342,24 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             // the cadre import (ImportShowWindow, stage 2) reads A01_JB01_R/A01_JB03_R.xml: written by ExportPersonRight
-            if (this.SystemID == "1011") this.ExportPersonRight(str);
+            if (this.SystemID == "1011") this.ExportPersonRight(exportFolder);
             if (this.SystemID == "1011")
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
@@ -368,7 +368,7 @@ namespace SolraDex.DataMove.Data
             {
                 this.exportPhoneForOrgan(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -376,24 +376,24 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent_1()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str, "qy");
-            this.exportPersonAgent(str, "qy");
-            this.exportDanweiInfoAgent(str, "qy");
-            this.exportPersonInfoAgent(str, "qy");
-            this.exportOrganInfoAgent(str, "qy");
-            this.exportOrganAgent(str, "qy");
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, "qy");
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, "qy");
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, "qy");
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs, "qy");
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs, "qy");
-            this.exportAllInfoStruct(str, "qy");
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder, "qy");
+            this.exportPersonAgent(exportFolder, "qy");
+            this.exportDanweiInfoAgent(exportFolder, "qy");
+            this.exportPersonInfoAgent(exportFolder, "qy");
+            this.exportOrganInfoAgent(exportFolder, "qy");
+            this.exportOrganAgent(exportFolder, "qy");
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, "qy");
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, "qy");
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, "qy");
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs, "qy");
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs, "qy");
+            this.exportAllInfoStruct(exportFolder, "qy");
+            this.exportNODEInfo(exportFolder);
             this.exportPhone4OtherDB("qy");
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -401,22 +401,22 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent_2()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str, "qy");
-            this.exportPersonAgent(str, "qy");
-            this.exportDanweiInfoAgent(str, "qy");
-            this.exportPersonInfoAgent(str, "qy");
-            this.exportOrganInfoAgent(str, "qy");
-            this.exportOrganAgent(str, "qy");
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, "qy");
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, "qy");
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, "qy");
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs, "qy");
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs, "qy");
-            this.exportAllInfoStruct(str, "qy");
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder, "qy");
+            this.exportPersonAgent(exportFolder, "qy");
+            this.exportDanweiInfoAgent(exportFolder, "qy");
+            this.exportPersonInfoAgent(exportFolder, "qy");
+            this.exportOrganInfoAgent(exportFolder, "qy");
+            this.exportOrganAgent(exportFolder, "qy");
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, "qy");
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, "qy");
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, "qy");
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs, "qy");
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs, "qy");
+            this.exportAllInfoStruct(exportFolder, "qy");
+            this.exportNODEInfo(exportFolder);
             this.exportPhone4OtherDB("qy");
             return (this.ForderName + ".zip");
         }
@@ -424,10 +424,10 @@ namespace SolraDex.DataMove.Data
         public string exportOrganAgent_3(string databaseType, string isSyn, string tbls_A00s)
         {
             string[] strArray;
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str, databaseType);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder, databaseType);
             if (tbls_A00s.Length > 0)
             {
                 Hashtable htable = new Hashtable();
@@ -441,16 +441,16 @@ namespace SolraDex.DataMove.Data
                     htable.Add(strArray[0], strArray[1]);
                     index++;
                 }
-                this.exportPersonAgent1(str, databaseType, htable);
+                this.exportPersonAgent1(exportFolder, databaseType, htable);
             }
             else
             {
-                this.exportPersonAgent(str, databaseType);
+                this.exportPersonAgent(exportFolder, databaseType);
             }
-            this.exportDanweiInfoAgent(str, databaseType);
-            this.exportPersonInfoAgent(str, databaseType);
-            this.exportOrganInfoAgent(str, databaseType);
-            this.exportOrganAgent(str, databaseType);
+            this.exportDanweiInfoAgent(exportFolder, databaseType);
+            this.exportPersonInfoAgent(exportFolder, databaseType);
+            this.exportOrganInfoAgent(exportFolder, databaseType);
+            this.exportOrganAgent(exportFolder, databaseType);
             if (tbls_A00s.Length > 0)
             {
                 string[] strArray3 = tbls_A00s.Split(new char[] { ';' });
@@ -460,21 +460,21 @@ namespace SolraDex.DataMove.Data
                 while (index < length)
                 {
                     strArray = strArray3[index].Split(new char[] { ':' });
-                    this.exportOrganDetail(str, strArray[0], "A00", "'" + strArray[1].Replace(",", "','") + "'", databaseType);
+                    this.exportOrganDetail(exportFolder, strArray[0], "A00", "'" + strArray[1].Replace(",", "','") + "'", databaseType);
                     index++;
                 }
             }
             else
             {
-                this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, databaseType);
+                this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, databaseType);
             }
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, databaseType);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, databaseType);
-            this.exportpersonIsDoSyn(str, isSyn);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs, databaseType);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs, databaseType);
-            this.exportAllInfoStruct(str, databaseType);
-            this.exportNODEInfo(str);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, databaseType);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, databaseType);
+            this.exportpersonIsDoSyn(exportFolder, isSyn);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs, databaseType);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs, databaseType);
+            this.exportAllInfoStruct(exportFolder, databaseType);
+            this.exportNODEInfo(exportFolder);
             this.exportPhone4OtherDB(databaseType);
             return (this.ForderName + ".zip");
         }
@@ -486,24 +486,24 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent_1(string sDBType)
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str, sDBType);
-            this.exportPersonAgent(str, sDBType);
-            this.exportDanweiInfoAgent(str, sDBType);
-            this.exportPersonInfoAgent(str, sDBType);
-            this.exportOrganInfoAgent(str, sDBType);
-            this.exportOrganAgent(str, sDBType);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, sDBType);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, sDBType);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, sDBType);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs, sDBType);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs, sDBType);
-            this.exportAllInfoStruct(str, sDBType);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder, sDBType);
+            this.exportPersonAgent(exportFolder, sDBType);
+            this.exportDanweiInfoAgent(exportFolder, sDBType);
+            this.exportPersonInfoAgent(exportFolder, sDBType);
+            this.exportOrganInfoAgent(exportFolder, sDBType);
+            this.exportOrganAgent(exportFolder, sDBType);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, sDBType);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs, sDBType);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs, sDBType);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs, sDBType);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs, sDBType);
+            this.exportAllInfoStruct(exportFolder, sDBType);
+            this.exportNODEInfo(exportFolder);
             this.exportPhone4OtherDB(sDBType);
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -511,16 +511,16 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent(bool TSsige, out string err)
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportPersonAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, this.TSsige);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportPersonAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, this.TSsige);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             if (this.SystemID == "1011")
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
@@ -529,7 +529,7 @@ namespace SolraDex.DataMove.Data
             {
                 this.exportPhoneForOrgan(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             err = this.err;
@@ -538,17 +538,17 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent(bool TSsige, string strFlag, out string err)
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportPersonAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportDanweiAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, this.TSsige);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportPersonAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportDanweiAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs, this.TSsige);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             if (this.SystemID == "1011")
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
@@ -557,7 +557,7 @@ namespace SolraDex.DataMove.Data
             {
                 this.exportPhoneForOrgan(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             err = this.err;
@@ -566,29 +566,29 @@ namespace SolraDex.DataMove.Data
 
         public string exportPersonSingle()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             this.exportPhone(Constant.AppPath + @"\照片\");
             this.PersonSingle = "1";
-            this.exportNODEInfo(str);
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            this.exportNODEInfo(exportFolder);
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -600,27 +600,27 @@ namespace SolraDex.DataMove.Data
             {
                 this.ForderName = "导出数据(" + this.nodeName + "节点流入党员)" + this.getNowdateTimeString();
             }
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
             this.exportPhone(Constant.AppPath + @"\照片\");
-            this.exportNODEInfo(str);
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            this.exportNODEInfo(exportFolder);
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -640,32 +640,32 @@ namespace SolraDex.DataMove.Data
         public string exportPersonForPinkunDyAll()
         {
             this.DanweiIDs = "";
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            this.exportDanweiAgent(str);
-            this.exportPersonAgentWithOutPersonForPinKun(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgentForPinkunAll(str);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgentWithOutPersonForPinKun(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgentForPinkunAll(exportFolder);
             this.PersonIDs = "  Select distinct A01.A00   From A01      inner join BJJA90 on BJJA90.a00=a01.a00    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' and BJJA90.BJJA9014 = 1  and BJJA90.BJJA9017 = " + this.OrganIDs;
-            this.exportOrganDetailWithoutPersonAll(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetailWithoutPersonAll(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportOrganDetailWithoutPersonAll(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetailWithoutPersonAll(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
             string users = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", users);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", users);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             if (this.exportPic)
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -709,28 +709,28 @@ namespace SolraDex.DataMove.Data
 
         public string exportPersonForLiuruDy()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.ExportA01NodeR(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.ExportA01NodeR(exportFolder);
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
             this.exportPhone(Constant.AppPath + @"\照片\");
-            this.exportNODEInfo(str);
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            this.exportNODEInfo(exportFolder);
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -739,32 +739,32 @@ namespace SolraDex.DataMove.Data
         public string exportPersonForLiuruDyAll()
         {
             this.ForderName = "导出数据(" + this.nodeName + "节点流入党员)" + this.getNowdateTimeString();
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
             this.PersonIDs = "select a01.a00 from a01 inner join bjja98  on  bjja98.a00=a01.a00 inner join a01_node_r r  on r.a00=a01.a00 where a01.BJXA0111 = 'P4' and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "',r.NodeID) = 1) ";
-            Directory.CreateDirectory(str + @"\pic");
-            this.ExportA01NodeR(str);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.ExportA01NodeR(exportFolder);
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
             this.OrganIDs = "select dmparentcod from (select dmparentcod from partymana_hiber inner join d01_node_r on partymana_hiber.dmparentcod=d01_node_r.d00 and  (d01_node_r.NodeID ='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'   or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)\twhere dmcod in (select BJXA0112  from a01 where a00 in (" + this.PersonIDs + "))  union select BJXA0112  as dmparentcod from a01 where a00 in (" + this.PersonIDs + ")) a ";
             this.OrganIDs = " select d01.d00      from d01      inner join (     select a.D00    from D01_node_r as r,    (select distinct a01.BJXA0112 as D00    from A01    where a01.BJXA0111 = 'P4'     and Not a01.BJXA0112 Is Null     UNION    select distinct D01.D00    from D01    inner join partymana_hiber c on c.DmParentCod = D01.D00    inner join (select distinct a01.BJXA0112   from A01    where a01.BJXA0111 = 'P4'    and Not a01.BJXA0112 Is Null   ) as d on c.DmCod = d.BJXA0112   ) as a    where r.D00 = a.D00   and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + @"',r.NodeID) = 1)    ) as org_D01 on d01.D00 = org_D01.D00";
-            this.exportDanweiAgent(str);
-            this.exportPersonAgent(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganDetail(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgent(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganDetail(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
             string ORGANIDS = "    inner join (     select a.D00    from D01_node_r as r,    (select distinct a01.BJXA0112 as D00    from A01    where a01.BJXA0111 = 'P4'     and Not a01.BJXA0112 Is Null     UNION    select distinct D01.D00    from D01    inner join partymana_hiber c on c.DmParentCod = D01.D00    inner join (select distinct a01.BJXA0112   from A01    where a01.BJXA0111 = 'P4'    and Not a01.BJXA0112 Is Null   ) as d on c.DmCod = d.BJXA0112   ) as a    where r.D00 = a.D00   and (r.NodeID = '" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + @"',r.NodeID) = 1)    ) as org_D01 ";
-            this.exportOrganDetailForLiuru(str, this.OrganInfos.Replace("'", ""), "D00", ORGANIDS);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgentForLiuRu(str, "PARTYMANA", ORGANIDS);
-            this.exportAllInfoStruct(str);
+            this.exportOrganDetailForLiuru(exportFolder, this.OrganInfos.Replace("'", ""), "D00", ORGANIDS);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgentForLiuRu(exportFolder, "PARTYMANA", ORGANIDS);
+            this.exportAllInfoStruct(exportFolder);
             this.exportPhone(Constant.AppPath + @"\照片\");
-            this.exportNODEInfo(str);
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            this.exportNODEInfo(exportFolder);
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -774,32 +774,32 @@ namespace SolraDex.DataMove.Data
         {
             this.ForderName = "导出数据(" + this.nodeName + "节点流出党员)" + this.getNowdateTimeString();
             this.DanweiIDs = "";
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
             string str2 = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
-            this.exportDanweiAgent(str);
-            this.exportPersonAgentWithOutPersonForLiuchu(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgentForPinkunAll(str);
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgentWithOutPersonForLiuchu(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgentForPinkunAll(exportFolder);
             this.PersonIDs = "   Select distinct A01.A00  From A01    inner join bjja95  on a01.A00 = bjja95.A00   and bjja9521 is  null    where       (a01.BJXA0112 in (select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00  where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1))        )  and A01.BJXA0111 = 'P1' ";
-            this.exportOrganDetailWithoutPersonAll(str, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
-            this.exportOrganDetailWithoutPersonAll(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", str2);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            this.exportOrganDetailWithoutPersonAll(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.PersonIDs);
+            this.exportOrganDetailWithoutPersonAll(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", str2);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             if (this.exportPic)
             {
                 this.exportPhone(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -827,27 +827,27 @@ namespace SolraDex.DataMove.Data
 
         public string exportWithoutPerson()
         {
-            string str = this.path + @"\" + this.ForderName;
-            Directory.CreateDirectory(str);
-            Directory.CreateDirectory(str + @"\pic");
-            this.exportDanweiAgent(str);
-            this.exportPersonAgentWithOutPerson(str);
-            this.exportDanweiInfoAgent(str);
-            this.exportPersonInfoAgent(str);
-            this.exportOrganInfoAgent(str);
-            this.exportOrganAgent(str);
-            this.exportOrganDetailWithoutPerson(str, this.PersonInfos.Replace("'", ""), "A00", this.OrganIDs);
-            this.exportOrganDetail(str, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
-            this.exportOrganDetail(str, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
-            this.exportCodeAgent(str, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(str, "PARTYMANA", this.OrganIDs);
-            this.exportAllInfoStruct(str);
-            this.exportNODEInfo(str);
+            string exportFolder = this.path + @"\" + this.ForderName;
+            Directory.CreateDirectory(exportFolder);
+            Directory.CreateDirectory(exportFolder + @"\pic");
+            this.exportDanweiAgent(exportFolder);
+            this.exportPersonAgentWithOutPerson(exportFolder);
+            this.exportDanweiInfoAgent(exportFolder);
+            this.exportPersonInfoAgent(exportFolder);
+            this.exportOrganInfoAgent(exportFolder);
+            this.exportOrganAgent(exportFolder);
+            this.exportOrganDetailWithoutPerson(exportFolder, this.PersonInfos.Replace("'", ""), "A00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
+            this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", this.OrganIDs);
+            this.exportAllInfoStruct(exportFolder);
+            this.exportNODEInfo(exportFolder);
             if (this.exportPic)
             {
                 this.exportPhoneForOrgan(Constant.AppPath + @"\照片\");
             }
-            string[] patharr = new string[] { str, this.path + @"\" + this.ForderName + ".zip" };
+            string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
             CompressData compressData = new CompressData();
             compressData.ZipFileMain(patharr);
             return (this.ForderName + ".zip");
@@ -2402,22 +2402,22 @@ namespace SolraDex.DataMove.Data
                     fordername = "(" + fordername + ")";
                 }
                 Fordername = Fordername + fordername + this.getNowdateTimeString();
-                string str4 = this.path + @"\" + Fordername;
-                Directory.CreateDirectory(str4);
-                Directory.CreateDirectory(str4 + @"\pic");
+                string exportFolder = this.path + @"\" + Fordername;
+                Directory.CreateDirectory(exportFolder);
+                Directory.CreateDirectory(exportFolder + @"\pic");
                 string personInfos = InfsetDefineDao.GetAllInfsets("A", "2000");
-                this.exportDwxx(str4, PersonIDs, zwzz, dwrq, nodeid);
-                this.exportRymd(str4, PersonIDs);
+                this.exportDwxx(exportFolder, PersonIDs, zwzz, dwrq, nodeid);
+                this.exportRymd(exportFolder, PersonIDs);
                 personInfos = personInfos.Replace("'", "");
                 this.PersonInfos = CommonsMethod.AddSign(personInfos);
                 PersonIDs = PersonIDs.Replace("'", "");
                 this.PersonIDs = CommonsMethod.AddSign(PersonIDs);
-                this.exportNODEInfo(str4);
-                this.exportOrganDetail(str4, personInfos, "A00", this.PersonIDs);
+                this.exportNODEInfo(exportFolder);
+                this.exportOrganDetail(exportFolder, personInfos, "A00", this.PersonIDs);
                 this.ForderName = Fordername;
                 this.exportPhone(Constant.AppPath + @"\照片\");
-                this.exportPersonInfoAgent(str4);
-                string[] patharr = new string[] { str4, this.path + @"\" + this.ForderName + ".zip" };
+                this.exportPersonInfoAgent(exportFolder);
+                string[] patharr = new string[] { exportFolder, this.path + @"\" + this.ForderName + ".zip" };
                 CompressData compressData = new CompressData();
                 compressData.ZipFileMain(patharr);
                 return (this.ForderName + ".zip");
