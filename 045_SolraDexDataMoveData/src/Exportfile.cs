@@ -55,18 +55,18 @@ namespace SolraDex.DataMove.Data
             this.nodeName = string.Concat(DataSource.ExecuteScalar("select name from z_nodetree where nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'"));
             if ((DanweiIDs == "") && (OrganIDs == ""))
             {
-                string[] strArray = PersonIDs.Split(new char[] { ',' });
+                string[] personIdArray = PersonIDs.Split(new char[] { ',' });
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'").ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + personIdArray[0].ToString().Replace("'", "''") + "'").ToString();
                 }
                 catch
                 {
                 }
-                if (strArray.Length > 1)
+                if (personIdArray.Length > 1)
                 {
-                    personName = personName + "等" + strArray.Length + "人 ";
+                    personName = personName + "等" + personIdArray.Length + "人 ";
                 }
                 else
                 {
@@ -97,18 +97,18 @@ namespace SolraDex.DataMove.Data
             this.nodeName = string.Concat(DataSource.ExecuteScalar("select name from z_nodetree where nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'", strDBType));
             if ((DanweiIDs == "") && (OrganIDs == ""))
             {
-                string[] strArray = PersonIDs.Split(new char[] { ',' });
+                string[] personIdArray = PersonIDs.Split(new char[] { ',' });
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + personIdArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
                 }
                 catch
                 {
                 }
-                if (strArray.Length > 1)
+                if (personIdArray.Length > 1)
                 {
-                    personName = "(" + personName + "等" + strArray.Length + "人)";
+                    personName = "(" + personName + "等" + personIdArray.Length + "人)";
                 }
                 else
                 {
@@ -140,18 +140,18 @@ namespace SolraDex.DataMove.Data
             this.nodeName = DataSource.ExecuteScalar("select name from z_nodetree where nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'").ToString();
             if ((DanweiIDs == "") && (OrganIDs == ""))
             {
-                string[] strArray = PersonIDs.Split(new char[] { ',' });
+                string[] personIdArray = PersonIDs.Split(new char[] { ',' });
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'").ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + personIdArray[0].ToString().Replace("'", "''") + "'").ToString();
                 }
                 catch
                 {
                 }
-                if (strArray.Length > 1)
+                if (personIdArray.Length > 1)
                 {
-                    personName = "(" + personName + "等" + strArray.Length + "人)";
+                    personName = "(" + personName + "等" + personIdArray.Length + "人)";
                 }
                 else
                 {
@@ -183,18 +183,18 @@ namespace SolraDex.DataMove.Data
             this.nodeName = string.Concat(DataSource.ExecuteScalar("select name from z_nodetree where nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "'", strDBType));
             if ((DanweiIDs == "") && (OrganIDs == ""))
             {
-                string[] strArray = PersonIDs.Split(new char[] { ',' });
+                string[] personIdArray = PersonIDs.Split(new char[] { ',' });
                 string personName = "未知";
                 try
                 {
-                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + strArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
+                    personName = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + personIdArray[0].ToString().Replace("'", "''") + "'", strDBType).ToString();
                 }
                 catch
                 {
                 }
-                if (strArray.Length > 1)
+                if (personIdArray.Length > 1)
                 {
-                    personName = "(" + personName + "等" + strArray.Length + "人)";
+                    personName = "(" + personName + "等" + personIdArray.Length + "人)";
                 }
                 else
                 {
@@ -423,7 +423,7 @@ namespace SolraDex.DataMove.Data
 
         public string exportOrganAgent_3(string databaseType, string isSyn, string tbls_A00s)
         {
-            string[] strArray;
+            string[] tableAndIds;
             string exportFolder = this.path + @"\" + this.ForderName;
             Directory.CreateDirectory(exportFolder);
             Directory.CreateDirectory(exportFolder + @"\pic");
@@ -431,14 +431,14 @@ namespace SolraDex.DataMove.Data
             if (tbls_A00s.Length > 0)
             {
                 Hashtable htable = new Hashtable();
-                string[] strArray2 = tbls_A00s.Split(new char[] { ';' });
-                strArray = null;
+                string[] tableEntries = tbls_A00s.Split(new char[] { ';' });
+                tableAndIds = null;
                 int index = 0;
-                int length = strArray2.Length;
+                int length = tableEntries.Length;
                 while (index < length)
                 {
-                    strArray = strArray2[index].Split(new char[] { ':' });
-                    htable.Add(strArray[0], strArray[1]);
+                    tableAndIds = tableEntries[index].Split(new char[] { ':' });
+                    htable.Add(tableAndIds[0], tableAndIds[1]);
                     index++;
                 }
                 this.exportPersonAgent1(exportFolder, databaseType, htable);
@@ -453,14 +453,14 @@ namespace SolraDex.DataMove.Data
             this.exportOrganAgent(exportFolder, databaseType);
             if (tbls_A00s.Length > 0)
             {
-                string[] strArray3 = tbls_A00s.Split(new char[] { ';' });
-                strArray = null;
+                string[] tableEntries = tbls_A00s.Split(new char[] { ';' });
+                tableAndIds = null;
                 int index = 0;
-                int length = strArray3.Length;
+                int length = tableEntries.Length;
                 while (index < length)
                 {
-                    strArray = strArray3[index].Split(new char[] { ':' });
-                    this.exportOrganDetail(exportFolder, strArray[0], "A00", "'" + strArray[1].Replace(",", "','") + "'", databaseType);
+                    tableAndIds = tableEntries[index].Split(new char[] { ':' });
+                    this.exportOrganDetail(exportFolder, tableAndIds[0], "A00", "'" + tableAndIds[1].Replace(",", "','") + "'", databaseType);
                     index++;
                 }
             }
@@ -628,8 +628,8 @@ namespace SolraDex.DataMove.Data
 
         public void exportOrganAgentForPinkunAll(string path)
         {
-            string str = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
-            string cmdstr = D01.getOrganAgentSql(str);
+            string organIdSql = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
+            string cmdstr = D01.getOrganAgentSql(organIdSql);
             MyDataTable table = new MyDataTable(DataSource.ExecuteQuery(cmdstr));
             DataTable src = table.getdatatable();
             path = path + "/" + this.OrganXMLName;
@@ -698,11 +698,11 @@ namespace SolraDex.DataMove.Data
             string nodeid = HttpContext.Current.Session["NODE_ID"].ToString();
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetailsWithoutPersonAll = InfsetDefineDao.GetInfDetailsWithoutPersonAll(strArray[i].ToString(), X00, ids, nodeid);
-                    infDetailsWithoutPersonAll.WriteXml(path + "/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetailsWithoutPersonAll = InfsetDefineDao.GetInfDetailsWithoutPersonAll(tableCodes[i].ToString(), X00, ids, nodeid);
+                    infDetailsWithoutPersonAll.WriteXml(path + "/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -777,7 +777,7 @@ namespace SolraDex.DataMove.Data
             string exportFolder = this.path + @"\" + this.ForderName;
             Directory.CreateDirectory(exportFolder);
             Directory.CreateDirectory(exportFolder + @"\pic");
-            string str2 = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
+            string organIdSql = "select distinct d01.d00 from d01 inner join d01_node_r on d01_node_r.d00=d01.d00 where ( d01_node_r.nodeid='" + HttpContext.Current.Session["NODE_ID"].ToString() + "' or dbo.IsParentChildNode('" + HttpContext.Current.Session["NODE_ID"].ToString() + "' ,d01_node_r.NodeID) = 1)";
             this.PersonInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("A", "2000"));
             this.DanweiInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("B", "2000"));
             this.OrganInfos = CommonsMethod.AddSign(InfsetDefineDao.GetAllInfsets("D", "2000"));
@@ -792,7 +792,7 @@ namespace SolraDex.DataMove.Data
             this.exportOrganDetailWithoutPersonAll(exportFolder, this.OrganInfos.Replace("'", ""), "D00", this.OrganIDs);
             this.exportOrganDetail(exportFolder, this.DanweiInfos.Replace("'", ""), "B00", this.DanweiIDs);
             this.exportCodeAgent(exportFolder, "ZB02", this.DanweiIDs);
-            this.exportCodeAgent(exportFolder, "PARTYMANA", str2);
+            this.exportCodeAgent(exportFolder, "PARTYMANA", organIdSql);
             this.exportAllInfoStruct(exportFolder);
             this.exportNODEInfo(exportFolder);
             if (this.exportPic)
@@ -859,29 +859,29 @@ namespace SolraDex.DataMove.Data
             DataTable table = new DataTable("infoStruct");
             if (((this.PersonInfos != "") && (this.PersonInfos != null)))
             {
-                string[] str = this.PersonInfos.Split(new char[] { ',' });
-                list.AddRange(str);
-                for (int i = 0; i < str.Length; i++)
+                string[] personTables = this.PersonInfos.Split(new char[] { ',' });
+                list.AddRange(personTables);
+                for (int i = 0; i < personTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str[i].ToString()));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + personTables[i].ToString()));
                 }
             }
             if (((this.OrganInfos != "") && (this.OrganInfos != null)))
             {
-                string[] str2 = this.OrganInfos.Split(new char[] { ',' });
-                list.AddRange(str2);
-                for (int i = 0; i < str2.Length; i++)
+                string[] organTables = this.OrganInfos.Split(new char[] { ',' });
+                list.AddRange(organTables);
+                for (int i = 0; i < organTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str2[i].ToString()));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + organTables[i].ToString()));
                 }
             }
             if (((this.DanweiInfos != "") && (this.DanweiInfos != null)))
             {
-                string[] str3 = this.DanweiInfos.Split(new char[] { ',' });
-                list.AddRange(str3);
-                for (int i = 0; i < str3.Length; i++)
+                string[] unitTables = this.DanweiInfos.Split(new char[] { ',' });
+                list.AddRange(unitTables);
+                for (int i = 0; i < unitTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str3[i].ToString()));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + unitTables[i].ToString()));
                 }
             }
             path = path + "/infoStruct.xml";
@@ -946,29 +946,29 @@ namespace SolraDex.DataMove.Data
             DataTable table = new DataTable("infoStruct");
             if (((this.PersonInfos != "") && (this.PersonInfos != null)))
             {
-                string[] str2 = this.PersonInfos.Split(new char[] { ',' });
-                list.AddRange(str2);
-                for (int i = 0; i < str2.Length; i++)
+                string[] personTables = this.PersonInfos.Split(new char[] { ',' });
+                list.AddRange(personTables);
+                for (int i = 0; i < personTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str2[i].ToString(), selectConnection));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + personTables[i].ToString(), selectConnection));
                 }
             }
             if (((this.OrganInfos != "") && (this.OrganInfos != null)))
             {
-                string[] str3 = this.OrganInfos.Split(new char[] { ',' });
-                list.AddRange(str3);
-                for (int i = 0; i < str3.Length; i++)
+                string[] organTables = this.OrganInfos.Split(new char[] { ',' });
+                list.AddRange(organTables);
+                for (int i = 0; i < organTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str3[i].ToString(), selectConnection));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + organTables[i].ToString(), selectConnection));
                 }
             }
             if (((this.DanweiInfos != "") && (this.DanweiInfos != null)))
             {
-                string[] str4 = this.DanweiInfos.Split(new char[] { ',' });
-                list.AddRange(str4);
-                for (int i = 0; i < str4.Length; i++)
+                string[] unitTables = this.DanweiInfos.Split(new char[] { ',' });
+                list.AddRange(unitTables);
+                for (int i = 0; i < unitTables.Length; i++)
                 {
-                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + str4[i].ToString(), selectConnection));
+                    table.Merge(DataSource.ExecuteQuery("select * from s_FieldsDefine where TblCod = " + unitTables[i].ToString(), selectConnection));
                 }
             }
             path = path + "/infoStruct.xml";
@@ -1123,11 +1123,11 @@ namespace SolraDex.DataMove.Data
         {
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetails = InfsetDefineDao.GetInfDetails(strArray[i].ToString(), X00, ids);
-                    infDetails.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetails = InfsetDefineDao.GetInfDetails(tableCodes[i].ToString(), X00, ids);
+                    infDetails.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -1136,11 +1136,11 @@ namespace SolraDex.DataMove.Data
         {
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetails = InfsetDefineDao.GetInfDetails(strArray[i].ToString(), X00, ids, strDBType);
-                    infDetails.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetails = InfsetDefineDao.GetInfDetails(tableCodes[i].ToString(), X00, ids, strDBType);
+                    infDetails.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -1180,28 +1180,28 @@ namespace SolraDex.DataMove.Data
                         r.Log = "缓存加载" + ids + "对应的nodeid结束.";
                         if (tblcods.Trim().Length != 0)
                         {
-                            string[] strArray = tblcods.Split(new char[] { ',' });
-                            DataTable table2 = new DataTable();
+                            string[] tableCodes = tblcods.Split(new char[] { ',' });
+                            DataTable detailTable = new DataTable();
                             r.Log = "需要导出的信息集：" + tblcods;
-                            for (int i = 0; i < strArray.Length; i++)
+                            for (int i = 0; i < tableCodes.Length; i++)
                             {
-                                r.Log = "开始导出信息集：" + strArray[i].ToString().ToLower();
-                                if ((strArray[i].ToString().ToLower() == "a01") || (strArray[i].ToString().ToLower() == "a02"))
+                                r.Log = "开始导出信息集：" + tableCodes[i].ToString().ToLower();
+                                if ((tableCodes[i].ToString().ToLower() == "a01") || (tableCodes[i].ToString().ToLower() == "a02"))
                                 {
-                                    table2 = InfsetDefineDao.GetInfDetailsTS(strArray[i].ToString(), X00, ids, r);
-                                    table2.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                                    detailTable = InfsetDefineDao.GetInfDetailsTS(tableCodes[i].ToString(), X00, ids, r);
+                                    detailTable.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                                 }
                                 else
                                 {
-                                    table2 = InfsetDefineDao.GetInfDetails(strArray[i].ToString(), X00, ids);
-                                    table2.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                                    detailTable = InfsetDefineDao.GetInfDetails(tableCodes[i].ToString(), X00, ids);
+                                    detailTable.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                                 }
                             }
                         }
                     }
-                    catch (Exception exception2)
+                    catch (Exception ex)
                     {
-                        r.Log = "出错原因：" + exception2.Message.ToString();
+                        r.Log = "出错原因：" + ex.Message.ToString();
                         this.err = r.Log;
                     }
                 }
@@ -1216,11 +1216,11 @@ namespace SolraDex.DataMove.Data
         {
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetailsForLiudong = InfsetDefineDao.GetInfDetailsForLiudong(strArray[i].ToString(), X00, ids);
-                    infDetailsForLiudong.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetailsForLiudong = InfsetDefineDao.GetInfDetailsForLiudong(tableCodes[i].ToString(), X00, ids);
+                    infDetailsForLiudong.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -1229,11 +1229,11 @@ namespace SolraDex.DataMove.Data
         {
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetailsForDyAll = InfsetDefineDao.GetInfDetailsForDyAll(strArray[i].ToString(), X00, ids);
-                    infDetailsForDyAll.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetailsForDyAll = InfsetDefineDao.GetInfDetailsForDyAll(tableCodes[i].ToString(), X00, ids);
+                    infDetailsForDyAll.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -1242,11 +1242,11 @@ namespace SolraDex.DataMove.Data
         {
             if (tblcods.Trim().Length != 0)
             {
-                string[] strArray = tblcods.Split(new char[] { ',' });
-                for (int i = 0; i < strArray.Length; i++)
+                string[] tableCodes = tblcods.Split(new char[] { ',' });
+                for (int i = 0; i < tableCodes.Length; i++)
                 {
-                    DataTable infDetailsWithoutPerson = InfsetDefineDao.GetInfDetailsWithoutPerson(strArray[i].ToString(), X00, ids);
-                    infDetailsWithoutPerson.WriteXml(path + @"/" + strArray[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
+                    DataTable infDetailsWithoutPerson = InfsetDefineDao.GetInfDetailsWithoutPerson(tableCodes[i].ToString(), X00, ids);
+                    infDetailsWithoutPerson.WriteXml(path + @"/" + tableCodes[i].ToString() + ".xml", XmlWriteMode.WriteSchema);
                 }
             }
         }
@@ -1834,8 +1834,8 @@ namespace SolraDex.DataMove.Data
         {
             if (Codes.Trim().Length != 0)
             {
-                string str = X00 + "_hiber";
-                string cmdstr = " select * from " + X00 + " where dmcod in (  select dmcod from " + str + "  where dmParentcod in (" + Codes + ")  )  or (dmcod in (" + Codes + ")  )";
+                string hiberTable = X00 + "_hiber";
+                string cmdstr = " select * from " + X00 + " where dmcod in (  select dmcod from " + hiberTable + "  where dmParentcod in (" + Codes + ")  )  or (dmcod in (" + Codes + ")  )";
                 MyDataTable table = new MyDataTable(DataSource.ExecuteQuery(cmdstr));
                 DataTable src = table.getdatatable();
                 if (X00.Trim().ToUpper() == "ZB02")
@@ -1906,8 +1906,8 @@ namespace SolraDex.DataMove.Data
                 {
                     selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrQY"]);
                 }
-                string str2 = X00 + "_hiber";
-                string cmdstr = " select * from " + X00 + " where dmcod in (  select dmcod from " + str2 + "  where dmParentcod in (" + Codes + ")  )  or (dmcod in (" + Codes + ")  )";
+                string hiberTable = X00 + "_hiber";
+                string cmdstr = " select * from " + X00 + " where dmcod in (  select dmcod from " + hiberTable + "  where dmParentcod in (" + Codes + ")  )  or (dmcod in (" + Codes + ")  )";
                 MyDataTable table = new MyDataTable(DataSource.ExecuteQuery(cmdstr, selectConnection));
                 DataTable src = table.getdatatable();
                 if (X00.Trim().ToUpper() == "ZB02")
@@ -2187,8 +2187,8 @@ namespace SolraDex.DataMove.Data
         private void exportRymd(string path, string PersonIDs)
         {
             string cmdstr = string.Empty;
-            string str2 = "'" + PersonIDs + "'";
-            cmdstr = getPersonAgentSqlForMove(str2);
+            string quotedPersonIds = "'" + PersonIDs + "'";
+            cmdstr = getPersonAgentSqlForMove(quotedPersonIds);
             DataTable src = new DataTable();
             src = DataSource.ExecuteQuery(cmdstr);
             src.Columns.Add("学历");
@@ -2357,8 +2357,8 @@ namespace SolraDex.DataMove.Data
         public void exportDwxx(string path, string PersonIDs, string zwzz, string dwrq, string nodeid)
         {
             string cmdstr = string.Empty;
-            string str2 = "'" + PersonIDs + "'";
-            cmdstr = getOrganAgentSql(str2);
+            string quotedPersonIds = "'" + PersonIDs + "'";
+            cmdstr = getOrganAgentSql(quotedPersonIds);
             DataTable src = new DataTable("Dwxx");
             src = DataSource.ExecuteQuery(cmdstr);
             DataColumn column = new DataColumn("转往组织");
@@ -2381,11 +2381,11 @@ namespace SolraDex.DataMove.Data
             try
             {
                 this.SystemID = "2000";
-                string[] strArray = PersonIDs.Split(new char[] { ',' });
+                string[] personIdArray = PersonIDs.Split(new char[] { ',' });
                 string fordername = "未知";
-                string str2 = strArray[0].ToString();
-                string strA00 = str2.Substring(0, str2.Length-1);
-                if (strArray.Length > 1)
+                string firstPersonId = personIdArray[0].ToString();
+                string strA00 = firstPersonId.Substring(0, firstPersonId.Length-1);
+                if (personIdArray.Length > 1)
                 {
                     try
                     {
@@ -2398,7 +2398,7 @@ namespace SolraDex.DataMove.Data
                 }
                 else
                 {
-                    fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + str2.Replace("'", "''") + "'").ToString();
+                    fordername = DataSource.ExecuteScalar("select a0101 from a01 where a00='" + firstPersonId.Replace("'", "''") + "'").ToString();
                     fordername = "(" + fordername + ")";
                 }
                 Fordername = Fordername + fordername + this.getNowdateTimeString();
