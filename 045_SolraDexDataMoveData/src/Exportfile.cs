@@ -1458,24 +1458,24 @@ namespace SolraDex.DataMove.Data
                 src.Columns.Add("单位");
                 for (int i = 0; i < src.Rows.Count; i++)
                 {
-                    string str2 = "";
-                    string str3 = "select * from a02 where a02.a00 = '" + src.Rows[i]["编码"].ToString() + "'";
-                    DataTable table2 = DataSource.ExecuteQuery(str3);
-                    foreach (DataRow row in table2.Rows)
+                    string unitNames = "";
+                    string a02Sql = "select * from a02 where a02.a00 = '" + src.Rows[i]["编码"].ToString() + "'";
+                    DataTable a02Table = DataSource.ExecuteQuery(a02Sql);
+                    foreach (DataRow row in a02Table.Rows)
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (str2 != "")
+                            if (unitNames != "")
                             {
-                                str2 = str2 + "," + row["A0201B"].ToString();
+                                unitNames = unitNames + "," + row["A0201B"].ToString();
                             }
                             else
                             {
-                                str2 = row["A0201B"].ToString() ?? "";
+                                unitNames = row["A0201B"].ToString() ?? "";
                             }
                         }
                     }
-                    src.Rows[i]["单位"] = str2;
+                    src.Rows[i]["单位"] = unitNames;
                 }
             }
             else
@@ -1490,7 +1490,7 @@ namespace SolraDex.DataMove.Data
 
         public void exportPersonAgent1(string path, string strDbType, Hashtable htable)
         {
-            bool flag = true;
+            bool useLocalAgentSql = true;
             SqlConnection selectConnection;
             if (strDbType != null)
             {
@@ -1517,7 +1517,7 @@ namespace SolraDex.DataMove.Data
                         {
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
-                        flag = false;
+                        useLocalAgentSql = false;
                     }
                     else if (strDbType == "Remote")
                     {
@@ -1529,7 +1529,7 @@ namespace SolraDex.DataMove.Data
                         {
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrRemote"]);
                         }
-                        flag = false;
+                        useLocalAgentSql = false;
                     }
                     else
                     {
@@ -1549,7 +1549,7 @@ namespace SolraDex.DataMove.Data
             DataTable table = new DataTable();
             if (this.SystemID == "1011")
             {
-                if (flag)
+                if (useLocalAgentSql)
                 {
                     cmdstr = A01.getGBPersonAgentSql(this.PersonIDs);
                 }
@@ -1561,42 +1561,42 @@ namespace SolraDex.DataMove.Data
                 table.Columns.Add("单位");
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str2 = "";
-                    string str3 = "select * from a02 where a02.a00 = '" + table.Rows[i]["编码"].ToString() + "'";
-                    DataTable table2 = DataSource.ExecuteQuery(str3, selectConnection);
-                    foreach (DataRow row in table2.Rows)
+                    string unitNames = "";
+                    string a02Sql = "select * from a02 where a02.a00 = '" + table.Rows[i]["编码"].ToString() + "'";
+                    DataTable a02Table = DataSource.ExecuteQuery(a02Sql, selectConnection);
+                    foreach (DataRow row in a02Table.Rows)
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (str2 != "")
+                            if (unitNames != "")
                             {
-                                str2 = str2 + "," + row["A0201B"].ToString();
+                                unitNames = unitNames + "," + row["A0201B"].ToString();
                             }
                             else
                             {
-                                str2 = row["A0201B"].ToString() ?? "";
+                                unitNames = row["A0201B"].ToString() ?? "";
                             }
                         }
                     }
-                    table.Rows[i]["单位"] = str2;
+                    table.Rows[i]["单位"] = unitNames;
                 }
                 table.Columns.Add("importTables");
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str4 = table.Rows[i]["编码"].ToString().ToUpper();
-                    string str5 = "";
+                    string personId = table.Rows[i]["编码"].ToString().ToUpper();
+                    string importTables = "";
                     foreach (DictionaryEntry entry in htable)
                     {
-                        if (entry.Value.ToString().ToUpper().IndexOf(str4) != -1)
+                        if (entry.Value.ToString().ToUpper().IndexOf(personId) != -1)
                         {
-                            str5 = str5 + entry.Key + ",";
+                            importTables = importTables + entry.Key + ",";
                         }
                     }
-                    if (str5.Length > 0)
+                    if (importTables.Length > 0)
                     {
-                        str5 = str5.Substring(0, str5.Length - 1);
+                        importTables = importTables.Substring(0, importTables.Length - 1);
                     }
-                    table.Rows[i]["importTables"] = str5;
+                    table.Rows[i]["importTables"] = importTables;
                 }
             }
             else
@@ -1612,7 +1612,7 @@ namespace SolraDex.DataMove.Data
 
         public void exportPersonAgent(string path, string strDbType)
         {
-            bool flag = true;
+            bool useLocalAgentSql = true;
             SqlConnection selectConnection;
             if (strDbType != null)
             {
@@ -1639,7 +1639,7 @@ namespace SolraDex.DataMove.Data
                         {
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrGZW"]);
                         }
-                        flag = false;
+                        useLocalAgentSql = false;
                     }
                     else if (strDbType == "Remote")
                     {
@@ -1651,7 +1651,7 @@ namespace SolraDex.DataMove.Data
                         {
                             selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrRemote"]);
                         }
-                        flag = false;
+                        useLocalAgentSql = false;
                     }
                     else
                     {
@@ -1671,7 +1671,7 @@ namespace SolraDex.DataMove.Data
             DataTable table = new DataTable();
             if (this.SystemID == "1011")
             {
-                if (flag)
+                if (useLocalAgentSql)
                 {
                     cmdstr = A01.getGBPersonAgentSql(this.PersonIDs);
                 }
@@ -1683,29 +1683,29 @@ namespace SolraDex.DataMove.Data
                 table.Columns.Add("单位");
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str2 = "";
-                    string str3 = "select * from a02 where a02.a00 = '" + table.Rows[i]["编码"].ToString() + "'";
-                    DataTable table2 = DataSource.ExecuteQuery(str3, selectConnection);
-                    foreach (DataRow row in table2.Rows)
+                    string unitNames = "";
+                    string a02Sql = "select * from a02 where a02.a00 = '" + table.Rows[i]["编码"].ToString() + "'";
+                    DataTable a02Table = DataSource.ExecuteQuery(a02Sql, selectConnection);
+                    foreach (DataRow row in a02Table.Rows)
                     {
                         if ((row["A0201B"].ToString() ?? "") != "")
                         {
-                            if (str2 != "")
+                            if (unitNames != "")
                             {
-                                str2 = str2 + "," + row["A0201B"].ToString();
+                                unitNames = unitNames + "," + row["A0201B"].ToString();
                             }
                             else
                             {
-                                str2 = row["A0201B"].ToString() ?? "";
+                                unitNames = row["A0201B"].ToString() ?? "";
                             }
                         }
                     }
-                    table.Rows[i]["单位"] = str2;
+                    table.Rows[i]["单位"] = unitNames;
                 }
                 table.Columns.Add("importTables");
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str4 = table.Rows[i]["编码"].ToString();
+                    string personId = table.Rows[i]["编码"].ToString();
                     table.Rows[i]["importTables"] = "";
                 }
             }
@@ -1957,7 +1957,7 @@ namespace SolraDex.DataMove.Data
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    string str = "{" + dt.Rows[i]["a00"].ToString() + "}.jpg";
+                    string guidPhotoName = "{" + dt.Rows[i]["a00"].ToString() + "}.jpg";
                     try
                     {
                         if (File.Exists(path + dt.Rows[i]["BJXA0106"].ToString()))
@@ -1965,10 +1965,10 @@ namespace SolraDex.DataMove.Data
                             string sourceFileName = path + dt.Rows[i]["BJXA0106"].ToString();
                             File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() }), true);
                         }
-                        else if (File.Exists(path + str))
+                        else if (File.Exists(path + guidPhotoName))
                         {
-                            string str3 = path + str;
-                            File.Copy(str3, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", str }), true);
+                            string sourceFileName = path + guidPhotoName;
+                            File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", guidPhotoName }), true);
                         }
                     }
                     catch
@@ -1993,7 +1993,7 @@ namespace SolraDex.DataMove.Data
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    string str = "{" + dt.Rows[i]["a00"].ToString() + "}.jpg";
+                    string guidPhotoName = "{" + dt.Rows[i]["a00"].ToString() + "}.jpg";
                     try
                     {
                         if (File.Exists(path + dt.Rows[i]["BJXA0106"].ToString()))
@@ -2001,10 +2001,10 @@ namespace SolraDex.DataMove.Data
                             string sourceFileName = path + dt.Rows[i]["BJXA0106"].ToString();
                             File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", dt.Rows[i]["BJXA0106"].ToString() }), true);
                         }
-                        else if (File.Exists(path + str))
+                        else if (File.Exists(path + guidPhotoName))
                         {
-                            string str3 = path + str;
-                            File.Copy(str3, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", str }), true);
+                            string sourceFileName = path + guidPhotoName;
+                            File.Copy(sourceFileName, string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", guidPhotoName }), true);
                         }
                     }
                     catch
@@ -2068,7 +2068,7 @@ namespace SolraDex.DataMove.Data
             {
                 selectConnection = new SqlConnection(ConfigurationSettings.AppSettings["DBConStrQY"]);
             }
-            string str2 = string.Empty;
+            string picPath = string.Empty;
             if (strDbType != null)
             {
                 if (strDbType != "qy")
@@ -2077,48 +2077,48 @@ namespace SolraDex.DataMove.Data
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("SGPICPATH"))
                         {
-                            str2 = ezWeb.Constant.s_ConstantHashtable["SGPICPATH"].ToString();
+                            picPath = ezWeb.Constant.s_ConstantHashtable["SGPICPATH"].ToString();
                         }
                         else
                         {
-                            str2 = ConfigurationSettings.AppSettings["SGPicPath"] ?? "";
+                            picPath = ConfigurationSettings.AppSettings["SGPicPath"] ?? "";
                         }
                     }
                     else if (strDbType == "gzw")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("GZWPICPATH"))
                         {
-                            str2 = ezWeb.Constant.s_ConstantHashtable["GZWPICPATH"].ToString();
+                            picPath = ezWeb.Constant.s_ConstantHashtable["GZWPICPATH"].ToString();
                         }
                         else
                         {
-                            str2 = ConfigurationSettings.AppSettings["GZWPICPATH"] ?? "";
+                            picPath = ConfigurationSettings.AppSettings["GZWPICPATH"] ?? "";
                         }
                     }
                     else if (strDbType == "Remote")
                     {
                         if (ezWeb.Constant.s_ConstantHashtable.Contains("RemotePICPATH"))
                         {
-                            str2 = ezWeb.Constant.s_ConstantHashtable["RemotePICPATH"].ToString();
+                            picPath = ezWeb.Constant.s_ConstantHashtable["RemotePICPATH"].ToString();
                         }
                         else
                         {
-                            str2 = ConfigurationSettings.AppSettings["RemotePicPath"] ?? "";
+                            picPath = ConfigurationSettings.AppSettings["RemotePicPath"] ?? "";
                         }
                     }
                     else
                     {
-                        str2 = ConfigurationSettings.AppSettings["QYPicPath"] ?? "";
+                        picPath = ConfigurationSettings.AppSettings["QYPicPath"] ?? "";
                     }
                 }
                 else
                 {
-                    str2 = ConfigurationSettings.AppSettings["QYPicPath"];
+                    picPath = ConfigurationSettings.AppSettings["QYPicPath"];
                 }
             }
             else
             {
-                str2 = ConfigurationSettings.AppSettings["QYPicPath"] ?? "";
+                picPath = ConfigurationSettings.AppSettings["QYPicPath"] ?? "";
             }
             WebClient webClient = new WebClient();
             DataTable table = new DataTable();
@@ -2135,7 +2135,7 @@ namespace SolraDex.DataMove.Data
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
                     string fileName = table.Rows[i]["BJXA0106"].ToString();
-                    string address = str2 + fileName;
+                    string address = picPath + fileName;
                     string fileSave = string.Concat(new string[] { this.path, @"\", this.ForderName, @"\pic\", fileName });
                     try
                     {
@@ -2143,7 +2143,7 @@ namespace SolraDex.DataMove.Data
                     }
                     catch (Exception exception)
                     {
-                        string str5 = exception.Message;
+                        string errorMessage = exception.Message;
                     }
                 }
             }
@@ -2194,156 +2194,156 @@ namespace SolraDex.DataMove.Data
             src.Columns.Add("学历");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str3 = "";
-                string str4 = "select A01_Function.BJJA08_BJJA0801_Closed as BJJA0801 from a01 left join A01_Function on a01.A00 = A01_Function.A00 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table2 = DataSource.ExecuteQuery(str4);
-                foreach (DataRow row in table2.Rows)
+                string education = "";
+                string educationSql = "select A01_Function.BJJA08_BJJA0801_Closed as BJJA0801 from a01 left join A01_Function on a01.A00 = A01_Function.A00 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable educationTable = DataSource.ExecuteQuery(educationSql);
+                foreach (DataRow row in educationTable.Rows)
                 {
                     if ((row["BJJA0801"].ToString() ?? "") != "")
                     {
-                        if (str3 != "")
+                        if (education != "")
                         {
-                            str3 = str3 + "," + row["BJJA0801"].ToString();
+                            education = education + "," + row["BJJA0801"].ToString();
                         }
                         else
                         {
-                            str3 = row["BJJA0801"].ToString() ?? "";
+                            education = row["BJJA0801"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["学历"] = str3;
+                src.Rows[m]["学历"] = education;
             }
             src.Columns.Add("学位");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str5 = "";
-                string str6 = "select A01_Function.BJJA08_BJJA0830_Closed as BJJA0830 from a01 left join A01_Function on a01.A00 = A01_Function.A00 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table3 = DataSource.ExecuteQuery(str6);
-                foreach (DataRow row2 in table3.Rows)
+                string degree = "";
+                string degreeSql = "select A01_Function.BJJA08_BJJA0830_Closed as BJJA0830 from a01 left join A01_Function on a01.A00 = A01_Function.A00 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable degreeTable = DataSource.ExecuteQuery(degreeSql);
+                foreach (DataRow row in degreeTable.Rows)
                 {
-                    if ((row2["BJJA0830"].ToString() ?? "") != "")
+                    if ((row["BJJA0830"].ToString() ?? "") != "")
                     {
-                        if (str5 != "")
+                        if (degree != "")
                         {
-                            str5 = str5 + "," + row2["BJJA0830"].ToString();
+                            degree = degree + "," + row["BJJA0830"].ToString();
                         }
                         else
                         {
-                            str5 = row2["BJJA0830"].ToString() ?? "";
+                            degree = row["BJJA0830"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["学位"] = str5;
+                src.Rows[m]["学位"] = degree;
             }
             src.Columns.Add("党费截止日期");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str7 = "";
-                string str8 = "select CONVERT(varchar(10) ,b.c0411, 20) as C0411 from a01 left join ( select c04.a00,C0411  from c04 inner join (select max(id) as  id ,a00 from c04   group by a00   ) c04b  on c04b.id=c04.id and c04b.a00=c04.a00  )  b on b.a00=a01.a00  where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table4 = DataSource.ExecuteQuery(str8);
-                foreach (DataRow row3 in table4.Rows)
+                string duesEndDate = "";
+                string duesEndDateSql = "select CONVERT(varchar(10) ,b.c0411, 20) as C0411 from a01 left join ( select c04.a00,C0411  from c04 inner join (select max(id) as  id ,a00 from c04   group by a00   ) c04b  on c04b.id=c04.id and c04b.a00=c04.a00  )  b on b.a00=a01.a00  where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable duesEndDateTable = DataSource.ExecuteQuery(duesEndDateSql);
+                foreach (DataRow row in duesEndDateTable.Rows)
                 {
-                    if ((row3["C0411"].ToString() ?? "") != "")
+                    if ((row["C0411"].ToString() ?? "") != "")
                     {
-                        if (str7 != "")
+                        if (duesEndDate != "")
                         {
-                            str7 = str7 + "," + row3["C0411"].ToString();
+                            duesEndDate = duesEndDate + "," + row["C0411"].ToString();
                         }
                         else
                         {
-                            str7 = row3["C0411"].ToString() ?? "";
+                            duesEndDate = row["C0411"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["党费截止日期"] = str7;
+                src.Rows[m]["党费截止日期"] = duesEndDate;
             }
             src.Columns.Add("民族");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str9 = "";
-                string str10 = "select GB3304.Dmcpt as A0117 from a01 left join GB3304 on GB3304.Dmcod = A01.A0117 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table5 = DataSource.ExecuteQuery(str10);
-                foreach (DataRow row4 in table5.Rows)
+                string ethnicity = "";
+                string ethnicitySql = "select GB3304.Dmcpt as A0117 from a01 left join GB3304 on GB3304.Dmcod = A01.A0117 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable ethnicityTable = DataSource.ExecuteQuery(ethnicitySql);
+                foreach (DataRow row in ethnicityTable.Rows)
                 {
-                    if ((row4["A0117"].ToString() ?? "") != "")
+                    if ((row["A0117"].ToString() ?? "") != "")
                     {
-                        if (str9 != "")
+                        if (ethnicity != "")
                         {
-                            str9 = str9 + "," + row4["A0117"].ToString();
+                            ethnicity = ethnicity + "," + row["A0117"].ToString();
                         }
                         else
                         {
-                            str9 = row4["A0117"].ToString() ?? "";
+                            ethnicity = row["A0117"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["民族"] = str9;
+                src.Rows[m]["民族"] = ethnicity;
             }
             src.Columns.Add("调出时间");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str11 = "";
-                string str12 = "select CONVERT(varchar(10) ,C03.C0317, 20) as C0317 from C03 where C03.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table6 = DataSource.ExecuteQuery(str12);
-                foreach (DataRow row5 in table6.Rows)
+                string transferOutDate = "";
+                string transferOutDateSql = "select CONVERT(varchar(10) ,C03.C0317, 20) as C0317 from C03 where C03.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable transferOutDateTable = DataSource.ExecuteQuery(transferOutDateSql);
+                foreach (DataRow row in transferOutDateTable.Rows)
                 {
-                    if ((row5["C0317"].ToString() ?? "") != "")
+                    if ((row["C0317"].ToString() ?? "") != "")
                     {
-                        if (str11 != "")
+                        if (transferOutDate != "")
                         {
-                            str11 = str11 + "," + row5["C0317"].ToString();
+                            transferOutDate = transferOutDate + "," + row["C0317"].ToString();
                         }
                         else
                         {
-                            str11 = row5["C0317"].ToString() ?? "";
+                            transferOutDate = row["C0317"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["调出时间"] = str11;
+                src.Rows[m]["调出时间"] = transferOutDate;
             }
             src.Columns.Add("调出组织");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str13 = "";
-                string str14 = "select dbo.D01_D0101_FullName(partymana.dmcod) as BJXA0112 from a01 left join partymana on partymana.dmcod = a01.bjxa0112 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
-                DataTable table7 = DataSource.ExecuteQuery(str14);
-                foreach (DataRow row6 in table7.Rows)
+                string transferOutOrgan = "";
+                string transferOutOrganSql = "select dbo.D01_D0101_FullName(partymana.dmcod) as BJXA0112 from a01 left join partymana on partymana.dmcod = a01.bjxa0112 where a01.a00 = '" + src.Rows[m]["编码"].ToString() + "'";
+                DataTable transferOutOrganTable = DataSource.ExecuteQuery(transferOutOrganSql);
+                foreach (DataRow row in transferOutOrganTable.Rows)
                 {
-                    if ((row6["BJXA0112"].ToString() ?? "") != "")
+                    if ((row["BJXA0112"].ToString() ?? "") != "")
                     {
-                        if (str13 != "")
+                        if (transferOutOrgan != "")
                         {
-                            str13 = str13 + "," + row6["BJXA0112"].ToString();
+                            transferOutOrgan = transferOutOrgan + "," + row["BJXA0112"].ToString();
                         }
                         else
                         {
-                            str13 = row6["BJXA0112"].ToString() ?? "";
+                            transferOutOrgan = row["BJXA0112"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["调出组织"] = str13;
+                src.Rows[m]["调出组织"] = transferOutOrgan;
             }
             src.Columns.Add("调出组织电话");
             for (int m = 0; m < src.Rows.Count; m++)
             {
-                string str15 = "";
-                string str16 = "select contactphone from z_nodetree where nodeid = (select nodeid from a01_node_r where a00 = '" + src.Rows[m]["编码"].ToString() + "')";
-                DataTable table8 = DataSource.ExecuteQuery(str16);
-                foreach (DataRow row7 in table8.Rows)
+                string transferOutOrganPhone = "";
+                string transferOutOrganPhoneSql = "select contactphone from z_nodetree where nodeid = (select nodeid from a01_node_r where a00 = '" + src.Rows[m]["编码"].ToString() + "')";
+                DataTable transferOutOrganPhoneTable = DataSource.ExecuteQuery(transferOutOrganPhoneSql);
+                foreach (DataRow row in transferOutOrganPhoneTable.Rows)
                 {
-                    if ((row7["contactphone"].ToString() ?? "") != "")
+                    if ((row["contactphone"].ToString() ?? "") != "")
                     {
-                        if (str15 != "")
+                        if (transferOutOrganPhone != "")
                         {
-                            str15 = str15 + "," + row7["contactphone"].ToString();
+                            transferOutOrganPhone = transferOutOrganPhone + "," + row["contactphone"].ToString();
                         }
                         else
                         {
-                            str15 = row7["contactphone"].ToString() ?? "";
+                            transferOutOrganPhone = row["contactphone"].ToString() ?? "";
                         }
                     }
                 }
-                src.Rows[m]["调出组织电话"] = str15;
+                src.Rows[m]["调出组织电话"] = transferOutOrganPhone;
             }
             path = path + "/A01_Agent.xml";
             src.WriteXml(path, XmlWriteMode.WriteSchema);
