@@ -99,19 +99,19 @@ namespace SolraDex.DataMove.Web
                     for (int j = 0; j < dt_A.Rows.Count; j++)
                     {
 
-                        string str1 = datA_Agent.Tables[0].Rows[i]["TblCod"].ToString();
-                        string str2 = dt_A.Rows[j]["TblCod"].ToString();
+                        string packageTblCod = datA_Agent.Tables[0].Rows[i]["TblCod"].ToString();
+                        string systemTblCod = dt_A.Rows[j]["TblCod"].ToString();
 
-                        if (str1 == str2)
+                        if (packageTblCod == systemTblCod)
                         {
                             aNum++;
                             if (aNum == 1)
                             {
-                                strTblCodA += str1;
+                                strTblCodA += packageTblCod;
                             }
                             else
                             {
-                                strTblCodA = strTblCodA + "," + str1;
+                                strTblCodA = strTblCodA + "," + packageTblCod;
                             }
 
                         }
@@ -129,19 +129,19 @@ namespace SolraDex.DataMove.Web
                     for (int j = 0; j < dt_B.Rows.Count; j++)
                     {
 
-                        string str1 = datB_CheckAgent.Tables[0].Rows[i]["TblCod"].ToString();
-                        string str2 = dt_B.Rows[j]["TblCod"].ToString();
+                        string packageTblCod = datB_CheckAgent.Tables[0].Rows[i]["TblCod"].ToString();
+                        string systemTblCod = dt_B.Rows[j]["TblCod"].ToString();
 
-                        if (str1 == str2)
+                        if (packageTblCod == systemTblCod)
                         {
                             aNum++;
                             if (aNum == 1)
                             {
-                                strTblCodB += str1;
+                                strTblCodB += packageTblCod;
                             }
                             else
                             {
-                                strTblCodB = strTblCodB + "," + str1;
+                                strTblCodB = strTblCodB + "," + packageTblCod;
                             }
                         }
                     }
@@ -158,19 +158,19 @@ namespace SolraDex.DataMove.Web
                     for (int j = 0; j < dt_D.Rows.Count; j++)
                     {
 
-                        string str1 = datD_CheckAgent.Tables[0].Rows[i]["TblCod"].ToString();
-                        string str2 = dt_D.Rows[j]["TblCod"].ToString();
+                        string packageTblCod = datD_CheckAgent.Tables[0].Rows[i]["TblCod"].ToString();
+                        string systemTblCod = dt_D.Rows[j]["TblCod"].ToString();
 
-                        if (str1 == str2)
+                        if (packageTblCod == systemTblCod)
                         {
                             aNum++;
                             if (aNum == 1)
                             {
-                                strTblCodD += str1;
+                                strTblCodD += packageTblCod;
                             }
                             else
                             {
-                                strTblCodD = strTblCodD + "," + str1;
+                                strTblCodD = strTblCodD + "," + packageTblCod;
                             }
                         }
                     }
