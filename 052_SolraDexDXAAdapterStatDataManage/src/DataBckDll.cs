@@ -474,7 +474,7 @@ namespace SolraDex.DXA.Adapter.StatDataManage
             for (int i = 0; i < table.Columns.Count; i++)
             {
                 // Any value whose text is empty, including DBNull, is written as NULL.
-                if (row.ItemArray[i].ToString() == null || row.ItemArray[i].ToString().ToString() == "" || row.ItemArray[i].ToString().Length == 0)
+                if (row.ItemArray[i].ToString() == null || row.ItemArray[i].ToString() == "" || row.ItemArray[i].ToString().Length == 0)
                 {
                     sql += SqlName(table.Columns[i].Caption) + "= null ,";
                 }

@@ -500,7 +500,7 @@ namespace SolraDex.GBXXGL.Web
             string nodeTtype = GetNodeNodetype();
             // Unlike the userid property, this throws NullReferenceException when USER_ID is
             // missing from the session.
-            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
 
             if (sysid == "1020")
             {
@@ -687,7 +687,7 @@ namespace SolraDex.GBXXGL.Web
             string dmcode = GetNodeHaveJb01();
             string a3code = GetNodeHaveJb03();
             string nodeTtype = GetNodeNodetype();
-            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             if (sysid == "1020")
             {
                 //获取用户是否有权限查看保密局查档的人员
@@ -987,7 +987,7 @@ namespace SolraDex.GBXXGL.Web
 
             string dmcode =  GetNodeHaveJb01(cnodeid);
 
-            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string nodeTtype = GetNodeNodetype(cnodeid);
             if (nodeTtype == "1")
             {
@@ -1044,7 +1044,7 @@ namespace SolraDex.GBXXGL.Web
 
             string dmcode = GetNodeHaveJb01();
 
-            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string nodeTtype = GetNodeNodetype();
 
                //用户个性化设置，加入"机构选择"的机构
@@ -1149,7 +1149,7 @@ namespace SolraDex.GBXXGL.Web
             // editable JB01 codes (RightValue '2') instead of viewable ones.
             string dmcode = GetNodeHaveJb01();
 
-            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userId = System.Web.HttpContext.Current.Session["USER_ID"].ToString();
             string nodeTtype = GetNodeNodetype();
 
             //用户个性化设置，加入"机构选择"的机构

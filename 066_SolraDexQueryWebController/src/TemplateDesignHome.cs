@@ -13,7 +13,7 @@ namespace SolraDex.Query.Web.Controller
     {
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string userid = HttpContext.Current.Session["USER_ID"].ToString().ToString();
+            string userid = HttpContext.Current.Session["USER_ID"].ToString();
             string sql = "select distinct s.* from jb_systemid s ";
             DataTable dt = null;
             try

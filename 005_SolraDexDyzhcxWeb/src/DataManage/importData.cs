@@ -60,7 +60,7 @@ namespace SolraDex.Dyzhcx.Web.DataManage
 			sql+=") values(";
 			for(int j=0;j<row.ItemArray.Length;j++)
 			{
-				if(row.ItemArray[j].ToString()==null||row.ItemArray[j].ToString().ToString()==""||row.ItemArray[j].ToString().Length==0)
+				if(row.ItemArray[j].ToString()==null||row.ItemArray[j].ToString()==""||row.ItemArray[j].ToString().Length==0)
 				{
                     sql += " null ,";
 				}

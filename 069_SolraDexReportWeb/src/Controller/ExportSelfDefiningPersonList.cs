@@ -134,7 +134,7 @@ namespace SolraDex.Report.Web.Controller
             {
                 // The name field may carry HTML line breaks from the grid. They are stripped so
                 // they do not end up in the file name.
-                listName = dt.Rows[0]["A0101"].ToString().ToString().Replace("<br/>", "").Replace("</br>", "") + "_";
+                listName = dt.Rows[0]["A0101"].ToString().Replace("<br/>", "").Replace("</br>", "") + "_";
                 if (listCount > 1)
                 {
                     // For more than one person the name reads as the first person's name plus the
