@@ -19,7 +19,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             string templateId = Common.GetContextValue_GUID(form, request, "tempid");
             string displayTempId = Common.GetContextValue_GUID(form, request, "displaytempid");
             string paraValue = Common.GetContextValue(form, request, "para");
-            string sqlString = Common.GetContextValue(form, request, "sqlstring");
+            string sqlString = form.Ctx.Get("sqlstring") + "";
             string strD00Name = "";
             string strD00 = Common.GetContextValue(form, request, "strD00") + "";
             if (strD00 == "")
