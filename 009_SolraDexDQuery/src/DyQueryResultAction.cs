@@ -66,9 +66,9 @@ namespace SolraDex.DQuery
             if (sqlid != "") strSql2 = HttpContext.Current.Session["SQL_" + sqlid] + "";
             else
             {
-                if (((request["rsql"] ?? "") != "") || ((form.Ctx.Get("rsql") + "") != ""))
+                if ((form.Ctx.Get("rsql") + "") != "")
                 {
-                    strSql2 = request["rsql"] ?? "";
+                    strSql2 = "";
                     if ((strSql2 ?? "") == "")
                     {
                         strSql2 = form.Ctx.Get("rsql") + "";
