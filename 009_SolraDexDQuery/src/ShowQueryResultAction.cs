@@ -79,9 +79,9 @@ namespace SolraDex.DQuery
             {
                 sql = System.Web.HttpContext.Current.Session["SQL_" + cursql]+"";
             }
-            else if ((request["rsql"] ?? "") != "" || form.Ctx.Get("rsql")+"" != "") //有自定义SQL,并且是第一次
+            else if (form.Ctx.Get("rsql")+"" != "") //有自定义SQL,并且是第一次
             {
-                sql = request["rsql"] ?? "";                
+                sql = "";                
 
                 if ((sql ?? "") == "")
                 {
