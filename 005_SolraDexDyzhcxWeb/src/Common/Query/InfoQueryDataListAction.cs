@@ -515,10 +515,11 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
 					{
 						{
 							string val=string.Concat(request.Params[key],"").Replace("'","''");
-							//将复杂点参数的信息设置到sql
+							//将复杂点参数的信息设置到sql，引号外的占位符替换为带引号的值
 							if(key.Length>30)
 							{
-								sql = sql.Replace("${" + key + "}", val);
+								string template=sql;
+								sql = System.Text.RegularExpressions.Regex.Replace(sql, System.Text.RegularExpressions.Regex.Escape("${" + key + "}"), m => template.Substring(0, m.Index).Split('\'').Length % 2 == 0 ? val : "'" + val + "'");
 							}
 						}
 					}
