@@ -458,7 +458,10 @@ namespace SolraDex.Query.Web.Controller
                 string valueString = request.Params[parameterName];
                 if (parameterName.Length > 30)
                 {
-                    sql = sql.Replace("${" + parameterName + "}", (valueString + "").Replace("'", "''"));
+                    // a placeholder outside quotes gets the value as a quoted literal
+                    string template = sql;
+                    string escapedValue = (valueString + "").Replace("'", "''");
+                    sql = System.Text.RegularExpressions.Regex.Replace(sql, System.Text.RegularExpressions.Regex.Escape("${" + parameterName + "}"), m => template.Substring(0, m.Index).Split('\'').Length % 2 == 0 ? escapedValue : "'" + escapedValue + "'");
                 }
             }
             return sql;
