@@ -31,6 +31,15 @@ namespace SolraDex.Commons.Web
             set { sql4Excel = value; }
         }
 
+        private string sqlId;
+
+        /// <summary>Session key under which Sql4Excel is kept for the export.</summary>
+        public string SqlId
+        {
+            get { return sqlId; }
+            set { sqlId = value; }
+        }
+
         
         private string sql4Total;
 

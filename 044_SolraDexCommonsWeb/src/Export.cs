@@ -16,7 +16,7 @@ namespace SolraDex.Commons.Web
         {
             try
             {
-                string sql4Excel = request["sql4Excel"];
+                string sql4Excel = HttpContext.Current.Session["SQL_" + request["sqlid"]] + "";
                 string keyCountStr = request["keyCount"];
                 int keyCount = Convert.ToInt32(keyCountStr) == 0 ? 0 : Convert.ToInt32(keyCountStr)-1;
                 string orderField = request["orderField"];

@@ -192,6 +192,8 @@ namespace SolraDex.Commons.Web
             result.Sql4Page = GetSql4Page(sqlSelectAndJoin, start, end, orderField, direction);
             result.Dt = DataSource.ExecuteQuery(result.Sql4Page);
             result.Sql4Excel = string.Format(" {0} order by {1} {2} ", sqlSelectAndJoin, orderField, direction);
+            result.SqlId = Guid.NewGuid().ToString();
+            HttpContext.Current.Session["SQL_" + result.SqlId] = result.Sql4Excel;
 
 
             return result;

@@ -294,6 +294,8 @@ namespace SolraDex.Commons.Web
             gridResult.Sql4Page = GetSql4Page(sqlSelectAndJoin, start, end, orderField, direction);
             gridResult.Dt = DataSource.ExecuteQuery(gridResult.Sql4Page);//查询语句，给出返回结果集
             gridResult.Sql4Excel = string.Format(" {0} order by {1} {2} ", sqlSelectAndJoin, orderField, direction);
+            gridResult.SqlId = Guid.NewGuid().ToString();
+            HttpContext.Current.Session["SQL_" + gridResult.SqlId] = gridResult.Sql4Excel;
             return gridResult;
         }
 

@@ -672,6 +672,9 @@ namespace SolraDex.Query.Web.Controller
             form.Ctx.Put("pageChangeUrl", forwardName);
             form.Ctx.Put("data", dtNow);
             form.Ctx.Put("strsql", sqlstr);
+            string sqlid = Guid.NewGuid().ToString();
+            HttpContext.Current.Session["SQL_" + sqlid] = sqlstr;
+            form.Ctx.Put("sqlid", sqlid);
             form.Ctx.Put("curpage", curpage);
             form.Ctx.Put("rowcount", _DTResult.Rows.Count.ToString());
             form.Ctx.Put("AllCount", _DTResult.Rows.Count.ToString());

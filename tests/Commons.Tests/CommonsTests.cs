@@ -142,12 +142,14 @@ namespace Commons.Tests
             LogRow(user);
             try
             {
-                Post("/commons/Export.do", "sql4Excel", "select LOG_ID, OP_USER_NAME, OP_NAME from BAP_OP_LOG where OP_USER_NAME='" + user + "'",
-                    "keyCount", "1", "orderField", "OP_USER_NAME", "orderDir", "asc");
+                string page = Get("/commons/QueryBase4User.do?sqlFile=modules/commons/sql/OpLog.vm&start=0&limit=20&sort=LOG_DATE&dir=desc&username=" + user);
+                string sqlid = System.Text.RegularExpressions.Regex.Match(page, "name=\"sqlid\" value=\"([^\"]*)\"").Groups[1].Value;
+                Post("/commons/Export.do", "sqlid", sqlid, "keyCount", "1", "orderField", "OP_USER_NAME", "orderDir", "asc");
                 Assert.Equal("application/vnd.ms-excel", LastHeaders["Content-Type"]);
                 var sheet = new HSSFWorkbook(new MemoryStream(LastBytes)).GetSheetAt(0);
-                Assert.Equal("OP_USER_NAME", sheet.GetRow(0).GetCell(0).StringCellValue);
-                Assert.Equal(user, sheet.GetRow(1).GetCell(0).StringCellValue);
+                int last = sheet.GetRow(0).LastCellNum - 1;
+                Assert.Equal("OP_USER_NAME", sheet.GetRow(0).GetCell(last).StringCellValue);
+                Assert.Equal(user, sheet.GetRow(1).GetCell(last).StringCellValue);
             }
             finally { DropLogs(user); }
         }

@@ -22,8 +22,8 @@ namespace Query.Tests
                 string page = Site.Send("/query/ExportShowResultAction.do?tempid=" + Db.Template, null, jar);
                 Assert.Contains(p + "甲", page);
                 Assert.Contains(p + "乙", page);
-                string sql = WebUtility.HtmlDecode(Regex.Match(page, "name=\"sql4Excel\" value=\"([^\"]*)\"").Groups[1].Value);
-                string form = "sql4Excel=" + Uri.EscapeDataString(sql) + "&keyCount=1&orderDir=asc&orderField=";
+                string sqlid = Regex.Match(page, "name=\"sqlid\" value=\"([^\"]*)\"").Groups[1].Value;
+                string form = "sqlid=" + sqlid + "&keyCount=1&orderDir=asc&orderField=";
                 Site.Send("/commons/Export.do", form + Uri.EscapeDataString("姓名"), jar);
                 Assert.Equal("application/vnd.ms-excel", Site.LastHeaders["Content-Type"]);
                 // an order column the result lacks is answered with the message, no file
