@@ -43,6 +43,10 @@ namespace SolraDex.GBDataMove.Web.ImportData
 
             try
             {
+                if (!IsInsideFolder(SolraDex.ezWeb.Constant.AppPath + @"modules\gbxxgl\ZipFolder\DataImport\", path))
+                {
+                    throw new Exception("导入路径无效");
+                }
                 DataTable dt_A01 = new DataTable();
                 DataTable dt_B01 = new DataTable();
                 DealXMLAction(path, ref dt_A01, ref dt_B01);
