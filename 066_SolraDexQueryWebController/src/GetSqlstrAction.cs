@@ -28,7 +28,7 @@ namespace SolraDex.Query.Web.Controller
             string tempid = QueryWebCommon.GetContextValue_GUID(form, request, "tempid");
             string parastr = QueryWebCommon.GetContextValue(form, request, "para");
             string decode = QueryWebCommon.GetContextValue(form, request, "decode");
-            string reSQL = QueryWebCommon.GetContextValue(form, request, "sqlstring");
+            string reSQL = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(form, request, "sqlid")] + "";
             string tempsql = QueryWebCommon.GetContextValue(form, request, "tempsql");
             string sqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");
             string resultxml = QueryWebCommon.GetContextValue(form, request, "resultxml");            

@@ -484,6 +484,13 @@ namespace SolraDex.Query.Web.Controller
             }
             if (sysID == "2000" && Exp == "failure")
                 Exp = "dyfailure";
+            if (form.Ctx.Get("sql") != null)
+            {
+                //生成的查询语句存在Session里，运行链接只带它的键
+                string sqlid = Guid.NewGuid().ToString();
+                HttpContext.Current.Session["SQL_" + sqlid] = HttpUtility.UrlDecode(form.Ctx.Get("sql") + "");
+                form.Ctx.Put("sqlid", sqlid);
+            }
             return mapping.FindForward(Exp);
         }
         #region 从前台组织的where拼装成sql语句

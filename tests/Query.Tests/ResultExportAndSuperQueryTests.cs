@@ -58,7 +58,7 @@ namespace Query.Tests
                 Assert.DoesNotContain("包含", dates);
                 string made = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Query&GroupID=A&sqlluoji=&DisplayTemplateID=" + Db.Display
                     + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar);
-                string run = WebUtility.HtmlDecode(Regex.Match(made, "href=\"(/query/GetSqlstrAction.do\\?displaytempid=[^\"]*&amp;sqlstring=[^\"]+)\"").Groups[1].Value);
+                string run = WebUtility.HtmlDecode(Regex.Match(made, "href=\"(/query/GetSqlstrAction.do\\?displaytempid=[^\"]*&amp;sqlid=[^\"]+)\"").Groups[1].Value);
                 string result = Site.Send(run, null, jar);
                 Assert.Contains("<td>" + p + "甲</td>", result);
                 Assert.DoesNotContain(other, result);
@@ -76,7 +76,7 @@ namespace Query.Tests
                 Db.Person(a, p, "1970-01-01");
                 string made = Site.Send("/query/SQueryTemplateBusinessAction.do", "type=Query&GroupID=A&sqlluoji=&DisplayTemplateID=" + Db.Display
                     + "&Sqwhere=" + Uri.EscapeDataString("A01|A01.A0101|姓名|C|||107|包含|like||" + p + "|"), jar);
-                string run = WebUtility.HtmlDecode(Regex.Match(made, "href=\"(/query/GetSqlstrAction.do\\?displaytempid=[^\"]*&amp;sqlstring=[^\"]+)\"").Groups[1].Value);
+                string run = WebUtility.HtmlDecode(Regex.Match(made, "href=\"(/query/GetSqlstrAction.do\\?displaytempid=[^\"]*&amp;sqlid=[^\"]+)\"").Groups[1].Value);
                 Assert.Contains("<td>" + p + "</td>", Site.Send(run, null, jar));
             }
             finally { Db.DropPerson(a); }
