@@ -117,7 +117,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 			string tempid = QueryWebCommon.GetContextValue_GUID(form, request, "tempid");
 			string displaytempid = QueryWebCommon.GetContextValue_GUID(form, request, "displaytempid");
 			string para = QueryWebCommon.GetContextValue(form, request, "para");
-			string sqlstring = QueryWebCommon.GetContextValue(form, request, "sqlstring");
+			string sqlstring = form.Ctx.Get("sqlstring") + "";
 			string forward = QueryWebCommon.GetContextValue(form, request, "forward") ?? "";
 			string pagesize = QueryWebCommon.GetContextValue(form, request, "pagesize");
 			string curpage = QueryWebCommon.GetContextValue(form, request, "curpage");
