@@ -473,6 +473,10 @@ namespace SolraDex.Dyxxgl.Web.Controller
 			form.Ctx.Put("pageChangeUrl", pageChangeUrl);
 			form.Ctx.Put("data", subdt);
 			form.Ctx.Put("strsql", strsql);
+			//列表的sql保存在Session里面，页面只传sqlid
+			string sqlid = Guid.NewGuid().ToString();
+			System.Web.HttpContext.Current.Session["SQL_" + sqlid] = strsql;
+			form.Ctx.Put("sqlid", sqlid);
 			form.Ctx.Put("pagesize", pagesize);
 			form.Ctx.Put("curpage", curpage);
 			form.Ctx.Put("rowcount", rowcount);

@@ -26,7 +26,7 @@ namespace SolraDex.Dyxxgl.Web.PartyPerson
         {
             //平均年龄
 
-            string strSQL = (request["strSQL"] == null ? "" : request["strSQL"]);
+            string strSQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             int len = strSQL.ToLower().IndexOf("from a01");
             strSQL = strSQL.Substring(len);
 
