@@ -16,7 +16,7 @@ namespace SolraDex.Dyxxgl.Web.Common
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string personIds = "";
-            string sql = request["sql"] != null ? request["sql"] : "";
+            string sql = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             try
             {
                 if (sql == "")
