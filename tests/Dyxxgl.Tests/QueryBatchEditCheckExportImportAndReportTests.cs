@@ -226,8 +226,9 @@ namespace Dyxxgl.Tests
             try
             {
                 Db.Exec("insert into tempTableA00 (A00) values (@p0)", a);
-                string xls = Site.Post(M + "report/A00Report.do", "keycount", "0",
-                    "SQL", "select A01.A0101 as name from tempTableA00 t inner join A01 on A01.A00 = t.A00");
+                string link = Regex.Match(Site.Get(M + "Query/GudingQuery.do"), "href=\"([^\"]*GetSqlstr.do[^\"]*)\">全部党员").Groups[1].Value;
+                string sqlid = Regex.Match(Site.Get(link.Replace("&amp;", "&")), "A00Report.do\\?sqlid=([^&\"]+)").Groups[1].Value;
+                string xls = Site.Post(M + "report/A00Report.do", "keycount", "0", "sqlid", sqlid);
                 Assert.Contains("ListMemberA", xls);
             }
             finally { Db.Exec("delete from tempTableA00 where A00 = @p0", a); Db.DropPerson(a); Db.DropOrgan(branch); }

@@ -22,7 +22,7 @@ namespace SolraDex.Dyxxgl.Web.report
 
         /// <summary>
         /// 输出到excel的参考：
-        /// 需要的字段：SQL或excelxml, keycount(姓名前隐藏列的数量);
+        /// 需要的字段：sqlid(Session里保存的SQL)或excelxml, keycount(姓名前隐藏列的数量);
         /// </summary>
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
@@ -58,7 +58,7 @@ namespace SolraDex.Dyxxgl.Web.report
                     numCountNow = exportCount;
                     numNow = exportCount - (i - 1) * exportPageSize;
                 }
-                string sql = request[sqlName];
+                string sql = Convert.ToString(HttpContext.Current.Session[sqlName + "_" + request["sqlid"]]);
                 DG_sql = sql == null ? "" : string.Format(sql, numNow, numCountNow);
 
                 string currentSql = DG_sql;
