@@ -33,7 +33,7 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
                 try
                 {
                     string strneidnodeid = System.Web.HttpContext.Current.Session["NODE_ID"].ToString();
-                    personids = personids.ToUpper().Replace("$NODEID",strneidnodeid);
+                    personids = (form.Ctx.Get("personids") + "").ToUpper().Replace("$NODEID",strneidnodeid);
                     DeletePersonBySql(personids);
 
                     ((PersistenceContext)form.Ctx).Put("jsondata", true );
