@@ -26,7 +26,7 @@ namespace SolraDex.Dyxxgl.Web.TransferDataMove
             string Limit = WebCommon.GetContextValue(form, request, "limit");
 
             if (Limit.Trim().Length == 0) Limit = "20";
-            string SelectSql = WebCommon.GetContextValue(form, request, "SelectSql");
+            string SelectSql = form.Ctx.Get("SelectSql") + "";
 
             string curPy = HttpContext.Current.Session["NODE_ID"].ToString();
             SelectSql = SelectSql.ToUpper().Replace("$NODEID", curPy.ToString());
