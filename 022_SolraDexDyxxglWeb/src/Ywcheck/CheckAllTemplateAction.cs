@@ -43,7 +43,7 @@ namespace SolraDex.Dyxxgl.Web.Ywcheck
             string showinputtemplate = "1";
             try
             {
-                string ryfw = QueryWebCommon.GetContextValue(request, form, "ryfw");
+                string ryfw = form.Ctx.Get("ryfw") + "";
                 if (tsql == "" && objectid != "")
                 {
                     if (maintable.ToLower() == "a01")
