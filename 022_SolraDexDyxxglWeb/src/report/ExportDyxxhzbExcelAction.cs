@@ -56,13 +56,16 @@ namespace SolraDex.Dyxxgl.Web.report
 
             //Context转换为 VelocityContext
             VelocityContext velocityContext = new VelocityContext();
+            VelocityContext sqlContext = new VelocityContext();
             foreach (string key in request.QueryString)
             {
                 velocityContext.Put(key, request.QueryString[key]);
+                sqlContext.Put(key, (request.QueryString[key] + "").Replace("'", "''"));
             }
             foreach (string key in request.Params)
             {
                 velocityContext.Put(key, request.Params[key]);
+                sqlContext.Put(key, (request.Params[key] + "").Replace("'", "''"));
             }
 
             if (dataSQL == "")
@@ -70,7 +73,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 //如果没有数据表达式，则取导出数据信息文件中的数据表达式
                 //取模板文件
                 string xmlstring = FileUtil.GetFile(templatefile + DataBindExt);
-                xmlstring = VelocityHelper.EvaluateString(velocityContext, xmlstring);
+                xmlstring = VelocityHelper.EvaluateString(sqlContext, xmlstring);
                 //绑定数据源
                 BindData binddata = new BindData();
                 binddata.LoadFromString(xmlstring);
@@ -78,7 +81,7 @@ namespace SolraDex.Dyxxgl.Web.report
                 {
                     dataSQL = "" + binddata.DataSource[dataKey];
                     // 如果有VELOCITY语句进行相关解释
-                    dataSQL = VelocityHelper.EvaluateString(velocityContext, dataSQL);
+                    dataSQL = VelocityHelper.EvaluateString(sqlContext, dataSQL);
                 }
             }
             DataTable table = SolraDex.Report.Data.DataSource.ExecuteQuery(dataSQL);
