@@ -438,7 +438,10 @@ namespace SolraDex.Dyxxgl.Web.Controller
                 string v = request.Params[s];
                 if (s.Length > 30)
                 {
-                    sql = sql.Replace("${" + s + "}", (v ?? "").Replace("'", "''"));
+                    // a placeholder outside quotes gets the value as a quoted literal
+                    string template = sql;
+                    string escapedValue = (v ?? "").Replace("'", "''");
+                    sql = System.Text.RegularExpressions.Regex.Replace(sql, System.Text.RegularExpressions.Regex.Escape("${" + s + "}"), m => template.Substring(0, m.Index).Split('\'').Length % 2 == 0 ? escapedValue : "'" + escapedValue + "'");
                 }
             }
             return sql;
