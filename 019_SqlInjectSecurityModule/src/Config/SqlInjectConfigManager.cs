@@ -64,12 +64,9 @@ namespace SqlInjectSecurityModule.Config
             string[] strArray;
             strArray = strpermit.Split(new char[] { ',' });
 
-            string urlPath = url;
-            int queryIndex = url.IndexOf('?');
-            if (queryIndex > -1)
-            {
-                urlPath = url.Substring(0, queryIndex);
-            }
+            // the page the request runs, without its query, path info or "..": a permitted key
+            // that stands only in those does not permit the page
+            string urlPath = HttpContext.Current.Request.FilePath;
 
             for (int i = 0; i < strArray.Length; i++)
             {
