@@ -53,7 +53,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     foreach (DataRow dr in dtFeedBackDsc.Rows)
                     {
                         string tid = dr["tid"] + "";
-                        string getName = " select Name from stat_rpttemplates where tid='" + tid + "' ";
+                        string getName = " select Name from stat_rpttemplates where tid='" + tid.Replace("'", "''") + "' ";
                         string name = DataSource.ExecuteScalar(getName) + "";
                         string Dsc = dr["ShenHeDesc"] + "";
                         string[] strDsc = Dsc.Split('￡');
