@@ -147,6 +147,7 @@ namespace Commons.Tests
                 Post("/commons/Export.do", "sqlid", sqlid, "keyCount", "1", "orderField", "OP_USER_NAME", "orderDir", "asc");
                 Assert.Equal("application/vnd.ms-excel", LastHeaders["Content-Type"]);
                 var sheet = new HSSFWorkbook(new MemoryStream(LastBytes)).GetSheetAt(0);
+                Assert.Equal("LOG_DATE", sheet.GetRow(0).GetCell(0).StringCellValue);
                 int last = sheet.GetRow(0).LastCellNum - 1;
                 Assert.Equal("OP_USER_NAME", sheet.GetRow(0).GetCell(last).StringCellValue);
                 Assert.Equal(user, sheet.GetRow(1).GetCell(last).StringCellValue);
