@@ -348,7 +348,7 @@ namespace SolraDex.DBLog.Web
             return xmlName;
         }
 
-        private static bool IsInsideFolder(string baseFolder, string target)
+        internal static bool IsInsideFolder(string baseFolder, string target)
         {
             string basePath = Path.GetFullPath(baseFolder);
             if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString()))

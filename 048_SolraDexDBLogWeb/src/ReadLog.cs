@@ -62,7 +62,7 @@ class ReadLog : SolraDex.ezWeb.Controller.Action
         //读取XML文件内容
         DataSet ds = new DataSet();
         // only a log that LogOpt unpacked into its upload folder is read
-        if (!IsInsideFolder(System.Configuration.ConfigurationSettings.AppSettings["LogPath"] + "TempLogPath\\Log_Upload\\", FileName))
+        if (!LogOpt.IsInsideFolder(System.Configuration.ConfigurationSettings.AppSettings["LogPath"] + "TempLogPath\\Log_Upload\\", FileName))
             throw new ArgumentException("FileName");
         XmlReaderSettings settings = new XmlReaderSettings();
         settings.DtdProcessing = DtdProcessing.Prohibit;
@@ -73,16 +73,6 @@ class ReadLog : SolraDex.ezWeb.Controller.Action
 
         dt = ds.Tables["日志信息"];
         return dt;
-    }
-
-    private static bool IsInsideFolder(string baseFolder, string target)
-    {
-        string basePath = System.IO.Path.GetFullPath(baseFolder);
-        if (!basePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
-        {
-            basePath += System.IO.Path.DirectorySeparatorChar;
-        }
-        return System.IO.Path.GetFullPath(target).StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
     }
 }
 }

@@ -55,7 +55,7 @@ namespace SolraDex.XTDZ.Web.OutputDZ
             return mapping.FindForward("success");
         }
 
-        private static bool IsUnderFolder(string path, string folder)
+        internal static bool IsUnderFolder(string path, string folder)
         {
             string baseDir = Path.GetFullPath(folder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return Path.GetFullPath(path).StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
