@@ -10,11 +10,18 @@ namespace SolraDex.GBXXGL.Web.Controller
 {
     public class CheckStatAction : SolraDex.ezWeb.Controller.Action
     {
+        /// <summary>
+        /// 采集过程：统计页可提交的存储过程名
+        /// </summary>
+        private static readonly string[] CollectProcedures = { "Stat_DataCollect" };
+
         public override ActionForward Execute(HttpRequest request, HttpResponse response, ActionForm form, ActionMapping mapping)
         {
             string tid = WebCommon.GetContextValue(form, request, "tid");
             string nodeid = WebCommon.GetContextValue(form, request, "nodeid");
             string statname = WebCommon.GetContextValue(form, request, "statname");
+            if (Array.IndexOf(CollectProcedures, statname) < 0)
+                return mapping.FindForward("success");
 
             float degree = 0;
             try
