@@ -235,6 +235,23 @@ namespace GBXXGLWeb.Tests
         }
 
         [Fact]
+        public void Record_ARelativeWithAnApostropheInTheNameIsSaved()
+        {
+            CookieContainer jar = Site.LogOn();
+            string a00 = Db.Key(), name = Name("亲属");
+            try
+            {
+                Db.Exec("insert into A01 (A00, A0101) values (@p0, @p1)", a00, name);
+                // the relatives come as URL-encoded JSON, which the save decodes
+                string relatives = "[{\"xingming\":\"O%27Brien\",\"chengwei\":\"01\",\"chushengriqi\":\"1950-01\",\"zhengzhimianmao\":\"01\",\"gongzuodanweijizhiwu\":\"Smith%27s%20shop\",\"order\":\"1\"}]";
+                Assert.Contains("保存成功", Site.Send("/gbxxgl/xinxiweihuLiuLan/renmianbiaoweihu.do", "type=updatePerson&personid=" + a00
+                    + "&isupdatea01=true&isupdatea36=true&jtcyinfo=" + Enc(relatives) + "&xm=" + Enc(name) + "&xingbie_hidden=1&birth=1980-02-03", jar));
+                Assert.Equal("O'Brien|Smith's shop", Db.Exec("select concat(A3601, '|', A3611) from A36 where A00 = @p0", a00));
+            }
+            finally { Drop(a00); }
+        }
+
+        [Fact]
         public void Overview_RecomputesTheUnitAndPostTextWithAnInternalDepartmentsParent()
         {
             CookieContainer jar = Site.LogOn();

@@ -455,25 +455,25 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     fields = "UPDATE A01 SET  A0101='{0}',bjxa0109='1',A0104='{1}',A0117='{2}',\r\n                            A0111C='{3}',A0114C='{4}',A0127='{5}',\r\n                            A0128='{6}',A0601B='{7}',A0187A='{8}',\r\n                            A0801A='{9}',A0830A='{10}',A0806A='{11}',\r\n                            A0801B='{12}',A0830B='{13}',A0806B='{14}',\r\n                            A0201B='{15}',A1401='{16}',\r\n                            A0151='{17}',A0184='{18}',A0501B='{19}',\r\n                            A1401A='{20}',A1401B='{21}',A1401C='{22}',A1401D='{23}',A1401F='{24}',A1401G='{25}',A1401H='{26}'\r\n                            ,A0194='{27}',A0195='{28}',A0193='{29}',A0193C='{30}',A0194C='{31}',A1501='{32}' ";
 
-                    fields = string.Format(fields, person.XM, person.xingbie_Hidden, person.mingzu_Hidden, person.jiguan, person.chushengdi, person.jiankang_hidden, person.jiankang_buchong,
-                        person.zhuanyejishuzhiwu, person.ZC, person.quanrizhi_xueli_hidden, person.quanrizhi_xuewei_hidden, person.quanrizhi_biyeyuanxiao, person.zaizhi_xueli_hidden, person.zaizhi_xuewei_hidden,
-                        person.zaizhi_biyeyuanxiao, person.xianrenzhiwu, person.jiangchengqingkuang, person.gblb_Hidden, person.SFZ, person.zhiwucengci_hidden, person.Jiangli_1, person.Jiangli_2, person.Jiangli_3, person.Jiangli_4, person.Jiangli_5, person.Jiangli_6, person.Jiangli_Else, person.Shuxilingyu, person.Qiaodeshenfen, person.A0193, person.A0193C, person.Shuxilingyu_beizhu, person.Niandukaohe);
+                    fields = string.Format(fields, DealSpecialString(person.XM), DealSpecialString(person.xingbie_Hidden), DealSpecialString(person.mingzu_Hidden), DealSpecialString(person.jiguan), DealSpecialString(person.chushengdi), DealSpecialString(person.jiankang_hidden), DealSpecialString(person.jiankang_buchong),
+                        DealSpecialString(person.zhuanyejishuzhiwu), DealSpecialString(person.ZC), DealSpecialString(person.quanrizhi_xueli_hidden), DealSpecialString(person.quanrizhi_xuewei_hidden), DealSpecialString(person.quanrizhi_biyeyuanxiao), DealSpecialString(person.zaizhi_xueli_hidden), DealSpecialString(person.zaizhi_xuewei_hidden),
+                        DealSpecialString(person.zaizhi_biyeyuanxiao), DealSpecialString(person.xianrenzhiwu), DealSpecialString(person.jiangchengqingkuang), DealSpecialString(person.gblb_Hidden), DealSpecialString(person.SFZ), DealSpecialString(person.zhiwucengci_hidden), DealSpecialString(person.Jiangli_1), DealSpecialString(person.Jiangli_2), DealSpecialString(person.Jiangli_3), DealSpecialString(person.Jiangli_4), DealSpecialString(person.Jiangli_5), DealSpecialString(person.Jiangli_6), DealSpecialString(person.Jiangli_Else), DealSpecialString(person.Shuxilingyu), DealSpecialString(person.Qiaodeshenfen), DealSpecialString(person.A0193), DealSpecialString(person.A0193C), DealSpecialString(person.Shuxilingyu_beizhu), DealSpecialString(person.Niandukaohe));
 
                     //保存基层年数 基层月数
-                    string jiceng_nianshu = string.IsNullOrEmpty(person.Jiceng_nianshu.Trim()) ? "null" : "'" + person.Jiceng_nianshu + "'";
-                    string jiceng_yueshu = string.IsNullOrEmpty(person.Jiceng_yueshu.Trim()) ? "null" : "'" + person.Jiceng_yueshu + "'";
+                    string jiceng_nianshu = string.IsNullOrEmpty(person.Jiceng_nianshu.Trim()) ? "null" : "'" + DealSpecialString(person.Jiceng_nianshu) + "'";
+                    string jiceng_yueshu = string.IsNullOrEmpty(person.Jiceng_yueshu.Trim()) ? "null" : "'" + DealSpecialString(person.Jiceng_yueshu) + "'";
                     string sql = "";
                     sql = " DROP PROCEDURE IF EXISTS PROCEDURE_Temp;   \r\n                                    CREATE PROCEDURE PROCEDURE_Temp() BEGIN   \r\n\t                                    declare num int;\r\n\t                                    select count(*) into num from a39 where a00 = '{0}';\r\n\t                                    if(num=0)\r\n\t                                    Then\r\n\t\t                                    insert into  a39 (a00,A3909,A3911) values ('{0}',{1},{2}) ;\r\n\t                                    ELSE\r\n\t\t                                    update a39 set  A3909={1},A3911={2} where a00='{0}';\r\n\t                                    end if;\r\n                                    END  ;  \r\n                                    CALL PROCEDURE_Temp(); ";
-                    sql = string.Format(sql, person.PersonID, jiceng_nianshu, jiceng_yueshu);
+                    sql = string.Format(sql, DealSpecialString(person.PersonID), jiceng_nianshu, jiceng_yueshu);
                     arList.Add(sql);
                     //出生日期，参加工作时间, 这两个是hidden传出来的
                     if (person.chushengriqi.Length == 7)
                     {
-                        fields = fields + ",A0107='" + person.chushengriqi + ".01'";
+                        fields = fields + ",A0107='" + DealSpecialString(person.chushengriqi) + ".01'";
                     }
                     else if (person.chushengriqi.Length == 10)
                     {
-                        fields = fields + ",A0107='" + person.chushengriqi + "'";
+                        fields = fields + ",A0107='" + DealSpecialString(person.chushengriqi) + "'";
                     }
                     else if (person.chushengriqi == "")
                     {
@@ -482,11 +482,11 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                     if (person.CJGZSJ.Length == 7)
                     {
-                        fields = fields + ",A0134='" + person.CJGZSJ + ".01'";
+                        fields = fields + ",A0134='" + DealSpecialString(person.CJGZSJ) + ".01'";
                     }
                     else if (person.CJGZSJ.Length == 10)
                     {
-                        fields = fields + ",A0134='" + person.CJGZSJ + "'";
+                        fields = fields + ",A0134='" + DealSpecialString(person.CJGZSJ) + "'";
                     }
                     else if (person.CJGZSJ == "")
                     {
@@ -495,17 +495,17 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                     if (person.cengcinianyue.Length == 7)
                     {
-                        fields = fields + ",A0504='" + person.cengcinianyue + ".01'";
+                        fields = fields + ",A0504='" + DealSpecialString(person.cengcinianyue) + ".01'";
                     }
                     else if (person.cengcinianyue.Length == 10)
                     {
-                        fields = fields + ",A0504='" + person.cengcinianyue + "'";
+                        fields = fields + ",A0504='" + DealSpecialString(person.cengcinianyue) + "'";
                     }
                     else if (person.cengcinianyue == "")
                     {
                         fields += ",A0504 = null";
                     }
-                    fields = fields + "  WHERE a00='" + person.PersonID + "';";
+                    fields = fields + "  WHERE a00='" + DealSpecialString(person.PersonID) + "';";
                     arList.Add(fields);
                    
                     nameStr = @" SELECT A0101,A01.A0104 as A0104_hidden, GB22611.dmcpt as A0104, 
@@ -537,7 +537,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                                     left join GB6864 as  GB6864_zz on GB6864_zz.Dmcod=A01.A0830B
                                     left join ZB125  on ZB125.Dmcod=A01.A0151
                                     left join ZB09  on ZB09.Dmcod=A01.A0501B
-                                    WHERE   A01.A00 ='" + person.PersonID + "';";
+                                    WHERE   A01.A00 ='" + DealSpecialString(person.PersonID) + "';";
 
                     dt = DataSource.ExecuteQuery(nameStr);
 
@@ -610,7 +610,7 @@ namespace SolraDex.GBXXGL.Web.Controller
 
                 if (person.IsUpdateA36)
                 {
-                    DataTable dtA36 = DataSource.ExecuteQuery("select * from A36 where A00='" + person.PersonID + "';");
+                    DataTable dtA36 = DataSource.ExecuteQuery("select * from A36 where A00='" + DealSpecialString(person.PersonID) + "';");
                     ArrayList arJTCY = GetUpdateJTCYInfo(person);
                     if (arJTCY.Count > 0)
                     {
@@ -828,7 +828,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             //将家庭成员中的指数关系全部清除掉。在重新插入
             ArrayList arList = new ArrayList();
             IList jtcyList = person.jtcyList;
-            string sql = " delete from A36 where a00='" + person.PersonID + "';";
+            string sql = " delete from A36 where a00='" + DealSpecialString(person.PersonID) + "';";
             arList.Add(sql);
             string sqlInsert = @"insert into A36(ID,A00,RecordID,A3601,A3604C,A3607,A3627,A3611,A3647)
                                    values('{0}','{1}',uuid(),'{2}','{3}','{4}','{5}','{6}','{7}');";
@@ -843,8 +843,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                 sql = "";
                 if (jk.chushengriqi == "")
                 {
-                    sql = string.Format(sqlInsert1, orderNO, person.PersonID, HttpUtility.UrlDecode(jk.xingming), HttpUtility.UrlDecode(jk.chengwei),
-                         jk.zhengzhimianmao, HttpUtility.UrlDecode(jk.gongzuodanweijizhiwu), jk.order);
+                    sql = string.Format(sqlInsert1, orderNO, DealSpecialString(person.PersonID), DealSpecialString(HttpUtility.UrlDecode(jk.xingming)), DealSpecialString(HttpUtility.UrlDecode(jk.chengwei)),
+                         DealSpecialString(jk.zhengzhimianmao), DealSpecialString(HttpUtility.UrlDecode(jk.gongzuodanweijizhiwu)), DealSpecialString(jk.order));
                 }
                 else
                 {
@@ -852,8 +852,8 @@ namespace SolraDex.GBXXGL.Web.Controller
                     {
                         jk.chushengriqi = jk.chushengriqi + "-01";
                     }
-                    sql = string.Format(sqlInsert, orderNO, person.PersonID, HttpUtility.UrlDecode(jk.xingming), HttpUtility.UrlDecode(jk.chengwei),
-                         jk.chushengriqi, jk.zhengzhimianmao, HttpUtility.UrlDecode(jk.gongzuodanweijizhiwu), jk.order);
+                    sql = string.Format(sqlInsert, orderNO, DealSpecialString(person.PersonID), DealSpecialString(HttpUtility.UrlDecode(jk.xingming)), DealSpecialString(HttpUtility.UrlDecode(jk.chengwei)),
+                         DealSpecialString(jk.chushengriqi), DealSpecialString(jk.zhengzhimianmao), DealSpecialString(HttpUtility.UrlDecode(jk.gongzuodanweijizhiwu)), DealSpecialString(jk.order));
                 }
                 arList.Add(sql);
             }
@@ -991,14 +991,14 @@ namespace SolraDex.GBXXGL.Web.Controller
         {
             string strSQL = @"select dmcpt from {0} where dmcod='{1}'";
             string strZZMM = "";
-            object zzmmValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", jtcyInfo.zhengzhimianmao));
+            object zzmmValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4762", DealSpecialString(jtcyInfo.zhengzhimianmao)));
             if (zzmmValue != null)
             {
                 strZZMM = zzmmValue.ToString();
             }
 
             string strCHENGWEI = jtcyInfo.chengwei;
-            object chenghweiValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", jtcyInfo.chengwei));
+            object chenghweiValue = DataSource.ExecuteScalar(string.Format(strSQL, "GB4761", DealSpecialString(jtcyInfo.chengwei)));
             if (chenghweiValue != null)
             {
                 strCHENGWEI = chenghweiValue.ToString();
