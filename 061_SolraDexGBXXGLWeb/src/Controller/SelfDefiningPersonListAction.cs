@@ -14,7 +14,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             ResourceOption resourceOption = new ResourceOption();
 
             string b00 = request["B00"] == null ? "" : request["B00"];
-            string sqlStr = request["sqlStr"] == null ? "" : request["sqlStr"];
+            string sqlStr = form.Ctx.Get("sqlStr") + "";
             string A00s = request["A00s"] == null ? "" : request["A00s"];
             string ExistColumns = request["ExistColumns"] == null ? "" : request["ExistColumns"];
             string type = request["type"] == null ? "" : request["type"];
