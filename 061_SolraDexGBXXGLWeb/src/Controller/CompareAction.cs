@@ -308,8 +308,8 @@ namespace SolraDex.GBXXGL.Web.Controller
 
         private void GetcomparePerson(HttpRequest request, ActionForm form)
         {
-            string sqlInner = WebCommon.GetContextValue(form, request, "sqlinner");
-            string sqlWhere = WebCommon.GetContextValue(form, request, "sqlwhere");
+            string sqlInner = form.Ctx.Get("sqlinner") + "";
+            string sqlWhere = form.Ctx.Get("sqlwhere") + "";
             string pageSize = WebCommon.GetContextValue(form, request, "pagesize");
             string isShowAll = WebCommon.GetContextValue(form, request, "isshowall");
             string curPage = WebCommon.GetContextValue(form, request, "curpage");
