@@ -35,8 +35,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             else if (returnValue == "LiuLanPerson")
             {
                 string personfrom = WebCommon.GetContextValue(form, request, "cfrom");
-                string sqlinner = WebCommon.GetContextValue(form, request, "sqlinner");
-                string sqlwhere = WebCommon.GetContextValue(form, request, "sqlwhere");
+                string sqlinner = form.Ctx.Get("sqlinner") + "";
+                string sqlwhere = form.Ctx.Get("sqlwhere") + "";
                 if (personfrom == "zhengshiDB")
                 {
                     DataTable dtNew = GetPersonInfoFromZhengShiDB(sqlinner, sqlwhere, form , request);
