@@ -170,7 +170,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string sql = string.Empty;
 
 
-            string condition = WebCommon.GetContextValue(form, request, "condition");
+            string condition = form.Ctx.Get("condition") + "";
             condition = condition.Trim();
             if (condition.Length > 2)
             {
