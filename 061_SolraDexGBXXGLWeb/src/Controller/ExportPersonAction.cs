@@ -19,8 +19,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             {
                 string cfrom = WebCommon.GetContextValue(form, request, "cfrom");
 
-                string sqlinner = WebCommon.GetContextValue(form, request, "sqlinner");
-                string sqlwhere = WebCommon.GetContextValue(form, request, "sqlwhere");
+                string sqlinner = form.Ctx.Get("sqlinner") + "";
+                string sqlwhere = form.Ctx.Get("sqlwhere") + "";
                
                 if (cfrom == "exportExcel")
                 {
