@@ -29,8 +29,9 @@ namespace GBXXGLWeb.Tests
                 string pick = Site.Send("/gbxxgl/getPerson4PDAAction.do", "infoset=A06,&nodeType=&templateType=&unitId=" + unit + ",&gkId=" + gk + ",", jar);
                 Assert.Contains("name=\"personid\" value=\"" + a00 + ":" + unit + ",\"", pick);
                 Assert.Contains("name=\"gkid\" value=\"'" + gk + "'\"", pick);
+                string sqlid = System.Text.RegularExpressions.Regex.Match(pick, "name=\"sqlid\" value=\"([^\"]*)\"").Groups[1].Value;
                 Assert.Contains("id=\"downpath\">/modules/gbxxgl/doc/pda.zip<", Site.Send("/gbxxgl/PDAFileDownloadAction.do", "infoset=A06,&nodeType=&templateType=&gkid="
-                    + Enc("'" + gk + "'") + "&unitid=" + unit + ",&unitvid=&jgvalue=a01.A0111B&jgjoinvalue=&personid=" + a00 + ":" + unit + ",", jar));
+                    + Enc("'" + gk + "'") + "&unitid=" + unit + ",&unitvid=&sqlid=" + sqlid + "&personid=" + a00 + ":" + unit + ",", jar));
             }
             finally
             {

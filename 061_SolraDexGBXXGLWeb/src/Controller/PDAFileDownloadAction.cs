@@ -73,8 +73,8 @@ namespace SolraDex.GBXXGL.Web.Controller
             string strUnitV = request["unitvid"] == null ? "" : request["unitvid"].Replace("'", "''");
             string strPersonId = request["personid"] == null ? "" : request["personid"].Replace("'", "''");
             string strInfoSet = request["infoset"] == null ? "" : request["infoset"];            
-            string strJGValue = request["jgvalue"] == null ? "" : request["jgvalue"];
-            string strJGJoinValue = request["jgjoinvalue"] == null ? "" : request["jgjoinvalue"];
+            string strJGValue = HttpContext.Current.Session["SQL_" + request["sqlid"]] + "";
+            string strJGJoinValue = form.Ctx.Get("jgjoinvalue") + "";
             string nodeId = UserRight.GetNodeId();
 
 

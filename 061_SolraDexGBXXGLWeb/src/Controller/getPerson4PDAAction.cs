@@ -224,6 +224,9 @@ namespace SolraDex.GBXXGL.Web.Controller
             }
             form.Ctx.Put("jgsql", jgSql);
             form.Ctx.Put("jgjoinsql", jgJoinSql);
+            string sqlid = Guid.NewGuid().ToString();
+            HttpContext.Current.Session["SQL_" + sqlid] = "a01.A0111B";
+            form.Ctx.Put("sqlid", sqlid);
 
             form.Ctx.Put("allgk", allgk);
             form.Ctx.Put("allunit", allunit);
