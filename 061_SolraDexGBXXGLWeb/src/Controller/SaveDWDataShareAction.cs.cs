@@ -28,7 +28,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 " pp.inputtemplateid =pt.RESOURCEID WHERE (nr.NODEID = '" + nodeid + "' )";
 
             string b00Str = request["b00Str"];
-            string proceduncname = request["procname"];
+            string proceduncname = form.Ctx.Get("procname") + "";
             try
             {
                 SqlParameter[] parms = new SqlParameter[] {

@@ -31,7 +31,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                         + " WHERE (nr.NODEID = '" + (NodeID ?? "").Replace("'", "''") + "' )";
 
             string A00Str = request["A00Str"];
-            string procame = request["procname"];
+            string procame = form.Ctx.Get("procname") + "";
             string[] a00arr = (A00Str ?? "").Split(',');
             int n = (a00arr.Length + 9) / 10;
             if ((A00Str == null) || (A00Str == ""))
