@@ -11,7 +11,7 @@ namespace SolraDex.GBXXGL.Web.Controller
             string tid=WebCommon.GetContextValue(form,request,"tid");
             string iscj = WebCommon.GetContextValue(form,request,"iscj");
             string nstr=WebCommon.GetContextValue(form,request,"nodestr");
-            string pname=WebCommon.GetContextValue(form,request,"pname");
+            string pname=form.Ctx.Get("pname") + "";
             pname = pname == "" ? "Stat_DataCollectAgain" : pname;
             string error = "ok";
 
