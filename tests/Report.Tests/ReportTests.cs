@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text.RegularExpressions;
 using SolraDex.Report.Data;
 using SolraDex.Report.Web.Controller;
@@ -138,12 +139,19 @@ namespace Report.Tests
         [Fact]
         public void SqlDownloadSendsTheRows()
         {
-            byte[] xls = Site.Bytes("/report/SQLtoDownLoadAction.do", "keycount=0&SQL=" + Site.Enc(Sql));
+            // the seeded query template (persons by name) with its display template; its result page links the download
+            string page = Site.Send("/query/GetSqlstrAction.do?forward=success&tempid=0a0e0001-0000-4000-8000-000000000001&displaytempid=0a0e0002-0000-4000-8000-000000000001&para=0a0e0003-0000-4000-8000-000000000001=" + Site.Enc("报表"));
+            string link = Regex.Match(page, "href=\"(/report/SQLtoDownLoadAction.do[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
+            byte[] xls = Site.Bytes(link);
             string file = Path.GetTempFileName();
             File.WriteAllBytes(file, xls);
             Aspose.Cells.Workbook wb = new Aspose.Cells.Workbook();
             wb.Open(file);
-            Assert.Equal("报表乙", wb.Worksheets[0].Cells[2, 0].StringValue);
+            Aspose.Cells.Cells cells = wb.Worksheets[0].Cells;
+            Assert.Equal("姓 名", cells[0, 0].StringValue);   // the key column A00 is left out
+            string[] names = Enumerable.Range(1, cells.MaxDataRow).Select(r => cells[r, 0].StringValue).ToArray();
+            Assert.Contains("报表甲", names);
+            Assert.Contains("报表乙", names);
         }
 
         [Fact]

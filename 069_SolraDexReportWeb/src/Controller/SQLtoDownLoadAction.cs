@@ -18,7 +18,7 @@ namespace SolraDex.Report.Web.Controller
         {
             string sys = request.Headers["USER-AGENT"] ?? "";
 
-            string sSQL = request["SQL"];
+            string sSQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             // 获取excel字符串
             string excelxml = request["excelxml"] ?? "";
 
