@@ -19,7 +19,7 @@ namespace SolraDex.Report.Web.Controller
         {
 
             //SQL
-            string strSQL = request["SQL"];
+            string strSQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             //excelxml
             string strExcelXML = request["excelxml"] == null ? "" : request["excelxml"];
 
