@@ -17,7 +17,7 @@ namespace SolraDex.Report.Web.Controller
         public override global::SolraDex.ezWeb.Action.ActionForward Execute(HttpRequest request, HttpResponse response
             , global::SolraDex.ezWeb.Action.ActionForm form, global::SolraDex.ezWeb.Action.ActionMapping mapping)
         {
-            string sql = request["SQL"];
+            string sql = form.Ctx.Get("SQL") + "";
             string[] arry;
             char[] split = ";".ToCharArray();
 
