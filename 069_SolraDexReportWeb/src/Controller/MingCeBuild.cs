@@ -122,9 +122,9 @@ namespace SolraDex.Report.Web.Controller
                 template = request["template"].ToString();
             }
 
-            if (request["Where"] != null)
+            if (form.Ctx.Get("Where") != null)
             {
-                gbjb03 = request["Where"].ToString();
+                gbjb03 = form.Ctx.Get("Where").ToString();
             }
 
 
