@@ -117,6 +117,23 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void UnitRosterListsThePersonsOfTheUsersNode()
+        {
+            // the roster is limited to the logged-in user's people (here: those of the admin's node)
+            Db.Exec("INSERT INTO A01_Node_R (A00, NodeID) VALUES (@p0, @p1)", P1, Db.Root);
+            Db.Exec("UPDATE A01 SET BJXA0198 = '1' WHERE A00 IN (@p0, @p1)", P1, P2);
+            Db.Exec("INSERT INTO A01_JB03_R (A00, Dmcod) VALUES (@p0, 'rt'), (@p1, 'rt')", P1, P2);
+            try
+            {
+                string page = Site.Send("/report/UnitFormateMCAction_HBGB.do", "template=UnitPersonList&clicknode=&mctreetype=2&GuiKou=&gbjb03=rt&isMShow=0");
+                string cells = Cells(Link(page, ".xls"));
+                Assert.Contains("报表甲", cells);
+                Assert.DoesNotContain("报表乙", cells);
+            }
+            finally { Db.Exec("DELETE FROM A01_Node_R WHERE A00 = @p0; DELETE FROM A01_JB03_R WHERE A00 IN (@p0, @p1)", P1, P2); }
+        }
+
+        [Fact]
         public void RosterByPersonsListsOnlyThem()
         {
             string page = Site.Send("/report/MingCeShuChuAction.do", "template=PersonList&persons=" + P2);

@@ -32,9 +32,9 @@ namespace SolraDex.Report.Web.Controller
         {
             #region 权限
             //1.管理员 2.普通用户 3.制表人
-            string userRight = HttpUtility.HtmlDecode(request["userRight"] ?? "");
+            string userRight = SolraDex.SystemRight.GBXXGL.UserRight.GetPersonRight();
             //获得制表人权限(1：有权限，0：没有权限)
-            string unitRight = HttpUtility.HtmlDecode(request["unitRight"] ?? "");
+            string unitRight = SolraDex.SystemRight.GBXXGL.UserRight.GetUnitRight();
             //登录选择的单位
             string userNode = request["userNode"] ?? "";
             #endregion
