@@ -26,8 +26,8 @@ namespace SolraDex.Report.Web.Controller
              ActionMapping mapping)
         {
 
-            string personRight = HttpUtility.HtmlDecode(request["userRight"] ?? "");//用户可授权的人员节点权限限制
-            string unitRight = HttpUtility.HtmlDecode(request["unitRight"] ?? "");//用户可授权的单位节点权限限制
+            string personRight = SolraDex.SystemRight.GBXXGL.UserRight.GetPersonRight();//用户可授权的人员节点权限限制
+            string unitRight = SolraDex.SystemRight.GBXXGL.UserRight.GetUnitRight();//用户可授权的单位节点权限限制
             string sysid = request["sysid"] ?? "";//系统编码  500版服务模式下特殊参数
             //花名册模板生成
             string userNode = request["userNode"] ?? "";//用户节点权限控制
