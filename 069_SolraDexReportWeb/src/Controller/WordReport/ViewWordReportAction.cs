@@ -40,8 +40,8 @@ namespace SolraDex.Report.Web.Controller.WordReport
             string mergeTitleField = request["mergeTitleField"] ?? "";
             string mergeTitleDS = request["mergeTitleDS"] ?? "";
             string unitId = request["unitId"] ?? "";
-            string sql = request["sql"] ?? "";
-            string tblcod = request["tblcod"] ?? "";
+            string sql = form.Ctx.Get("sql") + "";
+            string tblcod = form.Ctx.Get("tblcod") + "";
             bool flag_ismulbcl = false;
             string url = "";
             string success = "success";
