@@ -65,7 +65,7 @@ namespace SolraDex.ProxyServer.ImportDataHelper
                     else
                         sql = sql.Replace("{" + ReplaceColumnName + "}", (ReplaceColumnData.ToString()));
                     break;
-                // Only this branch and "M" double embedded quotes, so O'Neil goes in as 'O''Neil'.
+                // Only this branch, "M" and "L" double embedded quotes, so O'Neil goes in as 'O''Neil'.
                 case "C":
                     ///===========================================
                     ///取该列的类型：字符型
@@ -128,8 +128,7 @@ namespace SolraDex.ProxyServer.ImportDataHelper
                     else
                         sql = sql.Replace("{" + ReplaceColumnName + "}", "'" + GetSqlsData(ReplaceColumnData.ToString()) + "'");
                     break;
-                // The value is put in verbatim, neither quoted nor escaped, so the caller supplies
-                // any quotes it needs.
+                // Like "M": quoted, with embedded quotes doubled.
                 case "L":
                     ///===========================================
                     ///取该列的类型：长文本以上备注字段类型
@@ -137,7 +136,7 @@ namespace SolraDex.ProxyServer.ImportDataHelper
                     if (ReplaceColumnData.ToString().Trim().Length == 0)
                         sql = sql.Replace("{" + ReplaceColumnName + "}", "''");
                     else
-                        sql = sql.Replace("{" + ReplaceColumnName + "}", ReplaceColumnData.ToString());
+                        sql = sql.Replace("{" + ReplaceColumnName + "}", "'" + GetSqlsData(ReplaceColumnData.ToString()) + "'");
                     break;
 
             }
