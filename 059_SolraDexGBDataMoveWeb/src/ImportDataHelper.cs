@@ -111,12 +111,12 @@ namespace SolraDex.GBDataMove.Web
 						sql = sql.Replace("{" + ReplaceColumnName + "}", "'" + GetSqlsData(ReplaceColumnData.ToString()) + "'");
 					break;
 				case "L":	//代码
-					// Code values are inserted unquoted, while a blank code becomes an empty
-					// string rather than null.
+					// Code values are quoted with embedded quotes doubled, while a blank code
+					// becomes an empty string rather than null.
 					if (ReplaceColumnData.ToString().Trim().Length == 0)
 						sql = sql.Replace("{" + ReplaceColumnName + "}", "''");
 					else
-						sql = sql.Replace("{" + ReplaceColumnName + "}", ReplaceColumnData.ToString());
+						sql = sql.Replace("{" + ReplaceColumnName + "}", "'" + GetSqlsData(ReplaceColumnData.ToString()) + "'");
 					break;
 			}
 		}
