@@ -29,7 +29,7 @@ namespace SolraDex.Query.Web.Controller
             ActionMapping mapping)
         {
             string reviewid = QueryWebCommon.GetContextValue(request, form, "reviewid");
-            string tsql = QueryWebCommon.GetContextValue(request, form, "tsql");
+            string tsql = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(request, form, "sqlid")] + "";
             string showType = QueryWebCommon.GetContextValue(request, form, "showType");
 
 

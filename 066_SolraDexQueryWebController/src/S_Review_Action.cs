@@ -190,6 +190,8 @@ namespace SolraDex.Query.Web.Controller
             tableAll.Columns.Add(column);
             column = new DataColumn("codename");
             tableAll.Columns.Add(column);
+            column = new DataColumn("sqlid");
+            tableAll.Columns.Add(column);
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -237,8 +239,11 @@ namespace SolraDex.Query.Web.Controller
                     temp4 = "";
                 }
 
+                //人员范围语句存在Session里，页面只带它的键
+                string sqlid = Guid.NewGuid().ToString();
+                HttpContext.Current.Session["SQL_" + sqlid] = temp4;
                 newdr.ItemArray = new object[] { dr["Reviewid"] + "", dr["Name"] + "",templateid, dr["Pindex"] + "",dr["templatename"]+"",temp4, xhtemplateid,
-                dr["codeid"]+"",dr["codename"] +"" };
+                dr["codeid"]+"",dr["codename"] +"", sqlid };
                 tableAll.Rows.Add(newdr);
             }
 
