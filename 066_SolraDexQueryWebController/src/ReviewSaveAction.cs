@@ -18,7 +18,7 @@ namespace SolraDex.Query.Web.Controller
         {
             //页面参数
             string reviewid = request["reviewid"] ?? "";
-            string tsql = request["tsql"] ?? "";
+            string tsql = System.Web.HttpContext.Current.Session["SQL_" + request["sqlid"]] + "";
             string reviewidSql = reviewid.Replace("'", "''");
 
             //保存guid

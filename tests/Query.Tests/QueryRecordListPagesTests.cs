@@ -429,11 +429,12 @@ namespace Query.Tests
                 Assert.Contains("审核类型成功", Site.Send("/query/S_Review_Action.do", review, jar));
                 Assert.Contains("存在名称相同的审核类型", Site.Send("/query/S_Review_Action.do", review, jar));   // the same name again: not saved
                 Assert.Equal(1L, Convert.ToInt64(Db.Exec("select count(*) from s_review where Name = @p0", p)));
-                Match run = Regex.Match(Site.Send("/query/S_Review_Action.do?option=list", null, jar),
-                    "<td>" + p + "</td>.*?name=\"reviewid\" value=\"([^\"]+)\".*?name=\"tsql\" value=\"([^\"]*)\"", RegexOptions.Singleline);
-                Assert.Contains("isnull(", run.Groups[2].Value);
+                // the range's SQL stays on the server; the list hands over its key
+                string list = Site.Send("/query/S_Review_Action.do?option=list", null, jar);
+                Match run = Regex.Match(list, "<td>" + p + "</td>.*?name=\"reviewid\" value=\"([^\"]+)\".*?name=\"sqlid\" value=\"([^\"]+)\"", RegexOptions.Singleline);
+                Assert.DoesNotContain("cdttable", list);
                 reviewid = run.Groups[1].Value;
-                string fields = "reviewid=" + reviewid + "&tsql=" + Uri.EscapeDataString(WebUtility.HtmlDecode(run.Groups[2].Value));
+                string fields = "reviewid=" + reviewid + "&sqlid=" + run.Groups[2].Value;
                 string page = Site.Send("/query/CheckAllTemplateAction.do", "showType=show&" + fields, jar);
                 Assert.Contains("<td>" + q + "无生日</td><td></td><td>·出生日期未填写</td>", page);
                 Assert.Contains("错误数 <span id=\"errorcount\">1</span>", page);
@@ -443,8 +444,7 @@ namespace Query.Tests
                 string reason = WebUtility.HtmlDecode(Regex.Match(page, "href=\"(/query/getIncludeReasonAction.do[^\"]+)\"").Groups[1].Value);
                 Assert.Contains("<td>出生日期未填写</td><td>A01.A0107 is null</td><td>是</td>", Site.Send(reason, null, jar));
                 // 保存统计 posts the same range: one person, one error; once a day
-                Assert.Contains("<form method=\"post\" action=\"/query/ReviewSaveAction.do\"><input type=\"hidden\" name=\"reviewid\" value=\"" + reviewid + "\"><input type=\"hidden\" name=\"tsql\" value=\"" + run.Groups[2].Value + "\">",
-                    Site.Send("/query/S_Review_Action.do?option=list", null, jar));
+                Assert.Contains("<form method=\"post\" action=\"/query/ReviewSaveAction.do\"><input type=\"hidden\" name=\"reviewid\" value=\"" + reviewid + "\"><input type=\"hidden\" name=\"sqlid\" value=\"" + run.Groups[2].Value + "\">", list);
                 Assert.Contains("保存成功", Site.Send("/query/ReviewSaveAction.do", fields, jar));
                 Assert.Equal("1/1", Db.Exec("select concat(s.PersonNo, '/', s.ErrNo) from bap_datacheck_YWStat s join bap_datacheck_YWStat_R r on r.ID = s.R_reviewID where r.ReviewID = @p0 and s.Dmcod = 'all'", reviewid));
                 Assert.Contains("保存信息已经存在", Site.Send("/query/ReviewSaveAction.do", fields, jar));
