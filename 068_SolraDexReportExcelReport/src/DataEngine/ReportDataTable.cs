@@ -62,7 +62,9 @@ namespace SolraDex.Report.ExcelReport.DataEngine
 
 				foreach (string key in ReportParam.Params.Keys)
 				{
-					velocity.Put(key, ReportParam.Params[key]);
+					// Text parameters go into the SQL with their quotes doubled, for use inside '...'.
+					object value = ReportParam.Params[key];
+					velocity.Put(key, value is string ? ((string)value).Replace("'", "''") : value);
 				}
 				sql = velocity.Evaluate(sql);
 			}
