@@ -144,12 +144,20 @@ namespace Report.Tests
             Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0243) VALUES (@p2, @p0, @p4, '1', '2020.01'), (@p3, @p1, @p4, '1', '2021.01')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
             Db.Exec("DELETE FROM BJJA25 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501, BJJA2599) VALUES (@p2, @p0, '2093', '1'), (@p3, @p1, '2094', '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
-            // no statistics page opened first (Session System_ID unset); the year picks one of the two
-            string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=2093&userRight=" + Site.Enc("select A00 from A01") + "&B00s=" + U1);
+            // no statistics page opened first (Session System_ID unset); the year picks one of the two; the unit page hands over the user's person right by its key
+            string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=2093&sqlid=" + RightKey(U1) + "&B00s=" + U1);
             Assert.Contains("报表单位优秀年轻干部标准名册", page);
             text = ReportTests.WordText(Site.Bytes(ReportTests.Link(page, ".doc")));
             Assert.Contains("报表人甲", text);
             Assert.DoesNotContain("报表人乙", text);
+        }
+
+        // the key of the person-right SQL the unit page keeps in the session for its young-cadre roster form
+        static string RightKey(string unit)
+        {
+            string form = Site.Send("/gbxxgl/DanWeiMCAction.do?dmcod=" + unit);
+            Assert.Contains("<form method=\"post\" action=\"/report/ExportNQGBPersonListInWord.do\"><input type=\"hidden\" name=\"B00s\" value=\"" + unit + "\">", form);
+            return Regex.Match(form, "name=\"sqlid\" value=\"([^\"]+)\"").Groups[1].Value;
         }
 
         [Fact]
@@ -188,7 +196,7 @@ namespace Report.Tests
             Db.Exec("INSERT INTO A02 (RecordID, A00, A0201B, A0255, A0243) VALUES (@p2, @p0, @p4, '1', '2020.01'), (@p3, @p1, @p4, '1', '2021.01')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), U1);
             Db.Exec("DELETE FROM BJJA25 WHERE A00 IN (@p0, @p1)", A1, A2);
             Db.Exec("INSERT INTO BJJA25 (RecordID, A00, BJJA2501, BJJA2599) VALUES (@p2, @p0, '2093', '1'), (@p3, @p1, '2094', '1')", A1, A2, Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
-            string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=&userRight=" + Site.Enc("select A00 from A01") + "&B00s=" + U1);
+            string page = Site.Send("/report/ExportNQGBPersonListInWord.do", "plType=0&templateName=NQGBMC&BJJA2501=&sqlid=" + RightKey(U1) + "&B00s=" + U1);
             string text = ReportTests.WordText(Site.Bytes(ReportTests.Link(page, ".doc")));
             Assert.Contains("报表人甲", text);
             Assert.Contains("报表人乙", text);

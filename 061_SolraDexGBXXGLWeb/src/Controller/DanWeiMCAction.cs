@@ -25,6 +25,10 @@ namespace SolraDex.GBXXGL.Web.Controller
             string userNode = UserRight.GetNodeId();
 
             form.Ctx.Put("userRight", HttpUtility.HtmlEncode(userRight));
+            //人员权限语句存在Session里，名册输出只带它的键
+            string sqlid = Guid.NewGuid().ToString();
+            HttpContext.Current.Session["SQL_" + sqlid] = userRight;
+            form.Ctx.Put("sqlid", sqlid);
             form.Ctx.Put("unitRight", HttpUtility.HtmlEncode(unitRight));
             form.Ctx.Put("userNode", userNode);
             form.Ctx.Put("dataSource", new DataSource());

@@ -22,7 +22,7 @@ namespace SolraDex.Report.Web.Controller
     {
         public override ActionForward Execute(System.Web.HttpRequest request, System.Web.HttpResponse response, ActionForm form, ActionMapping mapping)
         {
-            string strCondition = request["userRight"] != null ? request["userRight"] : "";
+            string strCondition = System.Web.HttpContext.Current.Session["SQL_" + request["sqlid"]] + "";//人员权限语句，服务器存在Session里
             string b00 = request["B00s"] != null ? request["B00s"] : "";
             string gkType = request["gkType"] != null ? request["gkType"] : "";
             if (b00 != "")
