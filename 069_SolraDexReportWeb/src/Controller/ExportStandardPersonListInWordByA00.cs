@@ -37,7 +37,7 @@ namespace SolraDex.Report.Web.Controller
         {            
 
             string A00s = request["A00s"]??"";
-            string sql = request["sql"] ?? "";
+            string sql = form.Ctx.Get("sql") + "";
 
             if (A00s == "")
             {
