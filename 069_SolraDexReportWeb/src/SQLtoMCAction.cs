@@ -26,7 +26,7 @@ namespace SolraDex.Report.Web
             if ("" + halfyear == "1") halfyear = "上半年";
             if ("" + halfyear == "2") halfyear = "下半年";
 
-            String SQL = request["SQL"];
+            String SQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             DataTable dt = DataSource.ExecuteQuery(SQL);
 
             Aspose.Cells.License cellLic = new Aspose.Cells.License();

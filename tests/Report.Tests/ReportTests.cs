@@ -16,11 +16,28 @@ namespace Report.Tests
         const string Unit = "eeeeeeee-0000-4000-8000-0000000000b1";
         // The persons' A01_Order marks them, so the SQL a form sends needs no quotes (the injection check refuses them).
         const string Sql = "select A0101, A0104 from A01 where A01_Order >= 990001 order by A01_Order";
+        // A display template of name and sex (the columns the roster templates take) of the persons their A01_Order marks, in that order.
+        const string RosterDisplay = "eeeeeeee-0000-4000-8000-0000000000d1";
 
         public ReportTests()
         {
             Db.Exec("DELETE FROM A01 WHERE A00 IN (@p0, @p1)", P1, P2);
             Db.Exec("INSERT INTO A01 (A00, A0101, A0104, A01_Order, BJXA0116, A0184) VALUES (@p0, '报表甲', '1', 990001, @p2, '110101199001010011'), (@p1, '报表乙', '2', 990002, @p2, '')", P1, P2, Unit);
+        }
+
+        /// <summary>The sqlid that the roster form of a query result page hands over: the seeded persons-by-name query shown in that display template.</summary>
+        static string RosterSqlid()
+        {
+            Db.Exec("DELETE FROM BAP_QUERY_DISPLAY_TEMPLATE WHERE DisplayTemplateID = @p0", RosterDisplay);
+            Db.Exec("INSERT INTO BAP_QUERY_DISPLAY_TEMPLATE (DisplayTemplateID, DisplayTemplateName, SqlSelect, SqlJoin, SqlWhere, SqlOrderBy, GroupId, KeyCount, MainTable) VALUES (@p0, '报表名册', 'select A01.A0101 as 姓名, A01.A0104 as 性别 from A01', '', 'A01.A01_Order >= 990001', 'order by A01.A01_Order', 'A', 0, 'A01')", RosterDisplay);
+            try
+            {
+                string page = Site.Send("/query/GetSqlstrAction.do?forward=success&tempid=0a0e0001-0000-4000-8000-000000000001&displaytempid=" + RosterDisplay + "&para=0a0e0003-0000-4000-8000-000000000001=" + Site.Enc("报表"));
+                Match m = Regex.Match(page, "<form method=\"post\" action=\"/report/SQLtoMCAction.do\"><input type=\"hidden\" name=\"sqlid\" value=\"([^\"]+)\"");
+                Assert.True(m.Success, page);
+                return m.Groups[1].Value;
+            }
+            finally { Db.Exec("DELETE FROM BAP_QUERY_DISPLAY_TEMPLATE WHERE DisplayTemplateID = @p0", RosterDisplay); }
         }
 
         internal static string Link(string page, string ext)
@@ -82,7 +99,7 @@ namespace Report.Tests
         [Fact]
         public void SqlRosterFillsTheOutputSheet()
         {
-            string page = Site.Send("/report/SQLtoMCAction.do", "template=PersonList&year=2024&SQL=" + Site.Enc(Sql));
+            string page = Site.Send("/report/SQLtoMCAction.do", "template=PersonList&year=2024&sqlid=" + RosterSqlid());
             string cells = Cells(Link(page, ".xls"));
             Assert.Contains("2024年干部名册", cells);
             Assert.Contains("1|报表甲|1|", cells);
