@@ -33,9 +33,9 @@ namespace SolraDex.Report.Web
                 templateName = request["template"].ToString();
             }
 
-            if (request["SQL"] != null)//sql语句
+            if (request["sqlid"] != null)//sql语句
             {
-                sqlString = request["SQL"].ToString();
+                sqlString = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             }
 
             if (request["RowIndex"] != null)

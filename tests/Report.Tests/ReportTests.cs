@@ -109,7 +109,7 @@ namespace Report.Tests
         [Fact]
         public void RosterTemplateGetsCountOrderAndColumns()
         {
-            string page = Site.Send("/report/GBRMSQLtoMCAction.do", "template=PersonList&SQL=" + Site.Enc(Sql));
+            string page = Site.Send("/report/GBRMSQLtoMCAction.do", "template=PersonList&sqlid=" + RosterSqlid());
             string cells = Cells(Link(page, ".xls"));
             Assert.Contains("干部名册（共 2 人）", cells);
             Assert.Contains("|1|报表甲|1|", cells);
