@@ -35,10 +35,10 @@ namespace SolraDex.Report.Web
             else
             {
 
-                if (request["SQL"] != null)
+                if (request["sqlid"] != null)
                 {
 
-                    sql = request["SQL"].ToString();
+                    sql = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
 
 
                 }
