@@ -27,9 +27,9 @@ namespace SolraDex.Report.Web
                 template = Path.GetFileName(request["template"].ToString());
             }
 
-            if (request["SQL"] != null)
+            if (request["sqlid"] != null)
             {
-                sql = request["SQL"].ToString();
+                sql = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
             }
             if (request["RowIndex"] != null)
             {
