@@ -28,10 +28,10 @@ namespace SolraDex.Report.Web
             }
 
 
-            if (request["SQL"] != null)
+            if (request["sqlid"] != null)
             {
 
-                sql = request["SQL"].ToString();
+                sql = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);
 
 
             }
