@@ -34,13 +34,13 @@ namespace SolraDex.Report.Web
             {
                 template = request["template"].ToString();  //model名称
             }
-            if (request["SQL"] != null)
+            if (request["sqlid"] != null)
             {
-                SQL = request["SQL"].ToString();  //传入的SQL脚本
+                SQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);  //传入的SQL脚本
             }
-            if (request["GroupSql"] != null)
+            if (form.Ctx.Get("GroupSql") != null)
             {
-                GroupSql = request["GroupSql"].ToString();  //查询的SQL
+                GroupSql = form.Ctx.Get("GroupSql").ToString();  //查询的SQL
             }
             if (request["RowIndex"] != null)
             {

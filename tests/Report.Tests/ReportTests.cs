@@ -14,8 +14,6 @@ namespace Report.Tests
     {
         const string P1 = "eeeeeeee-0000-4000-8000-000000000001", P2 = "eeeeeeee-0000-4000-8000-000000000002";
         const string Unit = "eeeeeeee-0000-4000-8000-0000000000b1";
-        // The persons' A01_Order marks them, so the SQL a form sends needs no quotes (the injection check refuses them).
-        const string Sql = "select A0101, A0104 from A01 where A01_Order >= 990001 order by A01_Order";
         // A display template of name and sex (the columns the roster templates take) of the persons their A01_Order marks, in that order.
         const string RosterDisplay = "eeeeeeee-0000-4000-8000-0000000000d1";
 
@@ -120,7 +118,7 @@ namespace Report.Tests
         public void FormattedRosterNumbersTheRowsFromTheTemplatesOrderRow()
         {
             // sr's order row is its fourth row (index 3)
-            string page = Site.Send("/report/GBRMSQLtoFormatMCAction.do", "template=sr&RowIndex=3&SQL=" + Site.Enc(Sql));
+            string page = Site.Send("/report/GBRMSQLtoFormatMCAction.do", "template=sr&RowIndex=3&sqlid=" + RosterSqlid());
             string cells = Cells(Link(page, ".xls"));
             Assert.Contains("|1|报表甲|1|", cells);
             Assert.Contains("|2|报表乙|2|", cells);
