@@ -36,21 +36,21 @@ namespace SolraDex.Report.Web
             {
                 Template = request["template"].ToString();
             }
-            if (request["SQL"] != null) 
+            if (form.Ctx.Get("SQL") != null) 
             {
-                SQL = request["SQL"].ToString();
+                SQL = form.Ctx.Get("SQL").ToString();
             }
-            if (request["SQLOrder"] != null)
+            if (form.Ctx.Get("SQLOrder") != null)
             {
-                SQLOrder = request["SQLOrder"].ToString();
+                SQLOrder = form.Ctx.Get("SQLOrder").ToString();
             }
-            if (request["GroupSQL"] != null)
+            if (form.Ctx.Get("GroupSQL") != null)
             {
-                GroupSQL = request["GroupSQL"].ToString();
+                GroupSQL = form.Ctx.Get("GroupSQL").ToString();
             }
-            if (request["GroupWhere"] != null)
+            if (form.Ctx.Get("GroupWhere") != null)
             {
-                GroupWhere = request["GroupWhere"].ToString();
+                GroupWhere = form.Ctx.Get("GroupWhere").ToString();
             }
             if (request["RowIndex"] != null) 
             {
