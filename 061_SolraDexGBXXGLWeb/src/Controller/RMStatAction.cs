@@ -170,6 +170,11 @@ namespace SolraDex.GBXXGL.Web.Controller
             form.Ctx.Put("outputTime", output);
             form.Ctx.Put("allSql", totalNoQuery + groupQuery);
             form.Ctx.Put("partSql", totalNoQuery + partNoStr);
+            //导出用的两条统计语句存在Session里，页面只带它的键
+            string sqlid = Guid.NewGuid().ToString();
+            System.Web.HttpContext.Current.Session["SQL_" + sqlid] = totalNoQuery + groupQuery;
+            System.Web.HttpContext.Current.Session["SQL_" + sqlid + "_part"] = totalNoQuery + partNoStr;
+            form.Ctx.Put("sqlid", sqlid);
             string forward = "";
             if (sType == "S")
             {

@@ -24,8 +24,8 @@ namespace SolraDex.Report.Web.Controller
         public override SolraDex.ezWeb.Action.ActionForward Execute(HttpRequest request, HttpResponse response, SolraDex.ezWeb.Action.ActionForm form, SolraDex.ezWeb.Action.ActionMapping mapping)
         {
 
-            string allSql = form.Ctx.Get("allSql") + "";
-            string patrSql = form.Ctx.Get("patrSql") + "";
+            string allSql = HttpContext.Current.Session["SQL_" + request["sqlid"]] + "";
+            string patrSql = HttpContext.Current.Session["SQL_" + request["sqlid"] + "_part"] + "";
             string outputtime = request["outputtime"] ?? "";
             string total = "";
             ArrayList alists = new ArrayList();
