@@ -91,7 +91,7 @@ namespace SolraDex.Report.Web.iWebOffice
             return null;
         }
 
-        private static bool IsUnderFolder(string folder, string path)
+        internal static bool IsUnderFolder(string folder, string path)
         {
             string root = Path.GetFullPath(folder);
             if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
@@ -138,6 +138,8 @@ namespace SolraDex.Report.Web.iWebOffice
         {
             string path = request["path"] ?? "";
             path = HttpUtility.UrlDecode(path, System.Text.Encoding.UTF8);
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            if (path != "" && !OfficeServer2015.IsUnderFolder(baseDir.Substring(0, baseDir.Length - 10) + "ResourceFile", path)) path = ""; //单位资料只在ResourceFile下
 
             MsgObj = new iMsgServer2015();
 
