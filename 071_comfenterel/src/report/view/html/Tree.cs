@@ -251,6 +251,7 @@ namespace com.fenterel.report.view.html
 					{
 						throw new System.Exception( "没有为下拉树第" + level + "层的条件中所引用的参数" + argStr + "传递值!" );
 					}
+					argVal = argVal.Replace( "'", "''" );
 				}
 				
 				where = where.Substring( 0, ( where.IndexOf( argStr ) ) - ( 0 ) ) + argVal + where.Substring( where.IndexOf( argStr ) + argStr.Length );
@@ -274,6 +275,7 @@ namespace com.fenterel.report.view.html
 				{
 					throw new System.Exception( "没有为下拉树第" + level + "层的条件中所引用的参数" + argStr + "传递值!" );
 				}
+				argVal = argVal.Replace( "'", "''" );
 				
 				where = where.Substring( 0, ( where.IndexOf( argStr ) ) - ( 0 ) ) + argVal + where.Substring( where.IndexOf( argStr ) + argStr.Length );
 			}
