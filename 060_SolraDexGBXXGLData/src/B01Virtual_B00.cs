@@ -251,6 +251,7 @@ namespace SolraDex.GBXXGL.Data
         public IList GetB01Virtual_B00Sort(string orderby)
         {
 
+            if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
             session = factory.OpenSession();
             IList list;
             if ((orderby ?? "") != "")
