@@ -170,6 +170,8 @@ namespace SolraDex.GBXXGL.Data
 		}
 		public IList GetB01Sort(string orderby)
 		{
+			if (!System.Text.RegularExpressions.Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
+
 			session = factory.OpenSession();
 			IList list; 
 			if((orderby??"")!="")
