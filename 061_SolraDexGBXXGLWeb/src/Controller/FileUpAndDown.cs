@@ -88,7 +88,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                 //获取文件ContentType
                 string fileContentType = request.Files[0].ContentType;
                 //获取文件名
-                string deskStrFileName = request.Files[0].FileName;
+                string deskStrFileName = Path.GetFileName(request.Files[0].FileName.Replace("\\", "/"));
                 //上传文件，将文件流输出到
                 string guid = Guid.NewGuid().ToString();
                 //上传的文件存放的位置
