@@ -357,9 +357,8 @@ namespace SolraDex.GBXXGL.Web.Controller
         /// <returns>字段定义Table</returns>
        public DataTable GetFields(string tableName)
        {
-           string sqlstr = "select * from s_FieldsDefine where TblCod='{0}'";
-           sqlstr = string.Format(sqlstr, (tableName));
-           DataTable tb = DataSource.ExecuteQuery(sqlstr);
+           string sqlstr = "select * from s_FieldsDefine where TblCod=@TblCod";
+           DataTable tb = DataSource.ExecuteQueryDs(sqlstr, new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@TblCod", tableName) }).Tables[0];
            return tb;
        }
 
