@@ -205,7 +205,7 @@ namespace SolraDex.GBXXGL.Web.Controller
                if (fc != "Table")
                {
                    CMax = true;
-                   sqlwhere = "FldCod='" + fc + "'";
+                   sqlwhere = "FldCod='" + fc.Replace("'", "''") + "'";
                    dr = dtFields.Select(sqlwhere);
                    if (dr.Length == 0)
                    {
