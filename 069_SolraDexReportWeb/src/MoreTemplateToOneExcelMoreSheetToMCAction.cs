@@ -83,26 +83,31 @@ namespace SolraDex.Report.Web
 
             //初始化上下文数据
             VelocityContext vctx = new VelocityContext(); //得到数据的模板
+            VelocityContext sqlCtx = new VelocityContext();
             foreach (string key in request.QueryString)
             {
                 vctx.Put(key, request.QueryString[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 vctx.Put(key, request.Params[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
             }
             vctx.Put("uid", uid);
             vctx.Put("dataSource", new DataSource());
+            sqlCtx.Put("uid", ReportConstant.SqlText(uid));
+            sqlCtx.Put("dataSource", vctx.Get("dataSource"));
 
             //初始化以及绑定数据
             string BindFile = FileUtil.GetFile(templatePath + ReportConstant.DataBindExt);   //读取绑定文件
-            BindFile = VelocityHelper.EvaluateString(vctx, BindFile); //得到之后的数据文件
+            BindFile = VelocityHelper.EvaluateString(sqlCtx, BindFile); //得到之后的数据文件
             BindData bindFile = new BindData(); //从绑定对象中得到数据源的sql,有可能有多个
             bindFile.LoadFromString(BindFile);
             foreach (string key in bindFile.DataSource.Keys)
             {
                 sqlString = bindFile.DataSource[key] + "";
-                sqlString = VelocityHelper.EvaluateString(vctx, sqlString);
+                sqlString = VelocityHelper.EvaluateString(sqlCtx, sqlString);
             }
             DataTable dt;
             dt = DataSource.ExecuteQuery(sqlString);
