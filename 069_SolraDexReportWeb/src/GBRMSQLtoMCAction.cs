@@ -55,14 +55,17 @@ namespace SolraDex.Report.Web
             string templatePath = ReportConstant.OutputTemplateFile(templateName); //初始化模板路径
 
             VelocityContext vctx = new VelocityContext(); //得到数据的模板
+            VelocityContext sqlCtx = new VelocityContext();
 
             foreach (string key in request.QueryString)
             {
                 vctx.Put(key, request.QueryString[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 vctx.Put(key, request.Params[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
             }
 
             
@@ -83,6 +86,9 @@ namespace SolraDex.Report.Web
             vctx.Put("dataSource", new DataSource());
             vctx.Put("vh", new ezWeb.Util.ViewHelper());
             vctx.Put("ctx", form.Ctx);
+            sqlCtx.Put("dataSource", vctx.Get("dataSource"));
+            sqlCtx.Put("vh", vctx.Get("vh"));
+            sqlCtx.Put("ctx", form.Ctx);
 
 
 
@@ -90,14 +96,14 @@ namespace SolraDex.Report.Web
             {
                 //数据绑定处理
                 string BindFile = FileUtil.GetFile(templatePath + ReportConstant.DataBindExt);   //读取绑定文件
-                BindFile = VelocityHelper.EvaluateString(vctx, BindFile); //得到之后的数据文件
+                BindFile = VelocityHelper.EvaluateString(sqlCtx, BindFile); //得到之后的数据文件
                 BindData bindFile = new BindData();
                 //从绑定对象中得到数据源的sql,有可能有多个
                 bindFile.LoadFromString(BindFile);
                 foreach (string key in bindFile.DataSource.Keys)
                 {
                     sqlString = bindFile.DataSource[key] + "";
-                    sqlString = VelocityHelper.EvaluateString(vctx, sqlString);
+                    sqlString = VelocityHelper.EvaluateString(sqlCtx, sqlString);
                 }
             }
 

@@ -115,6 +115,16 @@ namespace Report.Tests
         }
 
         [Fact]
+        public void RosterTemplateOfAnOrganisationIdWithAnApostrophe()
+        {
+            Db.Exec("UPDATE A01 SET BJXA0112 = @p0 WHERE A00 = @p1", "O'Brien", P1);
+            string cells = Cells(Link(Site.Send("/report/GBRMSQLtoMCAction.do", "template=Dyxxhzb&organid=" + Site.Enc("O'Brien")), ".xls"));
+            // Dyxxhzb's column row takes this roster only the sex column: 报表甲 (男), not 报表乙 (女)
+            Assert.Contains("|男|", cells);
+            Assert.DoesNotContain("女", cells);
+        }
+
+        [Fact]
         public void FormattedRosterNumbersTheRowsFromTheTemplatesOrderRow()
         {
             // sr's order row is its fourth row (index 3)
