@@ -53,25 +53,28 @@ namespace SolraDex.Report.Web
                 string orginalTempPath = Constant.AppPath + @"modules\report\doc\OutputTemplate\" + template + ".xls";
 
                 VelocityContext ctx = new VelocityContext();
+                VelocityContext sqlCtx = new VelocityContext();
                 foreach (string key in request.QueryString)
                 {
                     ctx.Put(key, request.QueryString[key]);
+                    sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                 }
                 foreach (string key in request.Params)
                 {
                     ctx.Put(key, request.Params[key]);
+                    sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 if (sql == "")//如果没有指定查询sql，使用自动生成的
                 {
                     //生成SQL
                     string bindDoc = FileUtil.GetFile(orginalTempPath + ReportConstant.DataBindExt);
-                    bindDoc = VelocityHelper.EvaluateString(ctx, bindDoc);//解析模板里的变量
+                    bindDoc = VelocityHelper.EvaluateString(sqlCtx, bindDoc);//解析模板里的变量
                     SolraDex.Report.Web.Controller.WordReport.BindData bindData = new SolraDex.Report.Web.Controller.WordReport.BindData();
                     bindData.LoadFromString(bindDoc);//解析出绑定文件
                     foreach (string key in bindData.DataSource.Keys)
                     {
                         sql = bindData.DataSource[key] + "";
-                        sql = VelocityHelper.EvaluateString(ctx, sql);//处理SQL里的变量
+                        sql = VelocityHelper.EvaluateString(sqlCtx, sql);//处理SQL里的变量
 
                     }
                 }
