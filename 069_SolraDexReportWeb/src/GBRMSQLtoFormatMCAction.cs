@@ -58,22 +58,25 @@ namespace SolraDex.Report.Web
 
             //初始化上下文并增加可能会用到的变量
             VelocityContext ctx = new VelocityContext();
+            VelocityContext sqlCtx = new VelocityContext();
 
             //取所有querystring和param的值到上下文
             foreach (string strparam in request.QueryString)
             {
                 ctx.Put(strparam, request.QueryString[strparam]);
+                sqlCtx.Put(strparam, ReportConstant.SqlText(request.QueryString[strparam]));
             }
             foreach (string strparam in request.Params)
             {
                 ctx.Put(strparam, request.Params[strparam]);
+                sqlCtx.Put(strparam, ReportConstant.SqlText(request.Params[strparam]));
             }
 
             //程序从台账菜单调入的话，查询sql及groupsql是不会作的，所以要从模板中找.属于重载的执行参数。
             if (SQL == "")
             {
                 string tmptxt = FileUtil.GetFile(path_GBRM + ReportConstant.DataBindExt);
-                tmptxt = VelocityHelper.EvaluateString(ctx, tmptxt);
+                tmptxt = VelocityHelper.EvaluateString(sqlCtx, tmptxt);
                 BindData bind = new BindData();
                 bind.LoadFromString(tmptxt);
                 System.Collections.IEnumerator ie = bind.DataSource.Keys.GetEnumerator();
@@ -82,12 +85,12 @@ namespace SolraDex.Report.Web
                     if (((string)ie.Current) == "groupsql")
                     {
                         GroupSql = (string)bind.DataSource["groupsql"];
-                        GroupSql = VelocityHelper.EvaluateString(ctx, GroupSql);
+                        GroupSql = VelocityHelper.EvaluateString(sqlCtx, GroupSql);
                     }
                     else
                     {
                         SQL = (string)bind.DataSource[ie.Current];
-                        SQL = VelocityHelper.EvaluateString(ctx, SQL);
+                        SQL = VelocityHelper.EvaluateString(sqlCtx, SQL);
                     }
                 }
             }
