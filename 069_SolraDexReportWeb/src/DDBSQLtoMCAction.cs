@@ -26,6 +26,7 @@ namespace SolraDex.Report.Web
         string guid; //临时输出单个EXCEL文件的名称
         string path;  //arg0(模板所在相对路径)路径
         string tempFile; //先提交到内存然后再写到临时文件
+        VelocityContext sqlCtx; //绑定文件与SQL用的上下文，请求值的引号成对
 
         /// <summary>
         /// 列开始行
@@ -62,15 +63,18 @@ namespace SolraDex.Report.Web
 
             //初始化上下文并增加可能会用到的变量
             VelocityContext ctx = new VelocityContext();
+            sqlCtx = new VelocityContext();
 
             //取所有querystring和param的值到上下文
             foreach (string strparam in request.QueryString)
             {
                 ctx.Put(strparam, request.QueryString[strparam]);
+                sqlCtx.Put(strparam, ReportConstant.SqlText(request.QueryString[strparam]));
             }
             foreach (string strparam in request.Params)
             {
                 ctx.Put(strparam, request.Params[strparam]);
+                sqlCtx.Put(strparam, ReportConstant.SqlText(request.Params[strparam]));
             }
 
             //set aspell license  aspose.cells的授权序列
@@ -84,7 +88,7 @@ namespace SolraDex.Report.Web
             if (SQL == "")
             {
                 string tmptxt = FileUtil.GetFile(path + ReportConstant.DataBindExt);
-                tmptxt = VelocityHelper.EvaluateString(ctx, tmptxt);
+                tmptxt = VelocityHelper.EvaluateString(sqlCtx, tmptxt);
                 BindData bind = new BindData();
                 bind.LoadFromString(tmptxt);
                 BindDataDynamic(ctx, bind); //动态绑定
@@ -117,7 +121,7 @@ namespace SolraDex.Report.Web
 
             foreach (DataSourceItem dsi in bd.DataSourceItems)  //数据集的集合
             {
-                string strsql = VelocityHelper.EvaluateString(vctx, dsi.SQL);  //处理SQL或者组SQL，查询得到数据集
+                string strsql = VelocityHelper.EvaluateString(sqlCtx, dsi.SQL);  //处理SQL或者组SQL，查询得到数据集
                 DataSet ds = SolraDex.Report.Data.DataSource.ExcuteDataSet(strsql);
 
                 if (ds.Tables.Count == 1) dt = ds.Tables[0];
