@@ -46,20 +46,24 @@ namespace SolraDex.Report.Web
             string templatePath = ReportConstant.OutputTemplateFile(templateName); //初始化模板路径
 
             VelocityContext vctx = new VelocityContext(); //得到数据的模板
+            VelocityContext sqlCtx = new VelocityContext();
             foreach (string key in request.QueryString)
             {
                 vctx.Put(key, request.QueryString[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
             }
             foreach (string key in request.Params)
             {
                 vctx.Put(key, request.Params[key]);
+                sqlCtx.Put(key, ReportConstant.SqlText(request.Params[key]));
             }
 
             vctx.Put("dataSource", new DataSource());
+            sqlCtx.Put("dataSource", vctx.Get("dataSource"));
 
             //数据绑定处理
             string BindFile = FileUtil.GetFile(templatePath + ReportConstant.DataBindExt);   //读取绑定文件
-            BindFile = VelocityHelper.EvaluateString(vctx, BindFile); //得到之后的数据文件
+            BindFile = VelocityHelper.EvaluateString(sqlCtx, BindFile); //得到之后的数据文件
             BindData bindFile = new BindData();
             //从绑定对象中得到数据源的sql,有可能有多个
             bindFile.LoadFromString(BindFile);
