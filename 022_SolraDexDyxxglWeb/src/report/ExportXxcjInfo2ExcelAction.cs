@@ -25,6 +25,7 @@ namespace SolraDex.Dyxxgl.Web.report
         {
 
             VelocityContext vctx = new VelocityContext();
+            VelocityContext sqlCtx = new VelocityContext();
             List<string> fileNames = new List<string>(); ;
             try
             {
@@ -39,6 +40,7 @@ namespace SolraDex.Dyxxgl.Web.report
                     pclass = "P1";
                 }
                 vctx.Put("pClass", pclass); //正式、预备党员区分
+                sqlCtx.Put("pClass", SqlGuard.Escape(pclass));
                 if (selectedIds == "")
                 {
                     vctx.Put("error", "请选择要输出信息采集表的人员");
@@ -74,24 +76,27 @@ namespace SolraDex.Dyxxgl.Web.report
                 foreach (string key in request.QueryString)
                 {
                     vctx.Put(key, request.QueryString[key]);
+                    sqlCtx.Put(key, SqlGuard.Escape(request.QueryString[key]));
                 }
 
                 foreach (string key in request.Params)
                 {
                     vctx.Put(key, request.Params[key]);
+                    sqlCtx.Put(key, SqlGuard.Escape(request.Params[key]));
                 }
                 vctx.Put("sqlWhereA00", sqlWhereA00);
+                sqlCtx.Put("sqlWhereA00", sqlWhereA00);
 
                 if (dataSql == "")
                 {
                     string templateBind = FileUtil.GetFile(reportTemplateFileName + DataBindExt);
-                    templateBind = VelocityHelper.EvaluateString(vctx, templateBind);
+                    templateBind = VelocityHelper.EvaluateString(sqlCtx, templateBind);
                     BindData bind = new BindData();
                     bind.LoadFromString(templateBind);
                     foreach (string key in bind.DataSource.Keys)
                     {
                         dataSql = bind.DataSource[key] + "";
-                        dataSql = VelocityHelper.EvaluateString(vctx, dataSql);
+                        dataSql = VelocityHelper.EvaluateString(sqlCtx, dataSql);
                     }
                 }
                 //执行SQL获取报表数据
