@@ -25,6 +25,7 @@ namespace SolraDex.Dyxxgl.Web.report
         {
 
             VelocityContext vctx = new VelocityContext();
+            VelocityContext sqlCtx = new VelocityContext();
             List<string> fileNames = new List<string>(); ;
             try
             {
@@ -68,24 +69,27 @@ namespace SolraDex.Dyxxgl.Web.report
                 foreach (string key in request.QueryString)
                 {
                     vctx.Put(key, request.QueryString[key]);
+                    sqlCtx.Put(key, SqlGuard.Escape(request.QueryString[key]));
                 }
 
                 foreach (string key in request.Params)
                 {
                     vctx.Put(key, request.Params[key]);
+                    sqlCtx.Put(key, SqlGuard.Escape(request.Params[key]));
                 }
                 vctx.Put("sqlWhereD00", sqlWhereD00);
+                sqlCtx.Put("sqlWhereD00", sqlWhereD00);
 
                 if (dataSql == "")
                 {
                     string templateBind = FileUtil.GetFile(reportTemplateFileName + DataBindExt);
-                    templateBind = VelocityHelper.EvaluateString(vctx, templateBind);
+                    templateBind = VelocityHelper.EvaluateString(sqlCtx, templateBind);
                     BindData bind = new BindData();
                     bind.LoadFromString(templateBind);
                     foreach (string key in bind.DataSource.Keys)
                     {
                         dataSql = bind.DataSource[key] + "";
-                        dataSql = VelocityHelper.EvaluateString(vctx, dataSql);
+                        dataSql = VelocityHelper.EvaluateString(sqlCtx, dataSql);
                     }
                 }
                 //执行SQL获取报表数据
