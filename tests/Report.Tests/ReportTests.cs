@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using SolraDex.Report.Data;
 using SolraDex.Report.Web.Controller;
@@ -222,6 +223,15 @@ namespace Report.Tests
         {
             string page = Site.Send("/report/ViewWordReportAction.do?template=PersonInfo&isMulti=false&multiField=id&Ismerged=1&hasPhoto=0&id=" + P2);
             Assert.Contains("姓名：报表乙", WordText(Site.Bytes(Link(page, ".doc"))));
+        }
+
+        [Fact]
+        public void WordReportOfAnIdWithAnApostropheIsWritten()
+        {
+            // the site's quote check refuses an apostrophe in the query; the action reads the id from the cookies as well
+            CookieContainer jar = Site.LogOn();
+            jar.Add(new Uri(Site.Url), new Cookie("id", "O'Brien"));
+            Assert.Contains("<title>Word 文件</title>", Site.Send("/report/ViewWordReportAction.do?template=PersonInfo&isMulti=false&multiField=id&Ismerged=1&hasPhoto=0", null, jar));
         }
 
         [Fact]

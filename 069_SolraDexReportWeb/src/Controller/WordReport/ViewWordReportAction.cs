@@ -64,11 +64,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     }
                     foreach (string key in request.QueryString)
                     {
-                        vctx1.Put(key, request.QueryString[key]);
+                        vctx1.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                     }
                     foreach (string key in request.Params)
                     {
-                        vctx1.Put(key, request.Params[key]);
+                        vctx1.Put(key, ReportConstant.SqlText(request.Params[key]));
                     }
                     //头模版中需要用到的都是根据传进来的来赋值的，所以数据源为0
                     vctx1.Put("datasource", new DataSource());
@@ -110,11 +110,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     foreach (string key in request.QueryString)
                     {
                         if (key == key1) continue;
-                        vctx1.Put(key, request.QueryString[key]);
+                        vctx1.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                     }
                     foreach (string key in request.Params)
                     {
-                        vctx1.Put(key, request.Params[key]);
+                        vctx1.Put(key, ReportConstant.SqlText(request.Params[key]));
                     }
                     url = IsMulGenDoc(vctx1, unitId, template, ref arrA00, ref vfiles, Ismerged, mergeTitleField, mergeTitleDS,
                         templateFlag, templateFlagFir);
@@ -131,14 +131,14 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         foreach (string key in request.QueryString)
                         {
                             if (key == key1) continue;
-                            vctx.Put(key, request.QueryString[key]);
+                            vctx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                             if (arrid.Length > 1)
                             {
                                 for (int k = 1; k < arrid.Length; k++)
                                 {
                                     if (key == arrid[k])
                                     {
-                                        vctx.Put(key, request.QueryString[key].Split(cc)[i]);
+                                        vctx.Put(key, ReportConstant.SqlText(request.QueryString[key].Split(cc)[i]));
                                         break;
                                     }
                                 }
@@ -146,9 +146,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         }
                         foreach (string key in request.Params)
                         {
-                            vctx.Put(key, request.Params[key]);
+                            vctx.Put(key, ReportConstant.SqlText(request.Params[key]));
                         }
-                        vctx.Put(key1, id);//id = "009184""009257"
+                        vctx.Put(key1, ReportConstant.SqlText(id));//id = "009184""009257"
                         vctx.Put("newguid", System.Guid.NewGuid().ToString());
                         if (tblcod.Trim().Length > 0)
                         {
@@ -193,11 +193,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 VelocityContext vctx = new VelocityContext();
                 foreach (string key in request.QueryString)
                 {
-                    vctx.Put(key, request.QueryString[key]);
+                    vctx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                 }
                 foreach (string key in request.Params)
                 {
-                    vctx.Put(key, request.Params[key]);
+                    vctx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 vctx.Put("newguid", System.Guid.NewGuid().ToString());
                 vctx.Put("dataSource", new DataSource());
@@ -205,7 +205,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 vctx.Put("request", HttpContext.Current.Request);
                 vctx.Put("A00", QuoteSqlValue(request.Params[multiField]));
                 string bindName = multiField;
-                vctx.Put(bindName, request.Params[multiField]);
+                vctx.Put(bindName, ReportConstant.SqlText(request.Params[multiField]));
                 if ((bindName ?? "") == "") bindName = "id";
                 string value = request[bindName];
                 try
