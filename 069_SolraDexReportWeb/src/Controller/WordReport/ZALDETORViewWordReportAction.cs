@@ -70,11 +70,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
 
                     foreach (string key in request.QueryString)
                     {
-                        vctx.Put(key, request.QueryString[key]);
+                        vctx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                     }
                     foreach (string key in request.Params)
                     {
-                        vctx.Put(key, request.Params[key]);
+                        vctx.Put(key, ReportConstant.SqlText(request.Params[key]));
                     }
                     vctx.Put("datasource", new DataSource());
                     vctx.Put("session", HttpContext.Current.Session);
@@ -121,11 +121,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         {
                             continue;
                         }
-                        vtx.Put(key, request.QueryString[key]);
+                        vtx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                     }
                     foreach (string key in request.Params)
                     {
-                        vtx.Put(key, request.Params[key]);
+                        vtx.Put(key, ReportConstant.SqlText(request.Params[key]));
                     }
                     result = IsMulGenDoc(vtx, unitId, template, ref achs, ref files, Ismerged, mergeTitleField, mergeTitleDS, templateFlag, templateFlagFir);
                     tipMessage = Ismerged == "1" ? tipMessage : "outputzip";
@@ -143,14 +143,14 @@ namespace SolraDex.Report.Web.Controller.WordReport
                             {
                                 continue;
                             }
-                            vctx.Put(key, request.QueryString[key]);
+                            vctx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                             if (aField.Length > 1)
                             {
                                 for (int i = 1; i < aField.Length; i++)
                                 {
                                     if (key == aField[i])
                                     {
-                                        vctx.Put(key, request.QueryString[key].Split(splitBytmp)[aex_indx]);
+                                        vctx.Put(key, ReportConstant.SqlText(request.QueryString[key].Split(splitBytmp)[aex_indx]));
                                         break;
                                     }
                                 }
@@ -158,9 +158,9 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         }
                         foreach (string key in request.Params)
                         {
-                            vctx.Put(key, request.Params[key]);
+                            vctx.Put(key, ReportConstant.SqlText(request.Params[key]));
                         }
-                        vctx.Put(aex, id);
+                        vctx.Put(aex, ReportConstant.SqlText(id));
                         vctx.Put("newguid", Guid.NewGuid().ToString());
                         result = GenDoc(vctx, template, id, Ismerged, hasPhoto, ref packFileName);
                         files.Add(result);
@@ -198,11 +198,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 VelocityContext vctx = new VelocityContext();
                 foreach (string key in request.QueryString)
                 {
-                    vctx.Put(key, request.QueryString[key]);
+                    vctx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                 }
                 foreach (string key in request.Params)
                 {
-                    vctx.Put(key, request.Params[key]);
+                    vctx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 vctx.Put("newguid", Guid.NewGuid().ToString());
                 vctx.Put("dataSource", new DataSource());
@@ -210,7 +210,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 vctx.Put("request", HttpContext.Current.Request);
                 vctx.Put("A00", "'"+(request.Params[multiField] ?? "").Replace("'", "''")+"'");
                 string keyA00 = multiField;
-                vctx.Put(keyA00, request.Params[multiField]);
+                vctx.Put(keyA00, ReportConstant.SqlText(request.Params[multiField]));
                 if ((keyA00 ?? "") == "")
                     keyA00 = "id";
                 string id = request[keyA00];
