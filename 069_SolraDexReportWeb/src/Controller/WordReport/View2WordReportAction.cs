@@ -88,7 +88,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                     foreach (string key in request.QueryString)
                     {
                         if(key == multicol)continue;
-                        singlectx.Put(key, request.QueryString[key]);
+                        singlectx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                     }
                     outputtemp = IsMulGenDoc(singlectx, unitId,template, ref arrA00, ref files, ismerged);
                     
@@ -107,21 +107,21 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         {
                             if(key==multicol)
                                 continue;
-                            singlectx.Put(key, request.QueryString[key]);
+                            singlectx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                             if (multiField.Length > 1)
                             {
                                 for (int i = 1; i < multiField.Length; i++)
                                 {
                                     if (key == multiField[i])
                                     {
-                                        singlectx.Put(key, request.QueryString[key].Split(splitChar)[indexP]);
+                                        singlectx.Put(key, ReportConstant.SqlText(request.QueryString[key].Split(splitChar)[indexP]));
                                         break;
                                     }
                                 }
                             }
                         }
 
-                        singlectx.Put(multicol, A00);
+                        singlectx.Put(multicol, ReportConstant.SqlText(A00));
                         singlectx.Put("newguid",System.Guid.NewGuid().ToString());
 
                         file = GenDoc(singlectx, template, A00, ismerged,hasPhoto);
@@ -149,11 +149,11 @@ namespace SolraDex.Report.Web.Controller.WordReport
                 //把参数都重新装载到velocity的上下文中
                 foreach (string key in request.QueryString)
                 {
-                    singlectx.Put(key, request.QueryString[key]);
+                    singlectx.Put(key, ReportConstant.SqlText(request.QueryString[key]));
                 }
                 foreach (string key in request.Params)
                 {
-                    singlectx.Put(key, request.Params[key]);
+                    singlectx.Put(key, ReportConstant.SqlText(request.Params[key]));
                 }
                 singlectx.Put("newguid", System.Guid.NewGuid().ToString());//新建一个表，放新的guid
 
