@@ -89,7 +89,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                         if (p == key)
                             continue;
 
-                        multiVtx.Put(p, request.QueryString[p]);
+                        multiVtx.Put(p, ReportConstant.SqlText(request.QueryString[p]));
                     }
                     resultFile = IsMulGenDoc(multiVtx, UnitB00, template, ref values, ref files, Ismerged);
                     forwardName = Ismerged=="1" ? forwardName : "outputzip";
@@ -105,7 +105,7 @@ namespace SolraDex.Report.Web.Controller.WordReport
                             if (p == key)
                                 continue;
 
-                            vctx.Put(p, request.QueryString[p]);
+                            vctx.Put(p, ReportConstant.SqlText(request.QueryString[p]));
 
                             if (fields.Length > 1)
                             {
@@ -113,13 +113,13 @@ namespace SolraDex.Report.Web.Controller.WordReport
                                 {
                                     if (p == fields[j])
                                     {
-                                        vctx.Put(p, request.QueryString[p].Split(split)[i]);
+                                        vctx.Put(p, ReportConstant.SqlText(request.QueryString[p].Split(split)[i]));
                                         break;
                                     }
                                 }
                             }
                         }
-                        vctx.Put(key, s);
+                        vctx.Put(key, ReportConstant.SqlText(s));
 
                         vctx.Put("newguid", Guid.NewGuid().ToString());
 
@@ -153,14 +153,14 @@ namespace SolraDex.Report.Web.Controller.WordReport
                
                 foreach (string s in request.QueryString)
                 {
-                    vctx.Put(s, request.QueryString[s]);
+                    vctx.Put(s, ReportConstant.SqlText(request.QueryString[s]));
                    
                 }
 
                 foreach (object _key in request.Params)
                 {
                     string _p = (string)_key;
-                    vctx.Put(_p, request.Params[_p]);
+                    vctx.Put(_p, ReportConstant.SqlText(request.Params[_p]));
                    
                 }
                 vctx.Put("newguid", Guid.NewGuid().ToString());
