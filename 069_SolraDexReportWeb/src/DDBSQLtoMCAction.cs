@@ -44,9 +44,9 @@ namespace SolraDex.Report.Web
             {
                 template = request["template"].ToString();  //model名称
             }
-            if (request["SQL"] != null)
+            if (request["sqlid"] != null)
             {
-                SQL = request["SQL"].ToString();  //传入的SQL脚本
+                SQL = Convert.ToString(HttpContext.Current.Session["SQL_" + request["sqlid"]]);  //传入的SQL脚本
             }
             if (request["RowIndex"] != null)
             {
