@@ -44,7 +44,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
             string setDataListStyle = Common.GetContextValue(form, request, "dataliststyle");
             string setIsShowAll = Common.GetContextValue(form, request, "isshowall");
             string resultString = Common.GetContextValue(form, request, "resultxml");
-            string curCheckResultsSql = Common.GetContextValue(form, request, "A00orB00Sql");
+            string curCheckResultsSql = form.Ctx.Get("A00orB00Sql") + "";
             string type = Common.GetContextValue(form, request, "sqlType");
             string operSelectedFlag = Common.GetContextValue(form, request, "forward");
             string dataType = string.Empty;
