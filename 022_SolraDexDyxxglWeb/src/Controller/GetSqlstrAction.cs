@@ -125,7 +125,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 			string dataliststyle = QueryWebCommon.GetContextValue(form, request, "dataliststyle");
 			string isshowall = QueryWebCommon.GetContextValue(form, request, "isshowall");
 			string resultxml = QueryWebCommon.GetContextValue(form, request, "resultxml");
-			string A00orB00Sql = QueryWebCommon.GetContextValue(form, request, "A00orB00Sql");
+			string A00orB00Sql = form.Ctx.Get("A00orB00Sql") + "";
 			string sqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");
 			string userviewtype = QueryWebCommon.GetContextValue(form, request, "userviewtype");
 			string userid = System.Web.HttpContext.Current.Session["User_ID"].ToString() ;
