@@ -72,7 +72,7 @@ namespace SolraDex.Query.Web.Controller
             string isWinOpen = QueryWebCommon.GetContextValue(form, request, "isWinOpen");
             string sysName = QueryWebCommon.GetContextValue(form, request, "sysName");
             string showclass = QueryWebCommon.GetContextValue(form, request, "showclass");
-            string A00orB00Sql = QueryWebCommon.GetContextValue(form, request, "A00orB00Sql");
+            string A00orB00Sql = form.Ctx.Get("A00orB00Sql") + "";
             string flagS = QueryWebCommon.GetContextValue(form, request, "flagS");
 
             string zg_name = QueryWebCommon.GetContextValue(form, request, "zg_name");
