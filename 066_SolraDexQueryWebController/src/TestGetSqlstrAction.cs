@@ -56,7 +56,7 @@ namespace SolraDex.Query.Web.Controller
 
             string showclass = QueryWebCommon.GetContextValue(form, request, "showclass");//显示分类
 
-            string A00orB00Sql = QueryWebCommon.GetContextValue(form, request, "A00orB00Sql");//基础查询 参数 子sql语句
+            string A00orB00Sql = form.Ctx.Get("A00orB00Sql") + "";//基础查询 参数 子sql语句
 
             string flagS = QueryWebCommon.GetContextValue(form, request, "flagS");//最近使用的基础查询sql刷新标识  Y 用子sql刷新
 
