@@ -80,7 +80,7 @@ namespace SolraDex.Stat.Web.MeldaLin
                     throw ex;
                 }
 
-                string ip = request["isPrivate"] ?? "";
+                string ip = form.Ctx.Get("isPrivate") + "";
                 if (ip == "true" || ip == "")
                 {
                     if (year == "2002" && systemID == 2015)
