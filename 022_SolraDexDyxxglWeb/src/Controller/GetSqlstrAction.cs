@@ -129,7 +129,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 			string sqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");
 			string userviewtype = QueryWebCommon.GetContextValue(form, request, "userviewtype");
 			string userid = System.Web.HttpContext.Current.Session["User_ID"].ToString() ;
-			string resultsql = QueryWebCommon.GetContextValue(form, request, "resultsql");
+			string resultsql = form.Ctx.Get("resultsql") + "";
 			form.Ctx.Put("userviewtype", userviewtype);
 			if (pagesize == "")
 			{
