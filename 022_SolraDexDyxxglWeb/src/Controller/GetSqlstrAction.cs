@@ -321,7 +321,7 @@ namespace SolraDex.Dyxxgl.Web.Controller
 				{
 					if (resultsql == "")
 					{
-						string xml = QueryWebCommon.GetContextValue(form, request, "resultxml");
+						string xml = form.Ctx.Get("resultxml") + "";
 						string sqlselect = "";
 						string sqlwhere = "";
 						string sqlorder = "";
