@@ -209,7 +209,7 @@ namespace SolraDex.Dyzhcx.Web.Common.Query
                 string secondQuery = Common.GetContextValue(form, request, "secondQuery");
                 if (secondQuery != "")
                 {
-                    string previousSql = Common.GetContextValue(form, request, "resultsql");
+                    string previousSql = form.Ctx.Get("resultsql") + "";
                     InfoQueryResultAction secondQueryAction = new InfoQueryResultAction();
                     string secondSql = secondQueryAction.GetSql_subString(request, form, templateId, displayTempId);
                     secondSql = SetParamValue(secondSql, paraValue);
