@@ -88,6 +88,10 @@ namespace SolraDex.Query.Web.Controller
                     form.Ctx.Put("innersql", ""); //控制查询显示列
                     form.Ctx.Put("tempY", tempType); //控制模板
                     form.Ctx.Put("tempinner", sql2);
+                    //在职人员的子查询存在Session里，页面只传sqlid
+                    string sqlid = Guid.NewGuid().ToString();
+                    System.Web.HttpContext.Current.Session["SQL_" + sqlid + "_tempsql"] = sql2;
+                    form.Ctx.Put("sqlid", sqlid);
                     form.Ctx.Put("toolbar", toolBarStyle);
                     form.Ctx.Put("psize", pagesize);
                     form.Ctx.Put("isWO", isWinOpen);

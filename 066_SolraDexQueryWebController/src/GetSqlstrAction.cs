@@ -29,7 +29,7 @@ namespace SolraDex.Query.Web.Controller
             string parastr = QueryWebCommon.GetContextValue(form, request, "para");
             string decode = QueryWebCommon.GetContextValue(form, request, "decode");
             string reSQL = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(form, request, "sqlid")] + "";
-            string tempsql = QueryWebCommon.GetContextValue(form, request, "tempsql");
+            string tempsql = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(form, request, "sqlid") + "_tempsql"] + "";
             string sqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");
             string resultxml = QueryWebCommon.GetContextValue(form, request, "resultxml");            
             string sqlConditionZhongWen = HttpUtility.UrlDecode(QueryWebCommon.GetContextValue(request, form, "sqlConditionZhongWen"));

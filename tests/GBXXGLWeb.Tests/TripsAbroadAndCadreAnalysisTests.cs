@@ -87,7 +87,8 @@ namespace GBXXGLWeb.Tests
                 Assert.Contains("/query/DWPeiZhiAction.do?dw=" + b00 + "&amp;isfancha=1&amp;zhiwu=" + post, page);
                 string people = Site.Send("/query/DWPeiZhiAction.do?dw=" + b00 + "&isfancha=1&zhiwu=" + post, null, jar);
                 Assert.Contains("/query/GetSqlstrAction.do", people);
-                Assert.Contains("a02.a0201b='" + b00 + "'", WebUtility.HtmlDecode(people));
+                string listed = Site.Send("/query/GetSqlstrAction.do", "sqlid=" + Regex.Match(people, "name=\"sqlid\" value=\"([^\"]+)\"").Groups[1].Value + "&displaytempid=0a0e0002-0000-4000-8000-000000000001&forward=success", jar);
+                Assert.Contains("a02.a0201b='" + b00 + "'", WebUtility.HtmlDecode(listed));
                 Assert.Contains("职务不能为空", Site.Send("/query/DWPeiZhiAction.do?dw=" + b00 + "&isfancha=1&zhiwu=", null, jar));
             }
             finally
