@@ -446,7 +446,7 @@ namespace SolraDex.Query.Web.Controller
                 {
                     form.Ctx.Put("secondQuery", secondQuery);
 
-                    string A_RESULTXML = QueryWebCommon.GetContextValue(form, request, "resultxml");
+                    string A_RESULTXML = form.Ctx.Get("resultxml") + "";
                     string A_QUERYSQLSTR = "",
                            A_WHERECLAUSE = "",
                            A_JOINCLAUSE = "",
