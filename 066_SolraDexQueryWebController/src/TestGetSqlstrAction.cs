@@ -24,7 +24,7 @@ namespace SolraDex.Query.Web.Controller
             string paraStr = QueryWebCommon.GetContextValue(form, request, "para");//参数数据
             string bDecode = QueryWebCommon.GetContextValue(form, request, "decode");//是否需要解密
             string oriSqlString = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(form, request, "sqlid")] + "";//原始的查询Sql语句（没有格式化），服务器存在Session里
-            string tempsql = QueryWebCommon.GetContextValue(form, request, "tempsql");//传递 查询条件 为 程序查询时使用
+            string tempsql = HttpContext.Current.Session["SQL_" + QueryWebCommon.GetContextValue(form, request, "sqlid") + "_tempsql"] + "";//传递 查询条件 为 程序查询时使用，服务器存在Session里
             string sqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");//查询模板的后台类型
 
             string resultXml = QueryWebCommon.GetContextValue(form, request, "resultxml");//资料查看
