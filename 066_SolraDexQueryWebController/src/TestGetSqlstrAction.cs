@@ -444,7 +444,7 @@ namespace SolraDex.Query.Web.Controller
                 )
                 {
                     context.Put("secondQuery", secondQuery);
-                    string ttt = QueryWebCommon.GetContextValue(form, request, "resultxml");
+                    string ttt = form.Ctx.Get("resultxml") + "";
                     string oldresultdisid = "";
                     string oldresultselect = "";
                     string oldresultwhere = "";
