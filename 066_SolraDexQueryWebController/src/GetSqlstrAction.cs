@@ -411,7 +411,7 @@ namespace SolraDex.Query.Web.Controller
                     if (zg_name != "" && zg_name != null)
                     {
                         resultxml = resultxml.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name);
-                        querySql = querySql.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name);
+                        querySql = querySql.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name.Replace("'", "''"));
                     }
                     else
                     {

@@ -63,6 +63,20 @@ namespace Query.Tests
         }
 
         [Fact]
+        public void Job1_FileCheckTemplateFindsTheNamedPersonWithAnApostrophe()
+        {
+            CookieContainer jar = Site.LogOn();
+            string t = Db.Key(), a = Db.Key(), name = "O'" + Name("Brien");
+            Db.Exec("insert into BAP_QUERY_TEMPLATE (TemplateID, TemplateName, MainTable, MainField, WhereSQL, GroupId) values (@p0, @p1, 'A01', 'A00', 'A01.A0101 = ''${flog_4086613B-7D0F-47B2-B243-4711EE67541B}''', 'A')", t, Name("档案检查"));
+            try
+            {
+                Db.Person(a, name, "1970-01-01");
+                Assert.Contains("<td>" + name + "</td>", Site.Send("/query/GetSqlstrAction.do", "forward=success&tempid=" + t + "&displaytempid=" + Db.Display + "&zg_name=" + Enc(name), jar));
+            }
+            finally { Db.DropPerson(a); Db.Exec("delete from BAP_QUERY_TEMPLATE where TemplateID = @p0", t); }
+        }
+
+        [Fact]
         public void Job1_DataListKeepsTheDisplayFilterWrittenWithWhere()
         {
             CookieContainer jar = Site.LogOn();
