@@ -408,7 +408,7 @@ namespace SolraDex.Query.Web.Controller
                         {
                             //档案检查 渲染表格赋值
                             resultXml = resultXml.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name);
-                            resultSql = resultSql.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name);
+                            resultSql = resultSql.Replace("${flog_4086613B-7D0F-47B2-B243-4711EE67541B}", zg_name.Replace("'", "''"));
 
                         }
                         else
