@@ -141,8 +141,8 @@ namespace Report.Tests
         {
             // Dyxxhzb's binding writes organid inside quotes; the value comes as a cookie, as 019 refuses a quote in this page's form
             Db.Exec("UPDATE A01 SET BJXA0112 = @p0 WHERE A00 = @p1", "O'Brien", P1);
-            System.Net.CookieContainer jar = Site.LogOn();
-            jar.Add(new Uri(Site.Url), new System.Net.Cookie("organid", "O'Brien"));
+            CookieContainer jar = Site.LogOn();
+            jar.Add(new Uri(Site.Url), new Cookie("organid", "O'Brien"));
             string cells = Cells(Link(Site.Send("/report/MoreTemplateToOneExcelMoreSheetToMCAction.do", "template=Dyxxhzb", jar), ".xls"));
             Assert.Contains("|男|", cells);
             Assert.DoesNotContain("女", cells);
