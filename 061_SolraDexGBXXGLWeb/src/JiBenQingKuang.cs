@@ -28,7 +28,7 @@ namespace SolraDex.GBXXGL.Web
             string type = request["type"] ?? "";
             if (type == "") type = "Get";
 
-            string EditGroup = request["EditGroup"] ?? "";
+            string EditGroup = System.Configuration.ConfigurationSettings.AppSettings["EditGroup"] ?? "";
 
             string GroupID = GetUserGroup();
             form.Ctx.Put("GroupID", GroupID);
@@ -40,7 +40,7 @@ namespace SolraDex.GBXXGL.Web
             {
                 EditGroup = "00000000-0000-0000-0000-000000000000";
             }
-            if (EditGroup.ToUpper().IndexOf(GroupID.ToUpper()) > -1)
+            if (GroupID != "" && EditGroup.ToUpper().IndexOf(GroupID.ToUpper()) > -1)
             {
                 IsEdit = "1";
                 if (optype == "DanWei")
