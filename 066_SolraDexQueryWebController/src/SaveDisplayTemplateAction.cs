@@ -111,6 +111,10 @@ namespace SolraDex.Query.Web.Controller
                     {
                         throw new ArgumentException("未定义的字段：" + tblCod + "." + colCod);
                     }
+                    if (colVal != "" && DataSource.ExecuteQuery("select FntName from s_Qry_Function where FntName = @fntname", System.Data.CommandType.Text, new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@fntname", colVal) }).Rows.Count == 0)
+                    {
+                        throw new ArgumentException("未定义的源列：" + colVal);
+                    }
                     if (field != null)
                     {
                         fldCpt = field.FldCpt ?? "";
