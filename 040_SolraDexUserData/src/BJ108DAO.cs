@@ -594,6 +594,7 @@ namespace SolraDex.User.Data
 		/// <returns>BJ108对象的集合</returns>
 		public IList GetBJ108Sort(String orderby)
 		{
+			if (!Regex.IsMatch(orderby ?? "", @"^[\w\s,.]*$")) throw new ArgumentException("orderby");
 			session = factory.OpenSession();
 			IList users  ;
 			if ((orderby ?? "") != "")
