@@ -1072,9 +1072,9 @@ namespace SolraDex.GBXXGL.Web.Controller
                 {
                     string A1908C = item.FldCod;
                     if (item.Dmgrp != "")
-                        sql = string.Format(sqlHasDmcod, personID, item.TblCod, item.Dmgrp, A1908C);
+                        sql = string.Format(sqlHasDmcod, DealSpecialString(personID), item.TblCod, item.Dmgrp, A1908C);
                     else
-                        sql = string.Format(sqlNodmcod, personID, item.TblCod, A1908C);
+                        sql = string.Format(sqlNodmcod, DealSpecialString(personID), item.TblCod, A1908C);
                     dt = DataSource.ExecuteQuery(sql);
                     if (dt.Rows.Count > 0)
                     {
@@ -1114,13 +1114,13 @@ namespace SolraDex.GBXXGL.Web.Controller
                     string autoCalcateSql = con.AutoCalacuteField;
                     if (autoCalcateSql != "")
                     {
-                        autoCalcateSql = string.Format(autoCalcateSql, personID);
+                        autoCalcateSql = string.Format(autoCalcateSql, DealSpecialString(personID));
                         DataSource.ExecuteNonQuery(autoCalcateSql);
                     }
                     valSQL = valSQL.Replace("!=", "<>");
                     if (valSQL != "")
                     {
-                        valSQL = string.Format(valSQL, personID);
+                        valSQL = string.Format(valSQL, DealSpecialString(personID));
                         DataTable dt = DataSource.ExecuteQuery(valSQL);
                         if (fldcod == "jiatingchenyuan")
                         {
@@ -1219,24 +1219,24 @@ namespace SolraDex.GBXXGL.Web.Controller
                         string fldVal = WebCommon.GetContextValue(form, request, hiddenName);//基础字段表单隐藏input中的值
                         if (fldTyp == "T" && fldVal == "")
                         {
-                            updateSql = string.Format(update1, tblCod, fldCod, personID);
+                            updateSql = string.Format(update1, tblCod, fldCod, DealSpecialString(personID));
 
                         }
                         else
-                            updateSql = string.Format(update, tblCod, fldCod, fldVal, personID);
+                            updateSql = string.Format(update, tblCod, fldCod, DealSpecialString(fldVal), DealSpecialString(personID));
                         arList.Add(updateSql);
 
                     }
                     if (autoCalcateSql != "")
                     {
-                        autoCalcateSql = string.Format(autoCalcateSql, personID);
+                        autoCalcateSql = string.Format(autoCalcateSql, DealSpecialString(personID));
                         arList.Add(autoCalcateSql);
                     }
 
                     DataSource.ExecuteNonQueryLst(arList);
                     if (valSql != "")
                     {
-                        valSql = string.Format(valSql, personID);
+                        valSql = string.Format(valSql, DealSpecialString(personID));
                         string backValue = (DataSource.ExecuteScalar(valSql) + "").Replace("\r\n", "~");
                         result.BackVal = backValue;
                     }
