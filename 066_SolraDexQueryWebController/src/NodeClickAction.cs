@@ -24,7 +24,7 @@ namespace SolraDex.Query.Web.Controller
             string tpara="";
             //文件夹条件
             string nodeArray = GetChildNode(nodeid);
-            nodeArray = "'" + nodeArray.Replace(",", "','") + "'";
+            nodeArray = "'" + nodeArray.Replace("'", "''").Replace(",", "','") + "'";
             if (nodeArray != "")
             {
                 nodepara = nodepara + "=" + nodeArray;
