@@ -33,7 +33,7 @@ namespace SolraDex.Query.Web.Controller
             string disID = QueryWebCommon.GetContextValue(request, form, "DisplayTemplateID");
             string tempID = QueryWebCommon.GetContextValue_GUID(request, form, "TemplateID");
             string sqwhere = QueryWebCommon.GetContextValue(request, form, "Sqwhere");
-            string sqlxml = QueryWebCommon.GetContextValue(request, form, "sqlxml");
+            string sqlxml = form.Ctx.Get("sqlxml") + "";
             string para = QueryWebCommon.GetContextValue(request, form, "para");
             string treetype = QueryWebCommon.GetContextValue(request, form, "treetype");
             string backsqlType = QueryWebCommon.GetContextValue(form, request, "sqlType");
