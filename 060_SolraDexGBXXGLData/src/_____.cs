@@ -370,8 +370,8 @@ namespace SolraDex.GBXXGL.Data
             // The columns are selected in a fixed order because the reads below go by position; a
             // change to this list must match the indexes. The nodeid column must parse as a Guid
             // and the int columns must not be null, or parsing throws.
-            string strSql="select dmcod,nodeid,dmgrp,dmcpt,dmlevcod,dmAbr1,dmAbr2,inpabr,dmhnd,inpfrq,yesprv,attribute,iscanuse  from JB02 where Dmcod='"+SqlEscape(id)+"' and nodeid='"+SqlEscape(nodeid)+"'";
-            DataTable dt = DataSource.ExecuteQuery(strSql);
+            string strSql="select dmcod,nodeid,dmgrp,dmcpt,dmlevcod,dmAbr1,dmAbr2,inpabr,dmhnd,inpfrq,yesprv,attribute,iscanuse  from JB02 where Dmcod=@id and nodeid=@nodeid";
+            DataTable dt = DataSource.ExecuteQueryDs(strSql, new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@id", id ?? ""), new MySql.Data.MySqlClient.MySqlParameter("@nodeid", nodeid ?? "") }).Tables[0];
             if (dt.Rows.Count > 0)
             {
                 JB02 Jb = new JB02();
@@ -441,8 +441,8 @@ namespace SolraDex.GBXXGL.Data
                tx = session.BeginTransaction();
                // The delete runs through DataSource on its own connection, so the session
                // transaction around it does not govern it.
-               string hql = " delete from JB02 where Dmcod ='" + SqlEscape(id) + "' and nodeid='"+SqlEscape(nodeid)+"'";
-               DataSource.ExecuteNonQuery(hql);
+               string hql = " delete from JB02 where Dmcod =@id and nodeid=@nodeid";
+               DataSource.ExecuteSql(hql, new SqlParameter[] { new SqlParameter("@id", id ?? ""), new SqlParameter("@nodeid", nodeid ?? "") });
                 tx.Commit();
                 session.Close();
             }
