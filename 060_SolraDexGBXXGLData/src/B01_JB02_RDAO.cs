@@ -4,6 +4,7 @@ using System.Web;
 using System.Collections;
 using System.Data.SqlClient;
 using NHibernate;
+using MySql.Data.MySqlClient;
 
 namespace SolraDex.GBXXGL.Data
 {
@@ -45,7 +46,8 @@ namespace SolraDex.GBXXGL.Data
         {
             // Every row whose Dmcod matches is returned in table order; an unknown code gives an
             // empty list, never null.
-            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01_JB02_R where Dmcod=@Dmcod", new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@Dmcod", Dmcod ?? "") }).Tables[0];
+            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01_JB02_R where Dmcod=?dmcod",
+                new MySqlParameter[] { new MySqlParameter("?dmcod", Dmcod ?? "") }).Tables[0];
             int total = dt.Rows.Count;
             IList list = new System.Collections.ArrayList(total);
             for (int i = 0; i < total; i++)
@@ -60,7 +62,8 @@ namespace SolraDex.GBXXGL.Data
         {
             // Only the row count matters, so "1" means at least one row exists for this code under
             // this node and "0" means none.
-            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01_JB02_R where Dmcod=@Dmcod and nodeid=@nodeid", new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@Dmcod", Dmcod ?? ""), new MySql.Data.MySqlClient.MySqlParameter("@nodeid", nodeid ?? "") }).Tables[0];
+            DataTable dt = DataSource.ExecuteQueryDs("SELECT * FROM B01_JB02_R where Dmcod=?dmcod and nodeid=?nodeid",
+                new MySqlParameter[] { new MySqlParameter("?dmcod", Dmcod ?? ""), new MySqlParameter("?nodeid", nodeid ?? "") }).Tables[0];
             int total = dt.Rows.Count;
             if(total >0)
                 return "1";

@@ -4,6 +4,7 @@ using System.Web;
 using System.Collections;
 using System.Data.SqlClient;
 using NHibernate;
+using MySql.Data.MySqlClient;
 using System.Text.RegularExpressions;
 
 namespace  SolraDex.GBXXGL.Data
@@ -370,8 +371,9 @@ namespace SolraDex.GBXXGL.Data
             // The columns are selected in a fixed order because the reads below go by position; a
             // change to this list must match the indexes. The nodeid column must parse as a Guid
             // and the int columns must not be null, or parsing throws.
-            string strSql="select dmcod,nodeid,dmgrp,dmcpt,dmlevcod,dmAbr1,dmAbr2,inpabr,dmhnd,inpfrq,yesprv,attribute,iscanuse  from JB02 where Dmcod=@id and nodeid=@nodeid";
-            DataTable dt = DataSource.ExecuteQueryDs(strSql, new MySql.Data.MySqlClient.MySqlParameter[] { new MySql.Data.MySqlClient.MySqlParameter("@id", id ?? ""), new MySql.Data.MySqlClient.MySqlParameter("@nodeid", nodeid ?? "") }).Tables[0];
+            string strSql="select dmcod,nodeid,dmgrp,dmcpt,dmlevcod,dmAbr1,dmAbr2,inpabr,dmhnd,inpfrq,yesprv,attribute,iscanuse  from JB02 where Dmcod=?id and nodeid=?nodeid";
+            DataTable dt = DataSource.ExecuteQueryDs(strSql,
+                new MySqlParameter[] { new MySqlParameter("?id", id ?? ""), new MySqlParameter("?nodeid", nodeid ?? "") }).Tables[0];
             if (dt.Rows.Count > 0)
             {
                 JB02 Jb = new JB02();
